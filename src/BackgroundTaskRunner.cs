@@ -1,0 +1,34 @@
+using System;
+using System.Threading;
+using System.Threading.Tasks;
+
+public static class BackgroundTaskRunner
+{
+    // Runs an action in the background; failures are logged and shown in the main window
+    public static Task RunWithFaultLogging(Action action)
+    {
+        return Task.Factory.StartNew(
+            action
+        ).ContinueWith(delegate (Task task)
+        {
+            AggregateException aggregateException = task.Exception;
+            if (aggregateException == null)
+            {
+                return;
+            }
+            ErrorReporter.Log(aggregateException, StringTable.Get(493));
+            foreach (Exception item in aggregateException.InnerExceptions)
+            {
+                try
+                {
+                    var statusView = MainWindow.StatusView;
+                    statusView?.AddMessage(item.Message);
+                }
+                catch (Exception ex)
+                {
+                    ErrorReporter.Log(ex, StringTable.Get(493));
+                }
+            }
+        }, CancellationToken.None, TaskContinuationOptions.OnlyOnFaulted, TaskScheduler.FromCurrentSynchronizationContext());
+    }
+}

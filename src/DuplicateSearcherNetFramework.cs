@@ -1,0 +1,715 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Globalization;
+using System.IO;
+using System.IO.Compression;
+using System.Linq;
+using System.Resources;
+using System.Runtime.CompilerServices;
+using System.Security.Cryptography;
+using System.Text;
+using System.Text.RegularExpressions;
+using System.Windows.Forms;
+using System.Xml;
+
+internal static class LanguageManager
+{
+	public static Dictionary<string, string> Overrides;
+	private static Dictionary<string, string> defaultStrings;
+	private static bool isLoading;
+	private const string AboutTranslationKey = "%about_translation%";
+	private const string DescriptionKey = "%Description%";
+	private const string LanguageCodeKey = "%language_code%";
+	private const string VersionKey = "%version%";
+	private const string DateKey = "%date%";
+	public static Dictionary<string, string> DefaultStrings
+	{
+		[MethodImpl(MethodImplOptions.Synchronized)]
+		get
+		{
+			if (defaultStrings == null)
+			{
+				EnsureDefaultStrings();
+			}
+			return defaultStrings;
+		}
+	}
+	public static FileInfo LatestFile
+	{
+		[MethodImpl(MethodImplOptions.Synchronized)]
+		get
+		{
+			return (from arg0 in packageFiles
+				orderby arg0.LastWriteTimeUtc descending
+				select arg0).FirstOrDefault();
+		}
+	}
+	public static bool IsLoading
+	{
+		[MethodImpl(MethodImplOptions.Synchronized)]
+		get
+		{
+			return isLoading;
+		}
+		[MethodImpl(MethodImplOptions.Synchronized)]
+		private set
+		{
+			isLoading = value;
+		}
+	}
+	public static readonly string PackageFolderName = "%base_dir%\\language";
+	public static readonly string PackageFileName = ".zip";
+	private static readonly Dictionary<string, DateTime> fileDates = new Dictionary<string, DateTime>();
+	private static readonly List<FileInfo> packageFiles = new List<FileInfo>();
+	public static string RequestedLanguage = "(Default language)";
+	public static string LanguageCode = "en";
+	public static bool IsRightToLeftLanguage()
+	{
+		string text = CultureInfo.CurrentCulture.TwoLetterISOLanguageName;
+		bool num = text == "en" || text == "zh" || text == "ru";
+		if (!num)
+		{
+			string text2 = LanguageCode;
+			num = text2 == "en" || text2 == "zh" || text2 == "ru";
+		}
+		return num;
+	}
+	private static IEnumerable<IFilterDialog> GetLocalizableComponents()
+	{
+		yield return MainWindow.mnq;
+		yield return new FilterDialog();
+		yield return new ja(null);
+		yield return new SortDialog(null, null);
+		yield return new hs();
+		yield return new SearchForm();
+		yield return new FilterDialog2(null);
+		yield return new RightsEditorForm(null);
+		yield return new hp(true);
+		yield return new LogViewerForm();
+		yield return new ToolEditDialog("", "");
+		yield return new KeyBindingsDialog(null);
+		yield return new ExtToolsForm(null);
+		yield return new AboutForm();
+		yield return new OwnedToolWindow(null);
+	}
+	public static IEnumerable<string> GetAvailableLanguages()
+	{
+		try
+		{
+			PathHelper arg = AppDirectories.nmq;
+			PathHelper[] array = new PathHelper[4]
+			{
+				PathHelper.hbs(AppDirectories.hfh(PackageFolderName)),
+				arg,
+				SearchSettings.DataFolder.hbj(PackageFolderName),
+				SearchSettings.DataFolder
+			};
+			List<string> list = new List<string>();
+			ProgressTimer timer = ProgressTimer.hmf();
+			PathHelper[] array2 = array;
+			foreach (PathHelper folder in array2)
+			{
+				if (!Directory.Exists(PathHelper.hbr(folder)))
+				{
+					continue;
+				}
+				string[] files = FileSearch.lix(PathHelper.hbr(folder), "*.*");
+				foreach (string text in files)
+				{
+					try
+					{
+						fileDates[text] = File.GetLastWriteTime(text);
+					}
+					catch (Exception ex)
+					{
+						ErrorReporter.lnm("[UpdateLanguages] " + ex.Message + "! (" + text + ")");
+					}
+				}
+				IEnumerable<string> collection = from arg0 in files
+					select StringUtil.lmj(Path.GetFileNameWithoutExtension(arg0)) into arg0
+					where !arg0.StartsWith("_", StringComparison.Ordinal)
+					select arg0;
+				list.AddRange(collection);
+				PathHelper val = folder.hbj(PackageFileName);
+				if (!File.Exists(PathHelper.hbr(val)))
+				{
+					continue;
+				}
+				packageFiles.Add(new FileInfo(PathHelper.hbr(val)));
+				using (ZipReader zipReader = new ZipReader(PathHelper.hbr(val)))
+				{
+					List<ZipArchiveEntry> list2 = (from arg0 in zipReader.Entries
+						where arg0.Name.EndsWith(".xml", StringComparison.OrdinalIgnoreCase)
+						select arg0).ToList();
+					foreach (ZipArchiveEntry zipArchiveEntry in list2)
+					{
+						fileDates[PathHelper.hbr(val.hbj(zipArchiveEntry.Name))] = zipArchiveEntry.LastWriteTime.DateTime;
+					}
+					IEnumerable<string> collection2 = from arg0 in list2
+						select StringUtil.lmj(Path.GetFileNameWithoutExtension(arg0.Name));
+					list.AddRange(collection2);
+				}
+			}
+			timer.hmi();
+			CleanupOldLanguageCache();
+			return list.Distinct(StringComparer.OrdinalIgnoreCase);
+		}
+		catch (Exception arg2)
+		{
+			ErrorReporter.lnl(arg2, "[UpdateAvailableLanguages]");
+		}
+		return Enumerable.Empty<string>();
+	}
+	private static void CleanupOldLanguageCache()
+	{
+		try
+		{
+			string[] array = new string[3] { "_DuplicateSearcher_original", "_DuplicateSearcher_old", "_DuplicateSearcher_upd" };
+			foreach (string text in array)
+			{
+				string text2 = Path.Combine(PathHelper.hbr(SearchSettings.DataFolder), text);
+				if (Directory.Exists(text2))
+				{
+					try
+					{
+						Directory.Delete(text2, recursive: true);
+					}
+					catch
+					{
+					}
+				}
+			}
+			List<string> list = (from arg0 in fileDates.Keys
+				where arg0.StartsWith(PathHelper.hbr(SearchSettings.DataFolder), StringComparison.OrdinalIgnoreCase)
+				where arg0.IndexOf("_DuplicateSearcher", StringComparison.OrdinalIgnoreCase) < 0
+				select arg0).ToList();
+			var lookup = fileDates.Keys.ToLookup(Path.GetFileName, (string arg0) => new
+			{
+				Path = arg0,
+				Date = fileDates[arg0]
+			});
+			foreach (string text3 in list)
+			{
+				string fileName = Path.GetFileName(text3);
+				DateTime dateTime = fileDates[text3];
+				if (lookup[fileName].OrderByDescending(arg0 => arg0.Date).First().Date > dateTime.AddYears(1) && FileCleaner.gzc(text3))
+				{
+					fileDates.Remove(text3);
+				}
+			}
+		}
+		catch (Exception ex)
+		{
+			ErrorReporter.lne("[UpdateOldLangCache] " + ex.Message + " (cleanup!)");
+		}
+	}
+	public static FluentString Translate(string key, string suffix = null, string fallback = null)
+	{
+		if (IsLoading)
+		{
+			return FluentString.Empty;
+		}
+		EnsureDefaultStrings();
+		return LookupString(Overrides ?? DefaultStrings, key, suffix, fallback);
+	}
+	public static FluentString LookupString(Dictionary<string, string> strings, string key, string suffix = null, string fallback = null)
+	{
+		if (key == null)
+		{
+			return FluentString.Empty;
+		}
+		if (strings == null)
+		{
+			strings = DefaultStrings;
+		}
+		string[] array = Array.Empty<string>();
+		string text = key;
+		if (text.Contains('|'))
+		{
+			string[] array2 = text.Split('|');
+			text = array2[0];
+			array = array2.Skip(1).ToArray();
+		}
+		if (StringUtil.lme(suffix))
+		{
+			text += suffix;
+		}
+		if (strings.TryGetValue(text, out var value))
+		{
+			if (array.Length > 0)
+			{
+				string text2 = value;
+				object[] formatArgs = array;
+				value = StringUtil.lms(text2, formatArgs);
+			}
+			return FluentString.FromString(value);
+		}
+		if (fallback != null)
+		{
+			return FluentString.FromString(fallback);
+		}
+		EnsureDefaultStrings();
+		if (defaultStrings != null && !VersionFormatter.lnt(strings, defaultStrings) && defaultStrings.TryGetValue(text, out value))
+		{
+			return FluentString.FromString(value);
+		}
+		return FluentString.Empty;
+	}
+	public static LanguageInfo GetLanguageInfo(string languageName)
+	{
+		string content = ReadLanguageText(languageName, out string path);
+		if (StringUtil.lmc(content))
+		{
+			return null;
+		}
+		ProgressTimer timer = ProgressTimer.hmf();
+		Dictionary<string, string> dictionary = ParseSettings(content);
+		timer.hmi();
+		if (dictionary.Count > 0)
+		{
+			string text = DictionaryHelpers.lir(dictionary, "%language_code%");
+			string text2 = DictionaryHelpers.lir(dictionary, "%version%");
+			string hgp = DictionaryHelpers.lir(dictionary, "%date%");
+			return new LanguageInfo(path, languageName, text2, text, hgp);
+		}
+		return null;
+	}
+	public static Dictionary<string, string> ParseSettings(string content)
+	{
+		if (content == null)
+		{
+			content = string.Empty;
+		}
+		char[] array = new char[4] { '*', ' ', '+', '-' };
+		Dictionary<string, string> dictionary = new Dictionary<string, string>(DefaultStrings.Count, StringComparer.OrdinalIgnoreCase);
+		try
+		{
+			string[] separator = new string[3] { "=", "\r", "\n" };
+			string[] lineBreaks = StringUtil.lmw("br,br\r,‡,<br>,<br />", ',', StringSplitOptions.RemoveEmptyEntries);
+			string[] array2 = content.Split(separator, StringSplitOptions.RemoveEmptyEntries).Select((string line) => line.Trim()).ToArray();
+			foreach (string text in array2)
+			{
+				if (text.Length <= 3 || text[0] == ';' || (text[1] == '/' && text[0] == '/'))
+				{
+					continue;
+				}
+				int num = text.IndexOf('=');
+				if (num <= 0)
+				{
+					continue;
+				}
+				string key = text.Substring(0, num).Trim().TrimStart(array);
+				StringBuilder sb = new StringBuilder(text.Substring(num + 1).Trim());
+				if (sb.Length > 0 && sb[0] == '"' && sb[sb.Length - 1] == '"')
+				{
+					sb.Remove(0, 1);
+					sb.Remove(sb.Length - 1, 1);
+				}
+				sb = Unescape(sb);
+				foreach (string oldValue in lineBreaks)
+				{
+					sb = sb.Replace(oldValue, "\n");
+				}
+				if (key.Length > 0 && sb.Length > 0)
+				{
+					dictionary[key] = sb.ToString();
+				}
+			}
+		}
+		catch (Exception arg)
+		{
+			ErrorReporter.lnl(arg, "[GetLanguageREInfoFromText]");
+		}
+		return dictionary;
+	}
+	public static Dictionary<string, string> ParseLanguageFile(string languageName)
+	{
+		Dictionary<string, string> dictionary = ParseSettings(ReadLanguageText(languageName, out var res));
+		dictionary["LangFile"] = res ?? string.Empty;
+		return dictionary;
+	}
+	private static string ReadLanguageText(string languageName, out string path)
+	{
+		(string, DateTime) value = fileDates.Keys.ToLookup(GetLanguageKey, (string file) => (file, fileDates[file]))[GetLanguageKey(languageName)]
+			.OrderByDescending(entry => entry.Item2)
+			.FirstOrDefault();
+		DateTime item2;
+		if (value.Item1 == null)
+		{
+			item2 = value.Item2;
+			if (item2 == default(DateTime))
+			{
+				path = null;
+				return null;
+			}
+		}
+		path = value.Item1;
+		try
+		{
+			if (value.Item1.IndexOf(PackageFileName, StringComparison.OrdinalIgnoreCase) >= 0)
+			{
+				string text = (from id in Regex.Matches(value.Item1, "^.*\\" + Regex.Escape(PackageFileName)).OfType<Match>()
+					select id.Value).FirstOrDefault(File.Exists);
+				if (text != null)
+				{
+					using (ZipReader zipReader = new ZipReader(text))
+					{
+						string entryName = Path.GetFileName(value.Item1.Replace(text, string.Empty));
+						ZipArchiveEntry entry = zipReader.GetEntry(entryName);
+						if (entry == null)
+						{
+							return null;
+						}
+						string text2 = new StreamReader(entry.Open()).ReadToEnd();
+						try
+						{
+							PathHelper folder = AppDirectories.nmq.hbj(PackageFolderName);
+							if (!SearchSettings.DetectPortableInstall())
+							{
+								folder = SearchSettings.DataFolder.hbj(PackageFolderName);
+							}
+							Directory.CreateDirectory(PathHelper.hbr(folder));
+							FileInfo fileInfo = new FileInfo(Path.Combine(PathHelper.hbr(folder), entry.Name));
+							if (!fileInfo.Exists || entry.LastWriteTime.UtcDateTime > fileInfo.LastWriteTimeUtc)
+							{
+								File.WriteAllText(fileInfo.FullName, text2);
+								FileInfo fileInfo2 = fileInfo;
+								item2 = entry.LastWriteTime.UtcDateTime;
+								fileInfo2.LastWriteTimeUtc = item2.AddSeconds(2.0);
+							}
+						}
+						catch
+						{
+						}
+						return text2;
+					}
+				}
+			}
+			else if (File.Exists(value.Item1))
+			{
+				using (StreamReader streamReader = File.OpenText(value.Item1))
+				{
+					return streamReader.ReadToEnd();
+				}
+			}
+		}
+		catch (Exception arg2)
+		{
+			ErrorReporter.lnl(arg2, "[GetLanguageREInfoText]");
+		}
+		return null;
+	}
+	private static string GetLanguageKey(string fileName)
+	{
+		return Path.GetFileNameWithoutExtension(fileName).Trim();
+	}
+	private static StringBuilder Unescape(StringBuilder text)
+	{
+		for (int i = 0; i < text.Length - 1; i++)
+		{
+			if (text[i] == '\\')
+			{
+				char c = text[i + 1];
+				switch (c)
+				{
+				case '0':
+					c = '\0';
+					break;
+				case 'a':
+					c = '\a';
+					break;
+				case 'b':
+					c = '\b';
+					break;
+				case 'f':
+					c = '\f';
+					break;
+				case 'n':
+					c = '\n';
+					break;
+				case 'r':
+					c = '\r';
+					break;
+				case 't':
+					c = '\t';
+					break;
+				case 'v':
+					c = '\v';
+					break;
+				case 'x':
+				{
+					StringBuilder stringBuilder = new StringBuilder(4);
+					for (int j = 0; j < 4 && i + 2 + j < text.Length && Uri.IsHexDigit(text[i + 2 + j]); j++)
+					{
+						stringBuilder.Append(text[i + 2 + j]);
+					}
+					if (stringBuilder.Length > 0)
+					{
+						c = (char)int.Parse(stringBuilder.ToString(), NumberStyles.HexNumber, CultureInfo.InvariantCulture);
+						text.Remove(i + 2, stringBuilder.Length);
+					}
+					break;
+				}
+				}
+				text.Remove(i, 1);
+				text[i] = c;
+			}
+		}
+		return text;
+	}
+	public static void ApplyLanguage(string languageName)
+	{
+	}
+	[MethodImpl(MethodImplOptions.Synchronized)]
+	private static void EnsureDefaultStrings()
+	{
+		if (defaultStrings == null)
+		{
+			IsLoading = true;
+			defaultStrings = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase)
+			{
+				["language_code"] = LanguageCode,
+				["date"] = AboutForm.Description
+			};
+			using (StringTableLogger logger = new StringTableLogger(defaultStrings))
+			{
+				Messages.gde(logger);
+				foreach (IFilterDialog item in GetLocalizableComponents())
+				{
+					item.__n502efcb2fd8e25e3b2a30ab0(logger);
+					if (item != MainWindow.mnq)
+					{
+						(item as IDisposable)?.Dispose();
+					}
+				}
+				IsLoading = false;
+			}
+		}
+	}
+	[MethodImpl(MethodImplOptions.Synchronized)]
+	public static void SetLanguage(Dictionary<string, string> strings, string languageName)
+	{
+		EnsureDefaultStrings();
+		if (strings == null)
+		{
+			strings = DefaultStrings;
+		}
+		if (!VersionFormatter.lnt(strings, DefaultStrings))
+		{
+			var enumerable = from entry in DefaultStrings
+				where !strings.ContainsKey(entry.Key)
+				select entry;
+			foreach (KeyValuePair<string, string> item in enumerable)
+			{
+				if (!item.Key.EndsWith("_end"))
+				{
+					strings[item.Key] = item.Value;
+				}
+			}
+		}
+		RequestedLanguage = languageName;
+		Overrides = strings;
+		if (!strings.TryGetValue("language_code", out var value))
+		{
+			CultureInfo cultureInfo = CultureInfo.GetCultures(CultureTypes.AllCultures).FirstOrDefault((CultureInfo culture) => culture.EnglishName.Equals(languageName, StringComparison.OrdinalIgnoreCase) || culture.DisplayName.Equals(languageName, StringComparison.CurrentCultureIgnoreCase) || culture.NativeName.Equals(languageName, StringComparison.CurrentCultureIgnoreCase));
+			if (cultureInfo != null)
+			{
+				LanguageCode = cultureInfo.TwoLetterISOLanguageName;
+			}
+		}
+		else
+		{
+			LanguageCode = StringUtil.lmi(value);
+		}
+		Messages.gdd(strings, TranslateFor);
+		MainWindow mainWindow = MainWindow.mnq;
+		if (mainWindow != null)
+		{
+			mainWindow.__n80e22b40b6ed7b2d8127bb1c(strings);
+			if (mainWindow.mon != null)
+			{
+				mainWindow.mon.__n80e22b40b6ed7b2d8127bb1c(strings);
+			}
+			if (mainWindow.mol != null)
+			{
+				mainWindow.mol.__n80e22b40b6ed7b2d8127bb1c(strings);
+			}
+			if (mainWindow.moo != null)
+			{
+				mainWindow.moo.__n80e22b40b6ed7b2d8127bb1c(strings);
+			}
+			if (mainWindow.mop != null)
+			{
+				mainWindow.mop.__n80e22b40b6ed7b2d8127bb1c(strings);
+			}
+		}
+	}
+	internal static string TranslateFor(Dictionary<string, string> strings, string key)
+	{
+		return FluentString.ToPlainString(LookupString(strings, key));
+	}
+}
+internal sealed class LicenseInfo
+{
+	public bool IsTrial = true;
+	private readonly Dictionary<string, string> customValues = new Dictionary<string, string>();
+	private string keyFileName = "keys.xml";
+	public static string[] SearchFolders
+	{
+		get
+		{
+			string productName = Application.ProductName ?? string.Empty;
+			return new string[6]
+			{
+				Path.GetDirectoryName(Process.GetCurrentProcess().MainModule?.FileName) ?? string.Empty,
+				Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), productName),
+				Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), productName),
+				Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), productName),
+				Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), productName),
+				Environment.GetFolderPath(Environment.SpecialFolder.Personal)
+			};
+		}
+	}
+	public LicenseInfo()
+	{
+		try
+		{
+			if (new ResourceManager("DuplicateSearcherNetFramework.Resources", typeof(LicenseInfo).Assembly).GetObject("_conf_keys", CultureInfo.InvariantCulture) is byte[] array)
+			{
+				IsTrial = false;
+				string text = Path.Combine(Path.GetDirectoryName(Process.GetCurrentProcess().MainModule?.FileName) ?? string.Empty, keyFileName);
+				string productName = Application.ProductName ?? string.Empty;
+				if (!File.Exists(text))
+				{
+					text = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), productName);
+					text = Path.Combine(text, keyFileName);
+				}
+				if (!File.Exists(text))
+				{
+					text = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), productName);
+					text = Path.Combine(text, keyFileName);
+				}
+				if (!File.Exists(text))
+				{
+					text = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), productName);
+					text = Path.Combine(text, keyFileName);
+				}
+				if (!File.Exists(text))
+				{
+					return;
+				}
+				string xml = string.Empty;
+				using (FileStream stream = new FileStream(text, FileMode.Open, FileAccess.Read, FileShare.Read))
+				{
+					Aes aes = Aes.Create();
+					byte[] array2 = new byte[aes.IV.Length];
+					if (stream.Read(array2, 0, array2.Length) == array2.Length)
+					{
+						byte[] rgbKey = SHA256.Create().ComputeHash(array);
+						using (CryptoStream stream2 = new CryptoStream(stream, aes.CreateDecryptor(rgbKey, array2), CryptoStreamMode.Read))
+						{
+							using (GZipStream stream3 = new GZipStream(stream2, CompressionMode.Decompress, leaveOpen: false))
+							{
+								using (StreamReader streamReader = new StreamReader(stream3))
+								{
+									xml = streamReader.ReadToEnd();
+								}
+							}
+						}
+					}
+				}
+				if (!StringUtil.lme(xml))
+				{
+					return;
+				}
+				XmlDocument xmlDocument = new XmlDocument
+				{
+					PreserveWhitespace = true,
+					XmlResolver = null
+				};
+				xmlDocument.LoadXml(xml);
+				XmlNodeList elementsByTagName = xmlDocument.GetElementsByTagName("CustomValues");
+				if (elementsByTagName.Count > 0)
+				{
+					XmlAttributeCollection attributes = elementsByTagName[0]?.Attributes;
+					if (attributes != null)
+					{
+						foreach (XmlAttribute item in attributes)
+						{
+							customValues.Add(item.Name, item.Value);
+						}
+					}
+				}
+				MainWindow.dxj(customValues);
+				IsTrial = HasRequiredKeys() && !IsExpired();
+			}
+		}
+		catch
+		{
+		}
+	}
+	public bool HasRequiredKeys()
+	{
+		return customValues.ContainsKey("U20000021") && customValues.ContainsKey("U20000022");
+	}
+	public bool IsExpired()
+	{
+		if (customValues.ContainsKey("U20000023") && DateTime.ParseExact(customValues["U20000023"], "yyyyMMdd", CultureInfo.InvariantCulture) < DateTime.Now)
+		{
+			return true;
+		}
+		return false;
+	}
+}
+internal sealed class FeatureFlags
+{
+	private bool editAllowed = true;
+	private bool saveAllowed = true;
+	private bool loadAllowed = true;
+	private bool exportAllowed = true;
+	private bool printAllowed = true;
+	public static bool IsEditAllowed(FeatureFlags flags)
+	{
+		return flags != null && flags.editAllowed;
+	}
+	public static bool IsSaveAllowed(FeatureFlags flags)
+	{
+		return flags != null && flags.saveAllowed;
+	}
+	public static bool IsLoadAllowed(FeatureFlags flags)
+	{
+		return flags != null && flags.loadAllowed;
+	}
+	public static bool IsExportAllowed(FeatureFlags flags)
+	{
+		return flags != null && flags.exportAllowed;
+	}
+	public static bool IsPrintAllowed(FeatureFlags flags)
+	{
+		return flags != null && flags.printAllowed;
+	}
+}
+internal static class FeatureFlagExtensions
+{
+	public static bool AllowsLoad(this FeatureFlags flags)
+	{
+		return FeatureFlags.IsLoadAllowed(flags);
+	}
+	public static bool AllowsEdit(this FeatureFlags flags)
+	{
+		return FeatureFlags.IsEditAllowed(flags);
+	}
+	public static bool AllowsSave(this FeatureFlags flags)
+	{
+		return FeatureFlags.IsSaveAllowed(flags);
+	}
+	public static bool AllowsExport(this FeatureFlags flags)
+	{
+		return FeatureFlags.IsExportAllowed(flags);
+	}
+	public static bool AllowsPrint(this FeatureFlags flags)
+	{
+		return FeatureFlags.IsPrintAllowed(flags);
+	}
+}

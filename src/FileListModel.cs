@@ -1,0 +1,2428 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using System.Threading;
+using System.Threading.Tasks;
+using System.Windows.Forms;
+using WmiDriveInfo;
+using WmiDriveInfo.WmiObjects;
+
+internal sealed class FileListModel
+{
+    private static FeatureFlags appSettings;
+    private static SessionDictionary globalOptions;
+
+    private static readonly string[] TrueWords = new string[] { "1", StringTable.ilu(253), StringTable.ilu(494), "y" };
+    private static readonly string[] FalseWords = new string[] { "0", StringTable.ilu(254), StringTable.ilu(495), "n" };
+
+    private readonly ViewCallback viewCallback;
+    private ViewState viewState;
+    private bool keepOriginals;
+    private bool useSizeRule;
+    private bool useAnchorRule;
+    private GroupMode groupMode;
+    private ValueTuple<SortField, SortOrder> sortSpec;
+    private bool rulesEnabled;
+    private bool needsRebuild;
+    private bool isRunningScript;
+    private bool isMarkingPending;
+
+    private List<Bucket> sortedGroups = new List<Bucket>();
+    private RuleSource ruleSource = new DefaultRuleSource();
+    private List<CellItem> activeRules = new List<CellItem>();
+    private readonly object markLock = new object();
+
+    public FileListModel(ViewCallback mainViewCallback)
+    {
+        SortSpec = (SortField.Name, SortOrder.Ascending);
+        Store.nyg += () => viewCallback?.__nb2549eb89b56d55ba07aca29();
+        Store.nyh += () => NeedsRefresh = true;
+        Store.nyf += group => ShowHidden = true;
+        Store.nye += group => ShowAll = true;
+        viewCallback = mainViewCallback;
+    }
+
+    private static SearchSettings Settings => SearchSettings.Current;
+
+    public static bool IsAvailable => true;
+
+    public static FeatureFlags AppSettings
+    {
+        get => appSettings;
+        set => appSettings = value;
+    }
+
+    public event Action LogChanged;
+
+    public bool LoggingEnabled { get; set; }
+
+    public List<FileEntry2> AllItems { get; } = new List<FileEntry2>(64);
+
+    public bool NeedsRefresh { get; private set; }
+
+    public bool IsRunning { get; private set; }
+
+    public ItemStore Store { get; } = new ItemStore();
+
+    public ExternalToolStore Grouping { get; } = new ExternalToolStore();
+
+    public GroupCollection<Bucket> Groups { get; } = new GroupCollection<Bucket>();
+
+    public FileEntry2 FirstItem => CurrentItems.FirstOrDefault();
+
+    public IList<FileEntry2> CurrentItems { get; set; } = new List<FileEntry2>();
+
+    public ResultSet PendingResult { get; private set; } = new ResultSet();
+
+    public ResultSet CommittedResult { get; private set; } = new ResultSet();
+
+    public OperationLog Tags { get; } = new OperationLog();
+
+    public List<string> LogMessages { get; } = new List<string>();
+
+    public bool ShowAll { get; set; }
+
+    public bool ShowHidden { get; set; }
+
+    public bool KeepOriginals
+    {
+        get => keepOriginals;
+        set
+        {
+            if (keepOriginals == value)
+                return;
+            keepOriginals = value;
+            Invalidate(false);
+        }
+    }
+
+    public bool UseSizeRule
+    {
+        get => useSizeRule;
+        set
+        {
+            if (useSizeRule == value)
+                return;
+            useSizeRule = value;
+            Invalidate(false);
+        }
+    }
+
+    public bool UseAnchorRule
+    {
+        get => useAnchorRule;
+        set
+        {
+            if (useAnchorRule == value)
+                return;
+            useAnchorRule = value;
+            Invalidate(false);
+        }
+    }
+
+    public GroupMode GroupMode
+    {
+        get => groupMode;
+        set
+        {
+            if (groupMode == value)
+                return;
+            groupMode = value;
+            Invalidate(false);
+        }
+    }
+
+    public bool RulesEnabled
+    {
+        get => rulesEnabled;
+        set
+        {
+            rulesEnabled = value;
+            Invalidate(false);
+        }
+    }
+
+    public bool IsIdle => viewState == ViewState.Idle;
+
+    public bool IsBusy => viewState == ViewState.Busy;
+
+    public ValueTuple<SortField, SortOrder> SortSpec
+    {
+        get => sortSpec;
+        set
+        {
+            sortSpec = value;
+            Invalidate(false);
+        }
+    }
+
+    public bool AnyFlagged
+    {
+        get
+        {
+            lock (Groups.SyncRoot)
+                return EnumerableUtil.ljl<FileEntry2>(Groups).Any(item => item.oem.oil);
+        }
+    }
+
+    public bool AnyMarked
+    {
+        get
+        {
+            lock (Groups.SyncRoot)
+                return EnumerableUtil.ljl<FileEntry2>(Groups).Any(item => item.ofx);
+        }
+    }
+
+    public ViewState State
+    {
+        get => viewState;
+        set => SetState(value);
+    }
+
+    public bool HasIncomplete => ApplyGrouping(Groups).Any(group => !group.lrf());
+
+    private void SetState(ViewState state)
+    {
+        if (viewState == state)
+            return;
+        if (state == ViewState.Busy && !KeyFileReader.nnn)
+            throw new InvalidOperationException(StringTable.ilu(393) + Messages.myd);
+        viewState = state;
+        Rebuild();
+        Log(string.Format(StringTable.ilu(394), (object)(int)state));
+    }
+
+    public void LoadGroups(IList<Bucket> groups)
+    {
+        CurrentItems.Clear();
+        Groups.Clear();
+        Groups.AddRange(groups);
+        Invalidate(true);
+    }
+
+    public void ClearAll()
+    {
+        CurrentItems.Clear();
+        Groups.Clear();
+        sortedGroups.Clear();
+        AllItems.Clear();
+    }
+
+    public void SetRuleSource(RuleSource source) => ruleSource = source ?? DefaultRuleSource.fhe;
+
+    public void RemoveMatching(IList<Bucket> groups, Predicate<FileEntry2> match, bool refreshLinked = true)
+    {
+        NeedsRefresh = false;
+        bool changed = false;
+        Dictionary<uint, Bucket> linked = new Dictionary<uint, Bucket>();
+        List<FileEntry2> matched = new List<FileEntry2>();
+        for (int index = 0; index < groups.Count; ++index)
+        {
+            Bucket group = groups[index];
+            EnumerableUtil.ljg<FileEntry2>(group.Where(x => match(x)), matched);
+            for (int itemIndex = 0; itemIndex < matched.Count; ++itemIndex)
+            {
+                FileEntry2 item = matched[itemIndex];
+                Store.nxx.kzj(item);
+                if (refreshLinked && item.oeu > 0U)
+                    linked[item.oeu] = group;
+            }
+            if (matched.Count > 0)
+            {
+                group.lrb(match);
+                changed = true;
+                if (group.Count == 0 || KeepOriginals && !group.lrf())
+                {
+                    Bucket root = group.ohd ?? group;
+                    if (root.Count == 0)
+                        Groups.Remove(root);
+                }
+                else
+                    ResortGroup(group);
+            }
+        }
+        if (changed)
+            Refresh();
+        if (linked.Count <= 0)
+            return;
+        RunInBackground(() =>
+        {
+            foreach (KeyValuePair<uint, Bucket> pair in linked)
+                EnumerableUtil.ljc<FileEntry2>(pair.Value.Where(x => x.oeu == pair.Key), x => x.__nf5323250ece1e6672f0e451d(true));
+        });
+    }
+
+    public void Refresh() => Invalidate(false);
+
+    public void NotifyJobStarted(OperationRunner.qj job) => viewCallback?.__ncdaad543a8a81cc5d120e9b1(job);
+
+    public void NotifyJobFinished(OperationRunner.qh job) => viewCallback?.__ne13e231f4a470d1b0c85f311(job);
+
+    private void NotifyChecksChanged() => viewCallback?.__n36724517e23c07b722bb2786();
+
+    private void Invalidate(bool reset)
+    {
+        needsRebuild = true;
+        viewCallback?.__n2e4880f6365210e1fcf4dd29(reset);
+    }
+
+    private void BeginProgress() => viewCallback?.__n372b29f9f9d7bb3a10cd635a();
+
+    private void EndProgress() => viewCallback?.__nd3207914b5c6768e7ee9086c();
+
+    private void ReportProgress(int value) => viewCallback?.__n86a8b4d11a4e7fc86457a79e(value);
+
+    public List<Bucket> GetSortedGroups()
+    {
+        if (!needsRebuild)
+            return sortedGroups;
+        needsRebuild = false;
+        CurrentItems.Clear();
+        sortedGroups.Clear();
+        activeRules = ruleSource.__n658c2dd8799d70ed86b2e5eb().ToList();
+        IList<Bucket> visible = GetVisibleGroups();
+        if (visible.Count <= 0)
+            return sortedGroups;
+        List<Bucket> result = visible
+            .Select(group => FilterGroup(group, activeRules))
+            .Where(group => group.Count > 0)
+            .Select(group => SortGroup(group))
+            .ToList();
+        result = SortGroups(result);
+        result.ForEach(ResortGroup);
+        sortedGroups = result;
+        return sortedGroups;
+    }
+
+    public IList<Bucket> GetVisibleGroups()
+    {
+        if (Groups.Count == 0)
+            return Array.Empty<Bucket>();
+        List<Bucket> all = Groups.ToList();
+        return FilterGroups(ApplyGrouping(all), KeepOriginals, UseSizeRule, UseAnchorRule);
+    }
+
+    private static List<Bucket> FilterGroups(IEnumerable<Bucket> groups, bool onlyComplete, bool hideFlagged, bool onlyChecked)
+    {
+        IEnumerable<Bucket> result = groups.Select(i => ExcludeFlagged(i, hideFlagged));
+        if (onlyComplete)
+            result = result.Where(m => m.lrf());
+        result = result.Where(o => o.Count > 0);
+        if (onlyChecked)
+            result = result.Where(p => p.Any(a => a.ofb));
+        return result.ToList();
+    }
+
+    public IEnumerable<Bucket> ApplyGrouping(IEnumerable<Bucket> groups) => GroupMode == GroupMode.None ? groups : SplitGroups(groups);
+
+    private IEnumerable<Bucket> SplitGroups(IEnumerable<Bucket> groups)
+    {
+        if (GroupMode == GroupMode.ByFolder)
+        {
+            foreach (Bucket group in groups)
+            {
+                if (group.Count < 2)
+                {
+                    yield return group;
+                    continue;
+                }
+                FileEntry3 folder = group[0].oen.lvb();
+                if (group.All(x => FileEntry3.lvt(x.oen.lvb(), folder)))
+                {
+                    yield return group;
+                    continue;
+                }
+                IEnumerable<IGrouping<FileEntry3, FileEntry2>> parts = group.GroupBy(x => x.oen.lvb());
+                if (EnumerableUtil.lja<IGrouping<FileEntry3, FileEntry2>>(parts, 2))
+                {
+                    foreach (IGrouping<FileEntry3, FileEntry2> part in parts)
+                        yield return EnumerableUtil.ljk(part, group);
+                }
+                else
+                    yield return group;
+            }
+        }
+        else if (GroupMode == GroupMode.ByType)
+        {
+            foreach (Bucket group in groups)
+            {
+                if (group.Count < 2)
+                {
+                    yield return group;
+                    continue;
+                }
+                FileEntry3 kind = group[0].oem;
+                if (group.All(x => FileEntry3.lvt(x.oem, kind)))
+                {
+                    yield return group;
+                    continue;
+                }
+                IEnumerable<IGrouping<FileEntry3, FileEntry2>> parts = group.GroupBy(x => x.oem);
+                if (EnumerableUtil.lja<IGrouping<FileEntry3, FileEntry2>>(parts, 2))
+                {
+                    foreach (IGrouping<FileEntry3, FileEntry2> part in parts)
+                        yield return EnumerableUtil.ljk(part, group);
+                }
+                else
+                    yield return group;
+            }
+        }
+        else if (GroupMode == GroupMode.ByName)
+        {
+            foreach (Bucket group in groups)
+            {
+                if (group.Count < 2)
+                {
+                    yield return group;
+                    continue;
+                }
+                IEnumerable<IGrouping<string, FileEntry2>> parts = group.GroupBy(x => x.oej);
+                if (EnumerableUtil.lja<IGrouping<string, FileEntry2>>(parts, 2))
+                {
+                    foreach (IGrouping<string, FileEntry2> part in parts)
+                        yield return EnumerableUtil.ljk(part, group);
+                }
+                else
+                    yield return group;
+            }
+        }
+    }
+
+    private void Rebuild()
+    {
+        GetSortedGroups().ForEach(ResortGroup);
+        NotifyChecksChanged();
+        viewCallback?.__n855a926f3c1103cb154f233c();
+    }
+
+    private static void UpdateGroupedMarks(Bucket group)
+    {
+        try
+        {
+            bool allChecked = true;
+            bool noneChecked = true;
+            bool noneLinked = true;
+            foreach (FileEntry2 item in group)
+            {
+                bool isChecked = item.ofb;
+                allChecked &= isChecked;
+                noneChecked &= !isChecked;
+                noneLinked &= !item.ofd;
+                if (!allChecked && !noneChecked)
+                    break;
+            }
+            if ((allChecked | noneChecked) & noneLinked)
+                return;
+            List<IGrouping<FileEntry3, FileEntry2>> folderGroups = group
+                .Where(x => !x.ofo)
+                .ToLookup(x => x.oen.lvb())
+                .Where(g => AccessEntryBuilder.hlb(g.Key))
+                .ToList();
+            foreach (IGrouping<FileEntry3, FileEntry2> folderGroup in folderGroups)
+            {
+                List<FileEntry2> checkedItems = EnumerableUtil.ljf<FileEntry2>(folderGroup.Where(x => x.ofb), group.Count);
+                List<FileEntry2> siblings = folderGroup
+                    .Where(x => !x.ofb && checkedItems.Any(c => c.__n8cf230a8f7146c639903969e(x) && !c.__n52632473645401c963648d62(x)))
+                    .ToList();
+                foreach (FileEntry2 item in checkedItems.Concat(siblings))
+                    item.ofd = false;
+                List<FileEntry2> companions = EnumerableUtil.ljf<FileEntry2>(folderGroup
+                    .Where(x => !x.ofb)
+                    .Where(x => x.oeu == 0U || checkedItems.All(c => !c.__n8cf230a8f7146c639903969e(x) || c.__n52632473645401c963648d62(x))), group.Count);
+                bool hasChecked = checkedItems.Count > 0;
+                companions.ForEach(x => x.ofd = hasChecked);
+                if (companions.Count > 0 && !companions.Any(x => x.ofc))
+                    companions.First().ofc = true;
+            }
+        }
+        catch (Exception ex)
+        {
+            ErrorReporter.lnl(ex, StringTable.ilu(395));
+        }
+    }
+
+    private static void UpdateFlatMarks(Bucket group)
+    {
+        FileEntry2[] checkedItems = group.Where(p => p.ofb).ToArray();
+        List<FileEntry2> related = EnumerableUtil.ljf<FileEntry2>(group.Where(s => !s.ofo && !s.ofb && checkedItems.Any(t => t.__n52632473645401c963648d62(s) || s.__n52632473645401c963648d62(t))), group.Count);
+        EnumerableUtil.ljc<FileEntry2>(checkedItems.Concat(related), v => v.ofd = false);
+        bool hasChecked = checkedItems.Length != 0;
+        List<FileEntry2> others = EnumerableUtil.ljf<FileEntry2>(group.Except(checkedItems).Except(related).Where(x => !x.ofi && AccessEntryBuilder.hlc(x.oen)), group.Count);
+        others.ForEach(y => y.ofd = hasChecked);
+        FileEntry2 marked = others.FirstOrDefault(x => x.ofc);
+        if (marked != null)
+        {
+            foreach (FileEntry2 item in others)
+                item.ofc = item.__n4c4e5f05420ff3f425f7251c(marked);
+        }
+        else if (others.Count > 0 && !others.Any(x => x.ofc))
+            others.First().ofc = true;
+    }
+
+    public void ResortGroup(Bucket group)
+    {
+        if (IsIdle)
+        {
+            UpdateGroupedMarks(group);
+            return;
+        }
+        UpdateFlatMarks(group);
+    }
+
+    private Bucket FindGroup(FileEntry2 item) => GroupLookup.lkq(GetSortedGroups(), item);
+
+    private static Bucket ExcludeFlagged(Bucket group, bool hideFlagged)
+    {
+        if (hideFlagged && group.Any(a => a.oem.oil))
+            return EnumerableUtil.ljk(group.Where(c => !c.oem.oil), group);
+        return group;
+    }
+
+    private static void PropagateToLinked(FileEntry2 source, Bucket group)
+    {
+        if (source == null || source.oeu <= 0U)
+            return;
+        EnumerableUtil.ljc<FileEntry2>(group.Where(x => !VersionFormatter.lnt(source, x) && x.__n4c4e5f05420ff3f425f7251c(source)), x => x.ofb = source.ofb);
+    }
+
+    private static void PropagateToRelated(FileEntry2 source, Bucket group)
+    {
+        if (source == null || source.oeu <= 0U)
+            return;
+        EnumerableUtil.ljc<FileEntry2>(group.Where(x => !VersionFormatter.lnt(source, x) && x.__n8cf230a8f7146c639903969e(source)), x => x.ofb = source.ofb);
+    }
+
+    public void ApplyCheckToRelated(FileEntry2 item, bool markupRelated)
+    {
+        if (item == null || !item.ofd)
+            return;
+        FileEntry3 folder = item.oen.lvb();
+        Bucket group = FindGroup(item);
+        if (group == null)
+            return;
+        if (IsIdle)
+        {
+            foreach (FileEntry2 other in group.Where(x => !x.ofb && x.ofd && FileEntry3.lvt(x.oen.lvb(), folder)).ToArray())
+                other.ofc = other.ofd & markupRelated && (VersionFormatter.lnt(other, item) || item.__n8cf230a8f7146c639903969e(other));
+            return;
+        }
+        foreach (FileEntry2 other in group.Where(x => !x.ofb && x.ofd).ToArray())
+            other.ofc = other.ofd & markupRelated && (VersionFormatter.lnt(other, item) || item.__n4c4e5f05420ff3f425f7251c(other));
+    }
+
+    public void SetCheckedWhere(Func<FileEntry2, bool> predicate)
+    {
+        bool changed = false;
+        List<Bucket> groups = GetSortedGroups();
+        int total = EnumerableUtil.ljl<FileEntry2>(groups).Count();
+        ProgressTimer timer = ProgressTimer.hmf();
+        int processed = 0;
+        try
+        {
+            BeginProgress();
+            for (int index = 0; index < groups.Count; ++index)
+            {
+                Bucket group = groups[index];
+                if (group != null)
+                {
+                    bool groupChanged = false;
+                    for (int itemIndex = 0; itemIndex < group.Count; ++itemIndex)
+                    {
+                        FileEntry2 item = group[itemIndex];
+                        ++processed;
+                        bool status = predicate(item);
+                        if (status != item.ofb)
+                        {
+                            item.ofb = status;
+                            groupChanged = true;
+                        }
+                    }
+                    if (timer.nnh > 100.0)
+                    {
+                        ReportProgress(processed * 1000 / total);
+                        timer = ProgressTimer.hmf();
+                    }
+                    if (groupChanged)
+                    {
+                        ResortGroup(group);
+                        changed = true;
+                    }
+                }
+            }
+            if (changed)
+                NotifyChecksChanged();
+        }
+        catch (Exception ex)
+        {
+            ErrorReporter.lnl(ex, StringTable.ilu(396));
+        }
+        finally
+        {
+            EndProgress();
+        }
+    }
+
+    public void SetItemChecked(bool status, FileEntry2 item, Bucket group, bool force = false)
+    {
+        LogFlagKind(StringTable.ilu(397), status, item.oeo);
+        SetItemCheckedCore(status, item, group, force);
+        NotifyChecksChanged();
+    }
+
+    private void SetItemCheckedCore(bool status, FileEntry2 item, Bucket group, bool force)
+    {
+        if (status == item.ofb && (!force || item.oeu == 0U))
+            return;
+        if (group == null)
+        {
+            group = GroupLookup.lkq(GetSortedGroups(), item);
+            if (group == null)
+                return;
+        }
+        item.ofb = status;
+        if (item.oeu > 0U)
+        {
+            foreach (FileEntry2 other in group)
+            {
+                if (!VersionFormatter.lnt(item, other) && (force && item.__n8cf230a8f7146c639903969e(other) || other.__n4c4e5f05420ff3f425f7251c(item)))
+                    other.ofb = status;
+            }
+        }
+        ResortGroup(group);
+    }
+
+    public void CheckAll(bool status)
+    {
+        LogFlag(StringTable.ilu(398), status);
+        SetCheckedWhere(item => status);
+    }
+
+    public void CheckByPattern(string pattern, bool status)
+    {
+        string namePart = PathHelper.hbx(pattern);
+        string extensionPart = PathHelper.hbv(pattern, false);
+        Regex nameRegex = null;
+        if (namePart.Contains('*') || namePart.Contains('?'))
+        {
+            string input = Regex.Escape(namePart).Replace(@"\*", StringTable.ilu(399)).Replace(@"\?", ".");
+            nameRegex = new Regex(input.ToLower());
+        }
+        SetCheckedWhere(item =>
+        {
+            if (item.ofb == status)
+                return status;
+            if (nameRegex == null)
+            {
+                if (!StringUtil.lmo(namePart, item.oej))
+                    return item.ofb;
+            }
+            else if (!nameRegex.IsMatch(item.oej.ToLower()))
+                return item.ofb;
+            if (StringUtil.lmd(extensionPart))
+                return status;
+            return StringUtil.lmo(extensionPart, item.oem.ToString()) ? status : item.ofb;
+        });
+    }
+
+    public void CheckGroup(Bucket group, bool status)
+    {
+        if (group == null)
+            return;
+        EnumerableUtil.ljc<FileEntry2>(group, item => item.ofb = status);
+        ResortGroup(group);
+        NotifyChecksChanged();
+    }
+
+    public void InvertChecks()
+    {
+        Log(StringTable.ilu(400));
+        SetCheckedWhere(item => !item.ofb);
+    }
+
+    public void CheckItems(ICollection<FileEntry2> items, bool status)
+    {
+        CheckWhere(item => items.Contains(item), status);
+    }
+
+    public void ApplyCheckModeItems(ICollection<FileEntry2> items, CheckMode mode)
+    {
+        ApplyCheckModeWhere(item => items.Contains(item), mode);
+    }
+
+    public void CheckWhere(Func<FileEntry2, bool> predicate, bool status) => ApplyCheckModeWhere(predicate, status ? CheckMode.Check : CheckMode.Uncheck);
+
+    public void ApplyCheckModeWhere(Func<FileEntry2, bool> predicate, CheckMode mode)
+    {
+        SetCheckedWhere(item =>
+        {
+            if (!predicate(item))
+                return item.ofb;
+            switch (mode)
+            {
+                case CheckMode.Check:
+                    return true;
+                case CheckMode.Uncheck:
+                    return false;
+                case CheckMode.Toggle:
+                    return !item.ofb;
+                default:
+                    return item.ofb;
+            }
+        });
+    }
+
+    public void CheckByKind(bool status, FileEntry3 kind)
+    {
+        LogFlagKind(StringTable.ilu(401), status, kind);
+        SetCheckedWhere(item => MatchKind(status, kind, item));
+    }
+
+    public void CheckByName(bool status, string pattern)
+    {
+        LogFlagArgument(StringTable.ilu(402), status, pattern);
+        SetCheckedWhere(item => MatchQuery(status, pattern, item));
+    }
+
+    public void CheckByExtension(bool status, string extension)
+    {
+        if (StringUtil.lmd(extension))
+            return;
+        if (!extension.StartsWith("."))
+            extension = "." + extension;
+        LogFlagArgument(StringTable.ilu(403), status, extension);
+        SetCheckedWhere(item => MatchSuffix(status, extension, item));
+    }
+
+    public void CheckFirstOfEach(bool status)
+    {
+        LogFlag(StringTable.ilu(404), status);
+        CheckAtEdge(status, false);
+    }
+
+    public void CheckLastOfEach(bool status)
+    {
+        LogFlag(StringTable.ilu(405), status);
+        CheckAtEdge(status, true);
+    }
+
+    private void CheckAtEdge(bool status, bool last)
+    {
+        foreach (Bucket group in GetSortedGroups())
+        {
+            if (group == null)
+                continue;
+            int index = 0;
+            if (last)
+                index = group.Count - 1;
+            if (group[index].ofb == !status)
+            {
+                group[index].ofb = status;
+                PropagateToLinked(group[index], group);
+                ResortGroup(group);
+            }
+        }
+        NotifyChecksChanged();
+    }
+
+    public void CheckTopRankInGroups()
+    {
+        Log(StringTable.ilu(406));
+        foreach (Bucket group in GetSortedGroups())
+        {
+            int topRank = group.Max(item => item.oft);
+            if (topRank > 1)
+            {
+                for (int index = 0; index < group.Count; ++index)
+                {
+                    if (group[index].oft == topRank)
+                    {
+                        group[index].ofb = false;
+                        PropagateToRelated(group[index], group);
+                        ResortGroup(group);
+                        break;
+                    }
+                }
+            }
+        }
+        NotifyChecksChanged();
+    }
+
+    public void CheckNonPreferred()
+    {
+        Log(StringTable.ilu(407));
+        foreach (Bucket group in GetSortedGroups())
+        {
+            int selected = 0;
+            for (int index = 1; index < group.Count; ++index)
+            {
+                if (group[index].ofb && !group[index].ofi && group[selected].oex > group[index].oex)
+                {
+                    selected = index;
+                    break;
+                }
+            }
+            if (group[selected].ofb)
+            {
+                group[selected].ofb = false;
+                PropagateToLinked(group[selected], group);
+                if (group[selected].oeu > 0U)
+                {
+                    for (int index = selected - 1; index >= 0 && group[index].__n8cf230a8f7146c639903969e(group[selected]); --index)
+                        group[index].ofb = false;
+                    for (int index = selected + 1; index < group.Count && group[index].__n8cf230a8f7146c639903969e(group[selected]); ++index)
+                        group[index].ofb = false;
+                }
+                ResortGroup(group);
+            }
+            if (group[selected].ofd)
+                ApplyCheckToRelated(group[selected], true);
+        }
+        NotifyChecksChanged();
+    }
+
+    public void CheckNewest(bool status)
+    {
+        Log(StringTable.ilu(408));
+        CheckByDate(status, group => group.Max(item => item.oez));
+    }
+
+    public void CheckOldest(bool status)
+    {
+        Log(StringTable.ilu(409));
+        CheckByDate(status, group => group.Min(item => item.oez));
+    }
+
+    private void CheckByDate(bool status, Func<Bucket, DateTime> pickDate)
+    {
+        foreach (Bucket group in GetSortedGroups())
+        {
+            if (group == null)
+                continue;
+            DateTime date = pickDate(group);
+            FileEntry2 item = group.First(m => m.oez == date);
+            item.ofb = status;
+            PropagateToLinked(item, group);
+            PropagateToRelated(item, group);
+            ResortGroup(group);
+        }
+        NotifyChecksChanged();
+    }
+
+    public void CheckRunsOfSelected(bool status)
+    {
+        LogFlag(StringTable.ilu(410), status);
+        foreach (Bucket group in GetSortedGroups())
+            ExtendRuns(status, group);
+        NotifyChecksChanged();
+    }
+
+    private void ExtendRuns(bool status, Bucket group)
+    {
+        if (group == null)
+            return;
+        for (int index = 0; index < group.Count; ++index)
+        {
+            FileEntry2 item = group[index];
+            if (item.ofb == status && item.oeu > 0U)
+            {
+                for (int before = index - 1; before >= 0 && item.__n8cf230a8f7146c639903969e(group[before]); --before)
+                    group[before].ofb = status;
+                for (int after = index + 1; after < group.Count && item.__n8cf230a8f7146c639903969e(group[after]); ++after)
+                {
+                    group[after].ofb = status;
+                    index = after;
+                }
+                ResortGroup(group);
+            }
+        }
+    }
+
+    public void CheckUnprotected()
+    {
+        Log(StringTable.ilu(411));
+        SetCheckedWhere(item => item.ofb && !item.ofn);
+    }
+
+    public void CheckNonLocked(bool status)
+    {
+        LogFlag(StringTable.ilu(412), status);
+        SetCheckedWhere(item => item.ofg ? status : item.ofb);
+    }
+
+    public void CheckWholeGroups()
+    {
+        Log(StringTable.ilu(413));
+        foreach (Bucket group in GetSortedGroups())
+        {
+            if (group.All(item => !item.ofb))
+                EnumerableUtil.ljc<FileEntry2>(group, item => item.ofb = true);
+        }
+        NotifyChecksChanged();
+    }
+
+    public void UncheckWholeGroups()
+    {
+        Log(StringTable.ilu(414));
+        foreach (Bucket group in GetSortedGroups())
+        {
+            if (group.All(item => item.ofb))
+                EnumerableUtil.ljc<FileEntry2>(group, item => item.ofb = false);
+        }
+        NotifyChecksChanged();
+    }
+
+    public void CheckPicked(Func<Bucket, FileEntry2> pick)
+    {
+        foreach (Bucket group in GetSortedGroups())
+        {
+            FileEntry2 keep = pick(group);
+            if (keep == null)
+                continue;
+            if (group.All(m => !m.ofb))
+            {
+                foreach (FileEntry2 item in group)
+                {
+                    item.ofc = false;
+                    item.ofb = true;
+                }
+            }
+            SetItemCheckedCore(false, keep, group, true);
+            ApplyCheckToRelated(keep, true);
+        }
+        NotifyChecksChanged();
+    }
+
+    public void CheckFirstInGroups()
+    {
+        Log(StringTable.ilu(415));
+        CheckPicked(group => group.FirstOrDefault());
+    }
+
+    public void CheckLastInGroups()
+    {
+        Log(StringTable.ilu(416));
+        CheckPicked(group => group.LastOrDefault());
+    }
+
+    public void CheckTopRankPicked()
+    {
+        Log(StringTable.ilu(417));
+        CheckPicked(group => group.OrderByDescending(item => item.oft).FirstOrDefault());
+    }
+
+    public void CheckByKindInGroups(FileEntry3 kind)
+    {
+        LogKind(StringTable.ilu(418), kind);
+        CheckPicked(group => group.FirstOrDefault(item => FileEntry3.lvt(item.oem, kind)));
+    }
+
+    public void CheckByNameInGroups(string name)
+    {
+        LogArgument(StringTable.ilu(418), name);
+        CheckPicked(group => group.FirstOrDefault(item => FileEntry3.lvv(item.oem, name)));
+    }
+
+    public void CheckByPrefixInGroups(string prefix)
+    {
+        LogArgument(StringTable.ilu(419), prefix);
+        CheckPicked(group => group.FirstOrDefault(item => item.oem.lvp().StartsWith(prefix)));
+    }
+
+    public void CheckShortestPath()
+    {
+        Log(StringTable.ilu(420));
+        CheckPicked(group =>
+        {
+            IEnumerable<FileEntry2> present = group.Where(item => !item.ofi);
+            if (present.Any())
+            {
+                int shortest = present.Min(item => item.oex);
+                return group.FirstOrDefault(item => item.oex == shortest);
+            }
+            return group.First();
+        });
+    }
+
+    public void CheckFlaggedInGroups()
+    {
+        Log(StringTable.ilu(421));
+        CheckPicked(group => group.FirstOrDefault(item => item.ofg));
+    }
+
+    public void CheckProtectedInGroups()
+    {
+        Log(StringTable.ilu(422));
+        CheckPicked(group => group.FirstOrDefault(item => item.ofn));
+    }
+
+    public void CheckNewestInGroups()
+    {
+        Log(StringTable.ilu(423));
+        CheckPicked(group =>
+        {
+            DateTime newest = group.Max(item => item.oez);
+            return group.FirstOrDefault(item => item.oez == newest);
+        });
+    }
+
+    public void CheckOldestInGroups()
+    {
+        Log(StringTable.ilu(424));
+        CheckPicked(group =>
+        {
+            DateTime oldest = group.Min(item => item.oez);
+            return group.FirstOrDefault(item => item.oez == oldest);
+        });
+    }
+
+    public void CheckMatchingInGroups(Func<FileEntry2, bool> predicate)
+    {
+        CheckPicked(group => group.FirstOrDefault(predicate));
+    }
+
+    public CheckStats GetCheckStats()
+    {
+        AllItems.Clear();
+        CheckStats stats = default(CheckStats);
+        stats.CheckedCount = 0;
+        stats.CheckedSize = 0L;
+        stats.AllChecked = true;
+        stats.HasPartialLinks = false;
+        stats.AnyLocked = false;
+        int firstBalance = 0;
+        int lastBalance = 0;
+        stats.AnyGroupUnchecked = false;
+        stats.AnyGroupFullyChecked = false;
+        List<Bucket> groups = GetSortedGroups();
+        foreach (Bucket group in groups.Where(g => g != null))
+        {
+            int checkedInGroup = 0;
+            for (int index = 0; index < group.Count; ++index)
+            {
+                FileEntry2 item = group[index];
+                stats.AnyLocked |= item.ofg;
+                if (item.ofb)
+                {
+                    AllItems.Add(item);
+                    ++stats.CheckedCount;
+                    ++checkedInGroup;
+                    if (index == 0)
+                        ++firstBalance;
+                    else if (index == group.Count - 1)
+                        ++lastBalance;
+                    if (item.oeu <= 0U)
+                        stats.CheckedSize += item.ofq;
+                    else if (index == 0 || !group[index - 1].__n8cf230a8f7146c639903969e(item))
+                    {
+                        bool wholeRunChecked = true;
+                        for (int next = index + 1; next < group.Count; ++next)
+                        {
+                            FileEntry2 other = group[next];
+                            if (!other.ofi && other.__n8cf230a8f7146c639903969e(item) && !other.ofb)
+                            {
+                                wholeRunChecked = false;
+                                stats.HasPartialLinks = true;
+                                break;
+                            }
+                        }
+                        if (wholeRunChecked)
+                            stats.CheckedSize += item.ofq;
+                    }
+                    if (index > 0 && group[index].__n4c4e5f05420ff3f425f7251c(group[index - 1]))
+                        --stats.CheckedCount;
+                }
+                else
+                {
+                    stats.AllChecked = false;
+                    if (index == 0)
+                        --firstBalance;
+                    else if (index == group.Count - 1)
+                        --lastBalance;
+                    if (!stats.HasPartialLinks && item.oeu > 0U && (index == 0 || !group[index - 1].__n8cf230a8f7146c639903969e(item)))
+                    {
+                        for (int next = index + 1; next < group.Count; ++next)
+                        {
+                            FileEntry2 other = group[next];
+                            if (other.__n8cf230a8f7146c639903969e(item) && other.ofb)
+                            {
+                                stats.HasPartialLinks = true;
+                                break;
+                            }
+                        }
+                    }
+                }
+            }
+            stats.AnyGroupUnchecked |= checkedInGroup == 0;
+            stats.AnyGroupFullyChecked |= checkedInGroup == group.Count;
+        }
+        if (firstBalance == groups.Count)
+            stats.FirstItemsState = CheckState.Checked;
+        else if (-firstBalance == groups.Count)
+            stats.FirstItemsState = CheckState.Unchecked;
+        else
+            stats.FirstItemsState = CheckState.Indeterminate;
+        if (lastBalance == groups.Count)
+            stats.LastItemsState = CheckState.Checked;
+        else if (-lastBalance == groups.Count)
+            stats.LastItemsState = CheckState.Unchecked;
+        else
+            stats.LastItemsState = CheckState.Indeterminate;
+        return stats;
+    }
+
+    private static string KindText(FileEntry3 kind)
+    {
+        string text = kind.ToString();
+        if (kind.oik)
+            text = StringTable.ilu(425) + text;
+        return text;
+    }
+
+    private Bucket SortGroup(Bucket group)
+    {
+        ValueTuple<SortField, SortOrder> order = SortSpec;
+        if (order.Item1 == SortField.Count || order.Item1 == SortField.Size)
+        {
+            IOrderedEnumerable<FileEntry2> ordered = group.OrderBy(v => v.oes);
+            if (order.Item2 == SortOrder.Descending)
+                ordered = group.OrderByDescending(x => x.oes);
+            ordered = ordered.ThenBy(y => y.oek, StringComparer.CurrentCultureIgnoreCase);
+            group = EnumerableUtil.ljk(ordered.ThenBy(x => KindText(x.oem), StringComparer.CurrentCultureIgnoreCase), group.ohd ?? group);
+            ItemStore.khb(group);
+            ItemStore.khc(group);
+            return group;
+        }
+        if (order.Item1 == SortField.Name)
+        {
+            IOrderedEnumerable<FileEntry2> ordered = group.OrderBy(x => x.oek, StringComparer.CurrentCultureIgnoreCase);
+            if (order.Item2 == SortOrder.Descending)
+                ordered = group.OrderByDescending(x => x.oek, StringComparer.CurrentCultureIgnoreCase);
+            group = EnumerableUtil.ljk(ordered.ThenBy(x => KindText(x.oem), StringComparer.CurrentCultureIgnoreCase), group.ohd ?? group);
+            ItemStore.khb(group);
+            ItemStore.khc(group);
+            return group;
+        }
+        if (order.Item1 == SortField.Folder)
+        {
+            IOrderedEnumerable<FileEntry2> ordered = group.OrderBy(x => x.oel);
+            if (order.Item2 == SortOrder.Descending)
+                ordered = group.OrderByDescending(x => x.oel);
+            group = EnumerableUtil.ljk(ordered
+                .ThenBy(x => x.oek, StringComparer.CurrentCultureIgnoreCase)
+                .ThenBy(x => KindText(x.oem), StringComparer.CurrentCultureIgnoreCase), group.ohd ?? group);
+            ItemStore.khb(group);
+            ItemStore.khc(group);
+            return group;
+        }
+        if (order.Item1 == SortField.Type)
+        {
+            IOrderedEnumerable<FileEntry2> ordered = group.OrderBy(x => KindText(x.oem), StringComparer.CurrentCultureIgnoreCase);
+            if (order.Item2 == SortOrder.Descending)
+                ordered = group.OrderByDescending(x => KindText(x.oem), StringComparer.CurrentCultureIgnoreCase);
+            group = EnumerableUtil.ljk(ordered.ThenBy(x => x.oek, StringComparer.CurrentCultureIgnoreCase), group.ohd ?? group);
+            ItemStore.khb(group);
+            ItemStore.khc(group);
+            return group;
+        }
+        if (order.Item1 == SortField.Modified)
+        {
+            if (group.All(x => x.oez == group[0].oez))
+                return group;
+            IOrderedEnumerable<FileEntry2> ordered = group.OrderBy(x => x.oez);
+            if (order.Item2 == SortOrder.Descending)
+                ordered = group.OrderByDescending(x => x.oez);
+            group = EnumerableUtil.ljk(ordered
+                .ThenBy(x => x.oek, StringComparer.CurrentCultureIgnoreCase)
+                .ThenBy(x => KindText(x.oem), StringComparer.CurrentCultureIgnoreCase), group.ohd ?? group);
+            ItemStore.khb(group);
+            ItemStore.khc(group);
+            return group;
+        }
+        if (order.Item1 == SortField.Rank)
+        {
+            if (group.All(x => x.oft == group[0].oft))
+                return group;
+            int direction = order.Item2 == SortOrder.Ascending ? 1 : -1;
+            Bucket sorted = EnumerableUtil.ljk(EnumerableUtil.ljm<FileEntry2>(group.ToLookup(x => x.oft).OrderBy(g => direction * g.Key)), group.ohd ?? group);
+            ItemStore.khb(sorted);
+            ItemStore.khc(sorted);
+            return sorted;
+        }
+        if (order.Item1 == SortField.PathLength)
+        {
+            if (group.All(x => x.oex == group[0].oex))
+                return group;
+            int direction = order.Item2 == SortOrder.Ascending ? 1 : -1;
+            Bucket sorted = EnumerableUtil.ljk(EnumerableUtil.ljm<FileEntry2>(group.ToLookup(x => x.oex).OrderBy(g => direction * g.Key)), group.ohd ?? group);
+            ItemStore.khb(sorted);
+            ItemStore.khc(sorted);
+            return sorted;
+        }
+        return group;
+    }
+
+    private List<Bucket> SortGroups(List<Bucket> groups)
+    {
+        if (SortSpec.Item1 == SortField.Size)
+        {
+            groups = groups.OrderBy(c => c.ohe).ThenBy(e => e[0].oem).ThenBy(i => i[0].oej).ToList();
+            if (SortSpec.Item2 == SortOrder.Ascending)
+                groups.Reverse();
+        }
+        else if (SortSpec.Item1 == SortField.Folder)
+        {
+            if (SortSpec.Item2 == SortOrder.Ascending)
+                groups = EnumerableUtil.ljf<Bucket>(groups.OrderBy(m => m[0].oel).ThenByDescending(o => o.ohe), groups.Count);
+            else if (SortSpec.Item2 == SortOrder.Descending)
+                groups = EnumerableUtil.ljf<Bucket>(groups.OrderByDescending(p => p[0].oel).ThenByDescending(s => s.ohe), groups.Count);
+        }
+        else if (SortSpec.Item1 == SortField.Count)
+        {
+            int direction = SortSpec.Item2 == SortOrder.Ascending ? 1 : -1;
+            groups = EnumerableUtil.ljf<Bucket>(groups.OrderBy(t => t.Count * direction).ThenByDescending(v => v.ohe), groups.Count);
+        }
+        return groups;
+    }
+
+    private Bucket FilterGroup(Bucket group, IList<CellItem> rules)
+    {
+        if (group.Count == 0)
+            return group;
+        if (!RulesEnabled || rules.Count == 0)
+        {
+            if (group.Any(e => e.ofm))
+                return EnumerableUtil.ljk(group.Where(i => !i.ofm), group);
+            return group;
+        }
+        Bucket filtered = EnumerableUtil.ljk(group.Where(m => MatchesRules(m, rules)).Where(o => !o.ofm), group);
+        return filtered.Count != group.Count ? filtered : group;
+    }
+
+    private static bool MatchesRules(FileEntry2 item, IEnumerable<CellItem> rules)
+    {
+        return rules.All(rule => rule.__nce45e03c0e777f9f818b71dd(item));
+    }
+
+    public void RunPendingScan(bool onlyChecked)
+    {
+        if (isMarkingPending)
+            return;
+        List<Bucket> groups = GetSortedGroups().ToList();
+        RunInBackground(() =>
+        {
+            if (!Monitor.TryEnter(markLock))
+                return;
+            try
+            {
+                isMarkingPending = true;
+                try
+                {
+                    bool changed = true;
+                    List<FileEntry2> buffer = new List<FileEntry2>(16);
+                    ProgressTimer timer = default(ProgressTimer);
+                    foreach (Bucket group in groups)
+                    {
+                        foreach (FileEntry2 item in group.ToList(buffer))
+                        {
+                            if ((!onlyChecked || item.ofb) && !item.ofm && !item.ofs)
+                            {
+                                item.ofm = true;
+                                changed = true;
+                                timer.hmh();
+                            }
+                        }
+                        if (timer.nnh > 2000.0)
+                        {
+                            NeedsRefresh |= changed;
+                            changed = false;
+                            timer = default(ProgressTimer);
+                        }
+                    }
+                    NeedsRefresh |= changed;
+                }
+                finally
+                {
+                    Monitor.Exit(markLock);
+                    isMarkingPending = false;
+                }
+            }
+            catch
+            {
+            }
+        });
+    }
+
+    public GroupStats GetStats() => ComputeStats(GetSortedGroups());
+
+    public static GroupStats ComputeStats(IEnumerable<Bucket> groups)
+    {
+        long firstSize = 0;
+        long totalSize = 0;
+        int itemCount = 0;
+        int similarCount = 0;
+        int missingCount = 0;
+        int duplicateCount = 0;
+        foreach (Bucket group in groups)
+        {
+            int linkedCount = 0;
+            for (int index = 0; index < group.Count; ++index)
+            {
+                FileEntry2 item = group[index];
+                if (item.ofi)
+                    ++missingCount;
+                else if (index > 0)
+                {
+                    if (item.oeu != 0U && item.__n4c4e5f05420ff3f425f7251c(group[index - 1]))
+                        ++linkedCount;
+                    else if (item.__n1dbba4b6dc9fa0f99c147409(group[index - 1]))
+                        ++similarCount;
+                    else
+                    {
+                        totalSize += item.ofq;
+                        ++duplicateCount;
+                    }
+                }
+                else
+                {
+                    totalSize += item.ofq;
+                    firstSize += item.ofq;
+                }
+            }
+            itemCount += group.Count - linkedCount;
+        }
+        GroupStats stats = default(GroupStats);
+        stats.jlv = firstSize;
+        stats.jlw = totalSize;
+        stats.jlx = itemCount;
+        stats.jma = duplicateCount;
+        stats.jly = similarCount;
+        stats.jlz = missingCount;
+        return stats;
+    }
+
+    public void OpenItem(FileEntry2 item)
+    {
+        if (item == null)
+            return;
+        if (item.ofs)
+        {
+            KeyFileReader.hqf(PathHelper.hbr(item.oeq));
+            return;
+        }
+        RunPendingScan(false);
+        NeedsRefresh = true;
+    }
+
+    public void OpenContainer(FileEntry2 item)
+    {
+        if (item == null)
+            return;
+        if (item.ofs)
+        {
+            try
+            {
+                if (!item.ofo)
+                    Process.Start(StringTable.ilu(426), string.Format(StringTable.ilu(427), (object)item.oeq));
+                else
+                    KeyFileReader.hqf(((ArchiveItem)(object)item).ofy);
+            }
+            catch (Exception ex)
+            {
+                ErrorReporter.lnl(ex, string.Format(StringTable.ilu(428), (object)item.oeq));
+                KeyFileReader.hqf(item.oem?.ToString() + "\\");
+            }
+        }
+        else
+            RunPendingScan(false);
+    }
+
+    public void RemoveUnchecked()
+    {
+        Log(StringTable.ilu(429));
+        RemoveMatching(GetVisibleGroups(), item => item.ofb, false);
+    }
+
+    public void RemoveMarked() => RemoveMatching(Groups.ToList(), item => item.ofm, true);
+
+    public void ScanFolders(string[] folders, string profileName, string searchRoot)
+    {
+        SearchSettings2 settings = new SearchSettings2
+        {
+            ActiveProfile = Settings.MatchRules.Profiles.isw(profileName).isi(),
+            SearchRoot = searchRoot,
+            ssdOverrides = Settings.MatchRules.ssdOverrides,
+            IncludeFiles = Array.Empty<string>(),
+            driveInfoCache = Settings.MatchRules.driveInfoCache,
+            ExcludeExtensions = Settings.MatchRules.ExcludeExtensions,
+            IncludeExtensions = Settings.MatchRules.IncludeExtensions,
+            SkipExtensions = Settings.MatchRules.SkipExtensions
+        };
+        try
+        {
+            WmiDiskDriveInfo[] diskDriveInfo = WmiDriveInfoLoader.Singleton.GetWmiDiskDriveInfo();
+            ScanDriver driver = new ScanDriver(WmiDriveInfoLoader.Singleton, settings);
+            ScanResult[] results = driver.jla();
+            settings.RefreshDriveCache(diskDriveInfo, results);
+        }
+        catch (Exception ex)
+        {
+            ErrorReporter.lnl(ex, StringTable.ilu(430));
+        }
+        StartScan(settings, folders);
+    }
+
+    public void StartScan(SearchSettings2 settings, string[] folders)
+    {
+        LogMessages.Clear();
+        ClearAll();
+        viewCallback?.__n801e9bea7f6bda521748c8cc();
+        Tags.Clear();
+        CommittedResult = new ResultSet();
+        PendingResult = CommittedResult;
+        if (!settings.IsQuiet)
+            Store.kgg();
+        else
+            Store.kgh();
+        GC.Collect();
+        Task.Run(() => RunScan(settings, folders)).ContinueWith(task => FinishScan(settings), TaskScheduler.FromCurrentSynchronizationContext());
+        viewCallback?.__n6ada25a68fbc152faab64e84(string.Empty, Store.keo);
+    }
+
+    private void RunScan(SearchSettings2 settings, string[] folders)
+    {
+        IsRunning = true;
+        try
+        {
+            UpdateManager.ValidateSignature();
+            Store.kgn(settings, folders);
+        }
+        catch (Exception ex)
+        {
+            ErrorReporter.lnl(ex, StringTable.ilu(431));
+            Store.kgi(ex);
+        }
+    }
+
+    private void FinishScan(SearchSettings2 settings)
+    {
+        try
+        {
+            IsRunning = false;
+            viewCallback?.__n2756f424332bcf6f4678dbcc();
+            using (var locked = Store.kgk())
+            {
+                LoadGroups(locked.List);
+                viewCallback?.__n02c8a57afad67dc62877df6d();
+                RunStartupScript(settings.SearchRoot);
+            }
+        }
+        catch (Exception ex)
+        {
+            ErrorReporter.lnl(ex, StringTable.ilu(432));
+            MessageBox.Show(ex.Message, StringTable.ilu(433), MessageBoxButtons.OK, MessageBoxIcon.Hand);
+        }
+    }
+
+    private void RunStartupScript(string path)
+    {
+        if (!File.Exists(path))
+            return;
+        try
+        {
+            FileAttributes attributes;
+            DateTime creationTime;
+            long size = KeyFileReader.hph(path, out attributes, out creationTime);
+            if (size > 65536L)
+            {
+                string message = string.Format(StringTable.ilu(434), (object)path, (object)(size / 1024L));
+                ErrorReporter.lnm(message);
+                viewCallback?.__n1b4acaffc390d80ac583f1a2(message);
+                return;
+            }
+            string script = File.ReadAllText(path);
+            RunScript(script, false, line => viewCallback?.__n1b4acaffc390d80ac583f1a2(line));
+        }
+        catch (Exception ex)
+        {
+            ErrorReporter.lnl(ex, StringTable.ilu(435));
+            viewCallback?.__n1b4acaffc390d80ac583f1a2(ex.Message);
+        }
+    }
+
+    public void StartDedupe(Dictionary<string, AccessState> missingFiles, bool isDuplicateDetector)
+    {
+        viewCallback?.__nae4440ba4af37cc4efd190ba();
+        Log(StringTable.ilu(436));
+        if (missingFiles == null)
+            missingFiles = new Dictionary<string, AccessState>();
+        try
+        {
+            PendingResult = new ResultSet();
+            OperationRunner runner = new OperationRunner();
+            runner.nsn.nrh = PendingResult;
+            List<Bucket> sorted = GetSortedGroups();
+            List<Bucket> groups = sorted.Where(group => group.Any(a => a.ofb && !a.ofo)).ToList();
+            OperationRunner.qj job = new OperationRunner.qj(groups, Store, Tags, PendingResult);
+            if (FeatureFlags.IsExportAllowed(AppSettings))
+            {
+                job.nsy = isDuplicateDetector;
+                job.nsz = missingFiles;
+                job.nsx = viewState;
+            }
+            string caption = IsIdle ? Messages.mtl : Messages.mtm;
+            Task task = Task.Run(() =>
+            {
+                try
+                {
+                    runner.jcq(job, Settings.MatchRules);
+                }
+                finally
+                {
+                    foreach (Bucket group in groups)
+                    {
+                        ResortGroup(group);
+                        ItemStore.khb(group);
+                        ItemStore.khc(group);
+                        for (Bucket parent = group.ohd; parent != null; parent = parent.ohd)
+                        {
+                            ItemStore.khb(parent);
+                            ItemStore.khc(parent);
+                        }
+                    }
+                    RemoveMarked();
+                    CommittedResult = ResultSet.jbe(CommittedResult, PendingResult);
+                    viewCallback?.__n2756f424332bcf6f4678dbcc();
+                }
+            });
+            viewCallback?.__n6ada25a68fbc152faab64e84(caption, runner.nsn);
+            WaitTask(task);
+            needsRebuild = true;
+            NotifyJobStarted(job);
+        }
+        catch (Exception ex)
+        {
+            ErrorReporter.lnl(ex, StringTable.ilu(437));
+        }
+    }
+
+    public void StartMove()
+    {
+        viewCallback?.__nae4440ba4af37cc4efd190ba();
+        Log(StringTable.ilu(438));
+        try
+        {
+            PendingResult = new ResultSet();
+            OperationRunner runner = new OperationRunner();
+            runner.nsn.nrh = PendingResult;
+            List<Bucket> sorted = GetSortedGroups();
+            List<Bucket> groups = sorted.Where(group => group.Any(a => a.ofb)).ToList();
+            OperationRunner.qj job = new OperationRunner.qj(groups, Store, Tags, PendingResult);
+            Task task = Task.Run(() =>
+            {
+                try
+                {
+                    runner.jcu(job);
+                }
+                finally
+                {
+                    foreach (Bucket group in groups)
+                        ResortGroup(group);
+                    CommittedResult = ResultSet.jbe(CommittedResult, PendingResult);
+                    viewCallback?.__n2756f424332bcf6f4678dbcc();
+                }
+            });
+            viewCallback?.__n6ada25a68fbc152faab64e84(Messages.mtn, runner.nsn);
+            WaitTask(task);
+            needsRebuild = true;
+            NotifyJobStarted(job);
+        }
+        catch (Exception ex)
+        {
+            ErrorReporter.lnl(ex, StringTable.ilu(439));
+        }
+    }
+
+    public void StartFolderCompare(List<FileEntry2> items, bool fastMode, bool secondaryOption)
+    {
+        viewCallback?.__nae4440ba4af37cc4efd190ba();
+        LogFlags(StringTable.ilu(440), fastMode, secondaryOption);
+        if (items == null)
+            items = EnumerableUtil.ljl<FileEntry2>(GetSortedGroups()).Where(e => e.ofb).ToList();
+        try
+        {
+            PendingResult = new ResultSet();
+            OperationRunner.qi job = new OperationRunner.qi(items, Tags, PendingResult, Store);
+            job.nst = secondaryOption;
+            OperationRunner runner = new OperationRunner();
+            runner.nsn.nrh = PendingResult;
+            if (fastMode)
+            {
+                runner.nsn.nrp = true;
+                runner.nsn.nro = false;
+                runner.nsn.nri = false;
+            }
+            Task task = Task.Run(() =>
+            {
+                try
+                {
+                    if (fastMode)
+                    {
+                        runner.nsn.nrh.nsd.ink();
+                        runner.jcp(job);
+                        runner.nsn.nrh.nsd.inn(job.nsr.Count);
+                    }
+                    else
+                        runner.jcm(job);
+                }
+                catch (Exception ex)
+                {
+                    job.nso.Add(ex.Message);
+                    ErrorReporter.lnl(ex, StringTable.ilu(441));
+                }
+                finally
+                {
+                    CommittedResult = ResultSet.jbe(CommittedResult, PendingResult);
+                    viewCallback?.__n2756f424332bcf6f4678dbcc();
+                }
+                RunPendingScan(true);
+            });
+            viewCallback?.__n6ada25a68fbc152faab64e84(Messages.mtj, runner.nsn);
+            WaitTask(task);
+            RemoveMarked();
+            NotifyJobFinished(job);
+        }
+        catch (Exception ex)
+        {
+            ErrorReporter.lnl(ex, StringTable.ilu(441));
+        }
+    }
+
+    public void StartRenameMatch(List<KeyValuePair<FileEntry2, string>> newNames, string target, bool markDuplicates, bool reMarkDuplicates)
+    {
+        viewCallback?.__nae4440ba4af37cc4efd190ba();
+        PendingResult = new ResultSet();
+        OperationRunner runner = new OperationRunner();
+        runner.nsn.nrh = PendingResult;
+        OperationRunner.qk job = new OperationRunner.qk(newNames, target, Tags, PendingResult, Store);
+        job.ntd = markDuplicates;
+        job.nte = reMarkDuplicates;
+        Task task = Task.Run(() =>
+        {
+            try
+            {
+                runner.jcw(job);
+            }
+            finally
+            {
+                CommittedResult = ResultSet.jbe(CommittedResult, PendingResult);
+                viewCallback?.__n2756f424332bcf6f4678dbcc();
+            }
+        });
+        viewCallback?.__n6ada25a68fbc152faab64e84(Messages.mtp, runner.nsn);
+        WaitTask(task);
+        RemoveMarked();
+        Invalidate(false);
+        NotifyJobFinished(job);
+    }
+
+    public void StartMerge(bool status, bool lastItems = false)
+    {
+        viewCallback?.__nae4440ba4af37cc4efd190ba();
+        LogFlags(StringTable.ilu(442), status, lastItems);
+        PendingResult = new ResultSet();
+        OperationRunner runner = new OperationRunner();
+        runner.nsn.nrh = PendingResult;
+        Task task = Task.Run(() =>
+        {
+            try
+            {
+                runner.jcx(GetSortedGroups(), status, lastItems, Store, Tags, PendingResult, Settings.MatchRules);
+            }
+            finally
+            {
+                CommittedResult = ResultSet.jbe(CommittedResult, PendingResult);
+                viewCallback?.__n2756f424332bcf6f4678dbcc();
+            }
+        });
+        viewCallback?.__n6ada25a68fbc152faab64e84(Messages.nan, runner.nsn);
+        WaitTask(task);
+        Invalidate(false);
+    }
+
+    public void OpenLocation(FileEntry2 item)
+    {
+        if (item == null)
+            return;
+        if (item.ofs)
+        {
+            KeyFileReader.hqe(PathHelper.hbr(item.oeq));
+            return;
+        }
+        RunPendingScan(false);
+    }
+
+    public void OpenFile(FileEntry2 item)
+    {
+        try
+        {
+            if (FileCleaner.gyw(PathHelper.hbr(item.oeq)))
+                KeyFileReader.hqf(PathHelper.hbr(item.oeq));
+            else if (!item.ofo)
+                RunPendingScan(false);
+        }
+        catch (Exception ex)
+        {
+            ErrorReporter.lnl(ex, StringTable.ilu(443));
+        }
+    }
+
+    public void OpenWith(FileEntry2 item, string program)
+    {
+        try
+        {
+            if (AppLaunch.gxl(program))
+                Process.Start(StringTable.ilu(426), string.Format(StringTable.ilu(427), (object)item.oeq));
+            else if (item.ofo)
+                Process.Start(new ProcessStartInfo(StringUtil.lmh(((object)item as ReferenceEntry)?.odo))
+                {
+                    UseShellExecute = true
+                });
+            else
+                RunPendingScan(false);
+        }
+        catch (Exception ex)
+        {
+            ErrorReporter.lnl(ex, StringTable.ilu(443));
+        }
+    }
+
+    public bool RenameItem(Bucket group, FileEntry2 item, string newName)
+    {
+        if (newName == null || item == null || group == null)
+            return false;
+        if (newName == item.oej)
+            return false;
+        try
+        {
+            PathHelper oldPath = item.oeq;
+            string target = item.oem.lva(newName).ToString();
+            FileCleaner.gza(PathHelper.hbr(oldPath), target);
+            if (item.oeu != 0U)
+            {
+                foreach (FileEntry2 other in group)
+                {
+                    if (!VersionFormatter.lnt(item, other) && item.__n4c4e5f05420ff3f425f7251c(other))
+                        other.oej = newName;
+                }
+            }
+            item.oej = newName;
+            OperationLogExtensions.AddEntry(Tags, LogCategory.Rename, PathHelper.hbr(oldPath), newName);
+            return true;
+        }
+        catch (Exception ex)
+        {
+            ErrorReporter.lnl(ex, StringTable.ilu(444));
+            viewCallback?.__n1b4acaffc390d80ac583f1a2(Messages.mte + StringTable.ilu(24) + ex.Message);
+        }
+        return false;
+    }
+
+    public void RunCommand(ExternalTool tool)
+    {
+        viewCallback?.__nae4440ba4af37cc4efd190ba();
+        List<Bucket> groups = GetSortedGroups();
+        if (tool.RunMode == CommandScope.AllAtOnce)
+        {
+            List<FileEntry2> selected = EnumerableUtil.ljl<FileEntry2>(groups).Where(t => t.ofb).ToList();
+            if (selected.Count == 0)
+            {
+                foreach (FileEntry2 item in CurrentItems)
+                    selected.Add(item);
+            }
+            RunExternalCommand(tool, selected);
+            return;
+        }
+        if (tool.RunMode == CommandScope.PerGroup)
+        {
+            foreach (Bucket group in groups)
+            {
+                List<FileEntry2> selected = group.Where(v => v.ofb).ToList();
+                RunExternalCommand(tool, selected);
+            }
+            return;
+        }
+        if (tool.RunMode == CommandScope.PerItem)
+        {
+            foreach (FileEntry2 item in EnumerableUtil.ljl<FileEntry2>(groups).Where(x => x.ofb).ToList())
+                RunExternalCommand(tool, new List<FileEntry2>(1) { item });
+        }
+    }
+
+    public static void RunExternalCommand(ExternalTool tool, IList<FileEntry2> items)
+    {
+        if (items.Count == 0)
+            return;
+        string arguments = tool.Arguments;
+        for (int index = 0; index < items.Count; ++index)
+            arguments = arguments.Replace(string.Format(StringTable.ilu(445), (object)(index + 1)), PathHelper.hbr(items[index].oer));
+        if (arguments.Contains(StringTable.ilu(446)))
+        {
+            for (int index = 0; index < items.Count; ++index)
+                arguments = arguments.Replace(string.Format(StringTable.ilu(447), (object)(index + 1)), items[index].oem.ToString());
+        }
+        try
+        {
+            ErrorReporter.lnj(StringTable.ilu(448) + tool.Path + StringTable.ilu(449) + arguments);
+            Process.Start(new ProcessStartInfo(tool.Path, arguments)
+            {
+                UseShellExecute = true
+            });
+        }
+        catch (Exception ex)
+        {
+            ErrorReporter.lnm(StringTable.ilu(450) + tool.Path + StringTable.ilu(449) + arguments + StringTable.ilu(24) + ex.Message);
+            MessageBox.Show(ex.Message);
+        }
+    }
+
+    public bool StartFileSearch(string indexPath, OperationRunner runner)
+    {
+        Groups.Clear();
+        bool completed = false;
+        BucketList loaded = null;
+        bool hasMarked = false;
+        Exception error = null;
+        Task.Run(() =>
+        {
+            try
+            {
+                string[] ssdLetters = WmiDriveInfoLoader.Singleton.GetKnownSsdDriveLetters();
+                ILoadProgress progress = runner.nsn;
+                IndexFileCodec codec = new IndexFileCodec(Store.nxw);
+                loaded = codec.LoadIndex(indexPath, progress, ssdLetters);
+                if (loaded == null)
+                    return;
+                long total = loaded.Sum(group => (long)group.Count);
+                if (progress.nrr)
+                    return;
+                double step = 100.0 / total;
+                Counter verified = new Counter();
+                Counter missing = new Counter();
+                Counter changed = new Counter();
+                object sync = new object();
+                List<FileEntry2> items = EnumerableUtil.ljf<FileEntry2>(loaded.SelectMany(group => (IEnumerable<FileEntry2>)group), loaded.Sum(group => group.Count));
+                ErrorReporter.lnj(string.Format(StringTable.ilu(2231), (object)items.Count));
+                bool anyLocal = items.Any(item => item.oep.oir);
+                int parallelism = anyLocal ? Environment.ProcessorCount : 1;
+                ParallelOptions options = new ParallelOptions
+                {
+                    MaxDegreeOfParallelism = parallelism
+                };
+                Parallel.ForEach(items, options, (item, loopState) =>
+                {
+                    if (progress.nrr)
+                    {
+                        loopState.Stop();
+                        return;
+                    }
+                    bool lockTaken = false;
+                    try
+                    {
+                        if (parallelism > 1 && !item.oem.oir)
+                            Monitor.Enter(sync, ref lockTaken);
+                        if (item.ofo)
+                        {
+                            ArchiveItem archive = (object)item as ArchiveItem;
+                            if (archive != null && FileCleaner.gyw(archive.ofy))
+                            {
+                                item.__nf5323250ece1e6672f0e451d(true);
+                                Store.nxx.kze(item);
+                                item.ofw?.__ncb93b080d3519d041bc3af6d(false);
+                                verified.inl();
+                                return;
+                            }
+                        }
+                        PathHelper path = item.oer;
+                        progress.iyo(PathHelper.hbr(path));
+                        FileAttributes attributes = KeyFileReader.hpf(PathHelper.hbr(path), true);
+                        if (attributes != (FileAttributes)(-1))
+                        {
+                            if (vw.lkk(attributes))
+                                item.ofi = true;
+                            long oldSize = item.oes;
+                            DateTime oldTime = item.oez;
+                            item.__nf5323250ece1e6672f0e451d(true);
+                            if (item.oes != oldSize && !item.ofi)
+                            {
+                                ErrorReporter.lne(string.Format(StringTable.ilu(2235), (object)item, (object)item.oes, (object)oldSize));
+                                item.ofm = true;
+                                changed.inl();
+                                return;
+                            }
+                            if (item.oez != oldTime && item.oes > 0L)
+                            {
+                                ErrorReporter.lne(string.Format(StringTable.ilu(2236), (object)item, (object)item.oez, (object)oldTime));
+                                item.ofm = true;
+                                changed.inl();
+                                return;
+                            }
+                            Store.nxx.kze(item);
+                            item.ofw?.__ncb93b080d3519d041bc3af6d(false);
+                            verified.inl();
+                        }
+                        else
+                        {
+                            ErrorReporter.lne(string.Format(StringTable.ilu(2237), (object)item));
+                            missing.inl();
+                        }
+                    }
+                    catch (Exception ex)
+                    {
+                        ErrorReporter.lnl(ex, string.Format(StringTable.ilu(2238), (object)item));
+                    }
+                    finally
+                    {
+                        if (lockTaken)
+                            Monitor.Exit(sync);
+                    }
+                    long done = progress.nrm.inl();
+                    progress.nrk = done * step;
+                    progress.iys();
+                });
+                hasMarked = items.Any(item => item.ofm);
+                ErrorReporter.lnj(string.Format(StringTable.ilu(2232), (object)verified, (object)missing, (object)changed));
+            }
+            catch (InvalidDataException ex)
+            {
+                MessageBox.Show(ex.Message);
+                error = ex;
+            }
+            catch (Exception ex)
+            {
+                ErrorReporter.lnl(ex, StringTable.ilu(2233));
+                error = ex;
+            }
+        }).ContinueWith(task =>
+        {
+            if (error != null)
+                HandleTaskError(error);
+            ErrorReporter.lne(StringTable.ilu(2234));
+            if (runner.nsn.nrr || loaded == null)
+                Invalidate(true);
+            else
+            {
+                Store.kgm(loaded);
+                using (var locked = Store.kgk())
+                {
+                    LoadGroups(locked.List);
+                    if (hasMarked)
+                        RemoveMarked();
+                    completed = true;
+                }
+            }
+            viewCallback?.__n2756f424332bcf6f4678dbcc();
+        }, TaskScheduler.FromCurrentSynchronizationContext());
+        runner.nsn.nro = false;
+        viewCallback?.__n6ada25a68fbc152faab64e84(Messages.muu, runner.nsn);
+        return completed;
+    }
+
+    private void WaitTask(Task task)
+    {
+        try
+        {
+            task.Wait();
+        }
+        catch (Exception ex)
+        {
+            HandleTaskError(ex);
+        }
+    }
+
+    public Task RunInBackground(Action action) => Task.Run(action).ContinueWith(task =>
+    {
+        AggregateException exception = task.Exception;
+        if (exception == null)
+            return;
+        ErrorReporter.lnl(exception, StringTable.ilu(493));
+        foreach (Exception innerException in exception.InnerExceptions)
+        {
+            try
+            {
+                HandleTaskError(innerException);
+            }
+            catch (Exception ex)
+            {
+                ErrorReporter.lnl(ex, StringTable.ilu(493));
+            }
+        }
+    }, TaskContinuationOptions.OnlyOnFaulted);
+
+    private void HandleTaskError(Exception exception)
+    {
+        ErrorReporter.lnl(exception, StringTable.ilu(451));
+        AggregateException aggregateException = exception as AggregateException;
+        if (aggregateException == null)
+        {
+            viewCallback?.__n1b4acaffc390d80ac583f1a2(exception.Message);
+            return;
+        }
+        foreach (Exception innerException in aggregateException.InnerExceptions)
+        {
+            try
+            {
+                viewCallback?.__n1b4acaffc390d80ac583f1a2(innerException.Message);
+            }
+            catch (Exception ex)
+            {
+                ErrorReporter.lnl(ex, StringTable.ilu(451));
+            }
+        }
+    }
+
+    public static string BoolText(bool value) => value ? StringTable.ilu(253) : StringTable.ilu(254);
+
+    private static bool? ParseBool(string text)
+    {
+        if (StringUtil.lmd(text))
+            return null;
+        if (VersionFormatter.lnu<string>(TrueWords, text.ToLowerInvariant()))
+            return true;
+        if (VersionFormatter.lnu<string>(FalseWords, text.ToLowerInvariant()))
+            return false;
+        return null;
+    }
+
+    private static bool IsQuoted(string text)
+    {
+        return text.StartsWith("\"") && text.EndsWith("\"") || text.StartsWith("'") && text.EndsWith("'");
+    }
+
+    private static string Unquote(string text)
+    {
+        text = text.Trim().Trim('\'', '"');
+        return text;
+    }
+
+    private FileEntry3 ResolveKind(string text)
+    {
+        text = StringUtil.lna(text, '\'');
+        return Store.nxw.lwg(text);
+    }
+
+    public bool RunScript(string script, bool plainErrors, Action<string> output)
+    {
+        isRunningScript = true;
+        bool success = true;
+        try
+        {
+            string[] lines = script.Split('\n');
+            for (int index = 0; index < lines.Length; ++index)
+            {
+                string line = lines[index];
+                string trimmed = line.Trim();
+                if (StringUtil.lmd(trimmed) || trimmed.StartsWith(StringTable.ilu(452)))
+                    continue;
+                try
+                {
+                    string error;
+                    ParseCommand(line, out error)?.Invoke();
+                    if (StringUtil.lme(error))
+                    {
+                        string message = !plainErrors ? string.Format(StringTable.ilu(453), (object)(index + 1), (object)error) : error;
+                        output(message);
+                        output(Messages.mzz);
+                        success = false;
+                        break;
+                    }
+                }
+                catch (Exception ex)
+                {
+                    output(string.Format(StringTable.ilu(453), (object)(index + 1), (object)ex.Message));
+                    success = false;
+                    break;
+                }
+            }
+        }
+        finally
+        {
+            isRunningScript = false;
+        }
+        return success;
+    }
+
+    public bool ValidateScript(string script, Action<string> output)
+    {
+        bool success = true;
+        string[] lines = script.Split('\n');
+        for (int index = 0; index < lines.Length; ++index)
+        {
+            string line = lines[index];
+            string trimmed = line.Trim();
+            if (StringUtil.lmd(trimmed) || trimmed.StartsWith(StringTable.ilu(452)))
+                continue;
+            try
+            {
+                string error;
+                ParseCommand(line, out error);
+                if (StringUtil.lme(error))
+                {
+                    output(string.Format(StringTable.ilu(453), (object)(index + 1), (object)error));
+                    success = false;
+                }
+            }
+            catch (Exception ex)
+            {
+                output(string.Format(StringTable.ilu(453), (object)(index + 1), (object)ex.Message));
+                success = false;
+            }
+        }
+        return success;
+    }
+
+    private static Action FlagCommand(string args, string name, Action<bool> run, out string error)
+    {
+        error = string.Empty;
+        bool? flag = ParseBool(args);
+        if (!flag.HasValue)
+        {
+            error = StringUtil.lmv(Messages.mzw, StringTable.ilu(477), StringTable.ilu(478), name);
+            return null;
+        }
+        bool value = flag.Value;
+        return () => run(value);
+    }
+
+    public Action ParseCommand(string command, out string error)
+    {
+        error = string.Empty;
+        command = command.Trim().TrimEnd(';');
+        if (command.Length == 0)
+            return null;
+        Match match = Regex.Match(command, StringTable.ilu(454));
+        if (!match.Success)
+        {
+            error = StringUtil.lmt(Messages.mzu, command);
+            return null;
+        }
+        string name = match.Groups[StringTable.ilu(455)].Value;
+        string args = match.Groups[StringTable.ilu(456)].Value;
+
+        if (name == StringTable.ilu(398))
+            return FlagCommand(args, name, CheckAll, out error);
+        if (name == StringTable.ilu(457))
+            return InvertChecks;
+        if (name == StringTable.ilu(397))
+        {
+            string[] parts = SplitArguments(args, 2);
+            if (parts.Length < 2)
+            {
+                error = StringUtil.lmv(Messages.mzx, (object)2, name, (object)parts.Length);
+                return null;
+            }
+            bool? flag = ParseBool(parts[0]);
+            if (!flag.HasValue)
+            {
+                error = StringUtil.lmv(Messages.mzw, StringTable.ilu(477), StringTable.ilu(478), name);
+                return null;
+            }
+            if (!parts[1].StartsWith("'"))
+            {
+                error = StringUtil.lmv(Messages.mzw, StringTable.ilu(479), StringTable.ilu(480), name);
+                return null;
+            }
+            bool status = flag.Value;
+            return () => CheckByPattern(Unquote(parts[1]), status);
+        }
+        if (name == StringTable.ilu(401))
+        {
+            string[] parts = SplitArguments(args, 2);
+            if (parts.Length < 2)
+            {
+                error = StringUtil.lmv(Messages.mzx, (object)2, name, (object)parts.Length);
+                return null;
+            }
+            bool? flag = ParseBool(parts[0]);
+            if (!flag.HasValue)
+            {
+                error = StringUtil.lmv(Messages.mzw, StringTable.ilu(477), StringTable.ilu(478), name);
+                return null;
+            }
+            if (!parts[1].StartsWith("'"))
+            {
+                error = StringUtil.lmv(Messages.mzw, StringTable.ilu(479), StringTable.ilu(480), name);
+                return null;
+            }
+            bool status = flag.Value;
+            return () => CheckByKind(status, ResolveKind(parts[1]));
+        }
+        if (name == StringTable.ilu(402))
+        {
+            string[] parts = SplitArguments(args, 2);
+            if (parts.Length < 2)
+            {
+                error = string.Format(StringTable.ilu(481), (object)2, (object)name, (object)parts.Length);
+                return null;
+            }
+            bool? flag = ParseBool(parts[0]);
+            if (!flag.HasValue)
+            {
+                error = StringUtil.lmv(Messages.mzw, StringTable.ilu(477), StringTable.ilu(478), name);
+                return null;
+            }
+            bool status = flag.Value;
+            return () => CheckByName(status, Unquote(parts[1]));
+        }
+        if (name == StringTable.ilu(403))
+        {
+            string[] parts = SplitArguments(args, 2);
+            if (parts.Length < 2)
+            {
+                error = StringUtil.lmv(Messages.mzx, (object)2, name, (object)parts.Length);
+                return null;
+            }
+            bool? flag = ParseBool(parts[0]);
+            if (!flag.HasValue)
+            {
+                error = StringUtil.lmv(Messages.mzw, StringTable.ilu(477), StringTable.ilu(478), name);
+                return null;
+            }
+            bool status = flag.Value;
+            return () => CheckByExtension(status, Unquote(parts[1]));
+        }
+        if (name == StringTable.ilu(404))
+            return FlagCommand(args, name, CheckFirstOfEach, out error);
+        if (name == StringTable.ilu(405))
+            return FlagCommand(args, name, CheckLastOfEach, out error);
+        if (name == StringTable.ilu(459))
+            return CheckTopRankInGroups;
+        if (name == StringTable.ilu(458))
+            return CheckNonPreferred;
+        if (name == StringTable.ilu(460))
+            return FlagCommand(args, name, CheckNewest, out error);
+        if (name == StringTable.ilu(461))
+            return FlagCommand(args, name, CheckOldest, out error);
+        if (name == StringTable.ilu(410))
+            return FlagCommand(args, name, CheckRunsOfSelected, out error);
+        if (name == StringTable.ilu(462))
+            return CheckUnprotected;
+        if (name == StringTable.ilu(412))
+            return FlagCommand(args, name, CheckNonLocked, out error);
+        if (name == StringTable.ilu(463))
+            return CheckWholeGroups;
+        if (name == StringTable.ilu(464))
+            return UncheckWholeGroups;
+        if (name == StringTable.ilu(465))
+            return CheckFirstInGroups;
+        if (name == StringTable.ilu(466))
+            return CheckLastInGroups;
+        if (name == StringTable.ilu(467))
+            return CheckTopRankPicked;
+        if (name == StringTable.ilu(418))
+            return () => CheckByNameInGroups(Unquote(args));
+        if (name == StringTable.ilu(419))
+            return () => CheckByPrefixInGroups(Unquote(args));
+        if (name == StringTable.ilu(468))
+            return CheckShortestPath;
+        if (name == StringTable.ilu(471))
+            return CheckFlaggedInGroups;
+        if (name == StringTable.ilu(472))
+            return CheckProtectedInGroups;
+        if (name == StringTable.ilu(469))
+            return CheckNewestInGroups;
+        if (name == StringTable.ilu(470))
+            return CheckOldestInGroups;
+        if (name == StringTable.ilu(473))
+            return RemoveUnchecked;
+        if (name == StringTable.ilu(430))
+        {
+            string[] parts = SplitArguments(args, 2);
+            if (parts.Length < 2)
+            {
+                error = StringUtil.lmv(Messages.mzx, (object)2, name, (object)parts.Length);
+                return null;
+            }
+            if (!IsQuoted(parts[0]))
+            {
+                error = StringUtil.lmv(Messages.mzw, StringTable.ilu(479), StringTable.ilu(482), name);
+                return null;
+            }
+            if (!IsQuoted(parts[1]))
+            {
+                error = StringUtil.lmv(Messages.mzw, StringTable.ilu(479), StringTable.ilu(483), name);
+                return null;
+            }
+            string profile = Unquote(parts[0]);
+            string[] folders = Unquote(parts[1]).Split(';', '|', '?');
+            return () => ScanFolders(folders, profile, string.Empty);
+        }
+        if (name == StringTable.ilu(436))
+            return () => StartDedupe(new Dictionary<string, AccessState>(), false);
+        if (name == StringTable.ilu(474))
+            return StartMove;
+        if (name == StringTable.ilu(440))
+        {
+            string[] parts = SplitArguments(args, 2);
+            if (parts.Length < 2)
+            {
+                error = StringUtil.lmv(Messages.mzx, (object)2, name, (object)parts.Length);
+                return null;
+            }
+            bool? first = ParseBool(parts[0]);
+            if (!first.HasValue)
+            {
+                error = StringUtil.lmv(Messages.mzw, StringTable.ilu(477), StringTable.ilu(484), name);
+                return null;
+            }
+            bool? second = ParseBool(parts[1]);
+            if (!second.HasValue)
+            {
+                error = StringUtil.lmv(Messages.mzw, StringTable.ilu(477), StringTable.ilu(485), name);
+                return null;
+            }
+            bool fastMode = first.Value;
+            bool secondaryOption = second.Value;
+            return () => StartFolderCompare(null, fastMode, secondaryOption);
+        }
+        if (name == StringTable.ilu(442))
+        {
+            string[] parts = SplitArguments(args, 2);
+            bool? first = ParseBool(parts[0]);
+            bool lastItems = false;
+            if (parts.Length > 1)
+                lastItems = ParseBool(parts[1]).GetValueOrDefault();
+            bool status = first.GetValueOrDefault();
+            return () => StartMerge(status, lastItems);
+        }
+        if (name == StringTable.ilu(475))
+        {
+            string caption = Unquote(args);
+            ExternalTool tool = Grouping.Tools.FirstOrDefault(t => t.Caption == caption);
+            if (tool != null)
+                return () => RunCommand(tool);
+            error = StringUtil.lmt(Messages.mzy, caption);
+            return null;
+        }
+        if (name == StringTable.ilu(476))
+        {
+            bool? flag = ParseBool(args);
+            if (!flag.HasValue)
+            {
+                error = StringUtil.lmv(Messages.mzw, StringTable.ilu(486), StringTable.ilu(487), name);
+                return null;
+            }
+            ViewState state = (ViewState)wc.llb(flag.Value);
+            return () => SetState(state);
+        }
+        error = StringUtil.lmt(Messages.mzv, name);
+        return null;
+    }
+
+    private static string[] SplitArguments(string text, int count)
+    {
+        if (count < 2)
+            return new string[] { text };
+        string[] parts = StringUtil.lmz(text, "|", count, StringSplitOptions.RemoveEmptyEntries);
+        if (parts.Length < count)
+            parts = StringUtil.lmz(text, StringTable.ilu(236), count, StringSplitOptions.RemoveEmptyEntries);
+        if (parts.Length < count)
+            parts = StringUtil.lmz(text, ",", count, StringSplitOptions.RemoveEmptyEntries);
+        return parts.ToArray();
+    }
+
+    private void Log(string message)
+    {
+        if (isRunningScript || !LoggingEnabled)
+            return;
+        LogMessages.Add(message);
+        LogChanged?.Invoke();
+    }
+
+    private void LogFlag(string name, bool flag)
+    {
+        if (isRunningScript || !LoggingEnabled)
+            return;
+        Log(name + "(" + BoolText(flag) + ")");
+    }
+
+    private void LogFlags(string name, bool first, bool second)
+    {
+        if (isRunningScript || !LoggingEnabled)
+            return;
+        Log(name + "(" + BoolText(first) + StringTable.ilu(236) + BoolText(second) + ")");
+    }
+
+    private void LogKind(string name, FileEntry3 kind)
+    {
+        if (isRunningScript || !LoggingEnabled)
+            return;
+        Log(string.Format(StringTable.ilu(488), (object)name, (object)kind));
+    }
+
+    private void LogArgument(string name, string value)
+    {
+        if (isRunningScript || !LoggingEnabled)
+            return;
+        Log(name + StringTable.ilu(489) + value + StringTable.ilu(490));
+    }
+
+    private void LogFlagArgument(string name, bool flag, string value)
+    {
+        if (isRunningScript || !LoggingEnabled)
+            return;
+        Log(name + "(" + BoolText(flag) + StringTable.ilu(491) + value + StringTable.ilu(490));
+    }
+
+    private void LogFlagKind(string name, bool flag, FileEntry3 kind)
+    {
+        if (isRunningScript || !LoggingEnabled)
+            return;
+        LogFlagArgument(name, flag, kind.ToString());
+    }
+
+    public void ClearLog()
+    {
+        LogMessages.Clear();
+        LogChanged?.Invoke();
+    }
+
+    public static void SetGlobalOptions(IDictionary<string, string> options)
+    {
+        if (options != null)
+            globalOptions = new SessionDictionary(options);
+    }
+
+    public static SessionDictionary GetGlobalOptions() => globalOptions;
+
+    internal static bool MatchKind(bool status, FileEntry3 kind, FileEntry2 item)
+    {
+        return kind.lvd(item.oen) ? status : item.ofb;
+    }
+
+    internal static bool MatchQuery(bool status, string query, FileEntry2 item)
+    {
+        return item.oen.lvm().hbq(query, false) ? status : item.ofb;
+    }
+
+    internal static bool MatchSuffix(bool status, string suffix, FileEntry2 item)
+    {
+        return item.oej.EndsWith(suffix, StringComparison.OrdinalIgnoreCase) ? status : item.ofb;
+    }
+
+    public struct CheckStats
+    {
+        public int CheckedCount;
+        public long CheckedSize;
+        public bool AllChecked;
+        public bool HasPartialLinks;
+        public bool AnyLocked;
+        public bool AnyGroupUnchecked;
+        public bool AnyGroupFullyChecked;
+        public CheckState FirstItemsState;
+        public CheckState LastItemsState;
+    }
+}

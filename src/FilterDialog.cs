@@ -1,0 +1,140 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Drawing;
+using System.Linq;
+using System.Windows.Forms;
+
+internal sealed partial class FilterDialog : 
+  Form, 
+  IFilterDialog {
+  private readonly int initialHeight;
+  private CheckMode result;
+  [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+  public CheckMode Result {
+    get {
+      return this.result;
+    }
+    private set {
+      this.result = value;
+    }
+  }
+  public FilterDialog() {
+    this.InitializeComponent();
+    if (LanguageManager.Overrides != null) {
+      this.ApplyStrings(LanguageManager.Overrides);
+    }
+    this.initialHeight = ((Form)this).Height;
+    MainWindow.dmj((Form)(object)this);
+  }
+
+  private IEnumerable<Control> LocalizedControls() {
+    return (IEnumerable<Control>)new Control[10] {
+      (Control) this,
+      (Control) this.deleteButton,
+      (Control) this.moveButton,
+      (Control) this.linkButton,
+      (Control) this.excludePathCheckBox,
+      (Control) this.andRadioButton,
+      (Control) this.orRadioButton,
+      (Control) this.excludeMasterCheckBox,
+      (Control) this.excludeDuplicateCheckBox,
+      (Control) this.cancelButton
+    };
+  }
+
+  public void SetMode(ViewMode mode) {
+    if (mode == ViewMode.Normal) {
+      this.moveButton.Visible = true;
+      this.linkButton.Visible = true;
+      this.deleteButton.Image = (Image) Images.Image30;
+    } else {
+      this.moveButton.Visible = false;
+      this.linkButton.Visible = false;
+      this.deleteButton.Image = (Image) Images.Image90;
+    }
+  }
+
+  public void ApplyStrings(Dictionary<string, string> strings) {
+    if (!FilterDialog.minimumRightMargin.HasValue) {
+      FilterDialog.minimumRightMargin = new int?(((Control)this).Right - this.cancelButton.Right);
+    }
+    foreach (Control control in this.LocalizedControls()) {
+      FluentString text = LanguageManager.LookupString(strings, control.Tag as string, null, null);
+      if (FieldValueHelper.hjv(text)) {
+        control.Text = FluentString.ToPlainString(text);
+      }
+    }
+    int num = ((Control)this).Right - this.cancelButton.Right;
+    if (num >= FilterDialog.minimumRightMargin.Value) {
+      return;
+    }
+    this.Width = this.Width + FilterDialog.minimumRightMargin.Value - num;
+  }
+
+  public void SaveStrings(StringTableLogger logger) {
+    foreach (Control control in this.LocalizedControls()) {
+      logger.AddEntry(control.Tag as string, control.Text);
+    }
+  }
+
+  public void LoadItems(List<Bucket> buckets, bool includeDuplicates) {
+    HashSet<FileEntry3> masters = new HashSet<FileEntry3>();
+    HashSet<FileEntry3> duplicates = new HashSet<FileEntry3>();
+    foreach (Bucket bucket in buckets) {
+      foreach (FileEntry2 entry in bucket) {
+        if (entry.oem.oii < (byte) 85) {
+          masters.Add(entry.oem);
+        }
+        CollectionUtil.lky<FileEntry3>((ISet<FileEntry3>) masters, EntryLookup.lia(entry.oem).Where<FileEntry3>((Func<FileEntry3, bool>) (x => x.oii < (byte) 85)));
+      }
+    }
+    if (includeDuplicates) {
+      foreach (FileEntry3 item in ((IEnumerable<FileEntry3>) masters).Where<FileEntry3>((Func<FileEntry3, bool>) (y => y.oil))) {
+        FileEntry3 duplicate = item.oin;
+        if (duplicate.oii < (byte) 85) {
+          duplicates.Add(duplicate);
+        }
+        CollectionUtil.lky<FileEntry3>((ISet<FileEntry3>) duplicates, EntryLookup.lia(duplicate).Where<FileEntry3>((Func<FileEntry3, bool>) (z => z.oii < (byte) 85)));
+      }
+    }
+    string[] masterNames = ((IEnumerable<FileEntry3>) masters).Take<FileEntry3>(1000).Select<FileEntry3, string>((Func<FileEntry3, string>) (m => m.lvp())).ToArray<string>();
+    string[] duplicateNames = ((IEnumerable<FileEntry3>) duplicates).Take<FileEntry3>(1000).Select<FileEntry3, string>((Func<FileEntry3, string>) (d => d.lvp())).ToArray<string>();
+    Array.Sort<string>(masterNames);
+    Array.Sort<string>(duplicateNames);
+    this.masterComboBox.Items.Clear();
+    this.duplicateComboBox.Items.Clear();
+    this.duplicateComboBox.Visible = includeDuplicates;
+    this.excludeDuplicateCheckBox.Visible = includeDuplicates;
+    this.excludeDuplicateCheckBox.Checked &= includeDuplicates;
+    this.Height = includeDuplicates ? this.initialHeight : this.initialHeight - 50;
+    this.masterComboBox.Items.AddRange((object[]) masterNames);
+    this.duplicateComboBox.Items.AddRange((object[]) duplicateNames);
+  }
+
+  public DialogResult ShowFilterDialog(List<Bucket> buckets, bool includeDuplicates) {
+    this.LoadItems(buckets, includeDuplicates);
+    return ((Form)this).ShowDialog();
+  }
+
+  private void UpdateCombineState() {
+    this.combinePanel.Enabled = this.excludePathCheckBox.Checked && (this.excludeMasterCheckBox.Checked || this.excludeDuplicateCheckBox.Checked);
+  }
+
+  public bool Matches(FileEntry2 entry) {
+    bool flag = this.excludePathCheckBox.Checked && StringUtil.lme(this.excludePathTextBox.Text) && entry.oej.IndexOf(this.excludePathTextBox.Text, StringComparison.OrdinalIgnoreCase) >= 0;
+    bool match = this.excludeMasterCheckBox.Checked && StringUtil.lme(this.masterComboBox.Text) && entry.oem.lvp().IndexOf(this.masterComboBox.Text, StringComparison.OrdinalIgnoreCase) >= 0;
+    bool flag2 = match | (this.excludeDuplicateCheckBox.Checked && StringUtil.lme(this.duplicateComboBox.Text) && (entry.oem.oil && entry.oen.lvp().IndexOf(this.duplicateComboBox.Text, StringComparison.OrdinalIgnoreCase) >= 0));
+    if (!this.combinePanel.Enabled || this.andRadioButton.Checked) {
+      return flag | flag2;
+    }
+    return flag && flag2;
+  }
+
+  protected override void Dispose(bool disposing) {
+    if (disposing && this.components != null) {
+      this.components.Dispose();
+    }
+    base.Dispose(disposing);
+  }
+}

@@ -1,0 +1,96 @@
+using System;
+using System.Collections.Concurrent;
+using System.Drawing;
+using System.Drawing.Drawing2D;
+using System.IO;
+using System.Runtime.InteropServices;
+using System.Security;
+using System.Windows.Forms;
+
+internal static class IconLoader
+{
+    private static Icon defaultIcon;
+
+    private static readonly object syncRoot = new object();
+
+    private static readonly ConcurrentDictionary<int, Icon> iconCache = new ConcurrentDictionary<int, Icon>();
+
+    private static Icon GetDefaultIcon()
+    {
+        if (defaultIcon != null)
+        {
+            return defaultIcon;
+        }
+        lock (syncRoot)
+        {
+            if (defaultIcon != null)
+            {
+                return defaultIcon;
+            }
+            try
+            {
+                PathHelper tempRoot = PathHelper.hca();
+                Guid g = Guid.NewGuid();
+                PathHelper tempDir = tempRoot.hbj(g.ToString());
+                Directory.CreateDirectory(PathHelper.hbr(tempDir));
+                defaultIcon = LoadIconFromPath(PathHelper.hbr(tempDir), out _);
+                Directory.Delete(PathHelper.hbr(tempDir));
+                return defaultIcon;
+            }
+            catch
+            {
+            }
+            return defaultIcon;
+        }
+    }
+
+    public static Icon ExtractIcon(string filename, out int iconIndex)
+    {
+        KeyFileReader.no info = default(KeyFileReader.no);
+        try
+        {
+            KeyFileReader.hoz(filename, 0u, ref info, 1297u);
+            iconIndex = info.hwm;
+            return (Icon)Icon.FromHandle(info.hwl).Clone();
+        }
+        finally
+        {
+            KeyFileReader.hop(info.hwl);
+        }
+    }
+
+    public static Icon LoadIcon(string filename, bool forceClone = false)
+    {
+        int iconIndex;
+        return LoadIconFromPath(filename, out iconIndex, forceClone);
+    }
+
+    public static Icon LoadIconFromPath(string filename, out int iconIndex, bool forceClone = false)
+    {
+        KeyFileReader.no info = default(KeyFileReader.no);
+        IntPtr result = KeyFileReader.hoz(filename, 0u, ref info, 257u);
+        if (result == (IntPtr)0)
+        {
+            Marshal.GetLastWin32Error();
+            iconIndex = 0;
+            return iconCache.GetOrAdd(iconIndex, (int i) => GetDefaultIcon());
+        }
+        try
+        {
+            iconIndex = info.hwm;
+            if (Environment.OSVersion.Version.Major >= 6 && KeyFileReader.hpc(filename))
+            {
+                iconIndex = -iconIndex;
+            }
+            if (forceClone)
+            {
+                return Icon.FromHandle(info.hwl).Clone() as Icon;
+            }
+            return iconCache.GetOrAdd(iconIndex, (int idx) => info.hwl == (IntPtr)0 ? null : (Icon.FromHandle(info.hwl).Clone() as Icon));
+        }
+        finally
+        {
+            KeyFileReader.hop(info.hwl);
+        }
+    }
+}

@@ -1,0 +1,395 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Xml;
+using System.IO;
+using System.IO.Compression;
+using System.Globalization;
+using System.Text;
+using System.Reflection;
+using System.Threading.Tasks;
+
+public sealed class IndexFileCodec
+{
+  IPathBuilder pathBuilder;
+
+  public IndexFileCodec(IPathBuilder absolutePathBuilder)
+  {
+    pathBuilder = absolutePathBuilder;
+  }
+  public void SaveIndex(string cachePath, List<Bucket> leaves)
+  {
+    if (StringUtil.lmc(cachePath))
+    {
+      return;
+    }
+    var invariantCulture = CultureInfo.InvariantCulture;
+    var dictionary = new Dictionary<string, int>(256);
+    var list = new List<string>(256);
+    foreach (var bucket in leaves)
+    {
+      foreach (var entry in bucket)
+      {
+        string folderKey = entry.oem.ToString();
+        if (entry.ofo)
+        {
+          ReferenceEntry reference = (ReferenceEntry)entry;
+          folderKey = reference.odo + "|" + reference.odq;
+        }
+        if (!dictionary.ContainsKey(folderKey))
+        {
+          dictionary[folderKey] = 0;
+          list.Add(folderKey);
+        }
+        if (entry.oem.oil)
+        {
+          string centerKey = entry.oen.ToString();
+          if (!dictionary.ContainsKey(centerKey))
+          {
+            dictionary[centerKey] = 0;
+            list.Add(centerKey);
+          }
+        }
+      }
+    }
+    list.Sort();
+    MemoryStream input;
+    XmlTextWriter writer;
+    using (input = new MemoryStream())
+    {
+      using (writer = new XmlTextWriter(input, Encoding.UTF8))
+      {
+        writer.WriteStartDocument();
+        writer.WriteStartElement("dsearcher");
+        writer.WriteAttributeString("databaseVersion", "2");
+        writer.WriteStartElement("folders");
+        string prev = "k:¦qlmryhmjf¦oz¦sxstnr";
+        for (int i = 0; i < list.Count; i++)
+        {
+          writer.WriteStartElement("d");
+          string folderName = list[i];
+          if (folderName.Length > prev.Length && folderName.StartsWith(prev, StringComparison.Ordinal) && folderName[prev.Length] == '\\')
+          {
+            folderName = "." + folderName.Substring(prev.Length);
+          }
+          writer.WriteAttributeString("n", folderName);
+          writer.WriteEndElement();
+          dictionary[list[i]] = i + 1;
+          prev = list[i];
+        }
+        writer.WriteEndElement();
+        writer.WriteStartElement("files");
+        foreach (var bucket in leaves)
+        {
+          foreach (var entry in bucket)
+          {
+            writer.WriteStartElement("f");
+            writer.WriteAttributeString("n", entry.oej);
+            string folderKey = entry.oem.ToString();
+            if (entry.ofo)
+            {
+              ReferenceEntry reference = (ReferenceEntry)entry;
+              folderKey = reference.odo + "|" + reference.odq;
+              writer.WriteAttributeString("isVirtual", "1");
+            }
+            writer.WriteAttributeString("d", dictionary[folderKey].ToString("X", invariantCulture));
+            if (entry.ofi)
+            {
+              writer.WriteAttributeString("isVersioning", "1");
+            }
+            if (entry.oem.oil)
+            {
+              writer.WriteAttributeString("centerDirIndex", dictionary[entry.oen.ToString()].ToString("X", invariantCulture));
+            }
+            if (entry.oes > 0L)
+            {
+              writer.WriteAttributeString("s", entry.oes.ToString("X", invariantCulture));
+            }
+            if (entry.oeu != 0u)
+            {
+              writer.WriteAttributeString("h", entry.oeu.ToString("X", invariantCulture));
+            }
+            writer.WriteAttributeString("i", entry.oev.ToString("X", invariantCulture));
+            writer.WriteAttributeString("t", entry.oez.Ticks.ToString("X", invariantCulture));
+            if (entry.oex != 1)
+            {
+              writer.WriteAttributeString("publicity", entry.oex.ToString("X", invariantCulture));
+            }
+            if (entry.ofp != 0)
+            {
+              writer.WriteAttributeString("versionRevision", entry.ofp.ToString("X", invariantCulture));
+            }
+            if (entry.ofw != null)
+            {
+              writer.WriteAttributeString("newest", entry.oew.ToString("X", invariantCulture));
+            }
+            writer.WriteEndElement();
+          }
+        }
+        writer.WriteEndElement();
+        writer.WriteEndElement();
+        writer.WriteEndDocument();
+        writer.Flush();
+        using (FileStream fileStream = new FileStream(cachePath, FileMode.Create))
+        {
+          using (GZipStream destination = new GZipStream(fileStream, CompressionMode.Compress, true))
+          {
+            input.WriteTo(destination);
+          }
+        }
+      }
+    }
+  }
+  public BucketList LoadIndex(string cachePath, ILoadProgress progress, string[] ignoreDirectories)
+  {
+    BucketList result;
+    try
+    {
+      using (var fileStream = new FileStream(cachePath, FileMode.Open, FileAccess.Read, FileShare.Read))
+      {
+        using (var gzipStream = new GZipStream(fileStream, CompressionMode.Decompress, leaveOpen: true))
+        {
+          result = ReadIndex(gzipStream, progress, ignoreDirectories);
+        }
+      }
+    }
+    catch (Exception ex)
+    {
+      ErrorReporter.lnm(StringTable.ilu(75) + ex.Message + " at " + cachePath);
+      throw;
+    }
+    return result;
+  }
+  BucketList ReadIndex(Stream input, ILoadProgress progress, string[] ignoreDirectories)
+  {
+    ErrorReporter.lne("XMLファイル読み込み開始");
+    BucketList result = null;
+    XmlDocument document = new XmlDocument();
+    document.XmlResolver = null;
+    document.Load(input);
+    XmlElement documentElement = document.DocumentElement;
+    if (documentElement == null)
+    {
+      return null;
+    }
+    if (documentElement.Attributes["databaseVersion"] != null)
+    {
+      Version version = new Version(StringUtil.lmi(documentElement.Attributes["databaseVersion"]?.Value));
+      if (version > Assembly.GetExecutingAssembly().GetName().Version)
+      {
+        throw new InvalidDataException(Messages.mut);
+      }
+    }
+    XmlNodeList folderNodes = documentElement.SelectNodes("folders/d");
+    if (folderNodes == null)
+    {
+      return null;
+    }
+    List<string> folders = new List<string>(folderNodes.Count + 1)
+    {
+      string.Empty
+    };
+    ErrorReporter.lne("フォルダ読み込み開始");
+    foreach (XmlElement folderElement in folderNodes.OfType<XmlElement>())
+    {
+      string folderName = GetText(folderElement.Attributes["n"]);
+      if (StringUtil.lme(folderName))
+      {
+        if (folderName.StartsWith(".", StringComparison.Ordinal))
+        {
+          folderName = folders.Last<string>() + folderName.Substring(1);
+        }
+        folders.Add(folderName);
+        continue;
+      }
+      throw new InvalidDataException();
+    }
+    Task.Run((System.Action) delegate
+    {
+      Parallel.For(1, folders.Count, delegate(int box)
+      {
+        try
+        {
+          string directory = folders[box];
+          if (ignoreDirectories.Any((string e) => directory.StartsWith(e)))
+          {
+            KeyFileReader.hpf(directory, true);
+          }
+        }
+        catch (Exception)
+        {
+        }
+      });
+    });
+    var references = new Dictionary<string, FileEntry3>();
+    var directories = new FileEntry3[folders.Count];
+    directories[0] = FileEntry3.luo;
+    ErrorReporter.lne("ルートディレクトリ生成");
+    for (int j = 1; j < folders.Count; j++)
+    {
+      string path = folders[j];
+      if (path.Contains('|') == false)
+      {
+        directories[j] = pathBuilder.lwg(path);
+      }
+      else
+      {
+        string[] parts = path.Split(new char[] { '|' });
+        FileEntry3 existing;
+        if (references.TryGetValue(path, out existing))
+        {
+          directories[j] = existing;
+        }
+        else
+        {
+          string itsUse = parts.ElementAtOrDefault(1) ?? string.Empty;
+          references[path] = directories[j] = ReferenceEntry.lgu(pathBuilder, parts.First<string>(), itsUse);
+        }
+      }
+    }
+    XmlNodeList fileNodes = documentElement.SelectNodes("files/f");
+    if (fileNodes != null)
+    {
+      ErrorReporter.lne("ファイル生成開始");
+      Dictionary<string, string> names = new Dictionary<string, string>(fileNodes.Count * 3 / 4);
+      List<FileEntry2> entries = new List<FileEntry2>();
+      float step = 100f / (float)fileNodes.Count;
+      result = new BucketList(fileNodes.Count / 4);
+      foreach (XmlElement fileElement in fileNodes.OfType<XmlElement>())
+      {
+        bool isVirtual = GetText(fileElement.Attributes["isVirtual"]) == "1";
+        int newest = GetHexInt(fileElement.Attributes["newest"], -1);
+        FileEntry2 entry = new PlainEntry();
+        entry.oej = GetText(fileElement.Attributes["n"]);
+        entry.oej = Intern(entry.oej, names);
+        XmlAttribute xmlAttribute;
+        if ((xmlAttribute = fileElement.Attributes["d"]) != null)
+        {
+          int index = GetHexInt(xmlAttribute, 0);
+          if (!isVirtual)
+          {
+            entry.oem = directories[index];
+          }
+          else
+          {
+            ReferenceEntry reference = new ReferenceEntry(entry);
+            entry = reference;
+            entry.oem = directories[index];
+            reference.lgs();
+          }
+        }
+        if (newest > 0)
+        {
+          entry.__n4a20e4e1475ae00c64c66e2b().ogh = newest;
+        }
+        entry.oes = GetHexLong(fileElement.Attributes["s"], 0L);
+        entry.oev = GetHexInt(fileElement.Attributes["i"], 0);
+        if ((xmlAttribute = fileElement.Attributes["h"]) != null)
+        {
+          entry.oeu = (uint)GetHexInt(xmlAttribute, 0);
+        }
+        entry.__na342f6238670f1a5d3e238c6(GetHexInt(fileElement.Attributes["publicity"], 1));
+        entry.__nfd4f0df242f7f66004407361(new DateTime(GetHexLong(fileElement.Attributes["t"], 0L)));
+        entry.__n3fb0d664f63d0d53b6718f8d(GetHexInt(fileElement.Attributes["versionRevision"], 0));
+        if (!StringUtil.lmc(entry.oej) && entry.oem.oiu == false)
+        {
+          entries.Add(entry);
+          progress.nrk = (float)entries.Count * step;
+        }
+      }
+      ErrorReporter.lnf("ファイル生成完了({0})", entries.Count);
+      ErrorReporter.lne("バージョンツリー構築開始");
+      foreach (var grouping in entries.Where(doc => doc.ofx).ToLookup(dst => dst.oew))
+      {
+        Bucket bucket = new Bucket(grouping, null);
+        result.Add(bucket);
+      }
+      foreach (var grouping2 in entries.Where(eof => eof.ofx == false).ToLookup(dst => dst.oev))
+      {
+        Bucket item = new Bucket(grouping2, null);
+        result.Add(item);
+      }
+      ErrorReporter.lnf("ファイルツリー構築完了({0})", result.Count);
+    }
+    ErrorReporter.lne("XMLファイル読み込み終了");
+    return result;
+  }
+  static string Intern(string name, Dictionary<string, string> names)
+  {
+    string result;
+    if (names.TryGetValue(name, out result))
+    {
+      return result;
+    }
+    result = name;
+    names[name] = name;
+    return result;
+  }
+  static string GetText(XmlAttribute attribute)
+  {
+    string text;
+    if (attribute != null)
+    {
+      string value = attribute.Value;
+      text = value;
+    }
+    else
+    {
+      text = null;
+    }
+    string result = text;
+    if (result == null)
+    {
+      result = string.Empty;
+    }
+    return result;
+  }
+  static int GetHexInt(XmlAttribute attribute, int defaultValue)
+  {
+    string text;
+    if (attribute != null)
+    {
+      string value = attribute.Value;
+      text = value;
+    }
+    else
+    {
+      text = null;
+    }
+    string source = text;
+    if (source == null)
+    {
+      source = string.Empty;
+    }
+    int result;
+    if (!int.TryParse(source, NumberStyles.HexNumber, null, out result))
+    {
+      result = defaultValue;
+    }
+    return result;
+  }
+  static long GetHexLong(XmlAttribute attribute, long defaultValue)
+  {
+    string text;
+    if (attribute != null)
+    {
+      string value = attribute.Value;
+      text = value;
+    }
+    else
+    {
+      text = null;
+    }
+    string source = text;
+    if (source == null)
+    {
+      source = string.Empty;
+    }
+    long result;
+    if (!long.TryParse(source, NumberStyles.HexNumber, null, out result))
+    {
+      result = defaultValue;
+    }
+    return result;
+  }
+}

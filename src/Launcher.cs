@@ -1,0 +1,404 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.IO.Compression;
+using System.Linq;
+using System.Management;
+using System.Numerics;
+using System.Reflection;
+using System.Runtime;
+using System.Runtime.InteropServices;
+using System.Text;
+using System.Threading;
+using System.Threading.Tasks;
+using System.Windows.Forms;
+
+public static class Launcher
+{
+	public const bool EnableDebug = false;
+
+	public const string ProductTag = "fx";
+
+	public static readonly bool Is32Bit = IntPtr.Size == 4;
+
+	public static readonly bool Is64Bit = IntPtr.Size == 8;
+
+	private static string frameworkDescription = string.Empty;
+
+	private static string hardwareId = string.Empty;
+
+	public static Version AssemblyVersion
+	{
+		get
+		{
+			return Assembly.GetExecutingAssembly().GetName().Version;
+		}
+	}
+
+	public static string InformationalVersion
+	{
+		get
+		{
+			try
+			{
+				object[] customAttributes = Assembly.GetExecutingAssembly().GetCustomAttributes(typeof(AssemblyInformationalVersionAttribute), false);
+				if (customAttributes.Length == 0)
+				{
+					return string.Empty;
+				}
+				string text = ((AssemblyInformationalVersionAttribute)customAttributes[0]).InformationalVersion;
+				if (text.Contains('+'))
+				{
+					text = text.Split('+').FirstOrDefault<string>();
+				}
+				return text ?? string.Empty;
+			}
+			catch
+			{
+				return StringTable.ilu(38);
+			}
+		}
+	}
+
+	[STAThread]
+	public static int Main(string[] args)
+	{
+		AppDomain.CurrentDomain.AssemblyResolve += ResolveAssembly;
+		try
+		{
+			return Run(args);
+		}
+		catch (Exception ex)
+		{
+			MessageBox.Show(ex.Message);
+			HandleException(ex, StringTable.ilu(0), true);
+		}
+		return -1;
+	}
+
+	private static int Run(string[] args)
+	{
+		AssemblyName name = Assembly.GetExecutingAssembly().GetName();
+		ErrorReporter.lnj(string.Format(StringTable.ilu(1), name, InformationalVersion, IntPtr.Size * 8));
+		if (Path.DirectorySeparatorChar != '\\' || Path.AltDirectorySeparatorChar != '/')
+		{
+			ErrorReporter.lne(string.Format(StringTable.ilu(2), Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar));
+		}
+		ErrorReporter.lne(string.Format(StringTable.ilu(3), AppDirectories.nmp));
+		ErrorReporter.lne(string.Format(StringTable.ilu(4), AppDirectories.nmq));
+		ErrorReporter.lne(StringTable.ilu(5) + Environment.CurrentDirectory + "'");
+		try
+		{
+			frameworkDescription = RuntimeInformation.FrameworkDescription;
+			if (!CheckRuntime())
+			{
+				return 2;
+			}
+			int num = CheckPrerequisites();
+			if (num != 0)
+			{
+				return num;
+			}
+			if (!KeyFileReader.hmz && SearchSettings.PortableMarker && TryRelaunch(args))
+			{
+				return Environment.ExitCode;
+			}
+			PrepareEnvironment();
+			Application.ThreadException += OnThreadException;
+			AppDomain.CurrentDomain.UnhandledException += OnUnhandledException;
+			StartBackgroundInitialization();
+			ProcessCommandLine(args);
+			Application.EnableVisualStyles();
+			Application.SetCompatibleTextRenderingDefault(false);
+			Application.Run(new MainWindow());
+			ErrorReporter.lnb.Trace(StringTable.ilu(6));
+			return 0;
+		}
+		catch (FileNotFoundException ex)
+		{
+			MessageBox.Show(ex.Message);
+		}
+		catch (Exception ex2)
+		{
+			MessageBox.Show(string.Format(StringTable.ilu(7), ex2));
+			HandleException(ex2, StringTable.ilu(8), true);
+		}
+		return -1;
+	}
+
+	private static bool TryRelaunch(string[] args)
+	{
+		string fileName = Process.GetCurrentProcess().MainModule?.FileName;
+		string arguments = string.Join(" ", args.Select(QuoteArgument));
+		ProcessStartInfo startInfo = new ProcessStartInfo(fileName, arguments)
+		{
+			Verb = StringTable.ilu(9),
+			UseShellExecute = true
+		};
+		try
+		{
+			Process process = Process.Start(startInfo);
+			if (process != null)
+			{
+				process.WaitForExit(5000);
+				Environment.ExitCode = process.HasExited ? process.ExitCode : 0;
+				return true;
+			}
+		}
+		catch (Exception ex)
+		{
+			ErrorReporter.lnb.Error(StringTable.ilu(10) + ex.Message);
+		}
+		return false;
+	}
+
+	private static int CheckPrerequisites()
+	{
+		return 0;
+	}
+
+	private static bool CheckRuntime()
+	{
+		try
+		{
+			Func<int> func = delegate()
+			{
+				ValueTuple<int, int> pair = default(ValueTuple<int, int>);
+				ZipArchiveMode mode = ZipArchiveMode.Read;
+				((object)mode).GetType();
+				return pair.Item1 + pair.Item2;
+			};
+			if (func() != 0)
+			{
+				return false;
+			}
+		}
+		catch
+		{
+			string text = string.Format(StringTable.ilu(11), frameworkDescription, AssemblyVersion) + string.Format(StringTable.ilu(12), AssemblyVersion);
+			if (LanguageManager.IsRightToLeftLanguage())
+			{
+				text = string.Format(StringTable.ilu(13), frameworkDescription, AssemblyVersion) + string.Format(StringTable.ilu(14), AssemblyVersion);
+			}
+			MessageBox.Show(text, StringTable.ilu(15), MessageBoxButtons.OK, MessageBoxIcon.Hand);
+			try
+			{
+				Process.Start(new ProcessStartInfo(StringTable.ilu(16))
+				{
+					UseShellExecute = true
+				});
+			}
+			catch
+			{
+			}
+			return false;
+		}
+		return true;
+	}
+
+	private static void PrepareEnvironment()
+	{
+	}
+
+	private static void StartBackgroundInitialization()
+	{
+		Task.Run(() =>
+		{
+			BackgroundTaskRunner.RunWithFaultLogging(() =>
+			{
+				KeyFileReader.hqm(0, null);
+			});
+			KeyFileReader.hpn();
+			_ = KeyFileReader.nnn;
+			LoadDriveInfo();
+			string hardware = QueryHardwareId();
+			string message = string.Format(StringTable.ilu(2223), new object[]
+			{
+				frameworkDescription,
+				hardware,
+				Environment.OSVersion,
+				IntPtr.Size * 8,
+				Vector<byte>.Count,
+				Vector.IsHardwareAccelerated
+			});
+			ErrorReporter.lnb.Info(message);
+			try
+			{
+				UpdateManager.CleanupUpdateFiles();
+				UpdateManager.CleanupStaleDirectories();
+			}
+			catch (Exception ex)
+			{
+				ErrorReporter.lnb.Error(ex, ex.Message);
+			}
+		});
+	}
+
+	private static void ProcessCommandLine(string[] args)
+	{
+		if (args.Any((string a) => a.Equals(StringTable.ilu(2224), StringComparison.OrdinalIgnoreCase)))
+		{
+			ms.hkv();
+			ms.hkw();
+		}
+	}
+
+	private static void LoadDriveInfo()
+	{
+		WmiDriveInfo.WmiDriveInfoLoader.Singleton.LoadHddInfoAsync();
+	}
+
+	private static string QuoteArgument(string argument)
+	{
+		if (argument.StartsWith("\"", StringComparison.Ordinal) && argument.EndsWith("\"", StringComparison.Ordinal))
+		{
+			return argument;
+		}
+		return "\"" + argument + StringTable.ilu(17);
+	}
+
+	private static Assembly ResolveAssembly(object sender, ResolveEventArgs e)
+	{
+		if (e.Name.StartsWith(StringTable.ilu(18), StringComparison.OrdinalIgnoreCase) || e.Name.Contains(StringTable.ilu(19)))
+		{
+			return null;
+		}
+		try
+		{
+			string fileName = e.Name.Split(',').First();
+			if (!fileName.EndsWith(StringTable.ilu(20)))
+			{
+				fileName += StringTable.ilu(20);
+			}
+			Assembly assembly = Assembly.LoadFile(AppDirectories.hfg(fileName, false));
+			if (assembly.FullName == e.Name)
+			{
+				return assembly;
+			}
+		}
+		catch
+		{
+		}
+		return null;
+	}
+
+	private static void OnThreadException(object sender, ThreadExceptionEventArgs e)
+	{
+		ErrorReporter.lnn(e.Exception, StringTable.ilu(22));
+		HandleException(e.Exception, StringTable.ilu(23), false);
+	}
+
+	private static void OnUnhandledException(object sender, UnhandledExceptionEventArgs e)
+	{
+		HandleException(e.ExceptionObject as Exception, StringTable.ilu(21), true);
+	}
+
+	private static void HandleException(Exception exception, string context, bool askToSend = true)
+	{
+		if (exception == null)
+		{
+			return;
+		}
+		ErrorReporter.lnn(exception, context + StringTable.ilu(24));
+		string text = string.Empty;
+		if (exception is ExternalException && (exception.HResult == -2147467259 || exception.Message.Contains(StringTable.ilu(25))))
+		{
+			int handleCount = (MainWindow.mnq?.dke()).GetValueOrDefault();
+			text = string.Format(StringTable.ilu(26), handleCount);
+			GC.Collect();
+		}
+		AssemblyName name = Assembly.GetExecutingAssembly().GetName();
+		if (uk.kyi)
+		{
+			MessageBox.Show(Messages.mxr);
+			return;
+		}
+		string text2 = StringUtil.lmt(Messages.mxt, exception);
+		text2 = text2 + StringTable.ilu(27) + Messages.mxu;
+		if (askToSend)
+		{
+			askToSend = (MessageBox.Show(text2, Messages.mxs, MessageBoxButtons.YesNoCancel, MessageBoxIcon.Hand) == DialogResult.Yes);
+		}
+		if (!askToSend)
+		{
+			return;
+		}
+		try
+		{
+			Version version = Environment.Version;
+			OperatingSystem osversion = Environment.OSVersion;
+			StringBuilder stringBuilder = new StringBuilder(1024);
+			stringBuilder.AppendLine(string.Format(StringTable.ilu(28), name, InformationalVersion));
+			stringBuilder.AppendLine(string.Format(StringTable.ilu(29), exception));
+			stringBuilder.AppendLine(StringTable.ilu(30) + SearchSettings.Current.FilterText + "]");
+			stringBuilder.AppendLine(string.Format(StringTable.ilu(31), version, frameworkDescription));
+			stringBuilder.AppendLine(string.Format(StringTable.ilu(32), osversion, hardwareId));
+			stringBuilder.AppendLine(StringTable.ilu(33) + context);
+			if (text.Length > 0)
+			{
+				stringBuilder.AppendLine("\n" + text);
+			}
+			if (exception is FileNotFoundException)
+			{
+				stringBuilder.AppendLine(StringTable.ilu(34));
+				string[] files = Directory.GetFiles(PathHelper.hbr(AppDirectories.nmq), "*");
+				for (int i = 0; i < files.Length; i++)
+				{
+					stringBuilder.Append("'" + files[i] + "'");
+					try
+					{
+						FileVersionInfo versionInfo = FileVersionInfo.GetVersionInfo(files[i]);
+						stringBuilder.AppendLine(" " + ((versionInfo != null) ? versionInfo.FileVersion : null));
+					}
+					catch
+					{
+					}
+				}
+			}
+			try
+			{
+				ja view = MainWindow.mnq?.mom;
+				if (view != null && !view.mpg)
+				{
+					stringBuilder.AppendLine(StringTable.ilu(35) + view.Text + StringTable.ilu(36) + view.fan() + "'");
+				}
+				ILoadProgress progress = MainWindow.mnq?.mok.keo;
+				if (progress != null)
+				{
+					string state = progress.iyu();
+					stringBuilder.AppendLine(StringTable.ilu(37) + state);
+				}
+			}
+			catch
+			{
+			}
+			string response = UpdateManager.SendErrorReport(stringBuilder.ToString());
+			if (StringUtil.lme(response))
+			{
+				MessageBox.Show(response);
+			}
+		}
+		catch (Exception ex)
+		{
+			MessageBox.Show(ex.Message);
+		}
+	}
+
+	public static string QueryHardwareId()
+	{
+		if (StringUtil.lme(hardwareId))
+		{
+			return hardwareId;
+		}
+		try
+		{
+			hardwareId = StringUtil.lmi((from arg0 in new ManagementObjectSearcher(StringTable.ilu(39)).Get().Cast<ManagementObject>()
+			select arg0.GetPropertyValue(StringTable.ilu(387))).FirstOrDefault<object>());
+			return hardwareId;
+		}
+		catch
+		{
+		}
+		return string.Empty;
+	}
+}

@@ -1,0 +1,1039 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using System.Windows.Forms;
+
+internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, ViewCallback
+{
+    private ToolStripItem CloneMenuForToolbar(ToolStripItem arg0)
+    {
+        var keysConverter = TypeDescriptor.GetConverter(typeof(Keys));
+
+        if(arg0 is ToolStripSeparator)
+            return(new ToolStripSeparator());
+
+        if(clickMethod == null)
+            clickMethod = typeof(ToolStripItem).GetMethod(StringTable.Get(766), BindingFlags.NonPublic | BindingFlags.Instance);
+
+        if(forwardClickHandler == null)
+            forwardClickHandler = (sender, e) => 
+            {
+                var target = ((sender as ToolStripItem)?.Tag as ToolStripItem);
+
+                if(target != null)
+                    clickMethod?.Invoke(target, ArgArrays.Create(new object[] { e }));
+            };
+
+        ToolStripItem result = null;
+
+        if(arg0 is ToolStripMenuItem menuItem && menuItem.DropDownItems.Count > 0 && menuItem != primaryItemMenuItem && menuItem != secondaryItemMenuItem)
+        {
+            var dropDownButton = new ToolStripDropDownButton(arg0.Text, arg0.Image, forwardClickHandler);
+
+            dropDownButton.MouseHover += OpenDropDownOnHover;
+
+            for(var index = 0; index < menuItem.DropDownItems.Count; index++)
+            {
+                var child = menuItem.DropDownItems[index];
+                var copy = new ToolStripMenuItem(child.Text, child.Image, forwardClickHandler) { Tag=child };
+                var tip = StringUtil.AsString(child.Text);
+
+                if(child is ToolStripMenuItem childMenuItem && childMenuItem.ShortcutKeys != 0)
+                {
+                    tip = tip + StringTable.Get(767) + keysConverter.ConvertToString(childMenuItem.ShortcutKeys) + ")";
+                    copy.ShortcutKeys = childMenuItem.ShortcutKeys;
+                }
+
+                copy.ToolTipText = tip.Replace("&", string.Empty);
+                copy.AutoToolTip = true;
+                copy.Available = child.Available;
+                dropDownButton.DropDownItems.Add(copy);
+            }
+
+            result = dropDownButton;
+        }
+
+        if(result == null)
+            result = new ToolStripMenuItem(arg0.Text, arg0.Image, forwardClickHandler);
+
+        result.Tag = arg0;
+
+        var toolTip = arg0.ToolTipText ?? StringUtil.AsString(arg0.Text);
+
+        if(arg0 is ToolStripMenuItem shortcutItem && shortcutItem.ShortcutKeys != 0)
+            toolTip = toolTip + StringTable.Get(732) + keysConverter.ConvertToString(shortcutItem.ShortcutKeys) + ")";
+
+        result.ToolTipText = toolTip.Replace("&", string.Empty);
+        result.DisplayStyle = ToolStripItemDisplayStyle.Image;
+        result.Available = arg0.Available;
+        result.AutoToolTip = true;
+
+        return result;
+    }
+
+    private static void OpenDropDownOnHover(object arg0, EventArgs arg1)
+    {
+        var button = arg0 as ToolStripDropDownButton;
+
+        if(button != null)
+        {
+            var items = button.DropDownItems;
+
+            if(items != null && items.Count > 0)
+                button.ShowDropDown();
+        }
+    }
+
+    private ToolStripItem CopyMenuItem(ToolStripItem arg0)
+    {
+        if(arg0 is ToolStripSeparator)
+            return(new ToolStripSeparator());
+
+        var copy = new ToolStripMenuItem(arg0.Text, arg0.Image, forwardClickHandler);
+
+        copy.Tag = arg0;
+        copy.ToolTipText = arg0.ToolTipText;
+        copy.Available = arg0.Available;
+
+        if(arg0 is ToolStripMenuItem menuItem)
+        {
+            copy.ShortcutKeys = menuItem.ShortcutKeys;
+
+            for(var index = 0; index < menuItem.DropDownItems.Count; index++)
+            {
+                var child = menuItem.DropDownItems[index];
+                var childCopy = new ToolStripMenuItem(child.Text, child.Image, forwardClickHandler) { Tag=child, ToolTipText=child.ToolTipText };
+
+                if(child is ToolStripMenuItem childMenuItem && childMenuItem.ShortcutKeys != 0)
+                    childCopy.ShortcutKeys = childMenuItem.ShortcutKeys;
+
+                childCopy.Available = child.Available;
+                copy.DropDownItems.Add(childCopy);
+            }
+        }
+
+        return copy;
+    }
+
+    private void RefreshCommandStates()
+    {
+        if(!stateUpdatesEnabled)
+            return;
+
+        UpdateMenuItemStates();
+
+        var keysConverter=TypeDescriptor.GetConverter(typeof(Keys));
+
+        for(var index = 0; index < toolBar.Items.Count; index++)
+        {
+            var toolItem=toolBar.Items[index];
+            var source=toolItem.Tag as ToolStripItem;
+
+            if(source == null)
+                continue;
+
+            toolItem.Enabled = source.Enabled && grid.RowCount > firstRowIndex && source.Available;
+            toolItem.Available = source.Available;
+
+            toolItem.Text = source.Text;
+            toolItem.ToolTipText = source.ToolTipText;
+
+            var sourceTag= StringUtil.AsString(source.Tag);
+
+            if(toolItem.Enabled)
+            {
+                toolItem.Text = source.Text;
+
+                if(StringUtil.IsEmpty(sourceTag) || sourceTag == "1")
+                {
+                    toolItem.ToolTipText = source.Text;
+
+                    if(source is ToolStripMenuItem sourceMenuItem && sourceMenuItem.ShortcutKeys != 0)
+                        toolItem.ToolTipText = toolItem.ToolTipText + StringTable.Get(767) + keysConverter.ConvertToString(sourceMenuItem.ShortcutKeys) + ")";
+                }
+            }
+            else if(StringUtil.IsEmpty(sourceTag) || sourceTag == "1")
+            {
+                toolItem.Text = null;
+                toolItem.ToolTipText = null;
+            }
+        }
+
+        var firstItem=model.FirstItem;
+        var primaryButton = toolBar.Items.OfType<ToolStripItem>().FirstOrDefault(candidate 
+        => 
+        {
+            return(candidate.Tag == primaryItemMenuItem);
+        });
+
+        if(primaryButton != null)
+        {
+            var primaryText = string.Empty;
+
+            if(primaryButton.Enabled && firstItem != null)
+                primaryText = StringUtil.Format(Messages.OpenFirstItemFormat, firstItem.DisplayName);
+
+            primaryButton.ToolTipText = primaryText;
+            primaryButton.Text = primaryText;
+
+            if(primaryButton is ToolStripDropDownButton primaryDropDown)
+                primaryDropDown.DropDownItems.Clear();
+        }
+
+        var secondaryButton = toolBar.Items.OfType<ToolStripItem>().FirstOrDefault(candidate 
+        => 
+        {
+            return(candidate.Tag == secondaryItemMenuItem);
+        });
+
+        if(secondaryButton != null)
+        {
+            var secondaryText = string.Empty;
+
+            if(secondaryButton.Enabled && firstItem != null)
+                secondaryText = StringUtil.Format(Messages.ShowFirstItemFormat, firstItem.DisplayName);
+
+            secondaryButton.ToolTipText = secondaryText;
+            secondaryButton.Text = secondaryText;
+
+            if(secondaryButton is ToolStripDropDownButton secondaryDropDown)
+                secondaryDropDown.DropDownItems.Clear();
+        }
+
+        var hasRows = grid.RowCount > firstRowIndex;
+
+        markMenuItem.Enabled = hasRows;
+        showCheckedMenuItem.Enabled = hasRows;
+        checkMenuItem.Enabled = hasRows;
+        uncheckMenuItem.Enabled = hasRows;
+        selectMenuItem.Enabled = hasRows;
+        loadMenuItem.Enabled = FeatureFlagExtensions.AllowsLoad(featureFlags) & hasRows;
+
+        if(selectMenuItem.Enabled)
+            for(var index = 0; index < selectMenuItem.DropDownItems.Count; index++)
+            {
+                var subItem=selectMenuItem.DropDownItems[index];
+                var subSource=subItem.Tag as ToolStripItem;
+
+                if(subSource == null)
+                    continue;
+
+                subItem.Enabled = subSource.Enabled;
+            }
+
+        findMenuItem.Enabled = grid.RowCount > firstRowIndex;
+
+        if(searchForm != null && grid.RowCount == firstRowIndex)
+            searchForm.Visible = false;
+
+        tagsMenuItem.Enabled = model.Tags.Count > 0;
+
+        if(!anchorEntries.Any())
+        {
+            anchorRuleMenuItem.Checked = false;
+            model.UseAnchorRule = false;
+            anchorRuleMenuItem.Enabled = false;
+        }
+        else
+            anchorRuleMenuItem.Enabled = true;
+
+        if(hideDisabledToolItems & hasRows)
+        {
+            var toolItems = toolBar.Items.Cast<ToolStripItem>();
+
+            foreach(var visibleItem in toolItems)
+                visibleItem.Available = visibleItem.Enabled;
+        }
+
+        completeMenuItem.Enabled = model.HasIncomplete;
+    }
+
+    private void ToggleHiddenPanelOnModifiers(object arg0, EventArgs arg1)
+    {
+        var modifiers=ModifierKeys;
+
+        // unlock hidden menu
+        if((modifiers & Keys.Control) != 0 && (modifiers & Keys.Alt) != 0 && (modifiers & Keys.Shift) != 0)
+            hiddenMenu.Visible = !hiddenMenu.Visible;
+    }
+
+    private void SelectEncodingMenuItem(object arg0, EventArgs arg1)
+    {
+        var item=arg0 as ToolStripMenuItem;
+
+        if(item == null || item.Checked)
+            return;
+
+        // reset to default settings
+        if(VersionFormatter.IsSame(item, defaultLanguageMenuItem))
+            LanguageManager.SetLanguage(null, StringUtil.AsString(defaultLanguageMenuItem.Text));
+        else
+        {
+            var translations=LanguageManager.ParseLanguageFile(EnumerableUtil.FirstOr(StringUtil.AsString(item.Text).Split('|'), string.Empty));
+
+            if(translations.Count > 0)
+            {
+                LanguageManager.SetLanguage(translations, StringUtil.AsString(item.Text));
+                item.ToolTipText = DictionaryHelpers.Join(translations, StringTable.Get(768), null);
+            }
+        }
+
+        if(currentLanguageMenuItem == null)
+            currentLanguageMenuItem = defaultLanguageMenuItem;
+
+        currentLanguageMenuItem.Checked = false;
+        item.Checked = true;
+        currentLanguageMenuItem = item;
+    }
+
+    private bool IsBusy
+    {
+        get
+        {
+            return busy;
+        }
+        set
+        {
+            busy = value;
+        }
+    }
+
+    private void HandleGridKeyDown(object arg0, KeyEventArgs arg1)
+    {
+        var modifiers= ModifierKeys;
+
+        // select first/last element
+        if(modifiers == Keys.Control)
+        {
+            // move to first element
+            if(arg1.KeyCode == Keys.PageUp || arg1.KeyCode == Keys.Home)
+            {
+                keyboardRowIndex = 0;
+                SelectRowAt(keyboardRowIndex);
+                arg1.Handled = true;
+
+                return;
+            }
+
+            // move to last element
+            if(arg1.KeyCode == Keys.PageDown || arg1.KeyCode == Keys.End)
+            {
+                keyboardRowIndex = grid.RowCount-1;
+                SelectRowAt(grid.RowCount-1);
+                arg1.Handled = true;
+
+                return;
+            }
+
+            // move up
+            if(arg1.KeyCode == Keys.Up)
+            {
+                if(grid.CurrentCell != null)
+                {
+                    var rowIndex = grid.CurrentCell.RowIndex;
+
+                    rowIndex = GetGroupHeaderIndex(rowIndex);
+
+                    for(var index = rowIndex-1; index >= firstRowIndex; index--)
+                        if(IsGroupHeader(index))
+                        {
+                            SelectRowAt(index + 1);
+
+                            break;
+                        }
+
+                    arg1.Handled = true;
+
+                    return;
+                }
+
+                arg1.Handled = true;
+
+                return;
+            }
+
+            // move down
+            if(arg1.KeyCode == Keys.Down)
+            {
+                if(grid.CurrentCell != null)
+                {
+                    for(var index = grid.CurrentCell.RowIndex + 1; index < grid.RowCount; index++)
+                        if(IsGroupHeader(index))
+                        {
+                            SelectRowAt(index + 1);
+
+                            break;
+                        }
+
+                    arg1.Handled = true;
+
+                    return;
+                }
+
+                arg1.Handled = true;
+
+                return;
+            }
+        }
+
+        // move the scroll to the very left
+        if(arg1.KeyCode == Keys.Home && modifiers == 0)
+        {
+            grid.HorizontalScrollingOffset = 0;
+
+            return;
+        }
+
+        // move the scroll to the very right
+        if(arg1.KeyCode == Keys.End && modifiers == 0)
+        {
+            grid.HorizontalScrollingOffset = Int32.MaxValue;
+
+            return;
+        }
+
+        if(arg1.KeyCode == Keys.Space)
+        {
+            if(grid.SelectedRows.Count == 1)
+            {
+                var row = grid.CurrentRow;
+
+                if(row == null)
+                    return;
+
+                if(IsGroupHeader(row.Index))
+                {
+                    if((modifiers & Keys.Control) == 0)
+                    {
+                        var bucket = GetRowBucket(row);
+
+                        if(bucket != null)
+                        {
+                            var anyChecked = bucket.Any(entry => 
+                            {
+                                return(entry.IsChecked);
+                            });
+
+                            SetBucketChecked(row.Index, !anyChecked);
+                            arg1.Handled = true;
+                        }
+                    }
+                }
+                else if((modifiers & Keys.Control) == 0)
+                {
+                    SetRowChecked(row.Index, !IsRowChecked(row.Index));
+                    arg1.Handled = true;
+                }
+                else if(CanMarkRow(row.Index))
+                {
+                    SetRowMarked(row.Index, !IsRowMarked(row.Index));
+                    arg1.Handled = true;
+                }
+            }
+            else
+            {
+                if((modifiers & Keys.Control) == 0)
+                {
+                    var selectedEntries = GetSelectedEntries(true).ToHashSet();
+
+                    model.ApplyCheckModeItems(selectedEntries, CheckMode.Toggle);
+                    arg1.Handled = true;
+                }
+            }
+
+            // exit quickly if possible
+            if(arg1.Handled)
+                return;
+        }
+
+        var resetTypedKeys = true;
+
+        // expand/collapse rows in Group-by-view mode
+        if(arg1.KeyCode == Keys.Add || arg1.KeyCode == Keys.Subtract)
+        {
+            var row = grid.CurrentRow;
+
+            if(row != null && IsGroupHeader(row.Index))
+            {
+                if(arg1.KeyCode == Keys.Subtract && !IsGroupCollapsed(row.Index))
+                {
+                    SetGroupCollapsed(row.Index, true);
+                    arg1.Handled = true;
+                }
+                else if(arg1.KeyCode == Keys.Add && IsGroupCollapsed(row.Index))
+                {
+                    SetGroupCollapsed(row.Index, false);
+                    arg1.Handled = true;
+                }
+            }
+        }
+        else if((modifiers & Keys.Shift) == 0)
+        {
+            var keyValue = arg1.KeyValue;
+
+            if(keyValue >= 65 && keyValue <= 90)
+            {
+                resetTypedKeys = false;
+
+                if(typedKeys.Length == StringTable.Get(774).Length)
+                    typedKeys.Remove(0, 1);
+
+                typedKeys.Append((Char) arg1.KeyValue);
+
+                if(typedKeys.Length == StringTable.Get(774).Length && typedKeys.ToString() == StringTable.Get(774))
+                {
+                    secretMenuItem.Visible = true;
+                    arg1.Handled = true;
+
+                    return;
+                }
+            }
+        }
+
+        // open search window
+        if(arg1.KeyData == (Keys.F | Keys.Control))
+        {
+            ShowFindBar();
+            arg1.Handled = true;
+        }
+
+        // highlight next
+        if(arg1.KeyData == Keys.F3)
+        {
+            if(searchForm != null && searchForm.Visible)
+                searchForm.FindNext();
+
+            arg1.Handled = true;
+        }
+
+        // reset key sequence filter if only this key was pressed
+        if(resetTypedKeys)
+            typedKeys.Remove(0, typedKeys.Length);
+
+        // process pre-defined user key-bindings
+        for(var itemIndex = 0; itemIndex < mainMenu.Items.Count && !arg1.Handled; itemIndex++)
+            if(mainMenu.Items[itemIndex] is ToolStripMenuItem menuItem && menuItem.Enabled && menuItem.Available)
+            {
+                if(menuItem.ShortcutKeys == arg1.KeyData)
+                {
+                    clickMethod?.Invoke(menuItem, ArgArrays.Empty);
+                    arg1.Handled = true;
+                }
+                else
+                    for(var subIndex = 0; subIndex < menuItem.DropDownItems.Count && !arg1.Handled; subIndex++)
+                        if(menuItem.DropDownItems[subIndex] is ToolStripMenuItem subItem && subItem.Enabled && subItem.Available && subItem.ShortcutKeys == arg1.KeyData)
+                        {
+                            clickMethod?.Invoke(subItem, ArgArrays.Empty);
+                            arg1.Handled = true;
+                        }
+            }
+    }
+
+    private void SelectRowAt(int arg0)
+    {
+        if(arg0 < 0 || grid.Rows.Count <= arg0)
+            return;
+
+        try
+        {
+            stateUpdatesEnabled = false;
+
+            foreach(var row in grid.SelectedRows.OfType<DataGridViewRow>())
+                row.Selected = false;
+
+            stateUpdatesEnabled = true;
+            grid.Rows[arg0].Selected = true;
+            grid.CurrentCell = grid.Rows[arg0].Cells[0];
+        }
+        finally
+        {
+            stateUpdatesEnabled = true;
+        }
+    }
+
+    private void ResizeSidePanel(object arg0, EventArgs arg1)
+    {
+        if(sidePanel.Visible)
+        {
+            sidePanel.Width = Math.Min(0, sidePanel.Width);
+            sidePanel.Width += contentPanel.Width-50;
+        }
+
+        foreach(var item in new[] {sidePanelItem1, sidePanelItem2, sidePanelItem3, sidePanelItem4, sidePanelItem5})
+            item.Visible = !sidePanel.Visible;
+    }
+
+    private void ApplySortGlyph(DataGridViewColumn arg0, SortOrder arg1)
+    {
+        var order=arg1;
+
+        if(arg0.HeaderCell.SortGlyphDirection != SortOrder.None)
+            order = arg0.HeaderCell.SortGlyphDirection == SortOrder.Descending ? SortOrder.Ascending : SortOrder.Descending;
+
+        arg0.HeaderCell.SortGlyphDirection = order;
+        arg0.HeaderCell.Style.Font = FontUtil.WithStyle(grid.Font, FontStyle.Bold);
+
+        foreach(DataGridViewColumn column in grid.Columns)
+        {
+            if(column.SortMode == DataGridViewColumnSortMode.NotSortable)
+                continue;
+
+            if(column == arg0)
+                continue;
+
+            column.HeaderCell.SortGlyphDirection = SortOrder.None;
+            column.HeaderCell.Style.Font = null;
+        }
+
+        model.SortSpec = (columnSortFields[arg0], order);
+    }
+
+    private void OpenFileFromMenu(object arg0, EventArgs arg1)
+    {
+        try
+        {
+            string fileName = null;
+
+            if(arg0 == openMenuItem)
+            {
+                var result=DialogResult.Cancel;
+
+                try
+                {
+                    result = openFileDialog.ShowDialog();
+                }
+                catch(Exception dialogError)
+                {
+                    ErrorReporter.Report(dialogError, StringTable.Get(779));
+                    openFileDialog.AutoUpgradeEnabled = false;
+                    result = openFileDialog.ShowDialog();
+                }
+
+                if(result == DialogResult.OK)
+                    fileName = openFileDialog.FileName;
+            }
+            else if(arg0 is ToolStripItem item)
+                fileName = item.Text;
+
+            if(StringUtil.HasText(fileName))
+            {
+                ClearResults();
+                resultCache.Clear();
+
+                GC.Collect();
+                OpenDocument(fileName);
+            }
+        }
+        catch(Exception ex)
+        {
+            ErrorReporter.Report(ex, StringTable.Get(780));
+            MessageBox.Show(ex.Message);
+        }
+    }
+
+    private void AddRecentFile(string arg0)
+    {
+        if(StringUtil.IsEmpty(arg0))
+            return;
+
+        try
+        {
+            // move project to top if already defined
+            for(var index=0; index < recentFiles.Count; index++)
+                if(recentFiles[index].Equals(arg0, StringComparison.CurrentCultureIgnoreCase))
+                    recentFiles.RemoveAt(index--);
+
+            recentFiles.Insert(0, arg0);
+
+            while(recentFiles.Count > 8)
+                recentFiles.RemoveAt(8);
+
+            RebuildRecentMenu();
+        }
+        catch(Exception ex)
+        {
+            ErrorReporter.Report(ex, StringTable.Get(781));
+        }
+    }
+
+    private void RebuildRecentMenu()
+    {
+        recentFilesMenuItem.DropDownItems.Clear();
+
+        foreach(var file in recentFiles.ToArray())
+        {
+            if(File.Exists(file))
+                recentFilesMenuItem.DropDownItems.Add(file, null, OpenFileFromMenu);
+            else
+                recentFiles.Remove(file);
+        }
+
+        recentFilesMenuItem.Enabled = recentFilesMenuItem.DropDownItems.Count > 0;
+    }
+
+    private void ResizeColumnsToFit()
+    {
+        if(statusColumn.Visible)
+            grid.AutoResizeColumn(statusColumn.Index, DataGridViewAutoSizeColumnMode.ColumnHeader);
+
+        var excess = gridColumns.Aggregate(0, (sum, column) =>
+        {
+            return(column.Width + sum);
+        }) - grid.Width;
+
+        var resizable = nameColumn.Width + pathColumn.Width + (extraColumn.Visible ? extraColumn.Width : 0);
+
+        nameColumn.Width -= (nameColumn.Width * excess / resizable);
+        pathColumn.Width -= (pathColumn.Width * excess / resizable);
+
+        if(extraColumn.Visible)
+            extraColumn.Width -= (extraColumn.Width * excess / resizable);
+    }
+
+    private void ApplyCellEdit(int arg0, string arg1)
+    {
+        var entry = GetEntryAt(arg0);
+        var bucket = GetBucketAt(GetGroupHeaderIndex(arg0));
+
+        model.RenameItem(bucket, entry, arg1);
+    }
+
+    public void OnAboutClicked(object arg0, EventArgs arg1)
+    {
+        UpdateManager.OpenAppFolder();
+    }
+
+    private void CheckAndSaveChanges()
+    {
+        if(updateManager.LatestVersion == null)
+            return;
+
+        string versionName;
+
+        if(updateManager.TryLocateUpdateFile())
+        {
+            InstallUpdate();
+
+            return;
+        }
+        else
+            versionName = updateManager.LatestVersionName;
+
+        string details;
+        var lines = updateManager.ChangeLines;
+
+        // only show a single error
+        if(lines.Count == 1 && lines[0].StartsWith(StringTable.Get(79), StringComparison.Ordinal))
+            details = lines[0];
+        else
+        {
+            var builder = new StringBuilder(256);
+
+            if(lines.Any(line => StringUtil.HasText(line.Trim())))
+            {
+                var count = lines.Count;
+
+                builder.AppendLine(Messages.DuplicateNamesHeader);
+                builder.AppendLine();
+
+                for(int i = 0; i < count; i++)
+                {
+                    builder.Append(StringTable.Get(782));
+                    builder.AppendLine(lines[i]);
+                }
+            }
+
+            details = builder.ToString();
+        }
+
+        var message = StringUtil.Format(Messages.DuplicateSetsFormat, versionName) + newLine + Messages.ContinueWithDuplicates;
+
+        if(DialogHelper.ShowConfirmation(details, message, versionName, updateManager.LatestVersion) == DialogResult.Yes)
+        {
+            ignoreDuplicateSets = true;
+
+            ResumeProcessing(false);
+        }
+    }
+
+    private void CheckForUpdates()
+    {
+        // exit if we did not look-up online-resources yet
+        if(!settings.OnlineChecked)
+            return;
+
+        var elapsed = (DateTime.Now-settings.LastOnlineCheck);
+
+        if(elapsed.Ticks < 0 || elapsed.TotalHours >= 24)
+            StartBackgroundLoad(null);
+    }
+
+    private void ProcessCommandLine()
+    {
+        var args = Environment.GetCommandLineArgs().Select(arg => arg.Trim()).ToArray();
+
+        if(args.Length > 1)
+        {
+            var settingsFile = string.Empty;
+            var firstArg = args[1];
+
+            // show info dialog, if the first CL argument is "?"
+            if((new[] {"?", StringTable.Get(783), StringTable.Get(784), StringTable.Get(785), StringTable.Get(786)}).Any(helpOption => helpOption == firstArg))
+            {
+                var helpDialog = new TextViewerDialog();
+
+                helpDialog.ShowDialog();
+            }
+
+            if(args[1].EndsWith(StringTable.Get(787), StringComparison.Ordinal) || File.Exists(args[1]))
+                OpenDocument(args[1]);
+            else
+            {
+                var patterns = new List<String>();
+                var cancel = false;
+                var hashType = String.Empty;
+
+                for(var index = 1; index < args.Length-1; index++)
+                {
+                    var option = args[index];
+
+                    if(option.Equals(StringTable.Get(788), StringComparison.OrdinalIgnoreCase))
+                    {
+                        var parts = args[index + 1].Trim().Trim('"', '*').Split(';').ToArray();
+
+                        patterns.AddRange(parts);
+                    }
+                    else if(option.Equals(StringTable.Get(789), StringComparison.OrdinalIgnoreCase) || option.Equals(StringTable.Get(790), StringComparison.OrdinalIgnoreCase))
+                    {
+                        hashType = args[index + 1];
+
+                        if(settings.Configuration.HashProfiles.Find(hashType) == null)
+                        {
+                            var knownTypes = StringUtil.Join(settings.Configuration.HashProfiles.Profiles.Select(profile => "'" + profile.Name + "'"), StringTable.Get(236));
+
+                            if(MessageBox.Show(StringUtil.Format(Messages.UnknownHashTypeFormat, hashType) + newLine + StringUtil.Format(Messages.KnownHashTypesFormat, knownTypes) + newLine + Messages.ContinuePrompt, AboutForm.ProductName, MessageBoxButtons.YesNo, MessageBoxIcon.Exclamation) == DialogResult.No)
+                                cancel = true;
+                        }
+                    }
+                    else if(option.Equals(StringTable.Get(791), StringComparison.OrdinalIgnoreCase) || option.Equals(StringTable.Get(792), StringComparison.OrdinalIgnoreCase))
+                    {
+                        if(FileListModel.IsAvailable)
+                        {
+                            var candidate = args[index + 1];
+
+                            if(File.Exists(candidate))
+                                settingsFile = candidate;
+                            else
+                                ShowWarning(StringTable.Get(793) + candidate + StringTable.Get(794));
+                        }
+                    }
+                }
+
+                if(patterns.Count > 0 && !cancel)
+                    StartBatchSearch(patterns.ToArray(), hashType, settingsFile);
+            }
+        }
+    }
+
+    private void StartBackgroundLoad(object arg0)
+    {
+        updateManager.RunRequestHistoryInBackground(arg0, applicationId, arg => OnUpdateInfo(arg));
+
+        var options = FileListModel.GetGlobalOptions();
+
+        if(secretMenuItem.Available && options != null && !options.IsSpecialKind())
+        {
+            updateManager.RequestKeyList(applicationId);
+        }
+
+        updateManager.BeginRequestUpdateInfo();
+    }
+
+    private void OpenDocument(string arg0)
+    {
+        RunBusy(new OpenDocumentTask { Window = this, FilePath = arg0 }.Run);
+    }
+
+    private void OnFindClicked(object arg0, EventArgs arg1)
+    {
+        ShowFindBar();
+    }
+
+    private void ShowFindBar()
+    {
+        if(!findMenuItem.Enabled)
+            return;
+
+        if(searchForm == null)
+        {
+            searchForm = new SearchForm();
+            searchForm.Location = new Point(Location.X + Size.Width - searchForm.Size.Width, Location.Y + toolBarPanel.Location.Y);
+
+            AddOwnedForm(searchForm);
+        }
+        else
+        {
+            searchForm.Visible = false;
+            searchForm.Show();
+        }
+
+        searchForm.Show();
+    }
+
+    private void OnDeactivateFade(object arg0, EventArgs arg1)
+    {
+        if(searchForm != null && searchForm.Visible && ActiveForm != searchForm)
+            searchForm.Opacity = 0.7;
+    }
+
+    private void DisposeToolTips()
+    {
+        try
+        {
+            var toolTips = components.Components.OfType<ToolTip>();
+
+            foreach(var toolTip in toolTips)
+                toolTip.Dispose();
+        }
+        catch
+        {}
+    }
+
+    private void OpenDropDownOnClick(object arg0, EventArgs arg1)
+    {
+        (arg0 as ToolStripDropDownItem)?.ShowDropDown();
+    }
+
+    private void ToggleLogWindow(object arg0, EventArgs arg1)
+    {
+        if(logViewer == null || logViewer.Handle == IntPtr.Zero)
+            logViewer = new LogViewerForm();
+
+        if(logViewer.Visible)
+        {
+            logViewer.Hide();
+
+            return;
+        }
+
+        logViewer.ShowLog(model.Tags);
+    }
+
+    public int GetCurrentFontIndex()
+    {
+        return(VersionFormatter.IndexOf(fonts, this.Font));
+    }
+
+    public void SetFontSize(int arg0)
+    {
+        arg0 = Math.Min(Math.Max(arg0, 0), fonts.Length-1);
+
+        if(arg0 == GetCurrentFontIndex())
+            return;
+
+        var items=fontSizeMenuItems;
+        var font=menuFonts[arg0];
+
+        menuFont = font;
+        statusBar.Font = font;
+        gridContextMenu.Font = font;
+        toolBar.Font = font;
+        fontSizeHint.Visible = false;
+
+        Font = fonts[arg0];
+
+        boldFont = FontUtil.WithStyle(grid.Font, FontStyle.Bold);
+
+        for(int i = 0; i < items.Length; i++)
+        {
+            items[i].Checked = false;
+            items[i].Font = menuFonts[i];
+        }
+
+        items[arg0].Checked = true;
+
+        ApplyFontLayout();
+
+        optionsForm?.Close();
+        statisticsForm?.Close();
+        logViewer?.Close();
+
+        optionsForm = null;
+        statisticsForm = null;
+        logViewer = null;
+
+        RefreshGrid();
+    }
+
+    private void OnFontSizeSelected(object arg0, EventArgs arg1)
+    {
+        var item=arg0 as ToolStripMenuItem;
+
+        if(item == null || item.Checked)
+            return;
+
+        var index = Math.Max(VersionFormatter.IndexOf(fontSizeMenuItems, item), 0);
+
+        SetFontSize(index);
+    }
+
+    private void SelectMatchingRows(object arg0, EventArgs arg1)
+    {
+        var item = arg0 as ToolStripItem;
+
+        if(item == null)
+            return;
+
+        var row = contextRow;
+
+        if(row == null)
+            return;
+
+        var check = item.Tag == checkAboveMenuItem.Tag || item.Tag == checkBelowMenuItem.Tag;
+        var entries = new HashSet<FileEntry2>();
+        var index = 1;
+        var end = row.Index;
+
+        if(StringUtil.AsString(item.Tag).Contains(StringTable.Get(796)))
+        {
+            index = row.Index + 1;
+            end = grid.RowCount;
+        }
+
+        while(index < end)
+        {
+            var entry = GetEntryAt(index);
+
+            if(entry != null)
+                entries.Add(entry);
+
+            index++;
+        }
+
+        if(entries.Count > 0)
+            model.CheckItems(entries, check);
+    }
+
+    private void ToggleCheckedImage(object arg0, EventArgs arg1)
+    {
+        showCheckedMenuItem.Image = showCheckedMenuItem.Checked ? Images.Image72 : Images.Image71;
+        showCheckedImage = showCheckedMenuItem.Checked;
+
+        RefreshCheckedView();
+    }
+
+    private void RunMenuCommand(object arg0, EventArgs arg1)
+    {
+        var item= arg0 as ToolStripMenuItem;
+
+        if(item == null)
+            return;
+
+        ExecuteCommand(item);
+    }
+}

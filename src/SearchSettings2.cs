@@ -1,0 +1,174 @@
+using System.Collections.Generic;
+using System.Linq;
+using WmiDriveInfo.WmiObjects;
+
+public sealed class SearchSettings2 : SettingsBase
+{
+    private SearchProfile searchSettings;
+    public IList<string> includedPaths;
+    public IList<string> excludedPaths;
+    public Dictionary<string, DriveCacheInfo> driveInfoCache;
+    public Dictionary<string, string> driveLetters;
+    public Dictionary<string, bool> ssdOverrides;
+    private ProfileManager searchSettingsCollection;
+    private bool isQuiet;
+    private string searchRoot;
+    private HashSet<string> includeExtensions;
+    private HashSet<string> excludeExtensions;
+    private HashSet<string> skipExtensions;
+    private long limit;
+    private long offset;
+    private string[] excludedSuffixes;
+    private int refreshPercent;
+    public SearchSettings2()
+    {
+        includedPaths = new string[] { StringTable.Get(1926) };
+        excludedPaths = new string[] { StringTable.Get(1927) };
+        driveInfoCache = new Dictionary<string, DriveCacheInfo>();
+        driveLetters = new Dictionary<string, string>();
+        ssdOverrides = new Dictionary<string, bool>();
+        searchRoot = string.Empty;
+        includeExtensions = new HashSet<string>();
+        excludeExtensions = new HashSet<string>();
+        skipExtensions = new HashSet<string>();
+        limit = 4L;
+        excludedSuffixes = StringTable.Get(1928).Split(new char[] { ';' });
+        refreshPercent = 90;
+        Profiles = new ProfileManager(this);
+        ActiveProfile = Profiles.DefaultProfile;
+    }
+    public string[] IncludeFiles
+    {
+        get => ActiveProfile.IncludeFiles;
+        set => ActiveProfile.IncludeFiles = value;
+    }
+    public string[] ExcludeFiles
+    {
+        get => ActiveProfile.ExcludeFiles;
+        set => ActiveProfile.ExcludeFiles = value;
+    }
+    public string[] IncludeNames
+    {
+        get => ActiveProfile.IncludeNames;
+        set => ActiveProfile.IncludeNames = value;
+    }
+    public string[] ExcludeNames
+    {
+        get => ActiveProfile.ExcludeNames;
+        set => ActiveProfile.ExcludeNames = value;
+    }
+    public SearchProfile ActiveProfile
+    {
+        get => searchSettings ?? Profiles.DefaultProfile;
+        [param: AllowNull]
+        set => searchSettings = value ?? Profiles.DefaultProfile;
+    }
+    public ProfileManager Profiles
+    {
+        get => searchSettingsCollection;
+        set => searchSettingsCollection = value;
+    }
+    public bool IsQuiet
+    {
+        get => isQuiet;
+        set => isQuiet = value;
+    }
+    public bool IsRunning
+    {
+        get => !IsQuiet;
+    }
+    public string SearchRoot
+    {
+        get => searchRoot;
+        set => searchRoot = value;
+    }
+    public HashSet<string> IncludeExtensions
+    {
+        get => includeExtensions;
+        set => includeExtensions = value;
+    }
+    public HashSet<string> ExcludeExtensions
+    {
+        get => excludeExtensions;
+        set => excludeExtensions = value;
+    }
+    public HashSet<string> SkipExtensions
+    {
+        get => skipExtensions;
+        set => skipExtensions = value;
+    }
+    public long Limit
+    {
+        get => limit;
+        set => limit = value;
+    }
+    public long Offset
+    {
+        get => offset;
+        set => offset = value;
+    }
+    public long Remaining
+    {
+        get => Limit - Offset;
+    }
+    public string[] ExcludedSuffixes
+    {
+        get => excludedSuffixes;
+        set => excludedSuffixes = value;
+    }
+    public int RefreshPercent
+    {
+        get => refreshPercent;
+        set => refreshPercent = value;
+    }
+    public void RefreshDriveCache(WmiDiskDriveInfo[] drives, IList<ScanResult> results)
+    {
+        driveInfoCache.Clear();
+        foreach (var result in results)
+        {
+            var letter = result.RootPath.Substring(0, 2);
+            var drive = drives.FirstOrDefault(d => WmiHelpers.GetDriveLetters(d, driveLetters).Any(e => e == letter));
+            if (drive != null)
+            {
+                var info = new DriveCacheInfo();
+                info.Model = WmiHelpers.GetModel(drive);
+                info.IsSsd = drive.IsSsd || IsSsdPath(result.Path);
+                info.IsVirtual = drive.IsVirtual;
+                driveInfoCache[result.RootPath] = info;
+            }
+            else
+            {
+                var isSsd = IsSsdPath(result.Path);
+                var info = new DriveCacheInfo();
+                info.IsSsd = isSsd;
+                driveInfoCache[result.RootPath] = info;
+            }
+        }
+        ErrorReporter.Log(StringTable.Get(1924));
+        foreach (var pair in driveInfoCache)
+        {
+            ErrorReporter.Log(string.Format(StringTable.Get(1925), pair.Key, pair.Value));
+        }
+    }
+    public bool IsSsdPath(string path)
+    {
+        if (StringUtil.IsNullOrWhiteSpace(path))
+            return false;
+        if (path.StartsWith(StringTable.Get(1878)))
+            path = StringUtil.TrimEnd(path.Replace(StringTable.Get(1878), string.Empty), '\\');
+        return DictionaryHelpers.GetValueOrDefault(ssdOverrides, path, false);
+    }
+    public void SetSsdPath(string path, bool isSsd)
+    {
+        if (StringUtil.IsNullOrWhiteSpace(path))
+            return;
+        if (path.StartsWith(StringTable.Get(1878)))
+            path = StringUtil.TrimEnd(path.Replace(StringTable.Get(1878), string.Empty), '\\');
+        if (!isSsd)
+        {
+            ssdOverrides.Remove(path);
+            return;
+        }
+        ssdOverrides[path] = true;
+    }
+}

@@ -1,0 +1,56 @@
+using System.ComponentModel;
+using System.Windows.Forms;
+
+internal sealed partial class TextViewerDialog : Form {
+  private readonly IContainer components;
+  private TextBox contentTextBox;
+  private Button cancelButton;
+  private Button okButton;
+
+  private void InitializeComponent() {
+    ComponentResourceManager componentResourceManager = new ComponentResourceManager(typeof (TextViewerDialog));
+    this.contentTextBox = new TextBox();
+    this.cancelButton = new Button();
+    this.okButton = new Button();
+    this.SuspendLayout();
+    this.contentTextBox.Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right;
+    this.contentTextBox.Location = new System.Drawing.Point(12, 12);
+    this.contentTextBox.Multiline = true;
+    this.contentTextBox.Name = "ckp";
+    this.contentTextBox.ReadOnly = true;
+    this.contentTextBox.ScrollBars = ScrollBars.Both;
+    this.contentTextBox.Size = new System.Drawing.Size(567, 130);
+    this.contentTextBox.TabIndex = 0;
+    this.contentTextBox.TabStop = false;
+    this.contentTextBox.Text = componentResourceManager.GetString(StringTable.ilu(603));
+    this.cancelButton.DialogResult = DialogResult.Cancel;
+    this.cancelButton.Location = new System.Drawing.Point(542, 119);
+    this.cancelButton.Name = "ckq";
+    this.cancelButton.Size = new System.Drawing.Size(37, 23);
+    this.cancelButton.TabIndex = 1;
+    this.cancelButton.Text = StringTable.ilu(580);
+    this.cancelButton.UseVisualStyleBackColor = true;
+    this.okButton.DialogResult = DialogResult.OK;
+    this.okButton.Location = new System.Drawing.Point(506, 119);
+    this.okButton.Name = "ckr";
+    this.okButton.Size = new System.Drawing.Size(30, 23);
+    this.okButton.TabIndex = 2;
+    this.okButton.Text = StringTable.ilu(604);
+    this.okButton.UseVisualStyleBackColor = true;
+    this.AcceptButton = (IButtonControl) this.okButton;
+    this.AutoScaleDimensions = new System.Drawing.SizeF(6f, 13f);
+    this.AutoScaleMode = AutoScaleMode.Font;
+    this.CancelButton = (IButtonControl) this.cancelButton;
+    this.ClientSize = new System.Drawing.Size(591, 154);
+    this.Controls.Add((Control) this.contentTextBox);
+    this.Controls.Add((Control) this.okButton);
+    this.Controls.Add((Control) this.cancelButton);
+    this.FormBorderStyle = FormBorderStyle.FixedDialog;
+    this.Name = StringTable.ilu(605);
+    this.ShowInTaskbar = false;
+    this.StartPosition = FormStartPosition.CenterParent;
+    this.Text = StringTable.ilu(606);
+    this.ResumeLayout(false);
+    this.PerformLayout();
+  }
+}

@@ -1,0 +1,1723 @@
+using Microsoft.IO;
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Globalization;
+using System.IO;
+using System.IO.Compression;
+using System.Linq;
+using System.Net;
+using System.Net.Http;
+using System.Reflection;
+using System.Runtime.InteropServices;
+using System.Security.Cryptography;
+using System.Text;
+using System.Threading;
+using System.Threading.Tasks;
+using System.Windows.Forms;
+using System.Xml.Linq;
+using NLog;
+
+public sealed class UpdateManager
+{
+    private static bool isActivated;
+    private const string AppFolderName = "DuplicateSameFilesSearcher";
+    private static readonly string serverUrl = StringTable.ilu(148);
+    private static string[] serverUrls = new string[]      { StringTable.ilu(148), StringTable.ilu(149), StringTable.ilu(150) };
+    public static readonly string AppDirectory = StringTable.ilu(151);
+    public static readonly string InstallDirectory = StringTable.ilu(151);
+    public static readonly string HelpPath = StringTable.ilu(152);
+    private static bool? canWriteToTempDirectory;
+    private bool hasMissingDependency = true;
+    private Dictionary<Guid, bool> keyStates;
+    private string loadedKeyFile;
+    private UpdateManifest updateInfo;
+    public bool HasMissingDependency { get => hasMissingDependency; private set => hasMissingDependency = value; }
+    private static string BaseUrl => serverUrl;
+    private static string HistoryPath => StringTable.ilu(59);
+    private static string UpdateInfoPath => StringTable.ilu(60);
+    private static string FilePath => StringTable.ilu(61);
+    private static string ReportPath => StringTable.ilu(62);
+    private string KeyFileName => StringTable.ilu(63);
+    private string KeyListHeader => StringTable.ilu(64);
+    private Dictionary<Guid, bool> KeyStates { get => keyStates; set => keyStates = value; }
+    private string LoadedKeyFile { get => loadedKeyFile; set => loadedKeyFile = value; }
+    public UpdateManifest UpdateInfo { get => updateInfo; private set => updateInfo = value; }
+    private string KeyFileSuffix => StringTable.ilu(65);
+    private Version latestVersion;
+    private string latestVersionName = string.Empty;
+    private IList<string> changeLines = Array.Empty<string>();
+    private string downloadedPath = string.Empty;
+    public Version LatestVersion { get => latestVersion; private set => latestVersion = value; }
+    public string LatestVersionName { get => latestVersionName; private set => latestVersionName = value; }
+    public IList<string> ChangeLines { get => changeLines; private set => changeLines = value; }
+    public string DownloadedPath { get => downloadedPath; private set => downloadedPath = value; }
+    public event Action<string> MessageLogged;
+    public string ServerUrl => BaseUrl;
+    private string PrepareHistoryRequest(string request, out Dictionary<string, string> formData)
+    {
+        string language = Thread.CurrentThread.CurrentCulture.TwoLetterISOLanguageName;
+        if (LanguageManager.IsRightToLeftLanguage())
+        {
+            language = StringTable.ilu(66);
+        }
+
+        formData = new Dictionary<string, string> { { StringTable.ilu(67), request }, { StringTable.ilu(68), Thread.CurrentThread.CurrentCulture.TwoLetterISOLanguageName }, { StringTable.ilu(69), language }, { StringTable.ilu(70), AboutForm.VersionText }, { StringTable.ilu(71), Launcher.InformationalVersion }, { StringTable.ilu(72), Environment.Version.ToString() }, { StringTable.ilu(73), Environment.OSVersion.Version.ToString() }, { StringTable.ilu(74), "1" } };
+        return CombineUrl(ServerUrl, HistoryPath);
+    }
+    public void RunRequestHistoryInBackground(object state, string request, Action<object> callback)
+    {
+        BackgroundTaskRunner.RunWithFaultLogging(async () => await RequestHistoryAsync(state, request, callback));
+    }
+    private async Task RequestHistoryAsync(object state, string request, Action<object> callback)
+    {
+        try
+        {
+            string text = await PostFormAsync(PrepareHistoryRequest(request, out Dictionary<string, string> dictionary), dictionary);
+            if (StringUtil.lme(text))
+            {
+                ParseHistory(text, state);
+                callback?.Invoke(state);
+            }
+        }
+        catch (WebException ex)
+        {
+            ErrorReporter.lnm("WebExcept " + ex.Message + " in RunRequestHistoryInBackground");
+        }
+        catch (Exception ex)
+        {
+            ErrorReporter.lnm("Error " + ex.Message + " in RunRequestHistoryInBackground");
+        }
+    }
+    public void RequestKeyList(string request)
+    {
+        BackgroundTaskRunner.RunWithFaultLogging(async () => await RequestKeyListAsync(request));
+    }
+    private async Task RequestKeyListAsync(string request)
+    {
+        try
+        {
+            string url = PrepareHistoryRequest(request, out Dictionary<string, string> dictionary);
+            dictionary.Add("cs", "1");
+            string text = await PostFormAsync(url, dictionary);
+            if (StringUtil.lme(text))
+            {
+                ParseKeyList(text);
+            }
+        }
+        catch (WebException)
+        {
+        }
+        catch (Exception)
+        {
+        }
+    }
+    public void BeginRequestUpdateInfo()
+    {
+        BackgroundTaskRunner.RunWithFaultLogging(RequestUpdateInfo);
+    }
+    private async void RequestUpdateInfo()
+    {
+        try
+        {
+            Dictionary<string, string> dictionary = new Dictionary<string, string>
+            {
+                ["appId"] = StringUtil.lmi(GetAppId()),
+                ["version"] = AboutForm.VersionText,
+                ["versionEx"] = Launcher.InformationalVersion,
+                ["netversion"] = Environment.Version.ToString(),
+                ["osversion"] = Environment.OSVersion.Version.ToString()
+            };
+            SessionDictionary options = FileListModel.GetGlobalOptions();
+            if (options != null)
+            {
+                dictionary["lf.id"] = options.GetGuid().ToString();
+            }
+            if (options != null && options.IsSpecialKind())
+            {
+                dictionary["lf.IssueDate"] = StringUtil.lmi(options.GetNextDateText());
+                dictionary["lf.ExpDate"] = StringUtil.lmi(options.GetDateText());
+                dictionary["lf.Nc"] = "true";
+                bool flag = options.IsExpired();
+                dictionary["lf.Exp"] = flag.ToString();
+                dictionary["lf.sha1"] = StringUtil.lmi(options.GetOptionalTag());
+            }
+
+            dictionary["culture"] = CultureInfo.CurrentCulture.Name + ";" + CultureInfo.CurrentUICulture.Name;
+            ErrorReporter.lne("RequestUpdateInfoAsync()");
+            string text3 = await PostFormAsync(CombineUrl(ServerUrl, UpdateInfoPath), dictionary);
+            ErrorReporter.lne("RequestUpdateInfoAsync() returned:\n" + text3);
+            UpdateManifest manifest = ParseManifest(text3);
+            if (manifest != null)
+            {
+                UpdateInfo = manifest;
+                await ProcessUpdateAsync();
+            }
+        }
+        catch (WebException ex)
+        {
+            ErrorReporter.lnm("Error " + ex.Message + " in BeginRequestUpdateInfo");
+        }
+        catch (Exception ex2)
+        {
+            ErrorReporter.lnm("Error " + ex2.Message + " in BeginRequestUpdateInfo");
+        }
+    }
+    private static UpdateManifest ParseManifest(string xml)
+    {
+        if (StringUtil.lmf(xml))
+        {
+            return null;
+        }
+        try
+        {
+            return UpdateManifest.FromXml(XDocument.Parse(xml).Root);
+        }
+        catch (Exception ex)
+        {
+            ErrorReporter.lnm(StringTable.ilu(75) + ex.Message + StringTable.ilu(76));
+            return null;
+        }
+    }
+    private async Task ProcessUpdateAsync()
+    {
+        UpdateManifest manifest = UpdateInfo;
+        if (manifest != null)
+        {
+            RemoveMarkedFiles(manifest);
+            await ProcessKeyFileUpdateAsync(manifest);
+            await ProcessLanguageUpdatesAsync(manifest);
+            await ProcessUpdateFilesAsync(manifest);
+            await ProcessForcedZipPackageUpdatesAsync(manifest);
+        }
+    }
+    private static void RemoveMarkedFiles(UpdateManifest manifest)
+    {
+        PathTypePair<PathHelper, FileEntry.FileEntryKind>[] array = new PathTypePair<PathHelper, FileEntry.FileEntryKind>[] { new PathTypePair<PathHelper, FileEntry.FileEntryKind>(SearchSettings.DataFolder, FileEntry.FileEntryKind.Data), new PathTypePair<PathHelper, FileEntry.FileEntryKind>(AppDirectories.nmq, FileEntry.FileEntryKind.Application), new PathTypePair<PathHelper, FileEntry.FileEntryKind>(AppDirectories.nmp, FileEntry.FileEntryKind.Application) };
+        FileEntry.FileEntryKind anyKind = FileEntry.FileEntryKind.Unspecified;
+        foreach (FileEntry entry in manifest.Files.Where(delegate (FileEntry y)
+            {
+                return y.isRequired;
+            }).ToArray())
+        {
+            foreach (PathTypePair<PathHelper, FileEntry.FileEntryKind> pair in array)
+            {
+                try
+                {
+                    PathHelper target = pair.Path.hbj(entry.FileName);
+                    if (entry.Kind != anyKind && entry.Kind != pair.Type)
+                    {
+                        continue;
+                    }
+
+                    if (!File.Exists(PathHelper.hbr(target)))
+                    {
+                        continue;
+                    }
+
+                    if (!StringUtil.lmc(entry.Sha1) && !entry.Sha1.Equals(ComputeFileSha1(PathHelper.hbr(target)), StringComparison.OrdinalIgnoreCase))
+                    {
+                        continue;
+                    }
+                    File.Delete(PathHelper.hbr(target));
+                }
+                catch (Exception ex)
+                {
+                    ErrorReporter.lnm(StringTable.ilu(75) + ex.Message + StringTable.ilu(77));
+                }
+            }
+        }
+    }
+    private async Task ProcessKeyFileUpdateAsync(UpdateManifest manifest)
+    {
+        FileEntry entry = manifest.Files.FirstOrDefault((FileEntry file) => !file.isRequired && file.FileName.EndsWith(StringTable.ilu(616), StringComparison.OrdinalIgnoreCase));
+        if (entry == null)
+        {
+            return;
+        }
+
+        SessionDictionary options = FileListModel.GetGlobalOptions();
+        if (options != null && StringUtil.lmo(options.GetOptionalTag(), entry.Sha1))
+        {
+            return;
+        }
+
+        PathHelper target = SearchSettings.DataFolder;
+        if (ShouldSkipDownload(entry, target))
+        {
+            return;
+        }
+
+        bool needed = options == null || options.IsExpired() || !options.HasSessionKeys();
+        if (!needed)
+        {
+            needed = options.IsSpecialKind() && options.GetOptionalDate() < entry.LastModified;
+        }
+        if (!needed)
+        {
+            return;
+        }
+
+        try
+        {
+            await DownloadAndSaveUpdateFileAsync(entry, target);
+        }
+        catch (Exception ex)
+        {
+            ErrorReporter.lnm("Error " + ex.Message + " by downloading or applying keyfile update");
+        }
+    }
+    private async Task ProcessLanguageUpdatesAsync(UpdateManifest manifest)
+    {
+        ErrorReporter.lne("ProcessLangUpdatesAsync()");
+
+        FileEntry[] array = manifest.Files.Where(delegate (FileEntry file)
+            {
+                return !file.isRequired && file.FileName.EndsWith(StringTable.ilu(2225), StringComparison.OrdinalIgnoreCase);
+            }).ToArray();
+        if (array.Length != 0)
+        {
+            HashSet<string> hashSet = new HashSet<string>
+            {
+                LanguageManager.RequestedLanguage
+            };
+            CultureInfo cultureInfo = CultureInfo.CurrentCulture;
+            CultureInfo cultureInfo2 = CultureInfo.CurrentUICulture;
+            int i = 10;
+            do
+            {
+                _ = hashSet.Add(cultureInfo.EnglishName);
+                _ = hashSet.Add(cultureInfo.ThreeLetterISOLanguageName);
+                _ = hashSet.Add(cultureInfo.ThreeLetterWindowsLanguageName);
+                _ = hashSet.Add(cultureInfo.Name);
+                _ = hashSet.Add(cultureInfo.NativeName);
+                _ = hashSet.Add(cultureInfo.TwoLetterISOLanguageName);
+                _ = hashSet.Add(cultureInfo2.EnglishName);
+                _ = hashSet.Add(cultureInfo2.ThreeLetterISOLanguageName);
+                _ = hashSet.Add(cultureInfo2.ThreeLetterWindowsLanguageName);
+                _ = hashSet.Add(cultureInfo2.Name);
+                _ = hashSet.Add(cultureInfo2.NativeName);
+                _ = hashSet.Add(cultureInfo2.TwoLetterISOLanguageName);
+                cultureInfo = cultureInfo.Parent;
+                cultureInfo2 = cultureInfo2.Parent;
+                i--;
+            }
+            while (i > 0 && StringUtil.lme(cultureInfo.Name) && StringUtil.lme(cultureInfo2.Name));
+
+            array = array.Select((FileEntry file) => new NamedPair<string, FileEntry>(Path.GetFileNameWithoutExtension(file.FileName), file)).ToArray()
+                .Where((NamedPair<string, FileEntry> pair) => hashSet.Any((string language) => pair.Lang.Contains(language) || language.Contains(pair.Lang) || pair.FileInfo.Source == language))
+                .Select((NamedPair<string, FileEntry> pair) => pair.FileInfo)
+                .ToArray();
+            foreach (FileEntry entry in array)
+            {
+                await UpdateLanguageAsync(entry);
+            }
+        }
+        FileEntry package = manifest.Files.FirstOrDefault((FileEntry file) => !file.isRequired && file.FileName.EndsWith(LanguageManager.PackageFileName, StringComparison.OrdinalIgnoreCase));
+        _ = await UpdateItemAsync(package);
+    }
+    private async Task ProcessUpdateFilesAsync(UpdateManifest manifest)
+    {
+        FileEntry[] array = manifest.Files.Where((FileEntry file) => !file.isRequired).Where((FileEntry file) => !file.FileName.EndsWith(StringTable.ilu(616), StringComparison.OrdinalIgnoreCase)).Where((FileEntry file) => !file.FileName.EndsWith(StringTable.ilu(2225), StringComparison.OrdinalIgnoreCase))
+            .Where((FileEntry file) => !file.FileName.EndsWith(LanguageManager.PackageFileName, StringComparison.OrdinalIgnoreCase)).ToArray();
+        foreach (FileEntry entry in array)
+        {
+            PathHelper path = SearchSettings.DataFolder;
+            if (entry.Kind == FileEntry.FileEntryKind.Application)
+            {
+                if (!CanWriteToTempDirectory())
+                {
+                    continue;
+                }
+                path = AppDirectories.nmq;
+            }
+
+            _ = await DownloadAndSaveUpdateFileAsync(entry, path);
+        }
+    }
+    private async Task ProcessForcedZipPackageUpdatesAsync(UpdateManifest manifest)
+    {
+        if (manifest.ZipPackageUpdate != null && ParseVersion(manifest.ZipPackageUpdate.Version) > Launcher.AssemblyVersion && manifest.ZipPackageUpdate.isOptional && CanWriteToTempDirectory())
+        {
+            try
+            {
+                PathHelper target = PathHelper.hca().hbj(AppFolderName).hbj(manifest.ZipPackageUpdate.Version);
+                _ = Directory.CreateDirectory(PathHelper.hbr(target));
+
+                string text = await DownloadAndSaveUpdateFileAsync(manifest.ZipPackageUpdate, target);
+                ExtractZipUpdate(text);
+                
+                if (Directory.Exists(PathHelper.hbr(target)))
+                {
+                    Directory.Delete(PathHelper.hbr(target), recursive: true);
+                }
+            }
+            catch (Exception ex)
+            {
+                ErrorReporter.lnm("Error " + ex.Message + " in ProcessForcedZipPackageUpdatesAsync");
+            }
+        }
+    }
+    private async Task<string> DownloadAndSaveUpdateFileAsync(FileEntry entry, PathHelper target)
+    {
+        if (ShouldSkipDownload(entry, target))
+        {
+            ErrorReporter.lne(string.Format("Update skipped for file {0}", entry));
+            return PathHelper.hbr(target.hbj(entry.FileName));
+        }
+
+        try
+        {
+            FileData fileData = await GetFileAsync(entry);
+            if (fileData?.Data != null)
+            {
+                ErrorReporter.lne(string.Format("loaded file {0}", entry));
+                string text = PathHelper.hbr(target.hbj(entry.Destination));
+                ErrorReporter.lne("saving file into '" + text + "'");
+                File.WriteAllBytes(text, fileData.Data);
+                return text;
+            }
+        }
+        catch (Exception ex)
+        {
+            ErrorReporter.lnl(ex, "DownloadAndSaveUpdateFileAsync");
+        }
+
+        return null;
+    }
+    private static bool ShouldSkipDownload(FileEntry entry, PathHelper target)
+    {
+        try
+        {
+            PathHelper path = target.hbj(entry.Destination);
+            FileInfo fileInfo = new FileInfo(PathHelper.hbr(path));
+            if (!fileInfo.Exists)
+            {
+                return entry.isSilent;
+            }
+            if (entry.Length >= 0 && entry.Length != fileInfo.Length)
+            {
+                return true;
+            }
+
+            string text = ComputeFileSha1(PathHelper.hbr(path));
+            if (StringUtil.lmc(text))
+            {
+                return false;
+            }
+
+            if (StringUtil.lme(entry.Sha1) && text.Equals(entry.Sha1, StringComparison.OrdinalIgnoreCase))
+            {
+                return true;
+            }
+
+            if (StringUtil.lme(entry.Url) && !text.Equals(entry.Url, StringComparison.OrdinalIgnoreCase))
+            {
+                return true;
+            }
+        }
+        catch (Exception ex)
+        {
+            ErrorReporter.lnl(ex, StringTable.ilu(78));
+        }
+
+        return false;
+    }
+    private static Version ParseVersion(string text)
+    {
+        Version.TryParse(text, out Version version);
+        return version;
+    }
+    private async Task<bool> UpdateItemAsync(FileEntry entry)
+    {
+        if (entry == null)
+        {
+            return false;
+        }
+        ErrorReporter.lne("Updating " + entry.FileName);
+        FileInfo fileInfo = LanguageManager.LatestFile;
+        if (fileInfo != null && fileInfo.Exists && fileInfo.LastWriteTimeUtc >= entry.LastModified)
+        {
+            ErrorReporter.lne($"Updating {entry.FileName} skipped because {fileInfo.LastWriteTimeUtc:s} > {entry.LastModified:s}");
+            return false;
+        }
+
+        PathHelper target = SearchSettings.DataFolder;
+        if (CanWriteToTempDirectory() && SearchSettings.DetectPortableInstall() && (entry.Kind == FileEntry.FileEntryKind.Application || entry.Kind == FileEntry.FileEntryKind.Unspecified))
+        {
+            target = AppDirectories.nmq;
+        }
+
+        ErrorReporter.lne($"Target dir: '{target}'");
+        try
+        {
+            _ = await DownloadAndSaveUpdateFileAsync(entry, target);
+            
+            return true;
+        }
+        catch (Exception ex)
+        {
+            ErrorReporter.lnm("Error " + ex.Message + " by downloading or applying language update");
+        }
+
+        return true;
+    }
+    private async Task<bool> UpdateLanguageAsync(FileEntry entry)
+    {
+        ErrorReporter.lne($"UpdateLanguageAsync({entry})");
+        LanguageInfo language = LanguageManager.GetLanguageInfo(Path.GetFileNameWithoutExtension(entry.FileName));
+        if (language?.nuu != null && !(language.nuu < ParseVersion(entry.Version)) && !(language.nuw < entry.LastModified))
+        {
+            return false;
+        }
+
+        PathHelper dest = SearchSettings.DataFolder;
+        if (CanWriteToTempDirectory() && SearchSettings.DetectPortableInstall() && (entry.Kind == FileEntry.FileEntryKind.Application || entry.Kind == FileEntry.FileEntryKind.Unspecified))
+        {
+            dest = AppDirectories.nmq;
+        }
+        try
+        {
+            _ = await DownloadAndSaveUpdateFileAsync(entry, dest);
+            return true;
+        }
+        catch (Exception ex)
+        {
+            ErrorReporter.lnm("Error " + ex.Message + " by downloading or applying language update");
+        }
+        return false;
+    }
+    private async Task<FileData> GetFileAsync(FileEntry entry)
+    {
+        if (entry == null)
+        {
+            return null;
+        }
+        Dictionary<string, string> dictionary = new Dictionary<string, string>
+        {
+            ["appId"] = StringUtil.lmi(GetAppId()),
+            ["Filename"] = entry.FileName,
+            ["Sha1"] = entry.Sha1,
+            ["Version"] = entry.Version,
+            ["Type"] = entry.ElementName
+        };
+        string text = CombineUrl(ServerUrl, FilePath);
+        try
+        {
+            FileData fileData = await SendRequestAsync(text, dictionary);
+            if (fileData.Data != null && fileData.Data.Length == entry.Size && StringUtil.lme(fileData.Filename) && StringUtil.lmo(ComputeSha1(fileData.Data), entry.Sha1))
+            {
+                return fileData;
+            }
+        }
+        catch (Exception ex)
+        {
+            ErrorReporter.lnm("Error " + ex.Message + " in GetFileAsync");
+        }
+
+        return null;
+    }
+    private void ParseHistory(string history, object state)
+    {
+        bool isUserRequest = state == null;
+        try
+        {
+            if (history.StartsWith(StringTable.ilu(79), StringComparison.Ordinal))
+            {
+                ParseHistoryTag(history, isUserRequest);
+            }
+            else
+            {
+                ParseHistoryLines(history, isUserRequest);
+            }
+            if (LatestVersion == null)
+            {
+                string text = PathHelper.hbr(PathHelper.hca().hbj(StringTable.ilu(80)));
+                if (Directory.Exists(text))
+                {
+                    try
+                    {
+                        Directory.Delete(text, recursive: true);
+                    }
+                    catch (Exception ex)
+                    {
+                        ErrorReporter.lnj(StringTable.ilu(75) + ex.Message);
+                    }
+                }
+            }
+            SearchSettings.Current.LastRunDate = DateTime.Now;
+        }
+        catch (Exception ex2)
+        {
+            ErrorReporter.lnm(StringTable.ilu(75) + ex2.Message + StringTable.ilu(81));
+        }
+    }
+    private void ParseHistoryLines(string history, bool isUserRequest)
+    {
+        Version version = null;
+        string versionName = null;
+        Version version2 = Assembly.GetExecutingAssembly().GetName().Version;
+        List<string> list = new List<string>();
+        string text = StringTable.ilu(46);
+        if (history.Contains(StringTable.ilu(82)))
+        {
+            text = StringTable.ilu(83);
+        }
+        if (history.StartsWith("#"))
+        {
+            text = StringTable.ilu(84);
+        }
+        if (StringUtil.lme(history))
+        {
+            char[] separator = new char[1] { ' ' };
+            string[] array = StringUtil.lmy(history, StringTable.ilu(85), "\n", StringSplitOptions.None);
+            string[] array2 = array;
+            foreach (string text2 in array2)
+            {
+                if (text2.StartsWith(text, StringComparison.OrdinalIgnoreCase))
+                {
+                    string text3 = text2.Split(separator).FirstOrDefault((string part) => part.Contains("."));
+                    if (StringUtil.lme(text3))
+                    {
+                        try
+                        {
+                            Version version3 = VersionFormatter.lnq(text3);
+                            if (version3 <= version2)
+                            {
+                                break;
+                            }
+                            if (version == null)
+                            {
+                                if (isUserRequest && VersionFormatter.lnp(version3) == SearchSettings.Current.TargetFolder)
+                                {
+                                    break;
+                                }
+
+                                versionName = text3;
+                                version = version3;
+                                if (text2.EndsWith("*"))
+                                {
+                                    versionName += "*";
+                                }
+                            }
+                        }
+                        catch (Exception ex)
+                        {
+                            ErrorReporter.lnm(StringTable.ilu(75) + ex.Message + StringTable.ilu(86));
+                        }
+                    }
+                }
+                if (version != null)
+                {
+                    string text4 = text2.Trim().Replace(StringTable.ilu(87), string.Empty);
+                    list.Add(text4);
+                }
+            }
+        }
+        if (version != null)
+        {
+            ChangeLines = list;
+            LatestVersion = version;
+            LatestVersionName = StringUtil.lmh(versionName);
+        }
+    }
+    private void ParseHistoryTag(string history, bool isUserRequest)
+    {
+        Version version = null;
+        Version version2 = Assembly.GetExecutingAssembly().GetName().Version;
+        List<string> list = new List<string>();
+        int num = history.IndexOf(StringTable.ilu(88), StringComparison.Ordinal);
+        if (num > 0)
+        {
+            int num2 = history.IndexOf("]", num + StringTable.ilu(88).Length, StringComparison.Ordinal);
+            if (num2 > 0)
+            {
+                try
+                {
+                    num += StringTable.ilu(88).Length;
+                    Version version3 = VersionFormatter.lnq(history.Substring(num, num2 - num));
+                    if (version3 > version2 && (!isUserRequest || VersionFormatter.lnp(version3) != SearchSettings.Current.TargetFolder))
+                    {
+                        version = version3;
+                        list.Add(history);
+                    }
+                }
+                catch (Exception ex)
+                {
+                    ErrorReporter.lnm(StringTable.ilu(75)+ ex.Message + StringTable.ilu(89));
+                }
+            }
+        }
+        if (version != null)
+        {
+            ChangeLines = list;
+            LatestVersion = version;
+        }
+    }
+    public bool TryLocateUpdateFile()
+    {
+        if (LatestVersion == null)
+        {
+            return false;
+        }
+        string text = PathHelper.hbr(PathHelper.hca().hbj(StringTable.ilu(80)));
+        if (!Directory.Exists(text))
+        {
+            return false;
+        }
+        string[] directories = Directory.GetDirectories(text);
+        string versionText = VersionFormatter.lnp(LatestVersion);
+        string text2 = directories.FirstOrDefault((string directory) => Path.GetFileName(directory) == versionText);
+        if (text2 == null)
+        {
+            return false;
+        }
+        string[] files = Directory.GetFiles(text2);
+        string[] array = files;
+        foreach (string text3 in array)
+        {
+            if (text3.EndsWith(StringTable.ilu(90), StringComparison.OrdinalIgnoreCase) || text3.EndsWith(StringTable.ilu(91), StringComparison.OrdinalIgnoreCase))
+            {
+                DownloadedPath = text3;
+                return true;
+            }
+        }
+        return false;
+    }
+    public void DownloadNewVersion(Action<bool> callback)
+    {
+        string channel = StringTable.ilu(92);
+        if (SearchSettings.DetectPortableInstall() && CanWriteToTempDirectory())
+        {
+            channel = StringTable.ilu(93);
+        }
+        string url = string.Format(StringTable.ilu(94), new object[] { BaseUrl, channel, AboutForm.VersionText, Environment.Version});
+        BackgroundTaskRunner.RunWithFaultLogging(async () =>
+        {
+            try
+            {
+                FileData downloadResult = await SendRequestAsync(url);
+                if (downloadResult.Data != null && downloadResult.Data.Length != 0)
+                {
+                    SaveDownloadedVersion(downloadResult.Data, downloadResult.Filename, callback);
+                }
+            }
+            catch (WebException)
+            {
+            }
+            catch (Exception ex)
+            {
+                ErrorReporter.lnm(string.Concat("Error ", ex.Message, " by downloading of the new version"));
+            }
+        });
+    }
+    private void SaveDownloadedVersion(byte[] data, string fileName, Action<bool> callback)
+    {
+        if (data == null || StringUtil.lmc(fileName))
+        {
+            return;
+        }
+
+        PathHelper targetDir = PathHelper.hca().hbj(StringTable.ilu(80));
+        bool saved = false;
+        try
+        {
+            if (LatestVersion != null)
+            {
+                string text = VersionFormatter.lnp(LatestVersion);
+                targetDir = targetDir.hbj(text);
+            }
+
+            //Create targetdir if it not exists
+            _ = Directory.CreateDirectory(PathHelper.hbr(targetDir));
+
+            string text2 = PathHelper.hbr(targetDir.hbj(fileName));
+            int num = 2;
+            while (File.Exists(text2))
+            {
+                try
+                {
+                    File.Delete(text2);
+                }
+                catch (IOException)
+                {
+                    string alternativeName = Path.GetFileNameWithoutExtension(fileName) + StringTable.ilu(30) + Convert.ToString(num, CultureInfo.InvariantCulture) + "]" + Path.GetExtension(fileName);
+                    text2 = PathHelper.hbr(targetDir.hbj(alternativeName));
+                    num++;
+                }
+            }
+
+            File.WriteAllBytes(text2, data);
+            saved = true;
+            DownloadedPath = text2;
+        }
+        catch (Exception ex)
+        {
+            ErrorReporter.lnm(StringTable.ilu(75) + ex.Message + StringTable.ilu(95));
+        }
+
+        if (callback != null)
+        {
+            callback.Invoke(saved);
+        }
+    }
+    public static bool CanWriteToTempDirectory()
+    {
+        if (canWriteToTempDirectory.HasValue)
+        {
+            return canWriteToTempDirectory.Value;
+        }
+
+        canWriteToTempDirectory = false;
+        try
+        {
+
+            PathHelper directory = AppDirectories.nmq;
+            using FileStream stream = new FileStream(path: PathHelper.hbr(directory.hbj(Guid.NewGuid().ToString())), mode: FileMode.Create, access: FileAccess.ReadWrite, share: FileShare.None, bufferSize: 8, options: FileOptions.DeleteOnClose);
+            canWriteToTempDirectory = true;
+            return true;
+        }
+        catch (Exception ex)
+        {
+            ErrorReporter.lne(StringTable.ilu(75) + ex.Message + StringTable.ilu(96));
+        }
+
+        return false;
+    }
+    private static void ResetAttributes(DirectoryInfo directory)
+    {
+        if (!directory.Exists)
+        {
+            return;
+        }
+        try
+        {
+            directory.Attributes = FileAttributes.Normal;
+        }
+        catch (Exception ex)
+        {
+            ErrorReporter.lnm(string.Format(StringTable.ilu(97), ex.Message, directory));
+        }
+        FileInfo[] files = directory.GetFiles();
+        foreach (FileInfo fileInfo in files)
+        {
+            try
+            {
+                fileInfo.Attributes = FileAttributes.Normal;
+            }
+            catch (Exception ex2)
+            {
+                ErrorReporter.lnm(string.Format(StringTable.ilu(98), ex2.Message, fileInfo));
+            }
+        }
+        DirectoryInfo[] directories = directory.GetDirectories();
+        DirectoryInfo[] array = directories;
+        foreach (DirectoryInfo subDirectory in array)
+        {
+            ResetAttributes(subDirectory);
+        }
+    }
+    public static void CleanupStaleDirectories()
+    {
+        try
+        {
+            if (!SearchSettings.DetectPortableInstall() && CanWriteToTempDirectory())
+            {
+                PathHelper directory = AppDirectories.nmq.hbj(StringTable.ilu(99));
+                if (Directory.Exists(PathHelper.hbr(directory)) && !directory.hcb(SearchSettings.DataFolder))
+                {
+                    Directory.Delete(PathHelper.hbr(directory), recursive: true);
+                }
+                directory = AppDirectories.nmp.hbj(StringTable.ilu(99));
+                if (Directory.Exists(PathHelper.hbr(directory)) && !directory.hcb(SearchSettings.DataFolder))
+                {
+                    Directory.Delete(PathHelper.hbr(directory), recursive: true);
+                }
+            }
+        }
+        catch
+        {
+        }
+    }
+    public static void CleanupUpdateFiles()
+    {
+        PathHelper updateDir = PathHelper.hca().hbj(StringTable.ilu(80));
+        try
+        {
+            if (Directory.Exists(PathHelper.hbr(updateDir)))
+            {
+                Directory.Delete(PathHelper.hbr(updateDir), recursive: true);
+            }
+        }
+        catch (Exception)
+        {
+        }
+        try
+        {
+            PathHelper installDir = AppDirectories.nmq;
+            string text = PathHelper.hbr(installDir.hbj(StringTable.ilu(100)));
+            if (Directory.Exists(text))
+            {
+                ResetAttributes(new DirectoryInfo(text));
+                Directory.Delete(text, recursive: true);
+            }
+            
+            PathHelper logDir = AppDirectories.nmp.hbj(StringTable.ilu(101));
+            if (AppLaunch.gxl(PathHelper.hbr(logDir)))
+            {
+                DateTime now = DateTime.UtcNow;
+                foreach (string text5 in Directory.EnumerateFiles(PathHelper.hbr(logDir)).Where((string file) => (now - File.GetLastWriteTimeUtc(file)).TotalDays > 15.0))
+                {
+                    FileCleaner.gzc(text5);
+                }
+            }
+
+            PathHelper listFile = installDir.hbj(StringTable.ilu(102));
+            if (!File.Exists(PathHelper.hbr(listFile)))
+            {
+                return;
+            }
+            string[] array = File.ReadAllLines(PathHelper.hbr(listFile));
+            string[] array2 = array;
+            foreach (string text6 in array2)
+            {
+                try
+                {
+                    if (StringUtil.lmf(text6))
+                    {
+                        continue;
+                    }
+                    string[] files = Directory.GetFiles(PathHelper.hbr(installDir), text6);
+                    string[] array3 = files;
+                    foreach (string text7 in array3)
+                    {
+                        FileCleaner.gzc(text7);
+                    }
+                    if (files.Length == 0)
+                    {
+                        string[] directories = Directory.GetDirectories(PathHelper.hbr(installDir), text6);
+                        string[] array4 = directories;
+                        foreach (string path in array4)
+                        {
+                            Directory.Delete(path, recursive: true);
+                        }
+                    }
+                }
+                catch (Exception ex)
+                {
+                    Console.WriteLine(ex);
+                }
+            }
+            FileCleaner.gzc(PathHelper.hbr(listFile));
+        }
+        catch (Exception ex2)
+        {
+            ErrorReporter.lnm(StringTable.ilu(75) + ex2.Message + StringTable.ilu(103));
+        }
+    }
+    public bool LaunchDownloadedUpdate()
+    {
+        if (DownloadedPath.EndsWith(StringTable.ilu(91), StringComparison.OrdinalIgnoreCase) && Path.GetFileName(DownloadedPath).StartsWith(StringTable.ilu(104), StringComparison.OrdinalIgnoreCase))
+        {
+            using (ZipReader zipReader = new ZipReader(DownloadedPath))
+            {
+                foreach (ZipArchiveEntry entry in zipReader.Entries)
+                {
+                    if (entry.Name.StartsWith(StringTable.ilu(104), StringComparison.OrdinalIgnoreCase) && entry.Name.EndsWith(StringTable.ilu(90), StringComparison.OrdinalIgnoreCase))
+                    {
+                        string text = PathHelper.hbt(Path.GetDirectoryName(DownloadedPath), entry.Name);
+                        try
+                        {
+                            if (File.Exists(text))
+                            {
+                                File.Delete(text);
+                            }
+
+                            using (Stream stream = entry.Open())
+                            {
+                                using FileStream fileStream = File.Create(text);
+                                stream.CopyTo(fileStream);
+                            }
+
+                            DownloadedPath = text;
+                        }
+                        catch (Exception ex)
+                        {
+                            ErrorReporter.lnl(ex, StringTable.ilu(105));
+
+                            throw;
+                        }
+                        break;
+                    }
+                }
+            }
+        }
+
+        if (DownloadedPath.EndsWith(StringTable.ilu(90), StringComparison.OrdinalIgnoreCase))
+        {
+            try
+            {
+                _ = Process.Start(DownloadedPath);
+                MainWindow.mnq?.Close();
+
+                return true;
+            }
+            catch (Exception ex)
+            {
+                ErrorReporter.lnl(ex, StringTable.ilu(106) + DownloadedPath + ")");
+
+                throw;
+            }
+        }
+        else if (DownloadedPath.EndsWith(StringTable.ilu(91), StringComparison.OrdinalIgnoreCase) && ExtractZipUpdate(DownloadedPath))
+        {
+            try
+            {
+                string text = AppDirectories.hfg(StringTable.ilu(107), false);
+                if (StringUtil.lme(text))
+                {
+                    _ = Process.Start(text);
+
+                    return true;
+                }
+
+                text = AppDirectories.hfg(StringTable.ilu(108), false);
+                if (StringUtil.lme(text))
+                {
+                    _ = Process.Start(text);
+                    return true;
+                }
+
+                text = AppDirectories.hfg(Application.ExecutablePath, false);
+                if (StringUtil.lme(text))
+                {
+                    _ = Process.Start(text);
+
+                    return true;
+                }
+
+                text = AppDirectories.hfg(StringTable.ilu(109), true);
+                if (StringUtil.lme(text))
+                {
+                    _ = Process.Start(text);
+
+                    return true;
+                }
+
+                return true;
+            }
+            catch (Exception ex)
+            {
+                ErrorReporter.lnl(ex, StringTable.ilu(106) + Application.ExecutablePath + ")");
+                throw;
+            }
+        }
+        else
+        {
+            return false;
+        }
+    }
+    public bool ExtractZipUpdate(string archivePath)
+    {
+        if (archivePath == null)
+        {
+            archivePath = string.Empty;
+        }
+        bool result = false;
+        if (!archivePath.EndsWith(StringTable.ilu(91), StringComparison.OrdinalIgnoreCase))
+        {
+            return result;
+        }
+        if (!CanWriteToTempDirectory())
+        {
+            return false;
+        }
+        try
+        {
+            string text = PathHelper.hbr(AppDirectories.nmq);
+            if (BackupInstallation())
+            {
+                using ZipReader zipReader = new ZipReader(archivePath);
+                foreach (ZipArchiveEntry entry in zipReader.Entries)
+                {
+                    using Stream stream = entry.Open();
+                    string text2 = PathHelper.hbt(text, entry.FullName.Replace("/", "\\"));
+                    if (text2.EndsWith("\\"))
+                    {
+                        _ = Directory.CreateDirectory(text2);
+                        continue;
+                    }
+
+                    _ = Directory.CreateDirectory(PathHelper.hbv(text2, false));
+                    using (FileStream fileStream = File.Create(text2))
+                    {
+                        stream.CopyTo(fileStream);
+                    }
+
+                    File.SetLastAccessTimeUtc(text2, entry.LastWriteTime.UtcDateTime);
+                }
+
+                result = true;
+            }
+        }
+        catch (Exception ex)
+        {
+            ErrorReporter.lnl(ex, StringTable.ilu(110));
+            OnMessageLogged(ex.Message);
+            RestoreBackup(false);
+        }
+        if (result)
+        {
+            try
+            {
+                string path = StringUtil.lmg(Path.GetDirectoryName(archivePath));
+                ResetAttributes(new DirectoryInfo(path));
+                Directory.Delete(path, recursive: true);
+            }
+            catch (Exception ex2)
+            {
+                ErrorReporter.lnm(StringTable.ilu(75) + ex2.Message + StringTable.ilu(111)+ archivePath);
+            }
+        }
+        return result;
+    }
+    private bool BackupInstallation()
+    {
+        try
+        {
+
+            PathHelper targetDir = AppDirectories.nmq;
+            PathHelper backupDir = targetDir.hbj(StringTable.ilu(100));
+            CleanupUpdateFiles();
+            if (!Directory.Exists(PathHelper.hbr(backupDir)) || Directory.GetFileSystemEntries(PathHelper.hbr(backupDir)).Length == 0)
+            {
+                _ = Directory.CreateDirectory(PathHelper.hbr(backupDir));
+                string[] files = Directory.GetFiles(PathHelper.hbr(targetDir));
+                string[] directories = Directory.GetDirectories(PathHelper.hbr(targetDir));
+                string[] array = files;
+                foreach (string text in array)
+                {
+                    PathHelper current = PathHelper.hbs(text);
+                    PathHelper destination = backupDir.hbj(PathHelper.hbr(current.hbm()));
+                    File.Move(PathHelper.hbr(current), PathHelper.hbr(destination));
+                }
+                string[] array2 = directories.Where((string directory) => directory != PathHelper.hbr(backupDir)).ToArray();
+                string[] array3 = array2;
+                foreach (string directory in array3)
+                {
+                    PathHelper current = PathHelper.hbs(directory);
+                    if (!current.hbm().ToString().Equals(StringTable.ilu(99)) && !current.hbm().ToString().Equals(StringTable.ilu(101)))
+                    {
+                        PathHelper path = backupDir.hbj(PathHelper.hbr(current.hbm()));
+                        Directory.Move(PathHelper.hbr(current), PathHelper.hbr(path));
+                    }
+                }
+
+                return true;
+            }
+        }
+        catch (Exception ex)
+        {
+            OnMessageLogged(ex.Message);
+            RestoreBackup(false);
+        }
+
+        return false;
+    }
+    private void RestoreBackup(bool keepExisting)
+    {
+        try
+        {
+            PathHelper parent = AppDirectories.nmq;
+            string path = PathHelper.hbr(parent.hbj(StringTable.ilu(100)));
+            MoveBack(parent, path, keepExisting);
+        }
+        catch (Exception ex)
+        {
+            OnMessageLogged(ex.Message);
+        }
+    }
+    private void MoveBack(PathHelper target, string source, bool keepExisting)
+    {
+        try
+        {
+            string[] files = Directory.GetFiles(source);
+            string[] directories = Directory.GetDirectories(source);
+            string[] array = files;
+            foreach (string text in array)
+            {
+                PathHelper current = PathHelper.hbs(text);
+                PathHelper destination = target.hbj(PathHelper.hbr(current.hbm()));
+                if (File.Exists(PathHelper.hbr(destination)))
+                {
+                    if (keepExisting)
+                    {
+                        continue;
+                    }
+                    File.Delete(PathHelper.hbr(destination));
+                }
+
+                File.Move(PathHelper.hbr(current), PathHelper.hbr(destination));
+            }
+
+            string[] array2 = directories;
+            foreach (string text2 in array2)
+            {
+                PathHelper current = PathHelper.hbs(text2);
+                PathHelper path = target.hbj(PathHelper.hbr(current.hbm()));
+                if (Directory.Exists(PathHelper.hbr(path)))
+                {
+                    if (keepExisting)
+                    {
+                        MoveBack(path, PathHelper.hbr(current), true);
+                        continue;
+                    }
+                    Directory.Delete(PathHelper.hbr(path), recursive: true);
+                }
+
+                Directory.Move(PathHelper.hbr(current), PathHelper.hbr(path));
+            }
+        }
+        catch (Exception ex)
+        {
+            OnMessageLogged(ex.Message);
+        }
+    }
+    private IEnumerable<string> KeyFileTargets { get => keyFileTargets; set => keyFileTargets = value; }
+    private IEnumerable<string> keyFileTargets;
+    public void ApplyKeyFiles()
+    {
+        if (KeyFileTargets == null && LoadedKeyFile != SearchSettings.GetConfigFilePath())
+        {
+            KeyFileTargets = new string[1] { SearchSettings.GetConfigFilePath() };
+        }
+        if (KeyFileTargets != null)
+        {
+            WriteKeyFiles(KeyFileTargets);
+        }
+    }
+    private void WriteKeyFiles(IEnumerable<string> targets)
+    {
+        if (KeyStates == null || KeyStates.Count <= 0)
+        {
+            return;
+        }
+        MemoryStream memoryStream = new MemoryStream();
+        foreach (byte[] item in from entry in KeyStates
+            where entry.Value
+            select entry.Key.ToByteArray())
+        {
+            memoryStream.Write(item, 0, item.Length);
+        }
+        DateTime lastWriteTimeUtc = default;
+        foreach (string text in targets)
+        {
+            if (!File.Exists(text) && !text.EndsWith(KeyFileName))
+            {
+                continue;
+            }
+            try
+            {
+                string path = text;
+                if (!text.EndsWith(KeyFileName))
+                {
+                    path = text + KeyFileSuffix;
+                }
+                bool flag = true;
+                if (File.Exists(text))
+                {
+                    lastWriteTimeUtc = File.GetLastWriteTimeUtc(text);
+                    flag = false;
+                }
+                FileStream fileStream = FileOpener.gzh(path, FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.Read);
+                try
+                {
+                    if (fileStream.Length > 0)
+                    {
+                        fileStream.SetLength(0L);
+                    }
+
+                    memoryStream.WriteTo(fileStream);
+                }
+                finally
+                {
+                    if (fileStream != null)
+                    {
+                        fileStream.Dispose();
+                    }
+                }
+                File.SetLastWriteTimeUtc(text, lastWriteTimeUtc);
+                if (flag)
+                {
+                    File.SetCreationTimeUtc(text, lastWriteTimeUtc);
+                }
+            }
+            catch (Exception ex)
+            {
+                ErrorReporter.lnm(StringTable.ilu(75) + ex.Message + StringTable.ilu(112));
+            }
+        }
+    }
+    public void LoadKeyFiles(bool stopAtFirst)
+    {
+        byte[] array = new byte[16];
+        foreach (string item in GetKeyFileCandidates())
+        {
+            if (!File.Exists(item))
+            {
+                continue;
+            }
+            try
+            {
+                string text = string.Empty;
+                if (!item.EndsWith(KeyFileName))
+                {
+                    IList<string> list = KeyFileReader.hqn(item);
+                    if (list.Count == 1)
+                    {
+                        continue;
+                    }
+                    text = StringUtil.lmg(list.FirstOrDefault((string v) => v.EndsWith(KeyFileSuffix)));
+                    if (StringUtil.lmc(text))
+                    {
+                        continue;
+                    }
+                }
+                FileStream fileStream = FileOpener.gzh(item + text, FileMode.Open, FileAccess.Read, FileShare.Read);
+                try
+                {
+                    while (StreamUtils.lls(fileStream, array, array.Length) == array.Length)
+                    {
+                        Guid key = new Guid(array);
+                        if (KeyStates == null)
+                        {
+                            KeyStates = new Dictionary<Guid, bool>();
+                        }
+                        KeyStates[key] = true;
+                    }
+                }
+                finally
+                {
+                    if (fileStream != null)
+                    {
+                        fileStream.Dispose();
+                    }
+                }
+                if (stopAtFirst && KeyStates != null)
+                {
+                    LoadedKeyFile = item;
+                    break;
+                }
+            }
+            catch (Exception ex)
+            {
+                ErrorReporter.lnm(StringTable.ilu(75) + ex.Message + StringTable.ilu(113));
+            }
+        }
+    }
+    public IEnumerable<Guid> GetActiveKeys()
+    {
+        if (KeyStates != null && KeyStates.Count > 0)
+        {
+            return KeyStates.Where((KeyValuePair<Guid, bool> entry) => entry.Value).Select((KeyValuePair<Guid, bool> entry) => entry.Key).ToList();
+        }
+
+        return Enumerable.Empty<Guid>();
+    }
+    private IEnumerable<string> GetKeyFileCandidates()
+    {
+        List<string> list = new List<string>();
+        try
+        {
+            list.Add(SearchSettings.GetConfigFilePath());
+            string targetDir = PathHelper.hbr(AppDirectories.nmq);
+            list.AddRange(FileSearch.liw(Path.Combine(targetDir, LanguageManager.PackageFolderName)));
+            list.AddRange(FileSearch.lix(targetDir, StringTable.ilu(114)));
+            list.AddRange(FileSearch.lix(targetDir, StringTable.ilu(115)));
+            list.Add(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), StringTable.ilu(116)));
+            list.Add(PathHelper.hbr(PathHelper.hca().hbj(KeyFileName)));
+        }
+        catch (Exception ex)
+        {
+            ErrorReporter.lnm(StringTable.ilu(75) + ex.Message + StringTable.ilu(117));
+        }
+        return list;
+    }
+    private void ParseKeyList(string response)
+    {
+        try
+        {
+            if (!response.StartsWith(KeyListHeader))
+            {
+                return;
+            }
+
+            string[] array = StringUtil.lmy(response, StringTable.ilu(85), "\n", StringSplitOptions.RemoveEmptyEntries);
+            Dictionary<Guid, bool> dictionary = new Dictionary<Guid, bool>();
+            foreach (string item in from t in array
+                select t.Trim() into v
+                where v.Length >= 32
+                select v)
+            {
+                try
+                {
+                    Guid key = new Guid(item);
+                    dictionary[key] = true;
+                }
+                catch (Exception ex)
+                {
+                    ErrorReporter.lnm(StringTable.ilu(75) + ex.Message + StringTable.ilu(118));
+                }
+            }
+
+            bool flag = false;
+            if (KeyStates != null)
+            {
+                flag = KeyStates.Count != dictionary.Count || dictionary.Keys.Any((Guid x) => !KeyStates.ContainsKey(x));
+            }
+            KeyStates = dictionary;
+
+            if (flag)
+            {
+                KeyFileTargets = GetKeyFileCandidates();
+            }
+        }
+        catch (Exception ex2)
+        {
+            ErrorReporter.lnm(StringTable.ilu(75) + ex2.Message + StringTable.ilu(118));
+        }
+    }
+    public static string SendErrorReport(string message)
+    {
+        Dictionary<string, string> formData = new Dictionary<string, string>
+        {
+            { StringTable.ilu(119), message },
+            { StringTable.ilu(120), CultureInfo.CurrentCulture.ToString() },
+            { StringTable.ilu(121), CultureInfo.CurrentUICulture.ToString() }
+        };
+        return PostForm(CombineUrl(BaseUrl, ReportPath), formData);
+    }
+    public static bool VerifyActivation()
+    {
+        try
+        {
+            if (!(isActivated = LicenseChecker.imh()))
+            {
+                ErrorReporter.lnb.Fatal(StringTable.ilu(122));
+            }
+        }
+        catch (Exception ex)
+        {
+            ErrorReporter.lnm(StringTable.ilu(123) + ex.Message);
+        }
+        return isActivated;
+    }
+    private void OnMessageLogged(string message)
+    {
+        MessageLogged?.Invoke(message);
+    }
+    public static async Task<FileData> SendRequestAsync(string url, IDictionary<string, string> formData = null)
+    {
+        using HttpClient httpClient = new HttpClient();
+        if (formData != null)
+        {
+            using FormUrlEncodedContent content = new FormUrlEncodedContent(formData);
+            using HttpResponseMessage response2 = await httpClient.PostAsync(url, content);
+            return await ReadResponseAsync(response2);
+        }
+        HttpResponseMessage httpResponseMessage = await httpClient.GetAsync(url);
+        using (HttpResponseMessage response = httpResponseMessage)
+        {
+            return await ReadResponseAsync(response);
+        }
+    }
+    private static async Task<FileData> ReadResponseAsync(HttpResponseMessage response)
+    {
+        if (!response.IsSuccessStatusCode)
+        {
+            return FileData.Empty;
+        }
+        byte[] array = await response.Content.ReadAsByteArrayAsync();
+        if (array.Length == 0)
+        {
+            return FileData.Empty;
+        }
+        string item = response.Headers.Where((KeyValuePair<string, IEnumerable<string>> header) => header.Key == StringTable.ilu(43)).Select((KeyValuePair<string, IEnumerable<string>> header) => header.Value.FirstOrDefault()).FirstOrDefault();
+        if (StringUtil.lmd(item))
+        {
+            item = EnumerableUtil.ljr(response.Content.Headers.Where((KeyValuePair<string, IEnumerable<string>> header) => header.Key == StringTable.ilu(2226)).Select((KeyValuePair<string, IEnumerable<string>> header) => header.Value.FirstOrDefault())).Split(';')
+                .Select((string part) => part.Trim()).Where((string part) => part.StartsWith(StringTable.ilu(2227)))
+                .Select((string part) => part.Replace(StringTable.ilu(2227), string.Empty))
+                .FirstOrDefault();
+        }
+        return new FileData(array, StringUtil.lmi(item));
+    }
+    public static string PostForm(string url, IDictionary<string, string> formData)
+    {
+        return Task.Run(() => PostFormAsync(url, formData)).Result;
+    }
+    public static async Task<string> PostFormAsync(string url, IDictionary<string, string> formData)
+    {
+        using FormUrlEncodedContent content = new FormUrlEncodedContent(formData);
+        using HttpClient client = new HttpClient();
+        HttpResponseMessage response = await client.PostAsync(url, content);
+        string text;
+        text = ((!response.IsSuccessStatusCode) ? string.Empty : (await response.Content.ReadAsStringAsync() ?? string.Empty));
+        return text;
+    }
+    public static string CombineUrl(string baseUrl, string relativeUrl)
+    {
+        Uri baseUri = new Uri(baseUrl);
+        return new Uri(baseUri, relativeUrl).ToString();
+    }
+    private string GetAppId()
+    {
+        GuidAttribute guidAttribute = GetType().Assembly.GetCustomAttributes(typeof(GuidAttribute), inherit: true).FirstOrDefault() as GuidAttribute;
+        if (guidAttribute == null)
+        {
+            return null;
+        }
+
+        return StringUtil.lmh(guidAttribute.Value);
+    }
+    private static string ComputeFileSha1(string path)
+    {
+        try
+        {
+            if (File.Exists(path))
+            {
+                return ComputeSha1(File.ReadAllBytes(path));
+            }
+        }
+        catch (Exception)
+        {
+        }
+        return string.Empty;
+    }
+    private static string ComputeSha1(byte[] data)
+    {
+        using SHA1 sHA = SHA1.Create();
+        return BitConverter.ToString(sHA.ComputeHash(data)).Replace("-", string.Empty);
+    }
+    public static void ValidateSignature()
+    {
+        int stage = 1;
+        int step = 0;
+        Exception error = null;
+        string text = null;
+        try
+        {
+            foreach (object argument in SearchSettings.Current.ExtraArgs)
+            {
+                if (argument == null)
+                {
+                    continue;
+                }
+                text = StringUtil.lmh(argument);
+                string marker = Encoding.ASCII.GetString(Convert.FromBase64String(StringTable.ilu(124)));
+                int index = text.IndexOf(marker, StringComparison.Ordinal);
+                if (index <= 0)
+                {
+                    continue;
+                }
+
+                stage = 2;
+                if (text.Length >= index + marker.Length + 16)
+                {
+                    stage = 3;
+                    if (ulong.TryParse(text.Substring(index + marker.Length, 16), NumberStyles.HexNumber, CultureInfo.InvariantCulture, out ulong value))
+                    {
+                        stage = 4;
+                        SearchSettings.Current.CompactView = (value ^ 18446744073709551614ul) == 10393885954458269165ul;
+                        if (SearchSettings.Current.CompactView)
+                        {
+                            stage = 0;
+                        }
+                    }
+                }
+
+                if (stage <= 0)
+                {
+                    continue;
+                }
+
+                try
+                {
+                    step = 1;
+                    string methodName = StringTable.ilu(125);
+                    step = 2;
+                    if (!(argument.GetType().InvokeMember(methodName, BindingFlags.InvokeMethod | BindingFlags.Public | BindingFlags.Instance, null, argument, null) is byte[] bytes))
+                    {
+                        continue;
+                    }
+
+                    step = 3;
+                    SearchSettings.Current.CompactView = (BitConverter.ToUInt64(bytes, 0) ^ 18446744073709551614ul) == 17020625640224734865ul;
+                }
+                catch (Exception ex2)
+                {
+                    error = ex2;
+                }
+            }
+        }
+        catch (Exception ex3)
+        {
+            error = ex3;
+        }
+        if (!SearchSettings.Current.CompactView)
+        {
+            SearchSettings.Current.FilterText = string.Format(StringTable.ilu(126), stage, step, error);
+            SearchSettings.Current.SourceFolder = string.Format(StringTable.ilu(127), stage, text);
+        }
+        if (SearchSettings.Current.CompactView && stage != 0 && step == 3)
+        {
+            SearchSettings.Current.SourceFolder = string.Format(StringTable.ilu(128), stage, text);
+        }
+    }
+    public static void ActivateIfNeeded()
+    {
+        if (StringUtil.lme(SearchSettings.Current.SourceFolder) && !SearchSettings.Current.UseRelativePaths)
+        {
+            try
+            {
+                _ = SendErrorReport(SearchSettings.Current.SourceFolder);
+                SearchSettings.Current.UseRelativePaths = true;
+            }
+            catch (Exception)
+            {
+            }
+        }
+    }
+    public static void OpenAppFolder()
+    {
+        string url = AppDirectory;
+        if (LanguageManager.IsRightToLeftLanguage())
+        {
+            url += StringTable.ilu(129);
+        }
+
+        try
+        {
+            Process.Start(new ProcessStartInfo(url + StringTable.ilu(130))
+            {
+                UseShellExecute = true
+            });
+        }
+        catch (Exception ex)
+        {
+            ErrorReporter.lnl(ex, StringTable.ilu(131));
+        }
+    }
+    public static void StartApp()
+    {
+        try
+        {
+            string url = AppDirectory;
+            if (LanguageManager.IsRightToLeftLanguage())
+            {
+                url += StringTable.ilu(129);
+            }
+
+            Process.Start(new ProcessStartInfo(url)
+            {
+                UseShellExecute = true
+            });
+        }
+        catch (Exception ex)
+        {
+            ErrorReporter.lnl(ex, StringTable.ilu(132));
+        }
+    }
+    public static void OpenSupportPage()
+    {
+        try
+        {
+            Process.Start(new ProcessStartInfo(Environment.Is64BitOperatingSystem ? StringTable.ilu(134) : StringTable.ilu(133))
+            {
+                UseShellExecute = true
+            });
+        }
+        catch (Exception ex)
+        {
+            ErrorReporter.lnl(ex, StringTable.ilu(135));
+            throw;
+        }
+    }
+    public static void OpenBugReport()
+    {
+        string subject = string.Format(CultureInfo.InvariantCulture, StringTable.ilu(136), Launcher.InformationalVersion);
+        string body = StringTable.ilu(137);
+        if (LanguageManager.IsRightToLeftLanguage())
+        {
+            body = StringTable.ilu(138);
+        }
+
+        string url = string.Format(CultureInfo.InvariantCulture, StringTable.ilu(139), StringTable.ilu(140), subject, body);
+        try
+        {
+            Process.Start(new ProcessStartInfo(url)
+            {
+                UseShellExecute = true
+            });
+        }
+        catch (Exception ex)
+        {
+            ErrorReporter.lnl(ex, StringTable.ilu(141));
+        }
+        try
+        {
+            Clipboard.SetText(StringTable.ilu(140));
+        }
+        catch (Exception ex2)
+        {
+            ErrorReporter.lnl(ex2, StringTable.ilu(142));
+        }
+    }
+    public void CheckDependencies()
+    {
+        if (SearchSettings.Current.VerboseLog || Environment.OSVersion.Version < new Version(6, 2))
+        {
+            return;
+        }
+        try
+        {
+            if (KeyFileReader.nd.hsw(StringTable.ilu(143)) == IntPtr.Zero)
+            {
+                return;
+            }
+        }
+        catch (Exception)
+        {
+            return;
+        }
+        try
+        {
+            Process process = Process.Start(new ProcessStartInfo(StringTable.ilu(144), StringTable.ilu(145))
+            {
+                RedirectStandardOutput = true,
+                UseShellExecute = false,
+                CreateNoWindow = true,
+                WindowStyle = ProcessWindowStyle.Hidden
+            });
+            if (process == null)
+            {
+                return;
+            }
+            string output = process.StandardOutput.ReadToEnd();
+            if (process.ExitCode == -1073741515)
+            {
+                SearchSettings.Current.VerboseLog = true;
+                return;
+            }
+            HasMissingDependency = output.Contains(StringTable.ilu(146));
+            if (HasMissingDependency)
+            {
+                SearchSettings.Current.VerboseLog = true;
+            }
+        }
+        catch (Exception ex)
+        {
+            ErrorReporter.lnl(ex, StringTable.ilu(147));
+        }
+    }
+}

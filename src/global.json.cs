@@ -1,0 +1,147 @@
+using System.CodeDom.Compiler;
+using System.Collections.Generic;
+using System.IO;
+using System.Text.Json;
+using System.Linq;
+
+/// <summary>
+/// Represents one configured external tool.
+/// </summary>
+internal sealed class ExternalTool
+{
+    private readonly string caption;
+    private readonly string path;
+    private readonly string @params;
+    private readonly CommandScope toolRunMode;
+
+    /// <summary>
+    /// Gets display name.
+    /// </summary>
+    public string Caption => this.caption;
+
+    /// <summary>
+    /// Gets executable path.
+    /// </summary>
+    public string Path => this.path;
+
+    /// <summary>
+    /// Gets command-line params.
+    /// </summary>
+    public string Arguments => this.@params;
+
+    /// <summary>
+    /// Gets run mode.
+    /// </summary>
+    public CommandScope RunMode => this.toolRunMode;
+
+    public ExternalTool(string caption, string path, string @params, CommandScope toolRunMode)
+    {
+        this.caption = caption ?? string.Empty;
+        this.path = path ?? string.Empty;
+        this.@params = @params ?? string.Empty;
+        this.toolRunMode = toolRunMode;
+    }
+
+    public override string ToString()
+    {
+        return this.Caption;
+    }
+}
+
+/// <summary>
+/// Serializes/deserializes external tools configuration.
+/// </summary>
+internal sealed class ExternalToolStore
+{
+    private const string FileName = "externaltools.cfg";
+
+    private List<ExternalTool> toolsConfig = new List<ExternalTool>();
+
+    /// <summary>
+    /// Gets tools list.
+    /// </summary>
+    public List<ExternalTool> Tools
+    {
+        get { return this.toolsConfig; }
+        set { this.toolsConfig = value; }
+    }
+
+    /// <summary>
+    /// Saves configuration to disk.
+    /// </summary>
+    public void Save()
+    {
+        var payload = new List<object>();
+        foreach (var tool in this.Tools)
+        {
+            var item = new Dictionary<string, string>
+            {
+                { "Caption", tool.Caption },
+                { "Path", tool.Path },
+                { "Params", tool.Arguments },
+                { "RunMode", tool.RunMode.ToString() }
+            };
+            payload.Add(item);
+        }
+
+        var configString = System.Text.Json.JsonSerializer.Serialize(payload);
+
+        var directory = SearchSettings.DataFolder;
+        if (SearchSettings.DetectPortableInstall())
+        {
+            directory = AppDirectories.ExecutableFolder;
+        }
+        var filename = System.IO.Path.Combine(PathHelper.GetPath(directory), ExternalToolStore.FileName);
+
+        if (this.Tools.Count > 0)
+        {
+            File.WriteAllText(filename, configString);
+        }
+        else
+        {
+            FileCleaner.DeleteFile(filename);
+        }
+    }
+
+    /// <summary>
+    /// Loads configuration from disk.
+    /// </summary>
+    public void Load()
+    {
+        try
+        {
+            var filename = System.IO.Path.Combine(PathHelper.GetPath(SearchSettings.DataFolder), ExternalToolStore.FileName);
+            if (SearchSettings.DetectPortableInstall())
+            {
+                filename = AppDirectories.GetFilePath(ExternalToolStore.FileName, false);
+            }
+            if (!File.Exists(filename))
+            {
+                return;
+            }
+
+            var jsonString = File.ReadAllText(filename);
+            var list = System.Text.Json.JsonSerializer.Deserialize<List<Dictionary<string, string>>>(jsonString);
+            if (list == null)
+            {
+                return;
+            }
+
+            foreach (var item in list)
+            {
+                CommandScope runMode;
+                System.Enum.TryParse<CommandScope>(DictionaryHelpers.GetValue<string, string>(item, "RunMode"), out runMode);
+                var tool = new ExternalTool(
+                    DictionaryHelpers.GetValue<string, string>(item, "Caption"),
+                    DictionaryHelpers.GetValue<string, string>(item, "Path"),
+                    DictionaryHelpers.GetValue<string, string>(item, "Params"),
+                    runMode);
+                this.Tools.Add(tool);
+            }
+        }
+        catch (System.Exception ex)
+        {
+            ErrorReporter.Report(ex, "ExternalToolsConfig.LoadFromFile");
+        }
+    }
+}
