@@ -114,8 +114,8 @@ public sealed class FileEntry
 
 	public enum FileEntryKind
 	{
-		Default,
-		Required,
-		Optional
+		Unspecified,
+		Application,
+		Data
 	}
 }
