@@ -1,10 +1,84 @@
+using System;
+using System.Collections.Generic;
+using System.Xml.Linq;
 using Xunit;
 
 public class FoundationTests
 {
 	[Fact]
-	public void Placeholder()
+	public void LicenceDataWithAPastExpiryDateReadsAsExpired()
 	{
-		Assert.NotNull(new FluentString("a"));
+		var values = new Dictionary<string, string>
+		{
+			{ StringTable.GetString(518), "42" },
+			{ StringTable.GetString(519), "single" },
+			{ StringTable.GetString(520), DateTime.Today.AddDays(-1).ToString(StringTable.GetString(57)) },
+		};
+		var session = new SessionDictionary(values);
+		Assert.True(session.HasSessionKeys());
+		Assert.True(session.IsExpired());
+		Assert.False(session.IsUsable());
+
+		values[StringTable.GetString(520)] = DateTime.Today.AddYears(1).ToString(StringTable.GetString(57));
+		Assert.True(new SessionDictionary(values).IsUsable());
+	}
+
+	[Fact]
+	public void UpdateManifestReadsPackageInstallerAndFiles()
+	{
+		var xml = new XElement("Update",
+			new XElement(StringTable.ilu(40), new XAttribute(StringTable.ilu(43), "app.zip"), new XAttribute(StringTable.ilu(46), "2.1.0.0"), new XAttribute(StringTable.ilu(56), "1")),
+			new XElement(StringTable.ilu(41), new XAttribute(StringTable.ilu(43), "setup.exe")),
+			new XElement(StringTable.ilu(42), new XAttribute(StringTable.ilu(43), "a.dll"), new XAttribute(StringTable.ilu(47), "123")),
+			new XElement(StringTable.ilu(42)));
+		UpdateManifest manifest = UpdateManifest.FromXml(xml);
+		Assert.Equal("app.zip", manifest.ZipPackageUpdate.FileName);
+		Assert.Equal(FileEntry.FileEntryKind.Application, manifest.ZipPackageUpdate.Kind);
+		Assert.Equal("setup.exe", manifest.InstallerUpdate.FileName);
+		Assert.Single(manifest.Files);
+		Assert.Equal("a.dll", manifest.Files[0].FileName);
+	}
+
+	[Fact]
+	public void OperationLogRecordsTellWhatWasDone()
+	{
+		var log = new OperationLog();
+		log.AddEntry(LogCategory.FileMove, "/a/x.txt", "/b/x.txt");
+		log.AddEntry(LogCategory.FolderDelete, "/a");
+		Assert.Equal(2, log.Count);
+		string moved = log.GetEntries()[0].ToString();
+		Assert.Contains("/a/x.txt", moved);
+		Assert.Contains("/b/x.txt", moved);
+		Assert.Contains("/a", log.GetEntries()[1].ToString());
+	}
+
+	[Fact]
+	public void MessagesExportDefaultsAndTakeTranslations()
+	{
+		var table = new Dictionary<string, string>();
+		using (var logger = new StringTableLogger(table))
+		{
+			Messages.gde(logger);
+		}
+		Assert.Contains(Messages.Yes, table.Values);
+		string key = null;
+		foreach (var pair in table)
+		{
+			if (pair.Value == Messages.Yes)
+			{
+				key = pair.Key;
+			}
+		}
+		string english = Messages.Yes;
+		try
+		{
+			Messages.gdd(new Dictionary<string, string> { { key, "Ja" } }, (strings, name) => strings.ContainsKey(name) ? strings[name] : null);
+			Assert.Equal("Ja", Messages.Yes);
+		}
+		finally
+		{
+			Messages.gdd(table, (strings, name) => strings.ContainsKey(name) ? strings[name] : null);
+		}
+		Assert.Equal(english, Messages.Yes);
 	}
 }

@@ -1,0 +1,6 @@
+using System;
+
+[AttributeUsage(AttributeTargets.Field | AttributeTargets.Parameter | AttributeTargets.Property, Inherited = false)]
+public sealed class AllowNullAttribute : Attribute
+{
+}

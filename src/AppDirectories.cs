@@ -1,0 +1,99 @@
+using System;
+using System.IO;
+using System.Linq;
+
+public static class AppDirectories
+{
+	private static readonly PathHelper InstallFolder = PathHelper.FromPath(AppDomain.CurrentDomain.BaseDirectory);
+
+	private static readonly PathHelper UserDataFolder = PathHelper.FromPath(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "DuplicateSearcher"));
+
+	public static PathHelper nmq
+	{
+		get
+		{
+			return InstallFolder;
+		}
+	}
+
+	public static PathHelper nmp
+	{
+		get
+		{
+			return UserDataFolder;
+		}
+	}
+
+	public static PathHelper ApplicationFolder
+	{
+		get
+		{
+			return nmq;
+		}
+	}
+
+	public static PathHelper ExecutableFolder
+	{
+		get
+		{
+			return nmq;
+		}
+	}
+
+	public static PathHelper PortableFolder
+	{
+		get
+		{
+			return nmq;
+		}
+	}
+
+	public static string GetFilePath(string name, bool searchSubfolders)
+	{
+		if (string.IsNullOrEmpty(name))
+		{
+			return null;
+		}
+		try
+		{
+			string folder = PathHelper.hbr(nmq);
+			string file = Path.Combine(folder, name);
+			if (File.Exists(file))
+			{
+				return file;
+			}
+			if (searchSubfolders && Directory.Exists(folder))
+			{
+				return Directory.EnumerateFiles(folder, Path.GetFileName(name), SearchOption.AllDirectories).FirstOrDefault();
+			}
+		}
+		catch (Exception)
+		{
+		}
+		return null;
+	}
+
+	public static string hfg(string name, bool searchSubfolders)
+	{
+		return GetFilePath(name, searchSubfolders);
+	}
+
+	public static string GetOption(string name, bool searchSubfolders)
+	{
+		return GetFilePath(name, searchSubfolders);
+	}
+
+	public static string hfh(string path)
+	{
+		if (string.IsNullOrEmpty(path))
+		{
+			return string.Empty;
+		}
+		int index = path.IndexOf("%base_dir%", StringComparison.OrdinalIgnoreCase);
+		if (index >= 0)
+		{
+			path = path.Substring(0, index) + PathHelper.hbr(nmq) + path.Substring(index + "%base_dir%".Length);
+		}
+		return Environment.ExpandEnvironmentVariables(path);
+	}
+}

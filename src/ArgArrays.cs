@@ -1,0 +1,14 @@
+using System;
+
+public static class ArgArrays
+{
+	public static object[] Empty
+	{
+		get { return new object[] { EventArgs.Empty }; }
+	}
+
+	public static object[] Create(params object[] args)
+	{
+		return args ?? Empty;
+	}
+}

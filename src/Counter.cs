@@ -1,0 +1,32 @@
+using System.Globalization;
+using System.Threading;
+
+public sealed class Counter
+{
+	private long value;
+
+	public long Value
+	{
+		get { return Interlocked.Read(ref value); }
+	}
+
+	public long inl()
+	{
+		return Interlocked.Increment(ref value);
+	}
+
+	public static bool IsBelow(Counter counter, long limit)
+	{
+		return (counter == null ? 0 : counter.Value) < limit;
+	}
+
+	public static bool HasReached(Counter counter, long total)
+	{
+		return (counter == null ? 0 : counter.Value) >= total;
+	}
+
+	public override string ToString()
+	{
+		return Value.ToString(CultureInfo.CurrentCulture);
+	}
+}

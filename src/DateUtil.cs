@@ -1,0 +1,14 @@
+using System;
+
+public static class DateUtil
+{
+	public static bool IsEmpty(DateTime date)
+	{
+		return date == DateTime.MinValue || date.Year <= 1601;
+	}
+
+	public static bool IsUnset(DateTime date)
+	{
+		return IsEmpty(date);
+	}
+}

@@ -1,0 +1,19 @@
+using System.Net.NetworkInformation;
+
+public static class uk
+{
+	public static bool kyi
+	{
+		get
+		{
+			try
+			{
+				return !NetworkInterface.GetIsNetworkAvailable();
+			}
+			catch (System.Exception)
+			{
+				return false;
+			}
+		}
+	}
+}

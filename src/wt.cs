@@ -1,0 +1,9 @@
+using System.Xml.Linq;
+
+public static class wt
+{
+	public static string lop(XAttribute attribute, string defaultValue)
+	{
+		return attribute == null ? defaultValue : attribute.Value;
+	}
+}
