@@ -114,7 +114,7 @@ internal static class LanguageManager
 				{
 					continue;
 				}
-				string[] files = FileSearch.lix(PathHelper.hbr(folder), "*.*");
+				string[] files = FileSearch.lix(PathHelper.hbr(folder), "*" + StringTable.ilu(2225));
 				foreach (string text in files)
 				{
 					try
@@ -285,7 +285,7 @@ internal static class LanguageManager
 		Dictionary<string, string> dictionary = new Dictionary<string, string>(DefaultStrings.Count, StringComparer.OrdinalIgnoreCase);
 		try
 		{
-			string[] separator = new string[3] { "=", "\r", "\n" };
+			string[] separator = new string[3] { "\r\n", "\r", "\n" };
 			string[] lineBreaks = StringUtil.lmw("br,br\r,‡,<br>,<br />", ',', StringSplitOptions.RemoveEmptyEntries);
 			string[] array2 = content.Split(separator, StringSplitOptions.RemoveEmptyEntries).Select((string line) => line.Trim()).ToArray();
 			foreach (string text in array2)
@@ -460,6 +460,25 @@ internal static class LanguageManager
 	}
 	public static void ApplyLanguage(string languageName)
 	{
+		if (StringUtil.lmc(languageName) || languageName == StringTable.ilu(197))
+		{
+			if (Overrides != null)
+			{
+				SetLanguage(null, languageName);
+			}
+			return;
+		}
+		if (fileDates.Count == 0)
+		{
+			GetAvailableLanguages();
+		}
+		Dictionary<string, string> strings = ParseLanguageFile(languageName);
+		if (strings.Count > 1)
+		{
+			SetLanguage(strings, languageName);
+			return;
+		}
+		ErrorReporter.lnm("[ApplyLanguage] " + languageName);
 	}
 	[MethodImpl(MethodImplOptions.Synchronized)]
 	private static void EnsureDefaultStrings()
@@ -562,7 +581,7 @@ internal sealed class LicenseInfo
 			string productName = Application.ProductName ?? string.Empty;
 			return new string[6]
 			{
-				Path.GetDirectoryName(Process.GetCurrentProcess().MainModule?.FileName) ?? string.Empty,
+				Path.GetDirectoryName(Application.ExecutablePath) ?? string.Empty,
 				Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), productName),
 				Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), productName),
 				Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), productName),
@@ -578,7 +597,7 @@ internal sealed class LicenseInfo
 			if (new ResourceManager("DuplicateSearcherNetFramework.Resources", typeof(LicenseInfo).Assembly).GetObject("_conf_keys", CultureInfo.InvariantCulture) is byte[] array)
 			{
 				IsTrial = false;
-				string text = Path.Combine(Path.GetDirectoryName(Process.GetCurrentProcess().MainModule?.FileName) ?? string.Empty, keyFileName);
+				string text = Path.Combine(Path.GetDirectoryName(Application.ExecutablePath) ?? string.Empty, keyFileName);
 				string productName = Application.ProductName ?? string.Empty;
 				if (!File.Exists(text))
 				{

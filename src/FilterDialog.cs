@@ -137,4 +137,7 @@ internal sealed partial class FilterDialog :
     }
     base.Dispose(disposing);
   }
+
+  void IFilterDialog.__n502efcb2fd8e25e3b2a30ab0(StringTableLogger logger) { SaveStrings(logger); }
+  void IFilterDialog.__n80e22b40b6ed7b2d8127bb1c(Dictionary<string, string> strings) { ApplyStrings(strings); }
 }

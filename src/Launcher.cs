@@ -27,6 +27,8 @@ public static class Launcher
 
 	private static string hardwareId = string.Empty;
 
+	private const string RelaunchMarker = "DuplicateSearcherRelaunched";
+
 	public static Version AssemblyVersion
 	{
 		get
@@ -128,7 +130,12 @@ public static class Launcher
 
 	private static bool TryRelaunch(string[] args)
 	{
-		string fileName = Process.GetCurrentProcess().MainModule?.FileName;
+		if (Environment.GetEnvironmentVariable(RelaunchMarker) != null)
+		{
+			return false;
+		}
+		Environment.SetEnvironmentVariable(RelaunchMarker, "1");
+		string fileName = Application.ExecutablePath;
 		string arguments = string.Join(" ", args.Select(QuoteArgument));
 		ProcessStartInfo startInfo = new ProcessStartInfo(fileName, arguments)
 		{
@@ -198,6 +205,8 @@ public static class Launcher
 
 	private static void PrepareEnvironment()
 	{
+		new LicenseInfo();
+		FileListModel.AppSettings = new FeatureFlags();
 	}
 
 	private static void StartBackgroundInitialization()

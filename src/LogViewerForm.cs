@@ -530,4 +530,7 @@ internal sealed class LogViewerForm : Form, IFilterDialog
 		this.ResumeLayout(false);
 		this.PerformLayout();
 	}
+
+	void IFilterDialog.__n502efcb2fd8e25e3b2a30ab0(StringTableLogger logger) { SaveStrings(logger); }
+	void IFilterDialog.__n80e22b40b6ed7b2d8127bb1c(Dictionary<string, string> strings) { ApplyStrings(strings); }
 }

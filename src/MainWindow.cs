@@ -17,8 +17,8 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         if(arg0 is ToolStripSeparator)
             return(new ToolStripSeparator());
 
-        if(clickMethod == null)
-            clickMethod = typeof(ToolStripItem).GetMethod(StringTable.Get(766), BindingFlags.NonPublic | BindingFlags.Instance);
+        if(performClickMethod == null)
+            performClickMethod = typeof(ToolStripItem).GetMethod(StringTable.Get(766), BindingFlags.NonPublic | BindingFlags.Instance);
 
         if(forwardClickHandler == null)
             forwardClickHandler = (sender, e) => 
@@ -26,12 +26,12 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
                 var target = ((sender as ToolStripItem)?.Tag as ToolStripItem);
 
                 if(target != null)
-                    clickMethod?.Invoke(target, ArgArrays.Create(new object[] { e }));
+                    performClickMethod?.Invoke(target, ArgArrays.Create(new object[] { e }));
             };
 
         ToolStripItem result = null;
 
-        if(arg0 is ToolStripMenuItem menuItem && menuItem.DropDownItems.Count > 0 && menuItem != primaryItemMenuItem && menuItem != secondaryItemMenuItem)
+        if(arg0 is ToolStripMenuItem menuItem && menuItem.DropDownItems.Count > 0 && menuItem != openMenuItem && menuItem != openFolderMenuItem)
         {
             var dropDownButton = new ToolStripDropDownButton(arg0.Text, arg0.Image, forwardClickHandler);
 
@@ -129,15 +129,15 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
 
         var keysConverter=TypeDescriptor.GetConverter(typeof(Keys));
 
-        for(var index = 0; index < toolBar.Items.Count; index++)
+        for(var index = 0; index < mainToolStrip.Items.Count; index++)
         {
-            var toolItem=toolBar.Items[index];
+            var toolItem=mainToolStrip.Items[index];
             var source=toolItem.Tag as ToolStripItem;
 
             if(source == null)
                 continue;
 
-            toolItem.Enabled = source.Enabled && grid.RowCount > firstRowIndex && source.Available;
+            toolItem.Enabled = source.Enabled && resultsGrid.RowCount > headerRowCount && source.Available;
             toolItem.Available = source.Available;
 
             toolItem.Text = source.Text;
@@ -164,11 +164,11 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
             }
         }
 
-        var firstItem=model.FirstItem;
-        var primaryButton = toolBar.Items.OfType<ToolStripItem>().FirstOrDefault(candidate 
+        var firstItem=fileList.FirstItem;
+        var primaryButton = mainToolStrip.Items.OfType<ToolStripItem>().FirstOrDefault(candidate 
         => 
         {
-            return(candidate.Tag == primaryItemMenuItem);
+            return(candidate.Tag == openMenuItem);
         });
 
         if(primaryButton != null)
@@ -185,10 +185,10 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
                 primaryDropDown.DropDownItems.Clear();
         }
 
-        var secondaryButton = toolBar.Items.OfType<ToolStripItem>().FirstOrDefault(candidate 
+        var secondaryButton = mainToolStrip.Items.OfType<ToolStripItem>().FirstOrDefault(candidate 
         => 
         {
-            return(candidate.Tag == secondaryItemMenuItem);
+            return(candidate.Tag == openFolderMenuItem);
         });
 
         if(secondaryButton != null)
@@ -205,19 +205,19 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
                 secondaryDropDown.DropDownItems.Clear();
         }
 
-        var hasRows = grid.RowCount > firstRowIndex;
+        var hasRows = resultsGrid.RowCount > headerRowCount;
 
-        markMenuItem.Enabled = hasRows;
-        showCheckedMenuItem.Enabled = hasRows;
-        checkMenuItem.Enabled = hasRows;
-        uncheckMenuItem.Enabled = hasRows;
-        selectMenuItem.Enabled = hasRows;
-        loadMenuItem.Enabled = FeatureFlagExtensions.AllowsLoad(featureFlags) & hasRows;
+        groupMenu.Enabled = hasRows;
+        showCheckedButton.Enabled = hasRows;
+        checkMenu.Enabled = hasRows;
+        uncheckMenu.Enabled = hasRows;
+        viewDropDown.Enabled = hasRows;
+        saveResultsMenuItem.Enabled = FeatureFlagExtensions.AllowsLoad(featureFlags) & hasRows;
 
-        if(selectMenuItem.Enabled)
-            for(var index = 0; index < selectMenuItem.DropDownItems.Count; index++)
+        if(viewDropDown.Enabled)
+            for(var index = 0; index < viewDropDown.DropDownItems.Count; index++)
             {
-                var subItem=selectMenuItem.DropDownItems[index];
+                var subItem=viewDropDown.DropDownItems[index];
                 var subSource=subItem.Tag as ToolStripItem;
 
                 if(subSource == null)
@@ -226,31 +226,31 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
                 subItem.Enabled = subSource.Enabled;
             }
 
-        findMenuItem.Enabled = grid.RowCount > firstRowIndex;
+        findButton.Enabled = resultsGrid.RowCount > headerRowCount;
 
-        if(searchForm != null && grid.RowCount == firstRowIndex)
+        if(searchForm != null && resultsGrid.RowCount == headerRowCount)
             searchForm.Visible = false;
 
-        tagsMenuItem.Enabled = model.Tags.Count > 0;
+        logButton.Enabled = fileList.Tags.Count > 0;
 
-        if(!anchorEntries.Any())
+        if(!checkedEntries.Any())
         {
-            anchorRuleMenuItem.Checked = false;
-            model.UseAnchorRule = false;
-            anchorRuleMenuItem.Enabled = false;
+            anchorRuleButton.Checked = false;
+            fileList.UseAnchorRule = false;
+            anchorRuleButton.Enabled = false;
         }
         else
-            anchorRuleMenuItem.Enabled = true;
+            anchorRuleButton.Enabled = true;
 
         if(hideDisabledToolItems & hasRows)
         {
-            var toolItems = toolBar.Items.Cast<ToolStripItem>();
+            var toolItems = mainToolStrip.Items.Cast<ToolStripItem>();
 
             foreach(var visibleItem in toolItems)
                 visibleItem.Available = visibleItem.Enabled;
         }
 
-        completeMenuItem.Enabled = model.HasIncomplete;
+        optionCheckBox1.Enabled = fileList.HasIncomplete;
     }
 
     private void ToggleHiddenPanelOnModifiers(object arg0, EventArgs arg1)
@@ -259,7 +259,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
 
         // unlock hidden menu
         if((modifiers & Keys.Control) != 0 && (modifiers & Keys.Alt) != 0 && (modifiers & Keys.Shift) != 0)
-            hiddenMenu.Visible = !hiddenMenu.Visible;
+            debugMenu.Visible = !debugMenu.Visible;
     }
 
     private void SelectEncodingMenuItem(object arg0, EventArgs arg1)
@@ -270,8 +270,8 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
             return;
 
         // reset to default settings
-        if(VersionFormatter.IsSame(item, defaultLanguageMenuItem))
-            LanguageManager.SetLanguage(null, StringUtil.AsString(defaultLanguageMenuItem.Text));
+        if(VersionFormatter.IsSame(item, defaultEncodingMenuItem))
+            LanguageManager.SetLanguage(null, StringUtil.AsString(defaultEncodingMenuItem.Text));
         else
         {
             var translations=LanguageManager.ParseLanguageFile(EnumerableUtil.FirstOr(StringUtil.AsString(item.Text).Split('|'), string.Empty));
@@ -283,12 +283,12 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
             }
         }
 
-        if(currentLanguageMenuItem == null)
-            currentLanguageMenuItem = defaultLanguageMenuItem;
+        if(selectedEncodingItem == null)
+            selectedEncodingItem = defaultEncodingMenuItem;
 
-        currentLanguageMenuItem.Checked = false;
+        selectedEncodingItem.Checked = false;
         item.Checked = true;
-        currentLanguageMenuItem = item;
+        selectedEncodingItem = item;
     }
 
     private bool IsBusy
@@ -323,8 +323,8 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
             // move to last element
             if(arg1.KeyCode == Keys.PageDown || arg1.KeyCode == Keys.End)
             {
-                keyboardRowIndex = grid.RowCount-1;
-                SelectRowAt(grid.RowCount-1);
+                keyboardRowIndex = resultsGrid.RowCount-1;
+                SelectRowAt(resultsGrid.RowCount-1);
                 arg1.Handled = true;
 
                 return;
@@ -333,13 +333,13 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
             // move up
             if(arg1.KeyCode == Keys.Up)
             {
-                if(grid.CurrentCell != null)
+                if(resultsGrid.CurrentCell != null)
                 {
-                    var rowIndex = grid.CurrentCell.RowIndex;
+                    var rowIndex = resultsGrid.CurrentCell.RowIndex;
 
                     rowIndex = GetGroupHeaderIndex(rowIndex);
 
-                    for(var index = rowIndex-1; index >= firstRowIndex; index--)
+                    for(var index = rowIndex-1; index >= headerRowCount; index--)
                         if(IsGroupHeader(index))
                         {
                             SelectRowAt(index + 1);
@@ -360,9 +360,9 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
             // move down
             if(arg1.KeyCode == Keys.Down)
             {
-                if(grid.CurrentCell != null)
+                if(resultsGrid.CurrentCell != null)
                 {
-                    for(var index = grid.CurrentCell.RowIndex + 1; index < grid.RowCount; index++)
+                    for(var index = resultsGrid.CurrentCell.RowIndex + 1; index < resultsGrid.RowCount; index++)
                         if(IsGroupHeader(index))
                         {
                             SelectRowAt(index + 1);
@@ -384,7 +384,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         // move the scroll to the very left
         if(arg1.KeyCode == Keys.Home && modifiers == 0)
         {
-            grid.HorizontalScrollingOffset = 0;
+            resultsGrid.HorizontalScrollingOffset = 0;
 
             return;
         }
@@ -392,16 +392,16 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         // move the scroll to the very right
         if(arg1.KeyCode == Keys.End && modifiers == 0)
         {
-            grid.HorizontalScrollingOffset = Int32.MaxValue;
+            resultsGrid.HorizontalScrollingOffset = Int32.MaxValue;
 
             return;
         }
 
         if(arg1.KeyCode == Keys.Space)
         {
-            if(grid.SelectedRows.Count == 1)
+            if(resultsGrid.SelectedRows.Count == 1)
             {
-                var row = grid.CurrentRow;
+                var row = resultsGrid.CurrentRow;
 
                 if(row == null)
                     return;
@@ -441,7 +441,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
                 {
                     var selectedEntries = GetSelectedEntries(true).ToHashSet();
 
-                    model.ApplyCheckModeItems(selectedEntries, CheckMode.Toggle);
+                    fileList.ApplyCheckModeItems(selectedEntries, CheckMode.Toggle);
                     arg1.Handled = true;
                 }
             }
@@ -456,7 +456,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         // expand/collapse rows in Group-by-view mode
         if(arg1.KeyCode == Keys.Add || arg1.KeyCode == Keys.Subtract)
         {
-            var row = grid.CurrentRow;
+            var row = resultsGrid.CurrentRow;
 
             if(row != null && IsGroupHeader(row.Index))
             {
@@ -487,7 +487,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
 
                 if(typedKeys.Length == StringTable.Get(774).Length && typedKeys.ToString() == StringTable.Get(774))
                 {
-                    secretMenuItem.Visible = true;
+                    debugMenu.Visible = true;
                     arg1.Handled = true;
 
                     return;
@@ -521,14 +521,14 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
             {
                 if(menuItem.ShortcutKeys == arg1.KeyData)
                 {
-                    clickMethod?.Invoke(menuItem, ArgArrays.Empty);
+                    performClickMethod?.Invoke(menuItem, ArgArrays.Empty);
                     arg1.Handled = true;
                 }
                 else
                     for(var subIndex = 0; subIndex < menuItem.DropDownItems.Count && !arg1.Handled; subIndex++)
                         if(menuItem.DropDownItems[subIndex] is ToolStripMenuItem subItem && subItem.Enabled && subItem.Available && subItem.ShortcutKeys == arg1.KeyData)
                         {
-                            clickMethod?.Invoke(subItem, ArgArrays.Empty);
+                            performClickMethod?.Invoke(subItem, ArgArrays.Empty);
                             arg1.Handled = true;
                         }
             }
@@ -536,19 +536,19 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
 
     private void SelectRowAt(int arg0)
     {
-        if(arg0 < 0 || grid.Rows.Count <= arg0)
+        if(arg0 < 0 || resultsGrid.Rows.Count <= arg0)
             return;
 
         try
         {
             stateUpdatesEnabled = false;
 
-            foreach(var row in grid.SelectedRows.OfType<DataGridViewRow>())
+            foreach(var row in resultsGrid.SelectedRows.OfType<DataGridViewRow>())
                 row.Selected = false;
 
             stateUpdatesEnabled = true;
-            grid.Rows[arg0].Selected = true;
-            grid.CurrentCell = grid.Rows[arg0].Cells[0];
+            resultsGrid.Rows[arg0].Selected = true;
+            resultsGrid.CurrentCell = resultsGrid.Rows[arg0].Cells[0];
         }
         finally
         {
@@ -558,14 +558,14 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
 
     private void ResizeSidePanel(object arg0, EventArgs arg1)
     {
-        if(sidePanel.Visible)
+        if(progressBar.Visible)
         {
-            sidePanel.Width = Math.Min(0, sidePanel.Width);
-            sidePanel.Width += contentPanel.Width-50;
+            progressBar.Width = Math.Min(0, progressBar.Width);
+            progressBar.Width += gridPanel.Width-50;
         }
 
-        foreach(var item in new[] {sidePanelItem1, sidePanelItem2, sidePanelItem3, sidePanelItem4, sidePanelItem5})
-            item.Visible = !sidePanel.Visible;
+        foreach(var item in new[] {sizeCaptionLabel, sizeLabel, selectedLabel, checkedCaptionLabel, checkedLabel})
+            item.Visible = !progressBar.Visible;
     }
 
     private void ApplySortGlyph(DataGridViewColumn arg0, SortOrder arg1)
@@ -576,9 +576,9 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
             order = arg0.HeaderCell.SortGlyphDirection == SortOrder.Descending ? SortOrder.Ascending : SortOrder.Descending;
 
         arg0.HeaderCell.SortGlyphDirection = order;
-        arg0.HeaderCell.Style.Font = FontUtil.WithStyle(grid.Font, FontStyle.Bold);
+        arg0.HeaderCell.Style.Font = FontUtil.WithStyle(resultsGrid.Font, FontStyle.Bold);
 
-        foreach(DataGridViewColumn column in grid.Columns)
+        foreach(DataGridViewColumn column in resultsGrid.Columns)
         {
             if(column.SortMode == DataGridViewColumnSortMode.NotSortable)
                 continue;
@@ -590,7 +590,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
             column.HeaderCell.Style.Font = null;
         }
 
-        model.SortSpec = (columnSortFields[arg0], order);
+        fileList.SortSpec = (columnSortFields[arg0], order);
     }
 
     private void OpenFileFromMenu(object arg0, EventArgs arg1)
@@ -599,23 +599,23 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         {
             string fileName = null;
 
-            if(arg0 == openMenuItem)
+            if(arg0 == openResultsMenuItem)
             {
                 var result=DialogResult.Cancel;
 
                 try
                 {
-                    result = openFileDialog.ShowDialog();
+                    result = openResultsDialog.ShowDialog();
                 }
                 catch(Exception dialogError)
                 {
                     ErrorReporter.Report(dialogError, StringTable.Get(779));
-                    openFileDialog.AutoUpgradeEnabled = false;
-                    result = openFileDialog.ShowDialog();
+                    openResultsDialog.AutoUpgradeEnabled = false;
+                    result = openResultsDialog.ShowDialog();
                 }
 
                 if(result == DialogResult.OK)
-                    fileName = openFileDialog.FileName;
+                    fileName = openResultsDialog.FileName;
             }
             else if(arg0 is ToolStripItem item)
                 fileName = item.Text;
@@ -644,14 +644,14 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         try
         {
             // move project to top if already defined
-            for(var index=0; index < recentFiles.Count; index++)
-                if(recentFiles[index].Equals(arg0, StringComparison.CurrentCultureIgnoreCase))
-                    recentFiles.RemoveAt(index--);
+            for(var index=0; index < recentFolders.Count; index++)
+                if(recentFolders[index].Equals(arg0, StringComparison.CurrentCultureIgnoreCase))
+                    recentFolders.RemoveAt(index--);
 
-            recentFiles.Insert(0, arg0);
+            recentFolders.Insert(0, arg0);
 
-            while(recentFiles.Count > 8)
-                recentFiles.RemoveAt(8);
+            while(recentFolders.Count > 8)
+                recentFolders.RemoveAt(8);
 
             RebuildRecentMenu();
         }
@@ -663,36 +663,36 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
 
     private void RebuildRecentMenu()
     {
-        recentFilesMenuItem.DropDownItems.Clear();
+        fileInfoMenuItem.DropDownItems.Clear();
 
-        foreach(var file in recentFiles.ToArray())
+        foreach(var file in recentFolders.ToArray())
         {
             if(File.Exists(file))
-                recentFilesMenuItem.DropDownItems.Add(file, null, OpenFileFromMenu);
+                fileInfoMenuItem.DropDownItems.Add(file, null, OpenFileFromMenu);
             else
-                recentFiles.Remove(file);
+                recentFolders.Remove(file);
         }
 
-        recentFilesMenuItem.Enabled = recentFilesMenuItem.DropDownItems.Count > 0;
+        fileInfoMenuItem.Enabled = fileInfoMenuItem.DropDownItems.Count > 0;
     }
 
     private void ResizeColumnsToFit()
     {
-        if(statusColumn.Visible)
-            grid.AutoResizeColumn(statusColumn.Index, DataGridViewAutoSizeColumnMode.ColumnHeader);
+        if(markColumn.Visible)
+            resultsGrid.AutoResizeColumn(markColumn.Index, DataGridViewAutoSizeColumnMode.ColumnHeader);
 
-        var excess = gridColumns.Aggregate(0, (sum, column) =>
+        var excess = resultsGrid.Columns.OfType<DataGridViewColumn>().Where(visible => visible.Visible).Aggregate(0, (sum, column) =>
         {
             return(column.Width + sum);
-        }) - grid.Width;
+        }) - resultsGrid.Width;
 
-        var resizable = nameColumn.Width + pathColumn.Width + (extraColumn.Visible ? extraColumn.Width : 0);
+        var resizable = nameColumn.Width + folderColumn.Width + (commentColumn.Visible ? commentColumn.Width : 0);
 
         nameColumn.Width -= (nameColumn.Width * excess / resizable);
-        pathColumn.Width -= (pathColumn.Width * excess / resizable);
+        folderColumn.Width -= (folderColumn.Width * excess / resizable);
 
-        if(extraColumn.Visible)
-            extraColumn.Width -= (extraColumn.Width * excess / resizable);
+        if(commentColumn.Visible)
+            commentColumn.Width -= (commentColumn.Width * excess / resizable);
     }
 
     private void ApplyCellEdit(int arg0, string arg1)
@@ -700,7 +700,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         var entry = GetEntryAt(arg0);
         var bucket = GetBucketAt(GetGroupHeaderIndex(arg0));
 
-        model.RenameItem(bucket, entry, arg1);
+        fileList.RenameItem(bucket, entry, arg1);
     }
 
     public void OnAboutClicked(object arg0, EventArgs arg1)
@@ -710,22 +710,22 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
 
     private void CheckAndSaveChanges()
     {
-        if(updateManager.LatestVersion == null)
+        if(updater.LatestVersion == null)
             return;
 
         string versionName;
 
-        if(updateManager.TryLocateUpdateFile())
+        if(updater.TryLocateUpdateFile())
         {
             InstallUpdate();
 
             return;
         }
         else
-            versionName = updateManager.LatestVersionName;
+            versionName = updater.LatestVersionName;
 
         string details;
-        var lines = updateManager.ChangeLines;
+        var lines = updater.ChangeLines;
 
         // only show a single error
         if(lines.Count == 1 && lines[0].StartsWith(StringTable.Get(79), StringComparison.Ordinal))
@@ -751,9 +751,9 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
             details = builder.ToString();
         }
 
-        var message = StringUtil.Format(Messages.DuplicateSetsFormat, versionName) + newLine + Messages.ContinueWithDuplicates;
+        var message = StringUtil.Format(Messages.DuplicateSetsFormat, versionName) + lineBreak + Messages.ContinueWithDuplicates;
 
-        if(DialogHelper.ShowConfirmation(details, message, versionName, updateManager.LatestVersion) == DialogResult.Yes)
+        if(DialogHelper.ShowConfirmation(details, message, versionName, updater.LatestVersion) == DialogResult.Yes)
         {
             ignoreDuplicateSets = true;
 
@@ -764,10 +764,10 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
     private void CheckForUpdates()
     {
         // exit if we did not look-up online-resources yet
-        if(!settings.OnlineChecked)
+        if(!settings.AutoCheckUpdates)
             return;
 
-        var elapsed = (DateTime.Now-settings.LastOnlineCheck);
+        var elapsed = (DateTime.Now-settings.LastRunDate);
 
         if(elapsed.Ticks < 0 || elapsed.TotalHours >= 24)
             StartBackgroundLoad(null);
@@ -812,11 +812,11 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
                     {
                         hashType = args[index + 1];
 
-                        if(settings.Configuration.HashProfiles.Find(hashType) == null)
+                        if(settings.MatchRules.Profiles.FindProfile(hashType) == null)
                         {
-                            var knownTypes = StringUtil.Join(settings.Configuration.HashProfiles.Profiles.Select(profile => "'" + profile.Name + "'"), StringTable.Get(236));
+                            var knownTypes = StringUtil.Join(settings.MatchRules.Profiles.AllProfiles.Select(profile => "'" + profile.Name + "'"), StringTable.Get(236));
 
-                            if(MessageBox.Show(StringUtil.Format(Messages.UnknownHashTypeFormat, hashType) + newLine + StringUtil.Format(Messages.KnownHashTypesFormat, knownTypes) + newLine + Messages.ContinuePrompt, AboutForm.ProductName, MessageBoxButtons.YesNo, MessageBoxIcon.Exclamation) == DialogResult.No)
+                            if(MessageBox.Show(StringUtil.Format(Messages.UnknownHashTypeFormat, hashType) + lineBreak + StringUtil.Format(Messages.KnownHashTypesFormat, knownTypes) + lineBreak + Messages.ContinuePrompt, AboutForm.ProductName, MessageBoxButtons.YesNo, MessageBoxIcon.Exclamation) == DialogResult.No)
                                 cancel = true;
                         }
                     }
@@ -842,16 +842,16 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
 
     private void StartBackgroundLoad(object arg0)
     {
-        updateManager.RunRequestHistoryInBackground(arg0, applicationId, arg => OnUpdateInfo(arg));
+        updater.RunRequestHistoryInBackground(arg0, applicationId, arg => OnUpdateInfo(arg));
 
         var options = FileListModel.GetGlobalOptions();
 
-        if(secretMenuItem.Available && options != null && !options.IsSpecialKind())
+        if(debugMenu.Available && options != null && !options.IsSpecialKind())
         {
-            updateManager.RequestKeyList(applicationId);
+            updater.RequestKeyList(applicationId);
         }
 
-        updateManager.BeginRequestUpdateInfo();
+        updater.BeginRequestUpdateInfo();
     }
 
     private void OpenDocument(string arg0)
@@ -866,13 +866,13 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
 
     private void ShowFindBar()
     {
-        if(!findMenuItem.Enabled)
+        if(!findButton.Enabled)
             return;
 
         if(searchForm == null)
         {
             searchForm = new SearchForm();
-            searchForm.Location = new Point(Location.X + Size.Width - searchForm.Size.Width, Location.Y + toolBarPanel.Location.Y);
+            searchForm.Location = new Point(Location.X + Size.Width - searchForm.Size.Width, Location.Y + gridContainer.Location.Y);
 
             AddOwnedForm(searchForm);
         }
@@ -921,7 +921,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
             return;
         }
 
-        logViewer.ShowLog(model.Tags);
+        logViewer.ShowLog(fileList.Tags);
     }
 
     public int GetCurrentFontIndex()
@@ -940,14 +940,14 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         var font=menuFonts[arg0];
 
         menuFont = font;
-        statusBar.Font = font;
+        statusStrip.Font = font;
         gridContextMenu.Font = font;
-        toolBar.Font = font;
-        fontSizeHint.Visible = false;
+        mainToolStrip.Font = font;
+        filterBar.Visible = false;
 
         Font = fonts[arg0];
 
-        boldFont = FontUtil.WithStyle(grid.Font, FontStyle.Bold);
+        boldFont = FontUtil.WithStyle(resultsGrid.Font, FontStyle.Bold);
 
         for(int i = 0; i < items.Length; i++)
         {
@@ -994,7 +994,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         if(row == null)
             return;
 
-        var check = item.Tag == checkAboveMenuItem.Tag || item.Tag == checkBelowMenuItem.Tag;
+        var check = item.Tag == checkMenuMatchingItem.Tag || item.Tag == checkMenuMatchingAltItem.Tag;
         var entries = new HashSet<FileEntry2>();
         var index = 1;
         var end = row.Index;
@@ -1002,7 +1002,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         if(StringUtil.AsString(item.Tag).Contains(StringTable.Get(796)))
         {
             index = row.Index + 1;
-            end = grid.RowCount;
+            end = resultsGrid.RowCount;
         }
 
         while(index < end)
@@ -1016,13 +1016,13 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         }
 
         if(entries.Count > 0)
-            model.CheckItems(entries, check);
+            fileList.CheckItems(entries, check);
     }
 
     private void ToggleCheckedImage(object arg0, EventArgs arg1)
     {
-        showCheckedMenuItem.Image = showCheckedMenuItem.Checked ? Images.Image72 : Images.Image71;
-        showCheckedImage = showCheckedMenuItem.Checked;
+        showCheckedButton.Image = showCheckedButton.Checked ? Images.Image72 : Images.Image71;
+        showCheckedImage = showCheckedButton.Checked;
 
         RefreshCheckedView();
     }

@@ -105,6 +105,10 @@ public sealed class ProfileManager
     {
         return FindProfile(name) ?? DefaultProfile;
     }
+    public SearchProfile isw(string name) => FindProfileOrDefault(name);
+    public IEnumerable<SearchProfile> GetProfiles() => ProfilesWithDefault();
+    public void Add(SearchProfile setting) => AddProfile(setting);
+    public IEnumerable<SearchProfile> All => AllProfiles;
     public void RemoveProfileByName(string name)
     {
         if (StringUtil.IsNullOrEmpty(name))

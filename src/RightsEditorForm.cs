@@ -1042,4 +1042,6 @@ internal sealed class RightsEditorForm : Form, IFilterDialog
     }
     #endregion
 
+    void IFilterDialog.__n502efcb2fd8e25e3b2a30ab0(StringTableLogger logger) { SaveLocalization(logger); }
+    void IFilterDialog.__n80e22b40b6ed7b2d8127bb1c(Dictionary<string, string> strings) { ApplyLocalization(strings); }
 }

@@ -501,4 +501,7 @@ internal sealed class SearchForm : Form, IFilterDialog {
         ResumeLayout(false);
         PerformLayout();
     }
+
+    void IFilterDialog.__n502efcb2fd8e25e3b2a30ab0(StringTableLogger logger) { ExportTranslation(logger); }
+    void IFilterDialog.__n80e22b40b6ed7b2d8127bb1c(Dictionary<string, string> strings) { ApplyTranslation(strings); }
 }

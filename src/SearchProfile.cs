@@ -259,4 +259,5 @@ public class SearchProfile
     {
         return (SearchProfile)MemberwiseClone();
     }
+    public SearchProfile isi() => Clone();
 }

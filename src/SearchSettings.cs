@@ -69,6 +69,8 @@ internal sealed class SearchSettings
 
 	public List<string> RecentFolders = new List<string>();
 
+	public string UpdateServer = StringTable.Get(148);
+
 	private string targetFolder = string.Empty;
 
 	private readonly string layoutStreamName = StringTable.Get(260);
@@ -573,7 +575,7 @@ internal sealed class SearchSettings
 			{
 				XmlUtil.SetBool(root, StringTable.Get(183), ShowFileSizes);
 			}
-			else if (!DateUtil.IsEmpty(LastRunDate))
+			if (!DateUtil.IsEmpty(LastRunDate))
 			{
 				root.Add(new XAttribute(StringTable.Get(184), LastRunDate.ToShortDateString()));
 			}
@@ -581,6 +583,7 @@ internal sealed class SearchSettings
 			{
 				root.Add(new XAttribute(StringTable.Get(185), TargetFolder));
 			}
+			XmlUtil.SetString(root, "UpdateServer", UpdateServer);
 			XmlUtil.SetBoolUnlessDefault(root, StringTable.Get(186), VerboseLog, false);
 			XmlUtil.SetBoolUnlessDefault(root, StringTable.Get(187), SkipSystemFiles, false);
 			XmlUtil.SetBoolUnlessDefault(root, StringTable.Get(188), KeepOnTop, false);
@@ -806,6 +809,7 @@ internal sealed class SearchSettings
 			DateTime.TryParse(root.Attributes[StringTable.Get(184)]?.Value, out var lastRun);
 			LastRunDate = lastRun;
 			TargetFolder = root.Attributes[StringTable.Get(185)]?.Value ?? string.Empty;
+			UpdateServer = root.Attributes["UpdateServer"]?.Value ?? UpdateServer;
 			VerboseLog = ReadFlag(root.Attributes[StringTable.Get(186)]);
 			AutoCheckUpdates = ReadFlag(root.Attributes[StringTable.Get(189)]);
 			KeepOnTop = ReadFlag(root.Attributes[StringTable.Get(188)]);

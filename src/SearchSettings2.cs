@@ -77,6 +77,10 @@ public sealed class SearchSettings2 : SettingsBase
     {
         get => !IsQuiet;
     }
+    public string Description
+    {
+        get => ActiveProfile.Name;
+    }
     public string SearchRoot
     {
         get => searchRoot;

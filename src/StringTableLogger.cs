@@ -17,6 +17,16 @@ public class StringTableLogger : IDisposable, IEntryRecorder
   {
 
     table = stringTable;
+    try
+    {
+      OutputPath = FluentString.FromString(PathHelper.hbr(SearchSettings.DataFolder.hbj("_DuplicateSearcher_original" + StringTable.ilu(2225))));
+      Directory.CreateDirectory(PathHelper.hbr(SearchSettings.DataFolder));
+      writer = new StreamWriter(FluentString.ToPlainString(OutputPath));
+    }
+    catch (Exception ex)
+    {
+      ErrorReporter.lnl(ex, "[StringTableLogger]");
+    }
   }
   public void AddEntry(string nameOfThis, string value)
   {

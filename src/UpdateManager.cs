@@ -33,7 +33,7 @@ public sealed class UpdateManager
     private string loadedKeyFile;
     private UpdateManifest updateInfo;
     public bool HasMissingDependency { get => hasMissingDependency; private set => hasMissingDependency = value; }
-    private static string BaseUrl => serverUrl;
+    private static string BaseUrl => SearchSettings.Current.UpdateServer;
     private static string HistoryPath => StringTable.ilu(59);
     private static string UpdateInfoPath => StringTable.ilu(60);
     private static string FilePath => StringTable.ilu(61);
@@ -1042,7 +1042,7 @@ public sealed class UpdateManager
                 {
                     using Stream stream = entry.Open();
                     string text2 = PathHelper.hbt(text, entry.FullName.Replace("/", "\\"));
-                    if (text2.EndsWith("\\"))
+                    if (text2.EndsWith(Path.DirectorySeparatorChar.ToString()))
                     {
                         _ = Directory.CreateDirectory(text2);
                         continue;

@@ -1,0 +1,53 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+/// <summary>
+/// A group of identical files. A group made from another one (split or sorted) keeps that one as ohd.
+/// </summary>
+public class Bucket : List<FileEntry2>
+{
+	/// <summary>The group this one was made from (null for a group found by a scan).</summary>
+	public Bucket ohd;
+
+	/// <summary>Sort key: bytes the copies after the first take (ItemStore.khb).</summary>
+	public long ohe;
+
+	public MatchLevel Level;
+
+	public Bucket(IEnumerable<FileEntry2> items, Bucket parent)
+		: base(items ?? Enumerable.Empty<FileEntry2>())
+	{
+		ohd = parent;
+		Level = parent != null ? parent.Level : MatchLevel.Full;
+		ItemStore.khb(this);
+	}
+
+	/// <summary>Removes the matching items; returns how many.</summary>
+	public int lrb(Predicate<FileEntry2> match)
+	{
+		return RemoveAll(match);
+	}
+
+	/// <summary>Still a group of duplicates: at least two items that are still on disk.</summary>
+	public bool lrf()
+	{
+		int present = 0;
+		foreach (FileEntry2 item in this)
+		{
+			if (!item.ofm && ++present >= 2)
+			{
+				return true;
+			}
+		}
+		return false;
+	}
+
+	/// <summary>Copies the items into the buffer (so the group may change while they are walked) and returns it.</summary>
+	public List<FileEntry2> ToList(List<FileEntry2> buffer)
+	{
+		buffer.Clear();
+		buffer.AddRange(this);
+		return buffer;
+	}
+}

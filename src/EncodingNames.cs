@@ -1,0 +1,11 @@
+/// <summary>
+/// Names behind the language menu's items ("language|description").
+/// </summary>
+public static class EncodingNames
+{
+	/// <summary>The language name of a menu text: the part before '|', as SelectEncodingMenuItem reads it.</summary>
+	public static string FromMenuText(string text)
+	{
+		return (text ?? string.Empty).Split('|')[0];
+	}
+}

@@ -1,0 +1,20 @@
+using System.Collections.Generic;
+
+public static class EntryLookup
+{
+	/// <summary>The folders above a folder, nearest first (the root of every path is left out).</summary>
+	public static IEnumerable<FileEntry3> GetRelated(FileEntry3 folder)
+	{
+		List<FileEntry3> related = new List<FileEntry3>();
+		for (FileEntry3 node = folder != null ? folder.lvb() : null; node != null && node.lvb() != null; node = node.lvb())
+		{
+			related.Add(node);
+		}
+		return related;
+	}
+
+	public static IEnumerable<FileEntry3> lia(FileEntry3 folder)
+	{
+		return GetRelated(folder);
+	}
+}

@@ -1,0 +1,174 @@
+using System;
+using System.IO;
+
+/// <summary>
+/// A node of the folder tree: a folder, a file's own path, or a virtual folder inside a container file.
+/// Nodes with the same path are equal.
+/// </summary>
+public class FileEntry3 : IComparable<FileEntry3>, IComparable
+{
+	private static readonly StringComparer comparer = Path.DirectorySeparatorChar == '\\' ? StringComparer.OrdinalIgnoreCase : StringComparer.Ordinal;
+
+	private static readonly FileEntry3 root = new FileEntry3(null, string.Empty);
+
+	private readonly FileEntry3 parent;
+
+	private readonly string path;
+
+	private PathHelper pathValue;
+
+	/// <summary>Depth in the tree (the root is 0).</summary>
+	public readonly byte oii;
+
+	/// <summary>Virtual: a folder inside a container file (shown with a prefix).</summary>
+	public bool oik;
+
+	/// <summary>Reached through a link; oin is the folder the link leads to.</summary>
+	public bool oil;
+
+	public FileEntry3 oin;
+
+	/// <summary>On a solid-state drive (files here may be read in parallel).</summary>
+	public bool oir;
+
+	/// <summary>Left out: entries in this folder are not taken from a results file.</summary>
+	public bool oiu;
+
+	public FileEntry3(FileEntry3 parent, string path)
+	{
+		this.parent = parent;
+		this.path = path ?? string.Empty;
+		if (parent != null)
+		{
+			oii = (byte)Math.Min(byte.MaxValue, parent.oii + 1);
+			oir = parent.oir;
+		}
+	}
+
+	/// <summary>The root above every path (its path is empty).</summary>
+	public static FileEntry3 luo
+	{
+		get { return root; }
+	}
+
+	/// <summary>Compares paths the way the file system does (case ignored on Windows).</summary>
+	public static StringComparer PathComparer
+	{
+		get { return comparer; }
+	}
+
+	public bool IsVirtual
+	{
+		get { return oik; }
+	}
+
+	/// <summary>Same node.</summary>
+	public static bool lvt(FileEntry3 a, FileEntry3 b)
+	{
+		return a == null ? b == null : a.Equals(b);
+	}
+
+	/// <summary>One node is the other or lies inside it.</summary>
+	public static bool AreRelated(FileEntry3 a, FileEntry3 b)
+	{
+		return a != null && b != null && (a.lvd(b) || b.lvd(a));
+	}
+
+	/// <summary>The node's path is the given path or lies inside it.</summary>
+	public static bool lvv(FileEntry3 a, string folder)
+	{
+		if (a == null || string.IsNullOrEmpty(folder))
+		{
+			return false;
+		}
+		string wanted = PathHelper.Normalize(folder);
+		for (FileEntry3 node = a; node != null; node = node.parent)
+		{
+			if (comparer.Equals(node.path, wanted))
+			{
+				return true;
+			}
+		}
+		return false;
+	}
+
+	/// <summary>The child node with the given name.</summary>
+	public FileEntry3 lva(string name)
+	{
+		if (path.Length == 0)
+		{
+			return new FileEntry3(this, name);
+		}
+		char last = path[path.Length - 1];
+		if (last == Path.DirectorySeparatorChar || last == Path.AltDirectorySeparatorChar)
+		{
+			return new FileEntry3(this, path + name);
+		}
+		return new FileEntry3(this, path + Path.DirectorySeparatorChar + name);
+	}
+
+	/// <summary>The parent node (null for the root).</summary>
+	public FileEntry3 lvb()
+	{
+		return parent;
+	}
+
+	/// <summary>The other node is this one or lies inside it.</summary>
+	public bool lvd(FileEntry3 other)
+	{
+		for (FileEntry3 node = other; node != null; node = node.parent)
+		{
+			if (Equals(node))
+			{
+				return true;
+			}
+		}
+		return false;
+	}
+
+	public PathHelper lvm()
+	{
+		if (pathValue == null)
+		{
+			pathValue = PathHelper.FromPath(path);
+		}
+		return pathValue;
+	}
+
+	public PathHelper GetPath()
+	{
+		return lvm();
+	}
+
+	/// <summary>The text shown for the node.</summary>
+	public string lvp()
+	{
+		return path;
+	}
+
+	public override string ToString()
+	{
+		return path;
+	}
+
+	public override bool Equals(object obj)
+	{
+		FileEntry3 other = obj as FileEntry3;
+		return other != null && (ReferenceEquals(this, other) || comparer.Equals(path, other.path));
+	}
+
+	public override int GetHashCode()
+	{
+		return comparer.GetHashCode(path);
+	}
+
+	public int CompareTo(FileEntry3 other)
+	{
+		return other == null ? 1 : string.Compare(path, other.path, StringComparison.CurrentCultureIgnoreCase);
+	}
+
+	int IComparable.CompareTo(object obj)
+	{
+		return CompareTo(obj as FileEntry3);
+	}
+}

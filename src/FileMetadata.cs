@@ -1,0 +1,7 @@
+/// <summary>
+/// Extra information shown with an item (the comment column).
+/// </summary>
+public sealed class FileMetadata
+{
+	public string Comment;
+}

@@ -1,0 +1,21 @@
+using System.Collections.Generic;
+
+public static class GroupLookup
+{
+	/// <summary>The group that holds the item (null if none does).</summary>
+	public static Bucket lkq(IEnumerable<Bucket> groups, FileEntry2 item)
+	{
+		if (groups == null || item == null)
+		{
+			return null;
+		}
+		foreach (Bucket group in groups)
+		{
+			if (group != null && group.Contains(item))
+			{
+				return group;
+			}
+		}
+		return null;
+	}
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Turns a path into its folder node.
+/// </summary>
+public interface IPathBuilder
+{
+	FileEntry3 lwg(string path);
+}

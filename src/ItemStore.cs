@@ -1,0 +1,520 @@
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Security;
+using System.Threading.Tasks;
+
+/// <summary>
+/// The scan engine and the store of its groups (FileListModel.Store). kgn walks the search folders as the active
+/// profile says, groups the files by size, compares them by content and keeps the groups of identical files.
+/// Folders that are missing or cannot be read are reported (TakeMessages) and the scan goes on.
+/// </summary>
+public sealed class ItemStore
+{
+	private readonly object sync = new object();
+
+	private readonly List<Bucket> groups = new List<Bucket>();
+
+	private readonly List<string> messages = new List<string>();
+
+	private readonly FolderTree tree = new FolderTree();
+
+	private readonly EntryIndex index = new EntryIndex();
+
+	private volatile ScanProgress progress = new ScanProgress(true);
+
+	private volatile bool quiet;
+
+	/// <summary>A group was found by size only (its content was not compared).</summary>
+	public event Action<Bucket> nye;
+
+	/// <summary>A group holds hidden or system files.</summary>
+	public event Action<Bucket> nyf;
+
+	/// <summary>There are new scan messages (TakeMessages). Raised on the scan's thread.</summary>
+	public event Action nyg;
+
+	/// <summary>The groups changed. Raised on the scan's thread.</summary>
+	public event Action nyh;
+
+	public ILoadProgress keo
+	{
+		get { return progress; }
+	}
+
+	public ScanProgress Progress
+	{
+		get { return progress; }
+	}
+
+	/// <summary>The running scan's stopwatch.</summary>
+	public Stopwatch Watcher
+	{
+		get { return progress.Stopwatch; }
+	}
+
+	public IPathBuilder nxw
+	{
+		get { return tree; }
+	}
+
+	public EntryIndex nxx
+	{
+		get { return index; }
+	}
+
+	/// <summary>Prepares a scan that reports what it finds.</summary>
+	public void kgg()
+	{
+		Prepare(false);
+	}
+
+	/// <summary>Prepares a quiet scan (only problems are reported).</summary>
+	public void kgh()
+	{
+		Prepare(true);
+	}
+
+	/// <summary>Records that the scan failed.</summary>
+	public void kgi(Exception ex)
+	{
+		Report(string.Format(CultureInfo.CurrentCulture, "The scan stopped: {0}", ex.Message));
+		progress.Finish();
+	}
+
+	public LockedGroups kgk()
+	{
+		return new LockedGroups(sync, groups);
+	}
+
+	public LockedGroups LockGroups()
+	{
+		return kgk();
+	}
+
+	/// <summary>Takes the groups of a results file.</summary>
+	public void kgm(BucketList loaded)
+	{
+		lock (sync)
+		{
+			groups.Clear();
+			groups.AddRange(loaded);
+		}
+		Raise(nyh);
+	}
+
+	/// <summary>The scan messages not taken yet (for the log panel).</summary>
+	public List<string> TakeMessages()
+	{
+		lock (messages)
+		{
+			List<string> taken = new List<string>(messages);
+			messages.Clear();
+			return taken;
+		}
+	}
+
+	/// <summary>Scans the folders (a file in the list is compared as it is) and keeps the groups of identical files.</summary>
+	public void kgn(SearchSettings2 settings, string[] folders)
+	{
+		ScanProgress current = progress;
+		try
+		{
+			tree.Reset(SolidStateRoots(settings));
+			HashSet<FileEntry2> hidden = new HashSet<FileEntry2>();
+			List<FileEntry2> found = Collect(settings, folders ?? new string[0], current, hidden);
+			List<Bucket> result = current.nrr ? new List<Bucket>() : Compare(found, settings.ActiveProfile, current);
+			if (current.nrr)
+			{
+				Report("The scan was cancelled.");
+				result.Clear();
+			}
+			if (current != progress)
+			{
+				return;
+			}
+			lock (sync)
+			{
+				groups.Clear();
+				groups.AddRange(result);
+			}
+			foreach (Bucket group in result)
+			{
+				EnumerableUtil.ljc(group, index.kze);
+				if (group.Level < MatchLevel.Full && nye != null)
+				{
+					nye(group);
+				}
+				if (group.Any(hidden.Contains) && nyf != null)
+				{
+					nyf(group);
+				}
+			}
+			Inform(string.Format(CultureInfo.CurrentCulture, "{0} groups with {1} identical files among {2} files compared",
+				result.Count, result.Sum(group => group.Count), found.Count));
+		}
+		finally
+		{
+			current.Finish();
+			Raise(nyh);
+		}
+	}
+
+	/// <summary>Sets the group's sort key: the bytes its copies after the first take.</summary>
+	public static void khb(Bucket group)
+	{
+		long total = 0;
+		foreach (FileEntry2 item in group)
+		{
+			total += item.ofq;
+		}
+		group.ohe = group.Count > 0 ? total - group[0].ofq : 0;
+	}
+
+	/// <summary>Puts the hard links of one file next to each other, where the first of them stands.</summary>
+	public static void khc(Bucket group)
+	{
+		if (group.Count < 3 || !group.Any(item => item.oeu != 0))
+		{
+			return;
+		}
+		List<FileEntry2> ordered = new List<FileEntry2>(group.Count);
+		HashSet<FileEntry2> placed = new HashSet<FileEntry2>();
+		for (int index = 0; index < group.Count; index++)
+		{
+			FileEntry2 item = group[index];
+			if (!placed.Add(item))
+			{
+				continue;
+			}
+			ordered.Add(item);
+			for (int next = index + 1; item.oeu != 0 && next < group.Count; next++)
+			{
+				if (item.__n8cf230a8f7146c639903969e(group[next]) && placed.Add(group[next]))
+				{
+					ordered.Add(group[next]);
+				}
+			}
+		}
+		group.Clear();
+		group.AddRange(ordered);
+	}
+
+	private void Prepare(bool quietScan)
+	{
+		progress.Cancel();
+		quiet = quietScan;
+		lock (sync)
+		{
+			groups.Clear();
+		}
+		index.Clear();
+		lock (messages)
+		{
+			messages.Clear();
+		}
+		progress = new ScanProgress(false);
+	}
+
+	private List<FileEntry2> Collect(SearchSettings2 settings, string[] folders, ScanProgress current, HashSet<FileEntry2> hidden)
+	{
+		ScanFilter filter = new ScanFilter(settings);
+		List<FileEntry2> found = new List<FileEntry2>();
+		HashSet<string> visited = new HashSet<string>(FileEntry3.PathComparer);
+		HashSet<string> seen = new HashSet<string>(FileEntry3.PathComparer);
+		for (int index = 0; index < folders.Length && !current.nrr; index++)
+		{
+			string folder = (folders[index] ?? string.Empty).Trim().Trim('"', '*').Trim();
+			if (folder.Length == 0)
+			{
+				continue;
+			}
+			int rank = folders.Length - index;
+			string full = FolderTree.Normalize(folder);
+			if (File.Exists(full))
+			{
+				FileInfo file = new FileInfo(full);
+				AddFile(file, tree.lwg(file.DirectoryName), 0, rank, filter, found, hidden, seen);
+			}
+			else if (Directory.Exists(full))
+			{
+				Walk(new DirectoryInfo(full), rank, settings.ActiveProfile.Recurse, filter, current, found, hidden, visited, seen);
+			}
+			else
+			{
+				Report(string.Format(CultureInfo.CurrentCulture, "Folder not found: '{0}'", folder));
+			}
+		}
+		foreach (string file in EnumerableUtil.EmptyIfNull(settings.ActiveProfile.IncludeFiles))
+		{
+			if (StringUtil.HasText(file) && File.Exists(file))
+			{
+				FileInfo info = new FileInfo(FolderTree.Normalize(file));
+				AddFile(info, tree.lwg(info.DirectoryName), 0, 0, filter, found, hidden, seen);
+			}
+		}
+		return found;
+	}
+
+	/// <summary>Walks the folder tree; a link to a folder is followed only outside other followed links (no loops).</summary>
+	private void Walk(DirectoryInfo root, int rank, bool recurse, ScanFilter filter, ScanProgress current, List<FileEntry2> found, HashSet<FileEntry2> hidden, HashSet<string> visited, HashSet<string> seen)
+	{
+		Stack<(DirectoryInfo Folder, int Depth, bool ViaLink)> pending = new Stack<(DirectoryInfo, int, bool)>();
+		pending.Push((root, 0, false));
+		while (pending.Count > 0 && !current.nrr)
+		{
+			(DirectoryInfo Folder, int Depth, bool ViaLink) next = pending.Pop();
+			string folderPath = FolderTree.Normalize(next.Folder.FullName);
+			if (!visited.Add(folderPath))
+			{
+				continue;
+			}
+			current.iyo(folderPath);
+			FileSystemInfo[] items;
+			try
+			{
+				items = next.Folder.GetFileSystemInfos();
+			}
+			catch (Exception ex) when (IsAccessError(ex))
+			{
+				Report(string.Format(CultureInfo.CurrentCulture, "Cannot read folder '{0}': {1}", folderPath, ex.Message));
+				continue;
+			}
+			FileEntry3 node = tree.lwg(folderPath);
+			foreach (FileSystemInfo item in items)
+			{
+				try
+				{
+					FileAttributes attributes = item.Attributes;
+					DirectoryInfo folder = item as DirectoryInfo;
+					if (folder != null)
+					{
+						bool link = (attributes & FileAttributes.ReparsePoint) != 0;
+						if (recurse && filter.AcceptsFolder(folder, attributes) && !(link && next.ViaLink))
+						{
+							pending.Push((folder, next.Depth + 1, link || next.ViaLink));
+						}
+					}
+					else if (filter.AcceptsFile((FileInfo)item, attributes, next.Depth))
+					{
+						AddFile((FileInfo)item, node, next.Depth, rank, null, found, hidden, seen);
+					}
+				}
+				catch (Exception ex) when (IsAccessError(ex))
+				{
+					Report(string.Format(CultureInfo.CurrentCulture, "Cannot read '{0}': {1}", item.FullName, ex.Message));
+				}
+			}
+		}
+	}
+
+	/// <summary>Adds the file as an entry (filter: checks it first; null when it was checked).</summary>
+	private static void AddFile(FileInfo file, FileEntry3 folder, int depth, int rank, ScanFilter filter, List<FileEntry2> found, HashSet<FileEntry2> hidden, HashSet<string> seen)
+	{
+		FileAttributes attributes = file.Attributes;
+		if (filter != null && !filter.AcceptsFile(file, attributes, depth) || !seen.Add(file.FullName))
+		{
+			return;
+		}
+		PlainEntry entry = new PlainEntry();
+		entry.Name = file.Name;
+		entry.Folder = folder;
+		entry.ReadFrom(file);
+		entry.__na342f6238670f1a5d3e238c6(depth + 1);
+		entry.oft = rank;
+		if (ScanFilter.IsHiddenOrSystem(attributes))
+		{
+			hidden.Add(entry);
+		}
+		found.Add(entry);
+	}
+
+	/// <summary>Same size, then same hash (then the same bytes, if the profile says so). Empty files are one group.</summary>
+	private List<Bucket> Compare(List<FileEntry2> found, SearchProfile profile, ScanProgress current)
+	{
+		List<List<FileEntry2>> sameSize = found.GroupBy(item => item.Size).Select(group => group.ToList()).Where(list => list.Count > 1).ToList();
+		List<Bucket> result = new List<Bucket>();
+		ContentHasher hasher = new ContentHasher(profile);
+		ConcurrentDictionary<FileEntry2, string> hashes = new ConcurrentDictionary<FileEntry2, string>();
+		if (profile.VerifyContent)
+		{
+			hashes = Hash(sameSize.Where(list => list[0].Size > 0).SelectMany(list => list).ToList(), hasher, profile, current);
+		}
+		foreach (List<FileEntry2> list in sameSize)
+		{
+			if (current.nrr)
+			{
+				break;
+			}
+			if (list[0].Size == 0)
+			{
+				result.Add(MakeGroup(list, MatchLevel.Full));
+				continue;
+			}
+			if (!profile.VerifyContent)
+			{
+				result.Add(MakeGroup(list, MatchLevel.Size));
+				continue;
+			}
+			foreach (IGrouping<string, FileEntry2> sameHash in list.Where(hashes.ContainsKey).GroupBy(item => hashes[item]))
+			{
+				List<FileEntry2> members = sameHash.ToList();
+				List<List<FileEntry2>> parts = profile.CompareBytes && members.Count > 1 ? SplitByContent(members, hasher, current) : new List<List<FileEntry2>> { members };
+				foreach (List<FileEntry2> part in parts.Where(part => part.Count > 1))
+				{
+					foreach (FileEntry2 item in part)
+					{
+						item.IsPartial = hasher.IsSampled(item.Size) && !profile.CompareBytes;
+					}
+					result.Add(MakeGroup(part, MatchLevel.Full));
+				}
+			}
+		}
+		result = result.OrderByDescending(group => group.ohe).ThenBy(group => group[0].ToString(), StringComparer.CurrentCultureIgnoreCase).ToList();
+		for (int index = 0; index < result.Count; index++)
+		{
+			EnumerableUtil.ljc(result[index], item => item.oev = index + 1);
+		}
+		return result;
+	}
+
+	/// <summary>Hashes the files: in parallel (the profile's threads) on solid-state drives, one at a time elsewhere.</summary>
+	private ConcurrentDictionary<FileEntry2, string> Hash(List<FileEntry2> items, ContentHasher hasher, SearchProfile profile, ScanProgress current)
+	{
+		ConcurrentDictionary<FileEntry2, string> hashes = new ConcurrentDictionary<FileEntry2, string>();
+		current.BeginCount(items.Count);
+		Func<bool> cancelled = () => current.nrr;
+		Action<FileEntry2> hashOne = item =>
+		{
+			string path = item.ToString();
+			current.iyo(path);
+			try
+			{
+				hashes[item] = hasher.Hash(path, cancelled);
+				FileInfo after = new FileInfo(path);
+				item.HasWarning = ScanFilter.SizeOf(after, after.Attributes) != item.Size || after.LastWriteTime != item.Modified;
+			}
+			catch (Exception ex) when (IsAccessError(ex))
+			{
+				Report(string.Format(CultureInfo.CurrentCulture, "Cannot read file '{0}': {1}", path, ex.Message));
+			}
+			finally
+			{
+				current.nrm.inl();
+				current.iys();
+			}
+		};
+		ParallelOptions options = new ParallelOptions { MaxDegreeOfParallelism = Math.Max(1, profile.EffectiveThreads) };
+		Parallel.ForEach(items.Where(item => item.oem.oir), options, (item, state) =>
+		{
+			if (current.nrr)
+			{
+				state.Stop();
+				return;
+			}
+			hashOne(item);
+		});
+		foreach (FileEntry2 item in items.Where(item => !item.oem.oir))
+		{
+			if (current.nrr)
+			{
+				break;
+			}
+			hashOne(item);
+		}
+		return hashes;
+	}
+
+	private List<List<FileEntry2>> SplitByContent(List<FileEntry2> members, ContentHasher hasher, ScanProgress current)
+	{
+		List<List<FileEntry2>> parts = new List<List<FileEntry2>>();
+		foreach (FileEntry2 item in members)
+		{
+			if (current.nrr)
+			{
+				break;
+			}
+			try
+			{
+				List<FileEntry2> same = parts.FirstOrDefault(part => hasher.SameContent(part[0].ToString(), item.ToString(), () => current.nrr));
+				if (same != null)
+				{
+					same.Add(item);
+				}
+				else
+				{
+					parts.Add(new List<FileEntry2> { item });
+				}
+			}
+			catch (Exception ex) when (IsAccessError(ex))
+			{
+				Report(string.Format(CultureInfo.CurrentCulture, "Cannot read file '{0}': {1}", item, ex.Message));
+			}
+		}
+		return parts;
+	}
+
+	/// <summary>A group of the items, the first search folder's items first.</summary>
+	private static Bucket MakeGroup(List<FileEntry2> items, MatchLevel level)
+	{
+		Bucket group = new Bucket(items.OrderByDescending(item => item.oft).ThenBy(item => item.ToString(), StringComparer.CurrentCultureIgnoreCase), null);
+		group.Level = level;
+		return group;
+	}
+
+	/// <summary>Roots of drives known to be solid-state (drive cache) or marked so by the user.</summary>
+	private static IEnumerable<string> SolidStateRoots(SearchSettings2 settings)
+	{
+		List<string> roots = new List<string>();
+		if (settings.driveInfoCache != null)
+		{
+			roots.AddRange(settings.driveInfoCache.Where(pair => pair.Value != null && pair.Value.IsSsd).Select(pair => pair.Key));
+		}
+		if (settings.ssdOverrides != null)
+		{
+			roots.AddRange(settings.ssdOverrides.Where(pair => pair.Value).Select(pair => pair.Key));
+		}
+		return roots;
+	}
+
+	private static bool IsAccessError(Exception ex)
+	{
+		return ex is IOException || ex is UnauthorizedAccessException || ex is SecurityException || ex is ArgumentException || ex is NotSupportedException;
+	}
+
+	private void Report(string message)
+	{
+		ErrorReporter.LogWarning(message);
+		Add(message);
+	}
+
+	private void Inform(string message)
+	{
+		ErrorReporter.LogInfo(message);
+		if (!quiet)
+		{
+			Add(message);
+		}
+	}
+
+	private void Add(string message)
+	{
+		lock (messages)
+		{
+			messages.Add(message);
+		}
+		Raise(nyg);
+	}
+
+	private static void Raise(Action handler)
+	{
+		if (handler != null)
+		{
+			handler();
+		}
+	}
+}

@@ -1,0 +1,27 @@
+using System;
+using System.IO;
+
+/// <summary>
+/// Internet shortcut (.url) files.
+/// </summary>
+internal static class LinkHelper
+{
+	public static bool IsUrlFileExtension(string extension)
+	{
+		return string.Equals((extension ?? string.Empty).TrimStart('.'), "url", StringComparison.OrdinalIgnoreCase);
+	}
+
+	/// <summary>The URL= value of the shortcut file; empty when it has none.</summary>
+	public static string GetUrl(FileEntry2 entry)
+	{
+		foreach (string line in File.ReadLines(PathHelper.ToText(entry.FullPath)))
+		{
+			string text = line.Trim();
+			if (text.StartsWith("URL=", StringComparison.OrdinalIgnoreCase))
+			{
+				return text.Substring(4).Trim();
+			}
+		}
+		return string.Empty;
+	}
+}

@@ -1,0 +1,384 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Text;
+using System.Threading.Tasks;
+using System.Windows.Forms;
+
+internal sealed partial class MainWindow
+{
+    private readonly List<ToolStripItem> toolMenuItems = new List<ToolStripItem>();
+
+    private static string TagOf(object sender)
+    {
+        return StringUtil.AsString((sender as ToolStripItem)?.Tag);
+    }
+
+    private bool IsRowChecked(int row)
+    {
+        FileEntry2 entry = GetEntryAt(row);
+        return entry != null && entry.IsChecked;
+    }
+
+    private void SetRowChecked(int row, bool value)
+    {
+        FileEntry2 entry = GetEntryAt(row);
+        if (entry != null)
+            fileList.SetItemChecked(value, entry, GetBucketAt(GetGroupHeaderIndex(row)));
+    }
+
+    private bool CanMarkRow(int row)
+    {
+        FileEntry2 entry = GetEntryAt(row);
+        return entry != null && entry.ofd;
+    }
+
+    private bool IsRowMarked(int row)
+    {
+        FileEntry2 entry = GetEntryAt(row);
+        return entry != null && entry.ofc;
+    }
+
+    private void SetRowMarked(int row, bool value)
+    {
+        FileEntry2 entry = GetEntryAt(row);
+        if (entry == null)
+            return;
+        fileList.ApplyCheckToRelated(entry, value);
+        resultsGrid.Invalidate();
+    }
+
+    private void SetBucketChecked(int row, bool value)
+    {
+        fileList.CheckGroup(GetBucketAt(row), value);
+    }
+
+    /// <summary>The entries of the selected rows in row order; withGroups: a selected group row gives all its entries.</summary>
+    private IEnumerable<FileEntry2> GetSelectedEntries(bool withGroups)
+    {
+        foreach (DataGridViewRow row in resultsGrid.SelectedRows.Cast<DataGridViewRow>().OrderBy(r => r.Index))
+        {
+            FileEntry2 entry = GetEntryAt(row.Index);
+            if (entry != null)
+            {
+                yield return entry;
+                continue;
+            }
+            Bucket group = withGroups ? GetBucketAt(row.Index) : null;
+            if (group == null)
+                continue;
+            foreach (FileEntry2 item in group)
+                yield return item;
+        }
+    }
+
+    private List<Bucket> GetBuckets()
+    {
+        return fileList.GetSortedGroups().ToList();
+    }
+
+    private List<FileEntry2> GetCheckedEntries()
+    {
+        return GetBuckets().SelectMany(group => group).Where(entry => entry.IsChecked).Distinct().ToList();
+    }
+
+    private void OnCheckAllClicked(object sender, EventArgs e)
+    {
+        fileList.CheckAll(TagOf(sender) == StringTable.Get(665));
+    }
+
+    private void OnInvertCheckClicked(object sender, EventArgs e)
+    {
+        fileList.InvertChecks();
+    }
+
+    private void OnCheckCommandClicked(object sender, EventArgs e)
+    {
+        string tag = TagOf(sender);
+        CheckMode mode = tag == StringTable.Get(592) ? CheckMode.Check : tag == StringTable.Get(598) ? CheckMode.Uncheck : CheckMode.Toggle;
+        HashSet<FileEntry2> entries = GetSelectedEntries(true).ToHashSet();
+        if (entries.Count > 0)
+            fileList.ApplyCheckModeItems(entries, mode);
+    }
+
+    private void OnCheckByPositionClicked(object sender, EventArgs e)
+    {
+        string tag = TagOf(sender);
+        bool status = tag == StringTable.Get(929) || tag == StringTable.Get(932);
+        if (tag == StringTable.Get(856) || tag == StringTable.Get(932))
+            fileList.CheckLastOfEach(status);
+        else
+            fileList.CheckFirstOfEach(status);
+    }
+
+    private void OnCheckFolderClicked(object sender, EventArgs e)
+    {
+        FileEntry3 folder = fileList.FirstItem?.Folder;
+        if (folder != null)
+            fileList.CheckWhere(entry => folder.Equals(entry.Folder), TagOf(sender) == StringTable.Get(755));
+    }
+
+    /// <summary>The tree of the selected file's folder, or of the folder a sub-item names ("+path" checks, "-path" unchecks).</summary>
+    private void OnCheckFolderTreeClicked(object sender, EventArgs e)
+    {
+        string tag = TagOf(sender);
+        FileEntry3 folder;
+        bool status;
+        if (tag.StartsWith("+") || tag.StartsWith("-"))
+        {
+            status = tag[0] == '+';
+            folder = tag.Length > 1 ? new FileEntry3(null, tag.Substring(1)) : null;
+        }
+        else
+        {
+            status = tag == StringTable.Get(756);
+            folder = fileList.FirstItem?.Folder;
+        }
+        if (folder != null && StringUtil.HasText(folder.ToString()))
+            fileList.CheckByKind(status, folder);
+    }
+
+    private void OnCheckFlaggedClicked(object sender, EventArgs e)
+    {
+        fileList.CheckNonLocked(TagOf(sender) == "1");
+    }
+
+    private void OnCheckByLocationClicked(object sender, EventArgs e)
+    {
+        bool status = TagOf(sender) == StringTable.Get(936);
+        string location;
+        using (System.Windows.Forms.FolderBrowserDialog dialog = new System.Windows.Forms.FolderBrowserDialog())
+        {
+            dialog.Description = StringUtil.AsString((sender as ToolStripItem)?.Text).Replace("&", string.Empty);
+            dialog.ShowNewFolderButton = false;
+            FileEntry2 first = fileList.FirstItem;
+            if (first != null)
+                dialog.SelectedPath = first.Folder.ToString();
+            if (dialog.ShowDialog(this) != DialogResult.OK || StringUtil.IsEmpty(dialog.SelectedPath))
+                return;
+            location = dialog.SelectedPath;
+        }
+        char separator = System.IO.Path.DirectorySeparatorChar;
+        string prefix = location.EndsWith(separator.ToString()) ? location : location + separator;
+        StringComparison comparison = separator == '\\' ? StringComparison.OrdinalIgnoreCase : StringComparison.Ordinal;
+        fileList.CheckWhere(entry => PathHelper.GetPath(entry.FullPath).StartsWith(prefix, comparison), status);
+    }
+
+    private void OnCheckByFilterClicked(object sender, EventArgs e)
+    {
+        if (filterDialog == null)
+            filterDialog = new FilterDialog();
+        filterDialog.SetMode(ViewMode.Normal);
+        if (filterDialog.ShowFilterDialog(GetBuckets(), kindColumn.Visible) != DialogResult.OK)
+            return;
+        CheckMode mode = filterDialog.Result;
+        if (mode == CheckMode.Delete)
+            mode = CheckMode.Check;
+        else if (mode == CheckMode.Move)
+            mode = CheckMode.Uncheck;
+        else if (mode == CheckMode.Link)
+            mode = CheckMode.Toggle;
+        fileList.ApplyCheckModeWhere(filterDialog.Matches, mode);
+    }
+
+    /// <summary>Files named as a selected file.</summary>
+    private void OnCheckSameClicked(object sender, EventArgs e)
+    {
+        HashSet<string> names = new HashSet<string>(fileList.CurrentItems.Select(entry => entry.Name), FileEntry3.PathComparer);
+        if (names.Count > 0)
+            fileList.CheckWhere(entry => names.Contains(entry.Name), sender != uncheckMenuSameItem);
+    }
+
+    /// <summary>The files that pass every rule of the filter bar.</summary>
+    private void OnApplyMatchRulesClicked(object sender, EventArgs e)
+    {
+        List<CellItem> rules = GetActiveFilterItems().ToList();
+        if (rules.Count > 0)
+            fileList.CheckWhere(entry => rules.All(rule => rule.__nce45e03c0e777f9f818b71dd(entry)), TagOf(sender) == StringTable.Get(945));
+    }
+
+    /// <summary>Rule 1: the newest file of each group.</summary>
+    private void OnCheckRuleOneClicked(object sender, EventArgs e)
+    {
+        fileList.CheckNewest(TagOf(sender) == StringTable.Get(941));
+    }
+
+    /// <summary>Rule 2: the oldest file of each group.</summary>
+    private void OnCheckRuleTwoClicked(object sender, EventArgs e)
+    {
+        fileList.CheckOldest(TagOf(sender) == StringTable.Get(943));
+    }
+
+    private bool ConfirmOperation(object sender, int count)
+    {
+        string text = StringUtil.AsString((sender as ToolStripItem)?.Text).Replace("&", string.Empty);
+        string question = string.Format(CultureInfo.CurrentCulture, "{0} ({1})?", text, count);
+        return MessageBox.Show(this, question, text, MessageBoxButtons.YesNo, MessageBoxIcon.Warning) == DialogResult.Yes;
+    }
+
+    /// <summary>F8: the checked files to the recycle bin; Alt+F8: deleted permanently.</summary>
+    private void OnDeleteClicked(object sender, EventArgs e)
+    {
+        CommitEdit();
+        List<FileEntry2> items = GetCheckedEntries();
+        if (items.Count == 0 || !ConfirmOperation(sender, items.Count))
+            return;
+        fileList.StartFolderCompare(items, sender == deleteAltMenuItem, false);
+    }
+
+    /// <summary>Copies the checked files into a chosen folder (the alternative item keeps their folder paths).</summary>
+    private async void OnCopyFilesClicked(object sender, EventArgs e)
+    {
+        CommitEdit();
+        List<FileEntry2> items = GetCheckedEntries();
+        if (items.Count == 0)
+            return;
+        using (hp dialog = new hp(sender == copyFilesAltMenuItem))
+        {
+            dialog.TargetFolder = OperationRunner.TargetFolder;
+            if (dialog.ShowDialog(this) != DialogResult.OK)
+                return;
+            OperationRunner.TargetFolder = dialog.TargetFolder;
+            OperationRunner.KeepStructure = dialog.KeepStructure;
+        }
+        ViewCallback view = this;
+        view.__nae4440ba4af37cc4efd190ba();
+        OperationRunner runner = new OperationRunner();
+        OperationRunner.qi job = new OperationRunner.qi(items, fileList.Tags, runner.nsn.nrh, fileList.Store);
+        Task task = Task.Run(() =>
+        {
+            try
+            {
+                runner.CopyItems(job);
+            }
+            finally
+            {
+                view.__n2756f424332bcf6f4678dbcc();
+            }
+        });
+        view.__n6ada25a68fbc152faab64e84(Messages.mtj, runner.nsn);
+        try
+        {
+            await task;
+        }
+        catch (Exception ex)
+        {
+            ErrorReporter.Log(ex, StringTable.Get(691));
+            view.__n1b4acaffc390d80ac583f1a2(ex.Message);
+        }
+        fileList.NotifyJobFinished(job);
+    }
+
+    /// <summary>Takes the selected file, or every file of its folder, off the list.</summary>
+    private void OnExcludeClicked(object sender, EventArgs e)
+    {
+        List<FileEntry2> items = fileList.CurrentItems.ToList();
+        if (items.Count == 0)
+            return;
+        Predicate<FileEntry2> match;
+        if (sender == excludeFolderMenuItem)
+        {
+            HashSet<FileEntry3> folders = new HashSet<FileEntry3>(items.Select(entry => entry.Folder));
+            match = entry => folders.Contains(entry.Folder);
+        }
+        else
+        {
+            HashSet<FileEntry2> excluded = new HashSet<FileEntry2>(items);
+            match = excluded.Contains;
+        }
+        fileList.RemoveMatching(fileList.Groups.ToList(), match, false);
+    }
+
+    private void OnCopyToClipboardClicked(object sender, EventArgs e)
+    {
+        List<FileEntry2> items = GetSelectedEntries(true).Distinct().ToList();
+        if (items.Count == 0)
+            return;
+        string separator = StringTable.Get(685);
+        StringBuilder text = new StringBuilder();
+        foreach (FileEntry2 item in items)
+        {
+            if (sender == copyNamesMenuItem)
+                text.AppendLine(item.Name);
+            else if (sender == copyPathsMenuItem)
+                text.AppendLine(PathHelper.GetPath(item.FullPath));
+            else
+                text.Append(item.Name).Append(separator).Append(item.Folder).Append(separator)
+                    .Append(FormatSize(item.Size, item.IsSizeEstimated)).Append(separator).AppendLine(FormatDate(item.Modified));
+        }
+        try
+        {
+            Clipboard.SetText(text.ToString(), TextDataFormat.UnicodeText);
+        }
+        catch (Exception ex)
+        {
+            ErrorReporter.Log(ex, StringTable.Get(764));
+            MessageBox.Show(ex.Message);
+        }
+    }
+
+    /// <summary>Loads the external tools and lists them in the context menu's extras (once, when the window is made).</summary>
+    private void LoadExternalTools()
+    {
+        fileList.Grouping.Load();
+        UpdateToolMenuItems();
+    }
+
+    private void UpdateToolMenuItems()
+    {
+        foreach (ToolStripItem item in toolMenuItems)
+        {
+            extrasMenuItem.DropDownItems.Remove(item);
+            item.Dispose();
+        }
+        toolMenuItems.Clear();
+        foreach (ExternalTool tool in fileList.Grouping.Tools)
+        {
+            ToolStripMenuItem item = new ToolStripMenuItem(tool.Caption) { Tag = tool };
+            item.Click += OnExtrasClicked;
+            toolMenuItems.Add(item);
+        }
+        if (toolMenuItems.Count > 0)
+            toolMenuItems.Add(new ToolStripSeparator());
+        for (int index = 0; index < toolMenuItems.Count; index++)
+            extrasMenuItem.DropDownItems.Insert(index, toolMenuItems[index]);
+    }
+
+    /// <summary>A tool's item runs the tool on the checked files; the configure items edit the list of tools.</summary>
+    private void OnExtrasClicked(object sender, EventArgs e)
+    {
+        ExternalTool tool = (sender as ToolStripItem)?.Tag as ExternalTool;
+        if (tool != null)
+        {
+            fileList.RunCommand(tool);
+            return;
+        }
+        using (ExtToolsForm form = new ExtToolsForm(fileList.Grouping.Tools))
+        {
+            if (form.ShowDialog(this) != DialogResult.OK)
+                return;
+            fileList.Grouping.Tools = new List<ExternalTool>(form.Commands);
+        }
+        try
+        {
+            fileList.Grouping.Save();
+        }
+        catch (Exception ex)
+        {
+            ErrorReporter.Log(ex, StringTable.Get(583));
+            MessageBox.Show(ex.Message);
+        }
+        UpdateToolMenuItems();
+    }
+
+    /// <summary>The toolbar's Action: Run replaces the checked duplicates by hard links to a kept copy; the red item deletes them.</summary>
+    private void ExecuteCommand(ToolStripMenuItem item)
+    {
+        CommitEdit();
+        int count = GetCheckedEntries().Count;
+        if (count == 0 || !ConfirmOperation(item, count))
+            return;
+        fileList.StartDedupe(new Dictionary<string, AccessState>(), item == actionDangerMenuItem);
+    }
+}

@@ -1,0 +1,812 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Runtime.InteropServices;
+using System.Security.AccessControl;
+using System.Security.Principal;
+using System.Threading;
+
+/// <summary>
+/// Does the file operations on the listed items (on a worker thread; FileListModel waits for it).
+/// Every file it touches is written to the operation log; a file it cannot touch is logged as failed,
+/// added to the job's nso and skipped, and the run goes on. Progress goes to nsn.
+/// </summary>
+internal sealed class OperationRunner
+{
+	private const string NoKeptCopyText = "no copy of this group is kept";
+	private const string ChangedText = "the file changed since the search";
+	private const string VirtualText = "the file lies inside a container file";
+	private const string TargetExistsText = "the target already exists: {0}";
+	private const string NoTargetText = "No target folder was chosen.";
+	private const string LinkFailedText = "could not create a hard link (error {0})";
+	private const string RecycleFailedText = "could not move the file to the recycle bin (error {0})";
+	private const string TrialLimitText = "The trial version handles {0} groups of duplicates a day; today's allowance is used up.";
+
+	private const uint FoDelete = 3;
+	private const ushort FofSilent = 0x0004;
+	private const ushort FofNoConfirmation = 0x0010;
+	private const ushort FofAllowUndo = 0x0040;
+	private const ushort FofNoErrorUi = 0x0400;
+
+	private static long nextLinkId = uint.MaxValue;
+
+	/// <summary>Progress of the run.</summary>
+	public readonly OperationProgress nsn = new OperationProgress();
+
+	/// <summary>Folder the next move (StartMove) or copy goes to, as chosen in the window.</summary>
+	public static string TargetFolder { get; set; }
+
+	/// <summary>Moves and copies rebuild the files' folder paths below TargetFolder.</summary>
+	public static bool KeepStructure { get; set; }
+
+	private static bool IsUnix
+	{
+		get { return Environment.OSVersion.Platform == PlatformID.Unix || Environment.OSVersion.Platform == PlatformID.MacOSX; }
+	}
+
+	/// <summary>A job: where it logs, counts and finds the items.</summary>
+	public abstract class qh
+	{
+		/// <summary>Files that could not be touched, with the reason.</summary>
+		public readonly List<string> nso = new List<string>();
+
+		public readonly OperationLog Log;
+
+		public readonly ResultSet Result;
+
+		public readonly ItemStore Store;
+
+		protected qh(OperationLog log, ResultSet result, ItemStore store)
+		{
+			Log = log;
+			Result = result ?? new ResultSet();
+			Store = store;
+		}
+	}
+
+	/// <summary>A job over groups: remove duplicates (jcq) or move the checked files (jcu).</summary>
+	public sealed class qj : qh
+	{
+		public readonly List<Bucket> Groups;
+
+		/// <summary>Idle: a kept copy in the duplicate's own folder is preferred; Busy: any kept copy of the group.</summary>
+		public ViewState nsx;
+
+		/// <summary>Delete the duplicates (to the recycle bin) instead of replacing them with hard links.</summary>
+		public bool nsy;
+
+		/// <summary>Access rights per duplicate path (from the rights editor): Keep leaves the file as it is, Merge adds its rights to the kept file.</summary>
+		public Dictionary<string, AccessState> nsz = new Dictionary<string, AccessState>();
+
+		public qj(List<Bucket> groups, ItemStore store, OperationLog log, ResultSet result)
+			: base(log, result, store)
+		{
+			Groups = groups ?? new List<Bucket>();
+		}
+	}
+
+	/// <summary>A job over a list of items: delete (jcm to the recycle bin, jcp permanently) or copy (CopyItems).</summary>
+	public sealed class qi : qh
+	{
+		public readonly List<FileEntry2> Items;
+
+		/// <summary>The items the job has done.</summary>
+		public readonly List<FileEntry2> nsr = new List<FileEntry2>();
+
+		/// <summary>Also remove the folders the deletion leaves empty.</summary>
+		public bool nst;
+
+		public qi(List<FileEntry2> items, OperationLog log, ResultSet result, ItemStore store)
+			: base(log, result, store)
+		{
+			Items = items ?? new List<FileEntry2>();
+		}
+	}
+
+	/// <summary>A rename job: each item gets its new name in its own folder.</summary>
+	public sealed class qk : qh
+	{
+		public readonly List<KeyValuePair<FileEntry2, string>> Names;
+
+		/// <summary>The name template the new names were made from.</summary>
+		public readonly string Template;
+
+		/// <summary>A name that is taken gets a number added; otherwise that file is skipped.</summary>
+		public bool ntd;
+
+		/// <summary>The added number goes before the extension.</summary>
+		public bool nte;
+
+		public qk(List<KeyValuePair<FileEntry2, string>> names, string target, OperationLog log, ResultSet result, ItemStore store)
+			: base(log, result, store)
+		{
+			Names = names ?? new List<KeyValuePair<FileEntry2, string>>();
+			Template = target ?? string.Empty;
+		}
+	}
+
+	/// <summary>Deletes the items to the recycle bin (a plain delete where there is none).</summary>
+	public void jcm(qi job)
+	{
+		job.Result.nsd.ink();
+		DeleteItems(job, true);
+		job.Result.nsd.inn(job.nsr.Count);
+	}
+
+	/// <summary>Deletes the items permanently (the fast run; the caller counts it).</summary>
+	public void jcp(qi job)
+	{
+		DeleteItems(job, false);
+	}
+
+	/// <summary>
+	/// Removes the checked duplicates of each group: each is replaced by a hard link to a kept copy of its
+	/// group (nsy: deleted instead). A trial handles rules.Remaining groups a day.
+	/// </summary>
+	public void jcq(qj job, SearchSettings2 rules)
+	{
+		job.Result.nsd.ink();
+		List<KeyValuePair<FileEntry2, Bucket>> work = new List<KeyValuePair<FileEntry2, Bucket>>();
+		foreach (Bucket group in job.Groups)
+		{
+			foreach (FileEntry2 item in group)
+			{
+				if (item.ofb && !item.ofo && !item.ofm)
+				{
+					work.Add(new KeyValuePair<FileEntry2, Bucket>(item, group));
+				}
+			}
+		}
+		nsn.Begin(work.Count);
+		int done = 0;
+		Bucket counted = null;
+		bool limitReached = false;
+		foreach (KeyValuePair<FileEntry2, Bucket> pair in work)
+		{
+			if (nsn.nrr)
+			{
+				break;
+			}
+			FileEntry2 item = pair.Key;
+			Bucket group = pair.Value;
+			string path = PathHelper.hbr(item.oeq);
+			nsn.iyo(path);
+			if (!ReferenceEquals(counted, group))
+			{
+				if (!CountGroup(rules))
+				{
+					limitReached = true;
+					break;
+				}
+				counted = group;
+			}
+			FileEntry2 keeper = FindKeeper(group, item, job.nsx == ViewState.Idle);
+			AccessState state;
+			if (job.nsz == null || !job.nsz.TryGetValue(path, out state))
+			{
+				state = AccessState.Replace;
+			}
+			if (keeper == null)
+			{
+				Fail(job.Log, job.nso, path, NoKeptCopyText);
+			}
+			else if (job.nsy)
+			{
+				if (DeleteDuplicate(job.Log, job.nso, item, keeper, LogCategory.FileDelete))
+				{
+					++done;
+				}
+			}
+			else if (state == AccessState.Keep)
+			{
+				item.ofb = false;
+			}
+			else if (LinkDuplicate(job.Log, job.nso, item, keeper, group, state == AccessState.Merge, LogCategory.MoveChange))
+			{
+				++done;
+			}
+			nsn.Advance();
+		}
+		job.Result.nsd.inn(done);
+		if (limitReached)
+		{
+			string message = string.Format(CultureInfo.CurrentCulture, TrialLimitText, rules.Limit);
+			job.nso.Add(message);
+			throw new InvalidOperationException(message);
+		}
+	}
+
+	/// <summary>Moves the checked files of the groups into TargetFolder; the items follow them.</summary>
+	public void jcu(qj job)
+	{
+		string target = TargetFolder;
+		if (StringUtil.lmd(target))
+		{
+			throw new InvalidOperationException(NoTargetText);
+		}
+		job.Result.nsd.ink();
+		List<FileEntry2> items = job.Groups.SelectMany(group => group).Where(item => item.ofb && !item.ofm).Distinct().ToList();
+		nsn.Begin(items.Count);
+		int done = 0;
+		foreach (FileEntry2 item in items)
+		{
+			if (nsn.nrr)
+			{
+				break;
+			}
+			string path = PathHelper.hbr(item.oeq);
+			nsn.iyo(path);
+			try
+			{
+				if (item.ofo)
+				{
+					throw new IOException(VirtualText);
+				}
+				string destination = Destination(target, path, KeepStructure);
+				if (File.Exists(destination) || Directory.Exists(destination))
+				{
+					throw new IOException(string.Format(CultureInfo.CurrentCulture, TargetExistsText, destination));
+				}
+				Directory.CreateDirectory(Path.GetDirectoryName(destination));
+				File.Move(path, destination);
+				job.Store?.nxx.kzj(item);
+				item.oem = job.Store != null ? job.Store.nxw.lwg(Path.GetDirectoryName(destination)) : FolderNode(Path.GetDirectoryName(destination));
+				job.Store?.nxx.kze(item);
+				item.ofb = false;
+				job.Log.AddEntry(LogCategory.FileMove, path, destination);
+				++done;
+			}
+			catch (Exception ex)
+			{
+				Fail(job.Log, job.nso, path, ex.Message);
+			}
+			nsn.Advance();
+		}
+		job.Result.nsd.inn(done);
+	}
+
+	/// <summary>Renames each item in its folder to its new name.</summary>
+	public void jcw(qk job)
+	{
+		job.Result.nsd.ink();
+		ErrorReporter.lnj(string.Format(CultureInfo.InvariantCulture, "Rename to match '{0}': {1} files", job.Template, job.Names.Count));
+		nsn.Begin(job.Names.Count);
+		int done = 0;
+		foreach (KeyValuePair<FileEntry2, string> pair in job.Names)
+		{
+			if (nsn.nrr)
+			{
+				break;
+			}
+			FileEntry2 item = pair.Key;
+			string path = PathHelper.hbr(item.oeq);
+			nsn.iyo(path);
+			try
+			{
+				if (item.ofo)
+				{
+					throw new IOException(VirtualText);
+				}
+				string name = pair.Value;
+				string destination = item.oem.lva(name).ToString();
+				if (!FileEntry3.PathComparer.Equals(destination, path) && (File.Exists(destination) || Directory.Exists(destination)))
+				{
+					if (!job.ntd)
+					{
+						throw new IOException(string.Format(CultureInfo.CurrentCulture, TargetExistsText, destination));
+					}
+					name = FreeName(item.oem, name, job.nte);
+					destination = item.oem.lva(name).ToString();
+				}
+				FileCleaner.gza(path, destination);
+				job.Store?.nxx.kzj(item);
+				item.oej = name;
+				job.Store?.nxx.kze(item);
+				job.Log.AddEntry(LogCategory.Rename, path, name);
+				++done;
+			}
+			catch (Exception ex)
+			{
+				Fail(job.Log, job.nso, path, ex.Message);
+			}
+			nsn.Advance();
+		}
+		job.Result.nsd.inn(done);
+	}
+
+	/// <summary>
+	/// Merges each group into one file: its first item (lastItems: its last) is kept and every other copy
+	/// becomes a hard link to it (status false: is deleted to the recycle bin). A trial handles rules.Remaining groups a day.
+	/// </summary>
+	public void jcx(List<Bucket> groups, bool status, bool lastItems, ItemStore store, OperationLog log, ResultSet result, SearchSettings2 rules)
+	{
+		result = result ?? new ResultSet();
+		result.nsd.ink();
+		List<string> errors = new List<string>();
+		nsn.Begin(groups.Sum(group => (long)group.Count));
+		int done = 0;
+		bool limitReached = false;
+		foreach (Bucket group in groups)
+		{
+			if (nsn.nrr)
+			{
+				break;
+			}
+			List<FileEntry2> items = group.Where(item => !item.ofo && !item.ofm && item.Exists).ToList();
+			if (items.Count < 2 || items.All(item => item.__n4c4e5f05420ff3f425f7251c(items[0])))
+			{
+				AdvanceBy(group.Count);
+				continue;
+			}
+			if (!CountGroup(rules))
+			{
+				limitReached = true;
+				break;
+			}
+			FileEntry2 keeper = lastItems ? items[items.Count - 1] : items[0];
+			foreach (FileEntry2 item in items)
+			{
+				if (ReferenceEquals(item, keeper) || item.__n4c4e5f05420ff3f425f7251c(keeper))
+				{
+					continue;
+				}
+				nsn.iyo(PathHelper.hbr(item.oeq));
+				if (status ? LinkDuplicate(log, errors, item, keeper, group, false, LogCategory.FileMoveIntoExisting) : DeleteDuplicate(log, errors, item, keeper, LogCategory.FileDelete))
+				{
+					++done;
+					if (!status)
+					{
+						store?.nxx.kzj(item);
+						for (Bucket owner = group; owner != null; owner = owner.ohd)
+						{
+							owner.Remove(item);
+						}
+					}
+				}
+			}
+			AdvanceBy(group.Count);
+		}
+		result.nsd.inn(done);
+		if (limitReached)
+		{
+			throw new InvalidOperationException(string.Format(CultureInfo.CurrentCulture, TrialLimitText, rules.Limit));
+		}
+	}
+
+	/// <summary>Copies the items into TargetFolder (KeepStructure: below their folder paths); the list does not change.</summary>
+	public void CopyItems(qi job)
+	{
+		string target = TargetFolder;
+		if (StringUtil.lmd(target))
+		{
+			throw new InvalidOperationException(NoTargetText);
+		}
+		bool keepStructure = KeepStructure;
+		job.Result.nsd.ink();
+		nsn.Begin(job.Items.Count);
+		foreach (FileEntry2 item in job.Items)
+		{
+			if (nsn.nrr)
+			{
+				break;
+			}
+			string path = PathHelper.hbr(item.oeq);
+			nsn.iyo(path);
+			try
+			{
+				if (item.ofo)
+				{
+					throw new IOException(VirtualText);
+				}
+				string destination = Destination(target, path, keepStructure);
+				if (File.Exists(destination) || Directory.Exists(destination))
+				{
+					throw new IOException(string.Format(CultureInfo.CurrentCulture, TargetExistsText, destination));
+				}
+				Directory.CreateDirectory(Path.GetDirectoryName(destination));
+				File.Copy(path, destination, false);
+				if (keepStructure)
+				{
+					job.Log.AddEntry(LogCategory.FolderMove, path, destination);
+				}
+				else
+				{
+					job.Log.AddEntry(LogCategory.AddFile, destination);
+				}
+				job.nsr.Add(item);
+			}
+			catch (Exception ex)
+			{
+				Fail(job.Log, job.nso, path, ex.Message);
+			}
+			nsn.Advance();
+		}
+		job.Result.nsd.inn(job.nsr.Count);
+	}
+
+	private void DeleteItems(qi job, bool recycle)
+	{
+		nsn.Begin(job.Items.Count);
+		HashSet<string> folders = new HashSet<string>(FileEntry3.PathComparer);
+		foreach (FileEntry2 item in job.Items)
+		{
+			if (nsn.nrr)
+			{
+				break;
+			}
+			string path = PathHelper.hbr(item.oeq);
+			nsn.iyo(path);
+			try
+			{
+				if (item.ofo)
+				{
+					throw new IOException(VirtualText);
+				}
+				if (recycle)
+				{
+					Recycle(path);
+				}
+				else
+				{
+					DeletePermanently(path);
+				}
+				item.ofm = true;
+				job.nsr.Add(item);
+				job.Log.AddEntry(recycle ? LogCategory.FileDelete : LogCategory.FileDeleteOverwrite, path);
+				folders.Add(Path.GetDirectoryName(path));
+			}
+			catch (Exception ex)
+			{
+				Fail(job.Log, job.nso, path, ex.Message);
+			}
+			nsn.Advance();
+		}
+		if (!job.nst)
+		{
+			return;
+		}
+		foreach (string folder in folders)
+		{
+			try
+			{
+				if (Directory.Exists(folder) && !Directory.EnumerateFileSystemEntries(folder).Any())
+				{
+					Directory.Delete(folder);
+					job.Log.AddEntry(recycle ? LogCategory.FolderDelete : LogCategory.FolderDeleteOverwrite, folder);
+				}
+			}
+			catch (Exception ex)
+			{
+				Fail(job.Log, job.nso, folder, ex.Message);
+			}
+		}
+	}
+
+	/// <summary>Counts a group against a trial's daily allowance; false when it is used up.</summary>
+	private static bool CountGroup(SearchSettings2 rules)
+	{
+		if (rules == null || LicenseChecker.imh())
+		{
+			return true;
+		}
+		if (rules.Remaining <= 0)
+		{
+			return false;
+		}
+		rules.Offset = rules.Offset + 1;
+		return true;
+	}
+
+	/// <summary>The copy of the group that stays: an unchecked file on disk, marked ones (ofc) first, in the duplicate's folder first when sameFolder.</summary>
+	private static FileEntry2 FindKeeper(Bucket group, FileEntry2 item, bool sameFolder)
+	{
+		FileEntry2 best = null;
+		int bestScore = -1;
+		FileEntry3 folder = item.oen.lvb();
+		foreach (FileEntry2 other in group)
+		{
+			if (ReferenceEquals(other, item) || other.ofb || other.ofo || other.ofm || !other.Exists)
+			{
+				continue;
+			}
+			int score = (sameFolder && FileEntry3.lvt(other.oen.lvb(), folder) ? 2 : 0) + (other.ofc ? 1 : 0);
+			if (score > bestScore)
+			{
+				best = other;
+				bestScore = score;
+			}
+		}
+		return best;
+	}
+
+	/// <summary>Replaces the duplicate with a hard link to the kept file; merge: the duplicate's access rights are added to it.</summary>
+	private static bool LinkDuplicate(OperationLog log, List<string> errors, FileEntry2 item, FileEntry2 keeper, Bucket group, bool mergeRights, LogCategory category)
+	{
+		string path = PathHelper.hbr(item.oeq);
+		string keeperPath = PathHelper.hbr(keeper.oeq);
+		if (item.__n4c4e5f05420ff3f425f7251c(keeper))
+		{
+			item.ofb = false;
+			return false;
+		}
+		try
+		{
+			if (new FileInfo(path).Length != new FileInfo(keeperPath).Length)
+			{
+				throw new IOException(ChangedText);
+			}
+			FileSecurity rights = mergeRights ? File.GetAccessControl(path, AccessControlSections.Access) : null;
+			ReplaceWithLink(path, keeperPath);
+			if (rights != null)
+			{
+				MergeRights(keeperPath, rights);
+			}
+		}
+		catch (Exception ex)
+		{
+			Fail(log, errors, path, ex.Message);
+			return false;
+		}
+		if (keeper.oeu == 0U)
+		{
+			keeper.oeu = (uint)Interlocked.Decrement(ref nextLinkId);
+		}
+		item.oeu = keeper.oeu;
+		int links = Math.Max(keeper.LinkCount, 1) + 1;
+		foreach (FileEntry2 other in group)
+		{
+			if (other.__n4c4e5f05420ff3f425f7251c(keeper))
+			{
+				other.LinkCount = links;
+			}
+		}
+		item.ofb = false;
+		log.AddEntry(category, path, keeperPath);
+		return true;
+	}
+
+	/// <summary>Deletes a duplicate (to the recycle bin) of which the kept file stays.</summary>
+	private static bool DeleteDuplicate(OperationLog log, List<string> errors, FileEntry2 item, FileEntry2 keeper, LogCategory category)
+	{
+		string path = PathHelper.hbr(item.oeq);
+		string keeperPath = PathHelper.hbr(keeper.oeq);
+		try
+		{
+			if (!item.__n4c4e5f05420ff3f425f7251c(keeper) && new FileInfo(path).Length != new FileInfo(keeperPath).Length)
+			{
+				throw new IOException(ChangedText);
+			}
+			Recycle(path);
+		}
+		catch (Exception ex)
+		{
+			Fail(log, errors, path, ex.Message);
+			return false;
+		}
+		item.ofm = true;
+		log.AddEntry(category, path, keeperPath);
+		return true;
+	}
+
+	private static void Fail(OperationLog log, List<string> errors, string path, string reason)
+	{
+		errors.Add(path + StringTable.ilu(24) + reason);
+		log.AddEntry(LogCategory.FileFailed, path);
+		ErrorReporter.lne(reason + " '" + path + "'");
+	}
+
+	private void AdvanceBy(int count)
+	{
+		for (int index = 0; index < count; ++index)
+		{
+			nsn.Advance();
+		}
+	}
+
+	/// <summary>Where a file goes in the target folder: by its name, or below its folder path.</summary>
+	private static string Destination(string target, string path, bool keepStructure)
+	{
+		if (!keepStructure)
+		{
+			return Path.Combine(target, Path.GetFileName(path));
+		}
+		string root = Path.GetPathRoot(path) ?? string.Empty;
+		string drive = root.Trim(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar, Path.VolumeSeparatorChar);
+		string relative = path.Substring(root.Length);
+		return drive.Length > 0 ? Path.Combine(target, drive, relative) : Path.Combine(target, relative);
+	}
+
+	/// <summary>A name in the folder that no file has: the name with " (2)", " (3)" … added.</summary>
+	private static string FreeName(FileEntry3 folder, string name, bool beforeExtension)
+	{
+		string extension = beforeExtension ? Path.GetExtension(name) : string.Empty;
+		string stem = name.Substring(0, name.Length - extension.Length);
+		for (int number = 2; ; ++number)
+		{
+			string candidate = stem + " (" + number.ToString(CultureInfo.InvariantCulture) + ")" + extension;
+			string path = folder.lva(candidate).ToString();
+			if (!File.Exists(path) && !Directory.Exists(path))
+			{
+				return candidate;
+			}
+		}
+	}
+
+	private static FileEntry3 FolderNode(string path)
+	{
+		FileEntry3 node = FileEntry3.luo;
+		string root = Path.GetPathRoot(path);
+		if (!string.IsNullOrEmpty(root))
+		{
+			node = new FileEntry3(node, root);
+		}
+		foreach (string part in path.Substring(root?.Length ?? 0).Split(new char[] { Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar }, StringSplitOptions.RemoveEmptyEntries))
+		{
+			node = node.lva(part);
+		}
+		return node;
+	}
+
+	/// <summary>Replaces the file with a hard link to the other one (made under a free name first, so a failed link leaves the file).</summary>
+	private static void ReplaceWithLink(string path, string existing)
+	{
+		string temporary = path + "." + Guid.NewGuid().ToString("N").Substring(0, 8) + ".tmp";
+		CreateHardLink(temporary, existing);
+		try
+		{
+			DeletePermanently(path);
+		}
+		catch
+		{
+			File.Delete(temporary);
+			throw;
+		}
+		File.Move(temporary, path);
+	}
+
+	private static void CreateHardLink(string link, string existing)
+	{
+		if (IsUnix)
+		{
+			if (UnixLink(existing, link) != 0)
+			{
+				throw new IOException(string.Format(CultureInfo.CurrentCulture, LinkFailedText, Marshal.GetLastWin32Error()));
+			}
+			return;
+		}
+		if (!CreateHardLinkW(link, existing, IntPtr.Zero))
+		{
+			throw new IOException(string.Format(CultureInfo.CurrentCulture, LinkFailedText, Marshal.GetLastWin32Error()));
+		}
+	}
+
+	private static void MergeRights(string path, FileSecurity rights)
+	{
+		FileSecurity security = File.GetAccessControl(path, AccessControlSections.Access);
+		foreach (FileSystemAccessRule rule in rights.GetAccessRules(true, false, typeof(SecurityIdentifier)))
+		{
+			security.AddAccessRule(rule);
+		}
+		File.SetAccessControl(path, security);
+	}
+
+	private static void DeletePermanently(string path)
+	{
+		FileAttributes attributes = File.GetAttributes(path);
+		if ((attributes & FileAttributes.ReadOnly) != 0)
+		{
+			File.SetAttributes(path, attributes & ~FileAttributes.ReadOnly);
+		}
+		File.Delete(path);
+	}
+
+	/// <summary>Moves the file to the recycle bin: the Windows shell's, the desktop's trash folder on Unix; a plain delete where there is none.</summary>
+	private static void Recycle(string path)
+	{
+		if (!IsUnix)
+		{
+			ShFileOperation operation = new ShFileOperation
+			{
+				wFunc = FoDelete,
+				pFrom = Path.GetFullPath(path) + "\0",
+				fFlags = (ushort)(FofAllowUndo | FofNoConfirmation | FofSilent | FofNoErrorUi)
+			};
+			int result = SHFileOperation(ref operation);
+			if (result != 0 || File.Exists(path))
+			{
+				throw new IOException(string.Format(CultureInfo.CurrentCulture, RecycleFailedText, result));
+			}
+			return;
+		}
+		string trash = TrashFolder();
+		if (trash == null)
+		{
+			DeletePermanently(path);
+			return;
+		}
+		string files = Path.Combine(trash, "files");
+		string info = Path.Combine(trash, "info");
+		Directory.CreateDirectory(files);
+		Directory.CreateDirectory(info);
+		string name = Path.GetFileName(path);
+		string infoPath;
+		string trashed;
+		for (int number = 1; ; ++number)
+		{
+			string candidate = number == 1 ? name : name + "." + number.ToString(CultureInfo.InvariantCulture);
+			infoPath = Path.Combine(info, candidate + ".trashinfo");
+			trashed = Path.Combine(files, candidate);
+			if (File.Exists(trashed) || Directory.Exists(trashed))
+			{
+				continue;
+			}
+			try
+			{
+				using (FileStream stream = new FileStream(infoPath, FileMode.CreateNew, FileAccess.Write))
+				using (StreamWriter writer = new StreamWriter(stream))
+				{
+					writer.Write("[Trash Info]\nPath=" + EscapeTrashPath(Path.GetFullPath(path)) + "\nDeletionDate=" + DateTime.Now.ToString("yyyy-MM-ddTHH:mm:ss", CultureInfo.InvariantCulture) + "\n");
+				}
+				break;
+			}
+			catch (IOException) when (File.Exists(infoPath))
+			{
+			}
+		}
+		try
+		{
+			File.Move(path, trashed);
+		}
+		catch
+		{
+			File.Delete(infoPath);
+			throw;
+		}
+	}
+
+	/// <summary>The user's trash folder (XDG_DATA_HOME/Trash) if the desktop has made one.</summary>
+	private static string TrashFolder()
+	{
+		string data = Environment.GetEnvironmentVariable("XDG_DATA_HOME");
+		if (StringUtil.lmd(data))
+		{
+			string home = Environment.GetEnvironmentVariable("HOME");
+			if (StringUtil.lmd(home))
+			{
+				return null;
+			}
+			data = Path.Combine(home, ".local", "share");
+		}
+		string trash = Path.Combine(data, "Trash");
+		return Directory.Exists(trash) ? trash : null;
+	}
+
+	private static string EscapeTrashPath(string path)
+	{
+		return string.Join("/", path.Split('/').Select(Uri.EscapeDataString));
+	}
+
+	[StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode)]
+	private struct ShFileOperation
+	{
+		public IntPtr hwnd;
+		public uint wFunc;
+		public string pFrom;
+		public string pTo;
+		public ushort fFlags;
+		public bool fAnyOperationsAborted;
+		public IntPtr hNameMappings;
+		public string lpszProgressTitle;
+	}
+
+	[DllImport("shell32.dll", CharSet = CharSet.Unicode)]
+	private static extern int SHFileOperation(ref ShFileOperation operation);
+
+	[DllImport("kernel32.dll", EntryPoint = "CreateHardLinkW", CharSet = CharSet.Unicode, SetLastError = true)]
+	private static extern bool CreateHardLinkW(string fileName, string existingFileName, IntPtr securityAttributes);
+
+	[DllImport("libc", EntryPoint = "link", SetLastError = true)]
+	private static extern int UnixLink(string existing, string link);
+}

@@ -1,0 +1,44 @@
+/// <summary>
+/// An entry of a results file that lies inside a container: its folder is the virtual node
+/// "container|inner path" (odo = container path, odq = inner path).
+/// </summary>
+public sealed class ReferenceEntry : ArchiveItem
+{
+	private string innerPath = string.Empty;
+
+	public ReferenceEntry(FileEntry2 source)
+		: base(source)
+	{
+	}
+
+	public string odo
+	{
+		get { return ofy; }
+		set { ofy = value; }
+	}
+
+	public string odq
+	{
+		get { return innerPath; }
+		set { innerPath = value ?? string.Empty; }
+	}
+
+	/// <summary>Takes container and inner path from the entry's virtual folder.</summary>
+	public void lgs()
+	{
+		FileEntry3 containerNode = Folder.lvb();
+		odo = containerNode != null ? containerNode.ToString() : string.Empty;
+		string text = Folder.ToString();
+		int bar = text.IndexOf('|');
+		odq = bar < 0 ? string.Empty : text.Substring(bar + 1);
+	}
+
+	/// <summary>The virtual folder node for an inner path of a container file.</summary>
+	public static FileEntry3 lgu(IPathBuilder builder, string path, string use)
+	{
+		FileEntry3 containerNode = builder.lwg(path);
+		FileEntry3 folder = new FileEntry3(containerNode, containerNode.ToString() + "|" + (use ?? string.Empty));
+		folder.oik = true;
+		return folder;
+	}
+}

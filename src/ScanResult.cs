@@ -1,0 +1,10 @@
+/// <summary>
+/// A volume the machine has (ScanDriver.jla): RootPath is where it is mounted ("C:\"), Path the name
+/// that SSD overrides are kept under.
+/// </summary>
+public sealed class ScanResult
+{
+	public string Path;
+
+	public string RootPath;
+}

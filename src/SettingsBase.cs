@@ -1,0 +1,9 @@
+/// <summary>
+/// Base of the settings objects (SearchSettings2).
+/// </summary>
+public abstract class SettingsBase
+{
+	protected SettingsBase()
+	{
+	}
+}

@@ -1,0 +1,14 @@
+/// <summary>
+/// What the items of a group (and the groups) are ordered by.
+/// </summary>
+public enum SortField
+{
+	Name,
+	Folder,
+	Type,
+	Size,
+	Count,
+	Modified,
+	Rank,
+	PathLength
+}

@@ -1,0 +1,8 @@
+public static class wc
+{
+	/// <summary>The state number for a busy flag (1 = busy, 0 = idle).</summary>
+	public static int llb(bool busy)
+	{
+		return busy ? (int)ViewState.Busy : (int)ViewState.Idle;
+	}
+}
