@@ -561,7 +561,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         if(progressBar.Visible)
         {
             progressBar.Width = Math.Min(0, progressBar.Width);
-            progressBar.Width += gridPanel.Width-50;
+            progressBar.Width += optionsPanel.Width-50;
         }
 
         foreach(var item in new[] {sizeCaptionLabel, sizeLabel, selectedLabel, checkedCaptionLabel, checkedLabel})
@@ -623,7 +623,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
             if(StringUtil.HasText(fileName))
             {
                 ClearResults();
-                resultCache.Clear();
+                toolTipCache.Clear();
 
                 GC.Collect();
                 OpenDocument(fileName);
@@ -636,7 +636,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         }
     }
 
-    private void AddRecentFile(string arg0)
+    internal void AddRecentFile(string arg0)
     {
         if(StringUtil.IsEmpty(arg0))
             return;

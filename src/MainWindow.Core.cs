@@ -1,0 +1,867 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Diagnostics;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.InteropServices;
+using System.Text;
+using System.Threading;
+using System.Windows.Forms;
+
+internal sealed partial class MainWindow
+{
+    internal readonly FileListModel fileList;
+    private readonly SearchSettings settings;
+    private readonly UpdateManager updater;
+    private readonly ItemStore scanner;
+    private readonly FeatureFlags featureFlags;
+    private readonly string applicationId;
+    private BackgroundLoader backgroundLoader;
+    private Form currentDialog;
+    private readonly List<string> logMessages = new List<string>();
+    private int logPanelHeight = 50;
+    private int lastGcCount;
+    private readonly Stopwatch tickWatch = Stopwatch.StartNew();
+    private string windowTitle = AboutForm.ProgramTitle;
+    private bool wasMinimized;
+    private IEnumerable<KeyBinding> keyBindings = new List<KeyBinding>();
+    private string keyBindingsFile;
+    private MethodInfo performClickMethod;
+    private readonly List<string> recentFolders = new List<string>();
+    private ToolStripMenuItem selectedEncodingItem;
+    private readonly string lineBreak = Environment.NewLine;
+    private bool busy;
+    private bool stateUpdatesEnabled = true;
+    private EventHandler forwardClickHandler;
+    private readonly Font[] fonts;
+    private readonly Font[] menuFonts;
+    private Font menuFont;
+    private Font boldFont;
+    private readonly ToolStripMenuItem[] fontSizeMenuItems;
+    private Form optionsForm;
+    private Form statisticsForm;
+    private LogViewerForm logViewer;
+    private SearchForm searchForm;
+    private OwnedToolWindow toolWindow;
+    private FilterDialog filterDialog;
+    private bool ignoreDuplicateSets;
+    private bool hideDisabledToolItems;
+    private readonly StringBuilder typedKeys = new StringBuilder();
+    private int keyboardRowIndex;
+    private int headerRowCount;
+    private readonly Dictionary<DataGridViewColumn, SortField> columnSortFields;
+    private DataGridViewRow contextRow;
+    private readonly List<FileEntry2> checkedEntries;
+    private bool showCheckedImage;
+    private readonly ToolTip statusTip = new ToolTip();
+    private readonly Thread uiThread = Thread.CurrentThread;
+
+    public MainWindow()
+    {
+        InitializeComponent();
+        Instance = this;
+        settings = SearchSettings.Current;
+        fileList = new FileListModel(this);
+        scanner = fileList.Store;
+        checkedEntries = fileList.AllItems;
+        fileList.SetRuleSource(this);
+        updater = new UpdateManager();
+        featureFlags = FileListModel.AppSettings;
+        applicationId = (typeof(MainWindow).Assembly.GetCustomAttributes(typeof(GuidAttribute), false).FirstOrDefault() as GuidAttribute)?.Value ?? string.Empty;
+        Text = windowTitle;
+        mainSplit.Panel2Collapsed = true;
+        updateButton.Visible = false;
+
+        fonts = FontSizes(Font);
+        menuFonts = FontSizes(mainMenu.Font);
+        menuFont = mainMenu.Font;
+        fontSizeMenuItems = new[] { fontSmallMenuItem, fontMediumMenuItem, fontLargeMenuItem };
+        columnSortFields = new Dictionary<DataGridViewColumn, SortField>
+        {
+            [nameColumn] = SortField.Name,
+            [extensionColumn] = SortField.Type,
+            [folderColumn] = SortField.Folder,
+            [sizeColumn] = SortField.Size,
+            [itemCountColumn] = SortField.Count,
+            [linkCountColumn] = SortField.Rank,
+            [dateColumn] = SortField.Modified,
+            [groupCountColumn] = SortField.Count
+        };
+        groupModeComboBox.Items.AddRange(new object[] { Messages.NoKind, folderColumn.HeaderText, kindColumn.HeaderText, nameColumn.HeaderText });
+
+        ToolStripItem[] toolbarSources = { openMenuItem, openFolderMenuItem, checkMenu, uncheckMenu, groupMenu };
+        for (int index = 0; index < toolbarSources.Length; index++)
+            mainToolStrip.Items.Insert(index, CloneMenuForToolbar(toolbarSources[index]));
+        viewDropDown.DropDownItems.Add(CopyMenuItem(fontSizeMenuItem));
+        viewDropDown.DropDownItems.Add(CopyMenuItem(showSizesMenuItem));
+        viewDropDown.DropDownItems.Add(new ToolStripSeparator());
+        foreach (DataGridViewColumn column in resultsGrid.Columns.Cast<DataGridViewColumn>().Where(column => column != markColumn && column != nameColumn && column != sizeColumn))
+        {
+            ToolStripMenuItem item = new ToolStripMenuItem(column.HeaderText) { CheckOnClick = true, Checked = column.Visible };
+            item.CheckedChanged += (sender, e) => column.Visible = item.Checked;
+            viewDropDown.DropDownItems.Add(item);
+        }
+        showSizesMenuItem.CheckedChanged += (sender, e) => sizeColumn.Visible = showSizesMenuItem.Checked;
+
+        foreach (string language in LanguageManager.GetAvailableLanguages())
+            encodingMenuItem.DropDownItems.Add(new ToolStripMenuItem(language, null, SelectEncodingMenuItem));
+        LoadKeyBindings();
+        LoadExternalTools();
+
+        SetFontSize(settings.ZoomLevel);
+        RestoreWindowState();
+        showSizesMenuItem.Checked = settings.ShowFileSizes;
+        portableMenuItem.Checked = SearchSettings.PortableMarker;
+        recentFolders.AddRange(settings.RecentFolders);
+        RebuildRecentMenu();
+        groupModeComboBox.SelectedIndex = 0;
+        statusTimer.Start();
+        etaTimer.Start();
+        ToolStripMenuItem languageItem = encodingMenuItem.DropDownItems.OfType<ToolStripMenuItem>().FirstOrDefault(item => item != defaultEncodingMenuItem && EncodingNames.FromMenuText(item.Text) == settings.LastOutputPath);
+        try
+        {
+            if (languageItem != null)
+                SelectEncodingMenuItem(languageItem, EventArgs.Empty);
+        }
+        catch (Exception ex)
+        {
+            ErrorReporter.Log(ex, settings.LastOutputPath);
+        }
+        RefreshCommandStates();
+    }
+
+    // ---- statics that other classes use ----
+
+    public static MainWindow Instance { get; private set; }
+
+    public static MainWindow mnq
+    {
+        get { return Instance; }
+    }
+
+    /// <summary>Where background work reports its errors: the log panel.</summary>
+    public static MainWindow StatusView
+    {
+        get { return Instance; }
+    }
+
+    /// <summary>Gives a dialog the main window's font.</summary>
+    public static void PrepareDialog(Form form)
+    {
+        MainWindow window = Instance;
+        if (form != null && window != null && !window.IsDisposed)
+            form.Font = window.Font;
+    }
+
+    public static void ApplyStyle(Form form)
+    {
+        PrepareDialog(form);
+    }
+
+    public static void ApplyFont(Form form)
+    {
+        PrepareDialog(form);
+    }
+
+    public static void dmj(Form form)
+    {
+        PrepareDialog(form);
+    }
+
+    /// <summary>The licence's values become the session options.</summary>
+    public static void dxj(Dictionary<string, string> customValues)
+    {
+        FileListModel.SetGlobalOptions(customValues);
+    }
+
+    /// <summary>A translated text for a menu or toolbar item (its Tag is the key).</summary>
+    public static void SetValueToComponent(Dictionary<string, string> values, ToolStripItem item)
+    {
+        FluentString text = LanguageManager.LookupString(values, item?.Tag as string, null, null);
+        if (FieldValueHelper.HasValue(text))
+            item.Text = FluentString.ToPlainString(text);
+    }
+
+    [DllImport("user32.dll")]
+    private static extern int GetGuiResources(IntPtr process, int flags);
+
+    /// <summary>The GDI handles the process holds (0 where Windows cannot tell).</summary>
+    public int dke()
+    {
+        if (Environment.OSVersion.Platform != PlatformID.Win32NT)
+            return 0;
+        try
+        {
+            using (Process process = Process.GetCurrentProcess())
+                return GetGuiResources(process.Handle, 0);
+        }
+        catch (Exception)
+        {
+            return 0;
+        }
+    }
+
+    internal ItemStore mok
+    {
+        get { return scanner; }
+    }
+
+    /// <summary>The search dialog of the current search.</summary>
+    internal ja mom
+    {
+        get { return currentDialog as ja; }
+    }
+
+    internal IFilterDialog mon
+    {
+        get { return OpenOrNull(searchForm); }
+    }
+
+    internal IFilterDialog mol
+    {
+        get { return OpenOrNull(logViewer); }
+    }
+
+    internal IFilterDialog moo
+    {
+        get { return OpenOrNull(filterDialog); }
+    }
+
+    internal IFilterDialog mop
+    {
+        get { return OpenOrNull(toolWindow); }
+    }
+
+    private static IFilterDialog OpenOrNull(Form form)
+    {
+        return form != null && !form.IsDisposed ? form as IFilterDialog : null;
+    }
+
+    public Image GetIcon(string fileName)
+    {
+        try
+        {
+            return IconLoader.LoadIcon(fileName)?.ToBitmap();
+        }
+        catch (Exception ex)
+        {
+            ErrorReporter.Log(ex, StringTable.Get(754));
+            return null;
+        }
+    }
+
+    public void AddMessage(string message)
+    {
+        if (StringUtil.IsEmpty(message))
+            return;
+        RunOnUiThread(() =>
+        {
+            logMessages.Add(message);
+            logTextBox.AppendText(message + lineBreak);
+        });
+    }
+
+    // ---- translation (IFilterDialog) ----
+
+    public void __n502efcb2fd8e25e3b2a30ab0(StringTableLogger logger)
+    {
+        foreach (ToolStripItem item in GetLocalizableItems())
+            logger.AddEntry(item.Tag as string, item.Text);
+        foreach (Control control in GetLocalizableControls(this))
+            logger.AddEntry(control.Tag as string, control.Text);
+    }
+
+    public void __n80e22b40b6ed7b2d8127bb1c(Dictionary<string, string> strings)
+    {
+        foreach (ToolStripItem item in GetLocalizableItems())
+            SetValueToComponent(strings, item);
+        foreach (Control control in GetLocalizableControls(this))
+        {
+            FluentString text = LanguageManager.LookupString(strings, control.Tag as string, null, null);
+            if (FieldValueHelper.HasValue(text))
+                control.Text = FluentString.ToPlainString(text);
+        }
+    }
+
+    private IEnumerable<ToolStripItem> GetLocalizableItems()
+    {
+        ToolStrip[] strips = { mainMenu, mainToolStrip, sideToolStrip, statusStrip, gridContextMenu, filterContextMenu, toolbarContextMenu, spareContextMenu, folderContextMenu, extraContextMenu };
+        return strips.SelectMany(strip => strip.Items.Cast<ToolStripItem>()).SelectMany(WithSubItems).Where(item => item.Tag is string);
+    }
+
+    private static IEnumerable<ToolStripItem> WithSubItems(ToolStripItem item)
+    {
+        yield return item;
+        if (item is ToolStripDropDownItem dropDown)
+            foreach (ToolStripItem child in dropDown.DropDownItems.Cast<ToolStripItem>().SelectMany(WithSubItems))
+                yield return child;
+    }
+
+    private static IEnumerable<Control> GetLocalizableControls(Control parent)
+    {
+        foreach (Control control in parent.Controls)
+        {
+            if ((control is Label || control is ButtonBase) && control.Tag is string)
+                yield return control;
+            foreach (Control child in GetLocalizableControls(control))
+                yield return child;
+        }
+    }
+
+    // ---- what FileListModel reports (ViewCallback) ----
+
+    /// <summary>Runs the action on the window's thread: at once there, else queued (never waited for: the UI thread may be waiting for the caller).</summary>
+    private void RunOnUiThread(Action action)
+    {
+        if (IsDisposed || Disposing)
+            return;
+        if (Thread.CurrentThread == uiThread)
+        {
+            action();
+            return;
+        }
+        try
+        {
+            BeginInvoke(action);
+        }
+        catch (InvalidOperationException)
+        {
+        }
+    }
+
+    public void __n801e9bea7f6bda521748c8cc()
+    {
+        RunOnUiThread(ClearResults);
+    }
+
+    public void __n6ada25a68fbc152faab64e84(string caption, ILoadProgress progress)
+    {
+        RunOnUiThread(() =>
+        {
+            backgroundLoader = new BackgroundLoader(this, caption, progress);
+            backgroundLoader.Start();
+        });
+    }
+
+    public void __n2756f424332bcf6f4678dbcc()
+    {
+        RunOnUiThread(() =>
+        {
+            if (backgroundLoader != null)
+                backgroundLoader.IsDone = true;
+            progressBar.Visible = false;
+            remainingLabel.Visible = false;
+            hintLabel.Text = string.Empty;
+            windowTitle = AboutForm.ProgramTitle;
+            Cursor = Cursors.Default;
+            UpdateStatusCounts();
+            RefreshCommandStates();
+        });
+    }
+
+    public void __n02c8a57afad67dc62877df6d()
+    {
+        RunOnUiThread(() =>
+        {
+            LayoutRows();
+            emptyLabel.Visible = fileList.Groups.Count == 0;
+            if (emptyLabel.Visible)
+                emptyLabel.BringToFront();
+            UpdateStatusCounts();
+            RefreshCommandStates();
+        });
+    }
+
+    public void __n1b4acaffc390d80ac583f1a2(string message)
+    {
+        AddMessage(message);
+    }
+
+    public void __nae4440ba4af37cc4efd190ba()
+    {
+        RunOnUiThread(() =>
+        {
+            CommitEdit();
+            PreviewPopup.GetInstance().HidePreview();
+            Cursor = Cursors.WaitCursor;
+        });
+    }
+
+    public void __n2e4880f6365210e1fcf4dd29(bool reset)
+    {
+        RunOnUiThread(() =>
+        {
+            if (reset)
+                resultsGrid.RowCount = 0;
+            LayoutRows();
+            UpdateStatusCounts();
+        });
+    }
+
+    public void __n36724517e23c07b722bb2786()
+    {
+        RunOnUiThread(() =>
+        {
+            UpdateStatusCounts();
+            if (showCheckedImage)
+                LayoutRows();
+            else
+                resultsGrid.Invalidate();
+            RefreshCommandStates();
+        });
+    }
+
+    public void __n372b29f9f9d7bb3a10cd635a()
+    {
+        RunOnUiThread(() =>
+        {
+            progressBar.Value = 0;
+            progressBar.Visible = true;
+        });
+    }
+
+    public void __n86a8b4d11a4e7fc86457a79e(int value)
+    {
+        RunOnUiThread(() => progressBar.Value = MathUtil.Clamp(0, value, progressBar.Maximum));
+    }
+
+    public void __nd3207914b5c6768e7ee9086c()
+    {
+        RunOnUiThread(() => progressBar.Visible = backgroundLoader != null && !backgroundLoader.IsDone);
+    }
+
+    public void __n855a926f3c1103cb154f233c()
+    {
+        RunOnUiThread(() =>
+        {
+            resultsGrid.Invalidate();
+            RefreshCommandStates();
+        });
+    }
+
+    /// <summary>The scan has messages (folders it could not read): into the log panel.</summary>
+    public void __nb2549eb89b56d55ba07aca29()
+    {
+        foreach (string message in scanner.TakeMessages())
+            AddMessage(message);
+    }
+
+    public void __ncdaad543a8a81cc5d120e9b1(OperationRunner.qj job)
+    {
+        ShowJobResult(job);
+    }
+
+    public void __ne13e231f4a470d1b0c85f311(OperationRunner.qh job)
+    {
+        ShowJobResult(job);
+    }
+
+    /// <summary>The files a job could not touch go to the log panel; the list shows what is left.</summary>
+    private void ShowJobResult(OperationRunner.qh job)
+    {
+        foreach (string message in job.nso.ToArray())
+            AddMessage(message);
+        RunOnUiThread(() =>
+        {
+            LayoutRows();
+            UpdateStatusCounts();
+            RefreshCommandStates();
+        });
+    }
+
+    // ---- status bar and progress ----
+
+    private void UpdateStatusCounts()
+    {
+        List<Bucket> groups = fileList.GetSortedGroups();
+        GroupStats stats = FileListModel.ComputeStats(groups);
+        FileListModel.CheckStats checks = fileList.GetCheckStats();
+        groupsLabel.Text = FormatNumber(groups.Count);
+        filesLabel.Text = FormatNumber(stats.jlx);
+        sizeLabel.Text = FormatSize(stats.jlw - stats.jlv, false);
+        selectedLabel.Text = FormatNumber(fileList.CurrentItems.Count);
+        checkedLabel.Text = FormatNumber(checks.CheckedCount) + " (" + FormatSize(checks.CheckedSize, false) + ")";
+    }
+
+    private void UpdateProgress()
+    {
+        BackgroundLoader loader = backgroundLoader;
+        if (loader == null || loader.IsDone || loader.Source == null)
+            return;
+        int value = MathUtil.Clamp(0, (int)(loader.Source.nrk * 10), progressBar.Maximum);
+        progressBar.Value = value;
+        windowTitle = (value / 10) + "% " + AboutForm.ProgramTitle;
+        if (loader.Progress == null)
+            elapsedLabel.Text = TimeSpan.FromSeconds((int)loader.Watch.Elapsed.TotalSeconds).ToString();
+        if (loader.Progress != null && loader.Progress.IsFinished)
+            loader.IsDone = true;
+    }
+
+    /// <summary>Repaints the rows (their files may have changed).</summary>
+    private void RefreshRows()
+    {
+        resultsGrid.Invalidate();
+    }
+
+    /// <summary>Lays the rows out anew (after a font change their height changes).</summary>
+    private void RefreshGrid()
+    {
+        resultsGrid.RowCount = 0;
+        LayoutRows();
+    }
+
+    private void ShowCheckedSummary(int ms)
+    {
+        FileListModel.CheckStats checks = fileList.GetCheckStats();
+        StringBuilder text = new StringBuilder(checkedCaptionLabel.Text + " " + FormatNumber(checks.CheckedCount) + " (" + FormatSize(checks.CheckedSize, false) + ")");
+        foreach (FileEntry2 entry in checkedEntries.Take(20))
+            text.Append(lineBreak).Append(PathHelper.ToText(entry.FullPath));
+        if (checkedEntries.Count > 20)
+            text.Append(lineBreak).Append(StringTable.Get(799));
+        ShowStatusTip(text.ToString(), checkedLabel, ms);
+    }
+
+    private void OnCountLabelHover(object arg0, EventArgs arg1)
+    {
+        List<Bucket> groups = fileList.GetSortedGroups();
+        GroupStats stats = FileListModel.ComputeStats(groups);
+        string text = StringUtil.AsString(groupsCaptionLabel.Tag) + StringTable.Get(24) + FormatNumber(groups.Count) + lineBreak
+            + StringTable.Get(34) + " " + FormatNumber(stats.jlx) + lineBreak
+            + sizeCaptionLabel.Text + " " + FormatSize(stats.jlw, false);
+        ShowStatusTip(text, arg0 as ToolStripItem ?? groupsLabel, 6000);
+    }
+
+    private void ShowStatusTip(string text, ToolStripItem item, int ms)
+    {
+        statusTip.Show(text, statusStrip, item.Bounds.Left, item.Bounds.Top, ms);
+    }
+
+    public static int RoundTo(int v, int step)
+    {
+        return (v + step / 2) / step * step;
+    }
+
+    /// <summary>Runs the action once the window has handled what is waiting (after it has been shown).</summary>
+    private void RunDeferred(Action action)
+    {
+        BeginInvoke(action);
+    }
+
+    /// <summary>Runs a job with the wait cursor; nothing runs while another job does or after the window has closed.</summary>
+    private void RunBusy(Action action)
+    {
+        if (IsBusy)
+            return;
+        IsBusy = true;
+        Cursor = Cursors.WaitCursor;
+        try
+        {
+            action();
+        }
+        catch (Exception ex)
+        {
+            ErrorReporter.Report(ex, StringTable.Get(780));
+            MessageBox.Show(ex.Message);
+        }
+        finally
+        {
+            Cursor = Cursors.Default;
+            IsBusy = false;
+        }
+    }
+
+    private void ShowWarning(string text)
+    {
+        MessageBox.Show(this, text, AboutForm.ProductName, MessageBoxButtons.OK, MessageBoxIcon.Warning);
+    }
+
+    /// <summary>Commands on the checked files only while there are some; the hide-flagged option while there is something to hide.</summary>
+    private void UpdateMenuItemStates()
+    {
+        bool anyChecked = checkedEntries.Count > 0;
+        foreach (ToolStripItem item in new ToolStripItem[] { removeUncheckedMenuItem, copyFilesMenuItem, copyFilesAltMenuItem, moveLinkedMenuItem, moveFlaggedMenuItem, deleteMenuItem, deleteAltMenuItem, renameMatchMenuItem, actionDropDown })
+            item.Enabled = anyChecked;
+        optionCheckBox2.Enabled = optionCheckBox2.Checked || fileList.AnyFlagged;
+    }
+
+    private void ClearResults()
+    {
+        fileList.ClearAll();
+        logMessages.Clear();
+        logTextBox.Text = string.Empty;
+        emptyLabel.Visible = false;
+        LayoutRows();
+        UpdateStatusCounts();
+    }
+
+    private void ApplyFontLayout()
+    {
+        mainMenu.Font = menuFont;
+        resultsGrid.DefaultCellStyle.Font = Font;
+        resultsGrid.ColumnHeadersDefaultCellStyle.Font = Font;
+        resultsGrid.RowTemplate.Height = Font.Height + 5;
+        resultsGrid.ColumnHeadersHeight = Font.Height + 9;
+        UpdateFilterBarLayout();
+    }
+
+    // ---- jobs ----
+
+    private void StartBatchSearch(string[] patterns, string hashType, string settingsFile)
+    {
+        if (fileList.IsRunning || patterns == null || patterns.Length == 0)
+            return;
+        fileList.ScanFolders(patterns, hashType, settingsFile);
+    }
+
+    /// <summary>Folders dropped on the grid are searched.</summary>
+    private void AddSearchPaths(string[] paths, string hashType, string settingsFile)
+    {
+        StartBatchSearch(paths.Where(Directory.Exists).ToArray(), hashType, settingsFile);
+    }
+
+    /// <summary>Asks for the folders and the profile (the last search's folders, else one chosen with the folder browser) and searches them.</summary>
+    private void OnNewSearchClicked(object arg0, EventArgs arg1)
+    {
+        ja previous = mom;
+        string[] folders = previous != null ? previous.Folders : new string[0];
+        if (folders.Length == 0)
+        {
+            string folder = BrowseForFolder();
+            if (StringUtil.IsEmpty(folder))
+                return;
+            folders = new[] { folder };
+        }
+        ja dialog = new ja(folders) { ProfileName = previous?.ProfileName };
+        if (dialog.ShowDialog(this) != DialogResult.OK)
+        {
+            dialog.Dispose();
+            return;
+        }
+        previous?.Dispose();
+        currentDialog = dialog;
+        StartBatchSearch(dialog.Folders, dialog.ProfileName, string.Empty);
+    }
+
+    private string BrowseForFolder()
+    {
+        using (FolderBrowserDialog dialog = new FolderBrowserDialog { Description = newSearchButton.Text, ShowNewFolderButton = false })
+        {
+            try
+            {
+                return dialog.ShowDialog(this) == DialogResult.OK ? dialog.SelectedPath : null;
+            }
+            catch (Exception ex) when (ex is DllNotFoundException || ex is EntryPointNotFoundException)
+            {
+                using (System.Windows.Forms.FolderBrowserDialog framework = new System.Windows.Forms.FolderBrowserDialog { Description = dialog.Description, ShowNewFolderButton = false })
+                    return framework.ShowDialog(this) == DialogResult.OK ? framework.SelectedPath : null;
+            }
+        }
+    }
+
+    private void SaveResults(string path, IList<Bucket> groups)
+    {
+        if (!path.EndsWith(StringTable.Get(787), StringComparison.OrdinalIgnoreCase))
+            path += StringTable.Get(787);
+        Directory.CreateDirectory(Path.GetDirectoryName(path));
+        new IndexFileCodec(scanner.nxw).SaveIndex(path, groups.ToList());
+        AddRecentFile(path);
+    }
+
+    /// <summary>After a licence file was dropped on the grid: the licence is read again.</summary>
+    private void ReloadRules()
+    {
+        new LicenseInfo();
+        fileMenu.Available = OptionChecks.AllowsFileMenu(FileListModel.GetGlobalOptions());
+        RefreshCommandStates();
+    }
+
+    private void OnUpdateInfo(object state)
+    {
+        RunOnUiThread(() =>
+        {
+            backgroundLoadMenuItem.Enabled = true;
+            if (updater.LatestVersion == null)
+                return;
+            updateButton.Text = Messages.UpdateAvailable;
+            updateButton.Visible = true;
+        });
+    }
+
+    private void InstallUpdate()
+    {
+        try
+        {
+            if (updater.LaunchDownloadedUpdate())
+                Close();
+        }
+        catch (Exception ex)
+        {
+            ErrorReporter.Report(ex, StringTable.Get(906));
+            MessageBox.Show(ex.Message);
+        }
+    }
+
+    /// <summary>Downloads the new version and installs it once it is there.</summary>
+    private void ResumeProcessing(bool quiet)
+    {
+        updateButton.Enabled = false;
+        updater.DownloadNewVersion(saved => RunOnUiThread(() =>
+        {
+            updateButton.Enabled = true;
+            if (saved)
+                InstallUpdate();
+        }));
+    }
+
+    private void OnOptionCheckChanged(object arg0, EventArgs arg1)
+    {
+        if (arg0 == optionCheckBox1)
+            fileList.KeepOriginals = optionCheckBox1.Checked;
+        else if (arg0 == optionCheckBox2)
+            fileList.UseSizeRule = optionCheckBox2.Checked;
+    }
+
+    // ---- key bindings ----
+
+    /// <summary>Every command of the context and toolbar menus with its key (none where it has none).</summary>
+    private IEnumerable<KeyBinding> GetKeyBindings()
+    {
+        return GetCommandItems().Select(item => (string)item.Tag).Distinct().Select(command => new KeyBinding
+        {
+            Command = command,
+            Shortcut = keyBindings.Where(binding => binding.Command == command).Select(binding => binding.Shortcut).FirstOrDefault()
+        }).ToList();
+    }
+
+    private void ApplyKeyBindings(IEnumerable<KeyBinding> bindings)
+    {
+        keyBindings = bindings.ToList();
+    }
+
+    private IEnumerable<ToolStripMenuItem> GetCommandItems()
+    {
+        return toolbarContextMenu.Items.OfType<ToolStripMenuItem>().Concat(gridContextMenu.Items.OfType<ToolStripMenuItem>()).Where(item => StringUtil.HasText(item.Tag as string));
+    }
+
+    /// <summary>The key bindings file ("command = key" lines); without one, the menu items' own keys.</summary>
+    private void LoadKeyBindings()
+    {
+        PathHelper folder = SearchSettings.DetectPortableInstall() ? AppDirectories.PortableFolder : SearchSettings.DataFolder;
+        keyBindingsFile = Path.Combine(PathHelper.ToText(folder), StringTable.Get(723));
+        if (!File.Exists(keyBindingsFile))
+        {
+            ApplyKeyBindings(GetCommandItems().Where(item => item.ShortcutKeys != Keys.None).Select(item => new KeyBinding { Command = (string)item.Tag, Shortcut = item.ShortcutKeys }));
+            return;
+        }
+        TypeConverter converter = TypeDescriptor.GetConverter(typeof(Keys));
+        List<KeyBinding> bindings = new List<KeyBinding>();
+        try
+        {
+            foreach (string line in File.ReadAllLines(keyBindingsFile))
+            {
+                int index = line.IndexOf(StringTable.Get(2242), StringComparison.Ordinal);
+                if (index > 0)
+                    bindings.Add(new KeyBinding { Command = line.Substring(0, index), Shortcut = (Keys)converter.ConvertFromInvariantString(line.Substring(index + StringTable.Get(2242).Length)) });
+            }
+        }
+        catch (Exception ex)
+        {
+            ErrorReporter.Log(ex, keyBindingsFile);
+        }
+        ApplyKeyBindings(bindings);
+    }
+
+    // ---- saved window state ----
+
+    private void RestoreWindowState()
+    {
+        try
+        {
+            Rectangle? bounds = settings.WindowBounds;
+            if (bounds.HasValue && Screen.AllScreens.Any(screen => screen.WorkingArea.IntersectsWith(bounds.Value)))
+            {
+                StartPosition = FormStartPosition.Manual;
+                Bounds = bounds.Value;
+            }
+            if (settings.WindowState == FormWindowState.Maximized)
+                WindowState = FormWindowState.Maximized;
+            DataGridViewColumn[] columns = resultsGrid.Columns.Cast<DataGridViewColumn>().ToArray();
+            int[] order = SplitNumbers(settings.LastFolderOne);
+            if (order.Length == columns.Length)
+                foreach (int index in Enumerable.Range(0, columns.Length).OrderBy(index => order[index]))
+                    columns[index].DisplayIndex = order[index];
+            int[] widths = SplitNumbers(settings.LastFolderTwo);
+            if (widths.Length == columns.Length)
+                for (int index = 0; index < columns.Length; index++)
+                    if (widths[index] > 0 && columns[index].AutoSizeMode == DataGridViewAutoSizeColumnMode.NotSet)
+                        columns[index].Width = Math.Max(widths[index], columns[index].MinimumWidth);
+            string[] place = settings.LastFolderThree.Split(',');
+            ToolStripPanel panel = new[] { gridContainer.TopToolStripPanel, gridContainer.BottomToolStripPanel, gridContainer.LeftToolStripPanel, gridContainer.RightToolStripPanel }
+                .FirstOrDefault(candidate => place.Length == 3 && StringUtil.AsString(candidate.Tag) == place[0]);
+            panel?.Join(sideToolStrip, new Point(SearchSettings.ParseIntOrZero(place[1]), SearchSettings.ParseIntOrZero(place[2])));
+        }
+        catch (Exception ex)
+        {
+            ErrorReporter.Log(ex, StringTable.Get(770));
+        }
+    }
+
+    /// <summary>The font at the small, medium and large size.</summary>
+    private static Font[] FontSizes(Font font)
+    {
+        return new[] { font, new Font(font.FontFamily, font.SizeInPoints * 1.2f), new Font(font.FontFamily, font.SizeInPoints * 1.45f) };
+    }
+
+    private static int[] SplitNumbers(string text)
+    {
+        return StringUtil.IsEmpty(text) ? new int[0] : text.Split(',').Select(SearchSettings.ParseIntOrZero).ToArray();
+    }
+
+    /// <summary>The running scan, load or operation that the status bar follows.</summary>
+    private sealed class BackgroundLoader
+    {
+        private readonly MainWindow window;
+
+        public readonly string Caption;
+
+        public readonly ILoadProgress Source;
+
+        public readonly Stopwatch Watch;
+
+        public bool IsDone;
+
+        public BackgroundLoader(MainWindow window, string caption, ILoadProgress source, Stopwatch watch = null)
+        {
+            this.window = window;
+            Caption = caption ?? string.Empty;
+            Source = source;
+            Watch = watch ?? Stopwatch.StartNew();
+        }
+
+        /// <summary>A scan's progress (items, total, time) for the time-left estimate; null for other jobs.</summary>
+        public ScanProgress Progress
+        {
+            get { return Source as ScanProgress; }
+        }
+
+        /// <summary>The same job, followed anew (after the window was minimised).</summary>
+        public BackgroundLoader Restart()
+        {
+            return new BackgroundLoader(window, Caption, Source, Watch);
+        }
+
+        public void Start()
+        {
+            window.hintLabel.Text = Caption;
+            window.progressBar.Value = 0;
+            window.progressBar.Visible = true;
+            window.remainingLabel.Text = "-";
+            window.remainingLabel.Visible = true;
+            window.tickWatch.Restart();
+            window.UpdateProgress();
+        }
+    }
+}
