@@ -1001,7 +1001,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
                 DialogResult v = System.Windows.Forms.MessageBox.Show(string.Format(CultureInfo.CurrentCulture, Messages.MoveLinkedPrompt, num), Messages.MoveLinkedTitle, System.Windows.Forms.MessageBoxButtons.YesNo, System.Windows.Forms.MessageBoxIcon.Question);
                 if (System.Windows.Forms.DialogResult.No == v) return;
                 try
-                { this.fileList.StartMove(); }
+                { this.MoveCheckedFiles(arg0); }
                 catch (System.Exception ex)
                 { ErrorReporter.Log(ex, StringTable.Get(765)); }
             });
@@ -1020,7 +1020,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
                 if (num == 0) return;
                 System.Windows.Forms.DialogResult num2 = System.Windows.Forms.MessageBox.Show(string.Format(CultureInfo.CurrentCulture, Messages.MoveFlaggedPrompt, num), Messages.MoveFlaggedTitle, System.Windows.Forms.MessageBoxButtons.YesNo, System.Windows.Forms.MessageBoxIcon.Question);
                 if (System.Windows.Forms.DialogResult.No == num2) return;
-                this.fileList.StartMove();
+                this.MoveCheckedFiles(arg0);
             });
         // 
         // contextSeparator4

@@ -227,21 +227,48 @@ internal sealed partial class MainWindow
         fileList.StartFolderCompare(items, sender == deleteAltMenuItem, false);
     }
 
+    /// <summary>Asks for the folder the next copy or move goes to (and whether the files keep their folder paths below it).</summary>
+    private bool AskTargetFolder(bool keepStructure)
+    {
+        using (hp dialog = new hp(keepStructure))
+        {
+            dialog.TargetFolder = OperationRunner.TargetFolder;
+            if (dialog.ShowDialog(this) != DialogResult.OK)
+                return false;
+            OperationRunner.TargetFolder = dialog.TargetFolder;
+            OperationRunner.KeepStructure = dialog.KeepStructure;
+        }
+        return true;
+    }
+
+    /// <summary>Move linked / move flagged: asks for the folder, then moves the checked files with more than one hard link / the checked read-only ones.</summary>
+    private void MoveCheckedFiles(object sender)
+    {
+        if (!AskTargetFolder(false))
+            return;
+        OperationRunner.MoveFilter = sender == moveLinkedMenuItem ? (Predicate<FileEntry2>)(entry => entry.LinkCount > 1) : entry => entry.IsFlagged;
+        try
+        {
+            fileList.StartMove();
+        }
+        finally
+        {
+            OperationRunner.MoveFilter = null;
+        }
+    }
+
     /// <summary>Copies the checked files into a chosen folder (the alternative item keeps their folder paths).</summary>
     private async void OnCopyFilesClicked(object sender, EventArgs e)
     {
         CommitEdit();
         List<FileEntry2> items = GetCheckedEntries();
-        if (items.Count == 0)
-            return;
-        using (hp dialog = new hp(sender == copyFilesAltMenuItem))
-        {
-            dialog.TargetFolder = OperationRunner.TargetFolder;
-            if (dialog.ShowDialog(this) != DialogResult.OK)
-                return;
-            OperationRunner.TargetFolder = dialog.TargetFolder;
-            OperationRunner.KeepStructure = dialog.KeepStructure;
-        }
+        if (items.Count > 0 && AskTargetFolder(sender == copyFilesAltMenuItem))
+            await CopyFiles(items);
+    }
+
+    /// <summary>Copies the items into OperationRunner.TargetFolder on a worker; the files it could not copy go to the log panel.</summary>
+    internal async Task CopyFiles(List<FileEntry2> items)
+    {
         ViewCallback view = this;
         view.__nae4440ba4af37cc4efd190ba();
         OperationRunner runner = new OperationRunner();
@@ -372,13 +399,41 @@ internal sealed partial class MainWindow
         UpdateToolMenuItems();
     }
 
-    /// <summary>The toolbar's Action: Run replaces the checked duplicates by hard links to a kept copy; the red item deletes them.</summary>
+    /// <summary>
+    /// The toolbar's Action: Run replaces the checked duplicates by hard links to a kept copy (where the access rights
+    /// of the two differ, the rights editor asks what to do with them); the red item deletes them.
+    /// </summary>
     private void ExecuteCommand(ToolStripMenuItem item)
     {
         CommitEdit();
         int count = GetCheckedEntries().Count;
         if (count == 0 || !ConfirmOperation(item, count))
             return;
-        fileList.StartDedupe(new Dictionary<string, AccessState>(), item == actionDangerMenuItem);
+        Dictionary<string, AccessState> rights = new Dictionary<string, AccessState>();
+        List<FilePair> pairs = item == actionDangerMenuItem ? new List<FilePair>() : OperationRunner.GetRightsPairs(GetBuckets(), fileList.State);
+        if (pairs.Count > 0)
+        {
+            using (RightsEditorForm form = new RightsEditorForm(pairs))
+            {
+                if (form.ShowDialog(this) != DialogResult.OK)
+                    return;
+            }
+            foreach (FilePair pair in pairs)
+                rights[pair.Second.FullName] = pair.State;
+        }
+        fileList.StartDedupe(rights, item == actionDangerMenuItem);
+    }
+
+    /// <summary>F2 in the list renames the current file as the Rename item does (the grid starts no edit by itself).</summary>
+    protected override bool ProcessCmdKey(ref Message msg, Keys keyData)
+    {
+        DataGridViewRow row = resultsGrid.CurrentRow;
+        if (keyData != Keys.F2 || !resultsGrid.Focused || row == null || !IsEntryRow(row.Index))
+            return base.ProcessCmdKey(ref msg, keyData);
+        resultsGrid.CurrentCell = row.Cells[nameColumn.Index];
+        allowEdit = true;
+        resultsGrid.BeginEdit(false);
+        allowEdit = false;
+        return true;
     }
 }

@@ -16,7 +16,7 @@ using System.Threading;
 internal sealed class OperationRunner
 {
 	private const string NoKeptCopyText = "no copy of this group is kept";
-	private const string ChangedText = "the file changed since the search";
+	private const string ChangedText = "the content differs from the copy that is kept";
 	private const string VirtualText = "the file lies inside a container file";
 	private const string TargetExistsText = "the target already exists: {0}";
 	private const string NoTargetText = "No target folder was chosen.";
@@ -40,6 +40,9 @@ internal sealed class OperationRunner
 
 	/// <summary>Moves and copies rebuild the files' folder paths below TargetFolder.</summary>
 	public static bool KeepStructure { get; set; }
+
+	/// <summary>Which checked files the next move takes (null: all of them).</summary>
+	public static Predicate<FileEntry2> MoveFilter { get; set; }
 
 	private static bool IsUnix
 	{
@@ -173,6 +176,17 @@ internal sealed class OperationRunner
 			Bucket group = pair.Value;
 			string path = PathHelper.hbr(item.oeq);
 			nsn.iyo(path);
+			AccessState state;
+			if (job.nsz == null || !job.nsz.TryGetValue(path, out state))
+			{
+				state = AccessState.Replace;
+			}
+			if (!job.nsy && state == AccessState.Keep)
+			{
+				item.ofb = false;
+				nsn.Advance();
+				continue;
+			}
 			if (!ReferenceEquals(counted, group))
 			{
 				if (!CountGroup(rules))
@@ -183,11 +197,6 @@ internal sealed class OperationRunner
 				counted = group;
 			}
 			FileEntry2 keeper = FindKeeper(group, item, job.nsx == ViewState.Idle);
-			AccessState state;
-			if (job.nsz == null || !job.nsz.TryGetValue(path, out state))
-			{
-				state = AccessState.Replace;
-			}
 			if (keeper == null)
 			{
 				Fail(job.Log, job.nso, path, NoKeptCopyText);
@@ -199,10 +208,6 @@ internal sealed class OperationRunner
 					++done;
 				}
 			}
-			else if (state == AccessState.Keep)
-			{
-				item.ofb = false;
-			}
 			else if (LinkDuplicate(job.Log, job.nso, item, keeper, group, state == AccessState.Merge, LogCategory.MoveChange))
 			{
 				++done;
@@ -212,22 +217,21 @@ internal sealed class OperationRunner
 		job.Result.nsd.inn(done);
 		if (limitReached)
 		{
-			string message = string.Format(CultureInfo.CurrentCulture, TrialLimitText, rules.Limit);
-			job.nso.Add(message);
-			throw new InvalidOperationException(message);
+			throw new InvalidOperationException(string.Format(CultureInfo.CurrentCulture, TrialLimitText, rules.Limit));
 		}
 	}
 
-	/// <summary>Moves the checked files of the groups into TargetFolder; the items follow them.</summary>
+	/// <summary>Moves the checked files of the groups (those MoveFilter takes) into TargetFolder; the items follow them.</summary>
 	public void jcu(qj job)
 	{
 		string target = TargetFolder;
+		Predicate<FileEntry2> filter = MoveFilter;
 		if (StringUtil.lmd(target))
 		{
 			throw new InvalidOperationException(NoTargetText);
 		}
 		job.Result.nsd.ink();
-		List<FileEntry2> items = job.Groups.SelectMany(group => group).Where(item => item.ofb && !item.ofm).Distinct().ToList();
+		List<FileEntry2> items = job.Groups.SelectMany(group => group).Where(item => item.ofb && !item.ofm && (filter == null || filter(item))).Distinct().ToList();
 		nsn.Begin(items.Count);
 		int done = 0;
 		foreach (FileEntry2 item in items)
@@ -371,8 +375,53 @@ internal sealed class OperationRunner
 		result.nsd.inn(done);
 		if (limitReached)
 		{
-			throw new InvalidOperationException(string.Format(CultureInfo.CurrentCulture, TrialLimitText, rules.Limit));
+			errors.Add(string.Format(CultureInfo.CurrentCulture, TrialLimitText, rules.Limit));
 		}
+		if (errors.Count > 0)
+		{
+			throw new IOException(string.Join(Environment.NewLine, errors));
+		}
+	}
+
+	/// <summary>The checked duplicates whose access rights differ from those of the copy a dedupe run keeps (First: the kept file); none where the file system has no ACLs.</summary>
+	public static List<FilePair> GetRightsPairs(IEnumerable<Bucket> groups, ViewState state)
+	{
+		List<FilePair> pairs = new List<FilePair>();
+		foreach (Bucket group in groups)
+		{
+			foreach (FileEntry2 item in group.Where(entry => entry.ofb && !entry.ofo && !entry.ofm))
+			{
+				FileEntry2 keeper = FindKeeper(group, item, state == ViewState.Idle);
+				if (keeper == null)
+				{
+					continue;
+				}
+				FilePair pair = new FilePair(PathHelper.hbr(keeper.oeq), PathHelper.hbr(item.oeq));
+				try
+				{
+					IList<AccessEntry> kept = AccessEntryBuilder.Read(pair.First, false);
+					IList<AccessEntry> duplicate = AccessEntryBuilder.Read(pair.Second, false);
+					if (kept.Count != duplicate.Count || kept.Any(entry => !SameRights(entry, AccessEntryBuilder.Find(duplicate, entry))))
+					{
+						pairs.Add(pair);
+					}
+				}
+				catch (PlatformNotSupportedException)
+				{
+					return pairs;
+				}
+				catch (Exception ex) when (ex is IOException || ex is UnauthorizedAccessException)
+				{
+					ErrorReporter.lne(ex.Message + " '" + pair.Second.FullName + "'");
+				}
+			}
+		}
+		return pairs;
+	}
+
+	private static bool SameRights(AccessEntry first, AccessEntry second)
+	{
+		return second != null && first.AllowRights == second.AllowRights && first.DenyRights == second.DenyRights;
 	}
 
 	/// <summary>Copies the items into TargetFolder (KeepStructure: below their folder paths); the list does not change.</summary>
@@ -533,7 +582,7 @@ internal sealed class OperationRunner
 		}
 		try
 		{
-			if (new FileInfo(path).Length != new FileInfo(keeperPath).Length)
+			if (!SameContent(path, keeperPath))
 			{
 				throw new IOException(ChangedText);
 			}
@@ -574,7 +623,7 @@ internal sealed class OperationRunner
 		string keeperPath = PathHelper.hbr(keeper.oeq);
 		try
 		{
-			if (!item.__n4c4e5f05420ff3f425f7251c(keeper) && new FileInfo(path).Length != new FileInfo(keeperPath).Length)
+			if (!item.__n4c4e5f05420ff3f425f7251c(keeper) && !SameContent(path, keeperPath))
 			{
 				throw new IOException(ChangedText);
 			}
@@ -588,6 +637,32 @@ internal sealed class OperationRunner
 		item.ofm = true;
 		log.AddEntry(category, path, keeperPath);
 		return true;
+	}
+
+	/// <summary>Byte by byte: the two files hold the same content (so neither is lost when one goes).</summary>
+	private static bool SameContent(string path, string other)
+	{
+		using (FileStream first = File.OpenRead(path))
+		using (FileStream second = File.OpenRead(other))
+		{
+			if (first.Length != second.Length)
+			{
+				return false;
+			}
+			byte[] bufferA = new byte[81920];
+			byte[] bufferB = new byte[bufferA.Length];
+			int count;
+			do
+			{
+				count = StreamUtils.lls(first, bufferA, bufferA.Length);
+				if (StreamUtils.lls(second, bufferB, count) != count || ByteComparer.Compare(bufferA, bufferB, count) != 0)
+				{
+					return false;
+				}
+			}
+			while (count > 0);
+			return true;
+		}
 	}
 
 	private static void Fail(OperationLog log, List<string> errors, string path, string reason)

@@ -1,0 +1,212 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Threading.Tasks;
+using Xunit;
+
+/// <summary>The file operations as the main window starts them through its model, on files a scan has grouped.</summary>
+public class OperationTests
+{
+	private static FileEntry2 Entry(MainWindow window, string root, string relativePath)
+	{
+		string path = Path.Combine(root, relativePath.Replace('/', Path.DirectorySeparatorChar));
+		return window.fileList.Groups.SelectMany(group => group).Single(entry => entry.ToString() == path);
+	}
+
+	private static void Check(MainWindow window, params FileEntry2[] entries)
+	{
+		window.fileList.CheckWhere(entries.Contains, true);
+	}
+
+	private static List<OperationRecord> Records(MainWindow window, LogCategory category)
+	{
+		return window.fileList.Tags.GetEntries().Where(record => record.Operation == category).ToList();
+	}
+
+	/// <summary>Runs the test on a scanned tree in an open window; removes both afterwards.</summary>
+	private static void WithScannedTree(Action<MainWindow, string> test, params string[] pathsAndContents)
+	{
+		string root = TestSupport.MakeTree(pathsAndContents);
+		MainWindow window = TestSupport.OpenWindow();
+		try
+		{
+			TestSupport.Scan(window, null, root);
+			test(window, root);
+		}
+		finally
+		{
+			window.Dispose();
+			Directory.Delete(root, true);
+		}
+	}
+
+	/// <summary>Two names are one file on disk: what is written through one is read through the other.</summary>
+	private static bool AreHardLinked(string first, string second)
+	{
+		File.AppendAllText(first, "+" + Guid.NewGuid().ToString("N"));
+		return File.ReadAllText(first) == File.ReadAllText(second);
+	}
+
+	[Fact]
+	public void DeleteSendsCheckedFilesToTheTrashOrDeletesThemPermanently()
+	{
+		string xdg = Environment.GetEnvironmentVariable("XDG_DATA_HOME");
+		WithScannedTree((window, root) =>
+		{
+			string trash = Path.Combine(root, "data", "Trash");
+			Directory.CreateDirectory(trash);
+			Environment.SetEnvironmentVariable("XDG_DATA_HOME", Path.Combine(root, "data"));
+			try
+			{
+				FileEntry2 recycled = Entry(window, root, "b/one.txt");
+				FileEntry2 deleted = Entry(window, root, "b/two.txt");
+				window.fileList.StartFolderCompare(new List<FileEntry2> { recycled }, false, false);
+				window.fileList.StartFolderCompare(new List<FileEntry2> { deleted }, true, false);
+
+				Assert.False(File.Exists(Path.Combine(root, "b", "one.txt")));
+				Assert.Equal("one", File.ReadAllText(Path.Combine(trash, "files", "one.txt")));
+				Assert.True(File.Exists(Path.Combine(trash, "info", "one.txt.trashinfo")));
+				Assert.False(File.Exists(Path.Combine(root, "b", "two.txt")));
+				Assert.False(File.Exists(Path.Combine(trash, "files", "two.txt")));
+				Assert.True(File.Exists(Path.Combine(root, "a", "one.txt")));
+				Assert.Equal(recycled.ToString(), Records(window, LogCategory.FileDelete).Single().OriginalPath);
+				Assert.Equal(deleted.ToString(), Records(window, LogCategory.FileDeleteOverwrite).Single().OriginalPath);
+				Assert.DoesNotContain(window.fileList.Groups.SelectMany(group => group), entry => entry == recycled || entry == deleted);
+			}
+			finally
+			{
+				Environment.SetEnvironmentVariable("XDG_DATA_HOME", xdg);
+			}
+		}, "a/one.txt", "one", "b/one.txt", "one", "a/two.txt", "two2", "b/two.txt", "two2");
+	}
+
+	[Fact]
+	public void MoveTakesTheCheckedFilesIntoTheTargetFolder()
+	{
+		WithScannedTree((window, root) =>
+		{
+			string target = Path.Combine(root, "target");
+			FileEntry2 moved = Entry(window, root, "b/one.txt");
+			Check(window, moved);
+			OperationRunner.TargetFolder = target;
+			OperationRunner.KeepStructure = false;
+			window.fileList.StartMove();
+
+			Assert.False(File.Exists(Path.Combine(root, "b", "one.txt")));
+			Assert.Equal("one", File.ReadAllText(Path.Combine(target, "one.txt")));
+			Assert.Equal(Path.Combine(target, "one.txt"), moved.ToString());
+			Assert.False(moved.IsChecked);
+			OperationRecord record = Records(window, LogCategory.FileMove).Single();
+			Assert.Equal(Path.Combine(root, "b", "one.txt"), record.OriginalPath);
+			Assert.Equal(Path.Combine(target, "one.txt"), record.SecondPath);
+		}, "a/one.txt", "one", "b/one.txt", "one");
+	}
+
+	[Fact]
+	public void CopyPutsCopiesInTheTargetFolderByNameOrBelowTheirFolderPaths()
+	{
+		WithScannedTree((window, root) =>
+		{
+			string target = Path.Combine(root, "target");
+			FileEntry2 copied = Entry(window, root, "b/one.txt");
+			OperationRunner.TargetFolder = target;
+			OperationRunner.KeepStructure = false;
+			Task flat = window.CopyFiles(new List<FileEntry2> { copied });
+			TestSupport.PumpUntil(() => flat.IsCompleted);
+			OperationRunner.KeepStructure = true;
+			Task nested = window.CopyFiles(new List<FileEntry2> { copied });
+			TestSupport.PumpUntil(() => nested.IsCompleted);
+
+			string below = Path.Combine(target, copied.ToString().TrimStart(Path.DirectorySeparatorChar));
+			Assert.Equal("one", File.ReadAllText(Path.Combine(root, "b", "one.txt")));
+			Assert.Equal("one", File.ReadAllText(Path.Combine(target, "one.txt")));
+			Assert.Equal("one", File.ReadAllText(below));
+			Assert.Equal(Path.Combine(target, "one.txt"), Records(window, LogCategory.AddFile).Single().OriginalPath);
+			Assert.Equal(below, Records(window, LogCategory.FolderMove).Single().SecondPath);
+		}, "a/one.txt", "one", "b/one.txt", "one");
+	}
+
+	[Fact]
+	public void DedupeLinksCheckedDuplicatesKeepsThoseTheRightsEditorKeepsAndStopsAtTheTrialAllowance()
+	{
+		WithScannedTree((window, root) =>
+		{
+			SearchSettings2 rules = SearchSettings.Current.MatchRules;
+			rules.Offset = 0;
+			FileEntry2 linked = Entry(window, root, "b/one.txt");
+			FileEntry2 kept = Entry(window, root, "b/two.txt");
+			Check(window, linked, kept);
+			window.fileList.StartDedupe(new Dictionary<string, AccessState> { { kept.ToString(), AccessState.Keep } }, false);
+
+			Assert.True(AreHardLinked(Path.Combine(root, "a", "one.txt"), linked.ToString()));
+			Assert.False(AreHardLinked(Path.Combine(root, "a", "two.txt"), kept.ToString()));
+			Assert.False(kept.IsChecked);
+			Assert.Equal(linked.ToString(), Records(window, LogCategory.MoveChange).Single().OriginalPath);
+			Assert.Equal(1, rules.Offset);
+
+			rules.Offset = rules.Limit;
+			FileEntry2 late = Entry(window, root, "b/three.txt");
+			Check(window, late);
+			window.fileList.StartDedupe(new Dictionary<string, AccessState>(), false);
+			Assert.False(AreHardLinked(Path.Combine(root, "a", "three.txt"), late.ToString()));
+			Assert.Single(Records(window, LogCategory.MoveChange));
+			rules.Offset = 0;
+		}, "a/one.txt", "one", "b/one.txt", "one", "a/two.txt", "two2", "b/two.txt", "two2", "a/three.txt", "three", "b/three.txt", "three");
+	}
+
+	[Fact]
+	public void MergeMakesEveryCopyOfAGroupAHardLinkOfOne()
+	{
+		WithScannedTree((window, root) =>
+		{
+			SearchSettings.Current.MatchRules.Offset = 0;
+			window.fileList.StartMerge(true, false);
+
+			string[] paths = new[] { "a/one.txt", "b/one.txt", "c/one.txt" }.Select(path => Path.Combine(root, path)).ToArray();
+			Assert.True(AreHardLinked(paths[0], paths[1]));
+			Assert.True(AreHardLinked(paths[0], paths[2]));
+			Assert.Equal(2, Records(window, LogCategory.FileMoveIntoExisting).Count);
+			Assert.Equal(1, SearchSettings.Current.MatchRules.Offset);
+			SearchSettings.Current.MatchRules.Offset = 0;
+		}, "a/one.txt", "one", "b/one.txt", "one", "c/one.txt", "one");
+	}
+
+	[Fact]
+	public void RenameToMatchRenamesTheFilesOnDisk()
+	{
+		WithScannedTree((window, root) =>
+		{
+			FileEntry2 renamed = Entry(window, root, "b/one.txt");
+			window.fileList.StartRenameMatch(new List<KeyValuePair<FileEntry2, string>> { new KeyValuePair<FileEntry2, string>(renamed, "match.txt") }, "match", false, true);
+
+			Assert.False(File.Exists(Path.Combine(root, "b", "one.txt")));
+			Assert.Equal("one", File.ReadAllText(Path.Combine(root, "b", "match.txt")));
+			Assert.Equal("match.txt", renamed.Name);
+			OperationRecord record = Records(window, LogCategory.Rename).Single();
+			Assert.Equal(Path.Combine(root, "b", "one.txt"), record.OriginalPath);
+			Assert.Equal("match.txt", record.SecondPath);
+		}, "a/one.txt", "one", "b/one.txt", "one");
+	}
+
+	[Fact]
+	public void AFileThatCannotBeTouchedIsLoggedAsFailedAndTheOthersAreDone()
+	{
+		WithScannedTree((window, root) =>
+		{
+			string target = Path.Combine(root, "target");
+			Directory.CreateDirectory(Path.Combine(target, "one.txt"));
+			FileEntry2 blocked = Entry(window, root, "b/one.txt");
+			FileEntry2 moved = Entry(window, root, "b/two.txt");
+			Check(window, blocked, moved);
+			OperationRunner.TargetFolder = target;
+			OperationRunner.KeepStructure = false;
+			window.fileList.StartMove();
+
+			Assert.True(File.Exists(Path.Combine(root, "b", "one.txt")));
+			Assert.Equal("two2", File.ReadAllText(Path.Combine(target, "two.txt")));
+			Assert.Equal(blocked.ToString(), Records(window, LogCategory.FileFailed).Single().OriginalPath);
+			Assert.Single(Records(window, LogCategory.FileMove));
+		}, "a/one.txt", "one", "b/one.txt", "one", "a/two.txt", "two2", "b/two.txt", "two2");
+	}
+}
