@@ -126,6 +126,8 @@ internal sealed class AboutForm : Form, IFilterDialog
 
 	private Button importLicenseButton;
 
+	private Button activateLicenseButton;
+
 	private OpenFileDialog openLicenseDialog;
 
 	private Label runtimeLabel;
@@ -242,10 +244,33 @@ internal sealed class AboutForm : Form, IFilterDialog
 
 	private IEnumerable<Control> GetTranslatableControls()
 	{
-		return new Control[3] { this, closeButton, importLicenseButton };
+		return new Control[4] { this, closeButton, importLicenseButton, activateLicenseButton };
 	}
 
-	private static int ComputeChecksum(byte[] data, int offset, int count)
+	/// <summary>Why the file is no licence file (too large, no trailer, checksum mismatch); null when it passes these tests.</summary>
+	internal static string CheckLicenseFile(string fileName, out byte[] data)
+	{
+		data = null;
+		if (new FileInfo(fileName).Length > 1000000L)
+		{
+			return Messages.InvalidLicenseFile;
+		}
+		data = File.ReadAllBytes(fileName);
+		if (data.Length < 8 || BitConverter.ToInt32(data, data.Length - 4) != 5)
+		{
+			return Messages.InvalidLicenseFile;
+		}
+		int num = ComputeChecksum(data, 0, data.Length - 8);
+		if (BitConverter.ToInt32(data, data.Length - 8) != num)
+		{
+			string message = StringTable.Get(538) + fileName + StringTable.Get(539);
+			ErrorReporter.LogWarning(message);
+			return message;
+		}
+		return null;
+	}
+
+	internal static int ComputeChecksum(byte[] data, int offset, int count)
 	{
 		byte[] array = MD5.Create().ComputeHash(data, offset, count);
 		byte b = array[15];
@@ -290,6 +315,7 @@ internal sealed class AboutForm : Form, IFilterDialog
 		copyrightLabel = new Label();
 		bottomPanel = new Panel();
 		importLicenseButton = new Button();
+		activateLicenseButton = new Button();
 		closeButton = new Button();
 		openLicenseDialog = new OpenFileDialog();
 		tableLayoutPanel.SuspendLayout();
@@ -549,6 +575,7 @@ internal sealed class AboutForm : Form, IFilterDialog
 		copyrightLabel.TextAlign = ContentAlignment.BottomLeft;
 		bottomPanel.Anchor = AnchorStyles.Bottom | AnchorStyles.Right;
 		bottomPanel.Controls.Add(importLicenseButton);
+		bottomPanel.Controls.Add(activateLicenseButton);
 		bottomPanel.Controls.Add(closeButton);
 		bottomPanel.Location = new Point(63, 437);
 		bottomPanel.Margin = new Padding(4);
@@ -573,22 +600,10 @@ internal sealed class AboutForm : Form, IFilterDialog
 			}
 			try
 			{
-				FileInfo fileInfo = new FileInfo(openLicenseDialog.FileName);
-				if (fileInfo.Length > 1000000L)
+				string refusal = CheckLicenseFile(openLicenseDialog.FileName, out byte[] array);
+				if (refusal != null)
 				{
-					MessageBox.Show(Messages.InvalidLicenseFile);
-					return;
-				}
-				byte[] array = File.ReadAllBytes(openLicenseDialog.FileName);
-				if (BitConverter.ToInt32(array, array.Length - 4) != 5)
-				{
-					MessageBox.Show(Messages.InvalidLicenseFile);
-					return;
-				}
-				int num = ComputeChecksum(array, 0, array.Length - 8);
-				if (BitConverter.ToInt32(array, array.Length - 8) != num)
-				{
-					ErrorReporter.LogWarning(StringTable.Get(538) + openLicenseDialog.FileName + StringTable.Get(539));
+					MessageBox.Show(refusal);
 					return;
 				}
 				foreach (string item in FileSearch.EnumerateFiles(PathHelper.ResolvePath(SearchSettings.DataFolder), StringTable.Get(533)))
@@ -628,6 +643,23 @@ internal sealed class AboutForm : Form, IFilterDialog
 			{
 				ErrorReporter.LogError(ex3, StringTable.Get(540));
 				MessageBox.Show(ex3.Message);
+			}
+		};
+		activateLicenseButton.Anchor = AnchorStyles.Bottom | AnchorStyles.Left;
+		activateLicenseButton.AutoSize = true;
+		activateLicenseButton.AutoSizeMode = AutoSizeMode.GrowAndShrink;
+		activateLicenseButton.Location = new Point(158, 2);
+		activateLicenseButton.Margin = new Padding(4);
+		activateLicenseButton.Name = "";
+		activateLicenseButton.Size = new Size(146, 26);
+		activateLicenseButton.TabIndex = 25;
+		activateLicenseButton.Tag = StringTable.Get(618);
+		activateLicenseButton.Text = StringTable.Get(619);
+		activateLicenseButton.Click += delegate
+		{
+			using (hs activation = new hs())
+			{
+				activation.ShowDialog(this);
 			}
 		};
 		closeButton.Anchor = AnchorStyles.Bottom | AnchorStyles.Right;

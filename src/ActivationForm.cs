@@ -15,7 +15,7 @@ internal sealed class ActivationForm : Form, IFilterDialog
             LoadValues(LanguageManager.Overrides);
         }
     }
-    private static int ComputeChecksum(byte[] data, int offset, int count) => new Guid(System.Security.Cryptography.MD5.Create().ComputeHash(data, offset, count)).GetHashCode();
+    private static int ComputeChecksum(byte[] data, int offset, int count) => AboutForm.ComputeChecksum(data, offset, count);
     public void LoadValues(System.Collections.Generic.Dictionary<string, string> values)
     {
         foreach (var control in GetTranslatableControls())
@@ -38,6 +38,7 @@ internal sealed class ActivationForm : Form, IFilterDialog
     private System.ComponentModel.IContainer components;
     private TextBox licenseTextBox;
     private Button activateButton;
+    private Label messageLabel;
     protected override void Dispose(bool disposing)
     {
         if (disposing && components != null)
@@ -50,6 +51,7 @@ internal sealed class ActivationForm : Form, IFilterDialog
     {
         licenseTextBox = new TextBox();
         activateButton = new Button();
+        messageLabel = new Label();
         SuspendLayout();
         licenseTextBox.Location = new Point(1, 1);
         licenseTextBox.Multiline = true;
@@ -60,6 +62,7 @@ internal sealed class ActivationForm : Form, IFilterDialog
         {
             licenseData = null;
             activateButton.Enabled = false;
+            messageLabel.Text = licenseTextBox.Text.Trim().Length == 0 ? string.Empty : Messages.InvalidLicenseFile;
             try
             {
                 var text = licenseTextBox.Text;
@@ -83,6 +86,7 @@ internal sealed class ActivationForm : Form, IFilterDialog
                         if (activateButton.Enabled)
                         {
                             licenseData = data;
+                            messageLabel.Text = string.Empty;
                             return;
                         }
                     }
@@ -141,10 +145,17 @@ internal sealed class ActivationForm : Form, IFilterDialog
                 MessageBox.Show(ex.Message, Messages.Error, MessageBoxButtons.OK, MessageBoxIcon.Hand);
             }
         };
+        messageLabel.Anchor = AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right;
+        messageLabel.ForeColor = Color.Red;
+        messageLabel.Location = new Point(1, 158);
+        messageLabel.Name = "";
+        messageLabel.Size = new Size(201, 23);
+        messageLabel.TextAlign = ContentAlignment.MiddleLeft;
         AutoScaleDimensions = new SizeF(6f, 13f);
         AutoScaleMode = AutoScaleMode.Font;
         ClientSize = new Size(284, 186);
         Controls.Add(activateButton);
+        Controls.Add(messageLabel);
         Controls.Add(licenseTextBox);
         FormBorderStyle = FormBorderStyle.FixedToolWindow;
         Name = StringTable.Get(617);

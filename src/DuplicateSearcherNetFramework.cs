@@ -596,7 +596,6 @@ internal sealed class LicenseInfo
 		{
 			if (new ResourceManager("DuplicateSearcherNetFramework.Resources", typeof(LicenseInfo).Assembly).GetObject("_conf_keys", CultureInfo.InvariantCulture) is byte[] array)
 			{
-				IsTrial = false;
 				string text = Path.Combine(Path.GetDirectoryName(Application.ExecutablePath) ?? string.Empty, keyFileName);
 				string productName = Application.ProductName ?? string.Empty;
 				if (!File.Exists(text))
@@ -661,7 +660,7 @@ internal sealed class LicenseInfo
 					}
 				}
 				MainWindow.dxj(customValues);
-				IsTrial = HasRequiredKeys() && !IsExpired();
+				IsTrial = !HasRequiredKeys() || IsExpired();
 			}
 		}
 		catch

@@ -77,17 +77,24 @@ public sealed class UpdateManager
             if (StringUtil.lme(text))
             {
                 ParseHistory(text, state);
-                callback?.Invoke(state);
             }
         }
         catch (WebException ex)
         {
             ErrorReporter.lnm("WebExcept " + ex.Message + " in RunRequestHistoryInBackground");
+            ReportFailure(ex);
         }
         catch (Exception ex)
         {
             ErrorReporter.lnm("Error " + ex.Message + " in RunRequestHistoryInBackground");
+            ReportFailure(ex);
         }
+        callback?.Invoke(state);
+    }
+    /// <summary>A request to the server failed (the server down, no network): the main window's log panel tells.</summary>
+    private static void ReportFailure(Exception ex)
+    {
+        MainWindow.StatusView?.AddMessage(StringTable.ilu(75) + ex.GetBaseException().Message);
     }
     public void RequestKeyList(string request)
     {
@@ -700,21 +707,26 @@ public sealed class UpdateManager
                 if (downloadResult.Data != null && downloadResult.Data.Length != 0)
                 {
                     SaveDownloadedVersion(downloadResult.Data, downloadResult.Filename, callback);
+                    return;
                 }
             }
-            catch (WebException)
+            catch (WebException ex)
             {
+                ReportFailure(ex);
             }
             catch (Exception ex)
             {
                 ErrorReporter.lnm(string.Concat("Error ", ex.Message, " by downloading of the new version"));
+                ReportFailure(ex);
             }
+            callback?.Invoke(false);
         });
     }
     private void SaveDownloadedVersion(byte[] data, string fileName, Action<bool> callback)
     {
         if (data == null || StringUtil.lmc(fileName))
         {
+            callback?.Invoke(false);
             return;
         }
 

@@ -9,10 +9,13 @@
 //   history     the versions held, newest first ("Version x.y.z" and its change lines); with cs=1 (key list): refused
 //   updateinfo  an UpdateManifest XML of the folder's files
 //   file        the bytes of the file named by Filename (with its name in Content-Disposition)
-//   report      the report (message, culture, uiCulture) is recorded; the reply is the text the program shows
+//   report      the report (message, culture, uiCulture) is recorded; the reply is the text the program shows;
+//               the activation report (UpdateManager.ActivateIfNeeded: its message is the signature check's
+//               own text, "Signature ...") is a licence request and refused
 //   download    (GET ?channel=setup|portable) the newest version's .exe / .zip
 //   anything else, and every licence file (.lic): refused (403)
-// Start: mono UpdateServer.exe <port> <folder>   (listens on http://127.0.0.1:<port>/ until killed)
+// Start: mono UpdateServer.exe <port> <folder>   (listens on http://127.0.0.1:<port>/ until killed);
+// a test starts it inside the test process with new UpdateServer(port, folder) and stops it with Dispose.
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -22,18 +25,39 @@ using System.Linq;
 using System.Net;
 using System.Security.Cryptography;
 using System.Text;
+using System.Threading;
 using System.Xml.Linq;
 
 namespace DuplicateSearcherStandIn
 {
-	public static class UpdateServer
+	public sealed class UpdateServer : IDisposable
 	{
 		private const string ChangesFile = "changes.txt";
 		private const string DeleteList = "delete.txt";
 		private const string ReportsFile = "reports.txt";
 		private const string LicenceSuffix = ".lic";
+		private const string ActivationReportPrefix = "Signature ";
 
-		private static string folder;
+		private readonly HttpListener listener = new HttpListener();
+		private readonly string folder;
+
+		/// <summary>Serves the folder on http://127.0.0.1:port/ (on its own thread) until disposed.</summary>
+		public UpdateServer(int port, string folder)
+		{
+			this.folder = Path.GetFullPath(folder);
+			Address = "http://127.0.0.1:" + port + "/";
+			listener.Prefixes.Add(Address);
+			listener.Start();
+			new Thread(Serve) { IsBackground = true }.Start();
+		}
+
+		public string Address { get; }
+
+		/// <summary>The file in the served folder where each error report received is appended.</summary>
+		public string ReportsPath
+		{
+			get { return Path.Combine(folder, ReportsFile); }
+		}
 
 		public static int Main(string[] args)
 		{
@@ -42,14 +66,32 @@ namespace DuplicateSearcherStandIn
 				Console.Error.WriteLine("usage: mono UpdateServer.exe <port> <folder>");
 				return 2;
 			}
-			folder = Path.GetFullPath(args[1]);
-			HttpListener listener = new HttpListener();
-			listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
-			listener.Start();
-			Console.WriteLine("Listening on http://127.0.0.1:" + port + "/ serving '" + folder + "'");
+			using (UpdateServer server = new UpdateServer(port, args[1]))
+			{
+				Console.WriteLine("Listening on " + server.Address + " serving '" + server.folder + "'");
+				Thread.Sleep(Timeout.Infinite);
+			}
+			return 0;
+		}
+
+		public void Dispose()
+		{
+			listener.Close();
+		}
+
+		private void Serve()
+		{
 			while (true)
 			{
-				HttpListenerContext context = listener.GetContext();
+				HttpListenerContext context;
+				try
+				{
+					context = listener.GetContext();
+				}
+				catch (Exception)
+				{
+					return;
+				}
 				try
 				{
 					Handle(context);
@@ -62,7 +104,7 @@ namespace DuplicateSearcherStandIn
 			}
 		}
 
-		private static void Handle(HttpListenerContext context)
+		private void Handle(HttpListenerContext context)
 		{
 			Dictionary<string, string> form = ReadForm(context.Request);
 			string request = context.Request.Url.Segments.Last().Trim('/').ToLowerInvariant();
@@ -84,7 +126,12 @@ namespace DuplicateSearcherStandIn
 					SendFile(context, ServedFiles().FirstOrDefault(path => Path.GetFileName(path) == Get(form, "Filename")));
 					return;
 				case "report":
-					File.AppendAllText(Path.Combine(folder, ReportsFile), DateTime.Now.ToString("s", CultureInfo.InvariantCulture) + " culture=" + Get(form, "culture") + " uiCulture=" + Get(form, "uiCulture") + "\n" + Get(form, "message") + "\n----\n");
+					if (Get(form, "message").StartsWith(ActivationReportPrefix, StringComparison.Ordinal))
+					{
+						Refuse(context);
+						return;
+					}
+					File.AppendAllText(ReportsPath, DateTime.Now.ToString("s", CultureInfo.InvariantCulture) + " culture=" + Get(form, "culture") + " uiCulture=" + Get(form, "uiCulture") + "\n" + Get(form, "message") + "\n----\n");
 					ReplyText(context, "The report was received by the stand-in server.");
 					return;
 				case "download":
@@ -98,7 +145,7 @@ namespace DuplicateSearcherStandIn
 			}
 		}
 
-		private static IEnumerable<Version> Versions()
+		private IEnumerable<Version> Versions()
 		{
 			return Directory.GetDirectories(folder)
 				.Select(path => Version.TryParse(Path.GetFileName(path), out Version version) ? version : null)
@@ -106,7 +153,7 @@ namespace DuplicateSearcherStandIn
 				.OrderByDescending(version => version);
 		}
 
-		private static string History()
+		private string History()
 		{
 			StringBuilder builder = new StringBuilder();
 			foreach (Version version in Versions())
@@ -124,7 +171,7 @@ namespace DuplicateSearcherStandIn
 			return builder.Length > 0 ? builder.ToString() : "Notice: the stand-in server holds no versions";
 		}
 
-		private static IEnumerable<string> ServedFiles()
+		private IEnumerable<string> ServedFiles()
 		{
 			return Directory.GetFiles(folder).Where(path =>
 			{
@@ -133,7 +180,7 @@ namespace DuplicateSearcherStandIn
 			});
 		}
 
-		private static XElement Manifest()
+		private XElement Manifest()
 		{
 			XElement manifest = new XElement("UpdateManifest");
 			foreach (string path in ServedFiles())
