@@ -77,7 +77,10 @@ internal static class LanguageManager
 	}
 	private static IEnumerable<IFilterDialog> GetLocalizableComponents()
 	{
-		yield return MainWindow.mnq;
+		if (MainWindow.mnq != null)
+		{
+			yield return MainWindow.mnq;
+		}
 		yield return new FilterDialog();
 		yield return new ja(null);
 		yield return new SortDialog(null, null);
@@ -102,7 +105,7 @@ internal static class LanguageManager
 			{
 				PathHelper.hbs(AppDirectories.hfh(PackageFolderName)),
 				arg,
-				SearchSettings.DataFolder.hbj(PackageFolderName),
+				LanguageFolder(SearchSettings.DataFolder),
 				SearchSettings.DataFolder
 			};
 			List<string> list = new List<string>();
@@ -114,7 +117,7 @@ internal static class LanguageManager
 				{
 					continue;
 				}
-				string[] files = FileSearch.lix(PathHelper.hbr(folder), "*" + StringTable.ilu(2225));
+				string[] files = FileSearch.lix(PathHelper.hbr(folder), "*" + StringTable.ilu(2225)).Where(IsLanguageFile).ToArray();
 				foreach (string text in files)
 				{
 					try
@@ -131,24 +134,30 @@ internal static class LanguageManager
 					where !arg0.StartsWith("_", StringComparison.Ordinal)
 					select arg0;
 				list.AddRange(collection);
-				PathHelper val = folder.hbj(PackageFileName);
-				if (!File.Exists(PathHelper.hbr(val)))
+				foreach (string package in FileSearch.lix(PathHelper.hbr(folder), "*" + PackageFileName))
 				{
-					continue;
-				}
-				packageFiles.Add(new FileInfo(PathHelper.hbr(val)));
-				using (ZipReader zipReader = new ZipReader(PathHelper.hbr(val)))
-				{
-					List<ZipArchiveEntry> list2 = (from arg0 in zipReader.Entries
-						where arg0.Name.EndsWith(".xml", StringComparison.OrdinalIgnoreCase)
-						select arg0).ToList();
-					foreach (ZipArchiveEntry zipArchiveEntry in list2)
+					PathHelper val = PathHelper.hbs(package);
+					try
 					{
-						fileDates[PathHelper.hbr(val.hbj(zipArchiveEntry.Name))] = zipArchiveEntry.LastWriteTime.DateTime;
+						using (ZipReader zipReader = new ZipReader(PathHelper.hbr(val)))
+						{
+							List<ZipArchiveEntry> list2 = (from arg0 in zipReader.Entries
+								where arg0.Name.EndsWith(".xml", StringComparison.OrdinalIgnoreCase)
+								select arg0).ToList();
+							foreach (ZipArchiveEntry zipArchiveEntry in list2)
+							{
+								fileDates[PathHelper.hbr(val.hbj(zipArchiveEntry.Name))] = zipArchiveEntry.LastWriteTime.DateTime;
+							}
+							IEnumerable<string> collection2 = from arg0 in list2
+								select StringUtil.lmj(Path.GetFileNameWithoutExtension(arg0.Name));
+							list.AddRange(collection2);
+						}
+						packageFiles.Add(new FileInfo(PathHelper.hbr(val)));
 					}
-					IEnumerable<string> collection2 = from arg0 in list2
-						select StringUtil.lmj(Path.GetFileNameWithoutExtension(arg0.Name));
-					list.AddRange(collection2);
+					catch (Exception ex)
+					{
+						ErrorReporter.lnm("[UpdateLanguages] " + ex.Message + "! (" + package + ")");
+					}
 				}
 			}
 			timer.hmi();
@@ -160,6 +169,29 @@ internal static class LanguageManager
 			ErrorReporter.lnl(arg2, "[UpdateAvailableLanguages]");
 		}
 		return Enumerable.Empty<string>();
+	}
+	private static PathHelper LanguageFolder(PathHelper root)
+	{
+		return root.hbj(PackageFolderName.Replace("%base_dir%", string.Empty).TrimStart('\\'));
+	}
+	private static bool IsLanguageFile(string path)
+	{
+		try
+		{
+			using (StreamReader reader = File.OpenText(path))
+			{
+				int c;
+				while ((c = reader.Read()) >= 0 && char.IsWhiteSpace((char)c))
+				{
+				}
+				return c >= 0 && c != '<';
+			}
+		}
+		catch (Exception ex)
+		{
+			ErrorReporter.lnm("[UpdateLanguages] " + ex.Message + "! (" + path + ")");
+			return false;
+		}
 	}
 	private static void CleanupOldLanguageCache()
 	{
@@ -325,7 +357,12 @@ internal static class LanguageManager
 	}
 	public static Dictionary<string, string> ParseLanguageFile(string languageName)
 	{
-		Dictionary<string, string> dictionary = ParseSettings(ReadLanguageText(languageName, out var res));
+		string content = ReadLanguageText(languageName, out var res);
+		if (content == null)
+		{
+			ErrorReporter.lnm("[ParseLanguageFile] cannot read the language '" + languageName + "'");
+		}
+		Dictionary<string, string> dictionary = ParseSettings(content);
 		dictionary["LangFile"] = res ?? string.Empty;
 		return dictionary;
 	}
@@ -349,7 +386,7 @@ internal static class LanguageManager
 		{
 			if (value.Item1.IndexOf(PackageFileName, StringComparison.OrdinalIgnoreCase) >= 0)
 			{
-				string text = (from id in Regex.Matches(value.Item1, "^.*\\" + Regex.Escape(PackageFileName)).OfType<Match>()
+				string text = (from id in Regex.Matches(value.Item1, "^.*" + Regex.Escape(PackageFileName)).OfType<Match>()
 					select id.Value).FirstOrDefault(File.Exists);
 				if (text != null)
 				{
@@ -364,10 +401,10 @@ internal static class LanguageManager
 						string text2 = new StreamReader(entry.Open()).ReadToEnd();
 						try
 						{
-							PathHelper folder = AppDirectories.nmq.hbj(PackageFolderName);
+							PathHelper folder = LanguageFolder(AppDirectories.nmq);
 							if (!SearchSettings.DetectPortableInstall())
 							{
-								folder = SearchSettings.DataFolder.hbj(PackageFolderName);
+								folder = LanguageFolder(SearchSettings.DataFolder);
 							}
 							Directory.CreateDirectory(PathHelper.hbr(folder));
 							FileInfo fileInfo = new FileInfo(Path.Combine(PathHelper.hbr(folder), entry.Name));
@@ -476,9 +513,7 @@ internal static class LanguageManager
 		if (strings.Count > 1)
 		{
 			SetLanguage(strings, languageName);
-			return;
 		}
-		ErrorReporter.lnm("[ApplyLanguage] " + languageName);
 	}
 	[MethodImpl(MethodImplOptions.Synchronized)]
 	private static void EnsureDefaultStrings()
@@ -517,7 +552,7 @@ internal static class LanguageManager
 		if (!VersionFormatter.lnt(strings, DefaultStrings))
 		{
 			var enumerable = from entry in DefaultStrings
-				where !strings.ContainsKey(entry.Key)
+				where !strings.ContainsKey(entry.Key) && entry.Key != "language_code"
 				select entry;
 			foreach (KeyValuePair<string, string> item in enumerable)
 			{

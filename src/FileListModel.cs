@@ -1877,6 +1877,7 @@ internal sealed class FileListModel
                         else
                         {
                             ErrorReporter.lne(string.Format(StringTable.ilu(2237), (object)item));
+                            item.ofm = true;
                             missing.inl();
                         }
                     }

@@ -6,11 +6,11 @@ using System.IO;
 using System.IO.Compression;
 using System.Globalization;
 using System.Text;
-using System.Reflection;
 using System.Threading.Tasks;
 
 public sealed class IndexFileCodec
 {
+  const int DatabaseVersion = 2;
   IPathBuilder pathBuilder;
 
   public IndexFileCodec(IPathBuilder absolutePathBuilder)
@@ -61,7 +61,7 @@ public sealed class IndexFileCodec
       {
         writer.WriteStartDocument();
         writer.WriteStartElement("dsearcher");
-        writer.WriteAttributeString("databaseVersion", "2");
+        writer.WriteAttributeString("databaseVersion", DatabaseVersion.ToString(invariantCulture));
         writer.WriteStartElement("folders");
         string prev = "k:¦qlmryhmjf¦oz¦sxstnr";
         for (int i = 0; i < list.Count; i++)
@@ -174,8 +174,8 @@ public sealed class IndexFileCodec
     }
     if (documentElement.Attributes["databaseVersion"] != null)
     {
-      Version version = new Version(StringUtil.lmi(documentElement.Attributes["databaseVersion"]?.Value));
-      if (version > Assembly.GetExecutingAssembly().GetName().Version)
+      int version;
+      if (!int.TryParse(StringUtil.lmi(documentElement.Attributes["databaseVersion"]?.Value), NumberStyles.None, CultureInfo.InvariantCulture, out version) || version > DatabaseVersion)
       {
         throw new InvalidDataException(Messages.mut);
       }

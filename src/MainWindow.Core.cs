@@ -661,7 +661,7 @@ internal sealed partial class MainWindow
         }
     }
 
-    private void SaveResults(string path, IList<Bucket> groups)
+    internal void SaveResults(string path, IList<Bucket> groups)
     {
         if (!path.EndsWith(StringTable.Get(787), StringComparison.OrdinalIgnoreCase))
             path += StringTable.Get(787);
@@ -791,8 +791,15 @@ internal sealed partial class MainWindow
             DataGridViewColumn[] columns = resultsGrid.Columns.Cast<DataGridViewColumn>().ToArray();
             int[] order = SplitNumbers(settings.LastFolderOne);
             if (order.Length == columns.Length)
-                foreach (int index in Enumerable.Range(0, columns.Length).OrderBy(index => order[index]))
+            {
+                IEnumerable<int> byPlace = Enumerable.Range(0, columns.Length).OrderBy(index => order[index]);
+                foreach (int index in byPlace)
                     columns[index].DisplayIndex = order[index];
+                // Mono renumbers the columns without shifting the others: there each column goes to the end in turn
+                if (columns.Any(column => column.DisplayIndex != order[column.Index]))
+                    foreach (int index in byPlace)
+                        columns[index].DisplayIndex = columns.Length;
+            }
             int[] widths = SplitNumbers(settings.LastFolderTwo);
             if (widths.Length == columns.Length)
                 for (int index = 0; index < columns.Length; index++)

@@ -208,7 +208,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         var hasRows = resultsGrid.RowCount > headerRowCount;
 
         groupMenu.Enabled = hasRows;
-        showCheckedButton.Enabled = hasRows;
+        showCheckedButton.Enabled = hasRows || showCheckedButton.Checked;
         checkMenu.Enabled = hasRows;
         uncheckMenu.Enabled = hasRows;
         viewDropDown.Enabled = hasRows;

@@ -154,8 +154,8 @@ internal sealed class PreviewPopup : Form
 						var maxHeight = MaximumSize.Height - Padding.Vertical;
 						if (screenWhereControlIsCurrentlyOn != null)
 						{
-							maxWidth = Math.Min(maxWidth, screenWhereControlIsCurrentlyOn.Bounds.Height / 2 - mouseCursorHeight);
-							maxHeight = Math.Min(maxHeight, screenWhereControlIsCurrentlyOn.Bounds.Width / 2 - mouseCursorHeight);
+							maxWidth = Math.Min(maxWidth, screenWhereControlIsCurrentlyOn.Bounds.Width / 2 - mouseCursorHeight);
+							maxHeight = Math.Min(maxHeight, screenWhereControlIsCurrentlyOn.Bounds.Height / 2 - mouseCursorHeight);
 						}
 
 						Image newImage;

@@ -419,7 +419,7 @@ internal sealed class SearchForm : Form, IFilterDialog {
         closeItem.Size = new Size(143, 22);
         closeItem.Tag = StringTable.Get(598);
         closeItem.Text = StringTable.Get(598);
-        closeItem.Click += OnSearchRequestedForConsoleHelper;
+        closeItem.Click += delegate { Close(); };
 
         normalModeItem.Name = "";
         normalModeItem.Size = new Size(143, 22);

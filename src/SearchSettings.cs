@@ -1130,6 +1130,7 @@ internal sealed class SearchSettings
 			{
 				SearchSettings.current = new SearchSettings();
 				SearchSettings.current.LoadSettings();
+				SearchSettings.current.MatchRules.Profiles.EnsureSpecialProfiles();
 				if (CultureInfo.CurrentCulture.Name == StringTable.Get(258) || SearchSettings.current.LastOutputPath == StringTable.Get(259))
 				{
 					SearchSettings.current.MatchRules.Limit = Math.Max(SearchSettings.current.MatchRules.Limit, 20L);
