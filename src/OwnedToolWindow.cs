@@ -60,23 +60,15 @@ internal sealed class OwnedToolWindow : TextWindow, IFilterDialog
 
 	public void __n80e22b40b6ed7b2d8127bb1c(Dictionary<string, string> strings)
 	{
-		FluentString text = LanguageManager.LookupString(strings, this.Tag as string, null, null);
-		if (FieldValueHelper.HasValue(text))
-		{
-			this.Text = FluentString.ToPlainString(text);
-		}
+		DialogTexts.Apply(strings, new Control[] { this });
 		foreach (ToolStripItem item in this.GetLocalizableItems())
 		{
-			text = LanguageManager.LookupString(strings, item.Tag as string, null, null);
-			if (FieldValueHelper.HasValue(text))
-			{
-				item.Text = FluentString.ToPlainString(text);
-			}
+			MainWindow.SetValueToComponent(strings, item);
 		}
-		text = LanguageManager.LookupString(strings, "ScriptNoErrors", null, null);
-		if (FieldValueHelper.HasValue(text))
+		string text = DialogTexts.Lookup(strings, "ScriptNoErrors");
+		if (text != null)
 		{
-			this.noErrorsText = FluentString.ToPlainString(text);
+			this.noErrorsText = text;
 		}
 	}
 

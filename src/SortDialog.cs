@@ -123,34 +123,12 @@ internal sealed class SortDialog : Form, IFilterDialog
 
 	public void __n80e22b40b6ed7b2d8127bb1c(Dictionary<string, string> strings)
 	{
-		foreach (Control control in this.GetLocalizableControls())
-		{
-			FluentString text = LanguageManager.LookupString(strings, control.Tag as string, null, null);
-			if (FieldValueHelper.HasValue(text))
-			{
-				control.Text = FluentString.ToPlainString(text);
-			}
-		}
-		foreach (ColumnHeader header in this.previewListView.Columns)
-		{
-			FluentString text = LanguageManager.LookupString(strings, header.Tag as string, null, null);
-			if (FieldValueHelper.HasValue(text))
-			{
-				header.Text = FluentString.ToPlainString(text);
-			}
-		}
+		DialogTexts.Apply(strings, this.GetLocalizableControls(), this.previewListView);
 	}
 
 	public void __n502efcb2fd8e25e3b2a30ab0(StringTableLogger logger)
 	{
-		foreach (Control control in this.GetLocalizableControls())
-		{
-			logger.AddEntry(control.Tag as string, control.Text);
-		}
-		foreach (ColumnHeader header in this.previewListView.Columns)
-		{
-			logger.AddEntry(header.Tag as string, header.Text);
-		}
+		DialogTexts.Export(logger, this.GetLocalizableControls(), this.previewListView);
 	}
 
 	protected override void Dispose(bool disposing)

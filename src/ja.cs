@@ -95,22 +95,12 @@ internal sealed class ja : Form, IFilterDialog
 
 	public void __n80e22b40b6ed7b2d8127bb1c(Dictionary<string, string> strings)
 	{
-		foreach (Control control in this.GetLocalizableControls())
-		{
-			FluentString text = LanguageManager.LookupString(strings, control.Tag as string, null, null);
-			if (FieldValueHelper.HasValue(text))
-			{
-				control.Text = FluentString.ToPlainString(text);
-			}
-		}
+		DialogTexts.Apply(strings, this.GetLocalizableControls());
 	}
 
 	public void __n502efcb2fd8e25e3b2a30ab0(StringTableLogger logger)
 	{
-		foreach (Control control in this.GetLocalizableControls())
-		{
-			logger.AddEntry(control.Tag as string, control.Text);
-		}
+		DialogTexts.Export(logger, this.GetLocalizableControls());
 	}
 
 	protected override void Dispose(bool disposing)
