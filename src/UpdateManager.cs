@@ -1047,9 +1047,10 @@ public sealed class UpdateManager
         try
         {
             string text = PathHelper.hbr(AppDirectories.nmq);
+            // opened before the backup, whose clean-up removes the downloaded updates folder
+            using ZipReader zipReader = new ZipReader(archivePath);
             if (BackupInstallation())
             {
-                using ZipReader zipReader = new ZipReader(archivePath);
                 foreach (ZipArchiveEntry entry in zipReader.Entries)
                 {
                     using Stream stream = entry.Open();

@@ -3,11 +3,13 @@ using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
+using System.Security.Cryptography;
+using System.Text;
 using System.Windows.Forms;
 using DuplicateSearcherStandIn;
 using Xunit;
 
-/// <summary>Issue 11: the update check and the error report against the loopback stand-in of the program's server.</summary>
+/// <summary>Issue 11: the update check, the manifest's downloads and the error report against the loopback stand-in of the program's server.</summary>
 public class UpdateTests
 {
 	[Fact]
@@ -64,6 +66,37 @@ public class UpdateTests
 	}
 
 	[Fact]
+	public void AListedFileIsDownloadedAndOneWithAWrongSha1IsRefused()
+	{
+		string manifest = "<UpdateManifest>"
+			+ "<File Filename=\"updtest-wrong.dat\" Size=\"5\" Sha1=\"0000000000000000000000000000000000000000\" />"
+			+ "<File Filename=\"updtest-right.dat\" Size=\"5\" Sha1=\"" + Sha1("right") + "\" />"
+			+ "</UpdateManifest>";
+		string folder = TestSupport.MakeTree("1.0.0/changes.txt", "This version", "manifest.xml", manifest, "updtest-wrong.dat", "wrong", "updtest-right.dat", "right");
+		string right = Path.Combine(PathHelper.hbr(SearchSettings.DataFolder), "updtest-right.dat");
+		string wrong = Path.Combine(PathHelper.hbr(SearchSettings.DataFolder), "updtest-wrong.dat");
+		try
+		{
+			using (UpdateServer server = new UpdateServer(FreePort(), folder))
+			{
+				WithServer(server.Address, window =>
+				{
+					CheckForUpdates(window);
+					TestSupport.PumpUntil(() => File.Exists(right));
+					Assert.Equal("right", File.ReadAllText(right));
+					Assert.False(File.Exists(wrong));
+				});
+			}
+		}
+		finally
+		{
+			File.Delete(right);
+			File.Delete(wrong);
+			Directory.Delete(folder, true);
+		}
+	}
+
+	[Fact]
 	public void AnErrorReportIsRecordedByTheServer()
 	{
 		string folder = TestSupport.MakeTree();
@@ -110,6 +143,14 @@ public class UpdateTests
 			window.Dispose();
 			settings.UpdateServer = saved;
 			settings.LastRunDate = lastRun;
+		}
+	}
+
+	private static string Sha1(string text)
+	{
+		using (SHA1 sha1 = SHA1.Create())
+		{
+			return BitConverter.ToString(sha1.ComputeHash(Encoding.UTF8.GetBytes(text))).Replace("-", string.Empty);
 		}
 	}
 

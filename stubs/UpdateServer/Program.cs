@@ -4,10 +4,11 @@
 //                         changes.txt gives the change lines, its *.exe / *.zip is the setup / portable package
 //   <folder>/<file>       every other file is listed in the update manifest (name, size, SHA1, version, date)
 //   <folder>/delete.txt   file names, one a line, that the manifest marks for removal
+//   <folder>/manifest.xml if present, served as the update manifest as it is (e.g. one whose SHA1 is wrong)
 //   <folder>/reports.txt  each error report received is appended here
 // Requests (form posts; the last segment of the path decides, so any base address works):
 //   history     the versions held, newest first ("Version x.y.z" and its change lines); with cs=1 (key list): refused
-//   updateinfo  an UpdateManifest XML of the folder's files
+//   updateinfo  an UpdateManifest XML of the folder's files (or manifest.xml)
 //   file        the bytes of the file named by Filename (with its name in Content-Disposition)
 //   report      the report (message, culture, uiCulture) is recorded; the reply is the text the program shows;
 //               the activation report (UpdateManager.ActivateIfNeeded: its message is the signature check's
@@ -34,6 +35,7 @@ namespace DuplicateSearcherStandIn
 	{
 		private const string ChangesFile = "changes.txt";
 		private const string DeleteList = "delete.txt";
+		private const string ManifestFile = "manifest.xml";
 		private const string ReportsFile = "reports.txt";
 		private const string LicenceSuffix = ".lic";
 		private const string ActivationReportPrefix = "Signature ";
@@ -120,7 +122,8 @@ namespace DuplicateSearcherStandIn
 					ReplyText(context, History());
 					return;
 				case "updateinfo":
-					ReplyText(context, Manifest().ToString());
+					string fixedManifest = Path.Combine(folder, ManifestFile);
+					ReplyText(context, File.Exists(fixedManifest) ? File.ReadAllText(fixedManifest) : Manifest().ToString());
 					return;
 				case "file":
 					SendFile(context, ServedFiles().FirstOrDefault(path => Path.GetFileName(path) == Get(form, "Filename")));
@@ -176,7 +179,7 @@ namespace DuplicateSearcherStandIn
 			return Directory.GetFiles(folder).Where(path =>
 			{
 				string name = Path.GetFileName(path);
-				return name != DeleteList && name != ReportsFile && !name.EndsWith(LicenceSuffix, StringComparison.OrdinalIgnoreCase);
+				return name != DeleteList && name != ReportsFile && name != ManifestFile && !name.EndsWith(LicenceSuffix, StringComparison.OrdinalIgnoreCase);
 			});
 		}
 
