@@ -62,6 +62,15 @@ internal sealed partial class MainWindow
     public MainWindow()
     {
         InitializeComponent();
+        optionsPanel.SuspendLayout();
+        optionCheckBox1.Anchor = optionCheckBox2.Anchor = AnchorStyles.Top | AnchorStyles.Left;
+        optionsPanel.ResumeLayout();
+        resultsGrid.CellFormatting += OnInfoCellFormatting;
+        foreach (Control editor in new Control[] { filterTextBox, dateFilterPicker, attributeFilterComboBox }.Concat(sizeFilterValue.Controls.Cast<Control>()))
+        {
+            editor.PreviewKeyDown += (sender, e) => KeyPreview = !(e.IsInputKey = e.KeyCode != Keys.Tab && e.KeyCode != Keys.Escape);
+            editor.KeyDown += (sender, e) => KeyPreview = true;
+        }
         Instance = this;
         settings = SearchSettings.Current;
         fileList = new FileListModel(this);
