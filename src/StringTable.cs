@@ -418,7 +418,7 @@ public static class StringTable
 		{ 545, "LicenseHeader" },
 		{ 546, "License details" },
 		{ 547, "Description" },
-		{ 548, "Dir: " },
+		{ 548, "Web: " },
 		{ 549, "https://www.duplicatesearcher.example/" },
 		{ 550, "Copyright" },
 		{ 551, "ImportLicense" },
