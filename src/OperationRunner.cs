@@ -233,41 +233,16 @@ internal sealed class OperationRunner
 		job.Result.nsd.ink();
 		List<FileEntry2> items = job.Groups.SelectMany(group => group).Where(item => item.ofb && !item.ofm && (filter == null || filter(item))).Distinct().ToList();
 		nsn.Begin(items.Count);
-		int done = 0;
-		foreach (FileEntry2 item in items)
+		int done = EachFile(job, items, item => item, (item, path) =>
 		{
-			if (nsn.nrr)
-			{
-				break;
-			}
-			string path = PathHelper.hbr(item.oeq);
-			nsn.iyo(path);
-			try
-			{
-				if (item.ofo)
-				{
-					throw new IOException(VirtualText);
-				}
-				string destination = Destination(target, path, KeepStructure);
-				if (File.Exists(destination) || Directory.Exists(destination))
-				{
-					throw new IOException(string.Format(CultureInfo.CurrentCulture, TargetExistsText, destination));
-				}
-				Directory.CreateDirectory(Path.GetDirectoryName(destination));
-				File.Move(path, destination);
-				job.Store?.nxx.kzj(item);
-				item.oem = job.Store != null ? job.Store.nxw.lwg(Path.GetDirectoryName(destination)) : FolderNode(Path.GetDirectoryName(destination));
-				job.Store?.nxx.kze(item);
-				item.ofb = false;
-				job.Log.AddEntry(LogCategory.FileMove, path, destination);
-				++done;
-			}
-			catch (Exception ex)
-			{
-				Fail(job.Log, job.nso, path, ex.Message);
-			}
-			nsn.Advance();
-		}
+			string destination = FreeDestination(target, path, KeepStructure);
+			File.Move(path, destination);
+			job.Store?.nxx.kzj(item);
+			item.oem = job.Store != null ? job.Store.nxw.lwg(Path.GetDirectoryName(destination)) : FolderNode(Path.GetDirectoryName(destination));
+			job.Store?.nxx.kze(item);
+			item.ofb = false;
+			job.Log.AddEntry(LogCategory.FileMove, path, destination);
+		});
 		job.Result.nsd.inn(done);
 	}
 
@@ -277,46 +252,26 @@ internal sealed class OperationRunner
 		job.Result.nsd.ink();
 		ErrorReporter.lnj(string.Format(CultureInfo.InvariantCulture, "Rename to match '{0}': {1} files", job.Template, job.Names.Count));
 		nsn.Begin(job.Names.Count);
-		int done = 0;
-		foreach (KeyValuePair<FileEntry2, string> pair in job.Names)
+		int done = EachFile(job, job.Names, pair => pair.Key, (pair, path) =>
 		{
-			if (nsn.nrr)
-			{
-				break;
-			}
 			FileEntry2 item = pair.Key;
-			string path = PathHelper.hbr(item.oeq);
-			nsn.iyo(path);
-			try
+			string name = pair.Value;
+			string destination = item.oem.lva(name).ToString();
+			if (!FileEntry3.PathComparer.Equals(destination, path) && (File.Exists(destination) || Directory.Exists(destination)))
 			{
-				if (item.ofo)
+				if (!job.ntd)
 				{
-					throw new IOException(VirtualText);
+					throw new IOException(string.Format(CultureInfo.CurrentCulture, TargetExistsText, destination));
 				}
-				string name = pair.Value;
-				string destination = item.oem.lva(name).ToString();
-				if (!FileEntry3.PathComparer.Equals(destination, path) && (File.Exists(destination) || Directory.Exists(destination)))
-				{
-					if (!job.ntd)
-					{
-						throw new IOException(string.Format(CultureInfo.CurrentCulture, TargetExistsText, destination));
-					}
-					name = FreeName(item.oem, name, job.nte);
-					destination = item.oem.lva(name).ToString();
-				}
-				FileCleaner.gza(path, destination);
-				job.Store?.nxx.kzj(item);
-				item.oej = name;
-				job.Store?.nxx.kze(item);
-				job.Log.AddEntry(LogCategory.Rename, path, name);
-				++done;
+				name = FreeName(item.oem, name, job.nte);
+				destination = item.oem.lva(name).ToString();
 			}
-			catch (Exception ex)
-			{
-				Fail(job.Log, job.nso, path, ex.Message);
-			}
-			nsn.Advance();
-		}
+			FileCleaner.gza(path, destination);
+			job.Store?.nxx.kzj(item);
+			item.oej = name;
+			job.Store?.nxx.kze(item);
+			job.Log.AddEntry(LogCategory.Rename, path, name);
+		});
 		job.Result.nsd.inn(done);
 	}
 
@@ -435,43 +390,20 @@ internal sealed class OperationRunner
 		bool keepStructure = KeepStructure;
 		job.Result.nsd.ink();
 		nsn.Begin(job.Items.Count);
-		foreach (FileEntry2 item in job.Items)
+		EachFile(job, job.Items, item => item, (item, path) =>
 		{
-			if (nsn.nrr)
+			string destination = FreeDestination(target, path, keepStructure);
+			File.Copy(path, destination, false);
+			if (keepStructure)
 			{
-				break;
+				job.Log.AddEntry(LogCategory.FolderMove, path, destination);
 			}
-			string path = PathHelper.hbr(item.oeq);
-			nsn.iyo(path);
-			try
+			else
 			{
-				if (item.ofo)
-				{
-					throw new IOException(VirtualText);
-				}
-				string destination = Destination(target, path, keepStructure);
-				if (File.Exists(destination) || Directory.Exists(destination))
-				{
-					throw new IOException(string.Format(CultureInfo.CurrentCulture, TargetExistsText, destination));
-				}
-				Directory.CreateDirectory(Path.GetDirectoryName(destination));
-				File.Copy(path, destination, false);
-				if (keepStructure)
-				{
-					job.Log.AddEntry(LogCategory.FolderMove, path, destination);
-				}
-				else
-				{
-					job.Log.AddEntry(LogCategory.AddFile, destination);
-				}
-				job.nsr.Add(item);
+				job.Log.AddEntry(LogCategory.AddFile, destination);
 			}
-			catch (Exception ex)
-			{
-				Fail(job.Log, job.nso, path, ex.Message);
-			}
-			nsn.Advance();
-		}
+			job.nsr.Add(item);
+		});
 		job.Result.nsd.inn(job.nsr.Count);
 	}
 
@@ -479,39 +411,21 @@ internal sealed class OperationRunner
 	{
 		nsn.Begin(job.Items.Count);
 		HashSet<string> folders = new HashSet<string>(FileEntry3.PathComparer);
-		foreach (FileEntry2 item in job.Items)
+		EachFile(job, job.Items, item => item, (item, path) =>
 		{
-			if (nsn.nrr)
+			if (recycle)
 			{
-				break;
+				Recycle(path);
 			}
-			string path = PathHelper.hbr(item.oeq);
-			nsn.iyo(path);
-			try
+			else
 			{
-				if (item.ofo)
-				{
-					throw new IOException(VirtualText);
-				}
-				if (recycle)
-				{
-					Recycle(path);
-				}
-				else
-				{
-					DeletePermanently(path);
-				}
-				item.ofm = true;
-				job.nsr.Add(item);
-				job.Log.AddEntry(recycle ? LogCategory.FileDelete : LogCategory.FileDeleteOverwrite, path);
-				folders.Add(Path.GetDirectoryName(path));
+				DeletePermanently(path);
 			}
-			catch (Exception ex)
-			{
-				Fail(job.Log, job.nso, path, ex.Message);
-			}
-			nsn.Advance();
-		}
+			item.ofm = true;
+			job.nsr.Add(item);
+			job.Log.AddEntry(recycle ? LogCategory.FileDelete : LogCategory.FileDeleteOverwrite, path);
+			folders.Add(Path.GetDirectoryName(path));
+		});
 		if (!job.nst)
 		{
 			return;
@@ -681,6 +595,51 @@ internal sealed class OperationRunner
 	}
 
 	/// <summary>Where a file goes in the target folder: by its name, or below its folder path.</summary>
+	/// <summary>
+	/// Runs the action on the file of each entry until the run is cancelled, with progress. An item inside an
+	/// archive, or a file the action fails on, is recorded as failed and the rest go on. Returns how many it did.
+	/// </summary>
+	private int EachFile<T>(qh job, IEnumerable<T> entries, Func<T, FileEntry2> itemOf, Action<T, string> action)
+	{
+		int done = 0;
+		foreach (T entry in entries)
+		{
+			if (nsn.nrr)
+			{
+				break;
+			}
+			string path = PathHelper.hbr(itemOf(entry).oeq);
+			nsn.iyo(path);
+			try
+			{
+				if (itemOf(entry).ofo)
+				{
+					throw new IOException(VirtualText);
+				}
+				action(entry, path);
+				++done;
+			}
+			catch (Exception ex)
+			{
+				Fail(job.Log, job.nso, path, ex.Message);
+			}
+			nsn.Advance();
+		}
+		return done;
+	}
+
+	/// <summary>The path below target for the file (see Destination), with its folder made; refused where something is there already.</summary>
+	private static string FreeDestination(string target, string path, bool keepStructure)
+	{
+		string destination = Destination(target, path, keepStructure);
+		if (File.Exists(destination) || Directory.Exists(destination))
+		{
+			throw new IOException(string.Format(CultureInfo.CurrentCulture, TargetExistsText, destination));
+		}
+		Directory.CreateDirectory(Path.GetDirectoryName(destination));
+		return destination;
+	}
+
 	private static string Destination(string target, string path, bool keepStructure)
 	{
 		if (!keepStructure)
