@@ -8,6 +8,9 @@ using System.IO;
 /// </summary>
 public abstract class FileEntry2
 {
+	/// <summary>Mono's view of a Unix file (link count, inode); null where the runtime has no Mono.Posix.</summary>
+	private static readonly Type UnixFileInfo = Type.GetType("Mono.Unix.UnixFileInfo, Mono.Posix, Version=4.0.0.0, Culture=neutral, PublicKeyToken=0738eb9f132ed756");
+
 	private string name = string.Empty;
 
 	private FileEntry3 folder = FileEntry3.luo;
@@ -399,7 +402,7 @@ public abstract class FileEntry2
 		}
 	}
 
-	/// <summary>Takes size, time and attributes from a file on disk.</summary>
+	/// <summary>Takes size, time, attributes and hard links (count; the link group is the inode) from a file on disk.</summary>
 	internal void ReadFrom(FileInfo info)
 	{
 		FileAttributes attributes = info.Attributes;
@@ -408,6 +411,12 @@ public abstract class FileEntry2
 		IsFlagged = (attributes & FileAttributes.ReadOnly) != 0;
 		ofn = (attributes & FileAttributes.System) != 0;
 		ofi = vw.lkk(attributes);
+		if (UnixFileInfo != null)
+		{
+			object unixInfo = Activator.CreateInstance(UnixFileInfo, info.FullName);
+			LinkCount = (int)(long)UnixFileInfo.GetProperty("LinkCount").GetValue(unixInfo);
+			oeu = LinkCount > 1 ? (uint)(long)UnixFileInfo.GetProperty("Inode").GetValue(unixInfo) : 0U;
+		}
 	}
 
 	public override string ToString()

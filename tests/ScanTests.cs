@@ -64,6 +64,27 @@ public class ScanTests
 	}
 
 	[Fact]
+	public void HardLinksOfOneFileShareTheirLinkGroupAndCount()
+	{
+		string root = MakeFolders();
+		System.Diagnostics.Process.Start("ln", "\"" + Path.Combine(root, "a", "one.txt") + "\" \"" + Path.Combine(root, "b", "one-link.txt") + "\"").WaitForExit();
+		MainWindow window = TestSupport.OpenWindow();
+		try
+		{
+			Bucket group = TestSupport.Scan(window, null, Path.Combine(root, "a"), Path.Combine(root, "b")).Single(found => found.Count == 3);
+			FileEntry2[] linked = group.Where(entry => entry.LinkCount == 2).ToArray();
+			Assert.Equal(2, linked.Length);
+			Assert.True(linked[0].__n8cf230a8f7146c639903969e(linked[1]));
+			Assert.Equal(1, group.Single(entry => entry.oeu == 0U).LinkCount);
+		}
+		finally
+		{
+			window.Dispose();
+			Directory.Delete(root, true);
+		}
+	}
+
+	[Fact]
 	public void ProfileSizeLimitExclusionAndEmptyFilesChangeTheGroups()
 	{
 		string root = MakeFolders();
