@@ -119,6 +119,7 @@ internal sealed partial class MainWindow
             encodingMenuItem.DropDownItems.Add(new ToolStripMenuItem(language, null, SelectEncodingMenuItem));
         LoadKeyBindings();
         LoadExternalTools();
+        PreviewPopup.GetInstance(); // made (shown and hidden) before this window shows: on Mono, made later it takes the keyboard from this window
 
         SetFontSize(settings.ZoomLevel);
         RestoreWindowState();
