@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Reflection;
 
 /// <summary>
 /// One file of the results. MainWindow reads it by readable names, FileListModel, IndexFileCodec,
@@ -10,6 +11,10 @@ public abstract class FileEntry2
 {
 	/// <summary>Mono's view of a Unix file (link count, inode); null where the runtime has no Mono.Posix.</summary>
 	private static readonly Type UnixFileInfo = Type.GetType("Mono.Unix.UnixFileInfo, Mono.Posix, Version=4.0.0.0, Culture=neutral, PublicKeyToken=0738eb9f132ed756");
+
+	private static readonly PropertyInfo UnixLinkCount = UnixFileInfo?.GetProperty("LinkCount");
+
+	private static readonly PropertyInfo UnixInode = UnixFileInfo?.GetProperty("Inode");
 
 	private string name = string.Empty;
 
@@ -414,8 +419,8 @@ public abstract class FileEntry2
 		if (UnixFileInfo != null)
 		{
 			object unixInfo = Activator.CreateInstance(UnixFileInfo, info.FullName);
-			LinkCount = (int)(long)UnixFileInfo.GetProperty("LinkCount").GetValue(unixInfo);
-			oeu = LinkCount > 1 ? (uint)(long)UnixFileInfo.GetProperty("Inode").GetValue(unixInfo) : 0U;
+			LinkCount = (int)(long)UnixLinkCount.GetValue(unixInfo);
+			oeu = LinkCount > 1 ? (uint)(long)UnixInode.GetValue(unixInfo) : 0U;
 		}
 	}
 
