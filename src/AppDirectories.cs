@@ -6,8 +6,6 @@ public static class AppDirectories
 {
 	private static readonly PathHelper InstallFolder = PathHelper.FromPath(AppDomain.CurrentDomain.BaseDirectory);
 
-	private static readonly PathHelper UserDataFolder = PathHelper.FromPath(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "DuplicateSearcher"));
-
 	public static PathHelper nmq
 	{
 		get
@@ -20,7 +18,7 @@ public static class AppDirectories
 	{
 		get
 		{
-			return UserDataFolder;
+			return PathHelper.FromPath(SearchSettings.AppDataFolderPath);
 		}
 	}
 

@@ -9,11 +9,15 @@ public static class ErrorReporter
 {
 	private static readonly Lazy<Logger> SharedLogger = new Lazy<Logger>(CreateLogger);
 
+	/// <summary>Set while the logger is made: a report from inside (the data folder's move) goes to the plain logger.</summary>
+	[ThreadStatic]
+	private static bool creatingLogger;
+
 	public static Logger lnb
 	{
 		get
 		{
-			return SharedLogger.Value;
+			return creatingLogger ? LogManager.GetLogger("DuplicateSearcher") : SharedLogger.Value;
 		}
 	}
 
@@ -79,6 +83,7 @@ public static class ErrorReporter
 
 	private static Logger CreateLogger()
 	{
+		creatingLogger = true;
 		try
 		{
 			FileTarget file = new FileTarget("file")
@@ -94,6 +99,10 @@ public static class ErrorReporter
 		}
 		catch (Exception)
 		{
+		}
+		finally
+		{
+			creatingLogger = false;
 		}
 		return LogManager.GetLogger("DuplicateSearcher");
 	}

@@ -5,6 +5,7 @@ using System.Diagnostics;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Security;
 using System.Threading.Tasks;
 
@@ -15,6 +16,9 @@ using System.Threading.Tasks;
 /// </summary>
 public sealed class ItemStore
 {
+	/// <summary>Mono's path with every link resolved; null where the runtime has no Mono.Posix.</summary>
+	private static readonly MethodInfo UnixRealPath = Type.GetType("Mono.Unix.UnixPath, Mono.Posix, Version=4.0.0.0, Culture=neutral, PublicKeyToken=0738eb9f132ed756")?.GetMethod("GetCompleteRealPath");
+
 	private readonly object sync = new object();
 
 	private readonly List<Bucket> groups = new List<Bucket>();
@@ -285,6 +289,11 @@ public sealed class ItemStore
 				continue;
 			}
 			FileEntry3 node = tree.lwg(folderPath);
+			if (next.ViaLink)
+			{
+				node.oil = true;
+				node.oin = tree.lwg(UnixRealPath == null ? folderPath : (string)UnixRealPath.Invoke(null, new object[] { folderPath }));
+			}
 			foreach (FileSystemInfo item in items)
 			{
 				try

@@ -129,6 +129,11 @@ internal static class KeyFileReader
 	/// <summary>Opens a file, folder or URL with the program the desktop associates with it.</summary>
 	public static void hqf(string path)
 	{
+		if (!IsWindows)
+		{
+			Process.Start(new ProcessStartInfo("xdg-open", "\"" + path.TrimEnd('\\') + "\"") { UseShellExecute = false });
+			return;
+		}
 		Process.Start(new ProcessStartInfo(path)
 		{
 			UseShellExecute = true

@@ -813,8 +813,7 @@ internal sealed class OperationRunner
 			}
 			data = Path.Combine(home, ".local", "share");
 		}
-		string trash = Path.Combine(data, "Trash");
-		return Directory.Exists(trash) ? trash : null;
+		return Path.Combine(data, "Trash");
 	}
 
 	private static string EscapeTrashPath(string path)

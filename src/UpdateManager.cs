@@ -1611,10 +1611,7 @@ public sealed class UpdateManager
 
         try
         {
-            Process.Start(new ProcessStartInfo(url + StringTable.ilu(130))
-            {
-                UseShellExecute = true
-            });
+            KeyFileReader.hqf(url + StringTable.ilu(130));
         }
         catch (Exception ex)
         {
@@ -1631,10 +1628,7 @@ public sealed class UpdateManager
                 url += StringTable.ilu(129);
             }
 
-            Process.Start(new ProcessStartInfo(url)
-            {
-                UseShellExecute = true
-            });
+            KeyFileReader.hqf(url);
         }
         catch (Exception ex)
         {
@@ -1645,10 +1639,7 @@ public sealed class UpdateManager
     {
         try
         {
-            Process.Start(new ProcessStartInfo(Environment.Is64BitOperatingSystem ? StringTable.ilu(134) : StringTable.ilu(133))
-            {
-                UseShellExecute = true
-            });
+            KeyFileReader.hqf(Environment.Is64BitOperatingSystem ? StringTable.ilu(134) : StringTable.ilu(133));
         }
         catch (Exception ex)
         {
@@ -1668,10 +1659,7 @@ public sealed class UpdateManager
         string url = string.Format(CultureInfo.InvariantCulture, StringTable.ilu(139), StringTable.ilu(140), subject, body);
         try
         {
-            Process.Start(new ProcessStartInfo(url)
-            {
-                UseShellExecute = true
-            });
+            KeyFileReader.hqf(url);
         }
         catch (Exception ex)
         {

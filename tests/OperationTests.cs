@@ -55,7 +55,6 @@ public class OperationTests
 		WithScannedTree((window, root) =>
 		{
 			string trash = Path.Combine(root, "data", "Trash");
-			Directory.CreateDirectory(trash);
 			Environment.SetEnvironmentVariable("XDG_DATA_HOME", Path.Combine(root, "data"));
 			try
 			{
@@ -208,5 +207,35 @@ public class OperationTests
 			Assert.Equal(blocked.ToString(), Records(window, LogCategory.FileFailed).Single().OriginalPath);
 			Assert.Single(Records(window, LogCategory.FileMove));
 		}, "a/one.txt", "one", "b/one.txt", "one", "a/two.txt", "two2", "b/two.txt", "two2");
+	}
+
+	[Fact]
+	public void OpenOpenContainingFolderAndHelpGoToTheDesktopOpener()
+	{
+		string bin = TestSupport.MakeTree("xdg-open", "#!/bin/sh\necho \"$1\" >> \"$(dirname \"$0\")/opened\"\n");
+		string opened = Path.Combine(bin, "opened");
+		string path = Environment.GetEnvironmentVariable("PATH");
+		System.Diagnostics.Process.Start("chmod", "+x \"" + Path.Combine(bin, "xdg-open") + "\"").WaitForExit();
+		Environment.SetEnvironmentVariable("PATH", bin + Path.PathSeparator + path);
+		try
+		{
+			WithScannedTree((window, root) =>
+			{
+				FileEntry2 entry = Entry(window, root, "b/one.txt");
+				window.fileList.OpenItem(entry);
+				window.fileList.OpenContainer(entry);
+				UpdateManager.OpenAppFolder();
+				TestSupport.PumpUntil(() => File.Exists(opened) && File.ReadAllLines(opened).Length == 3);
+				string[] lines = File.ReadAllLines(opened);
+				Assert.Contains(entry.ToString(), lines);
+				Assert.Contains(Path.Combine(root, "b"), lines);
+				Assert.Contains(lines, line => line.StartsWith(UpdateManager.AppDirectory) && line.EndsWith(StringTable.ilu(130)));
+			}, "a/one.txt", "one", "b/one.txt", "one");
+		}
+		finally
+		{
+			Environment.SetEnvironmentVariable("PATH", path);
+			Directory.Delete(bin, true);
+		}
 	}
 }

@@ -1,3 +1,4 @@
+using System;
 using System.Drawing;
 using System.IO;
 using System.IO.Compression;
@@ -104,6 +105,25 @@ public class ResultsAndSettingsTests
 				statics[index].SetValue(null, saved[index]);
 			}
 			Directory.Delete(root, true);
+		}
+	}
+
+	[Fact]
+	public void AnOldDataFolderIsMovedIntoTheNewOneOnFirstUse()
+	{
+		string config = TestSupport.MakeTree("Duplicate Searcher/KeyBindings.txt", "Rename=F2");
+		string old = Environment.GetEnvironmentVariable("XDG_CONFIG_HOME");
+		Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", config);
+		try
+		{
+			Assert.Equal(Path.Combine(config, "DuplicateSearcher"), PathHelper.hbr(AppDirectories.nmp));
+			Assert.Equal("Rename=F2", File.ReadAllText(Path.Combine(config, "DuplicateSearcher", "KeyBindings.txt")));
+			Assert.False(Directory.Exists(Path.Combine(config, "Duplicate Searcher")));
+		}
+		finally
+		{
+			Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", old);
+			Directory.Delete(config, true);
 		}
 	}
 

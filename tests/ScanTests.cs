@@ -85,6 +85,34 @@ public class ScanTests
 	}
 
 	[Fact]
+	public void HideFlaggedLeavesOutExactlyTheFilesFoundThroughAFolderLink()
+	{
+		string root = MakeFolders();
+		ProfileManager profiles = SearchSettings.Current.MatchRules.Profiles;
+		profiles.AddProfile(new SearchProfile("test-links") { IncludeLinks = true });
+		MainWindow window = TestSupport.OpenWindow();
+		try
+		{
+			TestSupport.Scan(window, "test-links", Path.Combine(root, "a"), Path.Combine(root, "b"));
+			Assert.False(window.fileList.AnyFlagged);
+
+			System.Diagnostics.Process.Start("ln", "-s \"" + Path.Combine(root, "a") + "\" \"" + Path.Combine(root, "b", "link") + "\"").WaitForExit();
+			List<Bucket> groups = TestSupport.Scan(window, "test-links", Path.Combine(root, "b"));
+			Assert.Equal(new[] { "b/link/one.txt + b/one-copy.txt", "b/link/sub/two.txt + b/two.txt" }, Describe(root, groups));
+			Assert.True(window.fileList.AnyFlagged);
+			Assert.Equal(Path.Combine(root, "a", "sub", "two.txt"), groups.SelectMany(group => group).Single(entry => entry.Name == "two.txt" && entry.oem.oil).oen.ToString());
+			window.fileList.UseSizeRule = true;
+			Assert.Equal(new[] { "b/one-copy.txt", "b/two.txt" }, Describe(root, window.fileList.GetVisibleGroups().ToList()));
+		}
+		finally
+		{
+			window.Dispose();
+			profiles.RemoveProfileByName("test-links");
+			Directory.Delete(root, true);
+		}
+	}
+
+	[Fact]
 	public void ProfileSizeLimitExclusionAndEmptyFilesChangeTheGroups()
 	{
 		string root = MakeFolders();
