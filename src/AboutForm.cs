@@ -476,10 +476,7 @@ internal sealed class AboutForm : Form, IFilterDialog
 			{
 				try
 				{
-					Process.Start(new ProcessStartInfo(fileName)
-					{
-						UseShellExecute = true
-					});
+					KeyFileReader.hqf(fileName);
 				}
 				catch (Exception ex)
 				{

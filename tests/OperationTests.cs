@@ -210,7 +210,7 @@ public class OperationTests
 	}
 
 	[Fact]
-	public void OpenOpenContainingFolderAndHelpGoToTheDesktopOpener()
+	public void OpenOpenContainingFolderHelpAndTheAboutLinkGoToTheDesktopOpener()
 	{
 		string bin = TestSupport.MakeTree("xdg-open", "#!/bin/sh\necho \"$1\" >> \"$(dirname \"$0\")/opened\"\n");
 		string opened = Path.Combine(bin, "opened");
@@ -225,8 +225,14 @@ public class OperationTests
 				window.fileList.OpenItem(entry);
 				window.fileList.OpenContainer(entry);
 				UpdateManager.OpenAppFolder();
-				TestSupport.PumpUntil(() => File.Exists(opened) && File.ReadAllLines(opened).Length == 3);
+				using (var about = new AboutForm())
+				{
+					var link = (System.Windows.Forms.LinkLabel)typeof(AboutForm).GetField("folderLinkLabel", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(about);
+					typeof(System.Windows.Forms.LinkLabel).GetMethod("OnLinkClicked", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(link, new object[] { new System.Windows.Forms.LinkLabelLinkClickedEventArgs(link.Links[0]) });
+				}
+				TestSupport.PumpUntil(() => File.Exists(opened) && File.ReadAllLines(opened).Length == 4);
 				string[] lines = File.ReadAllLines(opened);
+				Assert.Contains(UpdateManager.AppDirectory, lines);
 				Assert.Contains(entry.ToString(), lines);
 				Assert.Contains(Path.Combine(root, "b"), lines);
 				Assert.Contains(lines, line => line.StartsWith(UpdateManager.AppDirectory) && line.EndsWith(StringTable.ilu(130)));
