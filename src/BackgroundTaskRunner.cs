@@ -29,6 +29,6 @@ public static class BackgroundTaskRunner
                     ErrorReporter.Log(ex, StringTable.Get(493));
                 }
             }
-        }, CancellationToken.None, TaskContinuationOptions.OnlyOnFaulted, SynchronizationContext.Current != null ? TaskScheduler.FromCurrentSynchronizationContext() : TaskScheduler.Default);
+        }, CancellationToken.None, TaskContinuationOptions.None, SynchronizationContext.Current != null ? TaskScheduler.FromCurrentSynchronizationContext() : TaskScheduler.Default);
     }
 }

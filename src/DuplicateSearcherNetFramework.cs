@@ -67,11 +67,11 @@ internal static class LanguageManager
 	public static bool IsRightToLeftLanguage()
 	{
 		string text = CultureInfo.CurrentCulture.TwoLetterISOLanguageName;
-		bool num = text == "en" || text == "zh" || text == "ru";
+		bool num = text == "ar" || text == "he" || text == "fa";
 		if (!num)
 		{
 			string text2 = LanguageCode;
-			num = text2 == "en" || text2 == "zh" || text2 == "ru";
+			num = text2 == "ar" || text2 == "he" || text2 == "fa";
 		}
 		return num;
 	}
@@ -318,7 +318,7 @@ internal static class LanguageManager
 		try
 		{
 			string[] separator = new string[3] { "\r\n", "\r", "\n" };
-			string[] lineBreaks = StringUtil.lmw("br,br\r,‡,<br>,<br />", ',', StringSplitOptions.RemoveEmptyEntries);
+			string[] lineBreaks = StringUtil.lmw("\r\n,‡,<br>,<br />", ',', StringSplitOptions.RemoveEmptyEntries);
 			string[] array2 = content.Split(separator, StringSplitOptions.RemoveEmptyEntries).Select((string line) => line.Trim()).ToArray();
 			foreach (string text in array2)
 			{
@@ -398,7 +398,8 @@ internal static class LanguageManager
 						{
 							return null;
 						}
-						string text2 = new StreamReader(entry.Open()).ReadToEnd();
+						using StreamReader reader = new StreamReader(entry.Open());
+						string text2 = reader.ReadToEnd();
 						try
 						{
 							PathHelper folder = LanguageFolder(AppDirectories.nmq);

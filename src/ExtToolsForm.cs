@@ -183,7 +183,7 @@ internal sealed class ExtToolsForm : Form, IFilterDialog
         this.mainLayout.ColumnStyles.Add(new ColumnStyle());
         this.mainLayout.ColumnStyles.Add(new ColumnStyle(SizeType.Percent, 100F));
         this.mainLayout.ColumnStyles.Add(new ColumnStyle(SizeType.Absolute, 84F));
-        this.mainLayout.Controls.Add(this.runModeComboBox, 0, 3);
+        this.mainLayout.Controls.Add(this.runModeComboBox, 1, 3);
         this.mainLayout.Controls.Add(this.buttonLayout, 2, 0);
         this.mainLayout.Controls.Add(this.pathTextBox, 1, 1);
         this.mainLayout.Controls.Add(this.argumentsLabel, 0, 2);
@@ -247,7 +247,7 @@ internal sealed class ExtToolsForm : Form, IFilterDialog
             if (this.commandComboBox.SelectedIndex < 0) return;
             var sourceTool = this.SelectedCommand;
             if (sourceTool == null) return;
-            var dialog = new ToolEditDialog(sourceTool.Caption, this.nameLabel.Text);
+            using var dialog = new ToolEditDialog(sourceTool.Caption, this.nameLabel.Text);
             if (dialog.ShowDialog() != DialogResult.OK || StringUtil.IsEmpty(dialog.EnteredName)) return;
             this.SelectedCommand = new ExternalTool(dialog.EnteredName, sourceTool.Path, sourceTool.Arguments, sourceTool.RunMode);
             this.RefreshCommandList();
@@ -265,7 +265,7 @@ internal sealed class ExtToolsForm : Form, IFilterDialog
         this.addButton.UseVisualStyleBackColor = true;
         this.addButton.Click += (arg0, arg1) =>
         {
-            var dialog = new ToolEditDialog(string.Format(StringTable.Get(565), this.Commands.Count + 1), this.nameLabel.Text);
+            using var dialog = new ToolEditDialog(string.Format(StringTable.Get(565), this.Commands.Count + 1), this.nameLabel.Text);
             if (dialog.ShowDialog() != DialogResult.OK || StringUtil.IsEmpty(dialog.EnteredName)) return;
             this.Commands.Add(new ExternalTool(dialog.EnteredName, null, StringTable.Get(566), default(CommandScope)));
             this.RefreshCommandList();

@@ -1889,10 +1889,10 @@ internal sealed class FileListModel
                     {
                         if (lockTaken)
                             Monitor.Exit(sync);
+                        long done = progress.nrm.inl();
+                        progress.nrk = done * step;
+                        progress.iys();
                     }
-                    long done = progress.nrm.inl();
-                    progress.nrk = done * step;
-                    progress.iys();
                 });
                 hasMarked = items.Any(item => item.ofm);
                 ErrorReporter.lnj(string.Format(StringTable.ilu(2232), (object)verified, (object)missing, (object)changed));
@@ -1961,7 +1961,7 @@ internal sealed class FileListModel
                 ErrorReporter.lnl(ex, StringTable.ilu(493));
             }
         }
-    }, TaskContinuationOptions.OnlyOnFaulted);
+    }, TaskContinuationOptions.None);
 
     private void HandleTaskError(Exception exception)
     {

@@ -70,6 +70,7 @@ internal sealed class FolderBrowserDialog : CommonDialog
     private void InitializePrinterBrowser()
     {
         flags |= BrowseFlags.BrowseForPrinter;
+        rootFolder = (SpecialFolder)4;
         Description = StringTable.Get(671);
         KeyFileReader.NativeMethods.SHGetSpecialFolderLocation(IntPtr.Zero, 4, ref rootFolderLocation);
         ShowNewFolderButton = false;
@@ -79,6 +80,7 @@ internal sealed class FolderBrowserDialog : CommonDialog
     private void InitializeComputerBrowser()
     {
         flags |= BrowseFlags.BrowseForComputer;
+        rootFolder = SpecialFolder.Network;
         Description = StringTable.Get(672);
         KeyFileReader.NativeMethods.SHGetSpecialFolderLocation(IntPtr.Zero, 18, ref rootFolderLocation);
         ShowNewFolderButton = false;
@@ -128,6 +130,7 @@ internal sealed class FolderBrowserDialog : CommonDialog
             }
         }
         editBoxHandle = IntPtr.Zero;
+        flags &= BrowseFlags.BrowseForPrinter | BrowseFlags.BrowseForComputer;
         if (DontGoBelowDomain)
         {
             flags |= BrowseFlags.DontGoBelowDomain;
@@ -189,6 +192,7 @@ internal sealed class FolderBrowserDialog : CommonDialog
                     selectedPath = StringUtil.EmptyIfNull(Marshal.PtrToStringAuto(pathBuffer));
                     if (StringUtil.IsEmpty(selectedPath))
                     {
+                        GetShellMalloc().Free(resultItem);
                         retry = true;
                     }
                     else

@@ -73,7 +73,7 @@ internal static class IconLoader
         {
             Marshal.GetLastWin32Error();
             iconIndex = 0;
-            return iconCache.GetOrAdd(iconIndex, (int i) => GetDefaultIcon());
+            return iconCache.GetOrAdd(int.MinValue, (int i) => GetDefaultIcon());
         }
         try
         {

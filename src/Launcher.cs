@@ -401,7 +401,9 @@ public static class Launcher
 		}
 		try
 		{
-			hardwareId = StringUtil.lmi((from arg0 in new ManagementObjectSearcher(StringTable.ilu(39)).Get().Cast<ManagementObject>()
+			using ManagementObjectSearcher searcher = new ManagementObjectSearcher(StringTable.ilu(39));
+			using ManagementObjectCollection results = searcher.Get();
+			hardwareId = StringUtil.lmi((from arg0 in results.Cast<ManagementObject>()
 			select arg0.GetPropertyValue(StringTable.ilu(387))).FirstOrDefault<object>());
 			return hardwareId;
 		}

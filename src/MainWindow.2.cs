@@ -815,13 +815,13 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
                     {
                         using (IconHandle fileIco = this.GetFileIcon(v?.Extension))
                             if (fileIco.Icon != null)
-                                this.openMenuItem.Image = fileIco.Icon.ToBitmap();
+                                using (this.openMenuItem.Image) this.openMenuItem.Image = fileIco.Icon.ToBitmap();
                     }
                     catch (System.Exception ex) { ErrorReporter.Log(ex, StringTable.Get(754)); }
                     try
                     {
                         Icon icon = IconLoader.LoadIcon(StringUtil.ToText(v?.Folder), false);
-                        if (icon != null) this.openFolderMenuItem.Image = icon.ToBitmap();
+                        if (icon != null) using (this.openFolderMenuItem.Image) this.openFolderMenuItem.Image = icon.ToBitmap();
                     }
                     catch (System.Exception ex) { ErrorReporter.Log(ex, StringTable.Get(754)); }
                 }
@@ -1225,7 +1225,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
                                 if (text.Contains("\n"))
                                     text = text.Replace(StringTable.Get(85), StringTable.Get(798)).Replace("\n", StringTable.Get(798));
                                 if (text.Contains(";"))
-                                    text = StringTable.Get(799);
+                                    text = "\"" + text.Replace("\"", "\"\"") + "\"";
                                 stringBuilder2.Append(text);
                                 stringBuilder2.Append(";");
                             }
@@ -3205,7 +3205,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.keyBindingsMenuItem.Click += new System.EventHandler((System.Object arg0, System.EventArgs arg1) =>
             {
                 var target = this.GetKeyBindings();
-                KeyBindingsDialog keyForm = new KeyBindingsDialog(target);
+                using KeyBindingsDialog keyForm = new KeyBindingsDialog(target);
 
                 if (keyForm.ShowDialog() == System.Windows.Forms.DialogResult.OK)
                 {

@@ -785,7 +785,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
             // show info dialog, if the first CL argument is "?"
             if((new[] {"?", StringTable.Get(783), StringTable.Get(784), StringTable.Get(785), StringTable.Get(786)}).Any(helpOption => helpOption == firstArg))
             {
-                var helpDialog = new TextViewerDialog();
+                using var helpDialog = new TextViewerDialog();
 
                 helpDialog.ShowDialog();
             }

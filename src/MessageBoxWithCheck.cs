@@ -9,7 +9,7 @@ internal sealed class MessageBoxWithCheck : Form
 {
     private readonly static Dictionary<MessageBoxIcon, Icon> Icons = new Dictionary<MessageBoxIcon, Icon>()
     {
-        { MessageBoxIcon.None, SystemIcons.Information },
+        { MessageBoxIcon.None, null },
         { MessageBoxIcon.Hand, SystemIcons.Error },
         { MessageBoxIcon.Question, SystemIcons.Question },
         { MessageBoxIcon.Exclamation, SystemIcons.Exclamation },
@@ -58,6 +58,8 @@ internal sealed class MessageBoxWithCheck : Form
         form.ShowInTaskbar = Thread.CurrentThread.IsBackground;
         var result = form.ShowDialog();
         isChecked = form.optionCheckBox.Checked;
+        form.iconBox.Image?.Dispose();
+        form.Dispose();
         return result;
     }
     private System.ComponentModel.IContainer components;

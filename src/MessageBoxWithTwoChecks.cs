@@ -9,7 +9,7 @@ internal sealed class MessageBoxWithTwoChecks : Form
 {
     private readonly static Dictionary<MessageBoxIcon, Icon> Icons = new Dictionary<MessageBoxIcon, Icon>()
     {
-        { MessageBoxIcon.None, SystemIcons.Information },
+        { MessageBoxIcon.None, null },
         { MessageBoxIcon.Hand, SystemIcons.Error },
         { MessageBoxIcon.Question, SystemIcons.Question },
         { MessageBoxIcon.Exclamation, SystemIcons.Exclamation },
@@ -66,6 +66,8 @@ internal sealed class MessageBoxWithTwoChecks : Form
         var result = form.ShowDialog();
         firstChecked = form.firstCheckBox.Checked;
         secondChecked = form.secondCheckBox.Checked;
+        form.iconBox.Image?.Dispose();
+        form.Dispose();
         return result;
     }
     private System.ComponentModel.IContainer components;

@@ -293,6 +293,7 @@ internal sealed class OperationRunner
 			{
 				break;
 			}
+			int groupCount = group.Count;
 			List<FileEntry2> items = group.Where(item => !item.ofo && !item.ofm && item.Exists).ToList();
 			if (items.Count < 2 || items.All(item => item.__n4c4e5f05420ff3f425f7251c(items[0])))
 			{
@@ -325,7 +326,7 @@ internal sealed class OperationRunner
 					}
 				}
 			}
-			AdvanceBy(group.Count);
+			AdvanceBy(groupCount);
 		}
 		result.nsd.inn(done);
 		if (limitReached)

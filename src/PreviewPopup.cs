@@ -105,6 +105,10 @@ internal sealed class PreviewPopup : Form
 
 	public void ClearCache()
 	{
+		foreach (var cachedImage in imagesCache)
+		{
+			cachedImage.Value.Dispose();
+		}
 		imagesCache.Clear();
 	}
 
@@ -181,6 +185,7 @@ internal sealed class PreviewPopup : Form
 								{
 									if (fileMetaData != this.fileMetaData)
 									{
+										newImage.Dispose();
 										return; //If user is faster that generation of preview then don't show it
 									}
 

@@ -47,8 +47,6 @@ public sealed class ProfileManager
     /// </summary>
     public void EnsureSpecialProfiles()
     {
-        if (HasSpecialProfiles)
-            return;
         if (!SearchSettingsCollections.Any(e => e.Kind == ProfileKind.IncludeExtensions))
         {
             var setting = new SearchProfile(Messages.IncludeExtensionsProfileName);

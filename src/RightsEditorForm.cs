@@ -654,6 +654,10 @@ internal sealed class RightsEditorForm : Form, IFilterDialog
             components.Dispose();
         }
         base.Dispose(disposing);
+        if (disposing)
+        {
+            boldFont.Dispose();
+        }
     }
     /// <summary>
     /// Метод необходим для работы конструктора. Не изменяйте содержимое данного метода при помощи редактора кода.

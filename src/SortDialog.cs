@@ -90,7 +90,7 @@ internal sealed class SortDialog : Form, IFilterDialog
 	private string MakeName(string oldName, string number)
 	{
 		string extension = Path.GetExtension(oldName);
-		string name = this.Template.Replace("*", Path.GetFileNameWithoutExtension(oldName)).Replace("#", number);
+		string name = this.Template.Replace("#", number).Replace("*", Path.GetFileNameWithoutExtension(oldName));
 		if (this.KeepExtension && extension.Length > 0 && !name.EndsWith(extension, StringComparison.OrdinalIgnoreCase))
 		{
 			name += extension;

@@ -19,7 +19,7 @@ internal sealed partial class TextViewerDialog : Form {
     this.contentTextBox.Name = "ckp";
     this.contentTextBox.ReadOnly = true;
     this.contentTextBox.ScrollBars = ScrollBars.Both;
-    this.contentTextBox.Size = new System.Drawing.Size(567, 130);
+    this.contentTextBox.Size = new System.Drawing.Size(567, 101);
     this.contentTextBox.TabIndex = 0;
     this.contentTextBox.TabStop = false;
     this.contentTextBox.Text = componentResourceManager.GetString(StringTable.ilu(603));

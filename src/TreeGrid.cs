@@ -65,10 +65,10 @@ public sealed class TreeGrid
 		bool editable = false;
 		foreach (DataGridViewColumn column in grid.Columns)
 		{
-			if (column is DataGridViewComboBoxColumn && shownRows.Exists(row => row[column.Index].Tag is IList))
+			if (column is DataGridViewComboBoxColumn)
 			{
-				column.ReadOnly = false;
-				editable = true;
+				column.ReadOnly = !shownRows.Exists(row => row[column.Index].Tag is IList);
+				editable |= !column.ReadOnly;
 			}
 		}
 		for (int i = 0; i < shownRows.Count; i++)

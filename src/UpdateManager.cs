@@ -404,7 +404,7 @@ public sealed class UpdateManager
             }
             if (entry.Length >= 0 && entry.Length != fileInfo.Length)
             {
-                return true;
+                return false;
             }
 
             string text = ComputeFileSha1(PathHelper.hbr(path));
@@ -1055,6 +1055,10 @@ public sealed class UpdateManager
                 {
                     using Stream stream = entry.Open();
                     string text2 = PathHelper.hbt(text, entry.FullName.Replace("/", "\\"));
+                    if (!Path.GetFullPath(text2).StartsWith(Path.GetFullPath(text).TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar, StringComparison.Ordinal))
+                    {
+                        continue;
+                    }
                     if (text2.EndsWith(Path.DirectorySeparatorChar.ToString()))
                     {
                         _ = Directory.CreateDirectory(text2);
@@ -1067,7 +1071,7 @@ public sealed class UpdateManager
                         stream.CopyTo(fileStream);
                     }
 
-                    File.SetLastAccessTimeUtc(text2, entry.LastWriteTime.UtcDateTime);
+                    File.SetLastWriteTimeUtc(text2, entry.LastWriteTime.UtcDateTime);
                 }
 
                 result = true;
@@ -1705,6 +1709,7 @@ public sealed class UpdateManager
                 return;
             }
             string output = process.StandardOutput.ReadToEnd();
+            process.WaitForExit();
             if (process.ExitCode == -1073741515)
             {
                 SearchSettings.Current.VerboseLog = true;

@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
 using System.Xml.Linq;
 using Xunit;
 
@@ -37,6 +39,22 @@ public class FoundationTests
 		Assert.Equal("setup.exe", manifest.InstallerUpdate.FileName);
 		Assert.Single(manifest.Files);
 		Assert.Equal("a.dll", manifest.Files[0].FileName);
+	}
+
+	[Fact]
+	public void ABackgroundActionThatSucceedsEndsItsTaskAsDone()
+	{
+		Task task = Task.Run(() => BackgroundTaskRunner.RunWithFaultLogging(() => { }));
+		Assert.True(task.Wait(10000));
+	}
+
+	[Fact]
+	public void EveryMissingExtensionProfileIsAddedBesideOneAlreadyThere()
+	{
+		ProfileManager profiles = new SearchSettings2().Profiles;
+		profiles.Add(new SearchProfile("Included") { Kind = ProfileKind.IncludeExtensions });
+		profiles.EnsureSpecialProfiles();
+		Assert.Equal(new[] { ProfileKind.IncludeExtensions, ProfileKind.ExcludeExtensions, ProfileKind.SkipExtensions }, profiles.AllProfiles.Skip(1).Select(profile => profile.Kind).ToArray());
 	}
 
 	[Fact]

@@ -18,7 +18,7 @@ public class LanguageTests : IDisposable
 		dataFiles = Directory.Exists(dataFolder) ? Directory.GetFiles(dataFolder) : new string[0];
 		madeFolder = !Directory.Exists(folder);
 		Directory.CreateDirectory(folder);
-		File.WriteAllText(Path.Combine(folder, Language + ".xml"), "language_code=tl\r\n" + StringTable.Get(99) + "=Einstellungen\r\nMessages.Yes=Jawohl\r\n");
+		File.WriteAllText(Path.Combine(folder, Language + ".xml"), "language_code=he\r\n" + StringTable.Get(99) + "=Einstellungen\r\nMessages.Yes=Jawohl\r\nMessages.No=Abbrechen\r\n");
 		File.WriteAllText(Path.Combine(folder, "Othersettings.xml"), "<?xml version=\"1.0\"?>\r\n<Settings Language=\"x\" />");
 		File.WriteAllText(Path.Combine(folder, "Notes.txt"), "Messages.Yes=Nein");
 	}
@@ -62,13 +62,15 @@ public class LanguageTests : IDisposable
 			languageItem.PerformClick();
 			Assert.Equal("Einstellungen", settingsMenu.Text);
 			Assert.Equal("Jawohl", Messages.Yes);
-			Assert.Equal("No", Messages.No);
-			Assert.Equal("tl", LanguageManager.LanguageCode);
+			Assert.Equal("Abbrechen", Messages.No);
+			Assert.Equal("he", LanguageManager.LanguageCode);
+			Assert.True(LanguageManager.IsRightToLeftLanguage());
 
 			languageMenu.DropDownItems[0].PerformClick();
 			Assert.Equal(StringTable.Get(99), settingsMenu.Text);
 			Assert.Equal("Yes", Messages.Yes);
 			Assert.Equal("en", LanguageManager.LanguageCode);
+			Assert.False(LanguageManager.IsRightToLeftLanguage());
 		}
 	}
 

@@ -42,4 +42,24 @@ public class MainWindowTests
 				File.Delete(settingsFile);
 		}
 	}
+
+	[Fact]
+	public void TheHelpTextAndTheToolsRunModeRowLeaveTheirControlsFree()
+	{
+		using (TextViewerDialog help = new TextViewerDialog())
+		{
+			Assert.True(Field<TextBox>(help, "contentTextBox").Bottom <= Field<Button>(help, "okButton").Top);
+		}
+		using (ExtToolsForm tools = new ExtToolsForm(null))
+		{
+			TableLayoutPanel layout = Field<TableLayoutPanel>(tools, "mainLayout");
+			Assert.Equal(0, layout.GetColumn(Field<Label>(tools, "runModeLabel")));
+			Assert.Equal(1, layout.GetColumn(Field<ComboBox>(tools, "runModeComboBox")));
+		}
+	}
+
+	private static T Field<T>(object target, string name)
+	{
+		return (T)target.GetType().GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(target);
+	}
 }

@@ -2,7 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Threading.Tasks;
+using System.Windows.Forms;
 using Xunit;
 
 /// <summary>The file operations as the main window starts them through its model, on files a scan has grouped.</summary>
@@ -172,6 +174,21 @@ public class OperationTests
 	}
 
 	[Fact]
+	public void MergeThatDeletesTheCopiesCountsEveryFileOfTheGroupAsDone()
+	{
+		WithScannedTree((window, root) =>
+		{
+			SearchSettings.Current.MatchRules.Offset = 0;
+			OperationRunner runner = new OperationRunner();
+			runner.jcx(window.fileList.GetSortedGroups(), false, false, window.fileList.Store, window.fileList.Tags, null, SearchSettings.Current.MatchRules);
+
+			Assert.False(File.Exists(Path.Combine(root, "b", "one.txt")));
+			Assert.Equal(3, runner.nsn.nrm.Value);
+			SearchSettings.Current.MatchRules.Offset = 0;
+		}, "a/one.txt", "one", "b/one.txt", "one", "c/one.txt", "one");
+	}
+
+	[Fact]
 	public void RenameToMatchRenamesTheFilesOnDisk()
 	{
 		WithScannedTree((window, root) =>
@@ -185,7 +202,14 @@ public class OperationTests
 			OperationRecord record = Records(window, LogCategory.Rename).Single();
 			Assert.Equal(Path.Combine(root, "b", "one.txt"), record.OriginalPath);
 			Assert.Equal("match.txt", record.SecondPath);
-		}, "a/one.txt", "one", "b/one.txt", "one");
+
+			using (SortDialog dialog = new SortDialog(new List<FileEntry2> { Entry(window, root, "a/tw#o.txt") }, null))
+			{
+				((TextBox)typeof(SortDialog).GetField("templateTextBox", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(dialog)).Text = "*_#";
+				var renames = (List<KeyValuePair<FileEntry2, string>>)typeof(SortDialog).GetMethod("GetRenames", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(dialog, null);
+				Assert.Equal("tw#o_1.txt", renames.Single().Value);
+			}
+		}, "a/one.txt", "one", "b/one.txt", "one", "a/tw#o.txt", "two", "b/tw#o.txt", "two");
 	}
 
 	[Fact]

@@ -31,6 +31,11 @@ public class ResultsAndSettingsTests
 			string[] groups = window.fileList.Groups.Select(group => string.Join(",", group.Select(entry => entry.oej).OrderBy(name => name))).OrderBy(text => text).ToArray();
 			Assert.Equal(new[] { "p.bin,q.bin", "x.txt,x.txt" }, groups);
 			Assert.Equal(file, Field<ToolStripMenuItem>(window, "fileInfoMenuItem").DropDownItems[0].Text);
+
+			OperationRunner runner = new OperationRunner();
+			window.fileList.StartFileSearch(file, runner);
+			TestSupport.PumpUntil(() => window.fileList.Groups.Count > 0);
+			Assert.Equal(5, runner.nsn.nrm.Value);
 		}
 		finally
 		{

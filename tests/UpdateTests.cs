@@ -66,15 +66,17 @@ public class UpdateTests
 	}
 
 	[Fact]
-	public void AListedFileIsDownloadedAndOneWithAWrongSha1IsRefused()
+	public void AListedFileReplacesAStaleCopyAndOneWithAWrongSha1IsRefused()
 	{
 		string manifest = "<UpdateManifest>"
 			+ "<File Filename=\"updtest-wrong.dat\" Size=\"5\" Sha1=\"0000000000000000000000000000000000000000\" />"
-			+ "<File Filename=\"updtest-right.dat\" Size=\"5\" Sha1=\"" + Sha1("right") + "\" />"
+			+ "<File Filename=\"updtest-right.dat\" Size=\"5\" Length=\"5\" Sha1=\"" + Sha1("right") + "\" />"
 			+ "</UpdateManifest>";
 		string folder = TestSupport.MakeTree("1.0.0/changes.txt", "This version", "manifest.xml", manifest, "updtest-wrong.dat", "wrong", "updtest-right.dat", "right");
 		string right = Path.Combine(PathHelper.hbr(SearchSettings.DataFolder), "updtest-right.dat");
 		string wrong = Path.Combine(PathHelper.hbr(SearchSettings.DataFolder), "updtest-wrong.dat");
+		Directory.CreateDirectory(Path.GetDirectoryName(right));
+		File.WriteAllText(right, "stale copy");
 		try
 		{
 			using (UpdateServer server = new UpdateServer(FreePort(), folder))
@@ -82,7 +84,7 @@ public class UpdateTests
 				WithServer(server.Address, window =>
 				{
 					CheckForUpdates(window);
-					TestSupport.PumpUntil(() => File.Exists(right));
+					TestSupport.PumpUntil(() => new FileInfo(right).Length == 5);
 					Assert.Equal("right", File.ReadAllText(right));
 					Assert.False(File.Exists(wrong));
 				});
