@@ -1047,6 +1047,7 @@ public sealed class UpdateManager
         try
         {
             string text = PathHelper.hbr(AppDirectories.nmq);
+            string folder = Path.GetFullPath(text).TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar;
             // opened before the backup, whose clean-up removes the downloaded updates folder
             using ZipReader zipReader = new ZipReader(archivePath);
             if (BackupInstallation())
@@ -1055,7 +1056,7 @@ public sealed class UpdateManager
                 {
                     using Stream stream = entry.Open();
                     string text2 = PathHelper.hbt(text, entry.FullName.Replace("/", "\\"));
-                    if (!Path.GetFullPath(text2).StartsWith(Path.GetFullPath(text).TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar, StringComparison.Ordinal))
+                    if (!Path.GetFullPath(text2).StartsWith(folder, StringComparison.Ordinal))
                     {
                         continue;
                     }

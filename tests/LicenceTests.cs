@@ -82,7 +82,7 @@ public class LicenceTests
 		using (AboutForm about = new AboutForm())
 		{
 			about.Show();
-			TextBox licence = (TextBox)typeof(AboutForm).GetField("licenseTextBox", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(about);
+			TextBox licence = TestSupport.Field<TextBox>(about, "licenseTextBox");
 			return licence.Visible ? licence.Text : string.Empty;
 		}
 	}

@@ -48,18 +48,13 @@ public class MainWindowTests
 	{
 		using (TextViewerDialog help = new TextViewerDialog())
 		{
-			Assert.True(Field<TextBox>(help, "contentTextBox").Bottom <= Field<Button>(help, "okButton").Top);
+			Assert.True(TestSupport.Field<TextBox>(help, "contentTextBox").Bottom <= TestSupport.Field<Button>(help, "okButton").Top);
 		}
 		using (ExtToolsForm tools = new ExtToolsForm(null))
 		{
-			TableLayoutPanel layout = Field<TableLayoutPanel>(tools, "mainLayout");
-			Assert.Equal(0, layout.GetColumn(Field<Label>(tools, "runModeLabel")));
-			Assert.Equal(1, layout.GetColumn(Field<ComboBox>(tools, "runModeComboBox")));
+			TableLayoutPanel layout = TestSupport.Field<TableLayoutPanel>(tools, "mainLayout");
+			Assert.Equal(0, layout.GetColumn(TestSupport.Field<Label>(tools, "runModeLabel")));
+			Assert.Equal(1, layout.GetColumn(TestSupport.Field<ComboBox>(tools, "runModeComboBox")));
 		}
-	}
-
-	private static T Field<T>(object target, string name)
-	{
-		return (T)target.GetType().GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(target);
 	}
 }

@@ -205,7 +205,7 @@ public class OperationTests
 
 			using (SortDialog dialog = new SortDialog(new List<FileEntry2> { Entry(window, root, "a/tw#o.txt") }, null))
 			{
-				((TextBox)typeof(SortDialog).GetField("templateTextBox", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(dialog)).Text = "*_#";
+				TestSupport.Field<TextBox>(dialog, "templateTextBox").Text = "*_#";
 				var renames = (List<KeyValuePair<FileEntry2, string>>)typeof(SortDialog).GetMethod("GetRenames", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(dialog, null);
 				Assert.Equal("tw#o_1.txt", renames.Single().Value);
 			}
@@ -251,7 +251,7 @@ public class OperationTests
 				UpdateManager.OpenAppFolder();
 				using (var about = new AboutForm())
 				{
-					var link = (System.Windows.Forms.LinkLabel)typeof(AboutForm).GetField("folderLinkLabel", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(about);
+					var link = TestSupport.Field<LinkLabel>(about, "folderLinkLabel");
 					typeof(System.Windows.Forms.LinkLabel).GetMethod("OnLinkClicked", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(link, new object[] { new System.Windows.Forms.LinkLabelLinkClickedEventArgs(link.Links[0]) });
 				}
 				TestSupport.PumpUntil(() => File.Exists(opened) && File.ReadAllLines(opened).Length == 4);

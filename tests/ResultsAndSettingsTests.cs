@@ -30,7 +30,7 @@ public class ResultsAndSettingsTests
 
 			string[] groups = window.fileList.Groups.Select(group => string.Join(",", group.Select(entry => entry.oej).OrderBy(name => name))).OrderBy(text => text).ToArray();
 			Assert.Equal(new[] { "p.bin,q.bin", "x.txt,x.txt" }, groups);
-			Assert.Equal(file, Field<ToolStripMenuItem>(window, "fileInfoMenuItem").DropDownItems[0].Text);
+			Assert.Equal(file, TestSupport.Field<ToolStripMenuItem>(window, "fileInfoMenuItem").DropDownItems[0].Text);
 
 			OperationRunner runner = new OperationRunner();
 			window.fileList.StartFileSearch(file, runner);
@@ -82,11 +82,11 @@ public class ResultsAndSettingsTests
 			window.SetFontSize(2);
 			window.Bounds = new Rectangle(20, 30, window.Width + 10, window.Height + 20);
 			Rectangle bounds = window.Bounds;
-			DataGridViewColumn folderColumn = Field<DataGridViewColumn>(window, "folderColumn");
+			DataGridViewColumn folderColumn = TestSupport.Field<DataGridViewColumn>(window, "folderColumn");
 			folderColumn.Width = 111;
 			folderColumn.DisplayIndex = 1;
 			int folderPlace = folderColumn.DisplayIndex;
-			Field<ToolStripMenuItem>(window, "showSizesMenuItem").Checked = false;
+			TestSupport.Field<ToolStripMenuItem>(window, "showSizesMenuItem").Checked = false;
 			window.AddRecentFile(recent);
 			SearchSettings.Current.MatchRules.Profiles.AddProfile(new SearchProfile("Not small") { MinSize = 10 });
 			window.Close();
@@ -95,10 +95,10 @@ public class ResultsAndSettingsTests
 			window = TestSupport.OpenWindow();
 			Assert.Equal(bounds, window.Bounds);
 			Assert.Equal(2, window.GetCurrentFontIndex());
-			Assert.Equal(111, Field<DataGridViewColumn>(window, "folderColumn").Width);
-			Assert.Equal(folderPlace, Field<DataGridViewColumn>(window, "folderColumn").DisplayIndex);
-			Assert.False(Field<DataGridViewColumn>(window, "sizeColumn").Visible);
-			Assert.Equal(recent, Field<ToolStripMenuItem>(window, "fileInfoMenuItem").DropDownItems[0].Text);
+			Assert.Equal(111, TestSupport.Field<DataGridViewColumn>(window, "folderColumn").Width);
+			Assert.Equal(folderPlace, TestSupport.Field<DataGridViewColumn>(window, "folderColumn").DisplayIndex);
+			Assert.False(TestSupport.Field<DataGridViewColumn>(window, "sizeColumn").Visible);
+			Assert.Equal(recent, TestSupport.Field<ToolStripMenuItem>(window, "fileInfoMenuItem").DropDownItems[0].Text);
 			Bucket group = Assert.Single(TestSupport.Scan(window, "Not small", Path.Combine(root, "files")));
 			Assert.All(group, entry => Assert.Equal("large.txt", entry.oej));
 		}
@@ -130,10 +130,5 @@ public class ResultsAndSettingsTests
 			Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", old);
 			Directory.Delete(config, true);
 		}
-	}
-
-	private static T Field<T>(MainWindow window, string name)
-	{
-		return (T)typeof(MainWindow).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(window);
 	}
 }

@@ -36,6 +36,12 @@ internal static class TestSupport
 		return window;
 	}
 
+	/// <summary>Reads a non-public instance field (a form's control, a window's state) of the target.</summary>
+	public static T Field<T>(object target, string name)
+	{
+		return (T)target.GetType().GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(target);
+	}
+
 	/// <summary>Pumps the message loop until the condition holds; fails the test after 20 seconds.</summary>
 	public static void PumpUntil(Func<bool> done)
 	{

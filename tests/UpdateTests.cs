@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
-using System.Reflection;
 using System.Security.Cryptography;
 using System.Text;
 using System.Windows.Forms;
@@ -23,7 +22,7 @@ public class UpdateTests
 				WithServer(server.Address, window =>
 				{
 					CheckForUpdates(window);
-					ToolStripButton button = Field<ToolStripButton>(window, "updateButton");
+					ToolStripButton button = TestSupport.Field<ToolStripButton>(window, "updateButton");
 					Assert.True(button.Visible);
 					Assert.Equal(Messages.UpdateAvailable, button.Text);
 					Assert.Contains("9.1", button.ToolTipText);
@@ -46,15 +45,15 @@ public class UpdateTests
 			{
 				WithServer(server.Address, window =>
 				{
-					TextBox log = Field<TextBox>(window, "logTextBox");
+					TextBox log = TestSupport.Field<TextBox>(window, "logTextBox");
 					string before = log.Text;
 					CheckForUpdates(window);
-					Assert.False(Field<ToolStripButton>(window, "updateButton").Visible);
+					Assert.False(TestSupport.Field<ToolStripButton>(window, "updateButton").Visible);
 					Assert.Equal(before, log.Text);
 
 					server.Dispose();
 					CheckForUpdates(window);
-					Assert.False(Field<ToolStripButton>(window, "updateButton").Visible);
+					Assert.False(TestSupport.Field<ToolStripButton>(window, "updateButton").Visible);
 					Assert.Contains(StringTable.ilu(75), log.Text.Substring(before.Length));
 				});
 			}
@@ -122,7 +121,7 @@ public class UpdateTests
 	/// <summary>Help › Check for updates, then waits until the menu item is enabled again (the check has ended).</summary>
 	private static void CheckForUpdates(MainWindow window)
 	{
-		ToolStripMenuItem item = Field<ToolStripMenuItem>(window, "backgroundLoadMenuItem");
+		ToolStripMenuItem item = TestSupport.Field<ToolStripMenuItem>(window, "backgroundLoadMenuItem");
 		item.PerformClick();
 		Assert.False(item.Enabled);
 		TestSupport.PumpUntil(() => item.Enabled);
@@ -163,10 +162,5 @@ public class UpdateTests
 		int port = ((IPEndPoint)listener.LocalEndpoint).Port;
 		listener.Stop();
 		return port;
-	}
-
-	private static T Field<T>(object target, string name)
-	{
-		return (T)target.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(target);
 	}
 }
