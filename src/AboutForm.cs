@@ -30,7 +30,7 @@ internal sealed class AboutForm : Form, IFilterDialog
 		}
 	}
 
-	public static string VersionText => VersionFormatter.Format(Assembly.GetExecutingAssembly().GetName().Version) ?? "";
+	public static string VersionText => VersionFormatter.lnp(Assembly.GetExecutingAssembly().GetName().Version) ?? "";
 
 	public static string Description
 	{

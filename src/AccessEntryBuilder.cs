@@ -49,7 +49,7 @@ public static class AccessEntryBuilder
 
 	public static bool hlb(FileEntry3 folder)
 	{
-		return folder != null && IsUsable(PathHelper.hbr(folder.lvm()));
+		return folder != null && IsUsable(PathHelper.GetPath(folder.lvm()));
 	}
 
 	public static bool hlc(FileEntry3 node)

@@ -94,7 +94,7 @@ internal sealed class ActivationForm : Form, IFilterDialog
             }
             catch (Exception ex)
             {
-                ErrorReporter.Report(ex, StringTable.Get(614));
+                ErrorReporter.Log(ex, StringTable.Get(614));
             }
         };
         activateButton.Anchor = AnchorStyles.Bottom | AnchorStyles.Right;
@@ -113,7 +113,7 @@ internal sealed class ActivationForm : Form, IFilterDialog
             {
                 return;
             }
-            var files = FileSearch.GetFiles(PathHelper.Resolve(SearchSettings.DataFolder), StringTable.Get(533));
+            var files = FileSearch.lix(PathHelper.Resolve(SearchSettings.DataFolder), StringTable.Get(533));
             foreach (var file in files)
             {
                 try
@@ -130,7 +130,7 @@ internal sealed class ActivationForm : Form, IFilterDialog
                 }
                 catch (Exception ex)
                 {
-                    ErrorReporter.Report(ex, StringTable.Get(615));
+                    ErrorReporter.Log(ex, StringTable.Get(615));
                 }
             }
             try

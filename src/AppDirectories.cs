@@ -22,30 +22,6 @@ public static class AppDirectories
 		}
 	}
 
-	public static PathHelper ApplicationFolder
-	{
-		get
-		{
-			return nmq;
-		}
-	}
-
-	public static PathHelper ExecutableFolder
-	{
-		get
-		{
-			return nmq;
-		}
-	}
-
-	public static PathHelper PortableFolder
-	{
-		get
-		{
-			return nmq;
-		}
-	}
-
 	public static string GetFilePath(string name, bool searchSubfolders)
 	{
 		if (string.IsNullOrEmpty(name))
@@ -54,7 +30,7 @@ public static class AppDirectories
 		}
 		try
 		{
-			string folder = PathHelper.hbr(nmq);
+			string folder = PathHelper.GetPath(nmq);
 			string file = Path.Combine(folder, name);
 			if (File.Exists(file))
 			{
@@ -71,16 +47,6 @@ public static class AppDirectories
 		return null;
 	}
 
-	public static string hfg(string name, bool searchSubfolders)
-	{
-		return GetFilePath(name, searchSubfolders);
-	}
-
-	public static string GetOption(string name, bool searchSubfolders)
-	{
-		return GetFilePath(name, searchSubfolders);
-	}
-
 	public static string hfh(string path)
 	{
 		if (string.IsNullOrEmpty(path))
@@ -90,7 +56,7 @@ public static class AppDirectories
 		int index = path.IndexOf("%base_dir%", StringComparison.OrdinalIgnoreCase);
 		if (index >= 0)
 		{
-			path = path.Substring(0, index) + PathHelper.hbr(nmq) + path.Substring(index + "%base_dir%".Length);
+			path = path.Substring(0, index) + PathHelper.GetPath(nmq) + path.Substring(index + "%base_dir%".Length);
 		}
 		return Environment.ExpandEnvironmentVariables(path);
 	}

@@ -23,12 +23,6 @@ public class Bucket : List<FileEntry2>
 		ItemStore.khb(this);
 	}
 
-	/// <summary>Removes the matching items; returns how many.</summary>
-	public int lrb(Predicate<FileEntry2> match)
-	{
-		return RemoveAll(match);
-	}
-
 	/// <summary>Still a group of duplicates: at least two items that are still on disk.</summary>
 	public bool lrf()
 	{

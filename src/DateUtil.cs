@@ -6,9 +6,4 @@ public static class DateUtil
 	{
 		return date == DateTime.MinValue || date.Year <= 1601;
 	}
-
-	public static bool IsUnset(DateTime date)
-	{
-		return IsEmpty(date);
-	}
 }

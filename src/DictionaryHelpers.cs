@@ -19,21 +19,6 @@ public static class DictionaryHelpers
 		return GetOrDefault(dictionary, key, default(V));
 	}
 
-	public static V GetValue<K, V>(IDictionary<K, V> dictionary, K key)
-	{
-		return GetOrDefault(dictionary, key);
-	}
-
-	public static V lir<K, V>(IDictionary<K, V> dictionary, K key)
-	{
-		return GetOrDefault(dictionary, key);
-	}
-
-	public static V GetValueOrDefault<K, V>(IDictionary<K, V> dictionary, K key, V defaultValue)
-	{
-		return GetOrDefault(dictionary, key, defaultValue);
-	}
-
 	public static string Join<K, V>(IDictionary<K, V> dictionary, string separator, string format)
 	{
 		if (dictionary == null)

@@ -103,7 +103,7 @@ internal static class LanguageManager
 			PathHelper arg = AppDirectories.nmq;
 			PathHelper[] array = new PathHelper[4]
 			{
-				PathHelper.hbs(AppDirectories.hfh(PackageFolderName)),
+				PathHelper.FromPath(AppDirectories.hfh(PackageFolderName)),
 				arg,
 				LanguageFolder(SearchSettings.DataFolder),
 				SearchSettings.DataFolder
@@ -113,11 +113,11 @@ internal static class LanguageManager
 			PathHelper[] array2 = array;
 			foreach (PathHelper folder in array2)
 			{
-				if (!Directory.Exists(PathHelper.hbr(folder)))
+				if (!Directory.Exists(PathHelper.GetPath(folder)))
 				{
 					continue;
 				}
-				string[] files = FileSearch.lix(PathHelper.hbr(folder), "*" + StringTable.ilu(2225)).Where(IsLanguageFile).ToArray();
+				string[] files = FileSearch.lix(PathHelper.GetPath(folder), "*" + StringTable.Get(2225)).Where(IsLanguageFile).ToArray();
 				foreach (string text in files)
 				{
 					try
@@ -126,37 +126,37 @@ internal static class LanguageManager
 					}
 					catch (Exception ex)
 					{
-						ErrorReporter.lnm("[UpdateLanguages] " + ex.Message + "! (" + text + ")");
+						ErrorReporter.Log("[UpdateLanguages] " + ex.Message + "! (" + text + ")");
 					}
 				}
 				IEnumerable<string> collection = from arg0 in files
-					select StringUtil.lmj(Path.GetFileNameWithoutExtension(arg0)) into arg0
+					select StringUtil.Trimmed(Path.GetFileNameWithoutExtension(arg0)) into arg0
 					where !arg0.StartsWith("_", StringComparison.Ordinal)
 					select arg0;
 				list.AddRange(collection);
-				foreach (string package in FileSearch.lix(PathHelper.hbr(folder), "*" + PackageFileName))
+				foreach (string package in FileSearch.lix(PathHelper.GetPath(folder), "*" + PackageFileName))
 				{
-					PathHelper val = PathHelper.hbs(package);
+					PathHelper val = PathHelper.FromPath(package);
 					try
 					{
-						using (ZipReader zipReader = new ZipReader(PathHelper.hbr(val)))
+						using (ZipReader zipReader = new ZipReader(PathHelper.GetPath(val)))
 						{
 							List<ZipArchiveEntry> list2 = (from arg0 in zipReader.Entries
 								where arg0.Name.EndsWith(".xml", StringComparison.OrdinalIgnoreCase)
 								select arg0).ToList();
 							foreach (ZipArchiveEntry zipArchiveEntry in list2)
 							{
-								fileDates[PathHelper.hbr(val.hbj(zipArchiveEntry.Name))] = zipArchiveEntry.LastWriteTime.DateTime;
+								fileDates[PathHelper.GetPath(val.Combine(zipArchiveEntry.Name))] = zipArchiveEntry.LastWriteTime.DateTime;
 							}
 							IEnumerable<string> collection2 = from arg0 in list2
-								select StringUtil.lmj(Path.GetFileNameWithoutExtension(arg0.Name));
+								select StringUtil.Trimmed(Path.GetFileNameWithoutExtension(arg0.Name));
 							list.AddRange(collection2);
 						}
-						packageFiles.Add(new FileInfo(PathHelper.hbr(val)));
+						packageFiles.Add(new FileInfo(PathHelper.GetPath(val)));
 					}
 					catch (Exception ex)
 					{
-						ErrorReporter.lnm("[UpdateLanguages] " + ex.Message + "! (" + package + ")");
+						ErrorReporter.Log("[UpdateLanguages] " + ex.Message + "! (" + package + ")");
 					}
 				}
 			}
@@ -166,13 +166,13 @@ internal static class LanguageManager
 		}
 		catch (Exception arg2)
 		{
-			ErrorReporter.lnl(arg2, "[UpdateAvailableLanguages]");
+			ErrorReporter.Log(arg2, "[UpdateAvailableLanguages]");
 		}
 		return Enumerable.Empty<string>();
 	}
 	private static PathHelper LanguageFolder(PathHelper root)
 	{
-		return root.hbj(PackageFolderName.Replace("%base_dir%", string.Empty).TrimStart('\\'));
+		return root.Combine(PackageFolderName.Replace("%base_dir%", string.Empty).TrimStart('\\'));
 	}
 	private static bool IsLanguageFile(string path)
 	{
@@ -189,7 +189,7 @@ internal static class LanguageManager
 		}
 		catch (Exception ex)
 		{
-			ErrorReporter.lnm("[UpdateLanguages] " + ex.Message + "! (" + path + ")");
+			ErrorReporter.Log("[UpdateLanguages] " + ex.Message + "! (" + path + ")");
 			return false;
 		}
 	}
@@ -200,7 +200,7 @@ internal static class LanguageManager
 			string[] array = new string[3] { "_DuplicateSearcher_original", "_DuplicateSearcher_old", "_DuplicateSearcher_upd" };
 			foreach (string text in array)
 			{
-				string text2 = Path.Combine(PathHelper.hbr(SearchSettings.DataFolder), text);
+				string text2 = Path.Combine(PathHelper.GetPath(SearchSettings.DataFolder), text);
 				if (Directory.Exists(text2))
 				{
 					try
@@ -213,7 +213,7 @@ internal static class LanguageManager
 				}
 			}
 			List<string> list = (from arg0 in fileDates.Keys
-				where arg0.StartsWith(PathHelper.hbr(SearchSettings.DataFolder), StringComparison.OrdinalIgnoreCase)
+				where arg0.StartsWith(PathHelper.GetPath(SearchSettings.DataFolder), StringComparison.OrdinalIgnoreCase)
 				where arg0.IndexOf("_DuplicateSearcher", StringComparison.OrdinalIgnoreCase) < 0
 				select arg0).ToList();
 			var lookup = fileDates.Keys.ToLookup(Path.GetFileName, (string arg0) => new
@@ -263,7 +263,7 @@ internal static class LanguageManager
 			text = array2[0];
 			array = array2.Skip(1).ToArray();
 		}
-		if (StringUtil.lme(suffix))
+		if (StringUtil.HasText(suffix))
 		{
 			text += suffix;
 		}
@@ -291,7 +291,7 @@ internal static class LanguageManager
 	public static LanguageInfo GetLanguageInfo(string languageName)
 	{
 		string content = ReadLanguageText(languageName, out string path);
-		if (StringUtil.lmc(content))
+		if (StringUtil.IsEmpty(content))
 		{
 			return null;
 		}
@@ -300,9 +300,9 @@ internal static class LanguageManager
 		timer.hmi();
 		if (dictionary.Count > 0)
 		{
-			string text = DictionaryHelpers.lir(dictionary, "%language_code%");
-			string text2 = DictionaryHelpers.lir(dictionary, "%version%");
-			string hgp = DictionaryHelpers.lir(dictionary, "%date%");
+			string text = DictionaryHelpers.GetOrDefault(dictionary, "%language_code%");
+			string text2 = DictionaryHelpers.GetOrDefault(dictionary, "%version%");
+			string hgp = DictionaryHelpers.GetOrDefault(dictionary, "%date%");
 			return new LanguageInfo(path, languageName, text2, text, hgp);
 		}
 		return null;
@@ -351,7 +351,7 @@ internal static class LanguageManager
 		}
 		catch (Exception arg)
 		{
-			ErrorReporter.lnl(arg, "[GetLanguageREInfoFromText]");
+			ErrorReporter.Log(arg, "[GetLanguageREInfoFromText]");
 		}
 		return dictionary;
 	}
@@ -360,7 +360,7 @@ internal static class LanguageManager
 		string content = ReadLanguageText(languageName, out var res);
 		if (content == null)
 		{
-			ErrorReporter.lnm("[ParseLanguageFile] cannot read the language '" + languageName + "'");
+			ErrorReporter.Log("[ParseLanguageFile] cannot read the language '" + languageName + "'");
 		}
 		Dictionary<string, string> dictionary = ParseSettings(content);
 		dictionary["LangFile"] = res ?? string.Empty;
@@ -407,8 +407,8 @@ internal static class LanguageManager
 							{
 								folder = LanguageFolder(SearchSettings.DataFolder);
 							}
-							Directory.CreateDirectory(PathHelper.hbr(folder));
-							FileInfo fileInfo = new FileInfo(Path.Combine(PathHelper.hbr(folder), entry.Name));
+							Directory.CreateDirectory(PathHelper.GetPath(folder));
+							FileInfo fileInfo = new FileInfo(Path.Combine(PathHelper.GetPath(folder), entry.Name));
 							if (!fileInfo.Exists || entry.LastWriteTime.UtcDateTime > fileInfo.LastWriteTimeUtc)
 							{
 								File.WriteAllText(fileInfo.FullName, text2);
@@ -434,7 +434,7 @@ internal static class LanguageManager
 		}
 		catch (Exception arg2)
 		{
-			ErrorReporter.lnl(arg2, "[GetLanguageREInfoText]");
+			ErrorReporter.Log(arg2, "[GetLanguageREInfoText]");
 		}
 		return null;
 	}
@@ -498,7 +498,7 @@ internal static class LanguageManager
 	}
 	public static void ApplyLanguage(string languageName)
 	{
-		if (StringUtil.lmc(languageName) || languageName == StringTable.ilu(197))
+		if (StringUtil.IsEmpty(languageName) || languageName == StringTable.Get(197))
 		{
 			if (Overrides != null)
 			{
@@ -575,7 +575,7 @@ internal static class LanguageManager
 		}
 		else
 		{
-			LanguageCode = StringUtil.lmi(value);
+			LanguageCode = StringUtil.AsString(value);
 		}
 		Messages.gdd(strings, TranslateFor);
 		MainWindow mainWindow = MainWindow.mnq;
@@ -673,7 +673,7 @@ internal sealed class LicenseInfo
 						}
 					}
 				}
-				if (!StringUtil.lme(xml))
+				if (!StringUtil.HasText(xml))
 				{
 					return;
 				}

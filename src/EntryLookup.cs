@@ -12,9 +12,4 @@ public static class EntryLookup
 		}
 		return related;
 	}
-
-	public static IEnumerable<FileEntry3> lia(FileEntry3 folder)
-	{
-		return GetRelated(folder);
-	}
 }

@@ -93,9 +93,4 @@ public static class EnumerableUtil
 	{
 		return EmptyIfNull(groups).SelectMany(group => EmptyIfNull(group));
 	}
-
-	public static IEnumerable<T> ljm<T>(IEnumerable<IEnumerable<T>> groups)
-	{
-		return ljl(groups);
-	}
 }

@@ -26,17 +26,7 @@ public static class ErrorReporter
 		lnb.Error(ex, context);
 	}
 
-	public static void lnl(Exception ex, string context)
-	{
-		Log(ex, context);
-	}
-
 	public static void LogError(Exception ex, string context)
-	{
-		Log(ex, context);
-	}
-
-	public static void Report(Exception ex, string context)
 	{
 		Log(ex, context);
 	}
@@ -44,11 +34,6 @@ public static class ErrorReporter
 	public static void Log(string message)
 	{
 		lnb.Error(message);
-	}
-
-	public static void lnm(string message)
-	{
-		Log(message);
 	}
 
 	public static void LogWarning(string message)
@@ -59,11 +44,6 @@ public static class ErrorReporter
 	public static void LogInfo(string message)
 	{
 		lnb.Info(message);
-	}
-
-	public static void lnj(string message)
-	{
-		LogInfo(message);
 	}
 
 	public static void lne(string message)
@@ -88,7 +68,7 @@ public static class ErrorReporter
 		{
 			FileTarget file = new FileTarget("file")
 			{
-				FileName = Path.Combine(PathHelper.hbr(AppDirectories.nmp.hbj("Logs")), "DuplicateSearcher-${shortdate}.log"),
+				FileName = Path.Combine(PathHelper.GetPath(AppDirectories.nmp.Combine("Logs")), "DuplicateSearcher-${shortdate}.log"),
 				Layout = "${longdate} ${level:uppercase=true} [${threadid}] ${message}${onexception:inner=${newline}${exception:format=tostring}}",
 				Encoding = Encoding.UTF8
 			};

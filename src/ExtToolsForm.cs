@@ -119,7 +119,7 @@ internal sealed class ExtToolsForm : Form, IFilterDialog
             {
                 text = FluentString.ToPlainString(value);
             }
-            if (StringUtil.IsNotEmpty(text)) this.toolTip.SetToolTip(c, text);
+            if (StringUtil.HasText(text)) this.toolTip.SetToolTip(c, text);
         }
         this.Text = StringUtil.NormalizeEllipsis(this.Text, '…');
     }
@@ -131,7 +131,7 @@ internal sealed class ExtToolsForm : Form, IFilterDialog
             var key = StringUtil.EmptyIfNull(c.Tag as string);
             if (!key.EndsWith(StringTable.Get(513), StringComparison.OrdinalIgnoreCase)) arg0.AddEntry(c.Tag as string, c.Text);
             var text = this.toolTip.GetToolTip(c);
-            if (StringUtil.IsNotEmpty(text))
+            if (StringUtil.HasText(text))
             {
                 if (!key.EndsWith(StringTable.Get(513), StringComparison.OrdinalIgnoreCase)) key += StringTable.Get(513);
                 arg0.AddEntry(key, text);

@@ -39,16 +39,6 @@ public static class FileCleaner
 		}
 	}
 
-	public static void Delete(string path)
-	{
-		gzc(path);
-	}
-
-	public static void DeleteFile(string path)
-	{
-		gzc(path);
-	}
-
 	public static void WriteStream(string path, string streamName, string data)
 	{
 		using (FileStream stream = FileOpener.gzh(path + ":" + streamName, FileMode.Create, FileAccess.Write, FileShare.None))

@@ -42,26 +42,26 @@ public sealed class FileEntry
 		{
 			return null;
 		}
-		string text = wt.lop(element.Attribute(StringTable.ilu(43)), null);
-		if (StringUtil.lmc(text))
+		string text = wt.lop(element.Attribute(StringTable.Get(43)), null);
+		if (StringUtil.IsEmpty(text))
 		{
 			return null;
 		}
-		string text2 = wt.lop(element.Attribute(StringTable.ilu(44)), null);
-		string text3 = wt.lop(element.Attribute(StringTable.ilu(45)), null);
-		string text4 = wt.lop(element.Attribute(StringTable.ilu(46)), null);
-		long num = StringUtil.lmq(wt.lop(element.Attribute(StringTable.ilu(47)), null), -1L);
-		string text5 = wt.lop(element.Attribute(StringTable.ilu(48)), null);
-		bool flag = StringUtil.lmr(wt.lop(element.Attribute(StringTable.ilu(49)), null), false);
-		bool flag2 = StringUtil.lmr(wt.lop(element.Attribute(StringTable.ilu(50)), null), false);
-		bool flag3 = StringUtil.lmr(wt.lop(element.Attribute(StringTable.ilu(51)), null), false);
-		bool flag4 = StringUtil.lmr(wt.lop(element.Attribute(StringTable.ilu(52)), null), false);
-		DateTime dateTime = FileEntry.ParseDate(wt.lop(element.Attribute(StringTable.ilu(53)), null));
-		string text6 = wt.lop(element.Attribute(StringTable.ilu(54)), null);
-		long num2 = StringUtil.lmq(wt.lop(element.Attribute(StringTable.ilu(55)), null), -1L);
-		FileEntry.FileEntryKind kind = (FileEntry.FileEntryKind)StringUtil.lmp(wt.lop(element.Attribute(StringTable.ilu(56)), null), 0);
+		string text2 = wt.lop(element.Attribute(StringTable.Get(44)), null);
+		string text3 = wt.lop(element.Attribute(StringTable.Get(45)), null);
+		string text4 = wt.lop(element.Attribute(StringTable.Get(46)), null);
+		long num = StringUtil.lmq(wt.lop(element.Attribute(StringTable.Get(47)), null), -1L);
+		string text5 = wt.lop(element.Attribute(StringTable.Get(48)), null);
+		bool flag = StringUtil.ParseBool(wt.lop(element.Attribute(StringTable.Get(49)), null), false);
+		bool flag2 = StringUtil.ParseBool(wt.lop(element.Attribute(StringTable.Get(50)), null), false);
+		bool flag3 = StringUtil.ParseBool(wt.lop(element.Attribute(StringTable.Get(51)), null), false);
+		bool flag4 = StringUtil.ParseBool(wt.lop(element.Attribute(StringTable.Get(52)), null), false);
+		DateTime dateTime = FileEntry.ParseDate(wt.lop(element.Attribute(StringTable.Get(53)), null));
+		string text6 = wt.lop(element.Attribute(StringTable.Get(54)), null);
+		long num2 = StringUtil.lmq(wt.lop(element.Attribute(StringTable.Get(55)), null), -1L);
+		FileEntry.FileEntryKind kind = (FileEntry.FileEntryKind)StringUtil.lmp(wt.lop(element.Attribute(StringTable.Get(56)), null), 0);
 		string localName = element.Name.LocalName;
-		if (StringUtil.lmd(text2))
+		if (StringUtil.IsNullOrWhiteSpace(text2))
 		{
 			text2 = text;
 		}
@@ -88,10 +88,10 @@ public sealed class FileEntry
 	private static DateTime ParseDate(string value)
 	{
 		DateTime result;
-		if (!StringUtil.lmf(value) && DateTime.TryParseExact(value, new string[]
+		if (!StringUtil.IsNullOrWhiteSpace(value) && DateTime.TryParseExact(value, new string[]
 		{
-			StringTable.ilu(57),
-			StringTable.ilu(58)
+			StringTable.Get(57),
+			StringTable.Get(58)
 		}, CultureInfo.InvariantCulture, DateTimeStyles.None, out result))
 		{
 			return result;

@@ -125,12 +125,6 @@ public abstract class FileEntry2
 		}
 	}
 
-	public string oej
-	{
-		get { return Name; }
-		set { Name = value; }
-	}
-
 	/// <summary>The extension with its dot ("" when there is none).</summary>
 	public string Extension
 	{
@@ -151,21 +145,10 @@ public abstract class FileEntry2
 		}
 	}
 
-	public FileEntry3 oem
-	{
-		get { return Folder; }
-		set { Folder = value; }
-	}
-
 	/// <summary>The node the item belongs to on disk: its folder, or the container of a virtual item.</summary>
 	public virtual FileEntry3 oep
 	{
 		get { return Folder; }
-	}
-
-	public FileEntry3 Kind
-	{
-		get { return oep; }
 	}
 
 	/// <summary>The item's own path node.</summary>
@@ -194,38 +177,10 @@ public abstract class FileEntry2
 		get { return oeo.lvm(); }
 	}
 
-	public PathHelper oeq
-	{
-		get { return FullPath; }
-	}
-
 	/// <summary>The path that opens the file itself (through links).</summary>
 	public PathHelper TargetPath
 	{
 		get { return oen.lvm(); }
-	}
-
-	public PathHelper oer
-	{
-		get { return TargetPath; }
-	}
-
-	public long oes
-	{
-		get { return Size; }
-		set { Size = value; }
-	}
-
-	/// <summary>Size compared with the preview limit.</summary>
-	public long oet
-	{
-		get { return Size; }
-	}
-
-	/// <summary>Size counted in the statistics.</summary>
-	public long ofq
-	{
-		get { return Size; }
 	}
 
 	public DateTime Modified
@@ -233,42 +188,9 @@ public abstract class FileEntry2
 		get { return modified; }
 	}
 
-	public DateTime oez
-	{
-		get { return Modified; }
-	}
-
-	public bool ofb
-	{
-		get { return IsChecked; }
-		set { IsChecked = value; }
-	}
-
-	public bool ofg
-	{
-		get { return IsFlagged; }
-		set { IsFlagged = value; }
-	}
-
 	public virtual bool Exists
 	{
 		get { return File.Exists(oeo.ToString()); }
-	}
-
-	public bool ofs
-	{
-		get { return Exists; }
-	}
-
-	public string DisplayName
-	{
-		get { return name; }
-	}
-
-	/// <summary>Sort key of the name order.</summary>
-	public string oek
-	{
-		get { return DisplayName; }
 	}
 
 	/// <summary>Sort key of the folder order.</summary>

@@ -57,11 +57,6 @@ public class FileEntry3 : IComparable<FileEntry3>, IComparable
 		get { return comparer; }
 	}
 
-	public bool IsVirtual
-	{
-		get { return oik; }
-	}
-
 	/// <summary>Same node.</summary>
 	public static bool lvt(FileEntry3 a, FileEntry3 b)
 	{
@@ -133,17 +128,6 @@ public class FileEntry3 : IComparable<FileEntry3>, IComparable
 			pathValue = PathHelper.FromPath(path);
 		}
 		return pathValue;
-	}
-
-	public PathHelper GetPath()
-	{
-		return lvm();
-	}
-
-	/// <summary>The text shown for the node.</summary>
-	public string lvp()
-	{
-		return path;
 	}
 
 	public override string ToString()

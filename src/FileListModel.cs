@@ -15,8 +15,8 @@ internal sealed class FileListModel
     private static FeatureFlags appSettings;
     private static SessionDictionary globalOptions;
 
-    private static readonly string[] TrueWords = new string[] { "1", StringTable.ilu(253), StringTable.ilu(494), "y" };
-    private static readonly string[] FalseWords = new string[] { "0", StringTable.ilu(254), StringTable.ilu(495), "n" };
+    private static readonly string[] TrueWords = new string[] { "1", StringTable.Get(253), StringTable.Get(494), "y" };
+    private static readonly string[] FalseWords = new string[] { "0", StringTable.Get(254), StringTable.Get(495), "n" };
 
     private readonly ViewCallback viewCallback;
     private ViewState viewState;
@@ -164,7 +164,7 @@ internal sealed class FileListModel
         get
         {
             lock (Groups.SyncRoot)
-                return EnumerableUtil.ljl<FileEntry2>(Groups).Any(item => item.oem.oil);
+                return EnumerableUtil.ljl<FileEntry2>(Groups).Any(item => item.Folder.oil);
         }
     }
 
@@ -190,10 +190,10 @@ internal sealed class FileListModel
         if (viewState == state)
             return;
         if (state == ViewState.Busy && !KeyFileReader.nnn)
-            throw new InvalidOperationException(StringTable.ilu(393) + Messages.myd);
+            throw new InvalidOperationException(StringTable.Get(393) + Messages.myd);
         viewState = state;
         Rebuild();
-        Log(string.Format(StringTable.ilu(394), (object)(int)state));
+        Log(string.Format(StringTable.Get(394), (object)(int)state));
     }
 
     public void LoadGroups(IList<Bucket> groups)
@@ -233,7 +233,7 @@ internal sealed class FileListModel
             }
             if (matched.Count > 0)
             {
-                group.lrb(match);
+                group.RemoveAll(match);
                 changed = true;
                 if (group.Count == 0 || KeepOriginals && !group.lrf())
                 {
@@ -313,7 +313,7 @@ internal sealed class FileListModel
             result = result.Where(m => m.lrf());
         result = result.Where(o => o.Count > 0);
         if (onlyChecked)
-            result = result.Where(p => p.Any(a => a.ofb));
+            result = result.Where(p => p.Any(a => a.IsChecked));
         return result.ToList();
     }
 
@@ -355,13 +355,13 @@ internal sealed class FileListModel
                     yield return group;
                     continue;
                 }
-                FileEntry3 kind = group[0].oem;
-                if (group.All(x => FileEntry3.lvt(x.oem, kind)))
+                FileEntry3 kind = group[0].Folder;
+                if (group.All(x => FileEntry3.lvt(x.Folder, kind)))
                 {
                     yield return group;
                     continue;
                 }
-                IEnumerable<IGrouping<FileEntry3, FileEntry2>> parts = group.GroupBy(x => x.oem);
+                IEnumerable<IGrouping<FileEntry3, FileEntry2>> parts = group.GroupBy(x => x.Folder);
                 if (EnumerableUtil.lja<IGrouping<FileEntry3, FileEntry2>>(parts, 2))
                 {
                     foreach (IGrouping<FileEntry3, FileEntry2> part in parts)
@@ -380,7 +380,7 @@ internal sealed class FileListModel
                     yield return group;
                     continue;
                 }
-                IEnumerable<IGrouping<string, FileEntry2>> parts = group.GroupBy(x => x.oej);
+                IEnumerable<IGrouping<string, FileEntry2>> parts = group.GroupBy(x => x.Name);
                 if (EnumerableUtil.lja<IGrouping<string, FileEntry2>>(parts, 2))
                 {
                     foreach (IGrouping<string, FileEntry2> part in parts)
@@ -408,7 +408,7 @@ internal sealed class FileListModel
             bool noneLinked = true;
             foreach (FileEntry2 item in group)
             {
-                bool isChecked = item.ofb;
+                bool isChecked = item.IsChecked;
                 allChecked &= isChecked;
                 noneChecked &= !isChecked;
                 noneLinked &= !item.ofd;
@@ -424,14 +424,14 @@ internal sealed class FileListModel
                 .ToList();
             foreach (IGrouping<FileEntry3, FileEntry2> folderGroup in folderGroups)
             {
-                List<FileEntry2> checkedItems = EnumerableUtil.ljf<FileEntry2>(folderGroup.Where(x => x.ofb), group.Count);
+                List<FileEntry2> checkedItems = EnumerableUtil.ljf<FileEntry2>(folderGroup.Where(x => x.IsChecked), group.Count);
                 List<FileEntry2> siblings = folderGroup
-                    .Where(x => !x.ofb && checkedItems.Any(c => c.__n8cf230a8f7146c639903969e(x) && !c.__n52632473645401c963648d62(x)))
+                    .Where(x => !x.IsChecked && checkedItems.Any(c => c.__n8cf230a8f7146c639903969e(x) && !c.__n52632473645401c963648d62(x)))
                     .ToList();
                 foreach (FileEntry2 item in checkedItems.Concat(siblings))
                     item.ofd = false;
                 List<FileEntry2> companions = EnumerableUtil.ljf<FileEntry2>(folderGroup
-                    .Where(x => !x.ofb)
+                    .Where(x => !x.IsChecked)
                     .Where(x => x.oeu == 0U || checkedItems.All(c => !c.__n8cf230a8f7146c639903969e(x) || c.__n52632473645401c963648d62(x))), group.Count);
                 bool hasChecked = checkedItems.Count > 0;
                 companions.ForEach(x => x.ofd = hasChecked);
@@ -441,14 +441,14 @@ internal sealed class FileListModel
         }
         catch (Exception ex)
         {
-            ErrorReporter.lnl(ex, StringTable.ilu(395));
+            ErrorReporter.Log(ex, StringTable.Get(395));
         }
     }
 
     private static void UpdateFlatMarks(Bucket group)
     {
-        FileEntry2[] checkedItems = group.Where(p => p.ofb).ToArray();
-        List<FileEntry2> related = EnumerableUtil.ljf<FileEntry2>(group.Where(s => !s.ofo && !s.ofb && checkedItems.Any(t => t.__n52632473645401c963648d62(s) || s.__n52632473645401c963648d62(t))), group.Count);
+        FileEntry2[] checkedItems = group.Where(p => p.IsChecked).ToArray();
+        List<FileEntry2> related = EnumerableUtil.ljf<FileEntry2>(group.Where(s => !s.ofo && !s.IsChecked && checkedItems.Any(t => t.__n52632473645401c963648d62(s) || s.__n52632473645401c963648d62(t))), group.Count);
         EnumerableUtil.ljc<FileEntry2>(checkedItems.Concat(related), v => v.ofd = false);
         bool hasChecked = checkedItems.Length != 0;
         List<FileEntry2> others = EnumerableUtil.ljf<FileEntry2>(group.Except(checkedItems).Except(related).Where(x => !x.ofi && AccessEntryBuilder.hlc(x.oen)), group.Count);
@@ -477,8 +477,8 @@ internal sealed class FileListModel
 
     private static Bucket ExcludeFlagged(Bucket group, bool hideFlagged)
     {
-        if (hideFlagged && group.Any(a => a.oem.oil))
-            return EnumerableUtil.ljk(group.Where(c => !c.oem.oil), group);
+        if (hideFlagged && group.Any(a => a.Folder.oil))
+            return EnumerableUtil.ljk(group.Where(c => !c.Folder.oil), group);
         return group;
     }
 
@@ -486,14 +486,14 @@ internal sealed class FileListModel
     {
         if (source == null || source.oeu <= 0U)
             return;
-        EnumerableUtil.ljc<FileEntry2>(group.Where(x => !VersionFormatter.lnt(source, x) && x.__n4c4e5f05420ff3f425f7251c(source)), x => x.ofb = source.ofb);
+        EnumerableUtil.ljc<FileEntry2>(group.Where(x => !VersionFormatter.lnt(source, x) && x.__n4c4e5f05420ff3f425f7251c(source)), x => x.IsChecked = source.IsChecked);
     }
 
     private static void PropagateToRelated(FileEntry2 source, Bucket group)
     {
         if (source == null || source.oeu <= 0U)
             return;
-        EnumerableUtil.ljc<FileEntry2>(group.Where(x => !VersionFormatter.lnt(source, x) && x.__n8cf230a8f7146c639903969e(source)), x => x.ofb = source.ofb);
+        EnumerableUtil.ljc<FileEntry2>(group.Where(x => !VersionFormatter.lnt(source, x) && x.__n8cf230a8f7146c639903969e(source)), x => x.IsChecked = source.IsChecked);
     }
 
     public void ApplyCheckToRelated(FileEntry2 item, bool markupRelated)
@@ -506,11 +506,11 @@ internal sealed class FileListModel
             return;
         if (IsIdle)
         {
-            foreach (FileEntry2 other in group.Where(x => !x.ofb && x.ofd && FileEntry3.lvt(x.oen.lvb(), folder)).ToArray())
+            foreach (FileEntry2 other in group.Where(x => !x.IsChecked && x.ofd && FileEntry3.lvt(x.oen.lvb(), folder)).ToArray())
                 other.ofc = other.ofd & markupRelated && (VersionFormatter.lnt(other, item) || item.__n8cf230a8f7146c639903969e(other));
             return;
         }
-        foreach (FileEntry2 other in group.Where(x => !x.ofb && x.ofd).ToArray())
+        foreach (FileEntry2 other in group.Where(x => !x.IsChecked && x.ofd).ToArray())
             other.ofc = other.ofd & markupRelated && (VersionFormatter.lnt(other, item) || item.__n4c4e5f05420ff3f425f7251c(other));
     }
 
@@ -535,9 +535,9 @@ internal sealed class FileListModel
                         FileEntry2 item = group[itemIndex];
                         ++processed;
                         bool status = predicate(item);
-                        if (status != item.ofb)
+                        if (status != item.IsChecked)
                         {
-                            item.ofb = status;
+                            item.IsChecked = status;
                             groupChanged = true;
                         }
                     }
@@ -558,7 +558,7 @@ internal sealed class FileListModel
         }
         catch (Exception ex)
         {
-            ErrorReporter.lnl(ex, StringTable.ilu(396));
+            ErrorReporter.Log(ex, StringTable.Get(396));
         }
         finally
         {
@@ -568,14 +568,14 @@ internal sealed class FileListModel
 
     public void SetItemChecked(bool status, FileEntry2 item, Bucket group, bool force = false)
     {
-        LogFlagKind(StringTable.ilu(397), status, item.oeo);
+        LogFlagKind(StringTable.Get(397), status, item.oeo);
         SetItemCheckedCore(status, item, group, force);
         NotifyChecksChanged();
     }
 
     private void SetItemCheckedCore(bool status, FileEntry2 item, Bucket group, bool force)
     {
-        if (status == item.ofb && (!force || item.oeu == 0U))
+        if (status == item.IsChecked && (!force || item.oeu == 0U))
             return;
         if (group == null)
         {
@@ -583,13 +583,13 @@ internal sealed class FileListModel
             if (group == null)
                 return;
         }
-        item.ofb = status;
+        item.IsChecked = status;
         if (item.oeu > 0U)
         {
             foreach (FileEntry2 other in group)
             {
                 if (!VersionFormatter.lnt(item, other) && (force && item.__n8cf230a8f7146c639903969e(other) || other.__n4c4e5f05420ff3f425f7251c(item)))
-                    other.ofb = status;
+                    other.IsChecked = status;
             }
         }
         ResortGroup(group);
@@ -597,7 +597,7 @@ internal sealed class FileListModel
 
     public void CheckAll(bool status)
     {
-        LogFlag(StringTable.ilu(398), status);
+        LogFlag(StringTable.Get(398), status);
         SetCheckedWhere(item => status);
     }
 
@@ -608,23 +608,23 @@ internal sealed class FileListModel
         Regex nameRegex = null;
         if (namePart.Contains('*') || namePart.Contains('?'))
         {
-            string input = Regex.Escape(namePart).Replace(@"\*", StringTable.ilu(399)).Replace(@"\?", ".");
+            string input = Regex.Escape(namePart).Replace(@"\*", StringTable.Get(399)).Replace(@"\?", ".");
             nameRegex = new Regex(input.ToLower());
         }
         SetCheckedWhere(item =>
         {
-            if (item.ofb == status)
+            if (item.IsChecked == status)
                 return status;
             if (nameRegex == null)
             {
-                if (!StringUtil.lmo(namePart, item.oej))
-                    return item.ofb;
+                if (!StringUtil.EqualsIgnoreCase(namePart, item.Name))
+                    return item.IsChecked;
             }
-            else if (!nameRegex.IsMatch(item.oej.ToLower()))
-                return item.ofb;
-            if (StringUtil.lmd(extensionPart))
+            else if (!nameRegex.IsMatch(item.Name.ToLower()))
+                return item.IsChecked;
+            if (StringUtil.IsNullOrWhiteSpace(extensionPart))
                 return status;
-            return StringUtil.lmo(extensionPart, item.oem.ToString()) ? status : item.ofb;
+            return StringUtil.EqualsIgnoreCase(extensionPart, item.Folder.ToString()) ? status : item.IsChecked;
         });
     }
 
@@ -632,15 +632,15 @@ internal sealed class FileListModel
     {
         if (group == null)
             return;
-        EnumerableUtil.ljc<FileEntry2>(group, item => item.ofb = status);
+        EnumerableUtil.ljc<FileEntry2>(group, item => item.IsChecked = status);
         ResortGroup(group);
         NotifyChecksChanged();
     }
 
     public void InvertChecks()
     {
-        Log(StringTable.ilu(400));
-        SetCheckedWhere(item => !item.ofb);
+        Log(StringTable.Get(400));
+        SetCheckedWhere(item => !item.IsChecked);
     }
 
     public void CheckItems(ICollection<FileEntry2> items, bool status)
@@ -660,7 +660,7 @@ internal sealed class FileListModel
         SetCheckedWhere(item =>
         {
             if (!predicate(item))
-                return item.ofb;
+                return item.IsChecked;
             switch (mode)
             {
                 case CheckMode.Check:
@@ -668,44 +668,44 @@ internal sealed class FileListModel
                 case CheckMode.Uncheck:
                     return false;
                 case CheckMode.Toggle:
-                    return !item.ofb;
+                    return !item.IsChecked;
                 default:
-                    return item.ofb;
+                    return item.IsChecked;
             }
         });
     }
 
     public void CheckByKind(bool status, FileEntry3 kind)
     {
-        LogFlagKind(StringTable.ilu(401), status, kind);
+        LogFlagKind(StringTable.Get(401), status, kind);
         SetCheckedWhere(item => MatchKind(status, kind, item));
     }
 
     public void CheckByName(bool status, string pattern)
     {
-        LogFlagArgument(StringTable.ilu(402), status, pattern);
+        LogFlagArgument(StringTable.Get(402), status, pattern);
         SetCheckedWhere(item => MatchQuery(status, pattern, item));
     }
 
     public void CheckByExtension(bool status, string extension)
     {
-        if (StringUtil.lmd(extension))
+        if (StringUtil.IsNullOrWhiteSpace(extension))
             return;
         if (!extension.StartsWith("."))
             extension = "." + extension;
-        LogFlagArgument(StringTable.ilu(403), status, extension);
+        LogFlagArgument(StringTable.Get(403), status, extension);
         SetCheckedWhere(item => MatchSuffix(status, extension, item));
     }
 
     public void CheckFirstOfEach(bool status)
     {
-        LogFlag(StringTable.ilu(404), status);
+        LogFlag(StringTable.Get(404), status);
         CheckAtEdge(status, false);
     }
 
     public void CheckLastOfEach(bool status)
     {
-        LogFlag(StringTable.ilu(405), status);
+        LogFlag(StringTable.Get(405), status);
         CheckAtEdge(status, true);
     }
 
@@ -718,9 +718,9 @@ internal sealed class FileListModel
             int index = 0;
             if (last)
                 index = group.Count - 1;
-            if (group[index].ofb == !status)
+            if (group[index].IsChecked == !status)
             {
-                group[index].ofb = status;
+                group[index].IsChecked = status;
                 PropagateToLinked(group[index], group);
                 ResortGroup(group);
             }
@@ -730,7 +730,7 @@ internal sealed class FileListModel
 
     public void CheckTopRankInGroups()
     {
-        Log(StringTable.ilu(406));
+        Log(StringTable.Get(406));
         foreach (Bucket group in GetSortedGroups())
         {
             int topRank = group.Max(item => item.oft);
@@ -740,7 +740,7 @@ internal sealed class FileListModel
                 {
                     if (group[index].oft == topRank)
                     {
-                        group[index].ofb = false;
+                        group[index].IsChecked = false;
                         PropagateToRelated(group[index], group);
                         ResortGroup(group);
                         break;
@@ -753,28 +753,28 @@ internal sealed class FileListModel
 
     public void CheckNonPreferred()
     {
-        Log(StringTable.ilu(407));
+        Log(StringTable.Get(407));
         foreach (Bucket group in GetSortedGroups())
         {
             int selected = 0;
             for (int index = 1; index < group.Count; ++index)
             {
-                if (group[index].ofb && !group[index].ofi && group[selected].oex > group[index].oex)
+                if (group[index].IsChecked && !group[index].ofi && group[selected].oex > group[index].oex)
                 {
                     selected = index;
                     break;
                 }
             }
-            if (group[selected].ofb)
+            if (group[selected].IsChecked)
             {
-                group[selected].ofb = false;
+                group[selected].IsChecked = false;
                 PropagateToLinked(group[selected], group);
                 if (group[selected].oeu > 0U)
                 {
                     for (int index = selected - 1; index >= 0 && group[index].__n8cf230a8f7146c639903969e(group[selected]); --index)
-                        group[index].ofb = false;
+                        group[index].IsChecked = false;
                     for (int index = selected + 1; index < group.Count && group[index].__n8cf230a8f7146c639903969e(group[selected]); ++index)
-                        group[index].ofb = false;
+                        group[index].IsChecked = false;
                 }
                 ResortGroup(group);
             }
@@ -786,14 +786,14 @@ internal sealed class FileListModel
 
     public void CheckNewest(bool status)
     {
-        Log(StringTable.ilu(408));
-        CheckByDate(status, group => group.Max(item => item.oez));
+        Log(StringTable.Get(408));
+        CheckByDate(status, group => group.Max(item => item.Modified));
     }
 
     public void CheckOldest(bool status)
     {
-        Log(StringTable.ilu(409));
-        CheckByDate(status, group => group.Min(item => item.oez));
+        Log(StringTable.Get(409));
+        CheckByDate(status, group => group.Min(item => item.Modified));
     }
 
     private void CheckByDate(bool status, Func<Bucket, DateTime> pickDate)
@@ -803,8 +803,8 @@ internal sealed class FileListModel
             if (group == null)
                 continue;
             DateTime date = pickDate(group);
-            FileEntry2 item = group.First(m => m.oez == date);
-            item.ofb = status;
+            FileEntry2 item = group.First(m => m.Modified == date);
+            item.IsChecked = status;
             PropagateToLinked(item, group);
             PropagateToRelated(item, group);
             ResortGroup(group);
@@ -814,7 +814,7 @@ internal sealed class FileListModel
 
     public void CheckRunsOfSelected(bool status)
     {
-        LogFlag(StringTable.ilu(410), status);
+        LogFlag(StringTable.Get(410), status);
         foreach (Bucket group in GetSortedGroups())
             ExtendRuns(status, group);
         NotifyChecksChanged();
@@ -827,13 +827,13 @@ internal sealed class FileListModel
         for (int index = 0; index < group.Count; ++index)
         {
             FileEntry2 item = group[index];
-            if (item.ofb == status && item.oeu > 0U)
+            if (item.IsChecked == status && item.oeu > 0U)
             {
                 for (int before = index - 1; before >= 0 && item.__n8cf230a8f7146c639903969e(group[before]); --before)
-                    group[before].ofb = status;
+                    group[before].IsChecked = status;
                 for (int after = index + 1; after < group.Count && item.__n8cf230a8f7146c639903969e(group[after]); ++after)
                 {
-                    group[after].ofb = status;
+                    group[after].IsChecked = status;
                     index = after;
                 }
                 ResortGroup(group);
@@ -843,34 +843,34 @@ internal sealed class FileListModel
 
     public void CheckUnprotected()
     {
-        Log(StringTable.ilu(411));
-        SetCheckedWhere(item => item.ofb && !item.ofn);
+        Log(StringTable.Get(411));
+        SetCheckedWhere(item => item.IsChecked && !item.ofn);
     }
 
     public void CheckNonLocked(bool status)
     {
-        LogFlag(StringTable.ilu(412), status);
-        SetCheckedWhere(item => item.ofg ? status : item.ofb);
+        LogFlag(StringTable.Get(412), status);
+        SetCheckedWhere(item => item.IsFlagged ? status : item.IsChecked);
     }
 
     public void CheckWholeGroups()
     {
-        Log(StringTable.ilu(413));
+        Log(StringTable.Get(413));
         foreach (Bucket group in GetSortedGroups())
         {
-            if (group.All(item => !item.ofb))
-                EnumerableUtil.ljc<FileEntry2>(group, item => item.ofb = true);
+            if (group.All(item => !item.IsChecked))
+                EnumerableUtil.ljc<FileEntry2>(group, item => item.IsChecked = true);
         }
         NotifyChecksChanged();
     }
 
     public void UncheckWholeGroups()
     {
-        Log(StringTable.ilu(414));
+        Log(StringTable.Get(414));
         foreach (Bucket group in GetSortedGroups())
         {
-            if (group.All(item => item.ofb))
-                EnumerableUtil.ljc<FileEntry2>(group, item => item.ofb = false);
+            if (group.All(item => item.IsChecked))
+                EnumerableUtil.ljc<FileEntry2>(group, item => item.IsChecked = false);
         }
         NotifyChecksChanged();
     }
@@ -882,12 +882,12 @@ internal sealed class FileListModel
             FileEntry2 keep = pick(group);
             if (keep == null)
                 continue;
-            if (group.All(m => !m.ofb))
+            if (group.All(m => !m.IsChecked))
             {
                 foreach (FileEntry2 item in group)
                 {
                     item.ofc = false;
-                    item.ofb = true;
+                    item.IsChecked = true;
                 }
             }
             SetItemCheckedCore(false, keep, group, true);
@@ -898,43 +898,43 @@ internal sealed class FileListModel
 
     public void CheckFirstInGroups()
     {
-        Log(StringTable.ilu(415));
+        Log(StringTable.Get(415));
         CheckPicked(group => group.FirstOrDefault());
     }
 
     public void CheckLastInGroups()
     {
-        Log(StringTable.ilu(416));
+        Log(StringTable.Get(416));
         CheckPicked(group => group.LastOrDefault());
     }
 
     public void CheckTopRankPicked()
     {
-        Log(StringTable.ilu(417));
+        Log(StringTable.Get(417));
         CheckPicked(group => group.OrderByDescending(item => item.oft).FirstOrDefault());
     }
 
     public void CheckByKindInGroups(FileEntry3 kind)
     {
-        LogKind(StringTable.ilu(418), kind);
-        CheckPicked(group => group.FirstOrDefault(item => FileEntry3.lvt(item.oem, kind)));
+        LogKind(StringTable.Get(418), kind);
+        CheckPicked(group => group.FirstOrDefault(item => FileEntry3.lvt(item.Folder, kind)));
     }
 
     public void CheckByNameInGroups(string name)
     {
-        LogArgument(StringTable.ilu(418), name);
-        CheckPicked(group => group.FirstOrDefault(item => FileEntry3.lvv(item.oem, name)));
+        LogArgument(StringTable.Get(418), name);
+        CheckPicked(group => group.FirstOrDefault(item => FileEntry3.lvv(item.Folder, name)));
     }
 
     public void CheckByPrefixInGroups(string prefix)
     {
-        LogArgument(StringTable.ilu(419), prefix);
-        CheckPicked(group => group.FirstOrDefault(item => item.oem.lvp().StartsWith(prefix)));
+        LogArgument(StringTable.Get(419), prefix);
+        CheckPicked(group => group.FirstOrDefault(item => item.Folder.ToString().StartsWith(prefix)));
     }
 
     public void CheckShortestPath()
     {
-        Log(StringTable.ilu(420));
+        Log(StringTable.Get(420));
         CheckPicked(group =>
         {
             IEnumerable<FileEntry2> present = group.Where(item => !item.ofi);
@@ -949,33 +949,33 @@ internal sealed class FileListModel
 
     public void CheckFlaggedInGroups()
     {
-        Log(StringTable.ilu(421));
-        CheckPicked(group => group.FirstOrDefault(item => item.ofg));
+        Log(StringTable.Get(421));
+        CheckPicked(group => group.FirstOrDefault(item => item.IsFlagged));
     }
 
     public void CheckProtectedInGroups()
     {
-        Log(StringTable.ilu(422));
+        Log(StringTable.Get(422));
         CheckPicked(group => group.FirstOrDefault(item => item.ofn));
     }
 
     public void CheckNewestInGroups()
     {
-        Log(StringTable.ilu(423));
+        Log(StringTable.Get(423));
         CheckPicked(group =>
         {
-            DateTime newest = group.Max(item => item.oez);
-            return group.FirstOrDefault(item => item.oez == newest);
+            DateTime newest = group.Max(item => item.Modified);
+            return group.FirstOrDefault(item => item.Modified == newest);
         });
     }
 
     public void CheckOldestInGroups()
     {
-        Log(StringTable.ilu(424));
+        Log(StringTable.Get(424));
         CheckPicked(group =>
         {
-            DateTime oldest = group.Min(item => item.oez);
-            return group.FirstOrDefault(item => item.oez == oldest);
+            DateTime oldest = group.Min(item => item.Modified);
+            return group.FirstOrDefault(item => item.Modified == oldest);
         });
     }
 
@@ -1004,8 +1004,8 @@ internal sealed class FileListModel
             for (int index = 0; index < group.Count; ++index)
             {
                 FileEntry2 item = group[index];
-                stats.AnyLocked |= item.ofg;
-                if (item.ofb)
+                stats.AnyLocked |= item.IsFlagged;
+                if (item.IsChecked)
                 {
                     AllItems.Add(item);
                     ++stats.CheckedCount;
@@ -1015,14 +1015,14 @@ internal sealed class FileListModel
                     else if (index == group.Count - 1)
                         ++lastBalance;
                     if (item.oeu <= 0U)
-                        stats.CheckedSize += item.ofq;
+                        stats.CheckedSize += item.Size;
                     else if (index == 0 || !group[index - 1].__n8cf230a8f7146c639903969e(item))
                     {
                         bool wholeRunChecked = true;
                         for (int next = index + 1; next < group.Count; ++next)
                         {
                             FileEntry2 other = group[next];
-                            if (!other.ofi && other.__n8cf230a8f7146c639903969e(item) && !other.ofb)
+                            if (!other.ofi && other.__n8cf230a8f7146c639903969e(item) && !other.IsChecked)
                             {
                                 wholeRunChecked = false;
                                 stats.HasPartialLinks = true;
@@ -1030,7 +1030,7 @@ internal sealed class FileListModel
                             }
                         }
                         if (wholeRunChecked)
-                            stats.CheckedSize += item.ofq;
+                            stats.CheckedSize += item.Size;
                     }
                     if (index > 0 && group[index].__n4c4e5f05420ff3f425f7251c(group[index - 1]))
                         --stats.CheckedCount;
@@ -1047,7 +1047,7 @@ internal sealed class FileListModel
                         for (int next = index + 1; next < group.Count; ++next)
                         {
                             FileEntry2 other = group[next];
-                            if (other.__n8cf230a8f7146c639903969e(item) && other.ofb)
+                            if (other.__n8cf230a8f7146c639903969e(item) && other.IsChecked)
                             {
                                 stats.HasPartialLinks = true;
                                 break;
@@ -1078,7 +1078,7 @@ internal sealed class FileListModel
     {
         string text = kind.ToString();
         if (kind.oik)
-            text = StringTable.ilu(425) + text;
+            text = StringTable.Get(425) + text;
         return text;
     }
 
@@ -1087,21 +1087,21 @@ internal sealed class FileListModel
         ValueTuple<SortField, SortOrder> order = SortSpec;
         if (order.Item1 == SortField.Count || order.Item1 == SortField.Size)
         {
-            IOrderedEnumerable<FileEntry2> ordered = group.OrderBy(v => v.oes);
+            IOrderedEnumerable<FileEntry2> ordered = group.OrderBy(v => v.Size);
             if (order.Item2 == SortOrder.Descending)
-                ordered = group.OrderByDescending(x => x.oes);
-            ordered = ordered.ThenBy(y => y.oek, StringComparer.CurrentCultureIgnoreCase);
-            group = EnumerableUtil.ljk(ordered.ThenBy(x => KindText(x.oem), StringComparer.CurrentCultureIgnoreCase), group.ohd ?? group);
+                ordered = group.OrderByDescending(x => x.Size);
+            ordered = ordered.ThenBy(y => y.Name, StringComparer.CurrentCultureIgnoreCase);
+            group = EnumerableUtil.ljk(ordered.ThenBy(x => KindText(x.Folder), StringComparer.CurrentCultureIgnoreCase), group.ohd ?? group);
             ItemStore.khb(group);
             ItemStore.khc(group);
             return group;
         }
         if (order.Item1 == SortField.Name)
         {
-            IOrderedEnumerable<FileEntry2> ordered = group.OrderBy(x => x.oek, StringComparer.CurrentCultureIgnoreCase);
+            IOrderedEnumerable<FileEntry2> ordered = group.OrderBy(x => x.Name, StringComparer.CurrentCultureIgnoreCase);
             if (order.Item2 == SortOrder.Descending)
-                ordered = group.OrderByDescending(x => x.oek, StringComparer.CurrentCultureIgnoreCase);
-            group = EnumerableUtil.ljk(ordered.ThenBy(x => KindText(x.oem), StringComparer.CurrentCultureIgnoreCase), group.ohd ?? group);
+                ordered = group.OrderByDescending(x => x.Name, StringComparer.CurrentCultureIgnoreCase);
+            group = EnumerableUtil.ljk(ordered.ThenBy(x => KindText(x.Folder), StringComparer.CurrentCultureIgnoreCase), group.ohd ?? group);
             ItemStore.khb(group);
             ItemStore.khc(group);
             return group;
@@ -1112,32 +1112,32 @@ internal sealed class FileListModel
             if (order.Item2 == SortOrder.Descending)
                 ordered = group.OrderByDescending(x => x.oel);
             group = EnumerableUtil.ljk(ordered
-                .ThenBy(x => x.oek, StringComparer.CurrentCultureIgnoreCase)
-                .ThenBy(x => KindText(x.oem), StringComparer.CurrentCultureIgnoreCase), group.ohd ?? group);
+                .ThenBy(x => x.Name, StringComparer.CurrentCultureIgnoreCase)
+                .ThenBy(x => KindText(x.Folder), StringComparer.CurrentCultureIgnoreCase), group.ohd ?? group);
             ItemStore.khb(group);
             ItemStore.khc(group);
             return group;
         }
         if (order.Item1 == SortField.Type)
         {
-            IOrderedEnumerable<FileEntry2> ordered = group.OrderBy(x => KindText(x.oem), StringComparer.CurrentCultureIgnoreCase);
+            IOrderedEnumerable<FileEntry2> ordered = group.OrderBy(x => KindText(x.Folder), StringComparer.CurrentCultureIgnoreCase);
             if (order.Item2 == SortOrder.Descending)
-                ordered = group.OrderByDescending(x => KindText(x.oem), StringComparer.CurrentCultureIgnoreCase);
-            group = EnumerableUtil.ljk(ordered.ThenBy(x => x.oek, StringComparer.CurrentCultureIgnoreCase), group.ohd ?? group);
+                ordered = group.OrderByDescending(x => KindText(x.Folder), StringComparer.CurrentCultureIgnoreCase);
+            group = EnumerableUtil.ljk(ordered.ThenBy(x => x.Name, StringComparer.CurrentCultureIgnoreCase), group.ohd ?? group);
             ItemStore.khb(group);
             ItemStore.khc(group);
             return group;
         }
         if (order.Item1 == SortField.Modified)
         {
-            if (group.All(x => x.oez == group[0].oez))
+            if (group.All(x => x.Modified == group[0].Modified))
                 return group;
-            IOrderedEnumerable<FileEntry2> ordered = group.OrderBy(x => x.oez);
+            IOrderedEnumerable<FileEntry2> ordered = group.OrderBy(x => x.Modified);
             if (order.Item2 == SortOrder.Descending)
-                ordered = group.OrderByDescending(x => x.oez);
+                ordered = group.OrderByDescending(x => x.Modified);
             group = EnumerableUtil.ljk(ordered
-                .ThenBy(x => x.oek, StringComparer.CurrentCultureIgnoreCase)
-                .ThenBy(x => KindText(x.oem), StringComparer.CurrentCultureIgnoreCase), group.ohd ?? group);
+                .ThenBy(x => x.Name, StringComparer.CurrentCultureIgnoreCase)
+                .ThenBy(x => KindText(x.Folder), StringComparer.CurrentCultureIgnoreCase), group.ohd ?? group);
             ItemStore.khb(group);
             ItemStore.khc(group);
             return group;
@@ -1147,7 +1147,7 @@ internal sealed class FileListModel
             if (group.All(x => x.oft == group[0].oft))
                 return group;
             int direction = order.Item2 == SortOrder.Ascending ? 1 : -1;
-            Bucket sorted = EnumerableUtil.ljk(EnumerableUtil.ljm<FileEntry2>(group.ToLookup(x => x.oft).OrderBy(g => direction * g.Key)), group.ohd ?? group);
+            Bucket sorted = EnumerableUtil.ljk(EnumerableUtil.ljl<FileEntry2>(group.ToLookup(x => x.oft).OrderBy(g => direction * g.Key)), group.ohd ?? group);
             ItemStore.khb(sorted);
             ItemStore.khc(sorted);
             return sorted;
@@ -1157,7 +1157,7 @@ internal sealed class FileListModel
             if (group.All(x => x.oex == group[0].oex))
                 return group;
             int direction = order.Item2 == SortOrder.Ascending ? 1 : -1;
-            Bucket sorted = EnumerableUtil.ljk(EnumerableUtil.ljm<FileEntry2>(group.ToLookup(x => x.oex).OrderBy(g => direction * g.Key)), group.ohd ?? group);
+            Bucket sorted = EnumerableUtil.ljk(EnumerableUtil.ljl<FileEntry2>(group.ToLookup(x => x.oex).OrderBy(g => direction * g.Key)), group.ohd ?? group);
             ItemStore.khb(sorted);
             ItemStore.khc(sorted);
             return sorted;
@@ -1169,7 +1169,7 @@ internal sealed class FileListModel
     {
         if (SortSpec.Item1 == SortField.Size)
         {
-            groups = groups.OrderBy(c => c.ohe).ThenBy(e => e[0].oem).ThenBy(i => i[0].oej).ToList();
+            groups = groups.OrderBy(c => c.ohe).ThenBy(e => e[0].Folder).ThenBy(i => i[0].Name).ToList();
             if (SortSpec.Item2 == SortOrder.Ascending)
                 groups.Reverse();
         }
@@ -1228,7 +1228,7 @@ internal sealed class FileListModel
                     {
                         foreach (FileEntry2 item in group.ToList(buffer))
                         {
-                            if ((!onlyChecked || item.ofb) && !item.ofm && !item.ofs)
+                            if ((!onlyChecked || item.IsChecked) && !item.ofm && !item.Exists)
                             {
                                 item.ofm = true;
                                 changed = true;
@@ -1282,14 +1282,14 @@ internal sealed class FileListModel
                         ++similarCount;
                     else
                     {
-                        totalSize += item.ofq;
+                        totalSize += item.Size;
                         ++duplicateCount;
                     }
                 }
                 else
                 {
-                    totalSize += item.ofq;
-                    firstSize += item.ofq;
+                    totalSize += item.Size;
+                    firstSize += item.Size;
                 }
             }
             itemCount += group.Count - linkedCount;
@@ -1308,9 +1308,9 @@ internal sealed class FileListModel
     {
         if (item == null)
             return;
-        if (item.ofs)
+        if (item.Exists)
         {
-            KeyFileReader.hqf(PathHelper.hbr(item.oeq));
+            KeyFileReader.hqf(PathHelper.GetPath(item.FullPath));
             return;
         }
         RunPendingScan(false);
@@ -1321,19 +1321,19 @@ internal sealed class FileListModel
     {
         if (item == null)
             return;
-        if (item.ofs)
+        if (item.Exists)
         {
             try
             {
                 if (!item.ofo)
-                    Process.Start(StringTable.ilu(426), string.Format(StringTable.ilu(427), (object)item.oeq));
+                    Process.Start(StringTable.Get(426), string.Format(StringTable.Get(427), (object)item.FullPath));
                 else
                     KeyFileReader.hqf(((ArchiveItem)(object)item).ofy);
             }
             catch (Exception ex)
             {
-                ErrorReporter.lnl(ex, string.Format(StringTable.ilu(428), (object)item.oeq));
-                KeyFileReader.hqf(item.oem?.ToString() + "\\");
+                ErrorReporter.Log(ex, string.Format(StringTable.Get(428), (object)item.FullPath));
+                KeyFileReader.hqf(item.Folder?.ToString() + "\\");
             }
         }
         else
@@ -1342,8 +1342,8 @@ internal sealed class FileListModel
 
     public void RemoveUnchecked()
     {
-        Log(StringTable.ilu(429));
-        RemoveMatching(GetVisibleGroups(), item => item.ofb, false);
+        Log(StringTable.Get(429));
+        RemoveMatching(GetVisibleGroups(), item => item.IsChecked, false);
     }
 
     public void RemoveMarked() => RemoveMatching(Groups.ToList(), item => item.ofm, true);
@@ -1352,7 +1352,7 @@ internal sealed class FileListModel
     {
         SearchSettings2 settings = new SearchSettings2
         {
-            ActiveProfile = Settings.MatchRules.Profiles.isw(profileName).isi(),
+            ActiveProfile = Settings.MatchRules.Profiles.FindProfileOrDefault(profileName).Clone(),
             SearchRoot = searchRoot,
             ssdOverrides = Settings.MatchRules.ssdOverrides,
             IncludeFiles = Array.Empty<string>(),
@@ -1370,7 +1370,7 @@ internal sealed class FileListModel
         }
         catch (Exception ex)
         {
-            ErrorReporter.lnl(ex, StringTable.ilu(430));
+            ErrorReporter.Log(ex, StringTable.Get(430));
         }
         StartScan(settings, folders);
     }
@@ -1402,7 +1402,7 @@ internal sealed class FileListModel
         }
         catch (Exception ex)
         {
-            ErrorReporter.lnl(ex, StringTable.ilu(431));
+            ErrorReporter.Log(ex, StringTable.Get(431));
             Store.kgi(ex);
         }
     }
@@ -1422,8 +1422,8 @@ internal sealed class FileListModel
         }
         catch (Exception ex)
         {
-            ErrorReporter.lnl(ex, StringTable.ilu(432));
-            MessageBox.Show(ex.Message, StringTable.ilu(433), MessageBoxButtons.OK, MessageBoxIcon.Hand);
+            ErrorReporter.Log(ex, StringTable.Get(432));
+            MessageBox.Show(ex.Message, StringTable.Get(433), MessageBoxButtons.OK, MessageBoxIcon.Hand);
         }
     }
 
@@ -1438,8 +1438,8 @@ internal sealed class FileListModel
             long size = KeyFileReader.hph(path, out attributes, out creationTime);
             if (size > 65536L)
             {
-                string message = string.Format(StringTable.ilu(434), (object)path, (object)(size / 1024L));
-                ErrorReporter.lnm(message);
+                string message = string.Format(StringTable.Get(434), (object)path, (object)(size / 1024L));
+                ErrorReporter.Log(message);
                 viewCallback?.__n1b4acaffc390d80ac583f1a2(message);
                 return;
             }
@@ -1448,7 +1448,7 @@ internal sealed class FileListModel
         }
         catch (Exception ex)
         {
-            ErrorReporter.lnl(ex, StringTable.ilu(435));
+            ErrorReporter.Log(ex, StringTable.Get(435));
             viewCallback?.__n1b4acaffc390d80ac583f1a2(ex.Message);
         }
     }
@@ -1456,7 +1456,7 @@ internal sealed class FileListModel
     public void StartDedupe(Dictionary<string, AccessState> missingFiles, bool isDuplicateDetector)
     {
         viewCallback?.__nae4440ba4af37cc4efd190ba();
-        Log(StringTable.ilu(436));
+        Log(StringTable.Get(436));
         if (missingFiles == null)
             missingFiles = new Dictionary<string, AccessState>();
         try
@@ -1465,7 +1465,7 @@ internal sealed class FileListModel
             OperationRunner runner = new OperationRunner();
             runner.nsn.nrh = PendingResult;
             List<Bucket> sorted = GetSortedGroups();
-            List<Bucket> groups = sorted.Where(group => group.Any(a => a.ofb && !a.ofo)).ToList();
+            List<Bucket> groups = sorted.Where(group => group.Any(a => a.IsChecked && !a.ofo)).ToList();
             OperationRunner.qj job = new OperationRunner.qj(groups, Store, Tags, PendingResult);
             if (FeatureFlags.IsExportAllowed(AppSettings))
             {
@@ -1505,21 +1505,21 @@ internal sealed class FileListModel
         }
         catch (Exception ex)
         {
-            ErrorReporter.lnl(ex, StringTable.ilu(437));
+            ErrorReporter.Log(ex, StringTable.Get(437));
         }
     }
 
     public void StartMove()
     {
         viewCallback?.__nae4440ba4af37cc4efd190ba();
-        Log(StringTable.ilu(438));
+        Log(StringTable.Get(438));
         try
         {
             PendingResult = new ResultSet();
             OperationRunner runner = new OperationRunner();
             runner.nsn.nrh = PendingResult;
             List<Bucket> sorted = GetSortedGroups();
-            List<Bucket> groups = sorted.Where(group => group.Any(a => a.ofb)).ToList();
+            List<Bucket> groups = sorted.Where(group => group.Any(a => a.IsChecked)).ToList();
             OperationRunner.qj job = new OperationRunner.qj(groups, Store, Tags, PendingResult);
             Task task = Task.Run(() =>
             {
@@ -1542,16 +1542,16 @@ internal sealed class FileListModel
         }
         catch (Exception ex)
         {
-            ErrorReporter.lnl(ex, StringTable.ilu(439));
+            ErrorReporter.Log(ex, StringTable.Get(439));
         }
     }
 
     public void StartFolderCompare(List<FileEntry2> items, bool fastMode, bool secondaryOption)
     {
         viewCallback?.__nae4440ba4af37cc4efd190ba();
-        LogFlags(StringTable.ilu(440), fastMode, secondaryOption);
+        LogFlags(StringTable.Get(440), fastMode, secondaryOption);
         if (items == null)
-            items = EnumerableUtil.ljl<FileEntry2>(GetSortedGroups()).Where(e => e.ofb).ToList();
+            items = EnumerableUtil.ljl<FileEntry2>(GetSortedGroups()).Where(e => e.IsChecked).ToList();
         try
         {
             PendingResult = new ResultSet();
@@ -1581,7 +1581,7 @@ internal sealed class FileListModel
                 catch (Exception ex)
                 {
                     job.nso.Add(ex.Message);
-                    ErrorReporter.lnl(ex, StringTable.ilu(441));
+                    ErrorReporter.Log(ex, StringTable.Get(441));
                 }
                 finally
                 {
@@ -1597,7 +1597,7 @@ internal sealed class FileListModel
         }
         catch (Exception ex)
         {
-            ErrorReporter.lnl(ex, StringTable.ilu(441));
+            ErrorReporter.Log(ex, StringTable.Get(441));
         }
     }
 
@@ -1632,7 +1632,7 @@ internal sealed class FileListModel
     public void StartMerge(bool status, bool lastItems = false)
     {
         viewCallback?.__nae4440ba4af37cc4efd190ba();
-        LogFlags(StringTable.ilu(442), status, lastItems);
+        LogFlags(StringTable.Get(442), status, lastItems);
         PendingResult = new ResultSet();
         OperationRunner runner = new OperationRunner();
         runner.nsn.nrh = PendingResult;
@@ -1657,9 +1657,9 @@ internal sealed class FileListModel
     {
         if (item == null)
             return;
-        if (item.ofs)
+        if (item.Exists)
         {
-            KeyFileReader.hqe(PathHelper.hbr(item.oeq));
+            KeyFileReader.hqe(PathHelper.GetPath(item.FullPath));
             return;
         }
         RunPendingScan(false);
@@ -1669,14 +1669,14 @@ internal sealed class FileListModel
     {
         try
         {
-            if (FileCleaner.gyw(PathHelper.hbr(item.oeq)))
-                KeyFileReader.hqf(PathHelper.hbr(item.oeq));
+            if (FileCleaner.gyw(PathHelper.GetPath(item.FullPath)))
+                KeyFileReader.hqf(PathHelper.GetPath(item.FullPath));
             else if (!item.ofo)
                 RunPendingScan(false);
         }
         catch (Exception ex)
         {
-            ErrorReporter.lnl(ex, StringTable.ilu(443));
+            ErrorReporter.Log(ex, StringTable.Get(443));
         }
     }
 
@@ -1685,9 +1685,9 @@ internal sealed class FileListModel
         try
         {
             if (AppLaunch.gxl(program))
-                Process.Start(StringTable.ilu(426), string.Format(StringTable.ilu(427), (object)item.oeq));
+                Process.Start(StringTable.Get(426), string.Format(StringTable.Get(427), (object)item.FullPath));
             else if (item.ofo)
-                Process.Start(new ProcessStartInfo(StringUtil.lmh(((object)item as ReferenceEntry)?.odo))
+                Process.Start(new ProcessStartInfo(StringUtil.AsString(((object)item as ReferenceEntry)?.ofy))
                 {
                     UseShellExecute = true
                 });
@@ -1696,7 +1696,7 @@ internal sealed class FileListModel
         }
         catch (Exception ex)
         {
-            ErrorReporter.lnl(ex, StringTable.ilu(443));
+            ErrorReporter.Log(ex, StringTable.Get(443));
         }
     }
 
@@ -1704,29 +1704,29 @@ internal sealed class FileListModel
     {
         if (newName == null || item == null || group == null)
             return false;
-        if (newName == item.oej)
+        if (newName == item.Name)
             return false;
         try
         {
-            PathHelper oldPath = item.oeq;
-            string target = item.oem.lva(newName).ToString();
-            FileCleaner.gza(PathHelper.hbr(oldPath), target);
+            PathHelper oldPath = item.FullPath;
+            string target = item.Folder.lva(newName).ToString();
+            FileCleaner.gza(PathHelper.GetPath(oldPath), target);
             if (item.oeu != 0U)
             {
                 foreach (FileEntry2 other in group)
                 {
                     if (!VersionFormatter.lnt(item, other) && item.__n4c4e5f05420ff3f425f7251c(other))
-                        other.oej = newName;
+                        other.Name = newName;
                 }
             }
-            item.oej = newName;
-            OperationLogExtensions.AddEntry(Tags, LogCategory.Rename, PathHelper.hbr(oldPath), newName);
+            item.Name = newName;
+            OperationLogExtensions.AddEntry(Tags, LogCategory.Rename, PathHelper.GetPath(oldPath), newName);
             return true;
         }
         catch (Exception ex)
         {
-            ErrorReporter.lnl(ex, StringTable.ilu(444));
-            viewCallback?.__n1b4acaffc390d80ac583f1a2(Messages.mte + StringTable.ilu(24) + ex.Message);
+            ErrorReporter.Log(ex, StringTable.Get(444));
+            viewCallback?.__n1b4acaffc390d80ac583f1a2(Messages.mte + StringTable.Get(24) + ex.Message);
         }
         return false;
     }
@@ -1737,7 +1737,7 @@ internal sealed class FileListModel
         List<Bucket> groups = GetSortedGroups();
         if (tool.RunMode == CommandScope.AllAtOnce)
         {
-            List<FileEntry2> selected = EnumerableUtil.ljl<FileEntry2>(groups).Where(t => t.ofb).ToList();
+            List<FileEntry2> selected = EnumerableUtil.ljl<FileEntry2>(groups).Where(t => t.IsChecked).ToList();
             if (selected.Count == 0)
             {
                 foreach (FileEntry2 item in CurrentItems)
@@ -1750,14 +1750,14 @@ internal sealed class FileListModel
         {
             foreach (Bucket group in groups)
             {
-                List<FileEntry2> selected = group.Where(v => v.ofb).ToList();
+                List<FileEntry2> selected = group.Where(v => v.IsChecked).ToList();
                 RunExternalCommand(tool, selected);
             }
             return;
         }
         if (tool.RunMode == CommandScope.PerItem)
         {
-            foreach (FileEntry2 item in EnumerableUtil.ljl<FileEntry2>(groups).Where(x => x.ofb).ToList())
+            foreach (FileEntry2 item in EnumerableUtil.ljl<FileEntry2>(groups).Where(x => x.IsChecked).ToList())
                 RunExternalCommand(tool, new List<FileEntry2>(1) { item });
         }
     }
@@ -1768,15 +1768,15 @@ internal sealed class FileListModel
             return;
         string arguments = tool.Arguments;
         for (int index = 0; index < items.Count; ++index)
-            arguments = arguments.Replace(string.Format(StringTable.ilu(445), (object)(index + 1)), PathHelper.hbr(items[index].oer));
-        if (arguments.Contains(StringTable.ilu(446)))
+            arguments = arguments.Replace(string.Format(StringTable.Get(445), (object)(index + 1)), PathHelper.GetPath(items[index].TargetPath));
+        if (arguments.Contains(StringTable.Get(446)))
         {
             for (int index = 0; index < items.Count; ++index)
-                arguments = arguments.Replace(string.Format(StringTable.ilu(447), (object)(index + 1)), items[index].oem.ToString());
+                arguments = arguments.Replace(string.Format(StringTable.Get(447), (object)(index + 1)), items[index].Folder.ToString());
         }
         try
         {
-            ErrorReporter.lnj(StringTable.ilu(448) + tool.Path + StringTable.ilu(449) + arguments);
+            ErrorReporter.LogInfo(StringTable.Get(448) + tool.Path + StringTable.Get(449) + arguments);
             Process.Start(new ProcessStartInfo(tool.Path, arguments)
             {
                 UseShellExecute = true
@@ -1784,7 +1784,7 @@ internal sealed class FileListModel
         }
         catch (Exception ex)
         {
-            ErrorReporter.lnm(StringTable.ilu(450) + tool.Path + StringTable.ilu(449) + arguments + StringTable.ilu(24) + ex.Message);
+            ErrorReporter.Log(StringTable.Get(450) + tool.Path + StringTable.Get(449) + arguments + StringTable.Get(24) + ex.Message);
             MessageBox.Show(ex.Message);
         }
     }
@@ -1815,7 +1815,7 @@ internal sealed class FileListModel
                 Counter changed = new Counter();
                 object sync = new object();
                 List<FileEntry2> items = EnumerableUtil.ljf<FileEntry2>(loaded.SelectMany(group => (IEnumerable<FileEntry2>)group), loaded.Sum(group => group.Count));
-                ErrorReporter.lnj(string.Format(StringTable.ilu(2231), (object)items.Count));
+                ErrorReporter.LogInfo(string.Format(StringTable.Get(2231), (object)items.Count));
                 bool anyLocal = items.Any(item => item.oep.oir);
                 int parallelism = anyLocal ? Environment.ProcessorCount : 1;
                 ParallelOptions options = new ParallelOptions
@@ -1832,7 +1832,7 @@ internal sealed class FileListModel
                     bool lockTaken = false;
                     try
                     {
-                        if (parallelism > 1 && !item.oem.oir)
+                        if (parallelism > 1 && !item.Folder.oir)
                             Monitor.Enter(sync, ref lockTaken);
                         if (item.ofo)
                         {
@@ -1846,26 +1846,26 @@ internal sealed class FileListModel
                                 return;
                             }
                         }
-                        PathHelper path = item.oer;
-                        progress.iyo(PathHelper.hbr(path));
-                        FileAttributes attributes = KeyFileReader.hpf(PathHelper.hbr(path), true);
+                        PathHelper path = item.TargetPath;
+                        progress.iyo(PathHelper.GetPath(path));
+                        FileAttributes attributes = KeyFileReader.hpf(PathHelper.GetPath(path), true);
                         if (attributes != (FileAttributes)(-1))
                         {
                             if (vw.lkk(attributes))
                                 item.ofi = true;
-                            long oldSize = item.oes;
-                            DateTime oldTime = item.oez;
+                            long oldSize = item.Size;
+                            DateTime oldTime = item.Modified;
                             item.__nf5323250ece1e6672f0e451d(true);
-                            if (item.oes != oldSize && !item.ofi)
+                            if (item.Size != oldSize && !item.ofi)
                             {
-                                ErrorReporter.lne(string.Format(StringTable.ilu(2235), (object)item, (object)item.oes, (object)oldSize));
+                                ErrorReporter.lne(string.Format(StringTable.Get(2235), (object)item, (object)item.Size, (object)oldSize));
                                 item.ofm = true;
                                 changed.inl();
                                 return;
                             }
-                            if (item.oez != oldTime && item.oes > 0L)
+                            if (item.Modified != oldTime && item.Size > 0L)
                             {
-                                ErrorReporter.lne(string.Format(StringTable.ilu(2236), (object)item, (object)item.oez, (object)oldTime));
+                                ErrorReporter.lne(string.Format(StringTable.Get(2236), (object)item, (object)item.Modified, (object)oldTime));
                                 item.ofm = true;
                                 changed.inl();
                                 return;
@@ -1876,14 +1876,14 @@ internal sealed class FileListModel
                         }
                         else
                         {
-                            ErrorReporter.lne(string.Format(StringTable.ilu(2237), (object)item));
+                            ErrorReporter.lne(string.Format(StringTable.Get(2237), (object)item));
                             item.ofm = true;
                             missing.inl();
                         }
                     }
                     catch (Exception ex)
                     {
-                        ErrorReporter.lnl(ex, string.Format(StringTable.ilu(2238), (object)item));
+                        ErrorReporter.Log(ex, string.Format(StringTable.Get(2238), (object)item));
                     }
                     finally
                     {
@@ -1895,7 +1895,7 @@ internal sealed class FileListModel
                     }
                 });
                 hasMarked = items.Any(item => item.ofm);
-                ErrorReporter.lnj(string.Format(StringTable.ilu(2232), (object)verified, (object)missing, (object)changed));
+                ErrorReporter.LogInfo(string.Format(StringTable.Get(2232), (object)verified, (object)missing, (object)changed));
             }
             catch (InvalidDataException ex)
             {
@@ -1904,14 +1904,14 @@ internal sealed class FileListModel
             }
             catch (Exception ex)
             {
-                ErrorReporter.lnl(ex, StringTable.ilu(2233));
+                ErrorReporter.Log(ex, StringTable.Get(2233));
                 error = ex;
             }
         }).ContinueWith(task =>
         {
             if (error != null)
                 HandleTaskError(error);
-            ErrorReporter.lne(StringTable.ilu(2234));
+            ErrorReporter.lne(StringTable.Get(2234));
             if (runner.nsn.nrr || loaded == null)
                 Invalidate(true);
             else
@@ -1949,7 +1949,7 @@ internal sealed class FileListModel
         AggregateException exception = task.Exception;
         if (exception == null)
             return;
-        ErrorReporter.lnl(exception, StringTable.ilu(493));
+        ErrorReporter.Log(exception, StringTable.Get(493));
         foreach (Exception innerException in exception.InnerExceptions)
         {
             try
@@ -1958,14 +1958,14 @@ internal sealed class FileListModel
             }
             catch (Exception ex)
             {
-                ErrorReporter.lnl(ex, StringTable.ilu(493));
+                ErrorReporter.Log(ex, StringTable.Get(493));
             }
         }
     }, TaskContinuationOptions.None);
 
     private void HandleTaskError(Exception exception)
     {
-        ErrorReporter.lnl(exception, StringTable.ilu(451));
+        ErrorReporter.Log(exception, StringTable.Get(451));
         AggregateException aggregateException = exception as AggregateException;
         if (aggregateException == null)
         {
@@ -1980,16 +1980,16 @@ internal sealed class FileListModel
             }
             catch (Exception ex)
             {
-                ErrorReporter.lnl(ex, StringTable.ilu(451));
+                ErrorReporter.Log(ex, StringTable.Get(451));
             }
         }
     }
 
-    public static string BoolText(bool value) => value ? StringTable.ilu(253) : StringTable.ilu(254);
+    public static string BoolText(bool value) => value ? StringTable.Get(253) : StringTable.Get(254);
 
     private static bool? ParseBool(string text)
     {
-        if (StringUtil.lmd(text))
+        if (StringUtil.IsNullOrWhiteSpace(text))
             return null;
         if (VersionFormatter.lnu<string>(TrueWords, text.ToLowerInvariant()))
             return true;
@@ -2026,15 +2026,15 @@ internal sealed class FileListModel
             {
                 string line = lines[index];
                 string trimmed = line.Trim();
-                if (StringUtil.lmd(trimmed) || trimmed.StartsWith(StringTable.ilu(452)))
+                if (StringUtil.IsNullOrWhiteSpace(trimmed) || trimmed.StartsWith(StringTable.Get(452)))
                     continue;
                 try
                 {
                     string error;
                     ParseCommand(line, out error)?.Invoke();
-                    if (StringUtil.lme(error))
+                    if (StringUtil.HasText(error))
                     {
-                        string message = !plainErrors ? string.Format(StringTable.ilu(453), (object)(index + 1), (object)error) : error;
+                        string message = !plainErrors ? string.Format(StringTable.Get(453), (object)(index + 1), (object)error) : error;
                         output(message);
                         output(Messages.mzz);
                         success = false;
@@ -2043,7 +2043,7 @@ internal sealed class FileListModel
                 }
                 catch (Exception ex)
                 {
-                    output(string.Format(StringTable.ilu(453), (object)(index + 1), (object)ex.Message));
+                    output(string.Format(StringTable.Get(453), (object)(index + 1), (object)ex.Message));
                     success = false;
                     break;
                 }
@@ -2064,21 +2064,21 @@ internal sealed class FileListModel
         {
             string line = lines[index];
             string trimmed = line.Trim();
-            if (StringUtil.lmd(trimmed) || trimmed.StartsWith(StringTable.ilu(452)))
+            if (StringUtil.IsNullOrWhiteSpace(trimmed) || trimmed.StartsWith(StringTable.Get(452)))
                 continue;
             try
             {
                 string error;
                 ParseCommand(line, out error);
-                if (StringUtil.lme(error))
+                if (StringUtil.HasText(error))
                 {
-                    output(string.Format(StringTable.ilu(453), (object)(index + 1), (object)error));
+                    output(string.Format(StringTable.Get(453), (object)(index + 1), (object)error));
                     success = false;
                 }
             }
             catch (Exception ex)
             {
-                output(string.Format(StringTable.ilu(453), (object)(index + 1), (object)ex.Message));
+                output(string.Format(StringTable.Get(453), (object)(index + 1), (object)ex.Message));
                 success = false;
             }
         }
@@ -2091,7 +2091,7 @@ internal sealed class FileListModel
         bool? flag = ParseBool(args);
         if (!flag.HasValue)
         {
-            error = StringUtil.lmv(Messages.mzw, StringTable.ilu(477), StringTable.ilu(478), name);
+            error = StringUtil.lmv(Messages.mzw, StringTable.Get(477), StringTable.Get(478), name);
             return null;
         }
         bool value = flag.Value;
@@ -2104,20 +2104,20 @@ internal sealed class FileListModel
         command = command.Trim().TrimEnd(';');
         if (command.Length == 0)
             return null;
-        Match match = Regex.Match(command, StringTable.ilu(454));
+        Match match = Regex.Match(command, StringTable.Get(454));
         if (!match.Success)
         {
-            error = StringUtil.lmt(Messages.mzu, command);
+            error = StringUtil.Format(Messages.mzu, command);
             return null;
         }
-        string name = match.Groups[StringTable.ilu(455)].Value;
-        string args = match.Groups[StringTable.ilu(456)].Value;
+        string name = match.Groups[StringTable.Get(455)].Value;
+        string args = match.Groups[StringTable.Get(456)].Value;
 
-        if (name == StringTable.ilu(398))
+        if (name == StringTable.Get(398))
             return FlagCommand(args, name, CheckAll, out error);
-        if (name == StringTable.ilu(457))
+        if (name == StringTable.Get(457))
             return InvertChecks;
-        if (name == StringTable.ilu(397))
+        if (name == StringTable.Get(397))
         {
             string[] parts = SplitArguments(args, 2);
             if (parts.Length < 2)
@@ -2128,18 +2128,18 @@ internal sealed class FileListModel
             bool? flag = ParseBool(parts[0]);
             if (!flag.HasValue)
             {
-                error = StringUtil.lmv(Messages.mzw, StringTable.ilu(477), StringTable.ilu(478), name);
+                error = StringUtil.lmv(Messages.mzw, StringTable.Get(477), StringTable.Get(478), name);
                 return null;
             }
             if (!parts[1].StartsWith("'"))
             {
-                error = StringUtil.lmv(Messages.mzw, StringTable.ilu(479), StringTable.ilu(480), name);
+                error = StringUtil.lmv(Messages.mzw, StringTable.Get(479), StringTable.Get(480), name);
                 return null;
             }
             bool status = flag.Value;
             return () => CheckByPattern(Unquote(parts[1]), status);
         }
-        if (name == StringTable.ilu(401))
+        if (name == StringTable.Get(401))
         {
             string[] parts = SplitArguments(args, 2);
             if (parts.Length < 2)
@@ -2150,35 +2150,35 @@ internal sealed class FileListModel
             bool? flag = ParseBool(parts[0]);
             if (!flag.HasValue)
             {
-                error = StringUtil.lmv(Messages.mzw, StringTable.ilu(477), StringTable.ilu(478), name);
+                error = StringUtil.lmv(Messages.mzw, StringTable.Get(477), StringTable.Get(478), name);
                 return null;
             }
             if (!parts[1].StartsWith("'"))
             {
-                error = StringUtil.lmv(Messages.mzw, StringTable.ilu(479), StringTable.ilu(480), name);
+                error = StringUtil.lmv(Messages.mzw, StringTable.Get(479), StringTable.Get(480), name);
                 return null;
             }
             bool status = flag.Value;
             return () => CheckByKind(status, ResolveKind(parts[1]));
         }
-        if (name == StringTable.ilu(402))
+        if (name == StringTable.Get(402))
         {
             string[] parts = SplitArguments(args, 2);
             if (parts.Length < 2)
             {
-                error = string.Format(StringTable.ilu(481), (object)2, (object)name, (object)parts.Length);
+                error = string.Format(StringTable.Get(481), (object)2, (object)name, (object)parts.Length);
                 return null;
             }
             bool? flag = ParseBool(parts[0]);
             if (!flag.HasValue)
             {
-                error = StringUtil.lmv(Messages.mzw, StringTable.ilu(477), StringTable.ilu(478), name);
+                error = StringUtil.lmv(Messages.mzw, StringTable.Get(477), StringTable.Get(478), name);
                 return null;
             }
             bool status = flag.Value;
             return () => CheckByName(status, Unquote(parts[1]));
         }
-        if (name == StringTable.ilu(403))
+        if (name == StringTable.Get(403))
         {
             string[] parts = SplitArguments(args, 2);
             if (parts.Length < 2)
@@ -2189,57 +2189,57 @@ internal sealed class FileListModel
             bool? flag = ParseBool(parts[0]);
             if (!flag.HasValue)
             {
-                error = StringUtil.lmv(Messages.mzw, StringTable.ilu(477), StringTable.ilu(478), name);
+                error = StringUtil.lmv(Messages.mzw, StringTable.Get(477), StringTable.Get(478), name);
                 return null;
             }
             bool status = flag.Value;
             return () => CheckByExtension(status, Unquote(parts[1]));
         }
-        if (name == StringTable.ilu(404))
+        if (name == StringTable.Get(404))
             return FlagCommand(args, name, CheckFirstOfEach, out error);
-        if (name == StringTable.ilu(405))
+        if (name == StringTable.Get(405))
             return FlagCommand(args, name, CheckLastOfEach, out error);
-        if (name == StringTable.ilu(459))
+        if (name == StringTable.Get(459))
             return CheckTopRankInGroups;
-        if (name == StringTable.ilu(458))
+        if (name == StringTable.Get(458))
             return CheckNonPreferred;
-        if (name == StringTable.ilu(460))
+        if (name == StringTable.Get(460))
             return FlagCommand(args, name, CheckNewest, out error);
-        if (name == StringTable.ilu(461))
+        if (name == StringTable.Get(461))
             return FlagCommand(args, name, CheckOldest, out error);
-        if (name == StringTable.ilu(410))
+        if (name == StringTable.Get(410))
             return FlagCommand(args, name, CheckRunsOfSelected, out error);
-        if (name == StringTable.ilu(462))
+        if (name == StringTable.Get(462))
             return CheckUnprotected;
-        if (name == StringTable.ilu(412))
+        if (name == StringTable.Get(412))
             return FlagCommand(args, name, CheckNonLocked, out error);
-        if (name == StringTable.ilu(463))
+        if (name == StringTable.Get(463))
             return CheckWholeGroups;
-        if (name == StringTable.ilu(464))
+        if (name == StringTable.Get(464))
             return UncheckWholeGroups;
-        if (name == StringTable.ilu(465))
+        if (name == StringTable.Get(465))
             return CheckFirstInGroups;
-        if (name == StringTable.ilu(466))
+        if (name == StringTable.Get(466))
             return CheckLastInGroups;
-        if (name == StringTable.ilu(467))
+        if (name == StringTable.Get(467))
             return CheckTopRankPicked;
-        if (name == StringTable.ilu(418))
+        if (name == StringTable.Get(418))
             return () => CheckByNameInGroups(Unquote(args));
-        if (name == StringTable.ilu(419))
+        if (name == StringTable.Get(419))
             return () => CheckByPrefixInGroups(Unquote(args));
-        if (name == StringTable.ilu(468))
+        if (name == StringTable.Get(468))
             return CheckShortestPath;
-        if (name == StringTable.ilu(471))
+        if (name == StringTable.Get(471))
             return CheckFlaggedInGroups;
-        if (name == StringTable.ilu(472))
+        if (name == StringTable.Get(472))
             return CheckProtectedInGroups;
-        if (name == StringTable.ilu(469))
+        if (name == StringTable.Get(469))
             return CheckNewestInGroups;
-        if (name == StringTable.ilu(470))
+        if (name == StringTable.Get(470))
             return CheckOldestInGroups;
-        if (name == StringTable.ilu(473))
+        if (name == StringTable.Get(473))
             return RemoveUnchecked;
-        if (name == StringTable.ilu(430))
+        if (name == StringTable.Get(430))
         {
             string[] parts = SplitArguments(args, 2);
             if (parts.Length < 2)
@@ -2249,23 +2249,23 @@ internal sealed class FileListModel
             }
             if (!IsQuoted(parts[0]))
             {
-                error = StringUtil.lmv(Messages.mzw, StringTable.ilu(479), StringTable.ilu(482), name);
+                error = StringUtil.lmv(Messages.mzw, StringTable.Get(479), StringTable.Get(482), name);
                 return null;
             }
             if (!IsQuoted(parts[1]))
             {
-                error = StringUtil.lmv(Messages.mzw, StringTable.ilu(479), StringTable.ilu(483), name);
+                error = StringUtil.lmv(Messages.mzw, StringTable.Get(479), StringTable.Get(483), name);
                 return null;
             }
             string profile = Unquote(parts[0]);
             string[] folders = Unquote(parts[1]).Split(';', '|', '?');
             return () => ScanFolders(folders, profile, string.Empty);
         }
-        if (name == StringTable.ilu(436))
+        if (name == StringTable.Get(436))
             return () => StartDedupe(new Dictionary<string, AccessState>(), false);
-        if (name == StringTable.ilu(474))
+        if (name == StringTable.Get(474))
             return StartMove;
-        if (name == StringTable.ilu(440))
+        if (name == StringTable.Get(440))
         {
             string[] parts = SplitArguments(args, 2);
             if (parts.Length < 2)
@@ -2276,20 +2276,20 @@ internal sealed class FileListModel
             bool? first = ParseBool(parts[0]);
             if (!first.HasValue)
             {
-                error = StringUtil.lmv(Messages.mzw, StringTable.ilu(477), StringTable.ilu(484), name);
+                error = StringUtil.lmv(Messages.mzw, StringTable.Get(477), StringTable.Get(484), name);
                 return null;
             }
             bool? second = ParseBool(parts[1]);
             if (!second.HasValue)
             {
-                error = StringUtil.lmv(Messages.mzw, StringTable.ilu(477), StringTable.ilu(485), name);
+                error = StringUtil.lmv(Messages.mzw, StringTable.Get(477), StringTable.Get(485), name);
                 return null;
             }
             bool fastMode = first.Value;
             bool secondaryOption = second.Value;
             return () => StartFolderCompare(null, fastMode, secondaryOption);
         }
-        if (name == StringTable.ilu(442))
+        if (name == StringTable.Get(442))
         {
             string[] parts = SplitArguments(args, 2);
             bool? first = ParseBool(parts[0]);
@@ -2299,27 +2299,27 @@ internal sealed class FileListModel
             bool status = first.GetValueOrDefault();
             return () => StartMerge(status, lastItems);
         }
-        if (name == StringTable.ilu(475))
+        if (name == StringTable.Get(475))
         {
             string caption = Unquote(args);
             ExternalTool tool = Grouping.Tools.FirstOrDefault(t => t.Caption == caption);
             if (tool != null)
                 return () => RunCommand(tool);
-            error = StringUtil.lmt(Messages.mzy, caption);
+            error = StringUtil.Format(Messages.mzy, caption);
             return null;
         }
-        if (name == StringTable.ilu(476))
+        if (name == StringTable.Get(476))
         {
             bool? flag = ParseBool(args);
             if (!flag.HasValue)
             {
-                error = StringUtil.lmv(Messages.mzw, StringTable.ilu(486), StringTable.ilu(487), name);
+                error = StringUtil.lmv(Messages.mzw, StringTable.Get(486), StringTable.Get(487), name);
                 return null;
             }
             ViewState state = (ViewState)wc.llb(flag.Value);
             return () => SetState(state);
         }
-        error = StringUtil.lmt(Messages.mzv, name);
+        error = StringUtil.Format(Messages.mzv, name);
         return null;
     }
 
@@ -2329,7 +2329,7 @@ internal sealed class FileListModel
             return new string[] { text };
         string[] parts = StringUtil.lmz(text, "|", count, StringSplitOptions.RemoveEmptyEntries);
         if (parts.Length < count)
-            parts = StringUtil.lmz(text, StringTable.ilu(236), count, StringSplitOptions.RemoveEmptyEntries);
+            parts = StringUtil.lmz(text, StringTable.Get(236), count, StringSplitOptions.RemoveEmptyEntries);
         if (parts.Length < count)
             parts = StringUtil.lmz(text, ",", count, StringSplitOptions.RemoveEmptyEntries);
         return parts.ToArray();
@@ -2354,28 +2354,28 @@ internal sealed class FileListModel
     {
         if (isRunningScript || !LoggingEnabled)
             return;
-        Log(name + "(" + BoolText(first) + StringTable.ilu(236) + BoolText(second) + ")");
+        Log(name + "(" + BoolText(first) + StringTable.Get(236) + BoolText(second) + ")");
     }
 
     private void LogKind(string name, FileEntry3 kind)
     {
         if (isRunningScript || !LoggingEnabled)
             return;
-        Log(string.Format(StringTable.ilu(488), (object)name, (object)kind));
+        Log(string.Format(StringTable.Get(488), (object)name, (object)kind));
     }
 
     private void LogArgument(string name, string value)
     {
         if (isRunningScript || !LoggingEnabled)
             return;
-        Log(name + StringTable.ilu(489) + value + StringTable.ilu(490));
+        Log(name + StringTable.Get(489) + value + StringTable.Get(490));
     }
 
     private void LogFlagArgument(string name, bool flag, string value)
     {
         if (isRunningScript || !LoggingEnabled)
             return;
-        Log(name + "(" + BoolText(flag) + StringTable.ilu(491) + value + StringTable.ilu(490));
+        Log(name + "(" + BoolText(flag) + StringTable.Get(491) + value + StringTable.Get(490));
     }
 
     private void LogFlagKind(string name, bool flag, FileEntry3 kind)
@@ -2401,17 +2401,17 @@ internal sealed class FileListModel
 
     internal static bool MatchKind(bool status, FileEntry3 kind, FileEntry2 item)
     {
-        return kind.lvd(item.oen) ? status : item.ofb;
+        return kind.lvd(item.oen) ? status : item.IsChecked;
     }
 
     internal static bool MatchQuery(bool status, string query, FileEntry2 item)
     {
-        return item.oen.lvm().hbq(query, false) ? status : item.ofb;
+        return item.oen.lvm().hbq(query, false) ? status : item.IsChecked;
     }
 
     internal static bool MatchSuffix(bool status, string suffix, FileEntry2 item)
     {
-        return item.oej.EndsWith(suffix, StringComparison.OrdinalIgnoreCase) ? status : item.ofb;
+        return item.Name.EndsWith(suffix, StringComparison.OrdinalIgnoreCase) ? status : item.IsChecked;
     }
 
     public struct CheckStats

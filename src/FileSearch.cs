@@ -18,11 +18,6 @@ public static class FileSearch
 		return lix(folder, "*");
 	}
 
-	public static string[] GetFiles(string folder, string pattern)
-	{
-		return lix(folder, pattern);
-	}
-
 	public static IEnumerable<string> EnumerateFiles(string folder, string pattern)
 	{
 		return lix(folder, pattern);

@@ -51,8 +51,8 @@ internal sealed partial class FilterDialog : Form, IFilterDialog {
     this.excludePathCheckBox.Name = "ciy";
     this.excludePathCheckBox.Size = new Size(139, 17);
     this.excludePathCheckBox.TabIndex = 2;
-    this.excludePathCheckBox.Tag = (object) StringTable.ilu(588);
-    this.excludePathCheckBox.Text = StringTable.ilu(589);
+    this.excludePathCheckBox.Tag = (object) StringTable.Get(588);
+    this.excludePathCheckBox.Text = StringTable.Get(589);
     this.excludePathCheckBox.UseVisualStyleBackColor = true;
     this.excludePathCheckBox.CheckedChanged += (EventHandler) ((sender, e) => {
       this.excludePathTextBox.Enabled = this.excludePathCheckBox.Checked;
@@ -74,8 +74,8 @@ internal sealed partial class FilterDialog : Form, IFilterDialog {
     this.excludeMasterCheckBox.Name = "cja";
     this.excludeMasterCheckBox.Size = new Size(116, 17);
     this.excludeMasterCheckBox.TabIndex = 6;
-    this.excludeMasterCheckBox.Tag = (object) StringTable.ilu(590);
-    this.excludeMasterCheckBox.Text = StringTable.ilu(591);
+    this.excludeMasterCheckBox.Tag = (object) StringTable.Get(590);
+    this.excludeMasterCheckBox.Text = StringTable.Get(591);
     this.excludeMasterCheckBox.UseVisualStyleBackColor = true;
     this.excludeMasterCheckBox.CheckedChanged += (EventHandler) ((sender, e) => {
       this.masterComboBox.Enabled = this.excludeMasterCheckBox.Checked;
@@ -94,8 +94,8 @@ internal sealed partial class FilterDialog : Form, IFilterDialog {
     this.deleteButton.Name = "cjb";
     this.deleteButton.Size = new Size(75, 23);
     this.deleteButton.TabIndex = 10;
-    this.deleteButton.Tag = (object) StringTable.ilu(592);
-    this.deleteButton.Text = StringTable.ilu(592);
+    this.deleteButton.Tag = (object) StringTable.Get(592);
+    this.deleteButton.Text = StringTable.Get(592);
     this.deleteButton.TextImageRelation = TextImageRelation.ImageBeforeText;
     this.deleteButton.UseVisualStyleBackColor = true;
     this.deleteButton.Click += (EventHandler) ((sender, e) => this.Result = CheckMode.Delete);
@@ -105,8 +105,8 @@ internal sealed partial class FilterDialog : Form, IFilterDialog {
     this.cancelButton.Name = "cjc";
     this.cancelButton.Size = new Size(103, 23);
     this.cancelButton.TabIndex = 11;
-    this.cancelButton.Tag = (object) StringTable.ilu(580);
-    this.cancelButton.Text = StringTable.ilu(593);
+    this.cancelButton.Tag = (object) StringTable.Get(580);
+    this.cancelButton.Text = StringTable.Get(593);
     this.cancelButton.UseVisualStyleBackColor = true;
     this.masterComboBox.Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right;
     this.masterComboBox.Enabled = false;
@@ -122,8 +122,8 @@ internal sealed partial class FilterDialog : Form, IFilterDialog {
     this.excludeDuplicateCheckBox.Name = "cje";
     this.excludeDuplicateCheckBox.Size = new Size(140, 17);
     this.excludeDuplicateCheckBox.TabIndex = 8;
-    this.excludeDuplicateCheckBox.Tag = (object) StringTable.ilu(594);
-    this.excludeDuplicateCheckBox.Text = StringTable.ilu(595);
+    this.excludeDuplicateCheckBox.Tag = (object) StringTable.Get(594);
+    this.excludeDuplicateCheckBox.Text = StringTable.Get(595);
     this.excludeDuplicateCheckBox.UseVisualStyleBackColor = true;
     this.excludeDuplicateCheckBox.CheckedChanged += (EventHandler) ((sender, e) => {
       this.duplicateComboBox.Enabled = this.excludeDuplicateCheckBox.Checked;
@@ -156,8 +156,8 @@ internal sealed partial class FilterDialog : Form, IFilterDialog {
     this.orRadioButton.Name = "cjh";
     this.orRadioButton.Size = new Size(42, 17);
     this.orRadioButton.TabIndex = 5;
-    this.orRadioButton.Tag = (object) StringTable.ilu(596);
-    this.orRadioButton.Text = StringTable.ilu(596);
+    this.orRadioButton.Tag = (object) StringTable.Get(596);
+    this.orRadioButton.Text = StringTable.Get(596);
     this.orRadioButton.UseVisualStyleBackColor = true;
     this.andRadioButton.AutoSize = true;
     this.andRadioButton.Checked = true;
@@ -167,8 +167,8 @@ internal sealed partial class FilterDialog : Form, IFilterDialog {
     this.andRadioButton.Size = new Size(33, 17);
     this.andRadioButton.TabIndex = 4;
     this.andRadioButton.TabStop = true;
-    this.andRadioButton.Tag = (object) StringTable.ilu(597);
-    this.andRadioButton.Text = StringTable.ilu(597);
+    this.andRadioButton.Tag = (object) StringTable.Get(597);
+    this.andRadioButton.Text = StringTable.Get(597);
     this.andRadioButton.UseVisualStyleBackColor = true;
     this.pathPanel.Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right;
     this.pathPanel.BorderStyle = BorderStyle.FixedSingle;
@@ -196,8 +196,8 @@ internal sealed partial class FilterDialog : Form, IFilterDialog {
     this.moveButton.Name = "cjl";
     this.moveButton.Size = new Size(77, 23);
     this.moveButton.TabIndex = 10;
-    this.moveButton.Tag = (object) StringTable.ilu(598);
-    this.moveButton.Text = StringTable.ilu(598);
+    this.moveButton.Tag = (object) StringTable.Get(598);
+    this.moveButton.Text = StringTable.Get(598);
     this.moveButton.TextImageRelation = TextImageRelation.ImageBeforeText;
     this.moveButton.UseVisualStyleBackColor = true;
     this.moveButton.Click += (EventHandler) ((sender, e) => this.Result = CheckMode.Move);
@@ -209,8 +209,8 @@ internal sealed partial class FilterDialog : Form, IFilterDialog {
     this.linkButton.Name = "cjm";
     this.linkButton.Size = new Size(108, 23);
     this.linkButton.TabIndex = 10;
-    this.linkButton.Tag = (object) StringTable.ilu(457);
-    this.linkButton.Text = StringTable.ilu(599);
+    this.linkButton.Tag = (object) StringTable.Get(457);
+    this.linkButton.Text = StringTable.Get(599);
     this.linkButton.TextImageRelation = TextImageRelation.ImageBeforeText;
     this.linkButton.UseVisualStyleBackColor = true;
     this.linkButton.Click += (EventHandler) ((sender, e) => this.Result = CheckMode.Link);
@@ -242,10 +242,10 @@ internal sealed partial class FilterDialog : Form, IFilterDialog {
     this.FormBorderStyle = FormBorderStyle.FixedDialog;
     this.MaximizeBox = false;
     this.MinimizeBox = false;
-    this.Name = StringTable.ilu(600);
+    this.Name = StringTable.Get(600);
     this.StartPosition = FormStartPosition.CenterParent;
-    this.Tag = (object) StringTable.ilu(601);
-    this.Text = StringTable.ilu(602);
+    this.Tag = (object) StringTable.Get(601);
+    this.Text = StringTable.Get(602);
     this.combinePanel.ResumeLayout(false);
     this.combinePanel.PerformLayout();
     this.pathPanel.ResumeLayout(false);

@@ -83,10 +83,10 @@ internal sealed partial class FilterDialog :
     HashSet<FileEntry3> duplicates = new HashSet<FileEntry3>();
     foreach (Bucket bucket in buckets) {
       foreach (FileEntry2 entry in bucket) {
-        if (entry.oem.oii < (byte) 85) {
-          masters.Add(entry.oem);
+        if (entry.Folder.oii < (byte) 85) {
+          masters.Add(entry.Folder);
         }
-        CollectionUtil.lky<FileEntry3>((ISet<FileEntry3>) masters, EntryLookup.lia(entry.oem).Where<FileEntry3>((Func<FileEntry3, bool>) (x => x.oii < (byte) 85)));
+        CollectionUtil.lky<FileEntry3>((ISet<FileEntry3>) masters, EntryLookup.GetRelated(entry.Folder).Where<FileEntry3>((Func<FileEntry3, bool>) (x => x.oii < (byte) 85)));
       }
     }
     if (includeDuplicates) {
@@ -95,11 +95,11 @@ internal sealed partial class FilterDialog :
         if (duplicate.oii < (byte) 85) {
           duplicates.Add(duplicate);
         }
-        CollectionUtil.lky<FileEntry3>((ISet<FileEntry3>) duplicates, EntryLookup.lia(duplicate).Where<FileEntry3>((Func<FileEntry3, bool>) (z => z.oii < (byte) 85)));
+        CollectionUtil.lky<FileEntry3>((ISet<FileEntry3>) duplicates, EntryLookup.GetRelated(duplicate).Where<FileEntry3>((Func<FileEntry3, bool>) (z => z.oii < (byte) 85)));
       }
     }
-    string[] masterNames = ((IEnumerable<FileEntry3>) masters).Take<FileEntry3>(1000).Select<FileEntry3, string>((Func<FileEntry3, string>) (m => m.lvp())).ToArray<string>();
-    string[] duplicateNames = ((IEnumerable<FileEntry3>) duplicates).Take<FileEntry3>(1000).Select<FileEntry3, string>((Func<FileEntry3, string>) (d => d.lvp())).ToArray<string>();
+    string[] masterNames = ((IEnumerable<FileEntry3>) masters).Take<FileEntry3>(1000).Select<FileEntry3, string>((Func<FileEntry3, string>) (m => m.ToString())).ToArray<string>();
+    string[] duplicateNames = ((IEnumerable<FileEntry3>) duplicates).Take<FileEntry3>(1000).Select<FileEntry3, string>((Func<FileEntry3, string>) (d => d.ToString())).ToArray<string>();
     Array.Sort<string>(masterNames);
     Array.Sort<string>(duplicateNames);
     this.masterComboBox.Items.Clear();
@@ -122,9 +122,9 @@ internal sealed partial class FilterDialog :
   }
 
   public bool Matches(FileEntry2 entry) {
-    bool flag = this.excludePathCheckBox.Checked && StringUtil.lme(this.excludePathTextBox.Text) && entry.oej.IndexOf(this.excludePathTextBox.Text, StringComparison.OrdinalIgnoreCase) >= 0;
-    bool match = this.excludeMasterCheckBox.Checked && StringUtil.lme(this.masterComboBox.Text) && entry.oem.lvp().IndexOf(this.masterComboBox.Text, StringComparison.OrdinalIgnoreCase) >= 0;
-    bool flag2 = match | (this.excludeDuplicateCheckBox.Checked && StringUtil.lme(this.duplicateComboBox.Text) && (entry.oem.oil && entry.oen.lvp().IndexOf(this.duplicateComboBox.Text, StringComparison.OrdinalIgnoreCase) >= 0));
+    bool flag = this.excludePathCheckBox.Checked && StringUtil.HasText(this.excludePathTextBox.Text) && entry.Name.IndexOf(this.excludePathTextBox.Text, StringComparison.OrdinalIgnoreCase) >= 0;
+    bool match = this.excludeMasterCheckBox.Checked && StringUtil.HasText(this.masterComboBox.Text) && entry.Folder.ToString().IndexOf(this.masterComboBox.Text, StringComparison.OrdinalIgnoreCase) >= 0;
+    bool flag2 = match | (this.excludeDuplicateCheckBox.Checked && StringUtil.HasText(this.duplicateComboBox.Text) && (entry.Folder.oil && entry.oen.ToString().IndexOf(this.duplicateComboBox.Text, StringComparison.OrdinalIgnoreCase) >= 0));
     if (!this.combinePanel.Enabled || this.andRadioButton.Checked) {
       return flag | flag2;
     }

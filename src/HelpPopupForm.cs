@@ -97,7 +97,7 @@ internal sealed class HelpPopupForm : Form
                 var file = StringTable.Get(152);
                 this.expectedUrl = file; this.browser.Navigate(file);
             }
-            catch (Exception ex) { ErrorReporter.Report(ex, StringTable.Get(586)); }
+            catch (Exception ex) { ErrorReporter.Log(ex, StringTable.Get(586)); }
         };
         this.MouseDown += (arg0, arg1) =>
         {

@@ -31,10 +31,10 @@ internal static class IconLoader
             {
                 PathHelper tempRoot = PathHelper.hca();
                 Guid g = Guid.NewGuid();
-                PathHelper tempDir = tempRoot.hbj(g.ToString());
-                Directory.CreateDirectory(PathHelper.hbr(tempDir));
-                defaultIcon = LoadIconFromPath(PathHelper.hbr(tempDir), out _);
-                Directory.Delete(PathHelper.hbr(tempDir));
+                PathHelper tempDir = tempRoot.Combine(g.ToString());
+                Directory.CreateDirectory(PathHelper.GetPath(tempDir));
+                defaultIcon = LoadIconFromPath(PathHelper.GetPath(tempDir), out _);
+                Directory.Delete(PathHelper.GetPath(tempDir));
                 return defaultIcon;
             }
             catch

@@ -19,7 +19,7 @@ public sealed class IndexFileCodec
   }
   public void SaveIndex(string cachePath, List<Bucket> leaves)
   {
-    if (StringUtil.lmc(cachePath))
+    if (StringUtil.IsEmpty(cachePath))
     {
       return;
     }
@@ -30,18 +30,18 @@ public sealed class IndexFileCodec
     {
       foreach (var entry in bucket)
       {
-        string folderKey = entry.oem.ToString();
+        string folderKey = entry.Folder.ToString();
         if (entry.ofo)
         {
           ReferenceEntry reference = (ReferenceEntry)entry;
-          folderKey = reference.odo + "|" + reference.odq;
+          folderKey = reference.ofy + "|" + reference.odq;
         }
         if (!dictionary.ContainsKey(folderKey))
         {
           dictionary[folderKey] = 0;
           list.Add(folderKey);
         }
-        if (entry.oem.oil)
+        if (entry.Folder.oil)
         {
           string centerKey = entry.oen.ToString();
           if (!dictionary.ContainsKey(centerKey))
@@ -84,12 +84,12 @@ public sealed class IndexFileCodec
           foreach (var entry in bucket)
           {
             writer.WriteStartElement("f");
-            writer.WriteAttributeString("n", entry.oej);
-            string folderKey = entry.oem.ToString();
+            writer.WriteAttributeString("n", entry.Name);
+            string folderKey = entry.Folder.ToString();
             if (entry.ofo)
             {
               ReferenceEntry reference = (ReferenceEntry)entry;
-              folderKey = reference.odo + "|" + reference.odq;
+              folderKey = reference.ofy + "|" + reference.odq;
               writer.WriteAttributeString("isVirtual", "1");
             }
             writer.WriteAttributeString("d", dictionary[folderKey].ToString("X", invariantCulture));
@@ -97,20 +97,20 @@ public sealed class IndexFileCodec
             {
               writer.WriteAttributeString("isVersioning", "1");
             }
-            if (entry.oem.oil)
+            if (entry.Folder.oil)
             {
               writer.WriteAttributeString("centerDirIndex", dictionary[entry.oen.ToString()].ToString("X", invariantCulture));
             }
-            if (entry.oes > 0L)
+            if (entry.Size > 0L)
             {
-              writer.WriteAttributeString("s", entry.oes.ToString("X", invariantCulture));
+              writer.WriteAttributeString("s", entry.Size.ToString("X", invariantCulture));
             }
             if (entry.oeu != 0u)
             {
               writer.WriteAttributeString("h", entry.oeu.ToString("X", invariantCulture));
             }
             writer.WriteAttributeString("i", entry.oev.ToString("X", invariantCulture));
-            writer.WriteAttributeString("t", entry.oez.Ticks.ToString("X", invariantCulture));
+            writer.WriteAttributeString("t", entry.Modified.Ticks.ToString("X", invariantCulture));
             if (entry.oex != 1)
             {
               writer.WriteAttributeString("publicity", entry.oex.ToString("X", invariantCulture));
@@ -155,7 +155,7 @@ public sealed class IndexFileCodec
     }
     catch (Exception ex)
     {
-      ErrorReporter.lnm(StringTable.ilu(75) + ex.Message + " at " + cachePath);
+      ErrorReporter.Log(StringTable.Get(75) + ex.Message + " at " + cachePath);
       throw;
     }
     return result;
@@ -175,7 +175,7 @@ public sealed class IndexFileCodec
     if (documentElement.Attributes["databaseVersion"] != null)
     {
       int version;
-      if (!int.TryParse(StringUtil.lmi(documentElement.Attributes["databaseVersion"]?.Value), NumberStyles.None, CultureInfo.InvariantCulture, out version) || version > DatabaseVersion)
+      if (!int.TryParse(StringUtil.AsString(documentElement.Attributes["databaseVersion"]?.Value), NumberStyles.None, CultureInfo.InvariantCulture, out version) || version > DatabaseVersion)
       {
         throw new InvalidDataException(Messages.mut);
       }
@@ -193,7 +193,7 @@ public sealed class IndexFileCodec
     foreach (XmlElement folderElement in folderNodes.OfType<XmlElement>())
     {
       string folderName = GetText(folderElement.Attributes["n"]);
-      if (StringUtil.lme(folderName))
+      if (StringUtil.HasText(folderName))
       {
         if (folderName.StartsWith(".", StringComparison.Ordinal))
         {
@@ -260,21 +260,21 @@ public sealed class IndexFileCodec
         bool isVirtual = GetText(fileElement.Attributes["isVirtual"]) == "1";
         int newest = GetHexInt(fileElement.Attributes["newest"], -1);
         FileEntry2 entry = new PlainEntry();
-        entry.oej = GetText(fileElement.Attributes["n"]);
-        entry.oej = Intern(entry.oej, names);
+        entry.Name = GetText(fileElement.Attributes["n"]);
+        entry.Name = Intern(entry.Name, names);
         XmlAttribute xmlAttribute;
         if ((xmlAttribute = fileElement.Attributes["d"]) != null)
         {
           int index = GetHexInt(xmlAttribute, 0);
           if (!isVirtual)
           {
-            entry.oem = directories[index];
+            entry.Folder = directories[index];
           }
           else
           {
             ReferenceEntry reference = new ReferenceEntry(entry);
             entry = reference;
-            entry.oem = directories[index];
+            entry.Folder = directories[index];
             reference.lgs();
           }
         }
@@ -282,7 +282,7 @@ public sealed class IndexFileCodec
         {
           entry.__n4a20e4e1475ae00c64c66e2b().ogh = newest;
         }
-        entry.oes = GetHexLong(fileElement.Attributes["s"], 0L);
+        entry.Size = GetHexLong(fileElement.Attributes["s"], 0L);
         entry.oev = GetHexInt(fileElement.Attributes["i"], 0);
         if ((xmlAttribute = fileElement.Attributes["h"]) != null)
         {
@@ -291,7 +291,7 @@ public sealed class IndexFileCodec
         entry.__na342f6238670f1a5d3e238c6(GetHexInt(fileElement.Attributes["publicity"], 1));
         entry.__nfd4f0df242f7f66004407361(new DateTime(GetHexLong(fileElement.Attributes["t"], 0L)));
         entry.__n3fb0d664f63d0d53b6718f8d(GetHexInt(fileElement.Attributes["versionRevision"], 0));
-        if (!StringUtil.lmc(entry.oej) && entry.oem.oiu == false)
+        if (!StringUtil.IsEmpty(entry.Name) && entry.Folder.oiu == false)
         {
           entries.Add(entry);
           progress.nrk = (float)entries.Count * step;

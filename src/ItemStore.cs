@@ -95,11 +95,6 @@ public sealed class ItemStore
 		return new LockedGroups(sync, groups);
 	}
 
-	public LockedGroups LockGroups()
-	{
-		return kgk();
-	}
-
 	/// <summary>Takes the groups of a results file.</summary>
 	public void kgm(BucketList loaded)
 	{
@@ -174,9 +169,9 @@ public sealed class ItemStore
 		long total = 0;
 		foreach (FileEntry2 item in group)
 		{
-			total += item.ofq;
+			total += item.Size;
 		}
-		group.ohe = group.Count > 0 ? total - group[0].ofq : 0;
+		group.ohe = group.Count > 0 ? total - group[0].Size : 0;
 	}
 
 	/// <summary>Puts the hard links of one file next to each other, where the first of them stands.</summary>
@@ -418,7 +413,7 @@ public sealed class ItemStore
 			}
 		};
 		ParallelOptions options = new ParallelOptions { MaxDegreeOfParallelism = Math.Max(1, profile.EffectiveThreads) };
-		Parallel.ForEach(items.Where(item => item.oem.oir), options, (item, state) =>
+		Parallel.ForEach(items.Where(item => item.Folder.oir), options, (item, state) =>
 		{
 			if (current.nrr)
 			{
@@ -427,7 +422,7 @@ public sealed class ItemStore
 			}
 			hashOne(item);
 		});
-		foreach (FileEntry2 item in items.Where(item => !item.oem.oir))
+		foreach (FileEntry2 item in items.Where(item => !item.Folder.oir))
 		{
 			if (current.nrr)
 			{

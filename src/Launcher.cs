@@ -57,7 +57,7 @@ public static class Launcher
 			}
 			catch
 			{
-				return StringTable.ilu(38);
+				return StringTable.Get(38);
 			}
 		}
 	}
@@ -73,7 +73,7 @@ public static class Launcher
 		catch (Exception ex)
 		{
 			MessageBox.Show(ex.Message);
-			HandleException(ex, StringTable.ilu(0), true);
+			HandleException(ex, StringTable.Get(0), true);
 		}
 		return -1;
 	}
@@ -81,14 +81,14 @@ public static class Launcher
 	private static int Run(string[] args)
 	{
 		AssemblyName name = Assembly.GetExecutingAssembly().GetName();
-		ErrorReporter.lnj(string.Format(StringTable.ilu(1), name, InformationalVersion, IntPtr.Size * 8));
+		ErrorReporter.LogInfo(string.Format(StringTable.Get(1), name, InformationalVersion, IntPtr.Size * 8));
 		if (Path.DirectorySeparatorChar != '\\' || Path.AltDirectorySeparatorChar != '/')
 		{
-			ErrorReporter.lne(string.Format(StringTable.ilu(2), Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar));
+			ErrorReporter.lne(string.Format(StringTable.Get(2), Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar));
 		}
-		ErrorReporter.lne(string.Format(StringTable.ilu(3), AppDirectories.nmp));
-		ErrorReporter.lne(string.Format(StringTable.ilu(4), AppDirectories.nmq));
-		ErrorReporter.lne(StringTable.ilu(5) + Environment.CurrentDirectory + "'");
+		ErrorReporter.lne(string.Format(StringTable.Get(3), AppDirectories.nmp));
+		ErrorReporter.lne(string.Format(StringTable.Get(4), AppDirectories.nmq));
+		ErrorReporter.lne(StringTable.Get(5) + Environment.CurrentDirectory + "'");
 		try
 		{
 			frameworkDescription = RuntimeInformation.FrameworkDescription;
@@ -113,7 +113,7 @@ public static class Launcher
 			Application.EnableVisualStyles();
 			Application.SetCompatibleTextRenderingDefault(false);
 			Application.Run(new MainWindow());
-			ErrorReporter.lnb.Trace(StringTable.ilu(6));
+			ErrorReporter.lnb.Trace(StringTable.Get(6));
 			return 0;
 		}
 		catch (FileNotFoundException ex)
@@ -122,8 +122,8 @@ public static class Launcher
 		}
 		catch (Exception ex2)
 		{
-			MessageBox.Show(string.Format(StringTable.ilu(7), ex2));
-			HandleException(ex2, StringTable.ilu(8), true);
+			MessageBox.Show(string.Format(StringTable.Get(7), ex2));
+			HandleException(ex2, StringTable.Get(8), true);
 		}
 		return -1;
 	}
@@ -139,7 +139,7 @@ public static class Launcher
 		string arguments = string.Join(" ", args.Select(QuoteArgument));
 		ProcessStartInfo startInfo = new ProcessStartInfo(fileName, arguments)
 		{
-			Verb = StringTable.ilu(9),
+			Verb = StringTable.Get(9),
 			UseShellExecute = true
 		};
 		try
@@ -154,7 +154,7 @@ public static class Launcher
 		}
 		catch (Exception ex)
 		{
-			ErrorReporter.lnb.Error(StringTable.ilu(10) + ex.Message);
+			ErrorReporter.lnb.Error(StringTable.Get(10) + ex.Message);
 		}
 		return false;
 	}
@@ -182,15 +182,15 @@ public static class Launcher
 		}
 		catch
 		{
-			string text = string.Format(StringTable.ilu(11), frameworkDescription, AssemblyVersion) + string.Format(StringTable.ilu(12), AssemblyVersion);
+			string text = string.Format(StringTable.Get(11), frameworkDescription, AssemblyVersion) + string.Format(StringTable.Get(12), AssemblyVersion);
 			if (LanguageManager.IsRightToLeftLanguage())
 			{
-				text = string.Format(StringTable.ilu(13), frameworkDescription, AssemblyVersion) + string.Format(StringTable.ilu(14), AssemblyVersion);
+				text = string.Format(StringTable.Get(13), frameworkDescription, AssemblyVersion) + string.Format(StringTable.Get(14), AssemblyVersion);
 			}
-			MessageBox.Show(text, StringTable.ilu(15), MessageBoxButtons.OK, MessageBoxIcon.Hand);
+			MessageBox.Show(text, StringTable.Get(15), MessageBoxButtons.OK, MessageBoxIcon.Hand);
 			try
 			{
-				Process.Start(new ProcessStartInfo(StringTable.ilu(16))
+				Process.Start(new ProcessStartInfo(StringTable.Get(16))
 				{
 					UseShellExecute = true
 				});
@@ -221,7 +221,7 @@ public static class Launcher
 			_ = KeyFileReader.nnn;
 			LoadDriveInfo();
 			string hardware = QueryHardwareId();
-			string message = string.Format(StringTable.ilu(2223), new object[]
+			string message = string.Format(StringTable.Get(2223), new object[]
 			{
 				frameworkDescription,
 				hardware,
@@ -245,7 +245,7 @@ public static class Launcher
 
 	private static void ProcessCommandLine(string[] args)
 	{
-		if (args.Any((string a) => a.Equals(StringTable.ilu(2224), StringComparison.OrdinalIgnoreCase)))
+		if (args.Any((string a) => a.Equals(StringTable.Get(2224), StringComparison.OrdinalIgnoreCase)))
 		{
 			ms.hkv();
 			ms.hkw();
@@ -263,23 +263,23 @@ public static class Launcher
 		{
 			return argument;
 		}
-		return "\"" + argument + StringTable.ilu(17);
+		return "\"" + argument + StringTable.Get(17);
 	}
 
 	private static Assembly ResolveAssembly(object sender, ResolveEventArgs e)
 	{
-		if (e.Name.StartsWith(StringTable.ilu(18), StringComparison.OrdinalIgnoreCase) || e.Name.Contains(StringTable.ilu(19)))
+		if (e.Name.StartsWith(StringTable.Get(18), StringComparison.OrdinalIgnoreCase) || e.Name.Contains(StringTable.Get(19)))
 		{
 			return null;
 		}
 		try
 		{
 			string fileName = e.Name.Split(',').First();
-			if (!fileName.EndsWith(StringTable.ilu(20)))
+			if (!fileName.EndsWith(StringTable.Get(20)))
 			{
-				fileName += StringTable.ilu(20);
+				fileName += StringTable.Get(20);
 			}
-			Assembly assembly = Assembly.LoadFile(AppDirectories.hfg(fileName, false));
+			Assembly assembly = Assembly.LoadFile(AppDirectories.GetFilePath(fileName, false));
 			if (assembly.FullName == e.Name)
 			{
 				return assembly;
@@ -293,13 +293,13 @@ public static class Launcher
 
 	private static void OnThreadException(object sender, ThreadExceptionEventArgs e)
 	{
-		ErrorReporter.lnn(e.Exception, StringTable.ilu(22));
-		HandleException(e.Exception, StringTable.ilu(23), false);
+		ErrorReporter.lnn(e.Exception, StringTable.Get(22));
+		HandleException(e.Exception, StringTable.Get(23), false);
 	}
 
 	private static void OnUnhandledException(object sender, UnhandledExceptionEventArgs e)
 	{
-		HandleException(e.ExceptionObject as Exception, StringTable.ilu(21), true);
+		HandleException(e.ExceptionObject as Exception, StringTable.Get(21), true);
 	}
 
 	private static void HandleException(Exception exception, string context, bool askToSend = true)
@@ -308,12 +308,12 @@ public static class Launcher
 		{
 			return;
 		}
-		ErrorReporter.lnn(exception, context + StringTable.ilu(24));
+		ErrorReporter.lnn(exception, context + StringTable.Get(24));
 		string text = string.Empty;
-		if (exception is ExternalException && (exception.HResult == -2147467259 || exception.Message.Contains(StringTable.ilu(25))))
+		if (exception is ExternalException && (exception.HResult == -2147467259 || exception.Message.Contains(StringTable.Get(25))))
 		{
 			int handleCount = (MainWindow.mnq?.dke()).GetValueOrDefault();
-			text = string.Format(StringTable.ilu(26), handleCount);
+			text = string.Format(StringTable.Get(26), handleCount);
 			GC.Collect();
 		}
 		AssemblyName name = Assembly.GetExecutingAssembly().GetName();
@@ -322,8 +322,8 @@ public static class Launcher
 			MessageBox.Show(Messages.mxr);
 			return;
 		}
-		string text2 = StringUtil.lmt(Messages.mxt, exception);
-		text2 = text2 + StringTable.ilu(27) + Messages.mxu;
+		string text2 = StringUtil.Format(Messages.mxt, exception);
+		text2 = text2 + StringTable.Get(27) + Messages.mxu;
 		if (askToSend)
 		{
 			askToSend = (MessageBox.Show(text2, Messages.mxs, MessageBoxButtons.YesNoCancel, MessageBoxIcon.Hand) == DialogResult.Yes);
@@ -337,20 +337,20 @@ public static class Launcher
 			Version version = Environment.Version;
 			OperatingSystem osversion = Environment.OSVersion;
 			StringBuilder stringBuilder = new StringBuilder(1024);
-			stringBuilder.AppendLine(string.Format(StringTable.ilu(28), name, InformationalVersion));
-			stringBuilder.AppendLine(string.Format(StringTable.ilu(29), exception));
-			stringBuilder.AppendLine(StringTable.ilu(30) + SearchSettings.Current.FilterText + "]");
-			stringBuilder.AppendLine(string.Format(StringTable.ilu(31), version, frameworkDescription));
-			stringBuilder.AppendLine(string.Format(StringTable.ilu(32), osversion, hardwareId));
-			stringBuilder.AppendLine(StringTable.ilu(33) + context);
+			stringBuilder.AppendLine(string.Format(StringTable.Get(28), name, InformationalVersion));
+			stringBuilder.AppendLine(string.Format(StringTable.Get(29), exception));
+			stringBuilder.AppendLine(StringTable.Get(30) + SearchSettings.Current.FilterText + "]");
+			stringBuilder.AppendLine(string.Format(StringTable.Get(31), version, frameworkDescription));
+			stringBuilder.AppendLine(string.Format(StringTable.Get(32), osversion, hardwareId));
+			stringBuilder.AppendLine(StringTable.Get(33) + context);
 			if (text.Length > 0)
 			{
 				stringBuilder.AppendLine("\n" + text);
 			}
 			if (exception is FileNotFoundException)
 			{
-				stringBuilder.AppendLine(StringTable.ilu(34));
-				string[] files = Directory.GetFiles(PathHelper.hbr(AppDirectories.nmq), "*");
+				stringBuilder.AppendLine(StringTable.Get(34));
+				string[] files = Directory.GetFiles(PathHelper.GetPath(AppDirectories.nmq), "*");
 				for (int i = 0; i < files.Length; i++)
 				{
 					stringBuilder.Append("'" + files[i] + "'");
@@ -369,20 +369,20 @@ public static class Launcher
 				ja view = MainWindow.mnq?.mom;
 				if (view != null && !view.mpg)
 				{
-					stringBuilder.AppendLine(StringTable.ilu(35) + view.Text + StringTable.ilu(36) + view.fan() + "'");
+					stringBuilder.AppendLine(StringTable.Get(35) + view.Text + StringTable.Get(36) + view.fan() + "'");
 				}
 				ILoadProgress progress = MainWindow.mnq?.mok.keo;
 				if (progress != null)
 				{
 					string state = progress.iyu();
-					stringBuilder.AppendLine(StringTable.ilu(37) + state);
+					stringBuilder.AppendLine(StringTable.Get(37) + state);
 				}
 			}
 			catch
 			{
 			}
 			string response = UpdateManager.SendErrorReport(stringBuilder.ToString());
-			if (StringUtil.lme(response))
+			if (StringUtil.HasText(response))
 			{
 				MessageBox.Show(response);
 			}
@@ -395,16 +395,16 @@ public static class Launcher
 
 	public static string QueryHardwareId()
 	{
-		if (StringUtil.lme(hardwareId))
+		if (StringUtil.HasText(hardwareId))
 		{
 			return hardwareId;
 		}
 		try
 		{
-			using ManagementObjectSearcher searcher = new ManagementObjectSearcher(StringTable.ilu(39));
+			using ManagementObjectSearcher searcher = new ManagementObjectSearcher(StringTable.Get(39));
 			using ManagementObjectCollection results = searcher.Get();
-			hardwareId = StringUtil.lmi((from arg0 in results.Cast<ManagementObject>()
-			select arg0.GetPropertyValue(StringTable.ilu(387))).FirstOrDefault<object>());
+			hardwareId = StringUtil.AsString((from arg0 in results.Cast<ManagementObject>()
+			select arg0.GetPropertyValue(StringTable.Get(387))).FirstOrDefault<object>());
 			return hardwareId;
 		}
 		catch

@@ -14,7 +14,7 @@ internal static class LinkHelper
 	/// <summary>The URL= value of the shortcut file; empty when it has none.</summary>
 	public static string GetUrl(FileEntry2 entry)
 	{
-		foreach (string line in File.ReadLines(PathHelper.ToText(entry.FullPath)))
+		foreach (string line in File.ReadLines(PathHelper.GetPath(entry.FullPath)))
 		{
 			string text = line.Trim();
 			if (text.StartsWith("URL=", StringComparison.OrdinalIgnoreCase))

@@ -129,7 +129,7 @@ internal sealed class LogViewerForm : Form, IFilterDialog
 
 	private CheckBox checkboxForRegexMatch(LogCategory regexMatchType)
 	{
-		return DictionaryHelpers.lir(checkBoxesByCategory, regexMatchType);
+		return DictionaryHelpers.GetOrDefault(checkBoxesByCategory, regexMatchType);
 	}
 
 	private void newestContentToCheckedCheckboxes()
@@ -152,7 +152,7 @@ internal sealed class LogViewerForm : Form, IFilterDialog
 					if (checkBox != null && checkBox.Checked)
 					{
 						sb.Append(line.Timestamp.ToLongTimeString());
-						sb.Append(StringTable.ilu(685));
+						sb.Append(StringTable.Get(685));
 						sb.AppendLine(line.ToString());
 					}
 				}
@@ -182,7 +182,7 @@ internal sealed class LogViewerForm : Form, IFilterDialog
 		}
 		catch (Exception e)
 		{
-			ErrorReporter.lnl(e, StringTable.ilu(686));
+			ErrorReporter.Log(e, StringTable.Get(686));
 		}
 	}
 
@@ -284,16 +284,16 @@ internal sealed class LogViewerForm : Form, IFilterDialog
 		// 
 		this.checkAllToolStripMenuItem.Name = "";
 		this.checkAllToolStripMenuItem.Size = new Size(137, 22);
-		this.checkAllToolStripMenuItem.Tag = StringTable.ilu(665);
-		this.checkAllToolStripMenuItem.Text = StringTable.ilu(666);
+		this.checkAllToolStripMenuItem.Tag = StringTable.Get(665);
+		this.checkAllToolStripMenuItem.Text = StringTable.Get(666);
 		this.checkAllToolStripMenuItem.Click += this.checkAllMenuItem_Click;
 		// 
 		// uncheckAllToolStripMenuItem
 		// 
 		this.uncheckAllToolStripMenuItem.Name = "";
 		this.uncheckAllToolStripMenuItem.Size = new Size(137, 22);
-		this.uncheckAllToolStripMenuItem.Tag = StringTable.ilu(667);
-		this.uncheckAllToolStripMenuItem.Text = StringTable.ilu(668);
+		this.uncheckAllToolStripMenuItem.Tag = StringTable.Get(667);
+		this.uncheckAllToolStripMenuItem.Text = StringTable.Get(668);
 		this.uncheckAllToolStripMenuItem.Click += this.checkAllMenuItem_Click;
 		// 
 		// exceptionTypeOtherCheckBox
@@ -306,8 +306,8 @@ internal sealed class LogViewerForm : Form, IFilterDialog
 		this.exceptionTypeOtherCheckBox.Name = "";
 		this.exceptionTypeOtherCheckBox.Size = new Size(57, 17);
 		this.exceptionTypeOtherCheckBox.TabIndex = 0;
-		this.exceptionTypeOtherCheckBox.Tag = StringTable.ilu(688);
-		this.exceptionTypeOtherCheckBox.Text = StringTable.ilu(688);
+		this.exceptionTypeOtherCheckBox.Tag = StringTable.Get(688);
+		this.exceptionTypeOtherCheckBox.Text = StringTable.Get(688);
 		this.exceptionTypeOtherCheckBox.UseVisualStyleBackColor = true;
 		this.exceptionTypeOtherCheckBox.CheckedChanged += this.exceptionTypeCheckBox_CheckedChanged;
 		// 
@@ -321,8 +321,8 @@ internal sealed class LogViewerForm : Form, IFilterDialog
 		this.exceptionTypePageFaultWinCheckBox.Name = "";
 		this.exceptionTypePageFaultWinCheckBox.Size = new Size(133, 17);
 		this.exceptionTypePageFaultWinCheckBox.TabIndex = 1;
-		this.exceptionTypePageFaultWinCheckBox.Tag = StringTable.ilu(689);
-		this.exceptionTypePageFaultWinCheckBox.Text = StringTable.ilu(690);
+		this.exceptionTypePageFaultWinCheckBox.Tag = StringTable.Get(689);
+		this.exceptionTypePageFaultWinCheckBox.Text = StringTable.Get(690);
 		this.exceptionTypePageFaultWinCheckBox.UseVisualStyleBackColor = true;
 		this.exceptionTypePageFaultWinCheckBox.CheckedChanged += this.exceptionTypeCheckBox_CheckedChanged;
 		// 
@@ -336,8 +336,8 @@ internal sealed class LogViewerForm : Form, IFilterDialog
 		this.exceptionTypePageFaultPcieCheckBox.Name = "";
 		this.exceptionTypePageFaultPcieCheckBox.Size = new Size(169, 17);
 		this.exceptionTypePageFaultPcieCheckBox.TabIndex = 2;
-		this.exceptionTypePageFaultPcieCheckBox.Tag = StringTable.ilu(691);
-		this.exceptionTypePageFaultPcieCheckBox.Text = StringTable.ilu(692);
+		this.exceptionTypePageFaultPcieCheckBox.Tag = StringTable.Get(691);
+		this.exceptionTypePageFaultPcieCheckBox.Text = StringTable.Get(692);
 		this.exceptionTypePageFaultPcieCheckBox.UseVisualStyleBackColor = true;
 		this.exceptionTypePageFaultPcieCheckBox.CheckedChanged += this.exceptionTypeCheckBox_CheckedChanged;
 		// 
@@ -351,8 +351,8 @@ internal sealed class LogViewerForm : Form, IFilterDialog
 		this.exceptionTypePageDirtyCheckBox.Name = "";
 		this.exceptionTypePageDirtyCheckBox.Size = new Size(115, 17);
 		this.exceptionTypePageDirtyCheckBox.TabIndex = 3;
-		this.exceptionTypePageDirtyCheckBox.Tag = StringTable.ilu(693);
-		this.exceptionTypePageDirtyCheckBox.Text = StringTable.ilu(694);
+		this.exceptionTypePageDirtyCheckBox.Tag = StringTable.Get(693);
+		this.exceptionTypePageDirtyCheckBox.Text = StringTable.Get(694);
 		this.exceptionTypePageDirtyCheckBox.UseVisualStyleBackColor = true;
 		this.exceptionTypePageDirtyCheckBox.CheckedChanged += this.exceptionTypeCheckBox_CheckedChanged;
 		// 
@@ -366,8 +366,8 @@ internal sealed class LogViewerForm : Form, IFilterDialog
 		this.exceptionTypeProcessUnresponsiveCheckBox.Name = "";
 		this.exceptionTypeProcessUnresponsiveCheckBox.Size = new Size(53, 17);
 		this.exceptionTypeProcessUnresponsiveCheckBox.TabIndex = 4;
-		this.exceptionTypeProcessUnresponsiveCheckBox.Tag = StringTable.ilu(695);
-		this.exceptionTypeProcessUnresponsiveCheckBox.Text = StringTable.ilu(695);
+		this.exceptionTypeProcessUnresponsiveCheckBox.Tag = StringTable.Get(695);
+		this.exceptionTypeProcessUnresponsiveCheckBox.Text = StringTable.Get(695);
 		this.exceptionTypeProcessUnresponsiveCheckBox.UseVisualStyleBackColor = true;
 		this.exceptionTypeProcessUnresponsiveCheckBox.CheckedChanged += this.exceptionTypeCheckBox_CheckedChanged;
 		// 
@@ -381,8 +381,8 @@ internal sealed class LogViewerForm : Form, IFilterDialog
 		this.exceptionTypeProcess26TimeoutCheckBox.Name = "";
 		this.exceptionTypeProcess26TimeoutCheckBox.Size = new Size(66, 17);
 		this.exceptionTypeProcess26TimeoutCheckBox.TabIndex = 5;
-		this.exceptionTypeProcess26TimeoutCheckBox.Tag = StringTable.ilu(696);
-		this.exceptionTypeProcess26TimeoutCheckBox.Text = StringTable.ilu(696);
+		this.exceptionTypeProcess26TimeoutCheckBox.Tag = StringTable.Get(696);
+		this.exceptionTypeProcess26TimeoutCheckBox.Text = StringTable.Get(696);
 		this.exceptionTypeProcess26TimeoutCheckBox.UseVisualStyleBackColor = true;
 		this.exceptionTypeProcess26TimeoutCheckBox.CheckedChanged += this.exceptionTypeCheckBox_CheckedChanged;
 		// 
@@ -395,8 +395,8 @@ internal sealed class LogViewerForm : Form, IFilterDialog
 		this.exceptionTypePteCheckBox.Name = "";
 		this.exceptionTypePteCheckBox.Size = new Size(72, 17);
 		this.exceptionTypePteCheckBox.TabIndex = 5;
-		this.exceptionTypePteCheckBox.Tag = StringTable.ilu(697);
-		this.exceptionTypePteCheckBox.Text = StringTable.ilu(697);
+		this.exceptionTypePteCheckBox.Tag = StringTable.Get(697);
+		this.exceptionTypePteCheckBox.Text = StringTable.Get(697);
 		this.exceptionTypePteCheckBox.UseVisualStyleBackColor = true;
 		this.exceptionTypePteCheckBox.CheckedChanged += this.exceptionTypeCheckBox_CheckedChanged;
 		// 
@@ -409,8 +409,8 @@ internal sealed class LogViewerForm : Form, IFilterDialog
 		this.exceptionTypeBadHandleCheckBox.Name = "";
 		this.exceptionTypeBadHandleCheckBox.Size = new Size(65, 17);
 		this.exceptionTypeBadHandleCheckBox.TabIndex = 5;
-		this.exceptionTypeBadHandleCheckBox.Tag = StringTable.ilu(698);
-		this.exceptionTypeBadHandleCheckBox.Text = StringTable.ilu(698);
+		this.exceptionTypeBadHandleCheckBox.Tag = StringTable.Get(698);
+		this.exceptionTypeBadHandleCheckBox.Text = StringTable.Get(698);
 		this.exceptionTypeBadHandleCheckBox.UseVisualStyleBackColor = true;
 		this.exceptionTypeBadHandleCheckBox.CheckedChanged += this.exceptionTypeCheckBox_CheckedChanged;
 		// 
@@ -422,8 +422,8 @@ internal sealed class LogViewerForm : Form, IFilterDialog
 		this.exceptionTypesGroupBox.Size = new Size(822, 69);
 		this.exceptionTypesGroupBox.TabIndex = 2;
 		this.exceptionTypesGroupBox.TabStop = false;
-		this.exceptionTypesGroupBox.Tag = StringTable.ilu(699);
-		this.exceptionTypesGroupBox.Text = StringTable.ilu(700);
+		this.exceptionTypesGroupBox.Tag = StringTable.Get(699);
+		this.exceptionTypesGroupBox.Text = StringTable.Get(700);
 		// 
 		// copyButton
 		// 
@@ -432,13 +432,13 @@ internal sealed class LogViewerForm : Form, IFilterDialog
 		this.copyButton.Name = "";
 		this.copyButton.Size = new Size(139, 23);
 		this.copyButton.TabIndex = 3;
-		this.copyButton.Tag = StringTable.ilu(701);
-		this.copyButton.Text = StringTable.ilu(702);
+		this.copyButton.Tag = StringTable.Get(701);
+		this.copyButton.Text = StringTable.Get(702);
 		this.copyButton.UseVisualStyleBackColor = true;
 		this.copyButton.Click += delegate
 		{
 			this.saveFileDialog.FileName = string.Format(System.Globalization.CultureInfo.CurrentCulture,
-				StringTable.ilu(687), DateTime.Now);
+				StringTable.Get(687), DateTime.Now);
 
 			if (this.saveFileDialog.ShowDialog() == DialogResult.OK)
 			{
@@ -455,9 +455,9 @@ internal sealed class LogViewerForm : Form, IFilterDialog
 		// 
 		// saveFileDialog
 		// 
-		this.saveFileDialog.DefaultExt = StringTable.ilu(703);
-		this.saveFileDialog.Tag = StringTable.ilu(704);
-		this.saveFileDialog.Title = StringTable.ilu(705);
+		this.saveFileDialog.DefaultExt = StringTable.Get(703);
+		this.saveFileDialog.Tag = StringTable.Get(704);
+		this.saveFileDialog.Title = StringTable.Get(705);
 		// 
 		// timerWhichPrintsTheNewestContent
 		// 
@@ -480,8 +480,8 @@ internal sealed class LogViewerForm : Form, IFilterDialog
 		this.exceptionTypeProcess2ACrashCheckBox.Name = "";
 		this.exceptionTypeProcess2ACrashCheckBox.Size = new Size(188, 17);
 		this.exceptionTypeProcess2ACrashCheckBox.TabIndex = 2;
-		this.exceptionTypeProcess2ACrashCheckBox.Tag = StringTable.ilu(706);
-		this.exceptionTypeProcess2ACrashCheckBox.Text = StringTable.ilu(707);
+		this.exceptionTypeProcess2ACrashCheckBox.Tag = StringTable.Get(706);
+		this.exceptionTypeProcess2ACrashCheckBox.Text = StringTable.Get(707);
 		this.exceptionTypeProcess2ACrashCheckBox.UseVisualStyleBackColor = true;
 		this.exceptionTypeProcess2ACrashCheckBox.CheckedChanged += this.exceptionTypeCheckBox_CheckedChanged;
 		// 
@@ -494,8 +494,8 @@ internal sealed class LogViewerForm : Form, IFilterDialog
 		this.exceptionTypeDpcCheckBox.Name = "";
 		this.exceptionTypeDpcCheckBox.Size = new Size(188, 17);
 		this.exceptionTypeDpcCheckBox.TabIndex = 2;
-		this.exceptionTypeDpcCheckBox.Tag = StringTable.ilu(708);
-		this.exceptionTypeDpcCheckBox.Text = StringTable.ilu(709);
+		this.exceptionTypeDpcCheckBox.Tag = StringTable.Get(708);
+		this.exceptionTypeDpcCheckBox.Text = StringTable.Get(709);
 		this.exceptionTypeDpcCheckBox.UseVisualStyleBackColor = true;
 		this.exceptionTypeDpcCheckBox.CheckedChanged += this.exceptionTypeCheckBox_CheckedChanged;
 		// 
@@ -507,12 +507,12 @@ internal sealed class LogViewerForm : Form, IFilterDialog
 		this.Controls.Add(this.copyButton);
 		this.Controls.Add(this.textBox);
 		this.Controls.Add(this.exceptionTypesGroupBox);
-		this.Font = new Font(StringTable.ilu(544), 8.25F, FontStyle.Regular,
+		this.Font = new Font(StringTable.Get(544), 8.25F, FontStyle.Regular,
 			GraphicsUnit.Point, (byte)204);
 		this.FormBorderStyle = FormBorderStyle.SizableToolWindow;
-		this.Name = StringTable.ilu(710);
-		this.Tag = StringTable.ilu(711);
-		this.Text = StringTable.ilu(712);
+		this.Name = StringTable.Get(710);
+		this.Tag = StringTable.Get(711);
+		this.Text = StringTable.Get(712);
 		this.FormClosing += delegate(object sender, FormClosingEventArgs e)
 		{
 			if (e.CloseReason == CloseReason.UserClosing)

@@ -408,12 +408,12 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
                     if (arg1.ColumnIndex == this.linkCountColumn.Index)
                     { arg1.Value = !数据.IsDirectory ? 数据.LinkCount is var n && n >= 0 ? this.FormatNumber(n) : "?" : (object)null; return; }
                     if (arg1.ColumnIndex == this.dateColumn.Index)
-                    { arg1.Value = !DateUtil.IsUnset(数据.Modified) ? this.FormatDate(数据.Modified) : StringTable.Get(771); return; }
+                    { arg1.Value = !DateUtil.IsEmpty(数据.Modified) ? this.FormatDate(数据.Modified) : StringTable.Get(771); return; }
                     if (arg1.ColumnIndex == this.kindColumn.Index)
                     {
-                        if (数据.Folder.IsVirtual)
+                        if (数据.Folder.oik)
                         {
-                            string typeStr = 数据.Kind.ToString();
+                            string typeStr = 数据.oep.ToString();
                             arg1.Value = typeStr;
                             if (typeStr == StringTable.Get(772))
                                 arg1.Value = Messages.NoKind; return;
@@ -487,19 +487,19 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
                 if (!this.IsEntryRow(arg1.RowIndex)) return;
                 if (arg1.ColumnIndex > this.nameColumn.Index) 
                 { 
-                    arg1.ToolTipText = StringUtil.ToText(this.resultsGrid.Rows[arg1.RowIndex].Cells[arg1.ColumnIndex].FormattedValue);
+                    arg1.ToolTipText = StringUtil.AsString(this.resultsGrid.Rows[arg1.RowIndex].Cells[arg1.ColumnIndex].FormattedValue);
                     return; 
                 }
                 FileEntry2 数据 = this.GetEntryAt(arg1.RowIndex);
                 if (数据 == null) return;
-                (string tiStr, System.DateTime date) = DictionaryHelpers.GetOrDefault(this.toolTipCache, PathHelper.ToText(数据.FullPath), default((string, System.DateTime)));
+                (string tiStr, System.DateTime date) = DictionaryHelpers.GetOrDefault(this.toolTipCache, PathHelper.GetPath(数据.FullPath), default((string, System.DateTime)));
                 if (StringUtil.HasText(tiStr) && date == 数据.Modified) { arg1.ToolTipText = tiStr; return; }
                 try
                 {
                     if (LinkHelper.IsUrlFileExtension(数据.Extension))
                     {
                         string urlStr = LinkHelper.GetUrl(数据);
-                        tiStr = PathHelper.ToText(数据.FullPath) + this.lineBreak;
+                        tiStr = PathHelper.GetPath(数据.FullPath) + this.lineBreak;
                         if (StringUtil.HasText(数据.Version))
                             tiStr += "." + StringUtil.Format(Messages.VersionFormat, 数据.Version) + this.lineBreak;
                         if (数据.HasWarning)
@@ -512,9 +512,9 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
                         arg1.ToolTipText = VersionFormatter.DescribeFile(fvi, 数据.Version);
                         if (数据.HasWarning) arg1.ToolTipText += this.lineBreak + StringTable.Get(752) + Messages.WarningNote;
                     }
-                    this.toolTipCache[PathHelper.ToText(数据.FullPath)] = (arg1.ToolTipText, 数据.Modified);
+                    this.toolTipCache[PathHelper.GetPath(数据.FullPath)] = (arg1.ToolTipText, 数据.Modified);
                 }
-                catch { arg1.ToolTipText = PathHelper.ToText(数据.FullPath); }
+                catch { arg1.ToolTipText = PathHelper.GetPath(数据.FullPath); }
             });
         this.resultsGrid.CellValueChanged += new System.Windows.Forms.DataGridViewCellEventHandler((System.Object arg0, System.Windows.Forms.DataGridViewCellEventArgs arg1) =>
             {
@@ -820,7 +820,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
                     catch (System.Exception ex) { ErrorReporter.Log(ex, StringTable.Get(754)); }
                     try
                     {
-                        Icon icon = IconLoader.LoadIcon(StringUtil.ToText(v?.Folder), false);
+                        Icon icon = IconLoader.LoadIcon(StringUtil.AsString(v?.Folder), false);
                         if (icon != null) using (this.openFolderMenuItem.Image) this.openFolderMenuItem.Image = icon.ToBitmap();
                     }
                     catch (System.Exception ex) { ErrorReporter.Log(ex, StringTable.Get(754)); }
@@ -1069,13 +1069,13 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
                 {
                     foreach(FileEntry2 e in group)
                     {
-                        hashSet.Add(e.Kind.ToString());
+                        hashSet.Add(e.oep.ToString());
                         if(e.IsChecked && !e.IsDirectory)
                         {
-                            string key = PathHelper.ToText(e.TargetPath);
+                            string key = PathHelper.GetPath(e.TargetPath);
                             if (dictionary.ContainsKey(key))
                             {
-                                if (e.Folder.IsVirtual) continue;
+                                if (e.Folder.oik) continue;
                                 list.Remove(dictionary[key]);
                             }
                             list.Add(e);
@@ -1221,7 +1221,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
                         {
                             if (cell.Visible)
                             {
-                                string text = StringUtil.ToText(cell.FormattedValue);
+                                string text = StringUtil.AsString(cell.FormattedValue);
                                 if (text.Contains("\n"))
                                     text = text.Replace(StringTable.Get(85), StringTable.Get(798)).Replace("\n", StringTable.Get(798));
                                 if (text.Contains(";"))
@@ -1839,7 +1839,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.filterOperatorComboBox.SelectedIndexChanged += new System.EventHandler((System.Object arg0, System.EventArgs arg1) =>
             {
                 if (this.activeFilter == null) return;
-                FilterOperator value = this.activeFilter.Operators.FirstOrDefault(c => FilterOperatorNames.GetName(c) == StringUtil.ToText(this.filterOperatorComboBox.SelectedItem));
+                FilterOperator value = this.activeFilter.Operators.FirstOrDefault(c => FilterOperatorNames.GetName(c) == StringUtil.AsString(this.filterOperatorComboBox.SelectedItem));
                 if (this.activeFilter.Operator != value)
                 {
                     this.activeFilter.Operator = value;
@@ -1863,7 +1863,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.filterTextBox.TextChanged += new System.EventHandler((System.Object arg0, System.EventArgs arg1) =>
             {
                 if (this.activeFilter == null) return;
-                if (StringUtil.ToText(this.activeFilter.Value) != this.filterTextBox.Text)
+                if (StringUtil.AsString(this.activeFilter.Value) != this.filterTextBox.Text)
                 {
                     this.activeFilter.Value = this.filterTextBox.Text;
                     if (StringUtil.HasText(this.filterTextBox.Text) && this.activeFilter.Operator == FilterOperator.None)
@@ -1982,7 +1982,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
                 if (this.activeFilter == null || this.attributeFilterComboBox.SelectedIndex < 0) return;
                 if (!(this.activeFilter is ExtensionFilterItem))
                 {
-                    string theAttribute = StringUtil.ToText(this.attributeFilterComboBox.SelectedItem);
+                    string theAttribute = StringUtil.AsString(this.attributeFilterComboBox.SelectedItem);
                     this.activeFilter.Value = theAttribute;
                     this.ApplyFilters();
                 }
@@ -2157,7 +2157,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.updateButton.TextChanged += new System.EventHandler((System.Object arg0, System.EventArgs arg1) =>
             {
                 if (updateButton.Text == Messages.UpdateAvailable)
-                    updateButton.ToolTipText = string.Format(CultureInfo.InvariantCulture, Messages.UpdateToolTipFormat, VersionFormatter.FormatVersion(updater.LatestVersion));
+                    updateButton.ToolTipText = string.Format(CultureInfo.InvariantCulture, Messages.UpdateToolTipFormat, VersionFormatter.lnp(updater.LatestVersion));
             });
         // 
         // mainToolStrip
@@ -2380,7 +2380,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
                         {
                             string folder = Path.Combine(Path.GetTempPath(), StringTable.Get(15));
                             string path = Path.Combine(folder, str);
-                            using (var a = this.scanner.LockGroups())
+                            using (var a = this.scanner.kgk())
                             {
                                 this.SaveResults(path, a.List);
                                 MessageBox.Show(StringTable.Get(776) + message + StringTable.Get(777) + folder + "\"");
@@ -2389,7 +2389,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
                         }
                     }
                     if (num == System.Windows.Forms.DialogResult.OK)
-                        using (var a = this.scanner.LockGroups())
+                        using (var a = this.scanner.kgk())
                             this.SaveResults(this.saveResultsDialog.FileName, a.List);
                 }
                 catch (System.Exception ex)
@@ -2942,11 +2942,11 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
                             子.Click += new System.EventHandler((System.Object 约定, System.EventArgs 输入) =>
                                 {
                                     if (!(约定 is System.Windows.Forms.ToolStripMenuItem 项)) return;
-                                    string tag = StringUtil.ToText(项.Tag);
+                                    string tag = StringUtil.AsString(项.Tag);
                                     FileEntry2 s = this.fileList.FirstItem;
                                     tag = PathHelper.Normalize(tag);
                                     if (StringUtil.IsEmpty(tag) && s != null)
-                                        tag = PathHelper.ToText(s.Folder.GetPath().GetParent());
+                                        tag = PathHelper.GetPath(s.Folder.lvm().GetParent());
                                     this.fileList.CheckByNameInGroups(tag);
                                 });
                             子.Tag = item;
@@ -2989,7 +2989,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
                 FileEntry2 v = this.fileList.FirstItem;
                 if (v != null)
                 {
-                    FileEntry3 d = v.Kind;
+                    FileEntry3 d = v.oep;
                     this.fileList.CheckByKindInGroups(d);
                 }
             });
@@ -3214,9 +3214,9 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
                     var keyText = keyForm.Bindings.Select(m => (m.Command + StringTable.Get(2242)) + theConverter.ConvertToInvariantString(m.Shortcut));
                     PathHelper conf = SearchSettings.DataFolder;
                     if (SearchSettings.DetectPortableInstall())
-                        conf = AppDirectories.PortableFolder;
+                        conf = AppDirectories.nmq;
                     if (StringUtil.IsEmpty(this.keyBindingsFile))
-                        this.keyBindingsFile = System.IO.Path.Combine(PathHelper.ToText(conf), StringTable.Get(723));
+                        this.keyBindingsFile = System.IO.Path.Combine(PathHelper.GetPath(conf), StringTable.Get(723));
                     File.WriteAllLines(this.keyBindingsFile, keyText);
                 }
             });
@@ -3647,7 +3647,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
                 {
                     this.scanner.Watcher.Stop();
                     KeyFileReader.Current.Flush();
-                    this.settings.LastOutputPath = this.selectedEncodingItem != null && !VersionFormatter.AreSame(this.selectedEncodingItem, this.defaultEncodingMenuItem) ? EncodingNames.FromMenuText(this.selectedEncodingItem.Text ?? "") : StringTable.Get(197);
+                    this.settings.LastOutputPath = this.selectedEncodingItem != null && !VersionFormatter.lnt(this.selectedEncodingItem, this.defaultEncodingMenuItem) ? EncodingNames.FromMenuText(this.selectedEncodingItem.Text ?? "") : StringTable.Get(197);
                     DataGridViewColumn[] columnS = this.resultsGrid.Columns.OfType<DataGridViewColumn>().ToArray();
                     bool changed = columnS.Any(p => p.DisplayIndex != p.Index);
                     if (changed)
@@ -3718,7 +3718,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
                     if (command.EndsWith(StringTable.Get(730))) command = command.Substring(0, command.Length - 2);
                     ToolStripMenuItem menuItem = toolbarContextMenu.Items.OfType<ToolStripMenuItem>()
                             .Concat(gridContextMenu.Items.OfType<ToolStripMenuItem>())
-                            .FirstOrDefault(o => StringUtil.ToText(o.Tag) == command);
+                            .FirstOrDefault(o => StringUtil.AsString(o.Tag) == command);
                     if (menuItem != null && menuItem.Enabled)
                         performClickMethod?.Invoke(menuItem, new object[] { EventArgs.Empty });
                 }

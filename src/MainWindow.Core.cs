@@ -528,7 +528,7 @@ internal sealed partial class MainWindow
         FileListModel.CheckStats checks = fileList.GetCheckStats();
         StringBuilder text = new StringBuilder(checkedCaptionLabel.Text + " " + FormatNumber(checks.CheckedCount) + " (" + FormatSize(checks.CheckedSize, false) + ")");
         foreach (FileEntry2 entry in checkedEntries.Take(20))
-            text.Append(lineBreak).Append(PathHelper.ToText(entry.FullPath));
+            text.Append(lineBreak).Append(PathHelper.GetPath(entry.FullPath));
         if (checkedEntries.Count > 20)
             text.Append(lineBreak).Append(StringTable.Get(799));
         ShowStatusTip(text.ToString(), checkedLabel, ms);
@@ -573,7 +573,7 @@ internal sealed partial class MainWindow
         }
         catch (Exception ex)
         {
-            ErrorReporter.Report(ex, StringTable.Get(780));
+            ErrorReporter.Log(ex, StringTable.Get(780));
             MessageBox.Show(ex.Message);
         }
         finally
@@ -709,7 +709,7 @@ internal sealed partial class MainWindow
         }
         catch (Exception ex)
         {
-            ErrorReporter.Report(ex, StringTable.Get(906));
+            ErrorReporter.Log(ex, StringTable.Get(906));
             MessageBox.Show(ex.Message);
         }
     }
@@ -759,8 +759,8 @@ internal sealed partial class MainWindow
     /// <summary>The key bindings file ("command = key" lines); without one, the menu items' own keys.</summary>
     private void LoadKeyBindings()
     {
-        PathHelper folder = SearchSettings.DetectPortableInstall() ? AppDirectories.PortableFolder : SearchSettings.DataFolder;
-        keyBindingsFile = Path.Combine(PathHelper.ToText(folder), StringTable.Get(723));
+        PathHelper folder = SearchSettings.DetectPortableInstall() ? AppDirectories.nmq : SearchSettings.DataFolder;
+        keyBindingsFile = Path.Combine(PathHelper.GetPath(folder), StringTable.Get(723));
         if (!File.Exists(keyBindingsFile))
         {
             ApplyKeyBindings(GetCommandItems().Where(item => item.ShortcutKeys != Keys.None).Select(item => new KeyBinding { Command = (string)item.Tag, Shortcut = item.ShortcutKeys }));

@@ -176,7 +176,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
             var primaryText = string.Empty;
 
             if(primaryButton.Enabled && firstItem != null)
-                primaryText = StringUtil.Format(Messages.OpenFirstItemFormat, firstItem.DisplayName);
+                primaryText = StringUtil.Format(Messages.OpenFirstItemFormat, firstItem.Name);
 
             primaryButton.ToolTipText = primaryText;
             primaryButton.Text = primaryText;
@@ -196,7 +196,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
             var secondaryText = string.Empty;
 
             if(secondaryButton.Enabled && firstItem != null)
-                secondaryText = StringUtil.Format(Messages.ShowFirstItemFormat, firstItem.DisplayName);
+                secondaryText = StringUtil.Format(Messages.ShowFirstItemFormat, firstItem.Name);
 
             secondaryButton.ToolTipText = secondaryText;
             secondaryButton.Text = secondaryText;
@@ -270,7 +270,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
             return;
 
         // reset to default settings
-        if(VersionFormatter.IsSame(item, defaultEncodingMenuItem))
+        if(VersionFormatter.lnt(item, defaultEncodingMenuItem))
             LanguageManager.SetLanguage(null, StringUtil.AsString(defaultEncodingMenuItem.Text));
         else
         {
@@ -609,7 +609,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
                 }
                 catch(Exception dialogError)
                 {
-                    ErrorReporter.Report(dialogError, StringTable.Get(779));
+                    ErrorReporter.Log(dialogError, StringTable.Get(779));
                     openResultsDialog.AutoUpgradeEnabled = false;
                     result = openResultsDialog.ShowDialog();
                 }
@@ -631,7 +631,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         }
         catch(Exception ex)
         {
-            ErrorReporter.Report(ex, StringTable.Get(780));
+            ErrorReporter.Log(ex, StringTable.Get(780));
             MessageBox.Show(ex.Message);
         }
     }
@@ -657,7 +657,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         }
         catch(Exception ex)
         {
-            ErrorReporter.Report(ex, StringTable.Get(781));
+            ErrorReporter.Log(ex, StringTable.Get(781));
         }
     }
 

@@ -20,10 +20,10 @@ internal sealed class MessageBoxWithCheck : Form
         var form = new MessageBoxWithCheck();
         form.Text = caption;
         form.messageLabel.Text = message;
-        form.optionCheckBox.Visible = StringUtil.IsNotEmpty(checkText);
+        form.optionCheckBox.Visible = StringUtil.HasText(checkText);
         form.optionCheckBox.Text = checkText;
         form.optionCheckBox.Checked = isChecked;
-        if (StringUtil.IsNotEmpty(toolTipText))
+        if (StringUtil.HasText(toolTipText))
         {
             form.toolTip.SetToolTip(form.optionCheckBox, toolTipText);
         }
@@ -52,7 +52,7 @@ internal sealed class MessageBoxWithCheck : Form
             }
             catch (Exception e)
             {
-                ErrorReporter.Report(e, StringTable.Get(608));
+                ErrorReporter.Log(e, StringTable.Get(608));
             }
         }
         form.ShowInTaskbar = Thread.CurrentThread.IsBackground;

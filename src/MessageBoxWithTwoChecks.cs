@@ -20,17 +20,17 @@ internal sealed class MessageBoxWithTwoChecks : Form
         var form = new MessageBoxWithTwoChecks();
         form.Text = caption;
         form.messageLabel.Text = message;
-        form.firstCheckBox.Visible = StringUtil.IsNotEmpty(firstCheckText);
+        form.firstCheckBox.Visible = StringUtil.HasText(firstCheckText);
         form.firstCheckBox.Text = firstCheckText;
         form.firstCheckBox.Checked = firstChecked;
-        form.secondCheckBox.Visible = StringUtil.IsNotEmpty(secondCheckText);
+        form.secondCheckBox.Visible = StringUtil.HasText(secondCheckText);
         form.secondCheckBox.Text = secondCheckText;
         form.secondCheckBox.Checked = secondChecked;
-        if (StringUtil.IsNotEmpty(firstToolTip))
+        if (StringUtil.HasText(firstToolTip))
         {
             form.toolTip.SetToolTip(form.firstCheckBox, firstToolTip);
         }
-        if (StringUtil.IsNotEmpty(secondToolTip))
+        if (StringUtil.HasText(secondToolTip))
         {
             form.toolTip.SetToolTip(form.secondCheckBox, secondToolTip);
         }
@@ -59,7 +59,7 @@ internal sealed class MessageBoxWithTwoChecks : Form
             }
             catch (Exception e)
             {
-                ErrorReporter.Report(e, StringTable.Get(608));
+                ErrorReporter.Log(e, StringTable.Get(608));
             }
         }
         form.ShowInTaskbar = Thread.CurrentThread.IsBackground;

@@ -156,7 +156,7 @@ internal sealed class OperationRunner
 		{
 			foreach (FileEntry2 item in group)
 			{
-				if (item.ofb && !item.ofo && !item.ofm)
+				if (item.IsChecked && !item.ofo && !item.ofm)
 				{
 					work.Add(new KeyValuePair<FileEntry2, Bucket>(item, group));
 				}
@@ -174,7 +174,7 @@ internal sealed class OperationRunner
 			}
 			FileEntry2 item = pair.Key;
 			Bucket group = pair.Value;
-			string path = PathHelper.hbr(item.oeq);
+			string path = PathHelper.GetPath(item.FullPath);
 			nsn.iyo(path);
 			AccessState state;
 			if (job.nsz == null || !job.nsz.TryGetValue(path, out state))
@@ -183,7 +183,7 @@ internal sealed class OperationRunner
 			}
 			if (!job.nsy && state == AccessState.Keep)
 			{
-				item.ofb = false;
+				item.IsChecked = false;
 				nsn.Advance();
 				continue;
 			}
@@ -226,21 +226,21 @@ internal sealed class OperationRunner
 	{
 		string target = TargetFolder;
 		Predicate<FileEntry2> filter = MoveFilter;
-		if (StringUtil.lmd(target))
+		if (StringUtil.IsNullOrWhiteSpace(target))
 		{
 			throw new InvalidOperationException(NoTargetText);
 		}
 		job.Result.nsd.ink();
-		List<FileEntry2> items = job.Groups.SelectMany(group => group).Where(item => item.ofb && !item.ofm && (filter == null || filter(item))).Distinct().ToList();
+		List<FileEntry2> items = job.Groups.SelectMany(group => group).Where(item => item.IsChecked && !item.ofm && (filter == null || filter(item))).Distinct().ToList();
 		nsn.Begin(items.Count);
 		int done = EachFile(job, items, item => item, (item, path) =>
 		{
 			string destination = FreeDestination(target, path, KeepStructure);
 			File.Move(path, destination);
 			job.Store?.nxx.kzj(item);
-			item.oem = job.Store != null ? job.Store.nxw.lwg(Path.GetDirectoryName(destination)) : FolderNode(Path.GetDirectoryName(destination));
+			item.Folder = job.Store != null ? job.Store.nxw.lwg(Path.GetDirectoryName(destination)) : FolderNode(Path.GetDirectoryName(destination));
 			job.Store?.nxx.kze(item);
-			item.ofb = false;
+			item.IsChecked = false;
 			job.Log.AddEntry(LogCategory.FileMove, path, destination);
 		});
 		job.Result.nsd.inn(done);
@@ -250,25 +250,25 @@ internal sealed class OperationRunner
 	public void jcw(qk job)
 	{
 		job.Result.nsd.ink();
-		ErrorReporter.lnj(string.Format(CultureInfo.InvariantCulture, "Rename to match '{0}': {1} files", job.Template, job.Names.Count));
+		ErrorReporter.LogInfo(string.Format(CultureInfo.InvariantCulture, "Rename to match '{0}': {1} files", job.Template, job.Names.Count));
 		nsn.Begin(job.Names.Count);
 		int done = EachFile(job, job.Names, pair => pair.Key, (pair, path) =>
 		{
 			FileEntry2 item = pair.Key;
 			string name = pair.Value;
-			string destination = item.oem.lva(name).ToString();
+			string destination = item.Folder.lva(name).ToString();
 			if (!FileEntry3.PathComparer.Equals(destination, path) && (File.Exists(destination) || Directory.Exists(destination)))
 			{
 				if (!job.ntd)
 				{
 					throw new IOException(string.Format(CultureInfo.CurrentCulture, TargetExistsText, destination));
 				}
-				name = FreeName(item.oem, name, job.nte);
-				destination = item.oem.lva(name).ToString();
+				name = FreeName(item.Folder, name, job.nte);
+				destination = item.Folder.lva(name).ToString();
 			}
 			FileCleaner.gza(path, destination);
 			job.Store?.nxx.kzj(item);
-			item.oej = name;
+			item.Name = name;
 			job.Store?.nxx.kze(item);
 			job.Log.AddEntry(LogCategory.Rename, path, name);
 		});
@@ -312,7 +312,7 @@ internal sealed class OperationRunner
 				{
 					continue;
 				}
-				nsn.iyo(PathHelper.hbr(item.oeq));
+				nsn.iyo(PathHelper.GetPath(item.FullPath));
 				if (status ? LinkDuplicate(log, errors, item, keeper, group, false, LogCategory.FileMoveIntoExisting) : DeleteDuplicate(log, errors, item, keeper, LogCategory.FileDelete))
 				{
 					++done;
@@ -345,14 +345,14 @@ internal sealed class OperationRunner
 		List<FilePair> pairs = new List<FilePair>();
 		foreach (Bucket group in groups)
 		{
-			foreach (FileEntry2 item in group.Where(entry => entry.ofb && !entry.ofo && !entry.ofm))
+			foreach (FileEntry2 item in group.Where(entry => entry.IsChecked && !entry.ofo && !entry.ofm))
 			{
 				FileEntry2 keeper = FindKeeper(group, item, state == ViewState.Idle);
 				if (keeper == null)
 				{
 					continue;
 				}
-				FilePair pair = new FilePair(PathHelper.hbr(keeper.oeq), PathHelper.hbr(item.oeq));
+				FilePair pair = new FilePair(PathHelper.GetPath(keeper.FullPath), PathHelper.GetPath(item.FullPath));
 				try
 				{
 					IList<AccessEntry> kept = AccessEntryBuilder.Read(pair.First, false);
@@ -384,7 +384,7 @@ internal sealed class OperationRunner
 	public void CopyItems(qi job)
 	{
 		string target = TargetFolder;
-		if (StringUtil.lmd(target))
+		if (StringUtil.IsNullOrWhiteSpace(target))
 		{
 			throw new InvalidOperationException(NoTargetText);
 		}
@@ -471,7 +471,7 @@ internal sealed class OperationRunner
 		FileEntry3 folder = item.oen.lvb();
 		foreach (FileEntry2 other in group)
 		{
-			if (ReferenceEquals(other, item) || other.ofb || other.ofo || other.ofm || !other.Exists)
+			if (ReferenceEquals(other, item) || other.IsChecked || other.ofo || other.ofm || !other.Exists)
 			{
 				continue;
 			}
@@ -488,11 +488,11 @@ internal sealed class OperationRunner
 	/// <summary>Replaces the duplicate with a hard link to the kept file; merge: the duplicate's access rights are added to it.</summary>
 	private static bool LinkDuplicate(OperationLog log, List<string> errors, FileEntry2 item, FileEntry2 keeper, Bucket group, bool mergeRights, LogCategory category)
 	{
-		string path = PathHelper.hbr(item.oeq);
-		string keeperPath = PathHelper.hbr(keeper.oeq);
+		string path = PathHelper.GetPath(item.FullPath);
+		string keeperPath = PathHelper.GetPath(keeper.FullPath);
 		if (item.__n4c4e5f05420ff3f425f7251c(keeper))
 		{
-			item.ofb = false;
+			item.IsChecked = false;
 			return false;
 		}
 		try
@@ -526,7 +526,7 @@ internal sealed class OperationRunner
 				other.LinkCount = links;
 			}
 		}
-		item.ofb = false;
+		item.IsChecked = false;
 		log.AddEntry(category, path, keeperPath);
 		return true;
 	}
@@ -534,8 +534,8 @@ internal sealed class OperationRunner
 	/// <summary>Deletes a duplicate (to the recycle bin) of which the kept file stays.</summary>
 	private static bool DeleteDuplicate(OperationLog log, List<string> errors, FileEntry2 item, FileEntry2 keeper, LogCategory category)
 	{
-		string path = PathHelper.hbr(item.oeq);
-		string keeperPath = PathHelper.hbr(keeper.oeq);
+		string path = PathHelper.GetPath(item.FullPath);
+		string keeperPath = PathHelper.GetPath(keeper.FullPath);
 		try
 		{
 			if (!item.__n4c4e5f05420ff3f425f7251c(keeper) && !SameContent(path, keeperPath))
@@ -582,7 +582,7 @@ internal sealed class OperationRunner
 
 	private static void Fail(OperationLog log, List<string> errors, string path, string reason)
 	{
-		errors.Add(path + StringTable.ilu(24) + reason);
+		errors.Add(path + StringTable.Get(24) + reason);
 		log.AddEntry(LogCategory.FileFailed, path);
 		ErrorReporter.lne(reason + " '" + path + "'");
 	}
@@ -609,7 +609,7 @@ internal sealed class OperationRunner
 			{
 				break;
 			}
-			string path = PathHelper.hbr(itemOf(entry).oeq);
+			string path = PathHelper.GetPath(itemOf(entry).FullPath);
 			nsn.iyo(path);
 			try
 			{
@@ -805,10 +805,10 @@ internal sealed class OperationRunner
 	private static string TrashFolder()
 	{
 		string data = Environment.GetEnvironmentVariable("XDG_DATA_HOME");
-		if (StringUtil.lmd(data))
+		if (StringUtil.IsNullOrWhiteSpace(data))
 		{
 			string home = Environment.GetEnvironmentVariable("HOME");
-			if (StringUtil.lmd(home))
+			if (StringUtil.IsNullOrWhiteSpace(home))
 			{
 				return null;
 			}

@@ -15,19 +15,9 @@ public class PathHelper
 		return new PathHelper(p);
 	}
 
-	public static PathHelper hbs(string p)
-	{
-		return FromPath(p);
-	}
-
 	public static string GetPath(PathHelper p)
 	{
 		return p == null ? string.Empty : p.path;
-	}
-
-	public static string hbr(PathHelper p)
-	{
-		return GetPath(p);
 	}
 
 	public static string Resolve(PathHelper p)
@@ -36,16 +26,6 @@ public class PathHelper
 	}
 
 	public static string ResolvePath(PathHelper p)
-	{
-		return GetPath(p);
-	}
-
-	public static string ToPath(PathHelper p)
-	{
-		return GetPath(p);
-	}
-
-	public static string ToText(PathHelper p)
 	{
 		return GetPath(p);
 	}
@@ -107,11 +87,6 @@ public class PathHelper
 	public PathHelper Combine(string name)
 	{
 		return new PathHelper(Path.Combine(path, WithPlatformSeparators(name)));
-	}
-
-	public PathHelper hbj(string name)
-	{
-		return Combine(name);
 	}
 
 	public PathHelper GetParent()

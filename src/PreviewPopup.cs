@@ -12,14 +12,14 @@ internal sealed class PreviewPopup : Form
 	private readonly string[] supportedReadingFileTypeFilenameExtension =
 		new[]
 		{
-			StringTable.ilu(676),
-			StringTable.ilu(677),
-			StringTable.ilu(678),
-			StringTable.ilu(679),
-			StringTable.ilu(680),
-			StringTable.ilu(681),
-			StringTable.ilu(682),
-			StringTable.ilu(683)
+			StringTable.Get(676),
+			StringTable.Get(677),
+			StringTable.Get(678),
+			StringTable.Get(679),
+			StringTable.Get(680),
+			StringTable.Get(681),
+			StringTable.Get(682),
+			StringTable.Get(683)
 		};
 	// Cache the images we preview to avoid generating them every time
 	private readonly List<KeyValuePair<int, Image>> imagesCache = new List<KeyValuePair<int, Image>>();
@@ -59,8 +59,8 @@ internal sealed class PreviewPopup : Form
 
 	public void ShowPreview(FileEntry2 fileMetaData, Point currentLocation)
 	{
-		if (supportedReadingFileTypeFilenameExtension.Any(e => fileMetaData.oej.EndsWith(e, StringComparison.OrdinalIgnoreCase))
-			&& fileMetaData.oet <= maximumImageSizeInBytes)
+		if (supportedReadingFileTypeFilenameExtension.Any(e => fileMetaData.Name.EndsWith(e, StringComparison.OrdinalIgnoreCase))
+			&& fileMetaData.Size <= maximumImageSizeInBytes)
 		{
 			this.fileMetaData = fileMetaData;
 			this.currentLocation = currentLocation;
@@ -140,13 +140,13 @@ internal sealed class PreviewPopup : Form
 		BackgroundTaskRunner.RunWithFaultLogging(
 			delegate
 			{
-				var filePath = fileMetaData.oeq;
-				if (!FileCleaner.gyw(PathHelper.hbr(filePath)))
+				var filePath = fileMetaData.FullPath;
+				if (!FileCleaner.gyw(PathHelper.GetPath(filePath)))
 				{
 					return;
 				}
 
-				using (var file = new TempFileHandle(PathHelper.hbr(filePath)))
+				using (var file = new TempFileHandle(PathHelper.GetPath(filePath)))
 				{
 					using (var sourceImage = Image.FromFile(file.nlq))
 					{
@@ -283,7 +283,7 @@ internal sealed class PreviewPopup : Form
 		this.MaximizeBox = false;
 		this.MaximumSize = new Size(410, 310);
 		this.MinimizeBox = false;
-		this.Name = StringTable.ilu(675);
+		this.Name = StringTable.Get(675);
 		this.ShowIcon = false;
 		this.ShowInTaskbar = false;
 		this.StartPosition = FormStartPosition.Manual;

@@ -93,7 +93,7 @@ public sealed class ProfileManager
     public SearchProfile FindProfile(string name)
     {
         var nameArg = name;
-        if (StringUtil.IsNullOrEmpty(nameArg))
+        if (StringUtil.IsEmpty(nameArg))
             return DefaultProfile;
         if (nameArg == SearchProfile.DefaultName || reservedSearchSettingsName.Any(e => e.Equals(nameArg, StringComparison.OrdinalIgnoreCase)))
             return DefaultProfile;
@@ -103,13 +103,9 @@ public sealed class ProfileManager
     {
         return FindProfile(name) ?? DefaultProfile;
     }
-    public SearchProfile isw(string name) => FindProfileOrDefault(name);
-    public IEnumerable<SearchProfile> GetProfiles() => ProfilesWithDefault();
-    public void Add(SearchProfile setting) => AddProfile(setting);
-    public IEnumerable<SearchProfile> All => AllProfiles;
     public void RemoveProfileByName(string name)
     {
-        if (StringUtil.IsNullOrEmpty(name))
+        if (StringUtil.IsEmpty(name))
             return;
         var searchSettingsObj = FindProfile(name);
         RemoveProfile(searchSettingsObj);

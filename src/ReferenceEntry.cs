@@ -11,12 +11,6 @@ public sealed class ReferenceEntry : ArchiveItem
 	{
 	}
 
-	public string odo
-	{
-		get { return ofy; }
-		set { ofy = value; }
-	}
-
 	public string odq
 	{
 		get { return innerPath; }
@@ -27,7 +21,7 @@ public sealed class ReferenceEntry : ArchiveItem
 	public void lgs()
 	{
 		FileEntry3 containerNode = Folder.lvb();
-		odo = containerNode != null ? containerNode.ToString() : string.Empty;
+		ofy = containerNode != null ? containerNode.ToString() : string.Empty;
 		string text = Folder.ToString();
 		int bar = text.IndexOf('|');
 		odq = bar < 0 ? string.Empty : text.Substring(bar + 1);

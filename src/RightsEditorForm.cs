@@ -205,7 +205,7 @@ internal sealed class RightsEditorForm : Form, IFilterDialog
                 control.Text = FluentString.ToPlainString(tr);
             }
             // Tooltip
-            tr = LanguageManager.LookupString(strings, StringUtil.OrEmpty(control.Tag as string), StringTable.Get(513), string.Empty);
+            tr = LanguageManager.LookupString(strings, StringUtil.EmptyIfNull(control.Tag as string), StringTable.Get(513), string.Empty);
             if (FieldValueHelper.HasValue(tr))
             {
                 toolTip.SetToolTip(control, FluentString.ToPlainString(tr));
@@ -223,7 +223,7 @@ internal sealed class RightsEditorForm : Form, IFilterDialog
             logger.AddEntry(control.Tag as string, control.Text);
             // Tooltip
             string tooltip = toolTip.GetToolTip(control);
-            if (StringUtil.IsNotEmpty(tooltip))
+            if (StringUtil.HasText(tooltip))
             {
                 logger.AddEntry((control.Tag as string) + StringTable.Get(513), tooltip);
             }
@@ -252,7 +252,7 @@ internal sealed class RightsEditorForm : Form, IFilterDialog
                 }
                 var new1 = pairRow.Add(new TreeRow());
                 new1.BackColor = entryColors[n & 1];
-                new1[0].Text = StringUtil.OrEmpty(p1.Identity);
+                new1[0].Text = StringUtil.EmptyIfNull(p1.Identity);
                 new1[0].Image = imageList.Images[StringTable.Get(624)];
                 AccessEntry p2 = AccessEntryBuilder.Find(pe2, p1);
                 if (p2 != null)
@@ -401,7 +401,7 @@ internal sealed class RightsEditorForm : Form, IFilterDialog
                 }
                 var new2 = pairRow.Add(new TreeRow());
                 new2.BackColor = entryColors[n & 1];
-                new2[1].Text = StringUtil.OrEmpty(p2.Identity);
+                new2[1].Text = StringUtil.EmptyIfNull(p2.Identity);
                 new2[1].Image = imageList.Images[StringTable.Get(624)];
                 new2[0].Text = missingText;
                 if (fp.State == AccessState.Merge)
@@ -475,7 +475,7 @@ internal sealed class RightsEditorForm : Form, IFilterDialog
         }
         catch (Exception ex)
         {
-            ErrorReporter.Report(ex, StringTable.Get(629));
+            ErrorReporter.Log(ex, StringTable.Get(629));
         }
     }
     private void RefreshEntries(TreeRow pairRow, bool rebuild = true)
@@ -763,7 +763,7 @@ internal sealed class RightsEditorForm : Form, IFilterDialog
             string text = string.Empty;
             if (e.ColumnIndex == adjustColumn.Index && e.RowIndex >= 0)
             {
-                if (rightsGrid[e.ColumnIndex, e.RowIndex].EditedFormattedValue is string stateName && StringUtil.IsNotEmpty(stateName))
+                if (rightsGrid[e.ColumnIndex, e.RowIndex].EditedFormattedValue is string stateName && StringUtil.HasText(stateName))
                 {
                     int index = VersionFormatter.IndexOf<string>(stateNames, stateName);
                     if (index >= 0 && index < stateHints.Length)

@@ -43,7 +43,7 @@ public class SearchProfile
     }
     public SearchProfile(string name)
     {
-        if (StringUtil.IsNullEmptyOrWhiteSpace(name))
+        if (StringUtil.IsNullOrWhiteSpace(name))
             throw new ArgumentException(StringTable.Get(1919));
         Name = name;
     }
@@ -259,5 +259,4 @@ public class SearchProfile
     {
         return (SearchProfile)MemberwiseClone();
     }
-    public SearchProfile isi() => Clone();
 }

@@ -425,7 +425,7 @@ internal sealed class SearchSettings
 				}
 				catch (Exception ex)
 				{
-					ErrorReporter.Report(ex, StringTable.Get(155));
+					ErrorReporter.Log(ex, StringTable.Get(155));
 				}
 				return path;
 			}
@@ -440,21 +440,21 @@ internal sealed class SearchSettings
 			return portableInstall.Value;
 		}
 		bool flag = false;
-		if (StringUtil.HasText(AppDirectories.GetOption(StringTable.Get(156), false)))
+		if (StringUtil.HasText(AppDirectories.GetFilePath(StringTable.Get(156), false)))
 		{
 			portableInstall = true;
 			return true;
 		}
 		try
 		{
-			if (!AppDirectories.ApplicationFolder.IsUnder(Environment.GetFolderPath(Environment.SpecialFolder.ProgramFiles), false))
+			if (!AppDirectories.nmq.IsUnder(Environment.GetFolderPath(Environment.SpecialFolder.ProgramFiles), false))
 			{
-				flag = !StringUtil.HasText(AppDirectories.GetOption(StringTable.Get(157), false));
+				flag = !StringUtil.HasText(AppDirectories.GetFilePath(StringTable.Get(157), false));
 			}
 		}
 		catch (Exception ex)
 		{
-			ErrorReporter.Report(ex, StringTable.Get(158));
+			ErrorReporter.Log(ex, StringTable.Get(158));
 		}
 		portableInstall = flag;
 		return flag;
@@ -466,14 +466,14 @@ internal sealed class SearchSettings
 		{
 			if (dataFolder == null && DetectPortableInstall())
 			{
-				PathHelper folder = AppDirectories.ApplicationFolder.Combine(StringTable.Get(99));
+				PathHelper folder = AppDirectories.nmq.Combine(StringTable.Get(99));
 				try
 				{
-					Directory.CreateDirectory(PathHelper.ToPath(folder));
-					using (FileStream fileStream = new FileStream(PathHelper.ToPath(folder.Combine(Guid.NewGuid().ToString())), FileMode.Create, FileAccess.ReadWrite, FileShare.None, 8, FileOptions.DeleteOnClose))
+					Directory.CreateDirectory(PathHelper.GetPath(folder));
+					using (FileStream fileStream = new FileStream(PathHelper.GetPath(folder.Combine(Guid.NewGuid().ToString())), FileMode.Create, FileAccess.ReadWrite, FileShare.None, 8, FileOptions.DeleteOnClose))
 					{
 					}
-					dataFolder = PathHelper.ToPath(folder);
+					dataFolder = PathHelper.GetPath(folder);
 				}
 				catch (Exception)
 				{
@@ -597,7 +597,7 @@ internal sealed class SearchSettings
 			XElement profilesElement = new XElement(StringTable.Get(195));
 			rulesElement.Add(profilesElement);
 			SearchProfile defaultProfile = new SearchProfile(true);
-			foreach (SearchProfile profile in MatchRules.Profiles.GetProfiles())
+			foreach (SearchProfile profile in MatchRules.Profiles.ProfilesWithDefault())
 			{
 				XElement profileElement = new XElement(StringTable.Get(196));
 				profilesElement.Add(profileElement);
@@ -700,7 +700,7 @@ internal sealed class SearchSettings
 			{
 				root
 			});
-			Directory.CreateDirectory(PathHelper.ToPath(DataFolder));
+			Directory.CreateDirectory(PathHelper.GetPath(DataFolder));
 			document.Save(path);
 			try
 			{
@@ -710,7 +710,7 @@ internal sealed class SearchSettings
 				{
 					if ((DateTime.Now - File.GetLastWriteTime(candidate)).TotalDays > 120.0)
 					{
-						FileCleaner.Delete(candidate);
+						FileCleaner.gzc(candidate);
 					}
 				}
 			}
@@ -734,14 +734,14 @@ internal sealed class SearchSettings
 		CollectionUtil.AddRange<string>(MatchRules.IncludeExtensions, array);
 		CollectionUtil.AddRange<string>(MatchRules.ExcludeExtensions, array2);
 		CollectionUtil.AddRange<string>(MatchRules.SkipExtensions, array3);
-		if (!Directory.Exists(PathHelper.ToPath(DataFolder)))
+		if (!Directory.Exists(PathHelper.GetPath(DataFolder)))
 		{
 			return;
 		}
 		string text = GetConfigFilePath();
 		if (!File.Exists(text))
 		{
-			text = StringUtil.OrEmpty(GetConfigCandidates().FirstOrDefault(File.Exists));
+			text = StringUtil.EmptyIfNull(GetConfigCandidates().FirstOrDefault(File.Exists));
 		}
 		if (!File.Exists(text))
 		{
@@ -837,7 +837,7 @@ internal sealed class SearchSettings
 					}
 					try
 					{
-						MatchRules.Profiles.Add(profile);
+						MatchRules.Profiles.AddProfile(profile);
 						profile.Kind = (ProfileKind)ReadIntAttribute(profileElement.Attributes[StringTable.Get(198)], 0);
 						if (profileElement.Attributes[StringTable.Get(199)] != null)
 						{
@@ -851,7 +851,7 @@ internal sealed class SearchSettings
 				}
 				if (StringUtil.IsEmpty(version))
 				{
-					foreach (SearchProfile existing in MatchRules.Profiles.All)
+					foreach (SearchProfile existing in MatchRules.Profiles.AllProfiles)
 					{
 						if (existing.ChunkSize == 250)
 						{
@@ -915,7 +915,7 @@ internal sealed class SearchSettings
 		}
 		catch (Exception ex3)
 		{
-			ErrorReporter.Report(ex3, StringTable.Get(242));
+			ErrorReporter.Log(ex3, StringTable.Get(242));
 		}
 	}
 
@@ -943,7 +943,7 @@ internal sealed class SearchSettings
 		if (profile == null)
 		{
 			XmlAttribute nameAttribute = element.Attributes[StringTable.Get(177)];
-			if (nameAttribute != null && !StringUtil.IsBlank(nameAttribute.Value))
+			if (nameAttribute != null && !StringUtil.IsNullOrWhiteSpace(nameAttribute.Value))
 			{
 				profile = new SearchProfile(nameAttribute.Value);
 			}
@@ -1024,7 +1024,7 @@ internal sealed class SearchSettings
 
 	public Size GetFolderSize(string key)
 	{
-		return DictionaryHelpers.GetValueOrDefault<string, Size>(FolderSizes, key + StringTable.Get(252), default(Size));
+		return DictionaryHelpers.GetOrDefault<string, Size>(FolderSizes, key + StringTable.Get(252), default(Size));
 	}
 
 	private static bool ReadFlag(XmlAttribute attribute)
@@ -1082,7 +1082,7 @@ internal sealed class SearchSettings
 			try
 			{
 				PathHelper folder = DataFolder;
-				result = Directory.Exists(PathHelper.ToPath(folder)) && File.Exists(Path.Combine(PathHelper.ToPath(folder), StringTable.Get(255)));
+				result = Directory.Exists(PathHelper.GetPath(folder)) && File.Exists(Path.Combine(PathHelper.GetPath(folder), StringTable.Get(255)));
 			}
 			catch (Exception ex)
 			{
@@ -1098,14 +1098,14 @@ internal sealed class SearchSettings
 				PathHelper marker = folder.Combine(StringTable.Get(255));
 				if (!value)
 				{
-					if (File.Exists(PathHelper.ToPath(marker)))
+					if (File.Exists(PathHelper.GetPath(marker)))
 					{
-						File.Delete(PathHelper.ToPath(marker));
+						File.Delete(PathHelper.GetPath(marker));
 					}
 				}
-				else if (!File.Exists(PathHelper.ToPath(marker)))
+				else if (!File.Exists(PathHelper.GetPath(marker)))
 				{
-					using (File.Create(PathHelper.ToPath(marker)))
+					using (File.Create(PathHelper.GetPath(marker)))
 					{
 					}
 				}

@@ -160,7 +160,7 @@ public sealed class SearchSettings2 : SettingsBase
             return false;
         if (path.StartsWith(StringTable.Get(1878)))
             path = StringUtil.TrimEnd(path.Replace(StringTable.Get(1878), string.Empty), '\\');
-        return DictionaryHelpers.GetValueOrDefault(ssdOverrides, path, false);
+        return DictionaryHelpers.GetOrDefault(ssdOverrides, path, false);
     }
     public void SetSsdPath(string path, bool isSsd)
     {

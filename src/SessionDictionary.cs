@@ -17,7 +17,7 @@ public sealed class SessionDictionary : Dictionary<string, string>
     /// </summary>
     public bool HasSessionKeys()
     {
-        return ContainsKey(StringTable.GetString(518)) && ContainsKey(StringTable.GetString(519));
+        return ContainsKey(StringTable.Get(518)) && ContainsKey(StringTable.Get(519));
     }
 
     /// <summary>
@@ -33,7 +33,7 @@ public sealed class SessionDictionary : Dictionary<string, string>
     /// </summary>
     public string GetNextDateText()
     {
-        return DictionaryHelpers.GetOrDefault<string, string>(this, StringTable.GetString(525));
+        return DictionaryHelpers.GetOrDefault<string, string>(this, StringTable.Get(525));
     }
 
     /// <summary>
@@ -41,7 +41,7 @@ public sealed class SessionDictionary : Dictionary<string, string>
     /// </summary>
     public string GetDateText()
     {
-        return DictionaryHelpers.GetOrDefault<string, string>(this, StringTable.GetString(520));
+        return DictionaryHelpers.GetOrDefault<string, string>(this, StringTable.Get(520));
     }
 
     /// <summary>
@@ -52,7 +52,7 @@ public sealed class SessionDictionary : Dictionary<string, string>
         if (HasSessionKeys())
         {
             var expiration = GetDateText();
-            if (StringUtil.HasText(expiration) && DateTime.TryParseExact(expiration, StringTable.GetString(57), global::System.Globalization.CultureInfo.InvariantCulture, global::System.Globalization.DateTimeStyles.None, out var value))
+            if (StringUtil.HasText(expiration) && DateTime.TryParseExact(expiration, StringTable.Get(57), global::System.Globalization.CultureInfo.InvariantCulture, global::System.Globalization.DateTimeStyles.None, out var value))
             {
                 return value;
             }
@@ -69,7 +69,7 @@ public sealed class SessionDictionary : Dictionary<string, string>
         if (HasSessionKeys())
         {
             var date = GetNextDateText();
-            if (StringUtil.HasText(date) && DateTime.TryParseExact(date, new[] { StringTable.GetString(526), StringTable.GetString(57), StringTable.GetString(58) }, global::System.Globalization.CultureInfo.InvariantCulture, global::System.Globalization.DateTimeStyles.None, out var value))
+            if (StringUtil.HasText(date) && DateTime.TryParseExact(date, new[] { StringTable.Get(526), StringTable.Get(57), StringTable.Get(58) }, global::System.Globalization.CultureInfo.InvariantCulture, global::System.Globalization.DateTimeStyles.None, out var value))
             {
                 return value;
             }
@@ -83,7 +83,7 @@ public sealed class SessionDictionary : Dictionary<string, string>
     /// </summary>
     public bool IsExpired()
     {
-        return GetExpiryDate() < DateTime.Now || ContainsKey(StringTable.GetString(527));
+        return GetExpiryDate() < DateTime.Now || ContainsKey(StringTable.Get(527));
     }
 
     /// <summary>
@@ -99,7 +99,7 @@ public sealed class SessionDictionary : Dictionary<string, string>
     /// </summary>
     public string GetKindValue()
     {
-        return DictionaryHelpers.GetOrDefault<string, string>(this, StringTable.GetString(519));
+        return DictionaryHelpers.GetOrDefault<string, string>(this, StringTable.Get(519));
     }
 
     /// <summary>
@@ -108,7 +108,7 @@ public sealed class SessionDictionary : Dictionary<string, string>
     public bool IsSpecialKind()
     {
         var type = GetKindValue();
-        return type == StringTable.GetString(528) || type == StringTable.GetString(529);
+        return type == StringTable.Get(528) || type == StringTable.Get(529);
     }
 
     /// <summary>
@@ -123,7 +123,7 @@ public sealed class SessionDictionary : Dictionary<string, string>
 
         if (IsSpecialKind())
         {
-            var key = StringTable.GetString(530);
+            var key = StringTable.Get(530);
             return ContainsKey(key) && this[key] == "1";
         }
 
@@ -148,7 +148,7 @@ public sealed class SessionDictionary : Dictionary<string, string>
     /// </summary>
     public string GetOptionalTag()
     {
-        return DictionaryHelpers.GetOrDefault<string, string>(this, StringTable.GetString(531), string.Empty);
+        return DictionaryHelpers.GetOrDefault<string, string>(this, StringTable.Get(531), string.Empty);
     }
 
     /// <summary>
@@ -156,9 +156,9 @@ public sealed class SessionDictionary : Dictionary<string, string>
     /// </summary>
     public Guid GetGuid()
     {
-        if (_guid == Guid.Empty && ContainsKey(StringTable.GetString(518)))
+        if (_guid == Guid.Empty && ContainsKey(StringTable.Get(518)))
         {
-            _guid = new Guid(this[StringTable.GetString(518)]);
+            _guid = new Guid(this[StringTable.Get(518)]);
         }
 
         return _guid;
@@ -169,7 +169,7 @@ public sealed class SessionDictionary : Dictionary<string, string>
     /// </summary>
     public string GetId()
     {
-        return DictionaryHelpers.GetOrDefault<string, string>(this, StringTable.GetString(518));
+        return DictionaryHelpers.GetOrDefault<string, string>(this, StringTable.Get(518));
     }
 
     /// <summary>

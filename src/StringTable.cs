@@ -908,14 +908,4 @@ public static class StringTable
 		string value;
 		return Strings.TryGetValue(index, out value) ? value : string.Empty;
 	}
-
-	public static string GetString(int index)
-	{
-		return Get(index);
-	}
-
-	public static string ilu(int index)
-	{
-		return Get(index);
-	}
 }

@@ -19,18 +19,18 @@ public class StringTableLogger : IDisposable, IEntryRecorder
     table = stringTable;
     try
     {
-      OutputPath = FluentString.FromString(PathHelper.hbr(SearchSettings.DataFolder.hbj("_DuplicateSearcher_original" + StringTable.ilu(2225))));
-      Directory.CreateDirectory(PathHelper.hbr(SearchSettings.DataFolder));
+      OutputPath = FluentString.FromString(PathHelper.GetPath(SearchSettings.DataFolder.Combine("_DuplicateSearcher_original" + StringTable.Get(2225))));
+      Directory.CreateDirectory(PathHelper.GetPath(SearchSettings.DataFolder));
       writer = new StreamWriter(FluentString.ToPlainString(OutputPath));
     }
     catch (Exception ex)
     {
-      ErrorReporter.lnl(ex, "[StringTableLogger]");
+      ErrorReporter.Log(ex, "[StringTableLogger]");
     }
   }
   public void AddEntry(string nameOfThis, string value)
   {
-    if (StringUtil.lmc(nameOfThis))
+    if (StringUtil.IsEmpty(nameOfThis))
     {
       return;
     }
@@ -53,7 +53,7 @@ public class StringTableLogger : IDisposable, IEntryRecorder
       {
         last = last.Replace("\n", "¦");
       }
-      writer.WriteLine(StringTable.ilu(1822), nameOfThis, last);
+      writer.WriteLine(StringTable.Get(1822), nameOfThis, last);
       XAttribute xAttribute = null;
       FluentString elementName = FluentString.FromString(nameOfThis);
       if (nameOfThis.Any(new Func<char, bool>(char.IsPunctuation)))

@@ -9,29 +9,9 @@ public static class StringUtil
 		return string.IsNullOrEmpty(s);
 	}
 
-	public static bool IsNullOrEmpty(string s)
-	{
-		return IsEmpty(s);
-	}
-
-	public static bool lmc(string s)
-	{
-		return IsEmpty(s);
-	}
-
 	public static bool HasText(string s)
 	{
 		return !IsEmpty(s);
-	}
-
-	public static bool IsNotEmpty(string s)
-	{
-		return HasText(s);
-	}
-
-	public static bool lme(string s)
-	{
-		return HasText(s);
 	}
 
 	public static bool IsNullOrWhiteSpace(string s)
@@ -39,44 +19,9 @@ public static class StringUtil
 		return string.IsNullOrWhiteSpace(s);
 	}
 
-	public static bool IsBlank(string s)
-	{
-		return IsNullOrWhiteSpace(s);
-	}
-
-	public static bool IsNullEmptyOrWhiteSpace(string s)
-	{
-		return IsNullOrWhiteSpace(s);
-	}
-
-	public static bool lmd(string s)
-	{
-		return IsNullOrWhiteSpace(s);
-	}
-
-	public static bool lmf(string s)
-	{
-		return IsNullOrWhiteSpace(s);
-	}
-
 	public static string AsString(object o)
 	{
 		return o == null ? string.Empty : (o.ToString() ?? string.Empty);
-	}
-
-	public static string ToText(object o)
-	{
-		return AsString(o);
-	}
-
-	public static string lmi(object o)
-	{
-		return AsString(o);
-	}
-
-	public static string lmh(object o)
-	{
-		return AsString(o);
 	}
 
 	public static string EmptyIfNull(string s)
@@ -84,24 +29,9 @@ public static class StringUtil
 		return s ?? string.Empty;
 	}
 
-	public static string OrEmpty(string s)
-	{
-		return EmptyIfNull(s);
-	}
-
-	public static string lmg(string s)
-	{
-		return EmptyIfNull(s);
-	}
-
 	public static string Trimmed(string s)
 	{
 		return s == null ? string.Empty : s.Trim();
-	}
-
-	public static string lmj(string s)
-	{
-		return Trimmed(s);
 	}
 
 	public static string TrimEnd(string s, char c)
@@ -138,11 +68,6 @@ public static class StringUtil
 		return string.Equals(a, b, StringComparison.OrdinalIgnoreCase);
 	}
 
-	public static bool lmo(string a, string b)
-	{
-		return EqualsIgnoreCase(a, b);
-	}
-
 	public static string Join(IEnumerable<string> items, string sep)
 	{
 		return items == null ? string.Empty : string.Join(sep, items);
@@ -167,11 +92,6 @@ public static class StringUtil
 	public static string Format(string fmt, object arg)
 	{
 		return lms(fmt, arg);
-	}
-
-	public static string lmt(string fmt, object arg)
-	{
-		return Format(fmt, arg);
 	}
 
 	public static string FormatWith(string fmt, string a)
@@ -212,11 +132,6 @@ public static class StringUtil
 		}
 		bool value;
 		return bool.TryParse(s, out value) ? value : def;
-	}
-
-	public static bool lmr(string s, bool def)
-	{
-		return ParseBool(s, def);
 	}
 
 	public static int lmp(string s, int def)

@@ -22,20 +22,20 @@ internal sealed partial class TextViewerDialog : Form {
     this.contentTextBox.Size = new System.Drawing.Size(567, 101);
     this.contentTextBox.TabIndex = 0;
     this.contentTextBox.TabStop = false;
-    this.contentTextBox.Text = componentResourceManager.GetString(StringTable.ilu(603));
+    this.contentTextBox.Text = componentResourceManager.GetString(StringTable.Get(603));
     this.cancelButton.DialogResult = DialogResult.Cancel;
     this.cancelButton.Location = new System.Drawing.Point(542, 119);
     this.cancelButton.Name = "ckq";
     this.cancelButton.Size = new System.Drawing.Size(37, 23);
     this.cancelButton.TabIndex = 1;
-    this.cancelButton.Text = StringTable.ilu(580);
+    this.cancelButton.Text = StringTable.Get(580);
     this.cancelButton.UseVisualStyleBackColor = true;
     this.okButton.DialogResult = DialogResult.OK;
     this.okButton.Location = new System.Drawing.Point(506, 119);
     this.okButton.Name = "ckr";
     this.okButton.Size = new System.Drawing.Size(30, 23);
     this.okButton.TabIndex = 2;
-    this.okButton.Text = StringTable.ilu(604);
+    this.okButton.Text = StringTable.Get(604);
     this.okButton.UseVisualStyleBackColor = true;
     this.AcceptButton = (IButtonControl) this.okButton;
     this.AutoScaleDimensions = new System.Drawing.SizeF(6f, 13f);
@@ -46,10 +46,10 @@ internal sealed partial class TextViewerDialog : Form {
     this.Controls.Add((Control) this.okButton);
     this.Controls.Add((Control) this.cancelButton);
     this.FormBorderStyle = FormBorderStyle.FixedDialog;
-    this.Name = StringTable.ilu(605);
+    this.Name = StringTable.Get(605);
     this.ShowInTaskbar = false;
     this.StartPosition = FormStartPosition.CenterParent;
-    this.Text = StringTable.ilu(606);
+    this.Text = StringTable.Get(606);
     this.ResumeLayout(false);
     this.PerformLayout();
   }

@@ -67,9 +67,9 @@ public class TextWindow : Form
 		this.ClientSize = new System.Drawing.Size(203, 187);
 		this.Controls.Add(this.textBox);
 		this.FormBorderStyle = FormBorderStyle.SizableToolWindow;
-		this.Name = StringTable.ilu(684);
+		this.Name = StringTable.Get(684);
 		this.StartPosition = FormStartPosition.Manual;
-		this.Text = StringTable.ilu(684);
+		this.Text = StringTable.Get(684);
 		this.FormClosing += delegate(object sender, FormClosingEventArgs e)
 		{
 			if (e.CloseReason == CloseReason.UserClosing)

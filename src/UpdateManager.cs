@@ -22,11 +22,11 @@ public sealed class UpdateManager
 {
     private static bool isActivated;
     private const string AppFolderName = "DuplicateSameFilesSearcher";
-    private static readonly string serverUrl = StringTable.ilu(148);
-    private static string[] serverUrls = new string[]      { StringTable.ilu(148), StringTable.ilu(149), StringTable.ilu(150) };
-    public static readonly string AppDirectory = StringTable.ilu(151);
-    public static readonly string InstallDirectory = StringTable.ilu(151);
-    public static readonly string HelpPath = StringTable.ilu(152);
+    private static readonly string serverUrl = StringTable.Get(148);
+    private static string[] serverUrls = new string[]      { StringTable.Get(148), StringTable.Get(149), StringTable.Get(150) };
+    public static readonly string AppDirectory = StringTable.Get(151);
+    public static readonly string InstallDirectory = StringTable.Get(151);
+    public static readonly string HelpPath = StringTable.Get(152);
     private static bool? canWriteToTempDirectory;
     private bool hasMissingDependency = true;
     private Dictionary<Guid, bool> keyStates;
@@ -34,16 +34,16 @@ public sealed class UpdateManager
     private UpdateManifest updateInfo;
     public bool HasMissingDependency { get => hasMissingDependency; private set => hasMissingDependency = value; }
     private static string BaseUrl => SearchSettings.Current.UpdateServer;
-    private static string HistoryPath => StringTable.ilu(59);
-    private static string UpdateInfoPath => StringTable.ilu(60);
-    private static string FilePath => StringTable.ilu(61);
-    private static string ReportPath => StringTable.ilu(62);
-    private string KeyFileName => StringTable.ilu(63);
-    private string KeyListHeader => StringTable.ilu(64);
+    private static string HistoryPath => StringTable.Get(59);
+    private static string UpdateInfoPath => StringTable.Get(60);
+    private static string FilePath => StringTable.Get(61);
+    private static string ReportPath => StringTable.Get(62);
+    private string KeyFileName => StringTable.Get(63);
+    private string KeyListHeader => StringTable.Get(64);
     private Dictionary<Guid, bool> KeyStates { get => keyStates; set => keyStates = value; }
     private string LoadedKeyFile { get => loadedKeyFile; set => loadedKeyFile = value; }
     public UpdateManifest UpdateInfo { get => updateInfo; private set => updateInfo = value; }
-    private string KeyFileSuffix => StringTable.ilu(65);
+    private string KeyFileSuffix => StringTable.Get(65);
     private Version latestVersion;
     private string latestVersionName = string.Empty;
     private IList<string> changeLines = Array.Empty<string>();
@@ -53,17 +53,16 @@ public sealed class UpdateManager
     public IList<string> ChangeLines { get => changeLines; private set => changeLines = value; }
     public string DownloadedPath { get => downloadedPath; private set => downloadedPath = value; }
     public event Action<string> MessageLogged;
-    public string ServerUrl => BaseUrl;
     private string PrepareHistoryRequest(string request, out Dictionary<string, string> formData)
     {
         string language = Thread.CurrentThread.CurrentCulture.TwoLetterISOLanguageName;
         if (LanguageManager.IsRightToLeftLanguage())
         {
-            language = StringTable.ilu(66);
+            language = StringTable.Get(66);
         }
 
-        formData = new Dictionary<string, string> { { StringTable.ilu(67), request }, { StringTable.ilu(68), Thread.CurrentThread.CurrentCulture.TwoLetterISOLanguageName }, { StringTable.ilu(69), language }, { StringTable.ilu(70), AboutForm.VersionText }, { StringTable.ilu(71), Launcher.InformationalVersion }, { StringTable.ilu(72), Environment.Version.ToString() }, { StringTable.ilu(73), Environment.OSVersion.Version.ToString() }, { StringTable.ilu(74), "1" } };
-        return CombineUrl(ServerUrl, HistoryPath);
+        formData = new Dictionary<string, string> { { StringTable.Get(67), request }, { StringTable.Get(68), Thread.CurrentThread.CurrentCulture.TwoLetterISOLanguageName }, { StringTable.Get(69), language }, { StringTable.Get(70), AboutForm.VersionText }, { StringTable.Get(71), Launcher.InformationalVersion }, { StringTable.Get(72), Environment.Version.ToString() }, { StringTable.Get(73), Environment.OSVersion.Version.ToString() }, { StringTable.Get(74), "1" } };
+        return CombineUrl(BaseUrl, HistoryPath);
     }
     public void RunRequestHistoryInBackground(object state, string request, Action<object> callback)
     {
@@ -74,19 +73,19 @@ public sealed class UpdateManager
         try
         {
             string text = await PostFormAsync(PrepareHistoryRequest(request, out Dictionary<string, string> dictionary), dictionary);
-            if (StringUtil.lme(text))
+            if (StringUtil.HasText(text))
             {
                 ParseHistory(text, state);
             }
         }
         catch (WebException ex)
         {
-            ErrorReporter.lnm("WebExcept " + ex.Message + " in RunRequestHistoryInBackground");
+            ErrorReporter.Log("WebExcept " + ex.Message + " in RunRequestHistoryInBackground");
             ReportFailure(ex);
         }
         catch (Exception ex)
         {
-            ErrorReporter.lnm("Error " + ex.Message + " in RunRequestHistoryInBackground");
+            ErrorReporter.Log("Error " + ex.Message + " in RunRequestHistoryInBackground");
             ReportFailure(ex);
         }
         callback?.Invoke(state);
@@ -94,7 +93,7 @@ public sealed class UpdateManager
     /// <summary>A request to the server failed (the server down, no network): the main window's log panel tells.</summary>
     private static void ReportFailure(Exception ex)
     {
-        MainWindow.StatusView?.AddMessage(StringTable.ilu(75) + ex.GetBaseException().Message);
+        MainWindow.StatusView?.AddMessage(StringTable.Get(75) + ex.GetBaseException().Message);
     }
     public void RequestKeyList(string request)
     {
@@ -107,7 +106,7 @@ public sealed class UpdateManager
             string url = PrepareHistoryRequest(request, out Dictionary<string, string> dictionary);
             dictionary.Add("cs", "1");
             string text = await PostFormAsync(url, dictionary);
-            if (StringUtil.lme(text))
+            if (StringUtil.HasText(text))
             {
                 ParseKeyList(text);
             }
@@ -129,7 +128,7 @@ public sealed class UpdateManager
         {
             Dictionary<string, string> dictionary = new Dictionary<string, string>
             {
-                ["appId"] = StringUtil.lmi(GetAppId()),
+                ["appId"] = StringUtil.AsString(GetAppId()),
                 ["version"] = AboutForm.VersionText,
                 ["versionEx"] = Launcher.InformationalVersion,
                 ["netversion"] = Environment.Version.ToString(),
@@ -142,17 +141,17 @@ public sealed class UpdateManager
             }
             if (options != null && options.IsSpecialKind())
             {
-                dictionary["lf.IssueDate"] = StringUtil.lmi(options.GetNextDateText());
-                dictionary["lf.ExpDate"] = StringUtil.lmi(options.GetDateText());
+                dictionary["lf.IssueDate"] = StringUtil.AsString(options.GetNextDateText());
+                dictionary["lf.ExpDate"] = StringUtil.AsString(options.GetDateText());
                 dictionary["lf.Nc"] = "true";
                 bool flag = options.IsExpired();
                 dictionary["lf.Exp"] = flag.ToString();
-                dictionary["lf.sha1"] = StringUtil.lmi(options.GetOptionalTag());
+                dictionary["lf.sha1"] = StringUtil.AsString(options.GetOptionalTag());
             }
 
             dictionary["culture"] = CultureInfo.CurrentCulture.Name + ";" + CultureInfo.CurrentUICulture.Name;
             ErrorReporter.lne("RequestUpdateInfoAsync()");
-            string text3 = await PostFormAsync(CombineUrl(ServerUrl, UpdateInfoPath), dictionary);
+            string text3 = await PostFormAsync(CombineUrl(BaseUrl, UpdateInfoPath), dictionary);
             ErrorReporter.lne("RequestUpdateInfoAsync() returned:\n" + text3);
             UpdateManifest manifest = ParseManifest(text3);
             if (manifest != null)
@@ -163,16 +162,16 @@ public sealed class UpdateManager
         }
         catch (WebException ex)
         {
-            ErrorReporter.lnm("Error " + ex.Message + " in BeginRequestUpdateInfo");
+            ErrorReporter.Log("Error " + ex.Message + " in BeginRequestUpdateInfo");
         }
         catch (Exception ex2)
         {
-            ErrorReporter.lnm("Error " + ex2.Message + " in BeginRequestUpdateInfo");
+            ErrorReporter.Log("Error " + ex2.Message + " in BeginRequestUpdateInfo");
         }
     }
     private static UpdateManifest ParseManifest(string xml)
     {
-        if (StringUtil.lmf(xml))
+        if (StringUtil.IsNullOrWhiteSpace(xml))
         {
             return null;
         }
@@ -182,7 +181,7 @@ public sealed class UpdateManager
         }
         catch (Exception ex)
         {
-            ErrorReporter.lnm(StringTable.ilu(75) + ex.Message + StringTable.ilu(76));
+            ErrorReporter.Log(StringTable.Get(75) + ex.Message + StringTable.Get(76));
             return null;
         }
     }
@@ -211,40 +210,40 @@ public sealed class UpdateManager
             {
                 try
                 {
-                    PathHelper target = pair.Path.hbj(entry.FileName);
+                    PathHelper target = pair.Path.Combine(entry.FileName);
                     if (entry.Kind != anyKind && entry.Kind != pair.Type)
                     {
                         continue;
                     }
 
-                    if (!File.Exists(PathHelper.hbr(target)))
+                    if (!File.Exists(PathHelper.GetPath(target)))
                     {
                         continue;
                     }
 
-                    if (!StringUtil.lmc(entry.Sha1) && !entry.Sha1.Equals(ComputeFileSha1(PathHelper.hbr(target)), StringComparison.OrdinalIgnoreCase))
+                    if (!StringUtil.IsEmpty(entry.Sha1) && !entry.Sha1.Equals(ComputeFileSha1(PathHelper.GetPath(target)), StringComparison.OrdinalIgnoreCase))
                     {
                         continue;
                     }
-                    File.Delete(PathHelper.hbr(target));
+                    File.Delete(PathHelper.GetPath(target));
                 }
                 catch (Exception ex)
                 {
-                    ErrorReporter.lnm(StringTable.ilu(75) + ex.Message + StringTable.ilu(77));
+                    ErrorReporter.Log(StringTable.Get(75) + ex.Message + StringTable.Get(77));
                 }
             }
         }
     }
     private async Task ProcessKeyFileUpdateAsync(UpdateManifest manifest)
     {
-        FileEntry entry = manifest.Files.FirstOrDefault((FileEntry file) => !file.isRequired && file.FileName.EndsWith(StringTable.ilu(616), StringComparison.OrdinalIgnoreCase));
+        FileEntry entry = manifest.Files.FirstOrDefault((FileEntry file) => !file.isRequired && file.FileName.EndsWith(StringTable.Get(616), StringComparison.OrdinalIgnoreCase));
         if (entry == null)
         {
             return;
         }
 
         SessionDictionary options = FileListModel.GetGlobalOptions();
-        if (options != null && StringUtil.lmo(options.GetOptionalTag(), entry.Sha1))
+        if (options != null && StringUtil.EqualsIgnoreCase(options.GetOptionalTag(), entry.Sha1))
         {
             return;
         }
@@ -271,7 +270,7 @@ public sealed class UpdateManager
         }
         catch (Exception ex)
         {
-            ErrorReporter.lnm("Error " + ex.Message + " by downloading or applying keyfile update");
+            ErrorReporter.Log("Error " + ex.Message + " by downloading or applying keyfile update");
         }
     }
     private async Task ProcessLanguageUpdatesAsync(UpdateManifest manifest)
@@ -280,7 +279,7 @@ public sealed class UpdateManager
 
         FileEntry[] array = manifest.Files.Where(delegate (FileEntry file)
             {
-                return !file.isRequired && file.FileName.EndsWith(StringTable.ilu(2225), StringComparison.OrdinalIgnoreCase);
+                return !file.isRequired && file.FileName.EndsWith(StringTable.Get(2225), StringComparison.OrdinalIgnoreCase);
             }).ToArray();
         if (array.Length != 0)
         {
@@ -309,7 +308,7 @@ public sealed class UpdateManager
                 cultureInfo2 = cultureInfo2.Parent;
                 i--;
             }
-            while (i > 0 && StringUtil.lme(cultureInfo.Name) && StringUtil.lme(cultureInfo2.Name));
+            while (i > 0 && StringUtil.HasText(cultureInfo.Name) && StringUtil.HasText(cultureInfo2.Name));
 
             array = array.Select((FileEntry file) => new NamedPair<string, FileEntry>(Path.GetFileNameWithoutExtension(file.FileName), file)).ToArray()
                 .Where((NamedPair<string, FileEntry> pair) => hashSet.Any((string language) => pair.Lang.Contains(language) || language.Contains(pair.Lang) || pair.FileInfo.Source == language))
@@ -325,7 +324,7 @@ public sealed class UpdateManager
     }
     private async Task ProcessUpdateFilesAsync(UpdateManifest manifest)
     {
-        FileEntry[] array = manifest.Files.Where((FileEntry file) => !file.isRequired).Where((FileEntry file) => !file.FileName.EndsWith(StringTable.ilu(616), StringComparison.OrdinalIgnoreCase)).Where((FileEntry file) => !file.FileName.EndsWith(StringTable.ilu(2225), StringComparison.OrdinalIgnoreCase))
+        FileEntry[] array = manifest.Files.Where((FileEntry file) => !file.isRequired).Where((FileEntry file) => !file.FileName.EndsWith(StringTable.Get(616), StringComparison.OrdinalIgnoreCase)).Where((FileEntry file) => !file.FileName.EndsWith(StringTable.Get(2225), StringComparison.OrdinalIgnoreCase))
             .Where((FileEntry file) => !file.FileName.EndsWith(LanguageManager.PackageFileName, StringComparison.OrdinalIgnoreCase)).ToArray();
         foreach (FileEntry entry in array)
         {
@@ -348,20 +347,20 @@ public sealed class UpdateManager
         {
             try
             {
-                PathHelper target = PathHelper.hca().hbj(AppFolderName).hbj(manifest.ZipPackageUpdate.Version);
-                _ = Directory.CreateDirectory(PathHelper.hbr(target));
+                PathHelper target = PathHelper.hca().Combine(AppFolderName).Combine(manifest.ZipPackageUpdate.Version);
+                _ = Directory.CreateDirectory(PathHelper.GetPath(target));
 
                 string text = await DownloadAndSaveUpdateFileAsync(manifest.ZipPackageUpdate, target);
                 ExtractZipUpdate(text);
                 
-                if (Directory.Exists(PathHelper.hbr(target)))
+                if (Directory.Exists(PathHelper.GetPath(target)))
                 {
-                    Directory.Delete(PathHelper.hbr(target), recursive: true);
+                    Directory.Delete(PathHelper.GetPath(target), recursive: true);
                 }
             }
             catch (Exception ex)
             {
-                ErrorReporter.lnm("Error " + ex.Message + " in ProcessForcedZipPackageUpdatesAsync");
+                ErrorReporter.Log("Error " + ex.Message + " in ProcessForcedZipPackageUpdatesAsync");
             }
         }
     }
@@ -370,7 +369,7 @@ public sealed class UpdateManager
         if (ShouldSkipDownload(entry, target))
         {
             ErrorReporter.lne(string.Format("Update skipped for file {0}", entry));
-            return PathHelper.hbr(target.hbj(entry.FileName));
+            return PathHelper.GetPath(target.Combine(entry.FileName));
         }
 
         try
@@ -379,7 +378,7 @@ public sealed class UpdateManager
             if (fileData?.Data != null)
             {
                 ErrorReporter.lne(string.Format("loaded file {0}", entry));
-                string text = PathHelper.hbr(target.hbj(entry.Destination));
+                string text = PathHelper.GetPath(target.Combine(entry.Destination));
                 ErrorReporter.lne("saving file into '" + text + "'");
                 File.WriteAllBytes(text, fileData.Data);
                 return text;
@@ -387,7 +386,7 @@ public sealed class UpdateManager
         }
         catch (Exception ex)
         {
-            ErrorReporter.lnl(ex, "DownloadAndSaveUpdateFileAsync");
+            ErrorReporter.Log(ex, "DownloadAndSaveUpdateFileAsync");
         }
 
         return null;
@@ -396,8 +395,8 @@ public sealed class UpdateManager
     {
         try
         {
-            PathHelper path = target.hbj(entry.Destination);
-            FileInfo fileInfo = new FileInfo(PathHelper.hbr(path));
+            PathHelper path = target.Combine(entry.Destination);
+            FileInfo fileInfo = new FileInfo(PathHelper.GetPath(path));
             if (!fileInfo.Exists)
             {
                 return entry.isSilent;
@@ -407,25 +406,25 @@ public sealed class UpdateManager
                 return false;
             }
 
-            string text = ComputeFileSha1(PathHelper.hbr(path));
-            if (StringUtil.lmc(text))
+            string text = ComputeFileSha1(PathHelper.GetPath(path));
+            if (StringUtil.IsEmpty(text))
             {
                 return false;
             }
 
-            if (StringUtil.lme(entry.Sha1) && text.Equals(entry.Sha1, StringComparison.OrdinalIgnoreCase))
+            if (StringUtil.HasText(entry.Sha1) && text.Equals(entry.Sha1, StringComparison.OrdinalIgnoreCase))
             {
                 return true;
             }
 
-            if (StringUtil.lme(entry.Url) && !text.Equals(entry.Url, StringComparison.OrdinalIgnoreCase))
+            if (StringUtil.HasText(entry.Url) && !text.Equals(entry.Url, StringComparison.OrdinalIgnoreCase))
             {
                 return true;
             }
         }
         catch (Exception ex)
         {
-            ErrorReporter.lnl(ex, StringTable.ilu(78));
+            ErrorReporter.Log(ex, StringTable.Get(78));
         }
 
         return false;
@@ -464,7 +463,7 @@ public sealed class UpdateManager
         }
         catch (Exception ex)
         {
-            ErrorReporter.lnm("Error " + ex.Message + " by downloading or applying language update");
+            ErrorReporter.Log("Error " + ex.Message + " by downloading or applying language update");
         }
 
         return true;
@@ -490,7 +489,7 @@ public sealed class UpdateManager
         }
         catch (Exception ex)
         {
-            ErrorReporter.lnm("Error " + ex.Message + " by downloading or applying language update");
+            ErrorReporter.Log("Error " + ex.Message + " by downloading or applying language update");
         }
         return false;
     }
@@ -502,24 +501,24 @@ public sealed class UpdateManager
         }
         Dictionary<string, string> dictionary = new Dictionary<string, string>
         {
-            ["appId"] = StringUtil.lmi(GetAppId()),
+            ["appId"] = StringUtil.AsString(GetAppId()),
             ["Filename"] = entry.FileName,
             ["Sha1"] = entry.Sha1,
             ["Version"] = entry.Version,
             ["Type"] = entry.ElementName
         };
-        string text = CombineUrl(ServerUrl, FilePath);
+        string text = CombineUrl(BaseUrl, FilePath);
         try
         {
             FileData fileData = await SendRequestAsync(text, dictionary);
-            if (fileData.Data != null && fileData.Data.Length == entry.Size && StringUtil.lme(fileData.Filename) && StringUtil.lmo(ComputeSha1(fileData.Data), entry.Sha1))
+            if (fileData.Data != null && fileData.Data.Length == entry.Size && StringUtil.HasText(fileData.Filename) && StringUtil.EqualsIgnoreCase(ComputeSha1(fileData.Data), entry.Sha1))
             {
                 return fileData;
             }
         }
         catch (Exception ex)
         {
-            ErrorReporter.lnm("Error " + ex.Message + " in GetFileAsync");
+            ErrorReporter.Log("Error " + ex.Message + " in GetFileAsync");
         }
 
         return null;
@@ -529,7 +528,7 @@ public sealed class UpdateManager
         bool isUserRequest = state == null;
         try
         {
-            if (history.StartsWith(StringTable.ilu(79), StringComparison.Ordinal))
+            if (history.StartsWith(StringTable.Get(79), StringComparison.Ordinal))
             {
                 ParseHistoryTag(history, isUserRequest);
             }
@@ -539,7 +538,7 @@ public sealed class UpdateManager
             }
             if (LatestVersion == null)
             {
-                string text = PathHelper.hbr(PathHelper.hca().hbj(StringTable.ilu(80)));
+                string text = PathHelper.GetPath(PathHelper.hca().Combine(StringTable.Get(80)));
                 if (Directory.Exists(text))
                 {
                     try
@@ -548,7 +547,7 @@ public sealed class UpdateManager
                     }
                     catch (Exception ex)
                     {
-                        ErrorReporter.lnj(StringTable.ilu(75) + ex.Message);
+                        ErrorReporter.LogInfo(StringTable.Get(75) + ex.Message);
                     }
                 }
             }
@@ -556,7 +555,7 @@ public sealed class UpdateManager
         }
         catch (Exception ex2)
         {
-            ErrorReporter.lnm(StringTable.ilu(75) + ex2.Message + StringTable.ilu(81));
+            ErrorReporter.Log(StringTable.Get(75) + ex2.Message + StringTable.Get(81));
         }
     }
     private void ParseHistoryLines(string history, bool isUserRequest)
@@ -565,26 +564,26 @@ public sealed class UpdateManager
         string versionName = null;
         Version version2 = Assembly.GetExecutingAssembly().GetName().Version;
         List<string> list = new List<string>();
-        string text = StringTable.ilu(46);
-        if (history.Contains(StringTable.ilu(82)))
+        string text = StringTable.Get(46);
+        if (history.Contains(StringTable.Get(82)))
         {
-            text = StringTable.ilu(83);
+            text = StringTable.Get(83);
         }
         if (history.StartsWith("#"))
         {
-            text = StringTable.ilu(84);
+            text = StringTable.Get(84);
         }
-        if (StringUtil.lme(history))
+        if (StringUtil.HasText(history))
         {
             char[] separator = new char[1] { ' ' };
-            string[] array = StringUtil.lmy(history, StringTable.ilu(85), "\n", StringSplitOptions.None);
+            string[] array = StringUtil.lmy(history, StringTable.Get(85), "\n", StringSplitOptions.None);
             string[] array2 = array;
             foreach (string text2 in array2)
             {
                 if (text2.StartsWith(text, StringComparison.OrdinalIgnoreCase))
                 {
                     string text3 = text2.Split(separator).FirstOrDefault((string part) => part.Contains("."));
-                    if (StringUtil.lme(text3))
+                    if (StringUtil.HasText(text3))
                     {
                         try
                         {
@@ -610,13 +609,13 @@ public sealed class UpdateManager
                         }
                         catch (Exception ex)
                         {
-                            ErrorReporter.lnm(StringTable.ilu(75) + ex.Message + StringTable.ilu(86));
+                            ErrorReporter.Log(StringTable.Get(75) + ex.Message + StringTable.Get(86));
                         }
                     }
                 }
                 if (version != null)
                 {
-                    string text4 = text2.Trim().Replace(StringTable.ilu(87), string.Empty);
+                    string text4 = text2.Trim().Replace(StringTable.Get(87), string.Empty);
                     list.Add(text4);
                 }
             }
@@ -625,7 +624,7 @@ public sealed class UpdateManager
         {
             ChangeLines = list;
             LatestVersion = version;
-            LatestVersionName = StringUtil.lmh(versionName);
+            LatestVersionName = StringUtil.AsString(versionName);
         }
     }
     private void ParseHistoryTag(string history, bool isUserRequest)
@@ -633,15 +632,15 @@ public sealed class UpdateManager
         Version version = null;
         Version version2 = Assembly.GetExecutingAssembly().GetName().Version;
         List<string> list = new List<string>();
-        int num = history.IndexOf(StringTable.ilu(88), StringComparison.Ordinal);
+        int num = history.IndexOf(StringTable.Get(88), StringComparison.Ordinal);
         if (num > 0)
         {
-            int num2 = history.IndexOf("]", num + StringTable.ilu(88).Length, StringComparison.Ordinal);
+            int num2 = history.IndexOf("]", num + StringTable.Get(88).Length, StringComparison.Ordinal);
             if (num2 > 0)
             {
                 try
                 {
-                    num += StringTable.ilu(88).Length;
+                    num += StringTable.Get(88).Length;
                     Version version3 = VersionFormatter.lnq(history.Substring(num, num2 - num));
                     if (version3 > version2 && (!isUserRequest || VersionFormatter.lnp(version3) != SearchSettings.Current.TargetFolder))
                     {
@@ -651,7 +650,7 @@ public sealed class UpdateManager
                 }
                 catch (Exception ex)
                 {
-                    ErrorReporter.lnm(StringTable.ilu(75)+ ex.Message + StringTable.ilu(89));
+                    ErrorReporter.Log(StringTable.Get(75)+ ex.Message + StringTable.Get(89));
                 }
             }
         }
@@ -667,7 +666,7 @@ public sealed class UpdateManager
         {
             return false;
         }
-        string text = PathHelper.hbr(PathHelper.hca().hbj(StringTable.ilu(80)));
+        string text = PathHelper.GetPath(PathHelper.hca().Combine(StringTable.Get(80)));
         if (!Directory.Exists(text))
         {
             return false;
@@ -683,7 +682,7 @@ public sealed class UpdateManager
         string[] array = files;
         foreach (string text3 in array)
         {
-            if (text3.EndsWith(StringTable.ilu(90), StringComparison.OrdinalIgnoreCase) || text3.EndsWith(StringTable.ilu(91), StringComparison.OrdinalIgnoreCase))
+            if (text3.EndsWith(StringTable.Get(90), StringComparison.OrdinalIgnoreCase) || text3.EndsWith(StringTable.Get(91), StringComparison.OrdinalIgnoreCase))
             {
                 DownloadedPath = text3;
                 return true;
@@ -693,12 +692,12 @@ public sealed class UpdateManager
     }
     public void DownloadNewVersion(Action<bool> callback)
     {
-        string channel = StringTable.ilu(92);
+        string channel = StringTable.Get(92);
         if (SearchSettings.DetectPortableInstall() && CanWriteToTempDirectory())
         {
-            channel = StringTable.ilu(93);
+            channel = StringTable.Get(93);
         }
-        string url = string.Format(StringTable.ilu(94), new object[] { BaseUrl, channel, AboutForm.VersionText, Environment.Version});
+        string url = string.Format(StringTable.Get(94), new object[] { BaseUrl, channel, AboutForm.VersionText, Environment.Version});
         BackgroundTaskRunner.RunWithFaultLogging(async () =>
         {
             try
@@ -716,7 +715,7 @@ public sealed class UpdateManager
             }
             catch (Exception ex)
             {
-                ErrorReporter.lnm(string.Concat("Error ", ex.Message, " by downloading of the new version"));
+                ErrorReporter.Log(string.Concat("Error ", ex.Message, " by downloading of the new version"));
                 ReportFailure(ex);
             }
             callback?.Invoke(false);
@@ -724,26 +723,26 @@ public sealed class UpdateManager
     }
     private void SaveDownloadedVersion(byte[] data, string fileName, Action<bool> callback)
     {
-        if (data == null || StringUtil.lmc(fileName))
+        if (data == null || StringUtil.IsEmpty(fileName))
         {
             callback?.Invoke(false);
             return;
         }
 
-        PathHelper targetDir = PathHelper.hca().hbj(StringTable.ilu(80));
+        PathHelper targetDir = PathHelper.hca().Combine(StringTable.Get(80));
         bool saved = false;
         try
         {
             if (LatestVersion != null)
             {
                 string text = VersionFormatter.lnp(LatestVersion);
-                targetDir = targetDir.hbj(text);
+                targetDir = targetDir.Combine(text);
             }
 
             //Create targetdir if it not exists
-            _ = Directory.CreateDirectory(PathHelper.hbr(targetDir));
+            _ = Directory.CreateDirectory(PathHelper.GetPath(targetDir));
 
-            string text2 = PathHelper.hbr(targetDir.hbj(fileName));
+            string text2 = PathHelper.GetPath(targetDir.Combine(fileName));
             int num = 2;
             while (File.Exists(text2))
             {
@@ -753,8 +752,8 @@ public sealed class UpdateManager
                 }
                 catch (IOException)
                 {
-                    string alternativeName = Path.GetFileNameWithoutExtension(fileName) + StringTable.ilu(30) + Convert.ToString(num, CultureInfo.InvariantCulture) + "]" + Path.GetExtension(fileName);
-                    text2 = PathHelper.hbr(targetDir.hbj(alternativeName));
+                    string alternativeName = Path.GetFileNameWithoutExtension(fileName) + StringTable.Get(30) + Convert.ToString(num, CultureInfo.InvariantCulture) + "]" + Path.GetExtension(fileName);
+                    text2 = PathHelper.GetPath(targetDir.Combine(alternativeName));
                     num++;
                 }
             }
@@ -765,7 +764,7 @@ public sealed class UpdateManager
         }
         catch (Exception ex)
         {
-            ErrorReporter.lnm(StringTable.ilu(75) + ex.Message + StringTable.ilu(95));
+            ErrorReporter.Log(StringTable.Get(75) + ex.Message + StringTable.Get(95));
         }
 
         if (callback != null)
@@ -785,13 +784,13 @@ public sealed class UpdateManager
         {
 
             PathHelper directory = AppDirectories.nmq;
-            using FileStream stream = new FileStream(path: PathHelper.hbr(directory.hbj(Guid.NewGuid().ToString())), mode: FileMode.Create, access: FileAccess.ReadWrite, share: FileShare.None, bufferSize: 8, options: FileOptions.DeleteOnClose);
+            using FileStream stream = new FileStream(path: PathHelper.GetPath(directory.Combine(Guid.NewGuid().ToString())), mode: FileMode.Create, access: FileAccess.ReadWrite, share: FileShare.None, bufferSize: 8, options: FileOptions.DeleteOnClose);
             canWriteToTempDirectory = true;
             return true;
         }
         catch (Exception ex)
         {
-            ErrorReporter.lne(StringTable.ilu(75) + ex.Message + StringTable.ilu(96));
+            ErrorReporter.lne(StringTable.Get(75) + ex.Message + StringTable.Get(96));
         }
 
         return false;
@@ -808,7 +807,7 @@ public sealed class UpdateManager
         }
         catch (Exception ex)
         {
-            ErrorReporter.lnm(string.Format(StringTable.ilu(97), ex.Message, directory));
+            ErrorReporter.Log(string.Format(StringTable.Get(97), ex.Message, directory));
         }
         FileInfo[] files = directory.GetFiles();
         foreach (FileInfo fileInfo in files)
@@ -819,7 +818,7 @@ public sealed class UpdateManager
             }
             catch (Exception ex2)
             {
-                ErrorReporter.lnm(string.Format(StringTable.ilu(98), ex2.Message, fileInfo));
+                ErrorReporter.Log(string.Format(StringTable.Get(98), ex2.Message, fileInfo));
             }
         }
         DirectoryInfo[] directories = directory.GetDirectories();
@@ -835,15 +834,15 @@ public sealed class UpdateManager
         {
             if (!SearchSettings.DetectPortableInstall() && CanWriteToTempDirectory())
             {
-                PathHelper directory = AppDirectories.nmq.hbj(StringTable.ilu(99));
-                if (Directory.Exists(PathHelper.hbr(directory)) && !directory.hcb(SearchSettings.DataFolder))
+                PathHelper directory = AppDirectories.nmq.Combine(StringTable.Get(99));
+                if (Directory.Exists(PathHelper.GetPath(directory)) && !directory.hcb(SearchSettings.DataFolder))
                 {
-                    Directory.Delete(PathHelper.hbr(directory), recursive: true);
+                    Directory.Delete(PathHelper.GetPath(directory), recursive: true);
                 }
-                directory = AppDirectories.nmp.hbj(StringTable.ilu(99));
-                if (Directory.Exists(PathHelper.hbr(directory)) && !directory.hcb(SearchSettings.DataFolder))
+                directory = AppDirectories.nmp.Combine(StringTable.Get(99));
+                if (Directory.Exists(PathHelper.GetPath(directory)) && !directory.hcb(SearchSettings.DataFolder))
                 {
-                    Directory.Delete(PathHelper.hbr(directory), recursive: true);
+                    Directory.Delete(PathHelper.GetPath(directory), recursive: true);
                 }
             }
         }
@@ -853,12 +852,12 @@ public sealed class UpdateManager
     }
     public static void CleanupUpdateFiles()
     {
-        PathHelper updateDir = PathHelper.hca().hbj(StringTable.ilu(80));
+        PathHelper updateDir = PathHelper.hca().Combine(StringTable.Get(80));
         try
         {
-            if (Directory.Exists(PathHelper.hbr(updateDir)))
+            if (Directory.Exists(PathHelper.GetPath(updateDir)))
             {
-                Directory.Delete(PathHelper.hbr(updateDir), recursive: true);
+                Directory.Delete(PathHelper.GetPath(updateDir), recursive: true);
             }
         }
         catch (Exception)
@@ -867,39 +866,39 @@ public sealed class UpdateManager
         try
         {
             PathHelper installDir = AppDirectories.nmq;
-            string text = PathHelper.hbr(installDir.hbj(StringTable.ilu(100)));
+            string text = PathHelper.GetPath(installDir.Combine(StringTable.Get(100)));
             if (Directory.Exists(text))
             {
                 ResetAttributes(new DirectoryInfo(text));
                 Directory.Delete(text, recursive: true);
             }
             
-            PathHelper logDir = AppDirectories.nmp.hbj(StringTable.ilu(101));
-            if (AppLaunch.gxl(PathHelper.hbr(logDir)))
+            PathHelper logDir = AppDirectories.nmp.Combine(StringTable.Get(101));
+            if (AppLaunch.gxl(PathHelper.GetPath(logDir)))
             {
                 DateTime now = DateTime.UtcNow;
-                foreach (string text5 in Directory.EnumerateFiles(PathHelper.hbr(logDir)).Where((string file) => (now - File.GetLastWriteTimeUtc(file)).TotalDays > 15.0))
+                foreach (string text5 in Directory.EnumerateFiles(PathHelper.GetPath(logDir)).Where((string file) => (now - File.GetLastWriteTimeUtc(file)).TotalDays > 15.0))
                 {
                     FileCleaner.gzc(text5);
                 }
             }
 
-            PathHelper listFile = installDir.hbj(StringTable.ilu(102));
-            if (!File.Exists(PathHelper.hbr(listFile)))
+            PathHelper listFile = installDir.Combine(StringTable.Get(102));
+            if (!File.Exists(PathHelper.GetPath(listFile)))
             {
                 return;
             }
-            string[] array = File.ReadAllLines(PathHelper.hbr(listFile));
+            string[] array = File.ReadAllLines(PathHelper.GetPath(listFile));
             string[] array2 = array;
             foreach (string text6 in array2)
             {
                 try
                 {
-                    if (StringUtil.lmf(text6))
+                    if (StringUtil.IsNullOrWhiteSpace(text6))
                     {
                         continue;
                     }
-                    string[] files = Directory.GetFiles(PathHelper.hbr(installDir), text6);
+                    string[] files = Directory.GetFiles(PathHelper.GetPath(installDir), text6);
                     string[] array3 = files;
                     foreach (string text7 in array3)
                     {
@@ -907,7 +906,7 @@ public sealed class UpdateManager
                     }
                     if (files.Length == 0)
                     {
-                        string[] directories = Directory.GetDirectories(PathHelper.hbr(installDir), text6);
+                        string[] directories = Directory.GetDirectories(PathHelper.GetPath(installDir), text6);
                         string[] array4 = directories;
                         foreach (string path in array4)
                         {
@@ -920,22 +919,22 @@ public sealed class UpdateManager
                     Console.WriteLine(ex);
                 }
             }
-            FileCleaner.gzc(PathHelper.hbr(listFile));
+            FileCleaner.gzc(PathHelper.GetPath(listFile));
         }
         catch (Exception ex2)
         {
-            ErrorReporter.lnm(StringTable.ilu(75) + ex2.Message + StringTable.ilu(103));
+            ErrorReporter.Log(StringTable.Get(75) + ex2.Message + StringTable.Get(103));
         }
     }
     public bool LaunchDownloadedUpdate()
     {
-        if (DownloadedPath.EndsWith(StringTable.ilu(91), StringComparison.OrdinalIgnoreCase) && Path.GetFileName(DownloadedPath).StartsWith(StringTable.ilu(104), StringComparison.OrdinalIgnoreCase))
+        if (DownloadedPath.EndsWith(StringTable.Get(91), StringComparison.OrdinalIgnoreCase) && Path.GetFileName(DownloadedPath).StartsWith(StringTable.Get(104), StringComparison.OrdinalIgnoreCase))
         {
             using (ZipReader zipReader = new ZipReader(DownloadedPath))
             {
                 foreach (ZipArchiveEntry entry in zipReader.Entries)
                 {
-                    if (entry.Name.StartsWith(StringTable.ilu(104), StringComparison.OrdinalIgnoreCase) && entry.Name.EndsWith(StringTable.ilu(90), StringComparison.OrdinalIgnoreCase))
+                    if (entry.Name.StartsWith(StringTable.Get(104), StringComparison.OrdinalIgnoreCase) && entry.Name.EndsWith(StringTable.Get(90), StringComparison.OrdinalIgnoreCase))
                     {
                         string text = PathHelper.hbt(Path.GetDirectoryName(DownloadedPath), entry.Name);
                         try
@@ -955,7 +954,7 @@ public sealed class UpdateManager
                         }
                         catch (Exception ex)
                         {
-                            ErrorReporter.lnl(ex, StringTable.ilu(105));
+                            ErrorReporter.Log(ex, StringTable.Get(105));
 
                             throw;
                         }
@@ -965,7 +964,7 @@ public sealed class UpdateManager
             }
         }
 
-        if (DownloadedPath.EndsWith(StringTable.ilu(90), StringComparison.OrdinalIgnoreCase))
+        if (DownloadedPath.EndsWith(StringTable.Get(90), StringComparison.OrdinalIgnoreCase))
         {
             try
             {
@@ -976,40 +975,40 @@ public sealed class UpdateManager
             }
             catch (Exception ex)
             {
-                ErrorReporter.lnl(ex, StringTable.ilu(106) + DownloadedPath + ")");
+                ErrorReporter.Log(ex, StringTable.Get(106) + DownloadedPath + ")");
 
                 throw;
             }
         }
-        else if (DownloadedPath.EndsWith(StringTable.ilu(91), StringComparison.OrdinalIgnoreCase) && ExtractZipUpdate(DownloadedPath))
+        else if (DownloadedPath.EndsWith(StringTable.Get(91), StringComparison.OrdinalIgnoreCase) && ExtractZipUpdate(DownloadedPath))
         {
             try
             {
-                string text = AppDirectories.hfg(StringTable.ilu(107), false);
-                if (StringUtil.lme(text))
+                string text = AppDirectories.GetFilePath(StringTable.Get(107), false);
+                if (StringUtil.HasText(text))
                 {
                     _ = Process.Start(text);
 
                     return true;
                 }
 
-                text = AppDirectories.hfg(StringTable.ilu(108), false);
-                if (StringUtil.lme(text))
+                text = AppDirectories.GetFilePath(StringTable.Get(108), false);
+                if (StringUtil.HasText(text))
                 {
                     _ = Process.Start(text);
                     return true;
                 }
 
-                text = AppDirectories.hfg(Application.ExecutablePath, false);
-                if (StringUtil.lme(text))
+                text = AppDirectories.GetFilePath(Application.ExecutablePath, false);
+                if (StringUtil.HasText(text))
                 {
                     _ = Process.Start(text);
 
                     return true;
                 }
 
-                text = AppDirectories.hfg(StringTable.ilu(109), true);
-                if (StringUtil.lme(text))
+                text = AppDirectories.GetFilePath(StringTable.Get(109), true);
+                if (StringUtil.HasText(text))
                 {
                     _ = Process.Start(text);
 
@@ -1020,7 +1019,7 @@ public sealed class UpdateManager
             }
             catch (Exception ex)
             {
-                ErrorReporter.lnl(ex, StringTable.ilu(106) + Application.ExecutablePath + ")");
+                ErrorReporter.Log(ex, StringTable.Get(106) + Application.ExecutablePath + ")");
                 throw;
             }
         }
@@ -1036,7 +1035,7 @@ public sealed class UpdateManager
             archivePath = string.Empty;
         }
         bool result = false;
-        if (!archivePath.EndsWith(StringTable.ilu(91), StringComparison.OrdinalIgnoreCase))
+        if (!archivePath.EndsWith(StringTable.Get(91), StringComparison.OrdinalIgnoreCase))
         {
             return result;
         }
@@ -1046,7 +1045,7 @@ public sealed class UpdateManager
         }
         try
         {
-            string text = PathHelper.hbr(AppDirectories.nmq);
+            string text = PathHelper.GetPath(AppDirectories.nmq);
             string folder = Path.GetFullPath(text).TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar;
             // opened before the backup, whose clean-up removes the downloaded updates folder
             using ZipReader zipReader = new ZipReader(archivePath);
@@ -1080,7 +1079,7 @@ public sealed class UpdateManager
         }
         catch (Exception ex)
         {
-            ErrorReporter.lnl(ex, StringTable.ilu(110));
+            ErrorReporter.Log(ex, StringTable.Get(110));
             OnMessageLogged(ex.Message);
             RestoreBackup(false);
         }
@@ -1088,13 +1087,13 @@ public sealed class UpdateManager
         {
             try
             {
-                string path = StringUtil.lmg(Path.GetDirectoryName(archivePath));
+                string path = StringUtil.EmptyIfNull(Path.GetDirectoryName(archivePath));
                 ResetAttributes(new DirectoryInfo(path));
                 Directory.Delete(path, recursive: true);
             }
             catch (Exception ex2)
             {
-                ErrorReporter.lnm(StringTable.ilu(75) + ex2.Message + StringTable.ilu(111)+ archivePath);
+                ErrorReporter.Log(StringTable.Get(75) + ex2.Message + StringTable.Get(111)+ archivePath);
             }
         }
         return result;
@@ -1105,29 +1104,29 @@ public sealed class UpdateManager
         {
 
             PathHelper targetDir = AppDirectories.nmq;
-            PathHelper backupDir = targetDir.hbj(StringTable.ilu(100));
+            PathHelper backupDir = targetDir.Combine(StringTable.Get(100));
             CleanupUpdateFiles();
-            if (!Directory.Exists(PathHelper.hbr(backupDir)) || Directory.GetFileSystemEntries(PathHelper.hbr(backupDir)).Length == 0)
+            if (!Directory.Exists(PathHelper.GetPath(backupDir)) || Directory.GetFileSystemEntries(PathHelper.GetPath(backupDir)).Length == 0)
             {
-                _ = Directory.CreateDirectory(PathHelper.hbr(backupDir));
-                string[] files = Directory.GetFiles(PathHelper.hbr(targetDir));
-                string[] directories = Directory.GetDirectories(PathHelper.hbr(targetDir));
+                _ = Directory.CreateDirectory(PathHelper.GetPath(backupDir));
+                string[] files = Directory.GetFiles(PathHelper.GetPath(targetDir));
+                string[] directories = Directory.GetDirectories(PathHelper.GetPath(targetDir));
                 string[] array = files;
                 foreach (string text in array)
                 {
-                    PathHelper current = PathHelper.hbs(text);
-                    PathHelper destination = backupDir.hbj(PathHelper.hbr(current.hbm()));
-                    File.Move(PathHelper.hbr(current), PathHelper.hbr(destination));
+                    PathHelper current = PathHelper.FromPath(text);
+                    PathHelper destination = backupDir.Combine(PathHelper.GetPath(current.hbm()));
+                    File.Move(PathHelper.GetPath(current), PathHelper.GetPath(destination));
                 }
-                string[] array2 = directories.Where((string directory) => directory != PathHelper.hbr(backupDir)).ToArray();
+                string[] array2 = directories.Where((string directory) => directory != PathHelper.GetPath(backupDir)).ToArray();
                 string[] array3 = array2;
                 foreach (string directory in array3)
                 {
-                    PathHelper current = PathHelper.hbs(directory);
-                    if (!current.hbm().ToString().Equals(StringTable.ilu(99)) && !current.hbm().ToString().Equals(StringTable.ilu(101)))
+                    PathHelper current = PathHelper.FromPath(directory);
+                    if (!current.hbm().ToString().Equals(StringTable.Get(99)) && !current.hbm().ToString().Equals(StringTable.Get(101)))
                     {
-                        PathHelper path = backupDir.hbj(PathHelper.hbr(current.hbm()));
-                        Directory.Move(PathHelper.hbr(current), PathHelper.hbr(path));
+                        PathHelper path = backupDir.Combine(PathHelper.GetPath(current.hbm()));
+                        Directory.Move(PathHelper.GetPath(current), PathHelper.GetPath(path));
                     }
                 }
 
@@ -1147,7 +1146,7 @@ public sealed class UpdateManager
         try
         {
             PathHelper parent = AppDirectories.nmq;
-            string path = PathHelper.hbr(parent.hbj(StringTable.ilu(100)));
+            string path = PathHelper.GetPath(parent.Combine(StringTable.Get(100)));
             MoveBack(parent, path, keepExisting);
         }
         catch (Exception ex)
@@ -1164,36 +1163,36 @@ public sealed class UpdateManager
             string[] array = files;
             foreach (string text in array)
             {
-                PathHelper current = PathHelper.hbs(text);
-                PathHelper destination = target.hbj(PathHelper.hbr(current.hbm()));
-                if (File.Exists(PathHelper.hbr(destination)))
+                PathHelper current = PathHelper.FromPath(text);
+                PathHelper destination = target.Combine(PathHelper.GetPath(current.hbm()));
+                if (File.Exists(PathHelper.GetPath(destination)))
                 {
                     if (keepExisting)
                     {
                         continue;
                     }
-                    File.Delete(PathHelper.hbr(destination));
+                    File.Delete(PathHelper.GetPath(destination));
                 }
 
-                File.Move(PathHelper.hbr(current), PathHelper.hbr(destination));
+                File.Move(PathHelper.GetPath(current), PathHelper.GetPath(destination));
             }
 
             string[] array2 = directories;
             foreach (string text2 in array2)
             {
-                PathHelper current = PathHelper.hbs(text2);
-                PathHelper path = target.hbj(PathHelper.hbr(current.hbm()));
-                if (Directory.Exists(PathHelper.hbr(path)))
+                PathHelper current = PathHelper.FromPath(text2);
+                PathHelper path = target.Combine(PathHelper.GetPath(current.hbm()));
+                if (Directory.Exists(PathHelper.GetPath(path)))
                 {
                     if (keepExisting)
                     {
-                        MoveBack(path, PathHelper.hbr(current), true);
+                        MoveBack(path, PathHelper.GetPath(current), true);
                         continue;
                     }
-                    Directory.Delete(PathHelper.hbr(path), recursive: true);
+                    Directory.Delete(PathHelper.GetPath(path), recursive: true);
                 }
 
-                Directory.Move(PathHelper.hbr(current), PathHelper.hbr(path));
+                Directory.Move(PathHelper.GetPath(current), PathHelper.GetPath(path));
             }
         }
         catch (Exception ex)
@@ -1272,7 +1271,7 @@ public sealed class UpdateManager
             }
             catch (Exception ex)
             {
-                ErrorReporter.lnm(StringTable.ilu(75) + ex.Message + StringTable.ilu(112));
+                ErrorReporter.Log(StringTable.Get(75) + ex.Message + StringTable.Get(112));
             }
         }
     }
@@ -1295,8 +1294,8 @@ public sealed class UpdateManager
                     {
                         continue;
                     }
-                    text = StringUtil.lmg(list.FirstOrDefault((string v) => v.EndsWith(KeyFileSuffix)));
-                    if (StringUtil.lmc(text))
+                    text = StringUtil.EmptyIfNull(list.FirstOrDefault((string v) => v.EndsWith(KeyFileSuffix)));
+                    if (StringUtil.IsEmpty(text))
                     {
                         continue;
                     }
@@ -1329,7 +1328,7 @@ public sealed class UpdateManager
             }
             catch (Exception ex)
             {
-                ErrorReporter.lnm(StringTable.ilu(75) + ex.Message + StringTable.ilu(113));
+                ErrorReporter.Log(StringTable.Get(75) + ex.Message + StringTable.Get(113));
             }
         }
     }
@@ -1348,16 +1347,16 @@ public sealed class UpdateManager
         try
         {
             list.Add(SearchSettings.GetConfigFilePath());
-            string targetDir = PathHelper.hbr(AppDirectories.nmq);
+            string targetDir = PathHelper.GetPath(AppDirectories.nmq);
             list.AddRange(FileSearch.liw(Path.Combine(targetDir, LanguageManager.PackageFolderName)));
-            list.AddRange(FileSearch.lix(targetDir, StringTable.ilu(114)));
-            list.AddRange(FileSearch.lix(targetDir, StringTable.ilu(115)));
-            list.Add(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), StringTable.ilu(116)));
-            list.Add(PathHelper.hbr(PathHelper.hca().hbj(KeyFileName)));
+            list.AddRange(FileSearch.lix(targetDir, StringTable.Get(114)));
+            list.AddRange(FileSearch.lix(targetDir, StringTable.Get(115)));
+            list.Add(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), StringTable.Get(116)));
+            list.Add(PathHelper.GetPath(PathHelper.hca().Combine(KeyFileName)));
         }
         catch (Exception ex)
         {
-            ErrorReporter.lnm(StringTable.ilu(75) + ex.Message + StringTable.ilu(117));
+            ErrorReporter.Log(StringTable.Get(75) + ex.Message + StringTable.Get(117));
         }
         return list;
     }
@@ -1370,7 +1369,7 @@ public sealed class UpdateManager
                 return;
             }
 
-            string[] array = StringUtil.lmy(response, StringTable.ilu(85), "\n", StringSplitOptions.RemoveEmptyEntries);
+            string[] array = StringUtil.lmy(response, StringTable.Get(85), "\n", StringSplitOptions.RemoveEmptyEntries);
             Dictionary<Guid, bool> dictionary = new Dictionary<Guid, bool>();
             foreach (string item in from t in array
                 select t.Trim() into v
@@ -1384,7 +1383,7 @@ public sealed class UpdateManager
                 }
                 catch (Exception ex)
                 {
-                    ErrorReporter.lnm(StringTable.ilu(75) + ex.Message + StringTable.ilu(118));
+                    ErrorReporter.Log(StringTable.Get(75) + ex.Message + StringTable.Get(118));
                 }
             }
 
@@ -1402,16 +1401,16 @@ public sealed class UpdateManager
         }
         catch (Exception ex2)
         {
-            ErrorReporter.lnm(StringTable.ilu(75) + ex2.Message + StringTable.ilu(118));
+            ErrorReporter.Log(StringTable.Get(75) + ex2.Message + StringTable.Get(118));
         }
     }
     public static string SendErrorReport(string message)
     {
         Dictionary<string, string> formData = new Dictionary<string, string>
         {
-            { StringTable.ilu(119), message },
-            { StringTable.ilu(120), CultureInfo.CurrentCulture.ToString() },
-            { StringTable.ilu(121), CultureInfo.CurrentUICulture.ToString() }
+            { StringTable.Get(119), message },
+            { StringTable.Get(120), CultureInfo.CurrentCulture.ToString() },
+            { StringTable.Get(121), CultureInfo.CurrentUICulture.ToString() }
         };
         return PostForm(CombineUrl(BaseUrl, ReportPath), formData);
     }
@@ -1421,12 +1420,12 @@ public sealed class UpdateManager
         {
             if (!(isActivated = LicenseChecker.imh()))
             {
-                ErrorReporter.lnb.Fatal(StringTable.ilu(122));
+                ErrorReporter.lnb.Fatal(StringTable.Get(122));
             }
         }
         catch (Exception ex)
         {
-            ErrorReporter.lnm(StringTable.ilu(123) + ex.Message);
+            ErrorReporter.Log(StringTable.Get(123) + ex.Message);
         }
         return isActivated;
     }
@@ -1460,15 +1459,15 @@ public sealed class UpdateManager
         {
             return FileData.Empty;
         }
-        string item = response.Headers.Where((KeyValuePair<string, IEnumerable<string>> header) => header.Key == StringTable.ilu(43)).Select((KeyValuePair<string, IEnumerable<string>> header) => header.Value.FirstOrDefault()).FirstOrDefault();
-        if (StringUtil.lmd(item))
+        string item = response.Headers.Where((KeyValuePair<string, IEnumerable<string>> header) => header.Key == StringTable.Get(43)).Select((KeyValuePair<string, IEnumerable<string>> header) => header.Value.FirstOrDefault()).FirstOrDefault();
+        if (StringUtil.IsNullOrWhiteSpace(item))
         {
-            item = EnumerableUtil.ljr(response.Content.Headers.Where((KeyValuePair<string, IEnumerable<string>> header) => header.Key == StringTable.ilu(2226)).Select((KeyValuePair<string, IEnumerable<string>> header) => header.Value.FirstOrDefault())).Split(';')
-                .Select((string part) => part.Trim()).Where((string part) => part.StartsWith(StringTable.ilu(2227)))
-                .Select((string part) => part.Replace(StringTable.ilu(2227), string.Empty))
+            item = EnumerableUtil.ljr(response.Content.Headers.Where((KeyValuePair<string, IEnumerable<string>> header) => header.Key == StringTable.Get(2226)).Select((KeyValuePair<string, IEnumerable<string>> header) => header.Value.FirstOrDefault())).Split(';')
+                .Select((string part) => part.Trim()).Where((string part) => part.StartsWith(StringTable.Get(2227)))
+                .Select((string part) => part.Replace(StringTable.Get(2227), string.Empty))
                 .FirstOrDefault();
         }
-        return new FileData(array, StringUtil.lmi(item));
+        return new FileData(array, StringUtil.AsString(item));
     }
     public static string PostForm(string url, IDictionary<string, string> formData)
     {
@@ -1496,7 +1495,7 @@ public sealed class UpdateManager
             return null;
         }
 
-        return StringUtil.lmh(guidAttribute.Value);
+        return StringUtil.AsString(guidAttribute.Value);
     }
     private static string ComputeFileSha1(string path)
     {
@@ -1531,8 +1530,8 @@ public sealed class UpdateManager
                 {
                     continue;
                 }
-                text = StringUtil.lmh(argument);
-                string marker = Encoding.ASCII.GetString(Convert.FromBase64String(StringTable.ilu(124)));
+                text = StringUtil.AsString(argument);
+                string marker = Encoding.ASCII.GetString(Convert.FromBase64String(StringTable.Get(124)));
                 int index = text.IndexOf(marker, StringComparison.Ordinal);
                 if (index <= 0)
                 {
@@ -1562,7 +1561,7 @@ public sealed class UpdateManager
                 try
                 {
                     step = 1;
-                    string methodName = StringTable.ilu(125);
+                    string methodName = StringTable.Get(125);
                     step = 2;
                     if (!(argument.GetType().InvokeMember(methodName, BindingFlags.InvokeMethod | BindingFlags.Public | BindingFlags.Instance, null, argument, null) is byte[] bytes))
                     {
@@ -1584,17 +1583,17 @@ public sealed class UpdateManager
         }
         if (!SearchSettings.Current.CompactView)
         {
-            SearchSettings.Current.FilterText = string.Format(StringTable.ilu(126), stage, step, error);
-            SearchSettings.Current.SourceFolder = string.Format(StringTable.ilu(127), stage, text);
+            SearchSettings.Current.FilterText = string.Format(StringTable.Get(126), stage, step, error);
+            SearchSettings.Current.SourceFolder = string.Format(StringTable.Get(127), stage, text);
         }
         if (SearchSettings.Current.CompactView && stage != 0 && step == 3)
         {
-            SearchSettings.Current.SourceFolder = string.Format(StringTable.ilu(128), stage, text);
+            SearchSettings.Current.SourceFolder = string.Format(StringTable.Get(128), stage, text);
         }
     }
     public static void ActivateIfNeeded()
     {
-        if (StringUtil.lme(SearchSettings.Current.SourceFolder) && !SearchSettings.Current.UseRelativePaths)
+        if (StringUtil.HasText(SearchSettings.Current.SourceFolder) && !SearchSettings.Current.UseRelativePaths)
         {
             try
             {
@@ -1611,16 +1610,16 @@ public sealed class UpdateManager
         string url = AppDirectory;
         if (LanguageManager.IsRightToLeftLanguage())
         {
-            url += StringTable.ilu(129);
+            url += StringTable.Get(129);
         }
 
         try
         {
-            KeyFileReader.hqf(url + StringTable.ilu(130));
+            KeyFileReader.hqf(url + StringTable.Get(130));
         }
         catch (Exception ex)
         {
-            ErrorReporter.lnl(ex, StringTable.ilu(131));
+            ErrorReporter.Log(ex, StringTable.Get(131));
         }
     }
     public static void StartApp()
@@ -1630,53 +1629,53 @@ public sealed class UpdateManager
             string url = AppDirectory;
             if (LanguageManager.IsRightToLeftLanguage())
             {
-                url += StringTable.ilu(129);
+                url += StringTable.Get(129);
             }
 
             KeyFileReader.hqf(url);
         }
         catch (Exception ex)
         {
-            ErrorReporter.lnl(ex, StringTable.ilu(132));
+            ErrorReporter.Log(ex, StringTable.Get(132));
         }
     }
     public static void OpenSupportPage()
     {
         try
         {
-            KeyFileReader.hqf(Environment.Is64BitOperatingSystem ? StringTable.ilu(134) : StringTable.ilu(133));
+            KeyFileReader.hqf(Environment.Is64BitOperatingSystem ? StringTable.Get(134) : StringTable.Get(133));
         }
         catch (Exception ex)
         {
-            ErrorReporter.lnl(ex, StringTable.ilu(135));
+            ErrorReporter.Log(ex, StringTable.Get(135));
             throw;
         }
     }
     public static void OpenBugReport()
     {
-        string subject = string.Format(CultureInfo.InvariantCulture, StringTable.ilu(136), Launcher.InformationalVersion);
-        string body = StringTable.ilu(137);
+        string subject = string.Format(CultureInfo.InvariantCulture, StringTable.Get(136), Launcher.InformationalVersion);
+        string body = StringTable.Get(137);
         if (LanguageManager.IsRightToLeftLanguage())
         {
-            body = StringTable.ilu(138);
+            body = StringTable.Get(138);
         }
 
-        string url = string.Format(CultureInfo.InvariantCulture, StringTable.ilu(139), StringTable.ilu(140), subject, body);
+        string url = string.Format(CultureInfo.InvariantCulture, StringTable.Get(139), StringTable.Get(140), subject, body);
         try
         {
             KeyFileReader.hqf(url);
         }
         catch (Exception ex)
         {
-            ErrorReporter.lnl(ex, StringTable.ilu(141));
+            ErrorReporter.Log(ex, StringTable.Get(141));
         }
         try
         {
-            Clipboard.SetText(StringTable.ilu(140));
+            Clipboard.SetText(StringTable.Get(140));
         }
         catch (Exception ex2)
         {
-            ErrorReporter.lnl(ex2, StringTable.ilu(142));
+            ErrorReporter.Log(ex2, StringTable.Get(142));
         }
     }
     public void CheckDependencies()
@@ -1687,7 +1686,7 @@ public sealed class UpdateManager
         }
         try
         {
-            if (KeyFileReader.nd.hsw(StringTable.ilu(143)) == IntPtr.Zero)
+            if (KeyFileReader.nd.hsw(StringTable.Get(143)) == IntPtr.Zero)
             {
                 return;
             }
@@ -1698,7 +1697,7 @@ public sealed class UpdateManager
         }
         try
         {
-            Process process = Process.Start(new ProcessStartInfo(StringTable.ilu(144), StringTable.ilu(145))
+            Process process = Process.Start(new ProcessStartInfo(StringTable.Get(144), StringTable.Get(145))
             {
                 RedirectStandardOutput = true,
                 UseShellExecute = false,
@@ -1716,7 +1715,7 @@ public sealed class UpdateManager
                 SearchSettings.Current.VerboseLog = true;
                 return;
             }
-            HasMissingDependency = output.Contains(StringTable.ilu(146));
+            HasMissingDependency = output.Contains(StringTable.Get(146));
             if (HasMissingDependency)
             {
                 SearchSettings.Current.VerboseLog = true;
@@ -1724,7 +1723,7 @@ public sealed class UpdateManager
         }
         catch (Exception ex)
         {
-            ErrorReporter.lnl(ex, StringTable.ilu(147));
+            ErrorReporter.Log(ex, StringTable.Get(147));
         }
     }
 }

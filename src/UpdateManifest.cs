@@ -24,9 +24,9 @@ public sealed class UpdateManifest
 			return null;
 		}
 		UpdateManifest manifest = new UpdateManifest();
-		manifest.ZipPackageUpdate = FileEntry.FromXml(element.Element(StringTable.ilu(40)));
-		manifest.InstallerUpdate = FileEntry.FromXml(element.Element(StringTable.ilu(41)));
-		manifest.Files = (from x in element.Elements(StringTable.ilu(42)).Select(FileEntry.FromXml)
+		manifest.ZipPackageUpdate = FileEntry.FromXml(element.Element(StringTable.Get(40)));
+		manifest.InstallerUpdate = FileEntry.FromXml(element.Element(StringTable.Get(41)));
+		manifest.Files = (from x in element.Elements(StringTable.Get(42)).Select(FileEntry.FromXml)
 		where x != null
 		select x).ToArray<FileEntry>();
 		return manifest;

@@ -17,16 +17,6 @@ public static class VersionFormatter
 		return version.Revision <= 0 ? version.ToString(3) : version.ToString();
 	}
 
-	public static string Format(Version version)
-	{
-		return lnp(version);
-	}
-
-	public static string FormatVersion(Version version)
-	{
-		return lnp(version);
-	}
-
 	public static Version lnq(string text)
 	{
 		string value = (text ?? string.Empty).Trim().TrimStart('v', 'V');
@@ -46,16 +36,6 @@ public static class VersionFormatter
 	public static bool lnt(object a, object b)
 	{
 		return ReferenceEquals(a, b);
-	}
-
-	public static bool IsSame(object a, object b)
-	{
-		return lnt(a, b);
-	}
-
-	public static bool AreSame(object a, object b)
-	{
-		return lnt(a, b);
 	}
 
 	public static int IndexOf<T>(T[] array, T item)

@@ -89,7 +89,7 @@ internal sealed class ExternalToolStore
         var directory = SearchSettings.DataFolder;
         if (SearchSettings.DetectPortableInstall())
         {
-            directory = AppDirectories.ExecutableFolder;
+            directory = AppDirectories.nmq;
         }
         var filename = System.IO.Path.Combine(PathHelper.GetPath(directory), ExternalToolStore.FileName);
 
@@ -99,7 +99,7 @@ internal sealed class ExternalToolStore
         }
         else
         {
-            FileCleaner.DeleteFile(filename);
+            FileCleaner.gzc(filename);
         }
     }
 
@@ -130,18 +130,18 @@ internal sealed class ExternalToolStore
             foreach (var item in list)
             {
                 CommandScope runMode;
-                System.Enum.TryParse<CommandScope>(DictionaryHelpers.GetValue<string, string>(item, "RunMode"), out runMode);
+                System.Enum.TryParse<CommandScope>(DictionaryHelpers.GetOrDefault<string, string>(item, "RunMode"), out runMode);
                 var tool = new ExternalTool(
-                    DictionaryHelpers.GetValue<string, string>(item, "Caption"),
-                    DictionaryHelpers.GetValue<string, string>(item, "Path"),
-                    DictionaryHelpers.GetValue<string, string>(item, "Params"),
+                    DictionaryHelpers.GetOrDefault<string, string>(item, "Caption"),
+                    DictionaryHelpers.GetOrDefault<string, string>(item, "Path"),
+                    DictionaryHelpers.GetOrDefault<string, string>(item, "Params"),
                     runMode);
                 this.Tools.Add(tool);
             }
         }
         catch (System.Exception ex)
         {
-            ErrorReporter.Report(ex, "ExternalToolsConfig.LoadFromFile");
+            ErrorReporter.Log(ex, "ExternalToolsConfig.LoadFromFile");
         }
     }
 }

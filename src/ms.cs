@@ -7,17 +7,17 @@ public static class ms
 	{
 		try
 		{
-			string folder = PathHelper.ToPath(SearchSettings.DataFolder);
+			string folder = PathHelper.GetPath(SearchSettings.DataFolder);
 			FileCleaner.gzc(SearchSettings.GetConfigFilePath());
 			foreach (string candidate in SearchSettings.GetConfigCandidates())
 			{
 				FileCleaner.gzc(candidate);
 			}
-			ErrorReporter.lnj(StringTable.ilu(159) + " reset in '" + folder + "'");
+			ErrorReporter.LogInfo(StringTable.Get(159) + " reset in '" + folder + "'");
 		}
 		catch (Exception ex)
 		{
-			ErrorReporter.lnl(ex, StringTable.ilu(159));
+			ErrorReporter.Log(ex, StringTable.Get(159));
 		}
 	}
 
@@ -25,12 +25,12 @@ public static class ms
 	{
 		try
 		{
-			FileCleaner.gzc(Path.Combine(PathHelper.ToPath(SearchSettings.DataFolder), StringTable.ilu(723)));
-			FileCleaner.gzc(Path.Combine(PathHelper.ToPath(AppDirectories.PortableFolder), StringTable.ilu(723)));
+			FileCleaner.gzc(Path.Combine(PathHelper.GetPath(SearchSettings.DataFolder), StringTable.Get(723)));
+			FileCleaner.gzc(Path.Combine(PathHelper.GetPath(AppDirectories.nmq), StringTable.Get(723)));
 		}
 		catch (Exception ex)
 		{
-			ErrorReporter.lnl(ex, StringTable.ilu(723));
+			ErrorReporter.Log(ex, StringTable.Get(723));
 		}
 	}
 }

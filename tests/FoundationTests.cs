@@ -12,16 +12,16 @@ public class FoundationTests
 	{
 		var values = new Dictionary<string, string>
 		{
-			{ StringTable.GetString(518), "42" },
-			{ StringTable.GetString(519), "single" },
-			{ StringTable.GetString(520), DateTime.Today.AddDays(-1).ToString(StringTable.GetString(57)) },
+			{ StringTable.Get(518), "42" },
+			{ StringTable.Get(519), "single" },
+			{ StringTable.Get(520), DateTime.Today.AddDays(-1).ToString(StringTable.Get(57)) },
 		};
 		var session = new SessionDictionary(values);
 		Assert.True(session.HasSessionKeys());
 		Assert.True(session.IsExpired());
 		Assert.False(session.IsUsable());
 
-		values[StringTable.GetString(520)] = DateTime.Today.AddYears(1).ToString(StringTable.GetString(57));
+		values[StringTable.Get(520)] = DateTime.Today.AddYears(1).ToString(StringTable.Get(57));
 		Assert.True(new SessionDictionary(values).IsUsable());
 	}
 
@@ -29,10 +29,10 @@ public class FoundationTests
 	public void UpdateManifestReadsPackageInstallerAndFiles()
 	{
 		var xml = new XElement("Update",
-			new XElement(StringTable.ilu(40), new XAttribute(StringTable.ilu(43), "app.zip"), new XAttribute(StringTable.ilu(46), "2.1.0.0"), new XAttribute(StringTable.ilu(56), "1")),
-			new XElement(StringTable.ilu(41), new XAttribute(StringTable.ilu(43), "setup.exe")),
-			new XElement(StringTable.ilu(42), new XAttribute(StringTable.ilu(43), "a.dll"), new XAttribute(StringTable.ilu(47), "123")),
-			new XElement(StringTable.ilu(42)));
+			new XElement(StringTable.Get(40), new XAttribute(StringTable.Get(43), "app.zip"), new XAttribute(StringTable.Get(46), "2.1.0.0"), new XAttribute(StringTable.Get(56), "1")),
+			new XElement(StringTable.Get(41), new XAttribute(StringTable.Get(43), "setup.exe")),
+			new XElement(StringTable.Get(42), new XAttribute(StringTable.Get(43), "a.dll"), new XAttribute(StringTable.Get(47), "123")),
+			new XElement(StringTable.Get(42)));
 		UpdateManifest manifest = UpdateManifest.FromXml(xml);
 		Assert.Equal("app.zip", manifest.ZipPackageUpdate.FileName);
 		Assert.Equal(FileEntry.FileEntryKind.Application, manifest.ZipPackageUpdate.Kind);
@@ -52,7 +52,7 @@ public class FoundationTests
 	public void EveryMissingExtensionProfileIsAddedBesideOneAlreadyThere()
 	{
 		ProfileManager profiles = new SearchSettings2().Profiles;
-		profiles.Add(new SearchProfile("Included") { Kind = ProfileKind.IncludeExtensions });
+		profiles.AddProfile(new SearchProfile("Included") { Kind = ProfileKind.IncludeExtensions });
 		profiles.EnsureSpecialProfiles();
 		Assert.Equal(new[] { ProfileKind.IncludeExtensions, ProfileKind.ExcludeExtensions, ProfileKind.SkipExtensions }, profiles.AllProfiles.Skip(1).Select(profile => profile.Kind).ToArray());
 	}

@@ -8,9 +8,9 @@ using Xunit;
 public class LanguageTests : IDisposable
 {
 	private const string Language = "Testlingo";
-	private readonly string folder = PathHelper.hbr(PathHelper.hbs(AppDirectories.hfh(LanguageManager.PackageFolderName)));
+	private readonly string folder = PathHelper.GetPath(PathHelper.FromPath(AppDirectories.hfh(LanguageManager.PackageFolderName)));
 	private readonly bool madeFolder;
-	private readonly string dataFolder = PathHelper.hbr(SearchSettings.DataFolder);
+	private readonly string dataFolder = PathHelper.GetPath(SearchSettings.DataFolder);
 	private readonly string[] dataFiles;
 
 	public LanguageTests()
@@ -41,7 +41,7 @@ public class LanguageTests : IDisposable
 		using (MainWindow window = TestSupport.OpenWindow())
 		{
 			Assert.NotEmpty(LanguageManager.DefaultStrings);
-			string[] template = File.ReadAllLines(PathHelper.hbr(SearchSettings.DataFolder.hbj("_DuplicateSearcher_original.xml")));
+			string[] template = File.ReadAllLines(PathHelper.GetPath(SearchSettings.DataFolder.Combine("_DuplicateSearcher_original.xml")));
 			Assert.Contains(StringTable.Get(99) + "=" + StringTable.Get(99), template);
 			Assert.Contains("Messages.Yes=Yes", template);
 		}

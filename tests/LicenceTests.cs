@@ -62,9 +62,9 @@ public class LicenceTests
 
 			MainWindow.dxj(new Dictionary<string, string>
 			{
-				{ StringTable.GetString(518), "42" },
-				{ StringTable.GetString(519), StringTable.GetString(530) },
-				{ StringTable.GetString(520), DateTime.Today.AddDays(-1).ToString(StringTable.GetString(57)) },
+				{ StringTable.Get(518), "42" },
+				{ StringTable.Get(519), StringTable.Get(530) },
+				{ StringTable.Get(520), DateTime.Today.AddDays(-1).ToString(StringTable.Get(57)) },
 			});
 			Assert.False(UpdateManager.VerifyActivation());
 			Assert.False(OptionChecks.AllowsFileMenu(FileListModel.GetGlobalOptions()));

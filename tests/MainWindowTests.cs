@@ -21,7 +21,7 @@ public class MainWindowTests
 			window = TestSupport.OpenWindow();
 			Assert.Same(window, MainWindow.Instance);
 			Assert.True(window.Visible);
-			settingsFile = Path.Combine(PathHelper.ToPath(SearchSettings.DataFolder), StringTable.Get(159));
+			settingsFile = Path.Combine(PathHelper.GetPath(SearchSettings.DataFolder), StringTable.Get(159));
 			if (File.Exists(settingsFile))
 				File.Delete(settingsFile);
 

@@ -259,7 +259,7 @@ public class OperationTests
 				Assert.Contains(UpdateManager.AppDirectory, lines);
 				Assert.Contains(entry.ToString(), lines);
 				Assert.Contains(Path.Combine(root, "b"), lines);
-				Assert.Contains(lines, line => line.StartsWith(UpdateManager.AppDirectory) && line.EndsWith(StringTable.ilu(130)));
+				Assert.Contains(lines, line => line.StartsWith(UpdateManager.AppDirectory) && line.EndsWith(StringTable.Get(130)));
 			}, "a/one.txt", "one", "b/one.txt", "one");
 		}
 		finally

@@ -18,7 +18,7 @@ public class ResultsAndSettingsTests
 		try
 		{
 			Assert.Equal(2, TestSupport.Scan(window, null, root).Count);
-			using (LockedGroups locked = window.fileList.Store.LockGroups())
+			using (LockedGroups locked = window.fileList.Store.kgk())
 			{
 				window.SaveResults(Path.Combine(root, "results"), locked.List);
 			}
@@ -28,7 +28,7 @@ public class ResultsAndSettingsTests
 			new OpenDocumentTask { Window = window, FilePath = file }.Run();
 			TestSupport.PumpUntil(() => window.fileList.Groups.Count > 0);
 
-			string[] groups = window.fileList.Groups.Select(group => string.Join(",", group.Select(entry => entry.oej).OrderBy(name => name))).OrderBy(text => text).ToArray();
+			string[] groups = window.fileList.Groups.Select(group => string.Join(",", group.Select(entry => entry.Name).OrderBy(name => name))).OrderBy(text => text).ToArray();
 			Assert.Equal(new[] { "p.bin,q.bin", "x.txt,x.txt" }, groups);
 			Assert.Equal(file, TestSupport.Field<ToolStripMenuItem>(window, "fileInfoMenuItem").DropDownItems[0].Text);
 
@@ -100,7 +100,7 @@ public class ResultsAndSettingsTests
 			Assert.False(TestSupport.Field<DataGridViewColumn>(window, "sizeColumn").Visible);
 			Assert.Equal(recent, TestSupport.Field<ToolStripMenuItem>(window, "fileInfoMenuItem").DropDownItems[0].Text);
 			Bucket group = Assert.Single(TestSupport.Scan(window, "Not small", Path.Combine(root, "files")));
-			Assert.All(group, entry => Assert.Equal("large.txt", entry.oej));
+			Assert.All(group, entry => Assert.Equal("large.txt", entry.Name));
 		}
 		finally
 		{
@@ -121,7 +121,7 @@ public class ResultsAndSettingsTests
 		Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", config);
 		try
 		{
-			Assert.Equal(Path.Combine(config, "DuplicateSearcher"), PathHelper.hbr(AppDirectories.nmp));
+			Assert.Equal(Path.Combine(config, "DuplicateSearcher"), PathHelper.GetPath(AppDirectories.nmp));
 			Assert.Equal("Rename=F2", File.ReadAllText(Path.Combine(config, "DuplicateSearcher", "KeyBindings.txt")));
 			Assert.False(Directory.Exists(Path.Combine(config, "Duplicate Searcher")));
 		}

@@ -100,7 +100,7 @@ public class ScanTests
 			List<Bucket> groups = TestSupport.Scan(window, "test-links", Path.Combine(root, "b"));
 			Assert.Equal(new[] { "b/link/one.txt + b/one-copy.txt", "b/link/sub/two.txt + b/two.txt" }, Describe(root, groups));
 			Assert.True(window.fileList.AnyFlagged);
-			Assert.Equal(Path.Combine(root, "a", "sub", "two.txt"), groups.SelectMany(group => group).Single(entry => entry.Name == "two.txt" && entry.oem.oil).oen.ToString());
+			Assert.Equal(Path.Combine(root, "a", "sub", "two.txt"), groups.SelectMany(group => group).Single(entry => entry.Name == "two.txt" && entry.Folder.oil).oen.ToString());
 			window.fileList.UseSizeRule = true;
 			Assert.Equal(new[] { "b/one-copy.txt", "b/two.txt" }, Describe(root, window.fileList.GetVisibleGroups().ToList()));
 		}

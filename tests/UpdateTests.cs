@@ -54,7 +54,7 @@ public class UpdateTests
 					server.Dispose();
 					CheckForUpdates(window);
 					Assert.False(TestSupport.Field<ToolStripButton>(window, "updateButton").Visible);
-					Assert.Contains(StringTable.ilu(75), log.Text.Substring(before.Length));
+					Assert.Contains(StringTable.Get(75), log.Text.Substring(before.Length));
 				});
 			}
 		}
@@ -72,8 +72,8 @@ public class UpdateTests
 			+ "<File Filename=\"updtest-right.dat\" Size=\"5\" Length=\"5\" Sha1=\"" + Sha1("right") + "\" />"
 			+ "</UpdateManifest>";
 		string folder = TestSupport.MakeTree("1.0.0/changes.txt", "This version", "manifest.xml", manifest, "updtest-wrong.dat", "wrong", "updtest-right.dat", "right");
-		string right = Path.Combine(PathHelper.hbr(SearchSettings.DataFolder), "updtest-right.dat");
-		string wrong = Path.Combine(PathHelper.hbr(SearchSettings.DataFolder), "updtest-wrong.dat");
+		string right = Path.Combine(PathHelper.GetPath(SearchSettings.DataFolder), "updtest-right.dat");
+		string wrong = Path.Combine(PathHelper.GetPath(SearchSettings.DataFolder), "updtest-wrong.dat");
 		Directory.CreateDirectory(Path.GetDirectoryName(right));
 		File.WriteAllText(right, "stale copy");
 		try

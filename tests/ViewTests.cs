@@ -95,7 +95,7 @@ public class ViewTests : IDisposable
 	private IEnumerable<string> RowNames(DataGridViewColumn column)
 	{
 		for (int row = 1; row < Grid.RowCount; row++)
-			yield return StringUtil.ToText(Grid.Rows[row].Cells[column.Index].FormattedValue);
+			yield return StringUtil.AsString(Grid.Rows[row].Cells[column.Index].FormattedValue);
 	}
 
 	private string Current()
