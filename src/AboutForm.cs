@@ -30,7 +30,7 @@ internal sealed class AboutForm : Form, IFilterDialog
 		}
 	}
 
-	public static string VersionText => VersionFormatter.lnp(Assembly.GetExecutingAssembly().GetName().Version) ?? "";
+	public static string VersionText => VersionFormatter.FormatVersion(Assembly.GetExecutingAssembly().GetName().Version) ?? "";
 
 	public static string Description
 	{
@@ -168,9 +168,9 @@ internal sealed class AboutForm : Form, IFilterDialog
 		}
 		if (folderLinkLabel.Text.Length >= 0)
 		{
-			folderLinkLabel.Text = StringTable.Get(548) + UpdateManager.AppDirectory;
+			folderLinkLabel.Text = StringTable.Get(548) + UpdateManager.WebsiteUrl;
 			folderLinkLabel.Links[0].Start = 5;
-			folderLinkLabel.Links[0].LinkData = UpdateManager.AppDirectory;
+			folderLinkLabel.Links[0].LinkData = UpdateManager.WebsiteUrl;
 		}
 		rtlLinkButton.Visible = LanguageManager.IsRightToLeftLanguage();
 		SessionDictionary session = FileListModel.GetGlobalOptions();
@@ -476,7 +476,7 @@ internal sealed class AboutForm : Form, IFilterDialog
 			{
 				try
 				{
-					KeyFileReader.hqf(fileName);
+					KeyFileReader.OpenWithShell(fileName);
 				}
 				catch (Exception ex)
 				{

@@ -49,12 +49,12 @@ public static class AccessEntryBuilder
 
 	public static bool hlb(FileEntry3 folder)
 	{
-		return folder != null && IsUsable(PathHelper.GetPath(folder.lvm()));
+		return folder != null && IsUsable(PathHelper.GetPath(folder.ToPath()));
 	}
 
 	public static bool hlc(FileEntry3 node)
 	{
-		return node != null && hlb(node.lvb());
+		return node != null && hlb(node.GetParent());
 	}
 
 	private static bool IsUsable(string folder)

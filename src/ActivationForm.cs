@@ -113,7 +113,7 @@ internal sealed class ActivationForm : Form, IFilterDialog
             {
                 return;
             }
-            var files = FileSearch.lix(PathHelper.Resolve(SearchSettings.DataFolder), StringTable.Get(533));
+            var files = FileSearch.GetFiles(PathHelper.Resolve(SearchSettings.DataFolder), StringTable.Get(533));
             foreach (var file in files)
             {
                 try

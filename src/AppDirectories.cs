@@ -6,7 +6,7 @@ public static class AppDirectories
 {
 	private static readonly PathHelper InstallFolder = PathHelper.FromPath(AppDomain.CurrentDomain.BaseDirectory);
 
-	public static PathHelper nmq
+	public static PathHelper ApplicationFolder
 	{
 		get
 		{
@@ -14,7 +14,7 @@ public static class AppDirectories
 		}
 	}
 
-	public static PathHelper nmp
+	public static PathHelper DataFolder
 	{
 		get
 		{
@@ -30,7 +30,7 @@ public static class AppDirectories
 		}
 		try
 		{
-			string folder = PathHelper.GetPath(nmq);
+			string folder = PathHelper.GetPath(ApplicationFolder);
 			string file = Path.Combine(folder, name);
 			if (File.Exists(file))
 			{
@@ -47,7 +47,7 @@ public static class AppDirectories
 		return null;
 	}
 
-	public static string hfh(string path)
+	public static string ExpandPath(string path)
 	{
 		if (string.IsNullOrEmpty(path))
 		{
@@ -56,7 +56,7 @@ public static class AppDirectories
 		int index = path.IndexOf("%base_dir%", StringComparison.OrdinalIgnoreCase);
 		if (index >= 0)
 		{
-			path = path.Substring(0, index) + PathHelper.GetPath(nmq) + path.Substring(index + "%base_dir%".Length);
+			path = path.Substring(0, index) + PathHelper.GetPath(ApplicationFolder) + path.Substring(index + "%base_dir%".Length);
 		}
 		return Environment.ExpandEnvironmentVariables(path);
 	}

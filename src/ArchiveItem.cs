@@ -1,7 +1,7 @@
 using System.IO;
 
 /// <summary>
-/// An entry inside a container file (an archive); ofy is the container's path on disk.
+/// An entry inside a container file (an archive); ContainerPath is the container's path on disk.
 /// </summary>
 public abstract class ArchiveItem : FileEntry2
 {
@@ -12,21 +12,21 @@ public abstract class ArchiveItem : FileEntry2
 	{
 	}
 
-	public string ofy
+	public string ContainerPath
 	{
 		get { return container; }
 		set { container = value ?? string.Empty; }
 	}
 
-	public override bool ofo
+	public override bool IsVirtual
 	{
 		get { return true; }
 	}
 
 	/// <summary>The container's node (the parent of the virtual folder).</summary>
-	public override FileEntry3 oep
+	public override FileEntry3 DiskNode
 	{
-		get { return Folder.lvb() ?? Folder; }
+		get { return Folder.GetParent() ?? Folder; }
 	}
 
 	public override bool Exists

@@ -9,6 +9,6 @@ public static class ArrayUtil
 
 	public static bool Contains(int value, int[] array)
 	{
-		return VersionFormatter.lnu(array, value);
+		return VersionFormatter.Contains(array, value);
 	}
 }

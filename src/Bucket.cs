@@ -3,33 +3,33 @@ using System.Collections.Generic;
 using System.Linq;
 
 /// <summary>
-/// A group of identical files. A group made from another one (split or sorted) keeps that one as ohd.
+/// A group of identical files. A group made from another one (split or sorted) keeps that one as Parent.
 /// </summary>
 public class Bucket : List<FileEntry2>
 {
 	/// <summary>The group this one was made from (null for a group found by a scan).</summary>
-	public Bucket ohd;
+	public Bucket Parent;
 
-	/// <summary>Sort key: bytes the copies after the first take (ItemStore.khb).</summary>
-	public long ohe;
+	/// <summary>Sort key: bytes the copies after the first take (ItemStore.UpdateSortKey).</summary>
+	public long DuplicateSize;
 
 	public MatchLevel Level;
 
 	public Bucket(IEnumerable<FileEntry2> items, Bucket parent)
 		: base(items ?? Enumerable.Empty<FileEntry2>())
 	{
-		ohd = parent;
+		Parent = parent;
 		Level = parent != null ? parent.Level : MatchLevel.Full;
-		ItemStore.khb(this);
+		ItemStore.UpdateSortKey(this);
 	}
 
 	/// <summary>Still a group of duplicates: at least two items that are still on disk.</summary>
-	public bool lrf()
+	public bool HasDuplicates()
 	{
 		int present = 0;
 		foreach (FileEntry2 item in this)
 		{
-			if (!item.ofm && ++present >= 2)
+			if (!item.IsRemoved && ++present >= 2)
 			{
 				return true;
 			}

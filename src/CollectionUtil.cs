@@ -14,7 +14,7 @@ public static class CollectionUtil
 		}
 	}
 
-	public static void lky<T>(ISet<T> set, IEnumerable<T> items)
+	public static void AddToSet<T>(ISet<T> set, IEnumerable<T> items)
 	{
 		AddRange(set, items);
 	}

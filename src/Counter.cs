@@ -10,7 +10,7 @@ public sealed class Counter
 		get { return Interlocked.Read(ref value); }
 	}
 
-	public long inl()
+	public long Increment()
 	{
 		return Interlocked.Increment(ref value);
 	}

@@ -7,7 +7,7 @@ internal static class DialogHelper
 	public static DialogResult ShowConfirmation(string details, string message, string versionName, Version version)
 	{
 		string text = StringUtil.HasText(details) ? message + "\r\n\r\n" + details.TrimEnd() : message;
-		string caption = Application.ProductName + " " + (version != null ? VersionFormatter.lnp(version) : versionName);
+		string caption = Application.ProductName + " " + (version != null ? VersionFormatter.FormatVersion(version) : versionName);
 		return MessageBox.Show(text, caption, MessageBoxButtons.YesNo, MessageBoxIcon.Question);
 	}
 }

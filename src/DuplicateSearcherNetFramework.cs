@@ -100,16 +100,16 @@ internal static class LanguageManager
 	{
 		try
 		{
-			PathHelper arg = AppDirectories.nmq;
+			PathHelper arg = AppDirectories.ApplicationFolder;
 			PathHelper[] array = new PathHelper[4]
 			{
-				PathHelper.FromPath(AppDirectories.hfh(PackageFolderName)),
+				PathHelper.FromPath(AppDirectories.ExpandPath(PackageFolderName)),
 				arg,
 				LanguageFolder(SearchSettings.DataFolder),
 				SearchSettings.DataFolder
 			};
 			List<string> list = new List<string>();
-			ProgressTimer timer = ProgressTimer.hmf();
+			ProgressTimer timer = ProgressTimer.StartNew();
 			PathHelper[] array2 = array;
 			foreach (PathHelper folder in array2)
 			{
@@ -117,7 +117,7 @@ internal static class LanguageManager
 				{
 					continue;
 				}
-				string[] files = FileSearch.lix(PathHelper.GetPath(folder), "*" + StringTable.Get(2225)).Where(IsLanguageFile).ToArray();
+				string[] files = FileSearch.GetFiles(PathHelper.GetPath(folder), "*" + StringTable.Get(2225)).Where(IsLanguageFile).ToArray();
 				foreach (string text in files)
 				{
 					try
@@ -134,7 +134,7 @@ internal static class LanguageManager
 					where !arg0.StartsWith("_", StringComparison.Ordinal)
 					select arg0;
 				list.AddRange(collection);
-				foreach (string package in FileSearch.lix(PathHelper.GetPath(folder), "*" + PackageFileName))
+				foreach (string package in FileSearch.GetFiles(PathHelper.GetPath(folder), "*" + PackageFileName))
 				{
 					PathHelper val = PathHelper.FromPath(package);
 					try
@@ -160,7 +160,7 @@ internal static class LanguageManager
 					}
 				}
 			}
-			timer.hmi();
+			timer.LogElapsed();
 			CleanupOldLanguageCache();
 			return list.Distinct(StringComparer.OrdinalIgnoreCase);
 		}
@@ -225,7 +225,7 @@ internal static class LanguageManager
 			{
 				string fileName = Path.GetFileName(text3);
 				DateTime dateTime = fileDates[text3];
-				if (lookup[fileName].OrderByDescending(arg0 => arg0.Date).First().Date > dateTime.AddYears(1) && FileCleaner.gzc(text3))
+				if (lookup[fileName].OrderByDescending(arg0 => arg0.Date).First().Date > dateTime.AddYears(1) && FileCleaner.TryDeleteFile(text3))
 				{
 					fileDates.Remove(text3);
 				}
@@ -233,7 +233,7 @@ internal static class LanguageManager
 		}
 		catch (Exception ex)
 		{
-			ErrorReporter.lne("[UpdateOldLangCache] " + ex.Message + " (cleanup!)");
+			ErrorReporter.LogDebug("[UpdateOldLangCache] " + ex.Message + " (cleanup!)");
 		}
 	}
 	public static FluentString Translate(string key, string suffix = null, string fallback = null)
@@ -273,7 +273,7 @@ internal static class LanguageManager
 			{
 				string text2 = value;
 				object[] formatArgs = array;
-				value = StringUtil.lms(text2, formatArgs);
+				value = StringUtil.SafeFormat(text2, formatArgs);
 			}
 			return FluentString.FromString(value);
 		}
@@ -282,7 +282,7 @@ internal static class LanguageManager
 			return FluentString.FromString(fallback);
 		}
 		EnsureDefaultStrings();
-		if (defaultStrings != null && !VersionFormatter.lnt(strings, defaultStrings) && defaultStrings.TryGetValue(text, out value))
+		if (defaultStrings != null && !VersionFormatter.AreSame(strings, defaultStrings) && defaultStrings.TryGetValue(text, out value))
 		{
 			return FluentString.FromString(value);
 		}
@@ -295,9 +295,9 @@ internal static class LanguageManager
 		{
 			return null;
 		}
-		ProgressTimer timer = ProgressTimer.hmf();
+		ProgressTimer timer = ProgressTimer.StartNew();
 		Dictionary<string, string> dictionary = ParseSettings(content);
-		timer.hmi();
+		timer.LogElapsed();
 		if (dictionary.Count > 0)
 		{
 			string text = DictionaryHelpers.GetOrDefault(dictionary, "%language_code%");
@@ -318,7 +318,7 @@ internal static class LanguageManager
 		try
 		{
 			string[] separator = new string[3] { "\r\n", "\r", "\n" };
-			string[] lineBreaks = StringUtil.lmw("\r\n,‡,<br>,<br />", ',', StringSplitOptions.RemoveEmptyEntries);
+			string[] lineBreaks = StringUtil.Split("\r\n,‡,<br>,<br />", ',', StringSplitOptions.RemoveEmptyEntries);
 			string[] array2 = content.Split(separator, StringSplitOptions.RemoveEmptyEntries).Select((string line) => line.Trim()).ToArray();
 			foreach (string text in array2)
 			{
@@ -402,7 +402,7 @@ internal static class LanguageManager
 						string text2 = reader.ReadToEnd();
 						try
 						{
-							PathHelper folder = LanguageFolder(AppDirectories.nmq);
+							PathHelper folder = LanguageFolder(AppDirectories.ApplicationFolder);
 							if (!SearchSettings.DetectPortableInstall())
 							{
 								folder = LanguageFolder(SearchSettings.DataFolder);
@@ -529,7 +529,7 @@ internal static class LanguageManager
 			};
 			using (StringTableLogger logger = new StringTableLogger(defaultStrings))
 			{
-				Messages.gde(logger);
+				Messages.WriteDefaults(logger);
 				foreach (IFilterDialog item in GetLocalizableComponents())
 				{
 					item.__n502efcb2fd8e25e3b2a30ab0(logger);
@@ -550,7 +550,7 @@ internal static class LanguageManager
 		{
 			strings = DefaultStrings;
 		}
-		if (!VersionFormatter.lnt(strings, DefaultStrings))
+		if (!VersionFormatter.AreSame(strings, DefaultStrings))
 		{
 			var enumerable = from entry in DefaultStrings
 				where !strings.ContainsKey(entry.Key) && entry.Key != "language_code"
@@ -577,7 +577,7 @@ internal static class LanguageManager
 		{
 			LanguageCode = StringUtil.AsString(value);
 		}
-		Messages.gdd(strings, TranslateFor);
+		Messages.ApplyTranslations(strings, TranslateFor);
 		MainWindow mainWindow = MainWindow.mnq;
 		if (mainWindow != null)
 		{

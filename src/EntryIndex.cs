@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 
 /// <summary>
-/// The items of the results by path (ItemStore.nxx): added when found or verified, removed when taken off the list.
+/// The items of the results by path (ItemStore.Index): added when found or verified, removed when taken off the list.
 /// </summary>
 public sealed class EntryIndex
 {
@@ -18,7 +18,7 @@ public sealed class EntryIndex
 		}
 	}
 
-	public void kze(FileEntry2 entry)
+	public void Add(FileEntry2 entry)
 	{
 		lock (entries)
 		{
@@ -26,7 +26,7 @@ public sealed class EntryIndex
 		}
 	}
 
-	public void kzj(FileEntry2 entry)
+	public void Remove(FileEntry2 entry)
 	{
 		string key = entry.ToString();
 		lock (entries)

@@ -1,7 +1,7 @@
 /// <summary>
-/// Version data of an item: ogh is the 'newest' index of a results file (the group of the newest version).
+/// Version data of an item: NewestIndex is the 'newest' index of a results file (the group of the newest version).
 /// </summary>
 public class EntryVersionInfo
 {
-	public int ogh;
+	public int NewestIndex;
 }

@@ -11,7 +11,7 @@ public sealed class EntryVersionLink : EntryVersionInfo
 		get { return isChanged; }
 	}
 
-	public void __ncb93b080d3519d041bc3af6d(bool changed)
+	public void SetChanged(bool changed)
 	{
 		isChanged = changed;
 	}

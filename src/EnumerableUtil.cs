@@ -21,7 +21,7 @@ public static class EnumerableUtil
 		return defaultValue;
 	}
 
-	public static T ljr<T>(IEnumerable<T> source)
+	public static T FirstOrDefault<T>(IEnumerable<T> source)
 	{
 		return FirstOr(source, default(T));
 	}
@@ -41,7 +41,7 @@ public static class EnumerableUtil
 		return EmptyIfNull(source).OrderBy(item => item, Comparer<T>.Default);
 	}
 
-	public static bool lja<T>(IEnumerable<T> source, int atLeast)
+	public static bool HasAtLeast<T>(IEnumerable<T> source, int atLeast)
 	{
 		if (atLeast <= 0)
 		{
@@ -58,7 +58,7 @@ public static class EnumerableUtil
 		return false;
 	}
 
-	public static void ljc<T>(IEnumerable<T> source, System.Action<T> action)
+	public static void ForEach<T>(IEnumerable<T> source, System.Action<T> action)
 	{
 		foreach (T item in EmptyIfNull(source))
 		{
@@ -66,30 +66,30 @@ public static class EnumerableUtil
 		}
 	}
 
-	public static IEnumerable<T> ljd<T>(IEnumerable<T> source)
+	public static IEnumerable<T> WhereNotNull<T>(IEnumerable<T> source)
 	{
 		return EmptyIfNull(source).Where(item => item != null);
 	}
 
-	public static List<T> ljf<T>(IEnumerable<T> source, int capacity)
+	public static List<T> ToList<T>(IEnumerable<T> source, int capacity)
 	{
 		List<T> list = new List<T>(capacity > 0 ? capacity : 0);
 		list.AddRange(EmptyIfNull(source));
 		return list;
 	}
 
-	public static void ljg<T>(IEnumerable<T> source, List<T> into)
+	public static void CopyInto<T>(IEnumerable<T> source, List<T> into)
 	{
 		into.Clear();
 		into.AddRange(EmptyIfNull(source));
 	}
 
-	public static Bucket ljk(IEnumerable<FileEntry2> items, Bucket parent)
+	public static Bucket ToBucket(IEnumerable<FileEntry2> items, Bucket parent)
 	{
 		return new Bucket(items, parent);
 	}
 
-	public static IEnumerable<T> ljl<T>(IEnumerable<IEnumerable<T>> groups)
+	public static IEnumerable<T> Flatten<T>(IEnumerable<IEnumerable<T>> groups)
 	{
 		return EmptyIfNull(groups).SelectMany(group => EmptyIfNull(group));
 	}

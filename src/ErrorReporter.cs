@@ -13,7 +13,7 @@ public static class ErrorReporter
 	[ThreadStatic]
 	private static bool creatingLogger;
 
-	public static Logger lnb
+	public static Logger CurrentLogger
 	{
 		get
 		{
@@ -23,7 +23,7 @@ public static class ErrorReporter
 
 	public static void Log(Exception ex, string context)
 	{
-		lnb.Error(ex, context);
+		CurrentLogger.Error(ex, context);
 	}
 
 	public static void LogError(Exception ex, string context)
@@ -33,32 +33,32 @@ public static class ErrorReporter
 
 	public static void Log(string message)
 	{
-		lnb.Error(message);
+		CurrentLogger.Error(message);
 	}
 
 	public static void LogWarning(string message)
 	{
-		lnb.Warn(message);
+		CurrentLogger.Warn(message);
 	}
 
 	public static void LogInfo(string message)
 	{
-		lnb.Info(message);
+		CurrentLogger.Info(message);
 	}
 
-	public static void lne(string message)
+	public static void LogDebug(string message)
 	{
-		lnb.Debug(message);
+		CurrentLogger.Debug(message);
 	}
 
-	public static void lnf(string format, object arg)
+	public static void LogDebug(string format, object arg)
 	{
-		lnb.Debug(format, arg);
+		CurrentLogger.Debug(format, arg);
 	}
 
-	public static void lnn(Exception ex, string context)
+	public static void LogFatal(Exception ex, string context)
 	{
-		lnb.Fatal(ex, context);
+		CurrentLogger.Fatal(ex, context);
 	}
 
 	private static Logger CreateLogger()
@@ -68,7 +68,7 @@ public static class ErrorReporter
 		{
 			FileTarget file = new FileTarget("file")
 			{
-				FileName = Path.Combine(PathHelper.GetPath(AppDirectories.nmp.Combine("Logs")), "DuplicateSearcher-${shortdate}.log"),
+				FileName = Path.Combine(PathHelper.GetPath(AppDirectories.DataFolder.Combine("Logs")), "DuplicateSearcher-${shortdate}.log"),
 				Layout = "${longdate} ${level:uppercase=true} [${threadid}] ${message}${onexception:inner=${newline}${exception:format=tostring}}",
 				Encoding = Encoding.UTF8
 			};

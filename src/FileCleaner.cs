@@ -4,12 +4,12 @@ using System.Text;
 
 public static class FileCleaner
 {
-	public static bool gyw(string path)
+	public static bool PathExists(string path)
 	{
 		return !string.IsNullOrEmpty(path) && (File.Exists(path) || Directory.Exists(path));
 	}
 
-	public static void gza(string from, string to)
+	public static void Move(string from, string to)
 	{
 		if (Directory.Exists(from))
 		{
@@ -21,7 +21,7 @@ public static class FileCleaner
 		}
 	}
 
-	public static bool gzc(string path)
+	public static bool TryDeleteFile(string path)
 	{
 		try
 		{
@@ -34,14 +34,14 @@ public static class FileCleaner
 		}
 		catch (Exception ex)
 		{
-			ErrorReporter.lne(ex.Message + " '" + path + "'");
+			ErrorReporter.LogDebug(ex.Message + " '" + path + "'");
 			return false;
 		}
 	}
 
 	public static void WriteStream(string path, string streamName, string data)
 	{
-		using (FileStream stream = FileOpener.gzh(path + ":" + streamName, FileMode.Create, FileAccess.Write, FileShare.None))
+		using (FileStream stream = FileOpener.Open(path + ":" + streamName, FileMode.Create, FileAccess.Write, FileShare.None))
 		using (StreamWriter writer = new StreamWriter(stream, new UTF8Encoding(false)))
 		{
 			writer.Write(data ?? string.Empty);
@@ -52,7 +52,7 @@ public static class FileCleaner
 	{
 		try
 		{
-			using (FileStream stream = FileOpener.gzh(path + ":" + streamName, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+			using (FileStream stream = FileOpener.Open(path + ":" + streamName, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
 			using (StreamReader reader = new StreamReader(stream, Encoding.UTF8))
 			{
 				return reader.ReadToEnd();

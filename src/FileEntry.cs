@@ -22,15 +22,15 @@ public sealed class FileEntry
 
 	public DateTime LastModified;
 
-	public bool isPrimary;
+	public bool IsPrimary;
 
-	public bool isRequired;
+	public bool ShouldDelete;
 
-	public bool isOptional;
+	public bool IsForced;
 
-	public bool isSilent;
+	public bool IsUpdateOnly;
 
-	public string Url = string.Empty;
+	public string BaseSha1 = string.Empty;
 
 	public long Length = 1L;
 
@@ -42,24 +42,24 @@ public sealed class FileEntry
 		{
 			return null;
 		}
-		string text = wt.lop(element.Attribute(StringTable.Get(43)), null);
+		string text = wt.ValueOr(element.Attribute(StringTable.Get(43)), null);
 		if (StringUtil.IsEmpty(text))
 		{
 			return null;
 		}
-		string text2 = wt.lop(element.Attribute(StringTable.Get(44)), null);
-		string text3 = wt.lop(element.Attribute(StringTable.Get(45)), null);
-		string text4 = wt.lop(element.Attribute(StringTable.Get(46)), null);
-		long num = StringUtil.lmq(wt.lop(element.Attribute(StringTable.Get(47)), null), -1L);
-		string text5 = wt.lop(element.Attribute(StringTable.Get(48)), null);
-		bool flag = StringUtil.ParseBool(wt.lop(element.Attribute(StringTable.Get(49)), null), false);
-		bool flag2 = StringUtil.ParseBool(wt.lop(element.Attribute(StringTable.Get(50)), null), false);
-		bool flag3 = StringUtil.ParseBool(wt.lop(element.Attribute(StringTable.Get(51)), null), false);
-		bool flag4 = StringUtil.ParseBool(wt.lop(element.Attribute(StringTable.Get(52)), null), false);
-		DateTime dateTime = FileEntry.ParseDate(wt.lop(element.Attribute(StringTable.Get(53)), null));
-		string text6 = wt.lop(element.Attribute(StringTable.Get(54)), null);
-		long num2 = StringUtil.lmq(wt.lop(element.Attribute(StringTable.Get(55)), null), -1L);
-		FileEntry.FileEntryKind kind = (FileEntry.FileEntryKind)StringUtil.lmp(wt.lop(element.Attribute(StringTable.Get(56)), null), 0);
+		string text2 = wt.ValueOr(element.Attribute(StringTable.Get(44)), null);
+		string text3 = wt.ValueOr(element.Attribute(StringTable.Get(45)), null);
+		string text4 = wt.ValueOr(element.Attribute(StringTable.Get(46)), null);
+		long num = StringUtil.ParseLong(wt.ValueOr(element.Attribute(StringTable.Get(47)), null), -1L);
+		string text5 = wt.ValueOr(element.Attribute(StringTable.Get(48)), null);
+		bool flag = StringUtil.ParseBool(wt.ValueOr(element.Attribute(StringTable.Get(49)), null), false);
+		bool flag2 = StringUtil.ParseBool(wt.ValueOr(element.Attribute(StringTable.Get(50)), null), false);
+		bool flag3 = StringUtil.ParseBool(wt.ValueOr(element.Attribute(StringTable.Get(51)), null), false);
+		bool flag4 = StringUtil.ParseBool(wt.ValueOr(element.Attribute(StringTable.Get(52)), null), false);
+		DateTime dateTime = FileEntry.ParseDate(wt.ValueOr(element.Attribute(StringTable.Get(53)), null));
+		string text6 = wt.ValueOr(element.Attribute(StringTable.Get(54)), null);
+		long num2 = StringUtil.ParseLong(wt.ValueOr(element.Attribute(StringTable.Get(55)), null), -1L);
+		FileEntry.FileEntryKind kind = (FileEntry.FileEntryKind)StringUtil.ParseInt(wt.ValueOr(element.Attribute(StringTable.Get(56)), null), 0);
 		string localName = element.Name.LocalName;
 		if (StringUtil.IsNullOrWhiteSpace(text2))
 		{
@@ -72,12 +72,12 @@ public sealed class FileEntry
 			Version = ((text4 != null) ? text4 : ""),
 			Size = num,
 			Sha1 = ((text5 != null) ? text5 : ""),
-			isPrimary = flag,
-			isRequired = flag2,
-			isOptional = flag3,
+			IsPrimary = flag,
+			ShouldDelete = flag2,
+			IsForced = flag3,
 			LastModified = dateTime,
-			isSilent = flag4,
-			Url = ((text6 != null) ? text6 : ""),
+			IsUpdateOnly = flag4,
+			BaseSha1 = ((text6 != null) ? text6 : ""),
 			ElementName = localName,
 			Length = num2,
 			Source = ((text3 != null) ? text3 : ""),

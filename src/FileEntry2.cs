@@ -18,7 +18,7 @@ public abstract class FileEntry2
 
 	private string name = string.Empty;
 
-	private FileEntry3 folder = FileEntry3.luo;
+	private FileEntry3 folder = FileEntry3.Root;
 
 	private FileEntry3 node;
 
@@ -49,7 +49,7 @@ public abstract class FileEntry2
 	public bool IsChecked;
 
 	/// <summary>Read-only on disk.</summary>
-	public bool IsFlagged;
+	public bool IsReadOnly;
 
 	/// <summary>The file changed while it was compared.</summary>
 	public bool HasWarning;
@@ -60,28 +60,28 @@ public abstract class FileEntry2
 	public FileMetadata Metadata;
 
 	/// <summary>Hard-link group (0 = none): items with the same value are one file on disk.</summary>
-	public uint oeu;
+	public uint LinkGroup;
 
 	/// <summary>Content id: the items of one group of identical files share it.</summary>
-	public int oev;
+	public int ContentId;
 
 	/// <summary>Marked as the copy that is kept while others of its group are checked.</summary>
-	public bool ofc;
+	public bool IsKeeper;
 
 	/// <summary>Stays while other copies of its group are checked.</summary>
-	public bool ofd;
+	public bool IsKeeperCandidate;
 
 	/// <summary>The content is not on the disk (offline file).</summary>
-	public bool ofi;
+	public bool IsOffline;
 
 	/// <summary>Gone from the disk: to be removed from the list.</summary>
-	public bool ofm;
+	public bool IsRemoved;
 
 	/// <summary>Protected (a system file).</summary>
-	public bool ofn;
+	public bool IsSystem;
 
 	/// <summary>Rank of the search folder the item was found in (the first folder ranks highest).</summary>
-	public int oft;
+	public int FolderRank;
 
 	protected FileEntry2()
 	{
@@ -101,18 +101,18 @@ public abstract class FileEntry2
 		LinkCount = source.LinkCount;
 		IsDirectory = source.IsDirectory;
 		IsChecked = source.IsChecked;
-		IsFlagged = source.IsFlagged;
+		IsReadOnly = source.IsReadOnly;
 		HasWarning = source.HasWarning;
 		IsPartial = source.IsPartial;
 		Metadata = source.Metadata;
-		oeu = source.oeu;
-		oev = source.oev;
-		ofc = source.ofc;
-		ofd = source.ofd;
-		ofi = source.ofi;
-		ofm = source.ofm;
-		ofn = source.ofn;
-		oft = source.oft;
+		LinkGroup = source.LinkGroup;
+		ContentId = source.ContentId;
+		IsKeeper = source.IsKeeper;
+		IsKeeperCandidate = source.IsKeeperCandidate;
+		IsOffline = source.IsOffline;
+		IsRemoved = source.IsRemoved;
+		IsSystem = source.IsSystem;
+		FolderRank = source.FolderRank;
 	}
 
 	public string Name
@@ -140,26 +140,26 @@ public abstract class FileEntry2
 		get { return folder; }
 		set
 		{
-			folder = value ?? FileEntry3.luo;
+			folder = value ?? FileEntry3.Root;
 			node = null;
 		}
 	}
 
 	/// <summary>The node the item belongs to on disk: its folder, or the container of a virtual item.</summary>
-	public virtual FileEntry3 oep
+	public virtual FileEntry3 DiskNode
 	{
 		get { return Folder; }
 	}
 
 	/// <summary>The item's own path node.</summary>
-	public FileEntry3 oeo
+	public FileEntry3 Node
 	{
 		get
 		{
 			FileEntry3 own = node;
 			if (own == null)
 			{
-				own = folder.lva(name);
+				own = folder.CreateChild(name);
 				node = own;
 			}
 			return own;
@@ -167,20 +167,20 @@ public abstract class FileEntry2
 	}
 
 	/// <summary>The item's path node where its folder really is (through a link).</summary>
-	public FileEntry3 oen
+	public FileEntry3 TargetNode
 	{
-		get { return folder.oil && folder.oin != null ? folder.oin.lva(name) : oeo; }
+		get { return folder.IsLinked && folder.LinkTarget != null ? folder.LinkTarget.CreateChild(name) : Node; }
 	}
 
 	public PathHelper FullPath
 	{
-		get { return oeo.lvm(); }
+		get { return Node.ToPath(); }
 	}
 
 	/// <summary>The path that opens the file itself (through links).</summary>
 	public PathHelper TargetPath
 	{
-		get { return oen.lvm(); }
+		get { return TargetNode.ToPath(); }
 	}
 
 	public DateTime Modified
@@ -190,45 +190,45 @@ public abstract class FileEntry2
 
 	public virtual bool Exists
 	{
-		get { return File.Exists(oeo.ToString()); }
+		get { return File.Exists(Node.ToString()); }
 	}
 
 	/// <summary>Sort key of the folder order.</summary>
-	public string oel
+	public string FolderSortKey
 	{
 		get { return folder.ToString(); }
 	}
 
 	/// <summary>Depth below the search folder (1 = directly in it).</summary>
-	public int oex
+	public int PathDepth
 	{
 		get { return pathDepth; }
 	}
 
-	public int ofp
+	public int VersionRevision
 	{
 		get { return versionRevision; }
 	}
 
 	/// <summary>Virtual: an entry inside a container file.</summary>
-	public virtual bool ofo
+	public virtual bool IsVirtual
 	{
 		get { return false; }
 	}
 
-	public EntryVersionLink ofw
+	public EntryVersionLink VersionLink
 	{
 		get { return versionLink; }
 	}
 
-	public bool ofx
+	public bool HasVersionLink
 	{
 		get { return versionLink != null; }
 	}
 
-	public int oew
+	public int NewestIndex
 	{
-		get { return versionLink != null ? versionLink.ogh : 0; }
+		get { return versionLink != null ? versionLink.NewestIndex : 0; }
 	}
 
 	public FileVersionInfo VersionInfo
@@ -240,7 +240,7 @@ public abstract class FileEntry2
 				versionInfoRead = true;
 				try
 				{
-					versionInfo = FileVersionInfo.GetVersionInfo(oeo.ToString());
+					versionInfo = FileVersionInfo.GetVersionInfo(Node.ToString());
 				}
 				catch (Exception ex) when (ex is IOException || ex is ArgumentException || ex is UnauthorizedAccessException)
 				{
@@ -257,30 +257,30 @@ public abstract class FileEntry2
 	}
 
 	/// <summary>Hard links of one file (same link group).</summary>
-	public bool __n8cf230a8f7146c639903969e(FileEntry2 other)
+	public bool IsHardLinkOf(FileEntry2 other)
 	{
-		return other != null && oeu != 0 && oeu == other.oeu;
+		return other != null && LinkGroup != 0 && LinkGroup == other.LinkGroup;
 	}
 
 	/// <summary>The same file on disk: same link group on the same drive.</summary>
-	public bool __n4c4e5f05420ff3f425f7251c(FileEntry2 other)
+	public bool IsSameFileAs(FileEntry2 other)
 	{
-		return __n8cf230a8f7146c639903969e(other) && FileEntry3.lvt(DriveOf(oep), DriveOf(other.oep));
+		return IsHardLinkOf(other) && FileEntry3.AreSame(DriveOf(DiskNode), DriveOf(other.DiskNode));
 	}
 
 	/// <summary>The same file, in the same folder.</summary>
-	public bool __n52632473645401c963648d62(FileEntry2 other)
+	public bool IsSameFileInFolder(FileEntry2 other)
 	{
-		return __n4c4e5f05420ff3f425f7251c(other) && FileEntry3.lvt(folder, other.folder);
+		return IsSameFileAs(other) && FileEntry3.AreSame(folder, other.folder);
 	}
 
 	/// <summary>Only similar: in one group, but with other content.</summary>
-	public bool __n1dbba4b6dc9fa0f99c147409(FileEntry2 other)
+	public bool IsOnlySimilarTo(FileEntry2 other)
 	{
-		return other != null && oev != other.oev;
+		return other != null && ContentId != other.ContentId;
 	}
 
-	public EntryVersionInfo __n4a20e4e1475ae00c64c66e2b()
+	public EntryVersionInfo GetOrCreateVersionLink()
 	{
 		if (versionLink == null)
 		{
@@ -289,35 +289,35 @@ public abstract class FileEntry2
 		return versionLink;
 	}
 
-	public void __n3fb0d664f63d0d53b6718f8d(int revision)
+	public void SetVersionRevision(int revision)
 	{
 		versionRevision = revision;
 	}
 
-	public void __na342f6238670f1a5d3e238c6(int depth)
+	public void SetPathDepth(int depth)
 	{
 		pathDepth = depth;
 	}
 
-	public void __nfd4f0df242f7f66004407361(DateTime time)
+	public void SetModified(DateTime time)
 	{
 		modified = time;
 	}
 
 	/// <summary>Reads size, time and attributes from the disk again (refresh: the version data too). A virtual item keeps its data.</summary>
-	public void __nf5323250ece1e6672f0e451d(bool refresh)
+	public void Refresh(bool refresh)
 	{
 		if (refresh)
 		{
 			versionInfoRead = false;
 		}
-		if (ofo)
+		if (IsVirtual)
 		{
 			return;
 		}
 		try
 		{
-			FileInfo info = new FileInfo(oen.ToString());
+			FileInfo info = new FileInfo(TargetNode.ToString());
 			if (info.Exists)
 			{
 				ReadFrom(info);
@@ -325,7 +325,7 @@ public abstract class FileEntry2
 		}
 		catch (Exception ex) when (ex is IOException || ex is ArgumentException || ex is UnauthorizedAccessException || ex is NotSupportedException)
 		{
-			ErrorReporter.Log(ex, oen.ToString());
+			ErrorReporter.Log(ex, TargetNode.ToString());
 		}
 	}
 
@@ -335,28 +335,28 @@ public abstract class FileEntry2
 		FileAttributes attributes = info.Attributes;
 		Size = ScanFilter.SizeOf(info, attributes);
 		modified = info.LastWriteTime;
-		IsFlagged = (attributes & FileAttributes.ReadOnly) != 0;
-		ofn = (attributes & FileAttributes.System) != 0;
-		ofi = vw.lkk(attributes);
+		IsReadOnly = (attributes & FileAttributes.ReadOnly) != 0;
+		IsSystem = (attributes & FileAttributes.System) != 0;
+		IsOffline = vw.IsOffline(attributes);
 		if (UnixFileInfo != null)
 		{
 			object unixInfo = Activator.CreateInstance(UnixFileInfo, info.FullName);
 			LinkCount = (int)(long)UnixLinkCount.GetValue(unixInfo);
-			oeu = LinkCount > 1 ? (uint)(long)UnixInode.GetValue(unixInfo) : 0U;
+			LinkGroup = LinkCount > 1 ? (uint)(long)UnixInode.GetValue(unixInfo) : 0U;
 		}
 	}
 
 	public override string ToString()
 	{
-		return oeo.ToString();
+		return Node.ToString();
 	}
 
 	private static FileEntry3 DriveOf(FileEntry3 node)
 	{
 		FileEntry3 drive = node;
-		while (drive != null && drive.lvb() != null && drive.lvb() != FileEntry3.luo)
+		while (drive != null && drive.GetParent() != null && drive.GetParent() != FileEntry3.Root)
 		{
-			drive = drive.lvb();
+			drive = drive.GetParent();
 		}
 		return drive;
 	}

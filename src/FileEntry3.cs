@@ -18,21 +18,21 @@ public class FileEntry3 : IComparable<FileEntry3>, IComparable
 	private PathHelper pathValue;
 
 	/// <summary>Depth in the tree (the root is 0).</summary>
-	public readonly byte oii;
+	public readonly byte Depth;
 
 	/// <summary>Virtual: a folder inside a container file (shown with a prefix).</summary>
-	public bool oik;
+	public bool IsVirtualFolder;
 
-	/// <summary>Reached through a link; oin is the folder the link leads to.</summary>
-	public bool oil;
+	/// <summary>Reached through a link; LinkTarget is the folder the link leads to.</summary>
+	public bool IsLinked;
 
-	public FileEntry3 oin;
+	public FileEntry3 LinkTarget;
 
 	/// <summary>On a solid-state drive (files here may be read in parallel).</summary>
-	public bool oir;
+	public bool IsOnSolidState;
 
 	/// <summary>Left out: entries in this folder are not taken from a results file.</summary>
-	public bool oiu;
+	public bool IsExcluded;
 
 	public FileEntry3(FileEntry3 parent, string path)
 	{
@@ -40,13 +40,13 @@ public class FileEntry3 : IComparable<FileEntry3>, IComparable
 		this.path = path ?? string.Empty;
 		if (parent != null)
 		{
-			oii = (byte)Math.Min(byte.MaxValue, parent.oii + 1);
-			oir = parent.oir;
+			Depth = (byte)Math.Min(byte.MaxValue, parent.Depth + 1);
+			IsOnSolidState = parent.IsOnSolidState;
 		}
 	}
 
 	/// <summary>The root above every path (its path is empty).</summary>
-	public static FileEntry3 luo
+	public static FileEntry3 Root
 	{
 		get { return root; }
 	}
@@ -58,7 +58,7 @@ public class FileEntry3 : IComparable<FileEntry3>, IComparable
 	}
 
 	/// <summary>Same node.</summary>
-	public static bool lvt(FileEntry3 a, FileEntry3 b)
+	public static bool AreSame(FileEntry3 a, FileEntry3 b)
 	{
 		return a == null ? b == null : a.Equals(b);
 	}
@@ -66,11 +66,11 @@ public class FileEntry3 : IComparable<FileEntry3>, IComparable
 	/// <summary>One node is the other or lies inside it.</summary>
 	public static bool AreRelated(FileEntry3 a, FileEntry3 b)
 	{
-		return a != null && b != null && (a.lvd(b) || b.lvd(a));
+		return a != null && b != null && (a.Contains(b) || b.Contains(a));
 	}
 
 	/// <summary>The node's path is the given path or lies inside it.</summary>
-	public static bool lvv(FileEntry3 a, string folder)
+	public static bool IsInFolder(FileEntry3 a, string folder)
 	{
 		if (a == null || string.IsNullOrEmpty(folder))
 		{
@@ -88,7 +88,7 @@ public class FileEntry3 : IComparable<FileEntry3>, IComparable
 	}
 
 	/// <summary>The child node with the given name.</summary>
-	public FileEntry3 lva(string name)
+	public FileEntry3 CreateChild(string name)
 	{
 		if (path.Length == 0)
 		{
@@ -103,13 +103,13 @@ public class FileEntry3 : IComparable<FileEntry3>, IComparable
 	}
 
 	/// <summary>The parent node (null for the root).</summary>
-	public FileEntry3 lvb()
+	public FileEntry3 GetParent()
 	{
 		return parent;
 	}
 
 	/// <summary>The other node is this one or lies inside it.</summary>
-	public bool lvd(FileEntry3 other)
+	public bool Contains(FileEntry3 other)
 	{
 		for (FileEntry3 node = other; node != null; node = node.parent)
 		{
@@ -121,7 +121,7 @@ public class FileEntry3 : IComparable<FileEntry3>, IComparable
 		return false;
 	}
 
-	public PathHelper lvm()
+	public PathHelper ToPath()
 	{
 		if (pathValue == null)
 		{

@@ -38,10 +38,10 @@ internal sealed class FileListModel
     public FileListModel(ViewCallback mainViewCallback)
     {
         SortSpec = (SortField.Name, SortOrder.Ascending);
-        Store.nyg += () => viewCallback?.__nb2549eb89b56d55ba07aca29();
-        Store.nyh += () => NeedsRefresh = true;
-        Store.nyf += group => ShowHidden = true;
-        Store.nye += group => ShowAll = true;
+        Store.MessagesAdded += () => viewCallback?.__nb2549eb89b56d55ba07aca29();
+        Store.GroupsChanged += () => NeedsRefresh = true;
+        Store.HiddenGroupFound += group => ShowHidden = true;
+        Store.SizeOnlyGroupFound += group => ShowAll = true;
         viewCallback = mainViewCallback;
     }
 
@@ -67,7 +67,7 @@ internal sealed class FileListModel
 
     public ItemStore Store { get; } = new ItemStore();
 
-    public ExternalToolStore Grouping { get; } = new ExternalToolStore();
+    public ExternalToolStore ExternalTools { get; } = new ExternalToolStore();
 
     public GroupCollection<Bucket> Groups { get; } = new GroupCollection<Bucket>();
 
@@ -79,7 +79,7 @@ internal sealed class FileListModel
 
     public ResultSet CommittedResult { get; private set; } = new ResultSet();
 
-    public OperationLog Tags { get; } = new OperationLog();
+    public OperationLog OperationHistory { get; } = new OperationLog();
 
     public List<string> LogMessages { get; } = new List<string>();
 
@@ -164,7 +164,7 @@ internal sealed class FileListModel
         get
         {
             lock (Groups.SyncRoot)
-                return EnumerableUtil.ljl<FileEntry2>(Groups).Any(item => item.Folder.oil);
+                return EnumerableUtil.Flatten<FileEntry2>(Groups).Any(item => item.Folder.IsLinked);
         }
     }
 
@@ -173,7 +173,7 @@ internal sealed class FileListModel
         get
         {
             lock (Groups.SyncRoot)
-                return EnumerableUtil.ljl<FileEntry2>(Groups).Any(item => item.ofx);
+                return EnumerableUtil.Flatten<FileEntry2>(Groups).Any(item => item.HasVersionLink);
         }
     }
 
@@ -183,13 +183,13 @@ internal sealed class FileListModel
         set => SetState(value);
     }
 
-    public bool HasIncomplete => ApplyGrouping(Groups).Any(group => !group.lrf());
+    public bool HasIncomplete => ApplyGrouping(Groups).Any(group => !group.HasDuplicates());
 
     private void SetState(ViewState state)
     {
         if (viewState == state)
             return;
-        if (state == ViewState.Busy && !KeyFileReader.nnn)
+        if (state == ViewState.Busy && !KeyFileReader.IsNtfsVolume)
             throw new InvalidOperationException(StringTable.Get(393) + Messages.myd);
         viewState = state;
         Rebuild();
@@ -223,21 +223,21 @@ internal sealed class FileListModel
         for (int index = 0; index < groups.Count; ++index)
         {
             Bucket group = groups[index];
-            EnumerableUtil.ljg<FileEntry2>(group.Where(x => match(x)), matched);
+            EnumerableUtil.CopyInto<FileEntry2>(group.Where(x => match(x)), matched);
             for (int itemIndex = 0; itemIndex < matched.Count; ++itemIndex)
             {
                 FileEntry2 item = matched[itemIndex];
-                Store.nxx.kzj(item);
-                if (refreshLinked && item.oeu > 0U)
-                    linked[item.oeu] = group;
+                Store.Index.Remove(item);
+                if (refreshLinked && item.LinkGroup > 0U)
+                    linked[item.LinkGroup] = group;
             }
             if (matched.Count > 0)
             {
                 group.RemoveAll(match);
                 changed = true;
-                if (group.Count == 0 || KeepOriginals && !group.lrf())
+                if (group.Count == 0 || KeepOriginals && !group.HasDuplicates())
                 {
-                    Bucket root = group.ohd ?? group;
+                    Bucket root = group.Parent ?? group;
                     if (root.Count == 0)
                         Groups.Remove(root);
                 }
@@ -252,7 +252,7 @@ internal sealed class FileListModel
         RunInBackground(() =>
         {
             foreach (KeyValuePair<uint, Bucket> pair in linked)
-                EnumerableUtil.ljc<FileEntry2>(pair.Value.Where(x => x.oeu == pair.Key), x => x.__nf5323250ece1e6672f0e451d(true));
+                EnumerableUtil.ForEach<FileEntry2>(pair.Value.Where(x => x.LinkGroup == pair.Key), x => x.Refresh(true));
         });
     }
 
@@ -310,7 +310,7 @@ internal sealed class FileListModel
     {
         IEnumerable<Bucket> result = groups.Select(i => ExcludeFlagged(i, hideFlagged));
         if (onlyComplete)
-            result = result.Where(m => m.lrf());
+            result = result.Where(m => m.HasDuplicates());
         result = result.Where(o => o.Count > 0);
         if (onlyChecked)
             result = result.Where(p => p.Any(a => a.IsChecked));
@@ -330,17 +330,17 @@ internal sealed class FileListModel
                     yield return group;
                     continue;
                 }
-                FileEntry3 folder = group[0].oen.lvb();
-                if (group.All(x => FileEntry3.lvt(x.oen.lvb(), folder)))
+                FileEntry3 folder = group[0].TargetNode.GetParent();
+                if (group.All(x => FileEntry3.AreSame(x.TargetNode.GetParent(), folder)))
                 {
                     yield return group;
                     continue;
                 }
-                IEnumerable<IGrouping<FileEntry3, FileEntry2>> parts = group.GroupBy(x => x.oen.lvb());
-                if (EnumerableUtil.lja<IGrouping<FileEntry3, FileEntry2>>(parts, 2))
+                IEnumerable<IGrouping<FileEntry3, FileEntry2>> parts = group.GroupBy(x => x.TargetNode.GetParent());
+                if (EnumerableUtil.HasAtLeast<IGrouping<FileEntry3, FileEntry2>>(parts, 2))
                 {
                     foreach (IGrouping<FileEntry3, FileEntry2> part in parts)
-                        yield return EnumerableUtil.ljk(part, group);
+                        yield return EnumerableUtil.ToBucket(part, group);
                 }
                 else
                     yield return group;
@@ -356,16 +356,16 @@ internal sealed class FileListModel
                     continue;
                 }
                 FileEntry3 kind = group[0].Folder;
-                if (group.All(x => FileEntry3.lvt(x.Folder, kind)))
+                if (group.All(x => FileEntry3.AreSame(x.Folder, kind)))
                 {
                     yield return group;
                     continue;
                 }
                 IEnumerable<IGrouping<FileEntry3, FileEntry2>> parts = group.GroupBy(x => x.Folder);
-                if (EnumerableUtil.lja<IGrouping<FileEntry3, FileEntry2>>(parts, 2))
+                if (EnumerableUtil.HasAtLeast<IGrouping<FileEntry3, FileEntry2>>(parts, 2))
                 {
                     foreach (IGrouping<FileEntry3, FileEntry2> part in parts)
-                        yield return EnumerableUtil.ljk(part, group);
+                        yield return EnumerableUtil.ToBucket(part, group);
                 }
                 else
                     yield return group;
@@ -381,10 +381,10 @@ internal sealed class FileListModel
                     continue;
                 }
                 IEnumerable<IGrouping<string, FileEntry2>> parts = group.GroupBy(x => x.Name);
-                if (EnumerableUtil.lja<IGrouping<string, FileEntry2>>(parts, 2))
+                if (EnumerableUtil.HasAtLeast<IGrouping<string, FileEntry2>>(parts, 2))
                 {
                     foreach (IGrouping<string, FileEntry2> part in parts)
-                        yield return EnumerableUtil.ljk(part, group);
+                        yield return EnumerableUtil.ToBucket(part, group);
                 }
                 else
                     yield return group;
@@ -411,32 +411,32 @@ internal sealed class FileListModel
                 bool isChecked = item.IsChecked;
                 allChecked &= isChecked;
                 noneChecked &= !isChecked;
-                noneLinked &= !item.ofd;
+                noneLinked &= !item.IsKeeperCandidate;
                 if (!allChecked && !noneChecked)
                     break;
             }
             if ((allChecked | noneChecked) & noneLinked)
                 return;
             List<IGrouping<FileEntry3, FileEntry2>> folderGroups = group
-                .Where(x => !x.ofo)
-                .ToLookup(x => x.oen.lvb())
+                .Where(x => !x.IsVirtual)
+                .ToLookup(x => x.TargetNode.GetParent())
                 .Where(g => AccessEntryBuilder.hlb(g.Key))
                 .ToList();
             foreach (IGrouping<FileEntry3, FileEntry2> folderGroup in folderGroups)
             {
-                List<FileEntry2> checkedItems = EnumerableUtil.ljf<FileEntry2>(folderGroup.Where(x => x.IsChecked), group.Count);
+                List<FileEntry2> checkedItems = EnumerableUtil.ToList<FileEntry2>(folderGroup.Where(x => x.IsChecked), group.Count);
                 List<FileEntry2> siblings = folderGroup
-                    .Where(x => !x.IsChecked && checkedItems.Any(c => c.__n8cf230a8f7146c639903969e(x) && !c.__n52632473645401c963648d62(x)))
+                    .Where(x => !x.IsChecked && checkedItems.Any(c => c.IsHardLinkOf(x) && !c.IsSameFileInFolder(x)))
                     .ToList();
                 foreach (FileEntry2 item in checkedItems.Concat(siblings))
-                    item.ofd = false;
-                List<FileEntry2> companions = EnumerableUtil.ljf<FileEntry2>(folderGroup
+                    item.IsKeeperCandidate = false;
+                List<FileEntry2> companions = EnumerableUtil.ToList<FileEntry2>(folderGroup
                     .Where(x => !x.IsChecked)
-                    .Where(x => x.oeu == 0U || checkedItems.All(c => !c.__n8cf230a8f7146c639903969e(x) || c.__n52632473645401c963648d62(x))), group.Count);
+                    .Where(x => x.LinkGroup == 0U || checkedItems.All(c => !c.IsHardLinkOf(x) || c.IsSameFileInFolder(x))), group.Count);
                 bool hasChecked = checkedItems.Count > 0;
-                companions.ForEach(x => x.ofd = hasChecked);
-                if (companions.Count > 0 && !companions.Any(x => x.ofc))
-                    companions.First().ofc = true;
+                companions.ForEach(x => x.IsKeeperCandidate = hasChecked);
+                if (companions.Count > 0 && !companions.Any(x => x.IsKeeper))
+                    companions.First().IsKeeper = true;
             }
         }
         catch (Exception ex)
@@ -448,19 +448,19 @@ internal sealed class FileListModel
     private static void UpdateFlatMarks(Bucket group)
     {
         FileEntry2[] checkedItems = group.Where(p => p.IsChecked).ToArray();
-        List<FileEntry2> related = EnumerableUtil.ljf<FileEntry2>(group.Where(s => !s.ofo && !s.IsChecked && checkedItems.Any(t => t.__n52632473645401c963648d62(s) || s.__n52632473645401c963648d62(t))), group.Count);
-        EnumerableUtil.ljc<FileEntry2>(checkedItems.Concat(related), v => v.ofd = false);
+        List<FileEntry2> related = EnumerableUtil.ToList<FileEntry2>(group.Where(s => !s.IsVirtual && !s.IsChecked && checkedItems.Any(t => t.IsSameFileInFolder(s) || s.IsSameFileInFolder(t))), group.Count);
+        EnumerableUtil.ForEach<FileEntry2>(checkedItems.Concat(related), v => v.IsKeeperCandidate = false);
         bool hasChecked = checkedItems.Length != 0;
-        List<FileEntry2> others = EnumerableUtil.ljf<FileEntry2>(group.Except(checkedItems).Except(related).Where(x => !x.ofi && AccessEntryBuilder.hlc(x.oen)), group.Count);
-        others.ForEach(y => y.ofd = hasChecked);
-        FileEntry2 marked = others.FirstOrDefault(x => x.ofc);
+        List<FileEntry2> others = EnumerableUtil.ToList<FileEntry2>(group.Except(checkedItems).Except(related).Where(x => !x.IsOffline && AccessEntryBuilder.hlc(x.TargetNode)), group.Count);
+        others.ForEach(y => y.IsKeeperCandidate = hasChecked);
+        FileEntry2 marked = others.FirstOrDefault(x => x.IsKeeper);
         if (marked != null)
         {
             foreach (FileEntry2 item in others)
-                item.ofc = item.__n4c4e5f05420ff3f425f7251c(marked);
+                item.IsKeeper = item.IsSameFileAs(marked);
         }
-        else if (others.Count > 0 && !others.Any(x => x.ofc))
-            others.First().ofc = true;
+        else if (others.Count > 0 && !others.Any(x => x.IsKeeper))
+            others.First().IsKeeper = true;
     }
 
     public void ResortGroup(Bucket group)
@@ -473,53 +473,53 @@ internal sealed class FileListModel
         UpdateFlatMarks(group);
     }
 
-    private Bucket FindGroup(FileEntry2 item) => GroupLookup.lkq(GetSortedGroups(), item);
+    private Bucket FindGroup(FileEntry2 item) => GroupLookup.FindGroup(GetSortedGroups(), item);
 
     private static Bucket ExcludeFlagged(Bucket group, bool hideFlagged)
     {
-        if (hideFlagged && group.Any(a => a.Folder.oil))
-            return EnumerableUtil.ljk(group.Where(c => !c.Folder.oil), group);
+        if (hideFlagged && group.Any(a => a.Folder.IsLinked))
+            return EnumerableUtil.ToBucket(group.Where(c => !c.Folder.IsLinked), group);
         return group;
     }
 
     private static void PropagateToLinked(FileEntry2 source, Bucket group)
     {
-        if (source == null || source.oeu <= 0U)
+        if (source == null || source.LinkGroup <= 0U)
             return;
-        EnumerableUtil.ljc<FileEntry2>(group.Where(x => !VersionFormatter.lnt(source, x) && x.__n4c4e5f05420ff3f425f7251c(source)), x => x.IsChecked = source.IsChecked);
+        EnumerableUtil.ForEach<FileEntry2>(group.Where(x => !VersionFormatter.AreSame(source, x) && x.IsSameFileAs(source)), x => x.IsChecked = source.IsChecked);
     }
 
     private static void PropagateToRelated(FileEntry2 source, Bucket group)
     {
-        if (source == null || source.oeu <= 0U)
+        if (source == null || source.LinkGroup <= 0U)
             return;
-        EnumerableUtil.ljc<FileEntry2>(group.Where(x => !VersionFormatter.lnt(source, x) && x.__n8cf230a8f7146c639903969e(source)), x => x.IsChecked = source.IsChecked);
+        EnumerableUtil.ForEach<FileEntry2>(group.Where(x => !VersionFormatter.AreSame(source, x) && x.IsHardLinkOf(source)), x => x.IsChecked = source.IsChecked);
     }
 
     public void ApplyCheckToRelated(FileEntry2 item, bool markupRelated)
     {
-        if (item == null || !item.ofd)
+        if (item == null || !item.IsKeeperCandidate)
             return;
-        FileEntry3 folder = item.oen.lvb();
+        FileEntry3 folder = item.TargetNode.GetParent();
         Bucket group = FindGroup(item);
         if (group == null)
             return;
         if (IsIdle)
         {
-            foreach (FileEntry2 other in group.Where(x => !x.IsChecked && x.ofd && FileEntry3.lvt(x.oen.lvb(), folder)).ToArray())
-                other.ofc = other.ofd & markupRelated && (VersionFormatter.lnt(other, item) || item.__n8cf230a8f7146c639903969e(other));
+            foreach (FileEntry2 other in group.Where(x => !x.IsChecked && x.IsKeeperCandidate && FileEntry3.AreSame(x.TargetNode.GetParent(), folder)).ToArray())
+                other.IsKeeper = other.IsKeeperCandidate & markupRelated && (VersionFormatter.AreSame(other, item) || item.IsHardLinkOf(other));
             return;
         }
-        foreach (FileEntry2 other in group.Where(x => !x.IsChecked && x.ofd).ToArray())
-            other.ofc = other.ofd & markupRelated && (VersionFormatter.lnt(other, item) || item.__n4c4e5f05420ff3f425f7251c(other));
+        foreach (FileEntry2 other in group.Where(x => !x.IsChecked && x.IsKeeperCandidate).ToArray())
+            other.IsKeeper = other.IsKeeperCandidate & markupRelated && (VersionFormatter.AreSame(other, item) || item.IsSameFileAs(other));
     }
 
     public void SetCheckedWhere(Func<FileEntry2, bool> predicate)
     {
         bool changed = false;
         List<Bucket> groups = GetSortedGroups();
-        int total = EnumerableUtil.ljl<FileEntry2>(groups).Count();
-        ProgressTimer timer = ProgressTimer.hmf();
+        int total = EnumerableUtil.Flatten<FileEntry2>(groups).Count();
+        ProgressTimer timer = ProgressTimer.StartNew();
         int processed = 0;
         try
         {
@@ -541,10 +541,10 @@ internal sealed class FileListModel
                             groupChanged = true;
                         }
                     }
-                    if (timer.nnh > 100.0)
+                    if (timer.ElapsedMilliseconds > 100.0)
                     {
                         ReportProgress(processed * 1000 / total);
-                        timer = ProgressTimer.hmf();
+                        timer = ProgressTimer.StartNew();
                     }
                     if (groupChanged)
                     {
@@ -568,27 +568,27 @@ internal sealed class FileListModel
 
     public void SetItemChecked(bool status, FileEntry2 item, Bucket group, bool force = false)
     {
-        LogFlagKind(StringTable.Get(397), status, item.oeo);
+        LogFlagKind(StringTable.Get(397), status, item.Node);
         SetItemCheckedCore(status, item, group, force);
         NotifyChecksChanged();
     }
 
     private void SetItemCheckedCore(bool status, FileEntry2 item, Bucket group, bool force)
     {
-        if (status == item.IsChecked && (!force || item.oeu == 0U))
+        if (status == item.IsChecked && (!force || item.LinkGroup == 0U))
             return;
         if (group == null)
         {
-            group = GroupLookup.lkq(GetSortedGroups(), item);
+            group = GroupLookup.FindGroup(GetSortedGroups(), item);
             if (group == null)
                 return;
         }
         item.IsChecked = status;
-        if (item.oeu > 0U)
+        if (item.LinkGroup > 0U)
         {
             foreach (FileEntry2 other in group)
             {
-                if (!VersionFormatter.lnt(item, other) && (force && item.__n8cf230a8f7146c639903969e(other) || other.__n4c4e5f05420ff3f425f7251c(item)))
+                if (!VersionFormatter.AreSame(item, other) && (force && item.IsHardLinkOf(other) || other.IsSameFileAs(item)))
                     other.IsChecked = status;
             }
         }
@@ -603,8 +603,8 @@ internal sealed class FileListModel
 
     public void CheckByPattern(string pattern, bool status)
     {
-        string namePart = PathHelper.hbx(pattern);
-        string extensionPart = PathHelper.hbv(pattern, false);
+        string namePart = PathHelper.GetFileName(pattern);
+        string extensionPart = PathHelper.GetFolderName(pattern, false);
         Regex nameRegex = null;
         if (namePart.Contains('*') || namePart.Contains('?'))
         {
@@ -632,7 +632,7 @@ internal sealed class FileListModel
     {
         if (group == null)
             return;
-        EnumerableUtil.ljc<FileEntry2>(group, item => item.IsChecked = status);
+        EnumerableUtil.ForEach<FileEntry2>(group, item => item.IsChecked = status);
         ResortGroup(group);
         NotifyChecksChanged();
     }
@@ -733,12 +733,12 @@ internal sealed class FileListModel
         Log(StringTable.Get(406));
         foreach (Bucket group in GetSortedGroups())
         {
-            int topRank = group.Max(item => item.oft);
+            int topRank = group.Max(item => item.FolderRank);
             if (topRank > 1)
             {
                 for (int index = 0; index < group.Count; ++index)
                 {
-                    if (group[index].oft == topRank)
+                    if (group[index].FolderRank == topRank)
                     {
                         group[index].IsChecked = false;
                         PropagateToRelated(group[index], group);
@@ -759,7 +759,7 @@ internal sealed class FileListModel
             int selected = 0;
             for (int index = 1; index < group.Count; ++index)
             {
-                if (group[index].IsChecked && !group[index].ofi && group[selected].oex > group[index].oex)
+                if (group[index].IsChecked && !group[index].IsOffline && group[selected].PathDepth > group[index].PathDepth)
                 {
                     selected = index;
                     break;
@@ -769,16 +769,16 @@ internal sealed class FileListModel
             {
                 group[selected].IsChecked = false;
                 PropagateToLinked(group[selected], group);
-                if (group[selected].oeu > 0U)
+                if (group[selected].LinkGroup > 0U)
                 {
-                    for (int index = selected - 1; index >= 0 && group[index].__n8cf230a8f7146c639903969e(group[selected]); --index)
+                    for (int index = selected - 1; index >= 0 && group[index].IsHardLinkOf(group[selected]); --index)
                         group[index].IsChecked = false;
-                    for (int index = selected + 1; index < group.Count && group[index].__n8cf230a8f7146c639903969e(group[selected]); ++index)
+                    for (int index = selected + 1; index < group.Count && group[index].IsHardLinkOf(group[selected]); ++index)
                         group[index].IsChecked = false;
                 }
                 ResortGroup(group);
             }
-            if (group[selected].ofd)
+            if (group[selected].IsKeeperCandidate)
                 ApplyCheckToRelated(group[selected], true);
         }
         NotifyChecksChanged();
@@ -827,11 +827,11 @@ internal sealed class FileListModel
         for (int index = 0; index < group.Count; ++index)
         {
             FileEntry2 item = group[index];
-            if (item.IsChecked == status && item.oeu > 0U)
+            if (item.IsChecked == status && item.LinkGroup > 0U)
             {
-                for (int before = index - 1; before >= 0 && item.__n8cf230a8f7146c639903969e(group[before]); --before)
+                for (int before = index - 1; before >= 0 && item.IsHardLinkOf(group[before]); --before)
                     group[before].IsChecked = status;
-                for (int after = index + 1; after < group.Count && item.__n8cf230a8f7146c639903969e(group[after]); ++after)
+                for (int after = index + 1; after < group.Count && item.IsHardLinkOf(group[after]); ++after)
                 {
                     group[after].IsChecked = status;
                     index = after;
@@ -844,13 +844,13 @@ internal sealed class FileListModel
     public void CheckUnprotected()
     {
         Log(StringTable.Get(411));
-        SetCheckedWhere(item => item.IsChecked && !item.ofn);
+        SetCheckedWhere(item => item.IsChecked && !item.IsSystem);
     }
 
     public void CheckNonLocked(bool status)
     {
         LogFlag(StringTable.Get(412), status);
-        SetCheckedWhere(item => item.IsFlagged ? status : item.IsChecked);
+        SetCheckedWhere(item => item.IsReadOnly ? status : item.IsChecked);
     }
 
     public void CheckWholeGroups()
@@ -859,7 +859,7 @@ internal sealed class FileListModel
         foreach (Bucket group in GetSortedGroups())
         {
             if (group.All(item => !item.IsChecked))
-                EnumerableUtil.ljc<FileEntry2>(group, item => item.IsChecked = true);
+                EnumerableUtil.ForEach<FileEntry2>(group, item => item.IsChecked = true);
         }
         NotifyChecksChanged();
     }
@@ -870,7 +870,7 @@ internal sealed class FileListModel
         foreach (Bucket group in GetSortedGroups())
         {
             if (group.All(item => item.IsChecked))
-                EnumerableUtil.ljc<FileEntry2>(group, item => item.IsChecked = false);
+                EnumerableUtil.ForEach<FileEntry2>(group, item => item.IsChecked = false);
         }
         NotifyChecksChanged();
     }
@@ -886,7 +886,7 @@ internal sealed class FileListModel
             {
                 foreach (FileEntry2 item in group)
                 {
-                    item.ofc = false;
+                    item.IsKeeper = false;
                     item.IsChecked = true;
                 }
             }
@@ -911,19 +911,19 @@ internal sealed class FileListModel
     public void CheckTopRankPicked()
     {
         Log(StringTable.Get(417));
-        CheckPicked(group => group.OrderByDescending(item => item.oft).FirstOrDefault());
+        CheckPicked(group => group.OrderByDescending(item => item.FolderRank).FirstOrDefault());
     }
 
     public void CheckByKindInGroups(FileEntry3 kind)
     {
         LogKind(StringTable.Get(418), kind);
-        CheckPicked(group => group.FirstOrDefault(item => FileEntry3.lvt(item.Folder, kind)));
+        CheckPicked(group => group.FirstOrDefault(item => FileEntry3.AreSame(item.Folder, kind)));
     }
 
     public void CheckByNameInGroups(string name)
     {
         LogArgument(StringTable.Get(418), name);
-        CheckPicked(group => group.FirstOrDefault(item => FileEntry3.lvv(item.Folder, name)));
+        CheckPicked(group => group.FirstOrDefault(item => FileEntry3.IsInFolder(item.Folder, name)));
     }
 
     public void CheckByPrefixInGroups(string prefix)
@@ -937,11 +937,11 @@ internal sealed class FileListModel
         Log(StringTable.Get(420));
         CheckPicked(group =>
         {
-            IEnumerable<FileEntry2> present = group.Where(item => !item.ofi);
+            IEnumerable<FileEntry2> present = group.Where(item => !item.IsOffline);
             if (present.Any())
             {
-                int shortest = present.Min(item => item.oex);
-                return group.FirstOrDefault(item => item.oex == shortest);
+                int shortest = present.Min(item => item.PathDepth);
+                return group.FirstOrDefault(item => item.PathDepth == shortest);
             }
             return group.First();
         });
@@ -950,13 +950,13 @@ internal sealed class FileListModel
     public void CheckFlaggedInGroups()
     {
         Log(StringTable.Get(421));
-        CheckPicked(group => group.FirstOrDefault(item => item.IsFlagged));
+        CheckPicked(group => group.FirstOrDefault(item => item.IsReadOnly));
     }
 
     public void CheckProtectedInGroups()
     {
         Log(StringTable.Get(422));
-        CheckPicked(group => group.FirstOrDefault(item => item.ofn));
+        CheckPicked(group => group.FirstOrDefault(item => item.IsSystem));
     }
 
     public void CheckNewestInGroups()
@@ -1004,7 +1004,7 @@ internal sealed class FileListModel
             for (int index = 0; index < group.Count; ++index)
             {
                 FileEntry2 item = group[index];
-                stats.AnyLocked |= item.IsFlagged;
+                stats.AnyLocked |= item.IsReadOnly;
                 if (item.IsChecked)
                 {
                     AllItems.Add(item);
@@ -1014,15 +1014,15 @@ internal sealed class FileListModel
                         ++firstBalance;
                     else if (index == group.Count - 1)
                         ++lastBalance;
-                    if (item.oeu <= 0U)
+                    if (item.LinkGroup <= 0U)
                         stats.CheckedSize += item.Size;
-                    else if (index == 0 || !group[index - 1].__n8cf230a8f7146c639903969e(item))
+                    else if (index == 0 || !group[index - 1].IsHardLinkOf(item))
                     {
                         bool wholeRunChecked = true;
                         for (int next = index + 1; next < group.Count; ++next)
                         {
                             FileEntry2 other = group[next];
-                            if (!other.ofi && other.__n8cf230a8f7146c639903969e(item) && !other.IsChecked)
+                            if (!other.IsOffline && other.IsHardLinkOf(item) && !other.IsChecked)
                             {
                                 wholeRunChecked = false;
                                 stats.HasPartialLinks = true;
@@ -1032,7 +1032,7 @@ internal sealed class FileListModel
                         if (wholeRunChecked)
                             stats.CheckedSize += item.Size;
                     }
-                    if (index > 0 && group[index].__n4c4e5f05420ff3f425f7251c(group[index - 1]))
+                    if (index > 0 && group[index].IsSameFileAs(group[index - 1]))
                         --stats.CheckedCount;
                 }
                 else
@@ -1042,12 +1042,12 @@ internal sealed class FileListModel
                         --firstBalance;
                     else if (index == group.Count - 1)
                         --lastBalance;
-                    if (!stats.HasPartialLinks && item.oeu > 0U && (index == 0 || !group[index - 1].__n8cf230a8f7146c639903969e(item)))
+                    if (!stats.HasPartialLinks && item.LinkGroup > 0U && (index == 0 || !group[index - 1].IsHardLinkOf(item)))
                     {
                         for (int next = index + 1; next < group.Count; ++next)
                         {
                             FileEntry2 other = group[next];
-                            if (other.__n8cf230a8f7146c639903969e(item) && other.IsChecked)
+                            if (other.IsHardLinkOf(item) && other.IsChecked)
                             {
                                 stats.HasPartialLinks = true;
                                 break;
@@ -1077,7 +1077,7 @@ internal sealed class FileListModel
     private static string KindText(FileEntry3 kind)
     {
         string text = kind.ToString();
-        if (kind.oik)
+        if (kind.IsVirtualFolder)
             text = StringTable.Get(425) + text;
         return text;
     }
@@ -1091,9 +1091,9 @@ internal sealed class FileListModel
             if (order.Item2 == SortOrder.Descending)
                 ordered = group.OrderByDescending(x => x.Size);
             ordered = ordered.ThenBy(y => y.Name, StringComparer.CurrentCultureIgnoreCase);
-            group = EnumerableUtil.ljk(ordered.ThenBy(x => KindText(x.Folder), StringComparer.CurrentCultureIgnoreCase), group.ohd ?? group);
-            ItemStore.khb(group);
-            ItemStore.khc(group);
+            group = EnumerableUtil.ToBucket(ordered.ThenBy(x => KindText(x.Folder), StringComparer.CurrentCultureIgnoreCase), group.Parent ?? group);
+            ItemStore.UpdateSortKey(group);
+            ItemStore.GatherHardLinks(group);
             return group;
         }
         if (order.Item1 == SortField.Name)
@@ -1101,21 +1101,21 @@ internal sealed class FileListModel
             IOrderedEnumerable<FileEntry2> ordered = group.OrderBy(x => x.Name, StringComparer.CurrentCultureIgnoreCase);
             if (order.Item2 == SortOrder.Descending)
                 ordered = group.OrderByDescending(x => x.Name, StringComparer.CurrentCultureIgnoreCase);
-            group = EnumerableUtil.ljk(ordered.ThenBy(x => KindText(x.Folder), StringComparer.CurrentCultureIgnoreCase), group.ohd ?? group);
-            ItemStore.khb(group);
-            ItemStore.khc(group);
+            group = EnumerableUtil.ToBucket(ordered.ThenBy(x => KindText(x.Folder), StringComparer.CurrentCultureIgnoreCase), group.Parent ?? group);
+            ItemStore.UpdateSortKey(group);
+            ItemStore.GatherHardLinks(group);
             return group;
         }
         if (order.Item1 == SortField.Folder)
         {
-            IOrderedEnumerable<FileEntry2> ordered = group.OrderBy(x => x.oel);
+            IOrderedEnumerable<FileEntry2> ordered = group.OrderBy(x => x.FolderSortKey);
             if (order.Item2 == SortOrder.Descending)
-                ordered = group.OrderByDescending(x => x.oel);
-            group = EnumerableUtil.ljk(ordered
+                ordered = group.OrderByDescending(x => x.FolderSortKey);
+            group = EnumerableUtil.ToBucket(ordered
                 .ThenBy(x => x.Name, StringComparer.CurrentCultureIgnoreCase)
-                .ThenBy(x => KindText(x.Folder), StringComparer.CurrentCultureIgnoreCase), group.ohd ?? group);
-            ItemStore.khb(group);
-            ItemStore.khc(group);
+                .ThenBy(x => KindText(x.Folder), StringComparer.CurrentCultureIgnoreCase), group.Parent ?? group);
+            ItemStore.UpdateSortKey(group);
+            ItemStore.GatherHardLinks(group);
             return group;
         }
         if (order.Item1 == SortField.Type)
@@ -1123,9 +1123,9 @@ internal sealed class FileListModel
             IOrderedEnumerable<FileEntry2> ordered = group.OrderBy(x => KindText(x.Folder), StringComparer.CurrentCultureIgnoreCase);
             if (order.Item2 == SortOrder.Descending)
                 ordered = group.OrderByDescending(x => KindText(x.Folder), StringComparer.CurrentCultureIgnoreCase);
-            group = EnumerableUtil.ljk(ordered.ThenBy(x => x.Name, StringComparer.CurrentCultureIgnoreCase), group.ohd ?? group);
-            ItemStore.khb(group);
-            ItemStore.khc(group);
+            group = EnumerableUtil.ToBucket(ordered.ThenBy(x => x.Name, StringComparer.CurrentCultureIgnoreCase), group.Parent ?? group);
+            ItemStore.UpdateSortKey(group);
+            ItemStore.GatherHardLinks(group);
             return group;
         }
         if (order.Item1 == SortField.Modified)
@@ -1135,31 +1135,31 @@ internal sealed class FileListModel
             IOrderedEnumerable<FileEntry2> ordered = group.OrderBy(x => x.Modified);
             if (order.Item2 == SortOrder.Descending)
                 ordered = group.OrderByDescending(x => x.Modified);
-            group = EnumerableUtil.ljk(ordered
+            group = EnumerableUtil.ToBucket(ordered
                 .ThenBy(x => x.Name, StringComparer.CurrentCultureIgnoreCase)
-                .ThenBy(x => KindText(x.Folder), StringComparer.CurrentCultureIgnoreCase), group.ohd ?? group);
-            ItemStore.khb(group);
-            ItemStore.khc(group);
+                .ThenBy(x => KindText(x.Folder), StringComparer.CurrentCultureIgnoreCase), group.Parent ?? group);
+            ItemStore.UpdateSortKey(group);
+            ItemStore.GatherHardLinks(group);
             return group;
         }
         if (order.Item1 == SortField.Rank)
         {
-            if (group.All(x => x.oft == group[0].oft))
+            if (group.All(x => x.FolderRank == group[0].FolderRank))
                 return group;
             int direction = order.Item2 == SortOrder.Ascending ? 1 : -1;
-            Bucket sorted = EnumerableUtil.ljk(EnumerableUtil.ljl<FileEntry2>(group.ToLookup(x => x.oft).OrderBy(g => direction * g.Key)), group.ohd ?? group);
-            ItemStore.khb(sorted);
-            ItemStore.khc(sorted);
+            Bucket sorted = EnumerableUtil.ToBucket(EnumerableUtil.Flatten<FileEntry2>(group.ToLookup(x => x.FolderRank).OrderBy(g => direction * g.Key)), group.Parent ?? group);
+            ItemStore.UpdateSortKey(sorted);
+            ItemStore.GatherHardLinks(sorted);
             return sorted;
         }
         if (order.Item1 == SortField.PathLength)
         {
-            if (group.All(x => x.oex == group[0].oex))
+            if (group.All(x => x.PathDepth == group[0].PathDepth))
                 return group;
             int direction = order.Item2 == SortOrder.Ascending ? 1 : -1;
-            Bucket sorted = EnumerableUtil.ljk(EnumerableUtil.ljl<FileEntry2>(group.ToLookup(x => x.oex).OrderBy(g => direction * g.Key)), group.ohd ?? group);
-            ItemStore.khb(sorted);
-            ItemStore.khc(sorted);
+            Bucket sorted = EnumerableUtil.ToBucket(EnumerableUtil.Flatten<FileEntry2>(group.ToLookup(x => x.PathDepth).OrderBy(g => direction * g.Key)), group.Parent ?? group);
+            ItemStore.UpdateSortKey(sorted);
+            ItemStore.GatherHardLinks(sorted);
             return sorted;
         }
         return group;
@@ -1169,21 +1169,21 @@ internal sealed class FileListModel
     {
         if (SortSpec.Item1 == SortField.Size)
         {
-            groups = groups.OrderBy(c => c.ohe).ThenBy(e => e[0].Folder).ThenBy(i => i[0].Name).ToList();
+            groups = groups.OrderBy(c => c.DuplicateSize).ThenBy(e => e[0].Folder).ThenBy(i => i[0].Name).ToList();
             if (SortSpec.Item2 == SortOrder.Ascending)
                 groups.Reverse();
         }
         else if (SortSpec.Item1 == SortField.Folder)
         {
             if (SortSpec.Item2 == SortOrder.Ascending)
-                groups = EnumerableUtil.ljf<Bucket>(groups.OrderBy(m => m[0].oel).ThenByDescending(o => o.ohe), groups.Count);
+                groups = EnumerableUtil.ToList<Bucket>(groups.OrderBy(m => m[0].FolderSortKey).ThenByDescending(o => o.DuplicateSize), groups.Count);
             else if (SortSpec.Item2 == SortOrder.Descending)
-                groups = EnumerableUtil.ljf<Bucket>(groups.OrderByDescending(p => p[0].oel).ThenByDescending(s => s.ohe), groups.Count);
+                groups = EnumerableUtil.ToList<Bucket>(groups.OrderByDescending(p => p[0].FolderSortKey).ThenByDescending(s => s.DuplicateSize), groups.Count);
         }
         else if (SortSpec.Item1 == SortField.Count)
         {
             int direction = SortSpec.Item2 == SortOrder.Ascending ? 1 : -1;
-            groups = EnumerableUtil.ljf<Bucket>(groups.OrderBy(t => t.Count * direction).ThenByDescending(v => v.ohe), groups.Count);
+            groups = EnumerableUtil.ToList<Bucket>(groups.OrderBy(t => t.Count * direction).ThenByDescending(v => v.DuplicateSize), groups.Count);
         }
         return groups;
     }
@@ -1194,11 +1194,11 @@ internal sealed class FileListModel
             return group;
         if (!RulesEnabled || rules.Count == 0)
         {
-            if (group.Any(e => e.ofm))
-                return EnumerableUtil.ljk(group.Where(i => !i.ofm), group);
+            if (group.Any(e => e.IsRemoved))
+                return EnumerableUtil.ToBucket(group.Where(i => !i.IsRemoved), group);
             return group;
         }
-        Bucket filtered = EnumerableUtil.ljk(group.Where(m => MatchesRules(m, rules)).Where(o => !o.ofm), group);
+        Bucket filtered = EnumerableUtil.ToBucket(group.Where(m => MatchesRules(m, rules)).Where(o => !o.IsRemoved), group);
         return filtered.Count != group.Count ? filtered : group;
     }
 
@@ -1228,14 +1228,14 @@ internal sealed class FileListModel
                     {
                         foreach (FileEntry2 item in group.ToList(buffer))
                         {
-                            if ((!onlyChecked || item.IsChecked) && !item.ofm && !item.Exists)
+                            if ((!onlyChecked || item.IsChecked) && !item.IsRemoved && !item.Exists)
                             {
-                                item.ofm = true;
+                                item.IsRemoved = true;
                                 changed = true;
-                                timer.hmh();
+                                timer.Start();
                             }
                         }
-                        if (timer.nnh > 2000.0)
+                        if (timer.ElapsedMilliseconds > 2000.0)
                         {
                             NeedsRefresh |= changed;
                             changed = false;
@@ -1272,13 +1272,13 @@ internal sealed class FileListModel
             for (int index = 0; index < group.Count; ++index)
             {
                 FileEntry2 item = group[index];
-                if (item.ofi)
+                if (item.IsOffline)
                     ++missingCount;
                 else if (index > 0)
                 {
-                    if (item.oeu != 0U && item.__n4c4e5f05420ff3f425f7251c(group[index - 1]))
+                    if (item.LinkGroup != 0U && item.IsSameFileAs(group[index - 1]))
                         ++linkedCount;
-                    else if (item.__n1dbba4b6dc9fa0f99c147409(group[index - 1]))
+                    else if (item.IsOnlySimilarTo(group[index - 1]))
                         ++similarCount;
                     else
                     {
@@ -1295,12 +1295,12 @@ internal sealed class FileListModel
             itemCount += group.Count - linkedCount;
         }
         GroupStats stats = default(GroupStats);
-        stats.jlv = firstSize;
-        stats.jlw = totalSize;
-        stats.jlx = itemCount;
-        stats.jma = duplicateCount;
-        stats.jly = similarCount;
-        stats.jlz = missingCount;
+        stats.FirstSize = firstSize;
+        stats.TotalSize = totalSize;
+        stats.ItemCount = itemCount;
+        stats.DuplicateCount = duplicateCount;
+        stats.SimilarCount = similarCount;
+        stats.OfflineCount = missingCount;
         return stats;
     }
 
@@ -1310,7 +1310,7 @@ internal sealed class FileListModel
             return;
         if (item.Exists)
         {
-            KeyFileReader.hqf(PathHelper.GetPath(item.FullPath));
+            KeyFileReader.OpenWithShell(PathHelper.GetPath(item.FullPath));
             return;
         }
         RunPendingScan(false);
@@ -1325,15 +1325,15 @@ internal sealed class FileListModel
         {
             try
             {
-                if (!item.ofo)
+                if (!item.IsVirtual)
                     Process.Start(StringTable.Get(426), string.Format(StringTable.Get(427), (object)item.FullPath));
                 else
-                    KeyFileReader.hqf(((ArchiveItem)(object)item).ofy);
+                    KeyFileReader.OpenWithShell(((ArchiveItem)(object)item).ContainerPath);
             }
             catch (Exception ex)
             {
                 ErrorReporter.Log(ex, string.Format(StringTable.Get(428), (object)item.FullPath));
-                KeyFileReader.hqf(item.Folder?.ToString() + "\\");
+                KeyFileReader.OpenWithShell(item.Folder?.ToString() + "\\");
             }
         }
         else
@@ -1346,7 +1346,7 @@ internal sealed class FileListModel
         RemoveMatching(GetVisibleGroups(), item => item.IsChecked, false);
     }
 
-    public void RemoveMarked() => RemoveMatching(Groups.ToList(), item => item.ofm, true);
+    public void RemoveMarked() => RemoveMatching(Groups.ToList(), item => item.IsRemoved, true);
 
     public void ScanFolders(string[] folders, string profileName, string searchRoot)
     {
@@ -1354,9 +1354,9 @@ internal sealed class FileListModel
         {
             ActiveProfile = Settings.MatchRules.Profiles.FindProfileOrDefault(profileName).Clone(),
             SearchRoot = searchRoot,
-            ssdOverrides = Settings.MatchRules.ssdOverrides,
+            SsdOverrides = Settings.MatchRules.SsdOverrides,
             IncludeFiles = Array.Empty<string>(),
-            driveInfoCache = Settings.MatchRules.driveInfoCache,
+            DriveInfoCache = Settings.MatchRules.DriveInfoCache,
             ExcludeExtensions = Settings.MatchRules.ExcludeExtensions,
             IncludeExtensions = Settings.MatchRules.IncludeExtensions,
             SkipExtensions = Settings.MatchRules.SkipExtensions
@@ -1365,7 +1365,7 @@ internal sealed class FileListModel
         {
             WmiDiskDriveInfo[] diskDriveInfo = WmiDriveInfoLoader.Singleton.GetWmiDiskDriveInfo();
             ScanDriver driver = new ScanDriver(WmiDriveInfoLoader.Singleton, settings);
-            ScanResult[] results = driver.jla();
+            ScanResult[] results = driver.ListVolumes();
             settings.RefreshDriveCache(diskDriveInfo, results);
         }
         catch (Exception ex)
@@ -1380,16 +1380,16 @@ internal sealed class FileListModel
         LogMessages.Clear();
         ClearAll();
         viewCallback?.__n801e9bea7f6bda521748c8cc();
-        Tags.Clear();
+        OperationHistory.Clear();
         CommittedResult = new ResultSet();
         PendingResult = CommittedResult;
         if (!settings.IsQuiet)
-            Store.kgg();
+            Store.PrepareScan();
         else
-            Store.kgh();
+            Store.PrepareQuietScan();
         GC.Collect();
         Task.Run(() => RunScan(settings, folders)).ContinueWith(task => FinishScan(settings), TaskScheduler.FromCurrentSynchronizationContext());
-        viewCallback?.__n6ada25a68fbc152faab64e84(string.Empty, Store.keo);
+        viewCallback?.__n6ada25a68fbc152faab64e84(string.Empty, Store.LoadProgress);
     }
 
     private void RunScan(SearchSettings2 settings, string[] folders)
@@ -1398,12 +1398,12 @@ internal sealed class FileListModel
         try
         {
             UpdateManager.ValidateSignature();
-            Store.kgn(settings, folders);
+            Store.Scan(settings, folders);
         }
         catch (Exception ex)
         {
             ErrorReporter.Log(ex, StringTable.Get(431));
-            Store.kgi(ex);
+            Store.RecordFailure(ex);
         }
     }
 
@@ -1413,7 +1413,7 @@ internal sealed class FileListModel
         {
             IsRunning = false;
             viewCallback?.__n2756f424332bcf6f4678dbcc();
-            using (var locked = Store.kgk())
+            using (var locked = Store.LockGroups())
             {
                 LoadGroups(locked.List);
                 viewCallback?.__n02c8a57afad67dc62877df6d();
@@ -1435,7 +1435,7 @@ internal sealed class FileListModel
         {
             FileAttributes attributes;
             DateTime creationTime;
-            long size = KeyFileReader.hph(path, out attributes, out creationTime);
+            long size = KeyFileReader.GetSizeAndAttributes(path, out attributes, out creationTime);
             if (size > 65536L)
             {
                 string message = string.Format(StringTable.Get(434), (object)path, (object)(size / 1024L));
@@ -1463,42 +1463,42 @@ internal sealed class FileListModel
         {
             PendingResult = new ResultSet();
             OperationRunner runner = new OperationRunner();
-            runner.nsn.nrh = PendingResult;
+            runner.Progress.Result = PendingResult;
             List<Bucket> sorted = GetSortedGroups();
-            List<Bucket> groups = sorted.Where(group => group.Any(a => a.IsChecked && !a.ofo)).ToList();
-            OperationRunner.qj job = new OperationRunner.qj(groups, Store, Tags, PendingResult);
+            List<Bucket> groups = sorted.Where(group => group.Any(a => a.IsChecked && !a.IsVirtual)).ToList();
+            OperationRunner.qj job = new OperationRunner.qj(groups, Store, OperationHistory, PendingResult);
             if (FeatureFlags.IsExportAllowed(AppSettings))
             {
-                job.nsy = isDuplicateDetector;
-                job.nsz = missingFiles;
-                job.nsx = viewState;
+                job.DeleteDuplicates = isDuplicateDetector;
+                job.AccessStates = missingFiles;
+                job.ViewState = viewState;
             }
             string caption = IsIdle ? Messages.mtl : Messages.mtm;
             Task task = Task.Run(() =>
             {
                 try
                 {
-                    runner.jcq(job, Settings.MatchRules);
+                    runner.RemoveDuplicates(job, Settings.MatchRules);
                 }
                 finally
                 {
                     foreach (Bucket group in groups)
                     {
                         ResortGroup(group);
-                        ItemStore.khb(group);
-                        ItemStore.khc(group);
-                        for (Bucket parent = group.ohd; parent != null; parent = parent.ohd)
+                        ItemStore.UpdateSortKey(group);
+                        ItemStore.GatherHardLinks(group);
+                        for (Bucket parent = group.Parent; parent != null; parent = parent.Parent)
                         {
-                            ItemStore.khb(parent);
-                            ItemStore.khc(parent);
+                            ItemStore.UpdateSortKey(parent);
+                            ItemStore.GatherHardLinks(parent);
                         }
                     }
                     RemoveMarked();
-                    CommittedResult = ResultSet.jbe(CommittedResult, PendingResult);
+                    CommittedResult = ResultSet.Combine(CommittedResult, PendingResult);
                     viewCallback?.__n2756f424332bcf6f4678dbcc();
                 }
             });
-            viewCallback?.__n6ada25a68fbc152faab64e84(caption, runner.nsn);
+            viewCallback?.__n6ada25a68fbc152faab64e84(caption, runner.Progress);
             WaitTask(task);
             needsRebuild = true;
             NotifyJobStarted(job);
@@ -1517,25 +1517,25 @@ internal sealed class FileListModel
         {
             PendingResult = new ResultSet();
             OperationRunner runner = new OperationRunner();
-            runner.nsn.nrh = PendingResult;
+            runner.Progress.Result = PendingResult;
             List<Bucket> sorted = GetSortedGroups();
             List<Bucket> groups = sorted.Where(group => group.Any(a => a.IsChecked)).ToList();
-            OperationRunner.qj job = new OperationRunner.qj(groups, Store, Tags, PendingResult);
+            OperationRunner.qj job = new OperationRunner.qj(groups, Store, OperationHistory, PendingResult);
             Task task = Task.Run(() =>
             {
                 try
                 {
-                    runner.jcu(job);
+                    runner.MoveCheckedFiles(job);
                 }
                 finally
                 {
                     foreach (Bucket group in groups)
                         ResortGroup(group);
-                    CommittedResult = ResultSet.jbe(CommittedResult, PendingResult);
+                    CommittedResult = ResultSet.Combine(CommittedResult, PendingResult);
                     viewCallback?.__n2756f424332bcf6f4678dbcc();
                 }
             });
-            viewCallback?.__n6ada25a68fbc152faab64e84(Messages.mtn, runner.nsn);
+            viewCallback?.__n6ada25a68fbc152faab64e84(Messages.mtn, runner.Progress);
             WaitTask(task);
             needsRebuild = true;
             NotifyJobStarted(job);
@@ -1551,19 +1551,19 @@ internal sealed class FileListModel
         viewCallback?.__nae4440ba4af37cc4efd190ba();
         LogFlags(StringTable.Get(440), fastMode, secondaryOption);
         if (items == null)
-            items = EnumerableUtil.ljl<FileEntry2>(GetSortedGroups()).Where(e => e.IsChecked).ToList();
+            items = EnumerableUtil.Flatten<FileEntry2>(GetSortedGroups()).Where(e => e.IsChecked).ToList();
         try
         {
             PendingResult = new ResultSet();
-            OperationRunner.qi job = new OperationRunner.qi(items, Tags, PendingResult, Store);
-            job.nst = secondaryOption;
+            OperationRunner.qi job = new OperationRunner.qi(items, OperationHistory, PendingResult, Store);
+            job.RemoveEmptyFolders = secondaryOption;
             OperationRunner runner = new OperationRunner();
-            runner.nsn.nrh = PendingResult;
+            runner.Progress.Result = PendingResult;
             if (fastMode)
             {
-                runner.nsn.nrp = true;
-                runner.nsn.nro = false;
-                runner.nsn.nri = false;
+                runner.Progress.FastRun = true;
+                runner.Progress.ShowSummary = false;
+                runner.Progress.ShowPaths = false;
             }
             Task task = Task.Run(() =>
             {
@@ -1571,26 +1571,26 @@ internal sealed class FileListModel
                 {
                     if (fastMode)
                     {
-                        runner.nsn.nrh.nsd.ink();
-                        runner.jcp(job);
-                        runner.nsn.nrh.nsd.inn(job.nsr.Count);
+                        runner.Progress.Result.Counters.AddOperation();
+                        runner.DeleteItemsPermanently(job);
+                        runner.Progress.Result.Counters.AddItems(job.DoneItems.Count);
                     }
                     else
-                        runner.jcm(job);
+                        runner.RecycleItems(job);
                 }
                 catch (Exception ex)
                 {
-                    job.nso.Add(ex.Message);
+                    job.Errors.Add(ex.Message);
                     ErrorReporter.Log(ex, StringTable.Get(441));
                 }
                 finally
                 {
-                    CommittedResult = ResultSet.jbe(CommittedResult, PendingResult);
+                    CommittedResult = ResultSet.Combine(CommittedResult, PendingResult);
                     viewCallback?.__n2756f424332bcf6f4678dbcc();
                 }
                 RunPendingScan(true);
             });
-            viewCallback?.__n6ada25a68fbc152faab64e84(Messages.mtj, runner.nsn);
+            viewCallback?.__n6ada25a68fbc152faab64e84(Messages.mtj, runner.Progress);
             WaitTask(task);
             RemoveMarked();
             NotifyJobFinished(job);
@@ -1606,23 +1606,23 @@ internal sealed class FileListModel
         viewCallback?.__nae4440ba4af37cc4efd190ba();
         PendingResult = new ResultSet();
         OperationRunner runner = new OperationRunner();
-        runner.nsn.nrh = PendingResult;
-        OperationRunner.qk job = new OperationRunner.qk(newNames, target, Tags, PendingResult, Store);
-        job.ntd = markDuplicates;
-        job.nte = reMarkDuplicates;
+        runner.Progress.Result = PendingResult;
+        OperationRunner.qk job = new OperationRunner.qk(newNames, target, OperationHistory, PendingResult, Store);
+        job.NumberTakenNames = markDuplicates;
+        job.NumberBeforeExtension = reMarkDuplicates;
         Task task = Task.Run(() =>
         {
             try
             {
-                runner.jcw(job);
+                runner.RenameItems(job);
             }
             finally
             {
-                CommittedResult = ResultSet.jbe(CommittedResult, PendingResult);
+                CommittedResult = ResultSet.Combine(CommittedResult, PendingResult);
                 viewCallback?.__n2756f424332bcf6f4678dbcc();
             }
         });
-        viewCallback?.__n6ada25a68fbc152faab64e84(Messages.mtp, runner.nsn);
+        viewCallback?.__n6ada25a68fbc152faab64e84(Messages.mtp, runner.Progress);
         WaitTask(task);
         RemoveMarked();
         Invalidate(false);
@@ -1635,20 +1635,20 @@ internal sealed class FileListModel
         LogFlags(StringTable.Get(442), status, lastItems);
         PendingResult = new ResultSet();
         OperationRunner runner = new OperationRunner();
-        runner.nsn.nrh = PendingResult;
+        runner.Progress.Result = PendingResult;
         Task task = Task.Run(() =>
         {
             try
             {
-                runner.jcx(GetSortedGroups(), status, lastItems, Store, Tags, PendingResult, Settings.MatchRules);
+                runner.MergeGroups(GetSortedGroups(), status, lastItems, Store, OperationHistory, PendingResult, Settings.MatchRules);
             }
             finally
             {
-                CommittedResult = ResultSet.jbe(CommittedResult, PendingResult);
+                CommittedResult = ResultSet.Combine(CommittedResult, PendingResult);
                 viewCallback?.__n2756f424332bcf6f4678dbcc();
             }
         });
-        viewCallback?.__n6ada25a68fbc152faab64e84(Messages.nan, runner.nsn);
+        viewCallback?.__n6ada25a68fbc152faab64e84(Messages.nan, runner.Progress);
         WaitTask(task);
         Invalidate(false);
     }
@@ -1659,7 +1659,7 @@ internal sealed class FileListModel
             return;
         if (item.Exists)
         {
-            KeyFileReader.hqe(PathHelper.GetPath(item.FullPath));
+            KeyFileReader.ShowInFolder(PathHelper.GetPath(item.FullPath));
             return;
         }
         RunPendingScan(false);
@@ -1669,9 +1669,9 @@ internal sealed class FileListModel
     {
         try
         {
-            if (FileCleaner.gyw(PathHelper.GetPath(item.FullPath)))
-                KeyFileReader.hqf(PathHelper.GetPath(item.FullPath));
-            else if (!item.ofo)
+            if (FileCleaner.PathExists(PathHelper.GetPath(item.FullPath)))
+                KeyFileReader.OpenWithShell(PathHelper.GetPath(item.FullPath));
+            else if (!item.IsVirtual)
                 RunPendingScan(false);
         }
         catch (Exception ex)
@@ -1684,10 +1684,10 @@ internal sealed class FileListModel
     {
         try
         {
-            if (AppLaunch.gxl(program))
+            if (AppLaunch.FolderExists(program))
                 Process.Start(StringTable.Get(426), string.Format(StringTable.Get(427), (object)item.FullPath));
-            else if (item.ofo)
-                Process.Start(new ProcessStartInfo(StringUtil.AsString(((object)item as ReferenceEntry)?.ofy))
+            else if (item.IsVirtual)
+                Process.Start(new ProcessStartInfo(StringUtil.AsString(((object)item as ReferenceEntry)?.ContainerPath))
                 {
                     UseShellExecute = true
                 });
@@ -1709,18 +1709,18 @@ internal sealed class FileListModel
         try
         {
             PathHelper oldPath = item.FullPath;
-            string target = item.Folder.lva(newName).ToString();
-            FileCleaner.gza(PathHelper.GetPath(oldPath), target);
-            if (item.oeu != 0U)
+            string target = item.Folder.CreateChild(newName).ToString();
+            FileCleaner.Move(PathHelper.GetPath(oldPath), target);
+            if (item.LinkGroup != 0U)
             {
                 foreach (FileEntry2 other in group)
                 {
-                    if (!VersionFormatter.lnt(item, other) && item.__n4c4e5f05420ff3f425f7251c(other))
+                    if (!VersionFormatter.AreSame(item, other) && item.IsSameFileAs(other))
                         other.Name = newName;
                 }
             }
             item.Name = newName;
-            OperationLogExtensions.AddEntry(Tags, LogCategory.Rename, PathHelper.GetPath(oldPath), newName);
+            OperationLogExtensions.AddEntry(OperationHistory, LogCategory.Rename, PathHelper.GetPath(oldPath), newName);
             return true;
         }
         catch (Exception ex)
@@ -1737,7 +1737,7 @@ internal sealed class FileListModel
         List<Bucket> groups = GetSortedGroups();
         if (tool.RunMode == CommandScope.AllAtOnce)
         {
-            List<FileEntry2> selected = EnumerableUtil.ljl<FileEntry2>(groups).Where(t => t.IsChecked).ToList();
+            List<FileEntry2> selected = EnumerableUtil.Flatten<FileEntry2>(groups).Where(t => t.IsChecked).ToList();
             if (selected.Count == 0)
             {
                 foreach (FileEntry2 item in CurrentItems)
@@ -1757,7 +1757,7 @@ internal sealed class FileListModel
         }
         if (tool.RunMode == CommandScope.PerItem)
         {
-            foreach (FileEntry2 item in EnumerableUtil.ljl<FileEntry2>(groups).Where(x => x.IsChecked).ToList())
+            foreach (FileEntry2 item in EnumerableUtil.Flatten<FileEntry2>(groups).Where(x => x.IsChecked).ToList())
                 RunExternalCommand(tool, new List<FileEntry2>(1) { item });
         }
     }
@@ -1801,22 +1801,22 @@ internal sealed class FileListModel
             try
             {
                 string[] ssdLetters = WmiDriveInfoLoader.Singleton.GetKnownSsdDriveLetters();
-                ILoadProgress progress = runner.nsn;
-                IndexFileCodec codec = new IndexFileCodec(Store.nxw);
+                ILoadProgress progress = runner.Progress;
+                IndexFileCodec codec = new IndexFileCodec(Store.PathBuilder);
                 loaded = codec.LoadIndex(indexPath, progress, ssdLetters);
                 if (loaded == null)
                     return;
                 long total = loaded.Sum(group => (long)group.Count);
-                if (progress.nrr)
+                if (progress.IsCancelled)
                     return;
                 double step = 100.0 / total;
                 Counter verified = new Counter();
                 Counter missing = new Counter();
                 Counter changed = new Counter();
                 object sync = new object();
-                List<FileEntry2> items = EnumerableUtil.ljf<FileEntry2>(loaded.SelectMany(group => (IEnumerable<FileEntry2>)group), loaded.Sum(group => group.Count));
+                List<FileEntry2> items = EnumerableUtil.ToList<FileEntry2>(loaded.SelectMany(group => (IEnumerable<FileEntry2>)group), loaded.Sum(group => group.Count));
                 ErrorReporter.LogInfo(string.Format(StringTable.Get(2231), (object)items.Count));
-                bool anyLocal = items.Any(item => item.oep.oir);
+                bool anyLocal = items.Any(item => item.DiskNode.IsOnSolidState);
                 int parallelism = anyLocal ? Environment.ProcessorCount : 1;
                 ParallelOptions options = new ParallelOptions
                 {
@@ -1824,7 +1824,7 @@ internal sealed class FileListModel
                 };
                 Parallel.ForEach(items, options, (item, loopState) =>
                 {
-                    if (progress.nrr)
+                    if (progress.IsCancelled)
                     {
                         loopState.Stop();
                         return;
@@ -1832,53 +1832,53 @@ internal sealed class FileListModel
                     bool lockTaken = false;
                     try
                     {
-                        if (parallelism > 1 && !item.Folder.oir)
+                        if (parallelism > 1 && !item.Folder.IsOnSolidState)
                             Monitor.Enter(sync, ref lockTaken);
-                        if (item.ofo)
+                        if (item.IsVirtual)
                         {
                             ArchiveItem archive = (object)item as ArchiveItem;
-                            if (archive != null && FileCleaner.gyw(archive.ofy))
+                            if (archive != null && FileCleaner.PathExists(archive.ContainerPath))
                             {
-                                item.__nf5323250ece1e6672f0e451d(true);
-                                Store.nxx.kze(item);
-                                item.ofw?.__ncb93b080d3519d041bc3af6d(false);
-                                verified.inl();
+                                item.Refresh(true);
+                                Store.Index.Add(item);
+                                item.VersionLink?.SetChanged(false);
+                                verified.Increment();
                                 return;
                             }
                         }
                         PathHelper path = item.TargetPath;
-                        progress.iyo(PathHelper.GetPath(path));
-                        FileAttributes attributes = KeyFileReader.hpf(PathHelper.GetPath(path), true);
+                        progress.ReportPath(PathHelper.GetPath(path));
+                        FileAttributes attributes = KeyFileReader.GetAttributes(PathHelper.GetPath(path), true);
                         if (attributes != (FileAttributes)(-1))
                         {
-                            if (vw.lkk(attributes))
-                                item.ofi = true;
+                            if (vw.IsOffline(attributes))
+                                item.IsOffline = true;
                             long oldSize = item.Size;
                             DateTime oldTime = item.Modified;
-                            item.__nf5323250ece1e6672f0e451d(true);
-                            if (item.Size != oldSize && !item.ofi)
+                            item.Refresh(true);
+                            if (item.Size != oldSize && !item.IsOffline)
                             {
-                                ErrorReporter.lne(string.Format(StringTable.Get(2235), (object)item, (object)item.Size, (object)oldSize));
-                                item.ofm = true;
-                                changed.inl();
+                                ErrorReporter.LogDebug(string.Format(StringTable.Get(2235), (object)item, (object)item.Size, (object)oldSize));
+                                item.IsRemoved = true;
+                                changed.Increment();
                                 return;
                             }
                             if (item.Modified != oldTime && item.Size > 0L)
                             {
-                                ErrorReporter.lne(string.Format(StringTable.Get(2236), (object)item, (object)item.Modified, (object)oldTime));
-                                item.ofm = true;
-                                changed.inl();
+                                ErrorReporter.LogDebug(string.Format(StringTable.Get(2236), (object)item, (object)item.Modified, (object)oldTime));
+                                item.IsRemoved = true;
+                                changed.Increment();
                                 return;
                             }
-                            Store.nxx.kze(item);
-                            item.ofw?.__ncb93b080d3519d041bc3af6d(false);
-                            verified.inl();
+                            Store.Index.Add(item);
+                            item.VersionLink?.SetChanged(false);
+                            verified.Increment();
                         }
                         else
                         {
-                            ErrorReporter.lne(string.Format(StringTable.Get(2237), (object)item));
-                            item.ofm = true;
-                            missing.inl();
+                            ErrorReporter.LogDebug(string.Format(StringTable.Get(2237), (object)item));
+                            item.IsRemoved = true;
+                            missing.Increment();
                         }
                     }
                     catch (Exception ex)
@@ -1889,12 +1889,12 @@ internal sealed class FileListModel
                     {
                         if (lockTaken)
                             Monitor.Exit(sync);
-                        long done = progress.nrm.inl();
-                        progress.nrk = done * step;
-                        progress.iys();
+                        long done = progress.ItemsDone.Increment();
+                        progress.Percent = done * step;
+                        progress.UpdatePercent();
                     }
                 });
-                hasMarked = items.Any(item => item.ofm);
+                hasMarked = items.Any(item => item.IsRemoved);
                 ErrorReporter.LogInfo(string.Format(StringTable.Get(2232), (object)verified, (object)missing, (object)changed));
             }
             catch (InvalidDataException ex)
@@ -1911,13 +1911,13 @@ internal sealed class FileListModel
         {
             if (error != null)
                 HandleTaskError(error);
-            ErrorReporter.lne(StringTable.Get(2234));
-            if (runner.nsn.nrr || loaded == null)
+            ErrorReporter.LogDebug(StringTable.Get(2234));
+            if (runner.Progress.IsCancelled || loaded == null)
                 Invalidate(true);
             else
             {
-                Store.kgm(loaded);
-                using (var locked = Store.kgk())
+                Store.LoadGroups(loaded);
+                using (var locked = Store.LockGroups())
                 {
                     LoadGroups(locked.List);
                     if (hasMarked)
@@ -1927,8 +1927,8 @@ internal sealed class FileListModel
             }
             viewCallback?.__n2756f424332bcf6f4678dbcc();
         }, TaskScheduler.FromCurrentSynchronizationContext());
-        runner.nsn.nro = false;
-        viewCallback?.__n6ada25a68fbc152faab64e84(Messages.muu, runner.nsn);
+        runner.Progress.ShowSummary = false;
+        viewCallback?.__n6ada25a68fbc152faab64e84(Messages.muu, runner.Progress);
         return completed;
     }
 
@@ -1991,9 +1991,9 @@ internal sealed class FileListModel
     {
         if (StringUtil.IsNullOrWhiteSpace(text))
             return null;
-        if (VersionFormatter.lnu<string>(TrueWords, text.ToLowerInvariant()))
+        if (VersionFormatter.Contains<string>(TrueWords, text.ToLowerInvariant()))
             return true;
-        if (VersionFormatter.lnu<string>(FalseWords, text.ToLowerInvariant()))
+        if (VersionFormatter.Contains<string>(FalseWords, text.ToLowerInvariant()))
             return false;
         return null;
     }
@@ -2011,8 +2011,8 @@ internal sealed class FileListModel
 
     private FileEntry3 ResolveKind(string text)
     {
-        text = StringUtil.lna(text, '\'');
-        return Store.nxw.lwg(text);
+        text = StringUtil.Trim(text, '\'');
+        return Store.PathBuilder.GetNode(text);
     }
 
     public bool RunScript(string script, bool plainErrors, Action<string> output)
@@ -2091,7 +2091,7 @@ internal sealed class FileListModel
         bool? flag = ParseBool(args);
         if (!flag.HasValue)
         {
-            error = StringUtil.lmv(Messages.mzw, StringTable.Get(477), StringTable.Get(478), name);
+            error = StringUtil.Format(Messages.mzw, StringTable.Get(477), StringTable.Get(478), name);
             return null;
         }
         bool value = flag.Value;
@@ -2122,18 +2122,18 @@ internal sealed class FileListModel
             string[] parts = SplitArguments(args, 2);
             if (parts.Length < 2)
             {
-                error = StringUtil.lmv(Messages.mzx, (object)2, name, (object)parts.Length);
+                error = StringUtil.Format(Messages.mzx, (object)2, name, (object)parts.Length);
                 return null;
             }
             bool? flag = ParseBool(parts[0]);
             if (!flag.HasValue)
             {
-                error = StringUtil.lmv(Messages.mzw, StringTable.Get(477), StringTable.Get(478), name);
+                error = StringUtil.Format(Messages.mzw, StringTable.Get(477), StringTable.Get(478), name);
                 return null;
             }
             if (!parts[1].StartsWith("'"))
             {
-                error = StringUtil.lmv(Messages.mzw, StringTable.Get(479), StringTable.Get(480), name);
+                error = StringUtil.Format(Messages.mzw, StringTable.Get(479), StringTable.Get(480), name);
                 return null;
             }
             bool status = flag.Value;
@@ -2144,18 +2144,18 @@ internal sealed class FileListModel
             string[] parts = SplitArguments(args, 2);
             if (parts.Length < 2)
             {
-                error = StringUtil.lmv(Messages.mzx, (object)2, name, (object)parts.Length);
+                error = StringUtil.Format(Messages.mzx, (object)2, name, (object)parts.Length);
                 return null;
             }
             bool? flag = ParseBool(parts[0]);
             if (!flag.HasValue)
             {
-                error = StringUtil.lmv(Messages.mzw, StringTable.Get(477), StringTable.Get(478), name);
+                error = StringUtil.Format(Messages.mzw, StringTable.Get(477), StringTable.Get(478), name);
                 return null;
             }
             if (!parts[1].StartsWith("'"))
             {
-                error = StringUtil.lmv(Messages.mzw, StringTable.Get(479), StringTable.Get(480), name);
+                error = StringUtil.Format(Messages.mzw, StringTable.Get(479), StringTable.Get(480), name);
                 return null;
             }
             bool status = flag.Value;
@@ -2172,7 +2172,7 @@ internal sealed class FileListModel
             bool? flag = ParseBool(parts[0]);
             if (!flag.HasValue)
             {
-                error = StringUtil.lmv(Messages.mzw, StringTable.Get(477), StringTable.Get(478), name);
+                error = StringUtil.Format(Messages.mzw, StringTable.Get(477), StringTable.Get(478), name);
                 return null;
             }
             bool status = flag.Value;
@@ -2183,13 +2183,13 @@ internal sealed class FileListModel
             string[] parts = SplitArguments(args, 2);
             if (parts.Length < 2)
             {
-                error = StringUtil.lmv(Messages.mzx, (object)2, name, (object)parts.Length);
+                error = StringUtil.Format(Messages.mzx, (object)2, name, (object)parts.Length);
                 return null;
             }
             bool? flag = ParseBool(parts[0]);
             if (!flag.HasValue)
             {
-                error = StringUtil.lmv(Messages.mzw, StringTable.Get(477), StringTable.Get(478), name);
+                error = StringUtil.Format(Messages.mzw, StringTable.Get(477), StringTable.Get(478), name);
                 return null;
             }
             bool status = flag.Value;
@@ -2244,17 +2244,17 @@ internal sealed class FileListModel
             string[] parts = SplitArguments(args, 2);
             if (parts.Length < 2)
             {
-                error = StringUtil.lmv(Messages.mzx, (object)2, name, (object)parts.Length);
+                error = StringUtil.Format(Messages.mzx, (object)2, name, (object)parts.Length);
                 return null;
             }
             if (!IsQuoted(parts[0]))
             {
-                error = StringUtil.lmv(Messages.mzw, StringTable.Get(479), StringTable.Get(482), name);
+                error = StringUtil.Format(Messages.mzw, StringTable.Get(479), StringTable.Get(482), name);
                 return null;
             }
             if (!IsQuoted(parts[1]))
             {
-                error = StringUtil.lmv(Messages.mzw, StringTable.Get(479), StringTable.Get(483), name);
+                error = StringUtil.Format(Messages.mzw, StringTable.Get(479), StringTable.Get(483), name);
                 return null;
             }
             string profile = Unquote(parts[0]);
@@ -2270,19 +2270,19 @@ internal sealed class FileListModel
             string[] parts = SplitArguments(args, 2);
             if (parts.Length < 2)
             {
-                error = StringUtil.lmv(Messages.mzx, (object)2, name, (object)parts.Length);
+                error = StringUtil.Format(Messages.mzx, (object)2, name, (object)parts.Length);
                 return null;
             }
             bool? first = ParseBool(parts[0]);
             if (!first.HasValue)
             {
-                error = StringUtil.lmv(Messages.mzw, StringTable.Get(477), StringTable.Get(484), name);
+                error = StringUtil.Format(Messages.mzw, StringTable.Get(477), StringTable.Get(484), name);
                 return null;
             }
             bool? second = ParseBool(parts[1]);
             if (!second.HasValue)
             {
-                error = StringUtil.lmv(Messages.mzw, StringTable.Get(477), StringTable.Get(485), name);
+                error = StringUtil.Format(Messages.mzw, StringTable.Get(477), StringTable.Get(485), name);
                 return null;
             }
             bool fastMode = first.Value;
@@ -2302,7 +2302,7 @@ internal sealed class FileListModel
         if (name == StringTable.Get(475))
         {
             string caption = Unquote(args);
-            ExternalTool tool = Grouping.Tools.FirstOrDefault(t => t.Caption == caption);
+            ExternalTool tool = ExternalTools.Tools.FirstOrDefault(t => t.Caption == caption);
             if (tool != null)
                 return () => RunCommand(tool);
             error = StringUtil.Format(Messages.mzy, caption);
@@ -2313,7 +2313,7 @@ internal sealed class FileListModel
             bool? flag = ParseBool(args);
             if (!flag.HasValue)
             {
-                error = StringUtil.lmv(Messages.mzw, StringTable.Get(486), StringTable.Get(487), name);
+                error = StringUtil.Format(Messages.mzw, StringTable.Get(486), StringTable.Get(487), name);
                 return null;
             }
             ViewState state = (ViewState)wc.llb(flag.Value);
@@ -2327,11 +2327,11 @@ internal sealed class FileListModel
     {
         if (count < 2)
             return new string[] { text };
-        string[] parts = StringUtil.lmz(text, "|", count, StringSplitOptions.RemoveEmptyEntries);
+        string[] parts = StringUtil.Split(text, "|", count, StringSplitOptions.RemoveEmptyEntries);
         if (parts.Length < count)
-            parts = StringUtil.lmz(text, StringTable.Get(236), count, StringSplitOptions.RemoveEmptyEntries);
+            parts = StringUtil.Split(text, StringTable.Get(236), count, StringSplitOptions.RemoveEmptyEntries);
         if (parts.Length < count)
-            parts = StringUtil.lmz(text, ",", count, StringSplitOptions.RemoveEmptyEntries);
+            parts = StringUtil.Split(text, ",", count, StringSplitOptions.RemoveEmptyEntries);
         return parts.ToArray();
     }
 
@@ -2401,12 +2401,12 @@ internal sealed class FileListModel
 
     internal static bool MatchKind(bool status, FileEntry3 kind, FileEntry2 item)
     {
-        return kind.lvd(item.oen) ? status : item.IsChecked;
+        return kind.Contains(item.TargetNode) ? status : item.IsChecked;
     }
 
     internal static bool MatchQuery(bool status, string query, FileEntry2 item)
     {
-        return item.oen.lvm().hbq(query, false) ? status : item.IsChecked;
+        return item.TargetNode.ToPath().ContainsText(query, false) ? status : item.IsChecked;
     }
 
     internal static bool MatchSuffix(bool status, string suffix, FileEntry2 item)

@@ -8,7 +8,7 @@ public static class FileOpener
 	private const uint GenericRead = 0x80000000;
 	private const uint GenericWrite = 0x40000000;
 
-	public static FileStream gzh(string path, FileMode mode, FileAccess access, FileShare share)
+	public static FileStream Open(string path, FileMode mode, FileAccess access, FileShare share)
 	{
 		if (Path.DirectorySeparatorChar == '\\' && path != null && path.Length > 2 && path.IndexOf(':', 2) > 0 && mode != FileMode.Append)
 		{

@@ -4,7 +4,7 @@ using System.IO;
 
 public static class FileSearch
 {
-	public static string[] lix(string folder, string pattern)
+	public static string[] GetFiles(string folder, string pattern)
 	{
 		if (string.IsNullOrEmpty(folder) || !Directory.Exists(folder))
 		{
@@ -13,13 +13,13 @@ public static class FileSearch
 		return Directory.GetFiles(folder, string.IsNullOrEmpty(pattern) ? "*" : pattern, SearchOption.TopDirectoryOnly);
 	}
 
-	public static string[] liw(string folder)
+	public static string[] GetFiles(string folder)
 	{
-		return lix(folder, "*");
+		return GetFiles(folder, "*");
 	}
 
 	public static IEnumerable<string> EnumerateFiles(string folder, string pattern)
 	{
-		return lix(folder, pattern);
+		return GetFiles(folder, pattern);
 	}
 }

@@ -83,19 +83,19 @@ internal sealed partial class FilterDialog :
     HashSet<FileEntry3> duplicates = new HashSet<FileEntry3>();
     foreach (Bucket bucket in buckets) {
       foreach (FileEntry2 entry in bucket) {
-        if (entry.Folder.oii < (byte) 85) {
+        if (entry.Folder.Depth < (byte) 85) {
           masters.Add(entry.Folder);
         }
-        CollectionUtil.lky<FileEntry3>((ISet<FileEntry3>) masters, EntryLookup.GetRelated(entry.Folder).Where<FileEntry3>((Func<FileEntry3, bool>) (x => x.oii < (byte) 85)));
+        CollectionUtil.AddToSet<FileEntry3>((ISet<FileEntry3>) masters, EntryLookup.GetAncestors(entry.Folder).Where<FileEntry3>((Func<FileEntry3, bool>) (x => x.Depth < (byte) 85)));
       }
     }
     if (includeDuplicates) {
-      foreach (FileEntry3 item in ((IEnumerable<FileEntry3>) masters).Where<FileEntry3>((Func<FileEntry3, bool>) (y => y.oil))) {
-        FileEntry3 duplicate = item.oin;
-        if (duplicate.oii < (byte) 85) {
+      foreach (FileEntry3 item in ((IEnumerable<FileEntry3>) masters).Where<FileEntry3>((Func<FileEntry3, bool>) (y => y.IsLinked))) {
+        FileEntry3 duplicate = item.LinkTarget;
+        if (duplicate.Depth < (byte) 85) {
           duplicates.Add(duplicate);
         }
-        CollectionUtil.lky<FileEntry3>((ISet<FileEntry3>) duplicates, EntryLookup.GetRelated(duplicate).Where<FileEntry3>((Func<FileEntry3, bool>) (z => z.oii < (byte) 85)));
+        CollectionUtil.AddToSet<FileEntry3>((ISet<FileEntry3>) duplicates, EntryLookup.GetAncestors(duplicate).Where<FileEntry3>((Func<FileEntry3, bool>) (z => z.Depth < (byte) 85)));
       }
     }
     string[] masterNames = ((IEnumerable<FileEntry3>) masters).Take<FileEntry3>(1000).Select<FileEntry3, string>((Func<FileEntry3, string>) (m => m.ToString())).ToArray<string>();
@@ -124,7 +124,7 @@ internal sealed partial class FilterDialog :
   public bool Matches(FileEntry2 entry) {
     bool flag = this.excludePathCheckBox.Checked && StringUtil.HasText(this.excludePathTextBox.Text) && entry.Name.IndexOf(this.excludePathTextBox.Text, StringComparison.OrdinalIgnoreCase) >= 0;
     bool match = this.excludeMasterCheckBox.Checked && StringUtil.HasText(this.masterComboBox.Text) && entry.Folder.ToString().IndexOf(this.masterComboBox.Text, StringComparison.OrdinalIgnoreCase) >= 0;
-    bool flag2 = match | (this.excludeDuplicateCheckBox.Checked && StringUtil.HasText(this.duplicateComboBox.Text) && (entry.Folder.oil && entry.oen.ToString().IndexOf(this.duplicateComboBox.Text, StringComparison.OrdinalIgnoreCase) >= 0));
+    bool flag2 = match | (this.excludeDuplicateCheckBox.Checked && StringUtil.HasText(this.duplicateComboBox.Text) && (entry.Folder.IsLinked && entry.TargetNode.ToString().IndexOf(this.duplicateComboBox.Text, StringComparison.OrdinalIgnoreCase) >= 0));
     if (!this.combinePanel.Enabled || this.andRadioButton.Checked) {
       return flag | flag2;
     }

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using System.IO;
 
 /// <summary>
-/// Makes one folder node per path (ItemStore.nxw). Folders below a root listed as a solid-state drive are marked oir.
+/// Makes one folder node per path (ItemStore.PathBuilder). Folders below a root listed as a solid-state drive are marked IsOnSolidState.
 /// </summary>
 public sealed class FolderTree : IPathBuilder
 {
@@ -12,11 +12,11 @@ public sealed class FolderTree : IPathBuilder
 
 	private HashSet<string> ssdRoots = new HashSet<string>(FileEntry3.PathComparer);
 
-	public FileEntry3 lwg(string path)
+	public FileEntry3 GetNode(string path)
 	{
 		if (string.IsNullOrEmpty(path))
 		{
-			return FileEntry3.luo;
+			return FileEntry3.Root;
 		}
 		string full = Normalize(path);
 		FileEntry3 node;
@@ -25,11 +25,11 @@ public sealed class FolderTree : IPathBuilder
 			return node;
 		}
 		string parentPath = Path.GetDirectoryName(full);
-		FileEntry3 parent = string.IsNullOrEmpty(parentPath) ? FileEntry3.luo : lwg(parentPath);
+		FileEntry3 parent = string.IsNullOrEmpty(parentPath) ? FileEntry3.Root : GetNode(parentPath);
 		node = new FileEntry3(parent, full);
 		if (ssdRoots.Contains(full))
 		{
-			node.oir = true;
+			node.IsOnSolidState = true;
 		}
 		return nodes.GetOrAdd(full, node);
 	}

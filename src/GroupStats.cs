@@ -4,20 +4,20 @@
 public struct GroupStats
 {
 	/// <summary>Size of the first item of every group (what stays when the duplicates go).</summary>
-	public long jlv;
+	public long FirstSize;
 
 	/// <summary>Size of the first items plus the duplicates.</summary>
-	public long jlw;
+	public long TotalSize;
 
 	/// <summary>Number of items (hard links of one file count once).</summary>
-	public int jlx;
+	public int ItemCount;
 
 	/// <summary>Items that match the one before them only in part.</summary>
-	public int jly;
+	public int SimilarCount;
 
 	/// <summary>Items whose content is not on the disk (offline).</summary>
-	public int jlz;
+	public int OfflineCount;
 
 	/// <summary>Duplicates (items after the first of their group).</summary>
-	public int jma;
+	public int DuplicateCount;
 }

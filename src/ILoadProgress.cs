@@ -4,20 +4,20 @@
 public interface ILoadProgress
 {
 	/// <summary>Progress in percent.</summary>
-	double nrk { get; set; }
+	double Percent { get; set; }
 
 	/// <summary>Items processed.</summary>
-	Counter nrm { get; }
+	Counter ItemsDone { get; }
 
 	/// <summary>Cancelled.</summary>
-	bool nrr { get; }
+	bool IsCancelled { get; }
 
 	/// <summary>Reports the path being worked on.</summary>
-	void iyo(string path);
+	void ReportPath(string path);
 
 	/// <summary>Reports that a step is done.</summary>
-	void iys();
+	void UpdatePercent();
 
 	/// <summary>A text describing the current state (for the crash report).</summary>
-	string iyu();
+	string DescribeState();
 }

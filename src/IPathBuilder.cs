@@ -3,5 +3,5 @@
 /// </summary>
 public interface IPathBuilder
 {
-	FileEntry3 lwg(string path);
+	FileEntry3 GetNode(string path);
 }

@@ -29,7 +29,7 @@ internal static class IconLoader
             }
             try
             {
-                PathHelper tempRoot = PathHelper.hca();
+                PathHelper tempRoot = PathHelper.GetTempFolder();
                 Guid g = Guid.NewGuid();
                 PathHelper tempDir = tempRoot.Combine(g.ToString());
                 Directory.CreateDirectory(PathHelper.GetPath(tempDir));
@@ -49,13 +49,13 @@ internal static class IconLoader
         KeyFileReader.no info = default(KeyFileReader.no);
         try
         {
-            KeyFileReader.hoz(filename, 0u, ref info, 1297u);
-            iconIndex = info.hwm;
-            return (Icon)Icon.FromHandle(info.hwl).Clone();
+            KeyFileReader.GetShellFileInfo(filename, 0u, ref info, 1297u);
+            iconIndex = info.iIcon;
+            return (Icon)Icon.FromHandle(info.hIcon).Clone();
         }
         finally
         {
-            KeyFileReader.hop(info.hwl);
+            KeyFileReader.FreeIcon(info.hIcon);
         }
     }
 
@@ -68,7 +68,7 @@ internal static class IconLoader
     public static Icon LoadIconFromPath(string filename, out int iconIndex, bool forceClone = false)
     {
         KeyFileReader.no info = default(KeyFileReader.no);
-        IntPtr result = KeyFileReader.hoz(filename, 0u, ref info, 257u);
+        IntPtr result = KeyFileReader.GetShellFileInfo(filename, 0u, ref info, 257u);
         if (result == (IntPtr)0)
         {
             Marshal.GetLastWin32Error();
@@ -77,20 +77,20 @@ internal static class IconLoader
         }
         try
         {
-            iconIndex = info.hwm;
-            if (Environment.OSVersion.Version.Major >= 6 && KeyFileReader.hpc(filename))
+            iconIndex = info.iIcon;
+            if (Environment.OSVersion.Version.Major >= 6 && KeyFileReader.IsReparsePoint(filename))
             {
                 iconIndex = -iconIndex;
             }
             if (forceClone)
             {
-                return Icon.FromHandle(info.hwl).Clone() as Icon;
+                return Icon.FromHandle(info.hIcon).Clone() as Icon;
             }
-            return iconCache.GetOrAdd(iconIndex, (int idx) => info.hwl == (IntPtr)0 ? null : (Icon.FromHandle(info.hwl).Clone() as Icon));
+            return iconCache.GetOrAdd(iconIndex, (int idx) => info.hIcon == (IntPtr)0 ? null : (Icon.FromHandle(info.hIcon).Clone() as Icon));
         }
         finally
         {
-            KeyFileReader.hop(info.hwl);
+            KeyFileReader.FreeIcon(info.hIcon);
         }
     }
 }

@@ -31,19 +31,19 @@ public sealed class IndexFileCodec
       foreach (var entry in bucket)
       {
         string folderKey = entry.Folder.ToString();
-        if (entry.ofo)
+        if (entry.IsVirtual)
         {
           ReferenceEntry reference = (ReferenceEntry)entry;
-          folderKey = reference.ofy + "|" + reference.odq;
+          folderKey = reference.ContainerPath + "|" + reference.InnerPath;
         }
         if (!dictionary.ContainsKey(folderKey))
         {
           dictionary[folderKey] = 0;
           list.Add(folderKey);
         }
-        if (entry.Folder.oil)
+        if (entry.Folder.IsLinked)
         {
-          string centerKey = entry.oen.ToString();
+          string centerKey = entry.TargetNode.ToString();
           if (!dictionary.ContainsKey(centerKey))
           {
             dictionary[centerKey] = 0;
@@ -86,42 +86,42 @@ public sealed class IndexFileCodec
             writer.WriteStartElement("f");
             writer.WriteAttributeString("n", entry.Name);
             string folderKey = entry.Folder.ToString();
-            if (entry.ofo)
+            if (entry.IsVirtual)
             {
               ReferenceEntry reference = (ReferenceEntry)entry;
-              folderKey = reference.ofy + "|" + reference.odq;
+              folderKey = reference.ContainerPath + "|" + reference.InnerPath;
               writer.WriteAttributeString("isVirtual", "1");
             }
             writer.WriteAttributeString("d", dictionary[folderKey].ToString("X", invariantCulture));
-            if (entry.ofi)
+            if (entry.IsOffline)
             {
               writer.WriteAttributeString("isVersioning", "1");
             }
-            if (entry.Folder.oil)
+            if (entry.Folder.IsLinked)
             {
-              writer.WriteAttributeString("centerDirIndex", dictionary[entry.oen.ToString()].ToString("X", invariantCulture));
+              writer.WriteAttributeString("centerDirIndex", dictionary[entry.TargetNode.ToString()].ToString("X", invariantCulture));
             }
             if (entry.Size > 0L)
             {
               writer.WriteAttributeString("s", entry.Size.ToString("X", invariantCulture));
             }
-            if (entry.oeu != 0u)
+            if (entry.LinkGroup != 0u)
             {
-              writer.WriteAttributeString("h", entry.oeu.ToString("X", invariantCulture));
+              writer.WriteAttributeString("h", entry.LinkGroup.ToString("X", invariantCulture));
             }
-            writer.WriteAttributeString("i", entry.oev.ToString("X", invariantCulture));
+            writer.WriteAttributeString("i", entry.ContentId.ToString("X", invariantCulture));
             writer.WriteAttributeString("t", entry.Modified.Ticks.ToString("X", invariantCulture));
-            if (entry.oex != 1)
+            if (entry.PathDepth != 1)
             {
-              writer.WriteAttributeString("publicity", entry.oex.ToString("X", invariantCulture));
+              writer.WriteAttributeString("publicity", entry.PathDepth.ToString("X", invariantCulture));
             }
-            if (entry.ofp != 0)
+            if (entry.VersionRevision != 0)
             {
-              writer.WriteAttributeString("versionRevision", entry.ofp.ToString("X", invariantCulture));
+              writer.WriteAttributeString("versionRevision", entry.VersionRevision.ToString("X", invariantCulture));
             }
-            if (entry.ofw != null)
+            if (entry.VersionLink != null)
             {
-              writer.WriteAttributeString("newest", entry.oew.ToString("X", invariantCulture));
+              writer.WriteAttributeString("newest", entry.NewestIndex.ToString("X", invariantCulture));
             }
             writer.WriteEndElement();
           }
@@ -162,7 +162,7 @@ public sealed class IndexFileCodec
   }
   BucketList ReadIndex(Stream input, ILoadProgress progress, string[] ignoreDirectories)
   {
-    ErrorReporter.lne("XMLファイル読み込み開始");
+    ErrorReporter.LogDebug("XMLファイル読み込み開始");
     BucketList result = null;
     XmlDocument document = new XmlDocument();
     document.XmlResolver = null;
@@ -189,7 +189,7 @@ public sealed class IndexFileCodec
     {
       string.Empty
     };
-    ErrorReporter.lne("フォルダ読み込み開始");
+    ErrorReporter.LogDebug("フォルダ読み込み開始");
     foreach (XmlElement folderElement in folderNodes.OfType<XmlElement>())
     {
       string folderName = GetText(folderElement.Attributes["n"]);
@@ -213,7 +213,7 @@ public sealed class IndexFileCodec
           string directory = folders[box];
           if (ignoreDirectories.Any((string e) => directory.StartsWith(e)))
           {
-            KeyFileReader.hpf(directory, true);
+            KeyFileReader.GetAttributes(directory, true);
           }
         }
         catch (Exception)
@@ -223,14 +223,14 @@ public sealed class IndexFileCodec
     });
     var references = new Dictionary<string, FileEntry3>();
     var directories = new FileEntry3[folders.Count];
-    directories[0] = FileEntry3.luo;
-    ErrorReporter.lne("ルートディレクトリ生成");
+    directories[0] = FileEntry3.Root;
+    ErrorReporter.LogDebug("ルートディレクトリ生成");
     for (int j = 1; j < folders.Count; j++)
     {
       string path = folders[j];
       if (path.Contains('|') == false)
       {
-        directories[j] = pathBuilder.lwg(path);
+        directories[j] = pathBuilder.GetNode(path);
       }
       else
       {
@@ -243,14 +243,14 @@ public sealed class IndexFileCodec
         else
         {
           string itsUse = parts.ElementAtOrDefault(1) ?? string.Empty;
-          references[path] = directories[j] = ReferenceEntry.lgu(pathBuilder, parts.First<string>(), itsUse);
+          references[path] = directories[j] = ReferenceEntry.CreateVirtualFolder(pathBuilder, parts.First<string>(), itsUse);
         }
       }
     }
     XmlNodeList fileNodes = documentElement.SelectNodes("files/f");
     if (fileNodes != null)
     {
-      ErrorReporter.lne("ファイル生成開始");
+      ErrorReporter.LogDebug("ファイル生成開始");
       Dictionary<string, string> names = new Dictionary<string, string>(fileNodes.Count * 3 / 4);
       List<FileEntry2> entries = new List<FileEntry2>();
       float step = 100f / (float)fileNodes.Count;
@@ -275,43 +275,43 @@ public sealed class IndexFileCodec
             ReferenceEntry reference = new ReferenceEntry(entry);
             entry = reference;
             entry.Folder = directories[index];
-            reference.lgs();
+            reference.ReadPathsFromFolder();
           }
         }
         if (newest > 0)
         {
-          entry.__n4a20e4e1475ae00c64c66e2b().ogh = newest;
+          entry.GetOrCreateVersionLink().NewestIndex = newest;
         }
         entry.Size = GetHexLong(fileElement.Attributes["s"], 0L);
-        entry.oev = GetHexInt(fileElement.Attributes["i"], 0);
+        entry.ContentId = GetHexInt(fileElement.Attributes["i"], 0);
         if ((xmlAttribute = fileElement.Attributes["h"]) != null)
         {
-          entry.oeu = (uint)GetHexInt(xmlAttribute, 0);
+          entry.LinkGroup = (uint)GetHexInt(xmlAttribute, 0);
         }
-        entry.__na342f6238670f1a5d3e238c6(GetHexInt(fileElement.Attributes["publicity"], 1));
-        entry.__nfd4f0df242f7f66004407361(new DateTime(GetHexLong(fileElement.Attributes["t"], 0L)));
-        entry.__n3fb0d664f63d0d53b6718f8d(GetHexInt(fileElement.Attributes["versionRevision"], 0));
-        if (!StringUtil.IsEmpty(entry.Name) && entry.Folder.oiu == false)
+        entry.SetPathDepth(GetHexInt(fileElement.Attributes["publicity"], 1));
+        entry.SetModified(new DateTime(GetHexLong(fileElement.Attributes["t"], 0L)));
+        entry.SetVersionRevision(GetHexInt(fileElement.Attributes["versionRevision"], 0));
+        if (!StringUtil.IsEmpty(entry.Name) && entry.Folder.IsExcluded == false)
         {
           entries.Add(entry);
-          progress.nrk = (float)entries.Count * step;
+          progress.Percent = (float)entries.Count * step;
         }
       }
-      ErrorReporter.lnf("ファイル生成完了({0})", entries.Count);
-      ErrorReporter.lne("バージョンツリー構築開始");
-      foreach (var grouping in entries.Where(doc => doc.ofx).ToLookup(dst => dst.oew))
+      ErrorReporter.LogDebug("ファイル生成完了({0})", entries.Count);
+      ErrorReporter.LogDebug("バージョンツリー構築開始");
+      foreach (var grouping in entries.Where(doc => doc.HasVersionLink).ToLookup(dst => dst.NewestIndex))
       {
         Bucket bucket = new Bucket(grouping, null);
         result.Add(bucket);
       }
-      foreach (var grouping2 in entries.Where(eof => eof.ofx == false).ToLookup(dst => dst.oev))
+      foreach (var grouping2 in entries.Where(eof => eof.HasVersionLink == false).ToLookup(dst => dst.ContentId))
       {
         Bucket item = new Bucket(grouping2, null);
         result.Add(item);
       }
-      ErrorReporter.lnf("ファイルツリー構築完了({0})", result.Count);
+      ErrorReporter.LogDebug("ファイルツリー構築完了({0})", result.Count);
     }
-    ErrorReporter.lne("XMLファイル読み込み終了");
+    ErrorReporter.LogDebug("XMLファイル読み込み終了");
     return result;
   }
   static string Intern(string name, Dictionary<string, string> names)

@@ -10,7 +10,7 @@ using System.Security;
 using System.Threading.Tasks;
 
 /// <summary>
-/// The scan engine and the store of its groups (FileListModel.Store). kgn walks the search folders as the active
+/// The scan engine and the store of its groups (FileListModel.Store). Scan walks the search folders as the active
 /// profile says, groups the files by size, compares them by content and keeps the groups of identical files.
 /// Folders that are missing or cannot be read are reported (TakeMessages) and the scan goes on.
 /// </summary>
@@ -34,18 +34,18 @@ public sealed class ItemStore
 	private volatile bool quiet;
 
 	/// <summary>A group was found by size only (its content was not compared).</summary>
-	public event Action<Bucket> nye;
+	public event Action<Bucket> SizeOnlyGroupFound;
 
 	/// <summary>A group holds hidden or system files.</summary>
-	public event Action<Bucket> nyf;
+	public event Action<Bucket> HiddenGroupFound;
 
 	/// <summary>There are new scan messages (TakeMessages). Raised on the scan's thread.</summary>
-	public event Action nyg;
+	public event Action MessagesAdded;
 
 	/// <summary>The groups changed. Raised on the scan's thread.</summary>
-	public event Action nyh;
+	public event Action GroupsChanged;
 
-	public ILoadProgress keo
+	public ILoadProgress LoadProgress
 	{
 		get { return progress; }
 	}
@@ -61,49 +61,49 @@ public sealed class ItemStore
 		get { return progress.Stopwatch; }
 	}
 
-	public IPathBuilder nxw
+	public IPathBuilder PathBuilder
 	{
 		get { return tree; }
 	}
 
-	public EntryIndex nxx
+	public EntryIndex Index
 	{
 		get { return index; }
 	}
 
 	/// <summary>Prepares a scan that reports what it finds.</summary>
-	public void kgg()
+	public void PrepareScan()
 	{
 		Prepare(false);
 	}
 
 	/// <summary>Prepares a quiet scan (only problems are reported).</summary>
-	public void kgh()
+	public void PrepareQuietScan()
 	{
 		Prepare(true);
 	}
 
 	/// <summary>Records that the scan failed.</summary>
-	public void kgi(Exception ex)
+	public void RecordFailure(Exception ex)
 	{
 		Report(string.Format(CultureInfo.CurrentCulture, "The scan stopped: {0}", ex.Message));
 		progress.Finish();
 	}
 
-	public LockedGroups kgk()
+	public LockedGroups LockGroups()
 	{
 		return new LockedGroups(sync, groups);
 	}
 
 	/// <summary>Takes the groups of a results file.</summary>
-	public void kgm(BucketList loaded)
+	public void LoadGroups(BucketList loaded)
 	{
 		lock (sync)
 		{
 			groups.Clear();
 			groups.AddRange(loaded);
 		}
-		Raise(nyh);
+		Raise(GroupsChanged);
 	}
 
 	/// <summary>The scan messages not taken yet (for the log panel).</summary>
@@ -118,7 +118,7 @@ public sealed class ItemStore
 	}
 
 	/// <summary>Scans the folders (a file in the list is compared as it is) and keeps the groups of identical files.</summary>
-	public void kgn(SearchSettings2 settings, string[] folders)
+	public void Scan(SearchSettings2 settings, string[] folders)
 	{
 		ScanProgress current = progress;
 		try
@@ -126,8 +126,8 @@ public sealed class ItemStore
 			tree.Reset(SolidStateRoots(settings));
 			HashSet<FileEntry2> hidden = new HashSet<FileEntry2>();
 			List<FileEntry2> found = Collect(settings, folders ?? new string[0], current, hidden);
-			List<Bucket> result = current.nrr ? new List<Bucket>() : Compare(found, settings.ActiveProfile, current);
-			if (current.nrr)
+			List<Bucket> result = current.IsCancelled ? new List<Bucket>() : Compare(found, settings.ActiveProfile, current);
+			if (current.IsCancelled)
 			{
 				Report("The scan was cancelled.");
 				result.Clear();
@@ -143,14 +143,14 @@ public sealed class ItemStore
 			}
 			foreach (Bucket group in result)
 			{
-				EnumerableUtil.ljc(group, index.kze);
-				if (group.Level < MatchLevel.Full && nye != null)
+				EnumerableUtil.ForEach(group, index.Add);
+				if (group.Level < MatchLevel.Full && SizeOnlyGroupFound != null)
 				{
-					nye(group);
+					SizeOnlyGroupFound(group);
 				}
-				if (group.Any(hidden.Contains) && nyf != null)
+				if (group.Any(hidden.Contains) && HiddenGroupFound != null)
 				{
-					nyf(group);
+					HiddenGroupFound(group);
 				}
 			}
 			Inform(string.Format(CultureInfo.CurrentCulture, "{0} groups with {1} identical files among {2} files compared",
@@ -159,25 +159,25 @@ public sealed class ItemStore
 		finally
 		{
 			current.Finish();
-			Raise(nyh);
+			Raise(GroupsChanged);
 		}
 	}
 
 	/// <summary>Sets the group's sort key: the bytes its copies after the first take.</summary>
-	public static void khb(Bucket group)
+	public static void UpdateSortKey(Bucket group)
 	{
 		long total = 0;
 		foreach (FileEntry2 item in group)
 		{
 			total += item.Size;
 		}
-		group.ohe = group.Count > 0 ? total - group[0].Size : 0;
+		group.DuplicateSize = group.Count > 0 ? total - group[0].Size : 0;
 	}
 
 	/// <summary>Puts the hard links of one file next to each other, where the first of them stands.</summary>
-	public static void khc(Bucket group)
+	public static void GatherHardLinks(Bucket group)
 	{
-		if (group.Count < 3 || !group.Any(item => item.oeu != 0))
+		if (group.Count < 3 || !group.Any(item => item.LinkGroup != 0))
 		{
 			return;
 		}
@@ -191,9 +191,9 @@ public sealed class ItemStore
 				continue;
 			}
 			ordered.Add(item);
-			for (int next = index + 1; item.oeu != 0 && next < group.Count; next++)
+			for (int next = index + 1; item.LinkGroup != 0 && next < group.Count; next++)
 			{
-				if (item.__n8cf230a8f7146c639903969e(group[next]) && placed.Add(group[next]))
+				if (item.IsHardLinkOf(group[next]) && placed.Add(group[next]))
 				{
 					ordered.Add(group[next]);
 				}
@@ -225,7 +225,7 @@ public sealed class ItemStore
 		List<FileEntry2> found = new List<FileEntry2>();
 		HashSet<string> visited = new HashSet<string>(FileEntry3.PathComparer);
 		HashSet<string> seen = new HashSet<string>(FileEntry3.PathComparer);
-		for (int index = 0; index < folders.Length && !current.nrr; index++)
+		for (int index = 0; index < folders.Length && !current.IsCancelled; index++)
 		{
 			string folder = (folders[index] ?? string.Empty).Trim().Trim('"', '*').Trim();
 			if (folder.Length == 0)
@@ -237,7 +237,7 @@ public sealed class ItemStore
 			if (File.Exists(full))
 			{
 				FileInfo file = new FileInfo(full);
-				AddFile(file, tree.lwg(file.DirectoryName), 0, rank, filter, found, hidden, seen);
+				AddFile(file, tree.GetNode(file.DirectoryName), 0, rank, filter, found, hidden, seen);
 			}
 			else if (Directory.Exists(full))
 			{
@@ -253,7 +253,7 @@ public sealed class ItemStore
 			if (StringUtil.HasText(file) && File.Exists(file))
 			{
 				FileInfo info = new FileInfo(FolderTree.Normalize(file));
-				AddFile(info, tree.lwg(info.DirectoryName), 0, 0, filter, found, hidden, seen);
+				AddFile(info, tree.GetNode(info.DirectoryName), 0, 0, filter, found, hidden, seen);
 			}
 		}
 		return found;
@@ -264,7 +264,7 @@ public sealed class ItemStore
 	{
 		Stack<(DirectoryInfo Folder, int Depth, bool ViaLink)> pending = new Stack<(DirectoryInfo, int, bool)>();
 		pending.Push((root, 0, false));
-		while (pending.Count > 0 && !current.nrr)
+		while (pending.Count > 0 && !current.IsCancelled)
 		{
 			(DirectoryInfo Folder, int Depth, bool ViaLink) next = pending.Pop();
 			string folderPath = FolderTree.Normalize(next.Folder.FullName);
@@ -272,7 +272,7 @@ public sealed class ItemStore
 			{
 				continue;
 			}
-			current.iyo(folderPath);
+			current.ReportPath(folderPath);
 			FileSystemInfo[] items;
 			try
 			{
@@ -283,11 +283,11 @@ public sealed class ItemStore
 				Report(string.Format(CultureInfo.CurrentCulture, "Cannot read folder '{0}': {1}", folderPath, ex.Message));
 				continue;
 			}
-			FileEntry3 node = tree.lwg(folderPath);
+			FileEntry3 node = tree.GetNode(folderPath);
 			if (next.ViaLink)
 			{
-				node.oil = true;
-				node.oin = tree.lwg(UnixRealPath == null ? folderPath : (string)UnixRealPath.Invoke(null, new object[] { folderPath }));
+				node.IsLinked = true;
+				node.LinkTarget = tree.GetNode(UnixRealPath == null ? folderPath : (string)UnixRealPath.Invoke(null, new object[] { folderPath }));
 			}
 			foreach (FileSystemInfo item in items)
 			{
@@ -328,8 +328,8 @@ public sealed class ItemStore
 		entry.Name = file.Name;
 		entry.Folder = folder;
 		entry.ReadFrom(file);
-		entry.__na342f6238670f1a5d3e238c6(depth + 1);
-		entry.oft = rank;
+		entry.SetPathDepth(depth + 1);
+		entry.FolderRank = rank;
 		if (ScanFilter.IsHiddenOrSystem(attributes))
 		{
 			hidden.Add(entry);
@@ -350,7 +350,7 @@ public sealed class ItemStore
 		}
 		foreach (List<FileEntry2> list in sameSize)
 		{
-			if (current.nrr)
+			if (current.IsCancelled)
 			{
 				break;
 			}
@@ -378,10 +378,10 @@ public sealed class ItemStore
 				}
 			}
 		}
-		result = result.OrderByDescending(group => group.ohe).ThenBy(group => group[0].ToString(), StringComparer.CurrentCultureIgnoreCase).ToList();
+		result = result.OrderByDescending(group => group.DuplicateSize).ThenBy(group => group[0].ToString(), StringComparer.CurrentCultureIgnoreCase).ToList();
 		for (int index = 0; index < result.Count; index++)
 		{
-			EnumerableUtil.ljc(result[index], item => item.oev = index + 1);
+			EnumerableUtil.ForEach(result[index], item => item.ContentId = index + 1);
 		}
 		return result;
 	}
@@ -391,11 +391,11 @@ public sealed class ItemStore
 	{
 		ConcurrentDictionary<FileEntry2, string> hashes = new ConcurrentDictionary<FileEntry2, string>();
 		current.BeginCount(items.Count);
-		Func<bool> cancelled = () => current.nrr;
+		Func<bool> cancelled = () => current.IsCancelled;
 		Action<FileEntry2> hashOne = item =>
 		{
 			string path = item.ToString();
-			current.iyo(path);
+			current.ReportPath(path);
 			try
 			{
 				hashes[item] = hasher.Hash(path, cancelled);
@@ -408,23 +408,23 @@ public sealed class ItemStore
 			}
 			finally
 			{
-				current.nrm.inl();
-				current.iys();
+				current.ItemsDone.Increment();
+				current.UpdatePercent();
 			}
 		};
 		ParallelOptions options = new ParallelOptions { MaxDegreeOfParallelism = Math.Max(1, profile.EffectiveThreads) };
-		Parallel.ForEach(items.Where(item => item.Folder.oir), options, (item, state) =>
+		Parallel.ForEach(items.Where(item => item.Folder.IsOnSolidState), options, (item, state) =>
 		{
-			if (current.nrr)
+			if (current.IsCancelled)
 			{
 				state.Stop();
 				return;
 			}
 			hashOne(item);
 		});
-		foreach (FileEntry2 item in items.Where(item => !item.Folder.oir))
+		foreach (FileEntry2 item in items.Where(item => !item.Folder.IsOnSolidState))
 		{
-			if (current.nrr)
+			if (current.IsCancelled)
 			{
 				break;
 			}
@@ -438,13 +438,13 @@ public sealed class ItemStore
 		List<List<FileEntry2>> parts = new List<List<FileEntry2>>();
 		foreach (FileEntry2 item in members)
 		{
-			if (current.nrr)
+			if (current.IsCancelled)
 			{
 				break;
 			}
 			try
 			{
-				List<FileEntry2> same = parts.FirstOrDefault(part => hasher.SameContent(part[0].ToString(), item.ToString(), () => current.nrr));
+				List<FileEntry2> same = parts.FirstOrDefault(part => hasher.SameContent(part[0].ToString(), item.ToString(), () => current.IsCancelled));
 				if (same != null)
 				{
 					same.Add(item);
@@ -465,7 +465,7 @@ public sealed class ItemStore
 	/// <summary>A group of the items, the first search folder's items first.</summary>
 	private static Bucket MakeGroup(List<FileEntry2> items, MatchLevel level)
 	{
-		Bucket group = new Bucket(items.OrderByDescending(item => item.oft).ThenBy(item => item.ToString(), StringComparer.CurrentCultureIgnoreCase), null);
+		Bucket group = new Bucket(items.OrderByDescending(item => item.FolderRank).ThenBy(item => item.ToString(), StringComparer.CurrentCultureIgnoreCase), null);
 		group.Level = level;
 		return group;
 	}
@@ -474,13 +474,13 @@ public sealed class ItemStore
 	private static IEnumerable<string> SolidStateRoots(SearchSettings2 settings)
 	{
 		List<string> roots = new List<string>();
-		if (settings.driveInfoCache != null)
+		if (settings.DriveInfoCache != null)
 		{
-			roots.AddRange(settings.driveInfoCache.Where(pair => pair.Value != null && pair.Value.IsSsd).Select(pair => pair.Key));
+			roots.AddRange(settings.DriveInfoCache.Where(pair => pair.Value != null && pair.Value.IsSsd).Select(pair => pair.Key));
 		}
-		if (settings.ssdOverrides != null)
+		if (settings.SsdOverrides != null)
 		{
-			roots.AddRange(settings.ssdOverrides.Where(pair => pair.Value).Select(pair => pair.Key));
+			roots.AddRange(settings.SsdOverrides.Where(pair => pair.Value).Select(pair => pair.Key));
 		}
 		return roots;
 	}
@@ -511,7 +511,7 @@ public sealed class ItemStore
 		{
 			messages.Add(message);
 		}
-		Raise(nyg);
+		Raise(MessagesAdded);
 	}
 
 	private static void Raise(Action handler)

@@ -26,13 +26,13 @@ internal static class KeyFileReader
 	}
 
 	/// <summary>The process runs with administrator rights.</summary>
-	public static bool hmz
+	public static bool IsAdministrator
 	{
 		get { return HasPrivileges(); }
 	}
 
 	/// <summary>The system's volume has the NTFS features (hard links, streams) that the busy state relies on.</summary>
-	public static bool nnn
+	public static bool IsNtfsVolume
 	{
 		get { return ntfsVolume.Value; }
 	}
@@ -66,7 +66,7 @@ internal static class KeyFileReader
 	}
 
 	/// <summary>Initialises COM on the calling thread (CoInitializeEx(reserved, mode)); Windows only.</summary>
-	public static void hqm(int mode, object reserved)
+	public static void InitializeCom(int mode, object reserved)
 	{
 		if (IsWindows)
 		{
@@ -75,7 +75,7 @@ internal static class KeyFileReader
 	}
 
 	/// <summary>Keeps Windows from showing critical-error boxes (no disk in drive) while drives are read.</summary>
-	public static void hpn()
+	public static void SuppressCriticalErrorBoxes()
 	{
 		if (IsWindows)
 		{
@@ -84,7 +84,7 @@ internal static class KeyFileReader
 	}
 
 	/// <summary>Attributes of a file or folder; (FileAttributes)(-1) when it is missing (or, with ignoreErrors, unreadable).</summary>
-	public static FileAttributes hpf(string path, bool ignoreErrors)
+	public static FileAttributes GetAttributes(string path, bool ignoreErrors)
 	{
 		try
 		{
@@ -105,7 +105,7 @@ internal static class KeyFileReader
 	}
 
 	/// <summary>Size of a file with its attributes and creation time; -1 when it is missing.</summary>
-	public static long hph(string path, out FileAttributes attributes, out DateTime creationTime)
+	public static long GetSizeAndAttributes(string path, out FileAttributes attributes, out DateTime creationTime)
 	{
 		FileInfo info = new FileInfo(path);
 		if (!info.Exists)
@@ -120,14 +120,14 @@ internal static class KeyFileReader
 	}
 
 	/// <summary>The path is a symbolic link or another reparse point.</summary>
-	public static bool hpc(string path)
+	public static bool IsReparsePoint(string path)
 	{
-		FileAttributes attributes = hpf(path, true);
+		FileAttributes attributes = GetAttributes(path, true);
 		return attributes != (FileAttributes)(-1) && (attributes & FileAttributes.ReparsePoint) != 0;
 	}
 
 	/// <summary>Opens a file, folder or URL with the program the desktop associates with it.</summary>
-	public static void hqf(string path)
+	public static void OpenWithShell(string path)
 	{
 		if (!IsWindows)
 		{
@@ -141,18 +141,18 @@ internal static class KeyFileReader
 	}
 
 	/// <summary>Shows a file in its folder (selected in Explorer on Windows).</summary>
-	public static void hqe(string path)
+	public static void ShowInFolder(string path)
 	{
 		if (IsWindows)
 		{
 			Process.Start(StringTable.Get(426), string.Format(StringTable.Get(427), path));
 			return;
 		}
-		hqf(Path.GetDirectoryName(path));
+		OpenWithShell(Path.GetDirectoryName(path));
 	}
 
 	/// <summary>Names of a file's alternate data streams (":name", the main stream as ":"); empty where the file system has none.</summary>
-	public static IList<string> hqn(string path)
+	public static IList<string> GetStreamNames(string path)
 	{
 		List<string> names = new List<string>();
 		if (!IsWindows)
@@ -186,19 +186,19 @@ internal static class KeyFileReader
 	}
 
 	/// <summary>SHGetFileInfo; elsewhere than Windows a blank placeholder icon.</summary>
-	public static IntPtr hoz(string path, uint attributes, ref no info, uint flags)
+	public static IntPtr GetShellFileInfo(string path, uint attributes, ref no info, uint flags)
 	{
 		if (IsWindows)
 		{
 			return NativeMethods.SHGetFileInfo(path, attributes, ref info, (uint)Marshal.SizeOf(typeof(no)), flags);
 		}
-		info.hwl = GetPlaceholderIcon((flags & ShgfiSmallIcon) != 0 ? 16 : 32);
-		info.hwm = 0;
+		info.hIcon = GetPlaceholderIcon((flags & ShgfiSmallIcon) != 0 ? 16 : 32);
+		info.iIcon = 0;
 		return new IntPtr(1);
 	}
 
-	/// <summary>Frees an icon handle from hoz (the shared placeholders stay).</summary>
-	public static void hop(IntPtr icon)
+	/// <summary>Frees an icon handle from GetShellFileInfo (the shared placeholders stay).</summary>
+	public static void FreeIcon(IntPtr icon)
 	{
 		if (IsWindows && icon != IntPtr.Zero)
 		{
@@ -240,8 +240,8 @@ internal static class KeyFileReader
 	[StructLayout(LayoutKind.Sequential, CharSet = CharSet.Auto)]
 	public struct no
 	{
-		public IntPtr hwl;
-		public int hwm;
+		public IntPtr hIcon;
+		public int iIcon;
 		public uint dwAttributes;
 		[MarshalAs(UnmanagedType.ByValTStr, SizeConst = 260)]
 		public string szDisplayName;
@@ -341,7 +341,7 @@ internal static class KeyFileReader
 	public static class nd
 	{
 		/// <summary>Loads a Windows library; IntPtr.Zero where it cannot be had.</summary>
-		public static IntPtr hsw(string name)
+		public static IntPtr Load(string name)
 		{
 			if (!IsWindows)
 			{

@@ -13,17 +13,17 @@ public sealed class LanguageInfo
 	public readonly string Code;
 
 	/// <summary>Version of the language file; null when it has none.</summary>
-	public readonly Version nuu;
+	public readonly Version Version;
 
 	/// <summary>Date of the language file; default when it has none.</summary>
-	public readonly DateTime nuw;
+	public readonly DateTime Date;
 
 	public LanguageInfo(string path, string name, string version, string code, string date)
 	{
 		Path = path;
 		Name = name;
 		Code = code;
-		Version.TryParse(version, out nuu);
-		DateTime.TryParseExact(date, new[] { StringTable.Get(57), StringTable.Get(58) }, CultureInfo.InvariantCulture, DateTimeStyles.None, out nuw);
+		Version.TryParse(version, out Version);
+		DateTime.TryParseExact(date, new[] { StringTable.Get(57), StringTable.Get(58) }, CultureInfo.InvariantCulture, DateTimeStyles.None, out Date);
 	}
 }

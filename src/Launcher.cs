@@ -84,11 +84,11 @@ public static class Launcher
 		ErrorReporter.LogInfo(string.Format(StringTable.Get(1), name, InformationalVersion, IntPtr.Size * 8));
 		if (Path.DirectorySeparatorChar != '\\' || Path.AltDirectorySeparatorChar != '/')
 		{
-			ErrorReporter.lne(string.Format(StringTable.Get(2), Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar));
+			ErrorReporter.LogDebug(string.Format(StringTable.Get(2), Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar));
 		}
-		ErrorReporter.lne(string.Format(StringTable.Get(3), AppDirectories.nmp));
-		ErrorReporter.lne(string.Format(StringTable.Get(4), AppDirectories.nmq));
-		ErrorReporter.lne(StringTable.Get(5) + Environment.CurrentDirectory + "'");
+		ErrorReporter.LogDebug(string.Format(StringTable.Get(3), AppDirectories.DataFolder));
+		ErrorReporter.LogDebug(string.Format(StringTable.Get(4), AppDirectories.ApplicationFolder));
+		ErrorReporter.LogDebug(StringTable.Get(5) + Environment.CurrentDirectory + "'");
 		try
 		{
 			frameworkDescription = RuntimeInformation.FrameworkDescription;
@@ -101,7 +101,7 @@ public static class Launcher
 			{
 				return num;
 			}
-			if (!KeyFileReader.hmz && SearchSettings.PortableMarker && TryRelaunch(args))
+			if (!KeyFileReader.IsAdministrator && SearchSettings.PortableMarker && TryRelaunch(args))
 			{
 				return Environment.ExitCode;
 			}
@@ -113,7 +113,7 @@ public static class Launcher
 			Application.EnableVisualStyles();
 			Application.SetCompatibleTextRenderingDefault(false);
 			Application.Run(new MainWindow());
-			ErrorReporter.lnb.Trace(StringTable.Get(6));
+			ErrorReporter.CurrentLogger.Trace(StringTable.Get(6));
 			return 0;
 		}
 		catch (FileNotFoundException ex)
@@ -154,7 +154,7 @@ public static class Launcher
 		}
 		catch (Exception ex)
 		{
-			ErrorReporter.lnb.Error(StringTable.Get(10) + ex.Message);
+			ErrorReporter.CurrentLogger.Error(StringTable.Get(10) + ex.Message);
 		}
 		return false;
 	}
@@ -215,10 +215,10 @@ public static class Launcher
 		{
 			BackgroundTaskRunner.RunWithFaultLogging(() =>
 			{
-				KeyFileReader.hqm(0, null);
+				KeyFileReader.InitializeCom(0, null);
 			});
-			KeyFileReader.hpn();
-			_ = KeyFileReader.nnn;
+			KeyFileReader.SuppressCriticalErrorBoxes();
+			_ = KeyFileReader.IsNtfsVolume;
 			LoadDriveInfo();
 			string hardware = QueryHardwareId();
 			string message = string.Format(StringTable.Get(2223), new object[]
@@ -230,7 +230,7 @@ public static class Launcher
 				Vector<byte>.Count,
 				Vector.IsHardwareAccelerated
 			});
-			ErrorReporter.lnb.Info(message);
+			ErrorReporter.CurrentLogger.Info(message);
 			try
 			{
 				UpdateManager.CleanupUpdateFiles();
@@ -238,7 +238,7 @@ public static class Launcher
 			}
 			catch (Exception ex)
 			{
-				ErrorReporter.lnb.Error(ex, ex.Message);
+				ErrorReporter.CurrentLogger.Error(ex, ex.Message);
 			}
 		});
 	}
@@ -247,8 +247,8 @@ public static class Launcher
 	{
 		if (args.Any((string a) => a.Equals(StringTable.Get(2224), StringComparison.OrdinalIgnoreCase)))
 		{
-			ms.hkv();
-			ms.hkw();
+			ms.DeleteSettings();
+			ms.DeleteKeyBindings();
 		}
 	}
 
@@ -293,7 +293,7 @@ public static class Launcher
 
 	private static void OnThreadException(object sender, ThreadExceptionEventArgs e)
 	{
-		ErrorReporter.lnn(e.Exception, StringTable.Get(22));
+		ErrorReporter.LogFatal(e.Exception, StringTable.Get(22));
 		HandleException(e.Exception, StringTable.Get(23), false);
 	}
 
@@ -308,7 +308,7 @@ public static class Launcher
 		{
 			return;
 		}
-		ErrorReporter.lnn(exception, context + StringTable.Get(24));
+		ErrorReporter.LogFatal(exception, context + StringTable.Get(24));
 		string text = string.Empty;
 		if (exception is ExternalException && (exception.HResult == -2147467259 || exception.Message.Contains(StringTable.Get(25))))
 		{
@@ -317,7 +317,7 @@ public static class Launcher
 			GC.Collect();
 		}
 		AssemblyName name = Assembly.GetExecutingAssembly().GetName();
-		if (uk.kyi)
+		if (uk.IsOffline)
 		{
 			MessageBox.Show(Messages.mxr);
 			return;
@@ -350,7 +350,7 @@ public static class Launcher
 			if (exception is FileNotFoundException)
 			{
 				stringBuilder.AppendLine(StringTable.Get(34));
-				string[] files = Directory.GetFiles(PathHelper.GetPath(AppDirectories.nmq), "*");
+				string[] files = Directory.GetFiles(PathHelper.GetPath(AppDirectories.ApplicationFolder), "*");
 				for (int i = 0; i < files.Length; i++)
 				{
 					stringBuilder.Append("'" + files[i] + "'");
@@ -371,10 +371,10 @@ public static class Launcher
 				{
 					stringBuilder.AppendLine(StringTable.Get(35) + view.Text + StringTable.Get(36) + view.fan() + "'");
 				}
-				ILoadProgress progress = MainWindow.mnq?.mok.keo;
+				ILoadProgress progress = MainWindow.mnq?.mok.LoadProgress;
 				if (progress != null)
 				{
-					string state = progress.iyu();
+					string state = progress.DescribeState();
 					stringBuilder.AppendLine(StringTable.Get(37) + state);
 				}
 			}

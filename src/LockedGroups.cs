@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Threading;
 
 /// <summary>
-/// The scan's groups, held locked until disposed (ItemStore.kgk / LockGroups).
+/// The scan's groups, held locked until disposed (ItemStore.LockGroups).
 /// </summary>
 public sealed class LockedGroups : IDisposable
 {

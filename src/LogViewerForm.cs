@@ -116,10 +116,10 @@ internal sealed class LogViewerForm : Form, IFilterDialog
 
 	private void checkBoxesToReflectContent()
 	{
-		EnumerableUtil.ljc(exceptionTypesPanel.Controls.OfType<CheckBox>(), c => c.Enabled = false);
+		EnumerableUtil.ForEach(exceptionTypesPanel.Controls.OfType<CheckBox>(), c => c.Enabled = false);
 
-		EnumerableUtil.ljc(
-			EnumerableUtil.ljd(
+		EnumerableUtil.ForEach(
+			EnumerableUtil.WhereNotNull(
 				textRepresentation
 					.GetEntries().Select(l => l.Operation)
 					.Distinct()
@@ -190,7 +190,7 @@ internal sealed class LogViewerForm : Form, IFilterDialog
 	{
 		var check = sender == checkAllToolStripMenuItem;
 
-		EnumerableUtil.ljc(
+		EnumerableUtil.ForEach(
 			exceptionTypesPanel.Controls.OfType<CheckBox>()
 				.Where(c => c.Enabled),
 			c => c.Checked = check);

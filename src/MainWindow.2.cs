@@ -411,9 +411,9 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
                     { arg1.Value = !DateUtil.IsEmpty(数据.Modified) ? this.FormatDate(数据.Modified) : StringTable.Get(771); return; }
                     if (arg1.ColumnIndex == this.kindColumn.Index)
                     {
-                        if (数据.Folder.oik)
+                        if (数据.Folder.IsVirtualFolder)
                         {
-                            string typeStr = 数据.oep.ToString();
+                            string typeStr = 数据.DiskNode.ToString();
                             arg1.Value = typeStr;
                             if (typeStr == StringTable.Get(772))
                                 arg1.Value = Messages.NoKind; return;
@@ -1016,7 +1016,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.moveFlaggedMenuItem.Click += new System.EventHandler((System.Object arg0, System.EventArgs arg1) =>
             {
                 this.CommitEdit();
-                int num = this.checkedEntries.Count((FileEntry2 e) => e.IsFlagged && e.Exists);
+                int num = this.checkedEntries.Count((FileEntry2 e) => e.IsReadOnly && e.Exists);
                 if (num == 0) return;
                 System.Windows.Forms.DialogResult num2 = System.Windows.Forms.MessageBox.Show(string.Format(CultureInfo.CurrentCulture, Messages.MoveFlaggedPrompt, num), Messages.MoveFlaggedTitle, System.Windows.Forms.MessageBoxButtons.YesNo, System.Windows.Forms.MessageBoxIcon.Question);
                 if (System.Windows.Forms.DialogResult.No == num2) return;
@@ -1069,13 +1069,13 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
                 {
                     foreach(FileEntry2 e in group)
                     {
-                        hashSet.Add(e.oep.ToString());
+                        hashSet.Add(e.DiskNode.ToString());
                         if(e.IsChecked && !e.IsDirectory)
                         {
                             string key = PathHelper.GetPath(e.TargetPath);
                             if (dictionary.ContainsKey(key))
                             {
-                                if (e.Folder.oik) continue;
+                                if (e.Folder.IsVirtualFolder) continue;
                                 list.Remove(dictionary[key]);
                             }
                             list.Add(e);
@@ -2157,7 +2157,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.updateButton.TextChanged += new System.EventHandler((System.Object arg0, System.EventArgs arg1) =>
             {
                 if (updateButton.Text == Messages.UpdateAvailable)
-                    updateButton.ToolTipText = string.Format(CultureInfo.InvariantCulture, Messages.UpdateToolTipFormat, VersionFormatter.lnp(updater.LatestVersion));
+                    updateButton.ToolTipText = string.Format(CultureInfo.InvariantCulture, Messages.UpdateToolTipFormat, VersionFormatter.FormatVersion(updater.LatestVersion));
             });
         // 
         // mainToolStrip
@@ -2380,7 +2380,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
                         {
                             string folder = Path.Combine(Path.GetTempPath(), StringTable.Get(15));
                             string path = Path.Combine(folder, str);
-                            using (var a = this.scanner.kgk())
+                            using (var a = this.scanner.LockGroups())
                             {
                                 this.SaveResults(path, a.List);
                                 MessageBox.Show(StringTable.Get(776) + message + StringTable.Get(777) + folder + "\"");
@@ -2389,7 +2389,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
                         }
                     }
                     if (num == System.Windows.Forms.DialogResult.OK)
-                        using (var a = this.scanner.kgk())
+                        using (var a = this.scanner.LockGroups())
                             this.SaveResults(this.saveResultsDialog.FileName, a.List);
                 }
                 catch (System.Exception ex)
@@ -2498,14 +2498,14 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
                 this.checkMenuFolderTreeItem.DropDownItems.Clear();
                 if (this.checkMenuFolderTreeItem.Enabled)
                 {
-                    List<FileEntry3> folders = EntryLookup.GetRelated(firstItem.Folder).ToList();
+                    List<FileEntry3> folders = EntryLookup.GetAncestors(firstItem.Folder).ToList();
                     if (this.fileList.CurrentItems.Count > 1)
                     {
                         foreach (FileEntry2 each in this.fileList.CurrentItems.Skip(1))
                         {
                             if (FileEntry3.AreRelated(firstItem.Folder, each.Folder) && !folders.Contains(each.Folder))
                                 folders.Add(each.Folder);
-                            List<FileEntry3> more = EntryLookup.GetRelated(each.Folder).Except(folders).ToList();
+                            List<FileEntry3> more = EntryLookup.GetAncestors(each.Folder).Except(folders).ToList();
                             folders.AddRange(more);
                         }
                     }
@@ -2708,14 +2708,14 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
                 this.uncheckMenuFolderTreeItem.DropDownItems.Clear();
                 if (this.uncheckMenuFolderTreeItem.Enabled)
                 {
-                    List<FileEntry3> folders = EntryLookup.GetRelated(firstItem.Folder).ToList();
+                    List<FileEntry3> folders = EntryLookup.GetAncestors(firstItem.Folder).ToList();
                     if (this.fileList.CurrentItems.Count > 1)
                     {
                         foreach (FileEntry2 each in this.fileList.CurrentItems.Skip(1))
                         {
                             if (FileEntry3.AreRelated(firstItem.Folder, each.Folder) && !folders.Contains(each.Folder))
                                 folders.Add(each.Folder);
-                            List<FileEntry3> more = EntryLookup.GetRelated(each.Folder).Except(folders).ToList();
+                            List<FileEntry3> more = EntryLookup.GetAncestors(each.Folder).Except(folders).ToList();
                             folders.AddRange(more);
                         }
                     }
@@ -2934,7 +2934,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
                 this.groupByKindItem.DropDownItems.Clear();
                 if (this.groupByKindItem.Enabled)
                 {
-                    foreach (var item in EntryLookup.GetRelated(v.Folder).ToList())
+                    foreach (var item in EntryLookup.GetAncestors(v.Folder).ToList())
                     {
                         try
                         {
@@ -2946,7 +2946,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
                                     FileEntry2 s = this.fileList.FirstItem;
                                     tag = PathHelper.Normalize(tag);
                                     if (StringUtil.IsEmpty(tag) && s != null)
-                                        tag = PathHelper.GetPath(s.Folder.lvm().GetParent());
+                                        tag = PathHelper.GetPath(s.Folder.ToPath().GetParent());
                                     this.fileList.CheckByNameInGroups(tag);
                                 });
                             子.Tag = item;
@@ -2989,7 +2989,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
                 FileEntry2 v = this.fileList.FirstItem;
                 if (v != null)
                 {
-                    FileEntry3 d = v.oep;
+                    FileEntry3 d = v.DiskNode;
                     this.fileList.CheckByKindInGroups(d);
                 }
             });
@@ -3214,7 +3214,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
                     var keyText = keyForm.Bindings.Select(m => (m.Command + StringTable.Get(2242)) + theConverter.ConvertToInvariantString(m.Shortcut));
                     PathHelper conf = SearchSettings.DataFolder;
                     if (SearchSettings.DetectPortableInstall())
-                        conf = AppDirectories.nmq;
+                        conf = AppDirectories.ApplicationFolder;
                     if (StringUtil.IsEmpty(this.keyBindingsFile))
                         this.keyBindingsFile = System.IO.Path.Combine(PathHelper.GetPath(conf), StringTable.Get(723));
                     File.WriteAllLines(this.keyBindingsFile, keyText);
@@ -3273,7 +3273,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.startAppMenuItem.Text = StringTable.Get(1022);
         this.startAppMenuItem.Click += new System.EventHandler((System.Object arg0, System.EventArgs arg1) =>
             {
-                UpdateManager.StartApp();
+                UpdateManager.OpenHomePage();
             });
         // 
         // supportMenuItem
@@ -3647,7 +3647,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
                 {
                     this.scanner.Watcher.Stop();
                     KeyFileReader.Current.Flush();
-                    this.settings.LastOutputPath = this.selectedEncodingItem != null && !VersionFormatter.lnt(this.selectedEncodingItem, this.defaultEncodingMenuItem) ? EncodingNames.FromMenuText(this.selectedEncodingItem.Text ?? "") : StringTable.Get(197);
+                    this.settings.LastOutputPath = this.selectedEncodingItem != null && !VersionFormatter.AreSame(this.selectedEncodingItem, this.defaultEncodingMenuItem) ? EncodingNames.FromMenuText(this.selectedEncodingItem.Text ?? "") : StringTable.Get(197);
                     DataGridViewColumn[] columnS = this.resultsGrid.Columns.OfType<DataGridViewColumn>().ToArray();
                     bool changed = columnS.Any(p => p.DisplayIndex != p.Index);
                     if (changed)

@@ -31,13 +31,13 @@ internal sealed partial class MainWindow
     private bool CanMarkRow(int row)
     {
         FileEntry2 entry = GetEntryAt(row);
-        return entry != null && entry.ofd;
+        return entry != null && entry.IsKeeperCandidate;
     }
 
     private bool IsRowMarked(int row)
     {
         FileEntry2 entry = GetEntryAt(row);
-        return entry != null && entry.ofc;
+        return entry != null && entry.IsKeeper;
     }
 
     private void SetRowMarked(int row, bool value)
@@ -246,7 +246,7 @@ internal sealed partial class MainWindow
     {
         if (!AskTargetFolder(false))
             return;
-        OperationRunner.MoveFilter = sender == moveLinkedMenuItem ? (Predicate<FileEntry2>)(entry => entry.LinkCount > 1) : entry => entry.IsFlagged;
+        OperationRunner.MoveFilter = sender == moveLinkedMenuItem ? (Predicate<FileEntry2>)(entry => entry.LinkCount > 1) : entry => entry.IsReadOnly;
         try
         {
             fileList.StartMove();
@@ -272,7 +272,7 @@ internal sealed partial class MainWindow
         ViewCallback view = this;
         view.__nae4440ba4af37cc4efd190ba();
         OperationRunner runner = new OperationRunner();
-        OperationRunner.qi job = new OperationRunner.qi(items, fileList.Tags, runner.nsn.nrh, fileList.Store);
+        OperationRunner.qi job = new OperationRunner.qi(items, fileList.OperationHistory, runner.Progress.Result, fileList.Store);
         Task task = Task.Run(() =>
         {
             try
@@ -284,7 +284,7 @@ internal sealed partial class MainWindow
                 view.__n2756f424332bcf6f4678dbcc();
             }
         });
-        view.__n6ada25a68fbc152faab64e84(Messages.mtj, runner.nsn);
+        view.__n6ada25a68fbc152faab64e84(Messages.mtj, runner.Progress);
         try
         {
             await task;
@@ -348,7 +348,7 @@ internal sealed partial class MainWindow
     /// <summary>Loads the external tools and lists them in the context menu's extras (once, when the window is made).</summary>
     private void LoadExternalTools()
     {
-        fileList.Grouping.Load();
+        fileList.ExternalTools.Load();
         UpdateToolMenuItems();
     }
 
@@ -360,7 +360,7 @@ internal sealed partial class MainWindow
             item.Dispose();
         }
         toolMenuItems.Clear();
-        foreach (ExternalTool tool in fileList.Grouping.Tools)
+        foreach (ExternalTool tool in fileList.ExternalTools.Tools)
         {
             ToolStripMenuItem item = new ToolStripMenuItem(tool.Caption) { Tag = tool };
             item.Click += OnExtrasClicked;
@@ -381,15 +381,15 @@ internal sealed partial class MainWindow
             fileList.RunCommand(tool);
             return;
         }
-        using (ExtToolsForm form = new ExtToolsForm(fileList.Grouping.Tools))
+        using (ExtToolsForm form = new ExtToolsForm(fileList.ExternalTools.Tools))
         {
             if (form.ShowDialog(this) != DialogResult.OK)
                 return;
-            fileList.Grouping.Tools = new List<ExternalTool>(form.Commands);
+            fileList.ExternalTools.Tools = new List<ExternalTool>(form.Commands);
         }
         try
         {
-            fileList.Grouping.Save();
+            fileList.ExternalTools.Save();
         }
         catch (Exception ex)
         {

@@ -472,7 +472,7 @@ internal sealed partial class MainWindow
     /// <summary>The files a job could not touch go to the log panel; the list shows what is left.</summary>
     private void ShowJobResult(OperationRunner.qh job)
     {
-        foreach (string message in job.nso.ToArray())
+        foreach (string message in job.Errors.ToArray())
             AddMessage(message);
         RunOnUiThread(() =>
         {
@@ -490,8 +490,8 @@ internal sealed partial class MainWindow
         GroupStats stats = FileListModel.ComputeStats(groups);
         FileListModel.CheckStats checks = fileList.GetCheckStats();
         groupsLabel.Text = FormatNumber(groups.Count);
-        filesLabel.Text = FormatNumber(stats.jlx);
-        sizeLabel.Text = FormatSize(stats.jlw - stats.jlv, false);
+        filesLabel.Text = FormatNumber(stats.ItemCount);
+        sizeLabel.Text = FormatSize(stats.TotalSize - stats.FirstSize, false);
         selectedLabel.Text = FormatNumber(fileList.CurrentItems.Count);
         checkedLabel.Text = FormatNumber(checks.CheckedCount) + " (" + FormatSize(checks.CheckedSize, false) + ")";
     }
@@ -501,7 +501,7 @@ internal sealed partial class MainWindow
         BackgroundLoader loader = backgroundLoader;
         if (loader == null || loader.IsDone || loader.Source == null)
             return;
-        int value = MathUtil.Clamp(0, (int)(loader.Source.nrk * 10), progressBar.Maximum);
+        int value = MathUtil.Clamp(0, (int)(loader.Source.Percent * 10), progressBar.Maximum);
         progressBar.Value = value;
         windowTitle = (value / 10) + "% " + AboutForm.ProgramTitle;
         if (loader.Progress == null)
@@ -539,8 +539,8 @@ internal sealed partial class MainWindow
         List<Bucket> groups = fileList.GetSortedGroups();
         GroupStats stats = FileListModel.ComputeStats(groups);
         string text = StringUtil.AsString(groupsCaptionLabel.Tag) + StringTable.Get(24) + FormatNumber(groups.Count) + lineBreak
-            + StringTable.Get(34) + " " + FormatNumber(stats.jlx) + lineBreak
-            + sizeCaptionLabel.Text + " " + FormatSize(stats.jlw, false);
+            + StringTable.Get(34) + " " + FormatNumber(stats.ItemCount) + lineBreak
+            + sizeCaptionLabel.Text + " " + FormatSize(stats.TotalSize, false);
         ShowStatusTip(text, arg0 as ToolStripItem ?? groupsLabel, 6000);
     }
 
@@ -676,7 +676,7 @@ internal sealed partial class MainWindow
         if (!path.EndsWith(StringTable.Get(787), StringComparison.OrdinalIgnoreCase))
             path += StringTable.Get(787);
         Directory.CreateDirectory(Path.GetDirectoryName(path));
-        new IndexFileCodec(scanner.nxw).SaveIndex(path, groups.ToList());
+        new IndexFileCodec(scanner.PathBuilder).SaveIndex(path, groups.ToList());
         AddRecentFile(path);
     }
 
@@ -759,7 +759,7 @@ internal sealed partial class MainWindow
     /// <summary>The key bindings file ("command = key" lines); without one, the menu items' own keys.</summary>
     private void LoadKeyBindings()
     {
-        PathHelper folder = SearchSettings.DetectPortableInstall() ? AppDirectories.nmq : SearchSettings.DataFolder;
+        PathHelper folder = SearchSettings.DetectPortableInstall() ? AppDirectories.ApplicationFolder : SearchSettings.DataFolder;
         keyBindingsFile = Path.Combine(PathHelper.GetPath(folder), StringTable.Get(723));
         if (!File.Exists(keyBindingsFile))
         {

@@ -231,7 +231,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         if(searchForm != null && resultsGrid.RowCount == headerRowCount)
             searchForm.Visible = false;
 
-        logButton.Enabled = fileList.Tags.Count > 0;
+        logButton.Enabled = fileList.OperationHistory.Count > 0;
 
         if(!checkedEntries.Any())
         {
@@ -270,7 +270,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
             return;
 
         // reset to default settings
-        if(VersionFormatter.lnt(item, defaultEncodingMenuItem))
+        if(VersionFormatter.AreSame(item, defaultEncodingMenuItem))
             LanguageManager.SetLanguage(null, StringUtil.AsString(defaultEncodingMenuItem.Text));
         else
         {
@@ -705,7 +705,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
 
     public void OnAboutClicked(object arg0, EventArgs arg1)
     {
-        UpdateManager.OpenAppFolder();
+        UpdateManager.OpenHelpPage();
     }
 
     private void CheckAndSaveChanges()
@@ -921,7 +921,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
             return;
         }
 
-        logViewer.ShowLog(fileList.Tags);
+        logViewer.ShowLog(fileList.OperationHistory);
     }
 
     public int GetCurrentFontIndex()

@@ -215,14 +215,14 @@ public static class Messages
 	public static string mzz { get { return Get(); } set { Set(value); } }
 	public static string nan { get { return Get(); } set { Set(value); } }
 
-	public static void gde(StringTableLogger logger)
+	public static void WriteDefaults(StringTableLogger logger)
 	{
 		foreach (KeyValuePair<string, string> entry in Defaults)
 		{
 			logger.AddEntry(KeyPrefix + entry.Key, entry.Value);
 		}
 	}
-	public static void gdd(Dictionary<string, string> strings, Func<Dictionary<string, string>, string, string> translate)
+	public static void ApplyTranslations(Dictionary<string, string> strings, Func<Dictionary<string, string>, string, string> translate)
 	{
 		Dictionary<string, string> updated = new Dictionary<string, string>(texts);
 		foreach (string name in Defaults.Keys)

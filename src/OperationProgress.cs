@@ -1,7 +1,7 @@
 using System.Globalization;
 
 /// <summary>
-/// Progress of one file operation (OperationRunner.nsn): the worker writes it, the window reads it.
+/// Progress of one file operation (OperationRunner.Progress): the worker writes it, the window reads it.
 /// </summary>
 public sealed class OperationProgress : ILoadProgress
 {
@@ -16,29 +16,29 @@ public sealed class OperationProgress : ILoadProgress
 	private long total;
 
 	/// <summary>Where the operation counts what it did (FileListModel.PendingResult).</summary>
-	public ResultSet nrh = new ResultSet();
+	public ResultSet Result = new ResultSet();
 
 	/// <summary>Show the path of each file while it is worked on (off for a fast run).</summary>
-	public bool nri = true;
+	public bool ShowPaths = true;
 
 	/// <summary>Show what the operation did when it has finished (off for a fast run and a load).</summary>
-	public bool nro = true;
+	public bool ShowSummary = true;
 
 	/// <summary>A fast run: a short progress display is enough.</summary>
-	public bool nrp;
+	public bool FastRun;
 
-	public double nrk
+	public double Percent
 	{
 		get { return percent; }
 		set { percent = value; }
 	}
 
-	public Counter nrm
+	public Counter ItemsDone
 	{
 		get { return processed; }
 	}
 
-	public bool nrr
+	public bool IsCancelled
 	{
 		get { return cancelled; }
 	}
@@ -68,12 +68,12 @@ public sealed class OperationProgress : ILoadProgress
 		percent = 0.0;
 	}
 
-	public void iyo(string path)
+	public void ReportPath(string path)
 	{
 		currentPath = path ?? string.Empty;
 	}
 
-	public void iys()
+	public void UpdatePercent()
 	{
 		long done = processed.Value;
 		if (total > 0)
@@ -85,11 +85,11 @@ public sealed class OperationProgress : ILoadProgress
 	/// <summary>One item is done.</summary>
 	public void Advance()
 	{
-		processed.inl();
-		iys();
+		processed.Increment();
+		UpdatePercent();
 	}
 
-	public string iyu()
+	public string DescribeState()
 	{
 		return string.Format(CultureInfo.InvariantCulture, "{0}/{1} ({2:0}%) {3}{4}", processed.Value, total, percent, currentPath, cancelled ? " [cancelled]" : string.Empty);
 	}

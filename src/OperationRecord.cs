@@ -5,7 +5,7 @@ public sealed class OperationRecord
     private readonly LogCategory operation;
     private readonly string originalPath;
     private readonly string secondPath;
-    private readonly DateTime dateTime;
+    private readonly DateTime timestamp;
     public LogCategory Operation
     {
         get => operation;
@@ -20,14 +20,14 @@ public sealed class OperationRecord
     }
     public DateTime Timestamp
     {
-        get => dateTime;
+        get => timestamp;
     }
     public OperationRecord(LogCategory operation, string originalPath) : this(operation, originalPath, null)
     {
     }
     public OperationRecord(LogCategory operation, string originalPath, string secondPath)
     {
-        dateTime = DateTime.Now;
+        timestamp = DateTime.Now;
         this.operation = operation;
         this.originalPath = originalPath;
         this.secondPath = secondPath;

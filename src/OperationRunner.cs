@@ -11,7 +11,7 @@ using System.Threading;
 /// <summary>
 /// Does the file operations on the listed items (on a worker thread; FileListModel waits for it).
 /// Every file it touches is written to the operation log; a file it cannot touch is logged as failed,
-/// added to the job's nso and skipped, and the run goes on. Progress goes to nsn.
+/// added to the job's Errors and skipped, and the run goes on. Progress goes to the Progress field.
 /// </summary>
 internal sealed class OperationRunner
 {
@@ -33,7 +33,7 @@ internal sealed class OperationRunner
 	private static long nextLinkId = uint.MaxValue;
 
 	/// <summary>Progress of the run.</summary>
-	public readonly OperationProgress nsn = new OperationProgress();
+	public readonly OperationProgress Progress = new OperationProgress();
 
 	/// <summary>Folder the next move (StartMove) or copy goes to, as chosen in the window.</summary>
 	public static string TargetFolder { get; set; }
@@ -53,7 +53,7 @@ internal sealed class OperationRunner
 	public abstract class qh
 	{
 		/// <summary>Files that could not be touched, with the reason.</summary>
-		public readonly List<string> nso = new List<string>();
+		public readonly List<string> Errors = new List<string>();
 
 		public readonly OperationLog Log;
 
@@ -69,19 +69,19 @@ internal sealed class OperationRunner
 		}
 	}
 
-	/// <summary>A job over groups: remove duplicates (jcq) or move the checked files (jcu).</summary>
+	/// <summary>A job over groups: remove duplicates (RemoveDuplicates) or move the checked files (MoveCheckedFiles).</summary>
 	public sealed class qj : qh
 	{
 		public readonly List<Bucket> Groups;
 
 		/// <summary>Idle: a kept copy in the duplicate's own folder is preferred; Busy: any kept copy of the group.</summary>
-		public ViewState nsx;
+		public ViewState ViewState;
 
 		/// <summary>Delete the duplicates (to the recycle bin) instead of replacing them with hard links.</summary>
-		public bool nsy;
+		public bool DeleteDuplicates;
 
 		/// <summary>Access rights per duplicate path (from the rights editor): Keep leaves the file as it is, Merge adds its rights to the kept file.</summary>
-		public Dictionary<string, AccessState> nsz = new Dictionary<string, AccessState>();
+		public Dictionary<string, AccessState> AccessStates = new Dictionary<string, AccessState>();
 
 		public qj(List<Bucket> groups, ItemStore store, OperationLog log, ResultSet result)
 			: base(log, result, store)
@@ -90,16 +90,16 @@ internal sealed class OperationRunner
 		}
 	}
 
-	/// <summary>A job over a list of items: delete (jcm to the recycle bin, jcp permanently) or copy (CopyItems).</summary>
+	/// <summary>A job over a list of items: delete (RecycleItems to the recycle bin, DeleteItemsPermanently permanently) or copy (CopyItems).</summary>
 	public sealed class qi : qh
 	{
 		public readonly List<FileEntry2> Items;
 
 		/// <summary>The items the job has done.</summary>
-		public readonly List<FileEntry2> nsr = new List<FileEntry2>();
+		public readonly List<FileEntry2> DoneItems = new List<FileEntry2>();
 
 		/// <summary>Also remove the folders the deletion leaves empty.</summary>
-		public bool nst;
+		public bool RemoveEmptyFolders;
 
 		public qi(List<FileEntry2> items, OperationLog log, ResultSet result, ItemStore store)
 			: base(log, result, store)
@@ -117,10 +117,10 @@ internal sealed class OperationRunner
 		public readonly string Template;
 
 		/// <summary>A name that is taken gets a number added; otherwise that file is skipped.</summary>
-		public bool ntd;
+		public bool NumberTakenNames;
 
 		/// <summary>The added number goes before the extension.</summary>
-		public bool nte;
+		public bool NumberBeforeExtension;
 
 		public qk(List<KeyValuePair<FileEntry2, string>> names, string target, OperationLog log, ResultSet result, ItemStore store)
 			: base(log, result, store)
@@ -131,60 +131,60 @@ internal sealed class OperationRunner
 	}
 
 	/// <summary>Deletes the items to the recycle bin (a plain delete where there is none).</summary>
-	public void jcm(qi job)
+	public void RecycleItems(qi job)
 	{
-		job.Result.nsd.ink();
+		job.Result.Counters.AddOperation();
 		DeleteItems(job, true);
-		job.Result.nsd.inn(job.nsr.Count);
+		job.Result.Counters.AddItems(job.DoneItems.Count);
 	}
 
 	/// <summary>Deletes the items permanently (the fast run; the caller counts it).</summary>
-	public void jcp(qi job)
+	public void DeleteItemsPermanently(qi job)
 	{
 		DeleteItems(job, false);
 	}
 
 	/// <summary>
 	/// Removes the checked duplicates of each group: each is replaced by a hard link to a kept copy of its
-	/// group (nsy: deleted instead). A trial handles rules.Remaining groups a day.
+	/// group (DeleteDuplicates: deleted instead). A trial handles rules.Remaining groups a day.
 	/// </summary>
-	public void jcq(qj job, SearchSettings2 rules)
+	public void RemoveDuplicates(qj job, SearchSettings2 rules)
 	{
-		job.Result.nsd.ink();
+		job.Result.Counters.AddOperation();
 		List<KeyValuePair<FileEntry2, Bucket>> work = new List<KeyValuePair<FileEntry2, Bucket>>();
 		foreach (Bucket group in job.Groups)
 		{
 			foreach (FileEntry2 item in group)
 			{
-				if (item.IsChecked && !item.ofo && !item.ofm)
+				if (item.IsChecked && !item.IsVirtual && !item.IsRemoved)
 				{
 					work.Add(new KeyValuePair<FileEntry2, Bucket>(item, group));
 				}
 			}
 		}
-		nsn.Begin(work.Count);
+		Progress.Begin(work.Count);
 		int done = 0;
 		Bucket counted = null;
 		bool limitReached = false;
 		foreach (KeyValuePair<FileEntry2, Bucket> pair in work)
 		{
-			if (nsn.nrr)
+			if (Progress.IsCancelled)
 			{
 				break;
 			}
 			FileEntry2 item = pair.Key;
 			Bucket group = pair.Value;
 			string path = PathHelper.GetPath(item.FullPath);
-			nsn.iyo(path);
+			Progress.ReportPath(path);
 			AccessState state;
-			if (job.nsz == null || !job.nsz.TryGetValue(path, out state))
+			if (job.AccessStates == null || !job.AccessStates.TryGetValue(path, out state))
 			{
 				state = AccessState.Replace;
 			}
-			if (!job.nsy && state == AccessState.Keep)
+			if (!job.DeleteDuplicates && state == AccessState.Keep)
 			{
 				item.IsChecked = false;
-				nsn.Advance();
+				Progress.Advance();
 				continue;
 			}
 			if (!ReferenceEquals(counted, group))
@@ -196,25 +196,25 @@ internal sealed class OperationRunner
 				}
 				counted = group;
 			}
-			FileEntry2 keeper = FindKeeper(group, item, job.nsx == ViewState.Idle);
+			FileEntry2 keeper = FindKeeper(group, item, job.ViewState == ViewState.Idle);
 			if (keeper == null)
 			{
-				Fail(job.Log, job.nso, path, NoKeptCopyText);
+				Fail(job.Log, job.Errors, path, NoKeptCopyText);
 			}
-			else if (job.nsy)
+			else if (job.DeleteDuplicates)
 			{
-				if (DeleteDuplicate(job.Log, job.nso, item, keeper, LogCategory.FileDelete))
+				if (DeleteDuplicate(job.Log, job.Errors, item, keeper, LogCategory.FileDelete))
 				{
 					++done;
 				}
 			}
-			else if (LinkDuplicate(job.Log, job.nso, item, keeper, group, state == AccessState.Merge, LogCategory.MoveChange))
+			else if (LinkDuplicate(job.Log, job.Errors, item, keeper, group, state == AccessState.Merge, LogCategory.MoveChange))
 			{
 				++done;
 			}
-			nsn.Advance();
+			Progress.Advance();
 		}
-		job.Result.nsd.inn(done);
+		job.Result.Counters.AddItems(done);
 		if (limitReached)
 		{
 			throw new InvalidOperationException(string.Format(CultureInfo.CurrentCulture, TrialLimitText, rules.Limit));
@@ -222,7 +222,7 @@ internal sealed class OperationRunner
 	}
 
 	/// <summary>Moves the checked files of the groups (those MoveFilter takes) into TargetFolder; the items follow them.</summary>
-	public void jcu(qj job)
+	public void MoveCheckedFiles(qj job)
 	{
 		string target = TargetFolder;
 		Predicate<FileEntry2> filter = MoveFilter;
@@ -230,72 +230,72 @@ internal sealed class OperationRunner
 		{
 			throw new InvalidOperationException(NoTargetText);
 		}
-		job.Result.nsd.ink();
-		List<FileEntry2> items = job.Groups.SelectMany(group => group).Where(item => item.IsChecked && !item.ofm && (filter == null || filter(item))).Distinct().ToList();
-		nsn.Begin(items.Count);
+		job.Result.Counters.AddOperation();
+		List<FileEntry2> items = job.Groups.SelectMany(group => group).Where(item => item.IsChecked && !item.IsRemoved && (filter == null || filter(item))).Distinct().ToList();
+		Progress.Begin(items.Count);
 		int done = EachFile(job, items, item => item, (item, path) =>
 		{
 			string destination = FreeDestination(target, path, KeepStructure);
 			File.Move(path, destination);
-			job.Store?.nxx.kzj(item);
-			item.Folder = job.Store != null ? job.Store.nxw.lwg(Path.GetDirectoryName(destination)) : FolderNode(Path.GetDirectoryName(destination));
-			job.Store?.nxx.kze(item);
+			job.Store?.Index.Remove(item);
+			item.Folder = job.Store != null ? job.Store.PathBuilder.GetNode(Path.GetDirectoryName(destination)) : FolderNode(Path.GetDirectoryName(destination));
+			job.Store?.Index.Add(item);
 			item.IsChecked = false;
 			job.Log.AddEntry(LogCategory.FileMove, path, destination);
 		});
-		job.Result.nsd.inn(done);
+		job.Result.Counters.AddItems(done);
 	}
 
 	/// <summary>Renames each item in its folder to its new name.</summary>
-	public void jcw(qk job)
+	public void RenameItems(qk job)
 	{
-		job.Result.nsd.ink();
+		job.Result.Counters.AddOperation();
 		ErrorReporter.LogInfo(string.Format(CultureInfo.InvariantCulture, "Rename to match '{0}': {1} files", job.Template, job.Names.Count));
-		nsn.Begin(job.Names.Count);
+		Progress.Begin(job.Names.Count);
 		int done = EachFile(job, job.Names, pair => pair.Key, (pair, path) =>
 		{
 			FileEntry2 item = pair.Key;
 			string name = pair.Value;
-			string destination = item.Folder.lva(name).ToString();
+			string destination = item.Folder.CreateChild(name).ToString();
 			if (!FileEntry3.PathComparer.Equals(destination, path) && (File.Exists(destination) || Directory.Exists(destination)))
 			{
-				if (!job.ntd)
+				if (!job.NumberTakenNames)
 				{
 					throw new IOException(string.Format(CultureInfo.CurrentCulture, TargetExistsText, destination));
 				}
-				name = FreeName(item.Folder, name, job.nte);
-				destination = item.Folder.lva(name).ToString();
+				name = FreeName(item.Folder, name, job.NumberBeforeExtension);
+				destination = item.Folder.CreateChild(name).ToString();
 			}
-			FileCleaner.gza(path, destination);
-			job.Store?.nxx.kzj(item);
+			FileCleaner.Move(path, destination);
+			job.Store?.Index.Remove(item);
 			item.Name = name;
-			job.Store?.nxx.kze(item);
+			job.Store?.Index.Add(item);
 			job.Log.AddEntry(LogCategory.Rename, path, name);
 		});
-		job.Result.nsd.inn(done);
+		job.Result.Counters.AddItems(done);
 	}
 
 	/// <summary>
 	/// Merges each group into one file: its first item (lastItems: its last) is kept and every other copy
 	/// becomes a hard link to it (status false: is deleted to the recycle bin). A trial handles rules.Remaining groups a day.
 	/// </summary>
-	public void jcx(List<Bucket> groups, bool status, bool lastItems, ItemStore store, OperationLog log, ResultSet result, SearchSettings2 rules)
+	public void MergeGroups(List<Bucket> groups, bool status, bool lastItems, ItemStore store, OperationLog log, ResultSet result, SearchSettings2 rules)
 	{
 		result = result ?? new ResultSet();
-		result.nsd.ink();
+		result.Counters.AddOperation();
 		List<string> errors = new List<string>();
-		nsn.Begin(groups.Sum(group => (long)group.Count));
+		Progress.Begin(groups.Sum(group => (long)group.Count));
 		int done = 0;
 		bool limitReached = false;
 		foreach (Bucket group in groups)
 		{
-			if (nsn.nrr)
+			if (Progress.IsCancelled)
 			{
 				break;
 			}
 			int groupCount = group.Count;
-			List<FileEntry2> items = group.Where(item => !item.ofo && !item.ofm && item.Exists).ToList();
-			if (items.Count < 2 || items.All(item => item.__n4c4e5f05420ff3f425f7251c(items[0])))
+			List<FileEntry2> items = group.Where(item => !item.IsVirtual && !item.IsRemoved && item.Exists).ToList();
+			if (items.Count < 2 || items.All(item => item.IsSameFileAs(items[0])))
 			{
 				AdvanceBy(group.Count);
 				continue;
@@ -308,18 +308,18 @@ internal sealed class OperationRunner
 			FileEntry2 keeper = lastItems ? items[items.Count - 1] : items[0];
 			foreach (FileEntry2 item in items)
 			{
-				if (ReferenceEquals(item, keeper) || item.__n4c4e5f05420ff3f425f7251c(keeper))
+				if (ReferenceEquals(item, keeper) || item.IsSameFileAs(keeper))
 				{
 					continue;
 				}
-				nsn.iyo(PathHelper.GetPath(item.FullPath));
+				Progress.ReportPath(PathHelper.GetPath(item.FullPath));
 				if (status ? LinkDuplicate(log, errors, item, keeper, group, false, LogCategory.FileMoveIntoExisting) : DeleteDuplicate(log, errors, item, keeper, LogCategory.FileDelete))
 				{
 					++done;
 					if (!status)
 					{
-						store?.nxx.kzj(item);
-						for (Bucket owner = group; owner != null; owner = owner.ohd)
+						store?.Index.Remove(item);
+						for (Bucket owner = group; owner != null; owner = owner.Parent)
 						{
 							owner.Remove(item);
 						}
@@ -328,7 +328,7 @@ internal sealed class OperationRunner
 			}
 			AdvanceBy(groupCount);
 		}
-		result.nsd.inn(done);
+		result.Counters.AddItems(done);
 		if (limitReached)
 		{
 			errors.Add(string.Format(CultureInfo.CurrentCulture, TrialLimitText, rules.Limit));
@@ -345,7 +345,7 @@ internal sealed class OperationRunner
 		List<FilePair> pairs = new List<FilePair>();
 		foreach (Bucket group in groups)
 		{
-			foreach (FileEntry2 item in group.Where(entry => entry.IsChecked && !entry.ofo && !entry.ofm))
+			foreach (FileEntry2 item in group.Where(entry => entry.IsChecked && !entry.IsVirtual && !entry.IsRemoved))
 			{
 				FileEntry2 keeper = FindKeeper(group, item, state == ViewState.Idle);
 				if (keeper == null)
@@ -368,7 +368,7 @@ internal sealed class OperationRunner
 				}
 				catch (Exception ex) when (ex is IOException || ex is UnauthorizedAccessException)
 				{
-					ErrorReporter.lne(ex.Message + " '" + pair.Second.FullName + "'");
+					ErrorReporter.LogDebug(ex.Message + " '" + pair.Second.FullName + "'");
 				}
 			}
 		}
@@ -389,8 +389,8 @@ internal sealed class OperationRunner
 			throw new InvalidOperationException(NoTargetText);
 		}
 		bool keepStructure = KeepStructure;
-		job.Result.nsd.ink();
-		nsn.Begin(job.Items.Count);
+		job.Result.Counters.AddOperation();
+		Progress.Begin(job.Items.Count);
 		EachFile(job, job.Items, item => item, (item, path) =>
 		{
 			string destination = FreeDestination(target, path, keepStructure);
@@ -403,14 +403,14 @@ internal sealed class OperationRunner
 			{
 				job.Log.AddEntry(LogCategory.AddFile, destination);
 			}
-			job.nsr.Add(item);
+			job.DoneItems.Add(item);
 		});
-		job.Result.nsd.inn(job.nsr.Count);
+		job.Result.Counters.AddItems(job.DoneItems.Count);
 	}
 
 	private void DeleteItems(qi job, bool recycle)
 	{
-		nsn.Begin(job.Items.Count);
+		Progress.Begin(job.Items.Count);
 		HashSet<string> folders = new HashSet<string>(FileEntry3.PathComparer);
 		EachFile(job, job.Items, item => item, (item, path) =>
 		{
@@ -422,12 +422,12 @@ internal sealed class OperationRunner
 			{
 				DeletePermanently(path);
 			}
-			item.ofm = true;
-			job.nsr.Add(item);
+			item.IsRemoved = true;
+			job.DoneItems.Add(item);
 			job.Log.AddEntry(recycle ? LogCategory.FileDelete : LogCategory.FileDeleteOverwrite, path);
 			folders.Add(Path.GetDirectoryName(path));
 		});
-		if (!job.nst)
+		if (!job.RemoveEmptyFolders)
 		{
 			return;
 		}
@@ -443,7 +443,7 @@ internal sealed class OperationRunner
 			}
 			catch (Exception ex)
 			{
-				Fail(job.Log, job.nso, folder, ex.Message);
+				Fail(job.Log, job.Errors, folder, ex.Message);
 			}
 		}
 	}
@@ -463,19 +463,19 @@ internal sealed class OperationRunner
 		return true;
 	}
 
-	/// <summary>The copy of the group that stays: an unchecked file on disk, marked ones (ofc) first, in the duplicate's folder first when sameFolder.</summary>
+	/// <summary>The copy of the group that stays: an unchecked file on disk, marked ones (IsKeeper) first, in the duplicate's folder first when sameFolder.</summary>
 	private static FileEntry2 FindKeeper(Bucket group, FileEntry2 item, bool sameFolder)
 	{
 		FileEntry2 best = null;
 		int bestScore = -1;
-		FileEntry3 folder = item.oen.lvb();
+		FileEntry3 folder = item.TargetNode.GetParent();
 		foreach (FileEntry2 other in group)
 		{
-			if (ReferenceEquals(other, item) || other.IsChecked || other.ofo || other.ofm || !other.Exists)
+			if (ReferenceEquals(other, item) || other.IsChecked || other.IsVirtual || other.IsRemoved || !other.Exists)
 			{
 				continue;
 			}
-			int score = (sameFolder && FileEntry3.lvt(other.oen.lvb(), folder) ? 2 : 0) + (other.ofc ? 1 : 0);
+			int score = (sameFolder && FileEntry3.AreSame(other.TargetNode.GetParent(), folder) ? 2 : 0) + (other.IsKeeper ? 1 : 0);
 			if (score > bestScore)
 			{
 				best = other;
@@ -490,7 +490,7 @@ internal sealed class OperationRunner
 	{
 		string path = PathHelper.GetPath(item.FullPath);
 		string keeperPath = PathHelper.GetPath(keeper.FullPath);
-		if (item.__n4c4e5f05420ff3f425f7251c(keeper))
+		if (item.IsSameFileAs(keeper))
 		{
 			item.IsChecked = false;
 			return false;
@@ -513,15 +513,15 @@ internal sealed class OperationRunner
 			Fail(log, errors, path, ex.Message);
 			return false;
 		}
-		if (keeper.oeu == 0U)
+		if (keeper.LinkGroup == 0U)
 		{
-			keeper.oeu = (uint)Interlocked.Decrement(ref nextLinkId);
+			keeper.LinkGroup = (uint)Interlocked.Decrement(ref nextLinkId);
 		}
-		item.oeu = keeper.oeu;
+		item.LinkGroup = keeper.LinkGroup;
 		int links = Math.Max(keeper.LinkCount, 1) + 1;
 		foreach (FileEntry2 other in group)
 		{
-			if (other.__n4c4e5f05420ff3f425f7251c(keeper))
+			if (other.IsSameFileAs(keeper))
 			{
 				other.LinkCount = links;
 			}
@@ -538,7 +538,7 @@ internal sealed class OperationRunner
 		string keeperPath = PathHelper.GetPath(keeper.FullPath);
 		try
 		{
-			if (!item.__n4c4e5f05420ff3f425f7251c(keeper) && !SameContent(path, keeperPath))
+			if (!item.IsSameFileAs(keeper) && !SameContent(path, keeperPath))
 			{
 				throw new IOException(ChangedText);
 			}
@@ -549,7 +549,7 @@ internal sealed class OperationRunner
 			Fail(log, errors, path, ex.Message);
 			return false;
 		}
-		item.ofm = true;
+		item.IsRemoved = true;
 		log.AddEntry(category, path, keeperPath);
 		return true;
 	}
@@ -569,8 +569,8 @@ internal sealed class OperationRunner
 			int count;
 			do
 			{
-				count = StreamUtils.lls(first, bufferA, bufferA.Length);
-				if (StreamUtils.lls(second, bufferB, count) != count || ByteComparer.Compare(bufferA, bufferB, count) != 0)
+				count = StreamUtils.ReadFully(first, bufferA, bufferA.Length);
+				if (StreamUtils.ReadFully(second, bufferB, count) != count || ByteComparer.Compare(bufferA, bufferB, count) != 0)
 				{
 					return false;
 				}
@@ -584,14 +584,14 @@ internal sealed class OperationRunner
 	{
 		errors.Add(path + StringTable.Get(24) + reason);
 		log.AddEntry(LogCategory.FileFailed, path);
-		ErrorReporter.lne(reason + " '" + path + "'");
+		ErrorReporter.LogDebug(reason + " '" + path + "'");
 	}
 
 	private void AdvanceBy(int count)
 	{
 		for (int index = 0; index < count; ++index)
 		{
-			nsn.Advance();
+			Progress.Advance();
 		}
 	}
 
@@ -605,15 +605,15 @@ internal sealed class OperationRunner
 		int done = 0;
 		foreach (T entry in entries)
 		{
-			if (nsn.nrr)
+			if (Progress.IsCancelled)
 			{
 				break;
 			}
 			string path = PathHelper.GetPath(itemOf(entry).FullPath);
-			nsn.iyo(path);
+			Progress.ReportPath(path);
 			try
 			{
-				if (itemOf(entry).ofo)
+				if (itemOf(entry).IsVirtual)
 				{
 					throw new IOException(VirtualText);
 				}
@@ -622,9 +622,9 @@ internal sealed class OperationRunner
 			}
 			catch (Exception ex)
 			{
-				Fail(job.Log, job.nso, path, ex.Message);
+				Fail(job.Log, job.Errors, path, ex.Message);
 			}
-			nsn.Advance();
+			Progress.Advance();
 		}
 		return done;
 	}
@@ -661,7 +661,7 @@ internal sealed class OperationRunner
 		for (int number = 2; ; ++number)
 		{
 			string candidate = stem + " (" + number.ToString(CultureInfo.InvariantCulture) + ")" + extension;
-			string path = folder.lva(candidate).ToString();
+			string path = folder.CreateChild(candidate).ToString();
 			if (!File.Exists(path) && !Directory.Exists(path))
 			{
 				return candidate;
@@ -671,7 +671,7 @@ internal sealed class OperationRunner
 
 	private static FileEntry3 FolderNode(string path)
 	{
-		FileEntry3 node = FileEntry3.luo;
+		FileEntry3 node = FileEntry3.Root;
 		string root = Path.GetPathRoot(path);
 		if (!string.IsNullOrEmpty(root))
 		{
@@ -679,7 +679,7 @@ internal sealed class OperationRunner
 		}
 		foreach (string part in path.Substring(root?.Length ?? 0).Split(new char[] { Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar }, StringSplitOptions.RemoveEmptyEntries))
 		{
-			node = node.lva(part);
+			node = node.CreateChild(part);
 		}
 		return node;
 	}

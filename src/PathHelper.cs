@@ -30,7 +30,7 @@ public class PathHelper
 		return GetPath(p);
 	}
 
-	public static PathHelper hca()
+	public static PathHelper GetTempFolder()
 	{
 		return FromPath(Path.GetTempPath());
 	}
@@ -63,12 +63,12 @@ public class PathHelper
 		return p;
 	}
 
-	public static string hbt(string a, string b)
+	public static string CombinePaths(string a, string b)
 	{
 		return Path.Combine(WithPlatformSeparators(a), WithPlatformSeparators(b));
 	}
 
-	public static string hbv(string p, bool withSeparator)
+	public static string GetFolderName(string p, bool withSeparator)
 	{
 		p = WithPlatformSeparators(p);
 		string folder = p.Length == 0 ? string.Empty : (Path.GetDirectoryName(p) ?? string.Empty);
@@ -79,7 +79,7 @@ public class PathHelper
 		return folder;
 	}
 
-	public static string hbx(string p)
+	public static string GetFileName(string p)
 	{
 		return Path.GetFileName(WithPlatformSeparators(p)) ?? string.Empty;
 	}
@@ -95,7 +95,7 @@ public class PathHelper
 		return string.IsNullOrEmpty(parent) ? null : new PathHelper(parent);
 	}
 
-	public PathHelper hbm()
+	public PathHelper GetName()
 	{
 		return new PathHelper(Path.GetFileName(path));
 	}
@@ -105,12 +105,12 @@ public class PathHelper
 		return IsWithin(folder, path, false, caseSensitive ? StringComparison.Ordinal : StringComparison.OrdinalIgnoreCase);
 	}
 
-	public bool hcb(PathHelper other)
+	public bool ContainsOrEquals(PathHelper other)
 	{
 		return other != null && IsWithin(path, other.path, true, FileNameComparison);
 	}
 
-	public bool hbq(string query, bool caseSensitive)
+	public bool ContainsText(string query, bool caseSensitive)
 	{
 		return query != null && path.IndexOf(query, caseSensitive ? StringComparison.Ordinal : StringComparison.OrdinalIgnoreCase) >= 0;
 	}

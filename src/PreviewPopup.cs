@@ -126,7 +126,7 @@ internal sealed class PreviewPopup : Form
 
 	private void displayPreview(FileEntry2 fileMetaData)
 	{
-		var cachedImage = getCachedImage(fileMetaData.oev);
+		var cachedImage = getCachedImage(fileMetaData.ContentId);
 		if (cachedImage != null)
 		{
 			showImage(cachedImage);
@@ -141,14 +141,14 @@ internal sealed class PreviewPopup : Form
 			delegate
 			{
 				var filePath = fileMetaData.FullPath;
-				if (!FileCleaner.gyw(PathHelper.GetPath(filePath)))
+				if (!FileCleaner.PathExists(PathHelper.GetPath(filePath)))
 				{
 					return;
 				}
 
 				using (var file = new TempFileHandle(PathHelper.GetPath(filePath)))
 				{
-					using (var sourceImage = Image.FromFile(file.nlq))
+					using (var sourceImage = Image.FromFile(file.CopyPath))
 					{
 						var screenWhereControlIsCurrentlyOn = Screen.AllScreens.FirstOrDefault(
 							                                      screen => screen.Bounds.Contains(currentLocation))
@@ -189,7 +189,7 @@ internal sealed class PreviewPopup : Form
 										return; //If user is faster that generation of preview then don't show it
 									}
 
-									cacheImage(this.fileMetaData.oev, newImage);
+									cacheImage(this.fileMetaData.ContentId, newImage);
 
 									showImage(newImage);
 								}

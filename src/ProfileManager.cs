@@ -4,31 +4,31 @@ using System.Linq;
 
 public sealed class ProfileManager
 {
-    private readonly SearchSettings2 searchSettings;
-    private readonly SearchProfile defaultSearchSettings = new SearchProfile(true);
-    private readonly List<SearchProfile> searchSettingsCollection = new List<SearchProfile>();
+    private readonly SearchSettings2 settings;
+    private readonly SearchProfile defaultProfile = new SearchProfile(true);
+    private readonly List<SearchProfile> profiles = new List<SearchProfile>();
     /// <summary> Reserved name. </summary>
-    private readonly string[] reservedSearchSettingsName = new string[] { StringTable.Get(197), StringTable.Get(1921), "None", "False" };
+    private readonly string[] reservedNames = new string[] { StringTable.Get(197), StringTable.Get(1921), "None", "False" };
     public ProfileManager(SearchSettings2 searchSettings)
     {
-        this.searchSettings = searchSettings;
+        this.settings = searchSettings;
     }
     /// <summary> Default search settings. </summary>
     public SearchProfile DefaultProfile
     {
-        get => defaultSearchSettings;
+        get => defaultProfile;
     }
     /// <summary> Search settings collections. </summary>
-    private List<SearchProfile> SearchSettingsCollections
+    private List<SearchProfile> Profiles
     {
-        get => searchSettingsCollection;
+        get => profiles;
     }
     /// <summary>
     /// Gets a value indicating whether any profile was built from an extension list.
     /// </summary>
     public bool HasSpecialProfiles
     {
-        get => SearchSettingsCollections.Any(e => e.Kind != ProfileKind.None);
+        get => Profiles.Any(e => e.Kind != ProfileKind.None);
     }
     /// <summary>
     /// Gets list of <see cref="SearchProfile"/> and appends <see cref="DefaultProfile"/> at position 0.
@@ -37,7 +37,7 @@ public sealed class ProfileManager
     {
         get
         {
-            var list = SearchSettingsCollections.ToList();
+            var list = Profiles.ToList();
             list.Insert(0, DefaultProfile);
             return list;
         }
@@ -47,34 +47,34 @@ public sealed class ProfileManager
     /// </summary>
     public void EnsureSpecialProfiles()
     {
-        if (!SearchSettingsCollections.Any(e => e.Kind == ProfileKind.IncludeExtensions))
+        if (!Profiles.Any(e => e.Kind == ProfileKind.IncludeExtensions))
         {
             var setting = new SearchProfile(Messages.IncludeExtensionsProfileName);
             setting.Kind = ProfileKind.IncludeExtensions;
             setting.IncludeAll = true;
-            setting.IncludeFolders = EnumerableUtil.EmptyIfNull(searchSettings.IncludeExtensions).Select(e => "*" + e).ToArray();
-            SearchSettingsCollections.Add(setting);
+            setting.IncludeFolders = EnumerableUtil.EmptyIfNull(settings.IncludeExtensions).Select(e => "*" + e).ToArray();
+            Profiles.Add(setting);
         }
-        if (!SearchSettingsCollections.Any(e => e.Kind == ProfileKind.ExcludeExtensions))
+        if (!Profiles.Any(e => e.Kind == ProfileKind.ExcludeExtensions))
         {
             var setting = new SearchProfile(Messages.ExcludeExtensionsProfileName);
             setting.Kind = ProfileKind.ExcludeExtensions;
             setting.IncludeAll = true;
-            setting.IncludeFolders = EnumerableUtil.EmptyIfNull(searchSettings.ExcludeExtensions).Select(e => "*" + e).ToArray();
-            SearchSettingsCollections.Add(setting);
+            setting.IncludeFolders = EnumerableUtil.EmptyIfNull(settings.ExcludeExtensions).Select(e => "*" + e).ToArray();
+            Profiles.Add(setting);
         }
-        if (!SearchSettingsCollections.Any(e => e.Kind == ProfileKind.SkipExtensions))
+        if (!Profiles.Any(e => e.Kind == ProfileKind.SkipExtensions))
         {
             var setting = new SearchProfile(Messages.SkipExtensionsProfileName);
             setting.Kind = ProfileKind.SkipExtensions;
             setting.IncludeAll = true;
-            setting.IncludeFolders = EnumerableUtil.EmptyIfNull(searchSettings.SkipExtensions).Select(e => "*" + e).ToArray();
-            SearchSettingsCollections.Add(setting);
+            setting.IncludeFolders = EnumerableUtil.EmptyIfNull(settings.SkipExtensions).Select(e => "*" + e).ToArray();
+            Profiles.Add(setting);
         }
     }
     public IEnumerable<SearchProfile> SortedProfiles()
     {
-        var list = SearchSettingsCollections.OrderBy(e => e.Name);
+        var list = Profiles.OrderBy(e => e.Name);
         return list;
     }
     public IEnumerable<SearchProfile> ProfilesWithDefault()
@@ -88,16 +88,16 @@ public sealed class ProfileManager
         var obj = FindProfile(setting.Name);
         if (obj != null)
             return;
-        SearchSettingsCollections.Add(setting);
+        Profiles.Add(setting);
     }
     public SearchProfile FindProfile(string name)
     {
         var nameArg = name;
         if (StringUtil.IsEmpty(nameArg))
             return DefaultProfile;
-        if (nameArg == SearchProfile.DefaultName || reservedSearchSettingsName.Any(e => e.Equals(nameArg, StringComparison.OrdinalIgnoreCase)))
+        if (nameArg == SearchProfile.DefaultName || reservedNames.Any(e => e.Equals(nameArg, StringComparison.OrdinalIgnoreCase)))
             return DefaultProfile;
-        return SearchSettingsCollections.FirstOrDefault(e => e.Name.Equals(nameArg, StringComparison.CurrentCultureIgnoreCase));
+        return Profiles.FirstOrDefault(e => e.Name.Equals(nameArg, StringComparison.CurrentCultureIgnoreCase));
     }
     public SearchProfile FindProfileOrDefault(string name)
     {
@@ -116,6 +116,6 @@ public sealed class ProfileManager
             return;
         if (org.IsDefault)
             throw new InvalidOperationException("Remove is being called on default search settings.");
-        SearchSettingsCollections.Remove(org);
+        Profiles.Remove(org);
     }
 }

@@ -6,19 +6,19 @@ public struct ProgressTimer
 {
 	private long started;
 
-	public static ProgressTimer hmf()
+	public static ProgressTimer StartNew()
 	{
 		ProgressTimer timer = default(ProgressTimer);
-		timer.hmh();
+		timer.Start();
 		return timer;
 	}
 
-	public double nnh
+	public double ElapsedMilliseconds
 	{
 		get { return started == 0 ? 0.0 : (Stopwatch.GetTimestamp() - started) * 1000.0 / Stopwatch.Frequency; }
 	}
 
-	public void hmh()
+	public void Start()
 	{
 		if (started == 0)
 		{
@@ -26,9 +26,9 @@ public struct ProgressTimer
 		}
 	}
 
-	public void hmi([CallerMemberName] string caller = null)
+	public void LogElapsed([CallerMemberName] string caller = null)
 	{
-		ErrorReporter.lne(string.Format(CultureInfo.InvariantCulture, "[{0}] {1:0.0} ms", caller, nnh));
+		ErrorReporter.LogDebug(string.Format(CultureInfo.InvariantCulture, "[{0}] {1:0.0} ms", caller, ElapsedMilliseconds));
 		started = 0;
 	}
 }

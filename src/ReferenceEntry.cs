@@ -1,6 +1,6 @@
 /// <summary>
 /// An entry of a results file that lies inside a container: its folder is the virtual node
-/// "container|inner path" (odo = container path, odq = inner path).
+/// "container|inner path" (ContainerPath = container path, InnerPath = inner path).
 /// </summary>
 public sealed class ReferenceEntry : ArchiveItem
 {
@@ -11,28 +11,28 @@ public sealed class ReferenceEntry : ArchiveItem
 	{
 	}
 
-	public string odq
+	public string InnerPath
 	{
 		get { return innerPath; }
 		set { innerPath = value ?? string.Empty; }
 	}
 
 	/// <summary>Takes container and inner path from the entry's virtual folder.</summary>
-	public void lgs()
+	public void ReadPathsFromFolder()
 	{
-		FileEntry3 containerNode = Folder.lvb();
-		ofy = containerNode != null ? containerNode.ToString() : string.Empty;
+		FileEntry3 containerNode = Folder.GetParent();
+		ContainerPath = containerNode != null ? containerNode.ToString() : string.Empty;
 		string text = Folder.ToString();
 		int bar = text.IndexOf('|');
-		odq = bar < 0 ? string.Empty : text.Substring(bar + 1);
+		InnerPath = bar < 0 ? string.Empty : text.Substring(bar + 1);
 	}
 
 	/// <summary>The virtual folder node for an inner path of a container file.</summary>
-	public static FileEntry3 lgu(IPathBuilder builder, string path, string use)
+	public static FileEntry3 CreateVirtualFolder(IPathBuilder builder, string path, string use)
 	{
-		FileEntry3 containerNode = builder.lwg(path);
+		FileEntry3 containerNode = builder.GetNode(path);
 		FileEntry3 folder = new FileEntry3(containerNode, containerNode.ToString() + "|" + (use ?? string.Empty));
-		folder.oik = true;
+		folder.IsVirtualFolder = true;
 		return folder;
 	}
 }

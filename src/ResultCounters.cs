@@ -20,13 +20,13 @@ public sealed class ResultCounters
 	}
 
 	/// <summary>One run started.</summary>
-	public void ink()
+	public void AddOperation()
 	{
 		Interlocked.Increment(ref operations);
 	}
 
 	/// <summary>Items handled.</summary>
-	public void inn(int count)
+	public void AddItems(int count)
 	{
 		Interlocked.Add(ref items, count);
 	}

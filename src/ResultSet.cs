@@ -3,14 +3,14 @@
 /// </summary>
 public sealed class ResultSet
 {
-	public readonly ResultCounters nsd = new ResultCounters();
+	public readonly ResultCounters Counters = new ResultCounters();
 
 	/// <summary>A new result holding both.</summary>
-	public static ResultSet jbe(ResultSet a, ResultSet b)
+	public static ResultSet Combine(ResultSet a, ResultSet b)
 	{
 		ResultSet merged = new ResultSet();
-		merged.nsd.Add(a != null ? a.nsd : null);
-		merged.nsd.Add(b != null ? b.nsd : null);
+		merged.Counters.Add(a != null ? a.Counters : null);
+		merged.Counters.Add(b != null ? b.Counters : null);
 		return merged;
 	}
 }

@@ -6,7 +6,7 @@ using WmiDriveInfo.WmiObjects;
 
 /// <summary>
 /// Lists the machine's volumes for the drive cache (SearchSettings2.RefreshDriveCache) and records which disk
-/// each drive letter is on (SearchSettings2.driveLetters: letter -> disk id).
+/// each drive letter is on (SearchSettings2.DriveLetters: letter -> disk id).
 /// </summary>
 public sealed class ScanDriver
 {
@@ -20,7 +20,7 @@ public sealed class ScanDriver
 		this.settings = settings;
 	}
 
-	public ScanResult[] jla()
+	public ScanResult[] ListVolumes()
 	{
 		foreach (WmiDiskDriveInfo disk in loader.GetWmiDiskDriveInfo())
 		{
@@ -28,7 +28,7 @@ public sealed class ScanDriver
 			{
 				if (root.Length >= 2)
 				{
-					settings.driveLetters[root.Substring(0, 2)] = disk.DeviceId;
+					settings.DriveLetters[root.Substring(0, 2)] = disk.DeviceId;
 				}
 			}
 		}

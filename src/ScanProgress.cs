@@ -2,7 +2,7 @@ using System.Diagnostics;
 using System.Globalization;
 
 /// <summary>
-/// Progress of a scan (ItemStore.keo / Progress): the path being read, items done of Total, percent, time, cancel.
+/// Progress of a scan (ItemStore.LoadProgress): the path being read, items done of Total, percent, time, cancel.
 /// </summary>
 public sealed class ScanProgress : ILoadProgress
 {
@@ -58,18 +58,18 @@ public sealed class ScanProgress : ILoadProgress
 		get { return startOffsetMs; }
 	}
 
-	public double nrk
+	public double Percent
 	{
 		get { return percent; }
 		set { percent = value; }
 	}
 
-	public Counter nrm
+	public Counter ItemsDone
 	{
 		get { return processed; }
 	}
 
-	public bool nrr
+	public bool IsCancelled
 	{
 		get { return cancelled; }
 	}
@@ -94,13 +94,13 @@ public sealed class ScanProgress : ILoadProgress
 		currentPath = string.Empty;
 	}
 
-	public void iyo(string path)
+	public void ReportPath(string path)
 	{
 		currentPath = path ?? string.Empty;
 	}
 
 	/// <summary>A step is done: the percentage follows the counted items.</summary>
-	public void iys()
+	public void UpdatePercent()
 	{
 		if (total > 0)
 		{
@@ -108,7 +108,7 @@ public sealed class ScanProgress : ILoadProgress
 		}
 	}
 
-	public string iyu()
+	public string DescribeState()
 	{
 		return string.Format(CultureInfo.InvariantCulture, "{0} of {1} items, {2:0.0}%, {3:0.0} s{4}{5}{6}",
 			processed.Value, total, percent, stopwatch.Elapsed.TotalSeconds,

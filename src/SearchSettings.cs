@@ -447,7 +447,7 @@ internal sealed class SearchSettings
 		}
 		try
 		{
-			if (!AppDirectories.nmq.IsUnder(Environment.GetFolderPath(Environment.SpecialFolder.ProgramFiles), false))
+			if (!AppDirectories.ApplicationFolder.IsUnder(Environment.GetFolderPath(Environment.SpecialFolder.ProgramFiles), false))
 			{
 				flag = !StringUtil.HasText(AppDirectories.GetFilePath(StringTable.Get(157), false));
 			}
@@ -466,7 +466,7 @@ internal sealed class SearchSettings
 		{
 			if (dataFolder == null && DetectPortableInstall())
 			{
-				PathHelper folder = AppDirectories.nmq.Combine(StringTable.Get(99));
+				PathHelper folder = AppDirectories.ApplicationFolder.Combine(StringTable.Get(99));
 				try
 				{
 					Directory.CreateDirectory(PathHelper.GetPath(folder));
@@ -668,7 +668,7 @@ internal sealed class SearchSettings
 			XmlUtil.SetBool(viewElement, StringTable.Get(226), ShowHiddenFiles);
 			root.Add(viewElement);
 			XElement drivesElement = new XElement(StringTable.Get(227));
-			foreach (KeyValuePair<string, string> drive in MatchRules.driveLetters)
+			foreach (KeyValuePair<string, string> drive in MatchRules.DriveLetters)
 			{
 				drivesElement.Add(new XElement(StringTable.Get(228), new object[2]
 				{
@@ -678,7 +678,7 @@ internal sealed class SearchSettings
 			}
 			root.Add(drivesElement);
 			XElement ssdElement = new XElement(StringTable.Get(230));
-			foreach (KeyValuePair<string, bool> ssd in MatchRules.ssdOverrides)
+			foreach (KeyValuePair<string, bool> ssd in MatchRules.SsdOverrides)
 			{
 				ssdElement.Add(new XElement("D", new object[2]
 				{
@@ -710,7 +710,7 @@ internal sealed class SearchSettings
 				{
 					if ((DateTime.Now - File.GetLastWriteTime(candidate)).TotalDays > 120.0)
 					{
-						FileCleaner.gzc(candidate);
+						FileCleaner.TryDeleteFile(candidate);
 					}
 				}
 			}
@@ -875,7 +875,7 @@ internal sealed class SearchSettings
 			XmlElement drivesElement = root[StringTable.Get(227)];
 			if (drivesElement != null)
 			{
-				MatchRules.driveLetters = drivesElement.ChildNodes.OfType<XmlElement>()
+				MatchRules.DriveLetters = drivesElement.ChildNodes.OfType<XmlElement>()
 					.Where(node => node.Name == StringTable.Get(228) && StringUtil.HasText(node.InnerText) && node.HasAttribute(StringTable.Get(229)))
 					.Select(node => new Pair<string, string>(node.Attributes[StringTable.Get(229)]?.Value ?? string.Empty, node.InnerText))
 					.Where(pair => StringUtil.HasText(pair.Key))
@@ -884,7 +884,7 @@ internal sealed class SearchSettings
 			XmlElement ssdElement = root[StringTable.Get(230)];
 			if (ssdElement != null)
 			{
-				MatchRules.ssdOverrides = ssdElement.ChildNodes.OfType<XmlElement>()
+				MatchRules.SsdOverrides = ssdElement.ChildNodes.OfType<XmlElement>()
 					.Where(node => node.Name == "D" && StringUtil.HasText(node.InnerText) && node.HasAttribute(StringTable.Get(231)))
 					.Select(node => new Pair<string, bool>(node.InnerText, StringUtil.ParseBool(node.Attributes[StringTable.Get(231)]?.Value, false)))
 					.ToDictionary(pair => pair.Key, pair => pair.Value);

@@ -4,13 +4,13 @@ using WmiDriveInfo.WmiObjects;
 
 public sealed class SearchSettings2 : SettingsBase
 {
-    private SearchProfile searchSettings;
-    public IList<string> includedPaths;
-    public IList<string> excludedPaths;
-    public Dictionary<string, DriveCacheInfo> driveInfoCache;
-    public Dictionary<string, string> driveLetters;
-    public Dictionary<string, bool> ssdOverrides;
-    private ProfileManager searchSettingsCollection;
+    private SearchProfile activeProfile;
+    public IList<string> IncludedPaths;
+    public IList<string> ExcludedPaths;
+    public Dictionary<string, DriveCacheInfo> DriveInfoCache;
+    public Dictionary<string, string> DriveLetters;
+    public Dictionary<string, bool> SsdOverrides;
+    private ProfileManager profiles;
     private bool isQuiet;
     private string searchRoot;
     private HashSet<string> includeExtensions;
@@ -22,11 +22,11 @@ public sealed class SearchSettings2 : SettingsBase
     private int refreshPercent;
     public SearchSettings2()
     {
-        includedPaths = new string[] { StringTable.Get(1926) };
-        excludedPaths = new string[] { StringTable.Get(1927) };
-        driveInfoCache = new Dictionary<string, DriveCacheInfo>();
-        driveLetters = new Dictionary<string, string>();
-        ssdOverrides = new Dictionary<string, bool>();
+        IncludedPaths = new string[] { StringTable.Get(1926) };
+        ExcludedPaths = new string[] { StringTable.Get(1927) };
+        DriveInfoCache = new Dictionary<string, DriveCacheInfo>();
+        DriveLetters = new Dictionary<string, string>();
+        SsdOverrides = new Dictionary<string, bool>();
         searchRoot = string.Empty;
         includeExtensions = new HashSet<string>();
         excludeExtensions = new HashSet<string>();
@@ -59,14 +59,14 @@ public sealed class SearchSettings2 : SettingsBase
     }
     public SearchProfile ActiveProfile
     {
-        get => searchSettings ?? Profiles.DefaultProfile;
+        get => activeProfile ?? Profiles.DefaultProfile;
         [param: AllowNull]
-        set => searchSettings = value ?? Profiles.DefaultProfile;
+        set => activeProfile = value ?? Profiles.DefaultProfile;
     }
     public ProfileManager Profiles
     {
-        get => searchSettingsCollection;
-        set => searchSettingsCollection = value;
+        get => profiles;
+        set => profiles = value;
     }
     public bool IsQuiet
     {
@@ -127,29 +127,29 @@ public sealed class SearchSettings2 : SettingsBase
     }
     public void RefreshDriveCache(WmiDiskDriveInfo[] drives, IList<ScanResult> results)
     {
-        driveInfoCache.Clear();
+        DriveInfoCache.Clear();
         foreach (var result in results)
         {
             var letter = result.RootPath.Substring(0, 2);
-            var drive = drives.FirstOrDefault(d => WmiHelpers.GetDriveLetters(d, driveLetters).Any(e => e == letter));
+            var drive = drives.FirstOrDefault(d => WmiHelpers.GetDriveLetters(d, DriveLetters).Any(e => e == letter));
             if (drive != null)
             {
                 var info = new DriveCacheInfo();
                 info.Model = WmiHelpers.GetModel(drive);
                 info.IsSsd = drive.IsSsd || IsSsdPath(result.Path);
                 info.IsVirtual = drive.IsVirtual;
-                driveInfoCache[result.RootPath] = info;
+                DriveInfoCache[result.RootPath] = info;
             }
             else
             {
                 var isSsd = IsSsdPath(result.Path);
                 var info = new DriveCacheInfo();
                 info.IsSsd = isSsd;
-                driveInfoCache[result.RootPath] = info;
+                DriveInfoCache[result.RootPath] = info;
             }
         }
         ErrorReporter.Log(StringTable.Get(1924));
-        foreach (var pair in driveInfoCache)
+        foreach (var pair in DriveInfoCache)
         {
             ErrorReporter.Log(string.Format(StringTable.Get(1925), pair.Key, pair.Value));
         }
@@ -160,7 +160,7 @@ public sealed class SearchSettings2 : SettingsBase
             return false;
         if (path.StartsWith(StringTable.Get(1878)))
             path = StringUtil.TrimEnd(path.Replace(StringTable.Get(1878), string.Empty), '\\');
-        return DictionaryHelpers.GetOrDefault(ssdOverrides, path, false);
+        return DictionaryHelpers.GetOrDefault(SsdOverrides, path, false);
     }
     public void SetSsdPath(string path, bool isSsd)
     {
@@ -170,9 +170,9 @@ public sealed class SearchSettings2 : SettingsBase
             path = StringUtil.TrimEnd(path.Replace(StringTable.Get(1878), string.Empty), '\\');
         if (!isSsd)
         {
-            ssdOverrides.Remove(path);
+            SsdOverrides.Remove(path);
             return;
         }
-        ssdOverrides[path] = true;
+        SsdOverrides[path] = true;
     }
 }

@@ -77,7 +77,7 @@ internal sealed class SortDialog : Form, IFilterDialog
 	private List<KeyValuePair<FileEntry2, string>> GetRenames()
 	{
 		string kind = this.kindComboBox.SelectedItem as string;
-		List<FileEntry2> selected = this.items.Where(item => this.ApplyToAll || kind == null || item.oep.ToString() == kind).ToList();
+		List<FileEntry2> selected = this.items.Where(item => this.ApplyToAll || kind == null || item.DiskNode.ToString() == kind).ToList();
 		string digits = "D" + selected.Count.ToString(CultureInfo.InvariantCulture).Length.ToString(CultureInfo.InvariantCulture);
 		List<KeyValuePair<FileEntry2, string>> result = new List<KeyValuePair<FileEntry2, string>>(selected.Count);
 		for (int i = 0; i < selected.Count; i++)

@@ -2,7 +2,7 @@ using System.IO;
 
 public static class StreamUtils
 {
-	public static int lls(Stream stream, byte[] buffer, int count)
+	public static int ReadFully(Stream stream, byte[] buffer, int count)
 	{
 		int total = 0;
 		while (total < count)

@@ -39,7 +39,7 @@ public static class StringUtil
 		return s == null ? string.Empty : s.TrimEnd(c);
 	}
 
-	public static string lna(string s, char c)
+	public static string Trim(string s, char c)
 	{
 		return s == null ? string.Empty : s.Trim().Trim(c);
 	}
@@ -73,7 +73,7 @@ public static class StringUtil
 		return items == null ? string.Empty : string.Join(sep, items);
 	}
 
-	public static string lms(string fmt, params object[] args)
+	public static string SafeFormat(string fmt, params object[] args)
 	{
 		if (fmt == null)
 		{
@@ -91,22 +91,22 @@ public static class StringUtil
 
 	public static string Format(string fmt, object arg)
 	{
-		return lms(fmt, arg);
+		return SafeFormat(fmt, arg);
 	}
 
 	public static string FormatWith(string fmt, string a)
 	{
-		return lms(fmt, a);
+		return SafeFormat(fmt, a);
 	}
 
 	public static string FormatWith(string fmt, string a, string b)
 	{
-		return lms(fmt, a, b);
+		return SafeFormat(fmt, a, b);
 	}
 
-	public static string lmv(string fmt, object a, object b, object c)
+	public static string Format(string fmt, object a, object b, object c)
 	{
-		return lms(fmt, a, b, c);
+		return SafeFormat(fmt, a, b, c);
 	}
 
 	public static string FormatOrDefault(string fmt, string fallback, object arg)
@@ -134,29 +134,29 @@ public static class StringUtil
 		return bool.TryParse(s, out value) ? value : def;
 	}
 
-	public static int lmp(string s, int def)
+	public static int ParseInt(string s, int def)
 	{
 		int value;
 		return int.TryParse(s, NumberStyles.Integer, CultureInfo.InvariantCulture, out value) ? value : def;
 	}
 
-	public static long lmq(string s, long def)
+	public static long ParseLong(string s, long def)
 	{
 		long value;
 		return long.TryParse(s, NumberStyles.Integer, CultureInfo.InvariantCulture, out value) ? value : def;
 	}
 
-	public static string[] lmw(string s, char sep, StringSplitOptions options)
+	public static string[] Split(string s, char sep, StringSplitOptions options)
 	{
 		return s == null ? new string[0] : s.Split(new char[] { sep }, options);
 	}
 
-	public static string[] lmy(string s, string sep1, string sep2, StringSplitOptions options)
+	public static string[] Split(string s, string sep1, string sep2, StringSplitOptions options)
 	{
 		return s == null ? new string[0] : s.Split(new string[] { sep1, sep2 }, options);
 	}
 
-	public static string[] lmz(string s, string sep, int count, StringSplitOptions options)
+	public static string[] Split(string s, string sep, int count, StringSplitOptions options)
 	{
 		return s == null ? new string[0] : s.Split(new string[] { sep }, count, options);
 	}

@@ -7,24 +7,24 @@ using System.IO;
 public sealed class TempFileHandle : IDisposable
 {
 	/// <summary>Path of the copy.</summary>
-	public readonly string nlq;
+	public readonly string CopyPath;
 
 	public TempFileHandle(string path)
 	{
-		nlq = Path.GetTempFileName();
+		CopyPath = Path.GetTempFileName();
 		try
 		{
-			File.Copy(path, nlq, true);
+			File.Copy(path, CopyPath, true);
 		}
 		catch
 		{
-			FileCleaner.gzc(nlq);
+			FileCleaner.TryDeleteFile(CopyPath);
 			throw;
 		}
 	}
 
 	public void Dispose()
 	{
-		FileCleaner.gzc(nlq);
+		FileCleaner.TryDeleteFile(CopyPath);
 	}
 }

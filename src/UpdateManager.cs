@@ -24,10 +24,10 @@ public sealed class UpdateManager
     private const string AppFolderName = "DuplicateSameFilesSearcher";
     private static readonly string serverUrl = StringTable.Get(148);
     private static string[] serverUrls = new string[]      { StringTable.Get(148), StringTable.Get(149), StringTable.Get(150) };
-    public static readonly string AppDirectory = StringTable.Get(151);
+    public static readonly string WebsiteUrl = StringTable.Get(151);
     public static readonly string InstallDirectory = StringTable.Get(151);
     public static readonly string HelpPath = StringTable.Get(152);
-    private static bool? canWriteToTempDirectory;
+    private static bool? canWriteToInstallFolder;
     private bool hasMissingDependency = true;
     private Dictionary<Guid, bool> keyStates;
     private string loadedKeyFile;
@@ -150,9 +150,9 @@ public sealed class UpdateManager
             }
 
             dictionary["culture"] = CultureInfo.CurrentCulture.Name + ";" + CultureInfo.CurrentUICulture.Name;
-            ErrorReporter.lne("RequestUpdateInfoAsync()");
+            ErrorReporter.LogDebug("RequestUpdateInfoAsync()");
             string text3 = await PostFormAsync(CombineUrl(BaseUrl, UpdateInfoPath), dictionary);
-            ErrorReporter.lne("RequestUpdateInfoAsync() returned:\n" + text3);
+            ErrorReporter.LogDebug("RequestUpdateInfoAsync() returned:\n" + text3);
             UpdateManifest manifest = ParseManifest(text3);
             if (manifest != null)
             {
@@ -199,11 +199,11 @@ public sealed class UpdateManager
     }
     private static void RemoveMarkedFiles(UpdateManifest manifest)
     {
-        PathTypePair<PathHelper, FileEntry.FileEntryKind>[] array = new PathTypePair<PathHelper, FileEntry.FileEntryKind>[] { new PathTypePair<PathHelper, FileEntry.FileEntryKind>(SearchSettings.DataFolder, FileEntry.FileEntryKind.Data), new PathTypePair<PathHelper, FileEntry.FileEntryKind>(AppDirectories.nmq, FileEntry.FileEntryKind.Application), new PathTypePair<PathHelper, FileEntry.FileEntryKind>(AppDirectories.nmp, FileEntry.FileEntryKind.Application) };
+        PathTypePair<PathHelper, FileEntry.FileEntryKind>[] array = new PathTypePair<PathHelper, FileEntry.FileEntryKind>[] { new PathTypePair<PathHelper, FileEntry.FileEntryKind>(SearchSettings.DataFolder, FileEntry.FileEntryKind.Data), new PathTypePair<PathHelper, FileEntry.FileEntryKind>(AppDirectories.ApplicationFolder, FileEntry.FileEntryKind.Application), new PathTypePair<PathHelper, FileEntry.FileEntryKind>(AppDirectories.DataFolder, FileEntry.FileEntryKind.Application) };
         FileEntry.FileEntryKind anyKind = FileEntry.FileEntryKind.Unspecified;
         foreach (FileEntry entry in manifest.Files.Where(delegate (FileEntry y)
             {
-                return y.isRequired;
+                return y.ShouldDelete;
             }).ToArray())
         {
             foreach (PathTypePair<PathHelper, FileEntry.FileEntryKind> pair in array)
@@ -236,7 +236,7 @@ public sealed class UpdateManager
     }
     private async Task ProcessKeyFileUpdateAsync(UpdateManifest manifest)
     {
-        FileEntry entry = manifest.Files.FirstOrDefault((FileEntry file) => !file.isRequired && file.FileName.EndsWith(StringTable.Get(616), StringComparison.OrdinalIgnoreCase));
+        FileEntry entry = manifest.Files.FirstOrDefault((FileEntry file) => !file.ShouldDelete && file.FileName.EndsWith(StringTable.Get(616), StringComparison.OrdinalIgnoreCase));
         if (entry == null)
         {
             return;
@@ -275,11 +275,11 @@ public sealed class UpdateManager
     }
     private async Task ProcessLanguageUpdatesAsync(UpdateManifest manifest)
     {
-        ErrorReporter.lne("ProcessLangUpdatesAsync()");
+        ErrorReporter.LogDebug("ProcessLangUpdatesAsync()");
 
         FileEntry[] array = manifest.Files.Where(delegate (FileEntry file)
             {
-                return !file.isRequired && file.FileName.EndsWith(StringTable.Get(2225), StringComparison.OrdinalIgnoreCase);
+                return !file.ShouldDelete && file.FileName.EndsWith(StringTable.Get(2225), StringComparison.OrdinalIgnoreCase);
             }).ToArray();
         if (array.Length != 0)
         {
@@ -319,23 +319,23 @@ public sealed class UpdateManager
                 await UpdateLanguageAsync(entry);
             }
         }
-        FileEntry package = manifest.Files.FirstOrDefault((FileEntry file) => !file.isRequired && file.FileName.EndsWith(LanguageManager.PackageFileName, StringComparison.OrdinalIgnoreCase));
-        _ = await UpdateItemAsync(package);
+        FileEntry package = manifest.Files.FirstOrDefault((FileEntry file) => !file.ShouldDelete && file.FileName.EndsWith(LanguageManager.PackageFileName, StringComparison.OrdinalIgnoreCase));
+        _ = await UpdateLanguagePackageAsync(package);
     }
     private async Task ProcessUpdateFilesAsync(UpdateManifest manifest)
     {
-        FileEntry[] array = manifest.Files.Where((FileEntry file) => !file.isRequired).Where((FileEntry file) => !file.FileName.EndsWith(StringTable.Get(616), StringComparison.OrdinalIgnoreCase)).Where((FileEntry file) => !file.FileName.EndsWith(StringTable.Get(2225), StringComparison.OrdinalIgnoreCase))
+        FileEntry[] array = manifest.Files.Where((FileEntry file) => !file.ShouldDelete).Where((FileEntry file) => !file.FileName.EndsWith(StringTable.Get(616), StringComparison.OrdinalIgnoreCase)).Where((FileEntry file) => !file.FileName.EndsWith(StringTable.Get(2225), StringComparison.OrdinalIgnoreCase))
             .Where((FileEntry file) => !file.FileName.EndsWith(LanguageManager.PackageFileName, StringComparison.OrdinalIgnoreCase)).ToArray();
         foreach (FileEntry entry in array)
         {
             PathHelper path = SearchSettings.DataFolder;
             if (entry.Kind == FileEntry.FileEntryKind.Application)
             {
-                if (!CanWriteToTempDirectory())
+                if (!CanWriteToInstallFolder())
                 {
                     continue;
                 }
-                path = AppDirectories.nmq;
+                path = AppDirectories.ApplicationFolder;
             }
 
             _ = await DownloadAndSaveUpdateFileAsync(entry, path);
@@ -343,11 +343,11 @@ public sealed class UpdateManager
     }
     private async Task ProcessForcedZipPackageUpdatesAsync(UpdateManifest manifest)
     {
-        if (manifest.ZipPackageUpdate != null && ParseVersion(manifest.ZipPackageUpdate.Version) > Launcher.AssemblyVersion && manifest.ZipPackageUpdate.isOptional && CanWriteToTempDirectory())
+        if (manifest.ZipPackageUpdate != null && ParseVersion(manifest.ZipPackageUpdate.Version) > Launcher.AssemblyVersion && manifest.ZipPackageUpdate.IsForced && CanWriteToInstallFolder())
         {
             try
             {
-                PathHelper target = PathHelper.hca().Combine(AppFolderName).Combine(manifest.ZipPackageUpdate.Version);
+                PathHelper target = PathHelper.GetTempFolder().Combine(AppFolderName).Combine(manifest.ZipPackageUpdate.Version);
                 _ = Directory.CreateDirectory(PathHelper.GetPath(target));
 
                 string text = await DownloadAndSaveUpdateFileAsync(manifest.ZipPackageUpdate, target);
@@ -368,7 +368,7 @@ public sealed class UpdateManager
     {
         if (ShouldSkipDownload(entry, target))
         {
-            ErrorReporter.lne(string.Format("Update skipped for file {0}", entry));
+            ErrorReporter.LogDebug(string.Format("Update skipped for file {0}", entry));
             return PathHelper.GetPath(target.Combine(entry.FileName));
         }
 
@@ -377,9 +377,9 @@ public sealed class UpdateManager
             FileData fileData = await GetFileAsync(entry);
             if (fileData?.Data != null)
             {
-                ErrorReporter.lne(string.Format("loaded file {0}", entry));
+                ErrorReporter.LogDebug(string.Format("loaded file {0}", entry));
                 string text = PathHelper.GetPath(target.Combine(entry.Destination));
-                ErrorReporter.lne("saving file into '" + text + "'");
+                ErrorReporter.LogDebug("saving file into '" + text + "'");
                 File.WriteAllBytes(text, fileData.Data);
                 return text;
             }
@@ -399,7 +399,7 @@ public sealed class UpdateManager
             FileInfo fileInfo = new FileInfo(PathHelper.GetPath(path));
             if (!fileInfo.Exists)
             {
-                return entry.isSilent;
+                return entry.IsUpdateOnly;
             }
             if (entry.Length >= 0 && entry.Length != fileInfo.Length)
             {
@@ -417,7 +417,7 @@ public sealed class UpdateManager
                 return true;
             }
 
-            if (StringUtil.HasText(entry.Url) && !text.Equals(entry.Url, StringComparison.OrdinalIgnoreCase))
+            if (StringUtil.HasText(entry.BaseSha1) && !text.Equals(entry.BaseSha1, StringComparison.OrdinalIgnoreCase))
             {
                 return true;
             }
@@ -434,27 +434,27 @@ public sealed class UpdateManager
         Version.TryParse(text, out Version version);
         return version;
     }
-    private async Task<bool> UpdateItemAsync(FileEntry entry)
+    private async Task<bool> UpdateLanguagePackageAsync(FileEntry entry)
     {
         if (entry == null)
         {
             return false;
         }
-        ErrorReporter.lne("Updating " + entry.FileName);
+        ErrorReporter.LogDebug("Updating " + entry.FileName);
         FileInfo fileInfo = LanguageManager.LatestFile;
         if (fileInfo != null && fileInfo.Exists && fileInfo.LastWriteTimeUtc >= entry.LastModified)
         {
-            ErrorReporter.lne($"Updating {entry.FileName} skipped because {fileInfo.LastWriteTimeUtc:s} > {entry.LastModified:s}");
+            ErrorReporter.LogDebug($"Updating {entry.FileName} skipped because {fileInfo.LastWriteTimeUtc:s} > {entry.LastModified:s}");
             return false;
         }
 
         PathHelper target = SearchSettings.DataFolder;
-        if (CanWriteToTempDirectory() && SearchSettings.DetectPortableInstall() && (entry.Kind == FileEntry.FileEntryKind.Application || entry.Kind == FileEntry.FileEntryKind.Unspecified))
+        if (CanWriteToInstallFolder() && SearchSettings.DetectPortableInstall() && (entry.Kind == FileEntry.FileEntryKind.Application || entry.Kind == FileEntry.FileEntryKind.Unspecified))
         {
-            target = AppDirectories.nmq;
+            target = AppDirectories.ApplicationFolder;
         }
 
-        ErrorReporter.lne($"Target dir: '{target}'");
+        ErrorReporter.LogDebug($"Target dir: '{target}'");
         try
         {
             _ = await DownloadAndSaveUpdateFileAsync(entry, target);
@@ -470,17 +470,17 @@ public sealed class UpdateManager
     }
     private async Task<bool> UpdateLanguageAsync(FileEntry entry)
     {
-        ErrorReporter.lne($"UpdateLanguageAsync({entry})");
+        ErrorReporter.LogDebug($"UpdateLanguageAsync({entry})");
         LanguageInfo language = LanguageManager.GetLanguageInfo(Path.GetFileNameWithoutExtension(entry.FileName));
-        if (language?.nuu != null && !(language.nuu < ParseVersion(entry.Version)) && !(language.nuw < entry.LastModified))
+        if (language?.Version != null && !(language.Version < ParseVersion(entry.Version)) && !(language.Date < entry.LastModified))
         {
             return false;
         }
 
         PathHelper dest = SearchSettings.DataFolder;
-        if (CanWriteToTempDirectory() && SearchSettings.DetectPortableInstall() && (entry.Kind == FileEntry.FileEntryKind.Application || entry.Kind == FileEntry.FileEntryKind.Unspecified))
+        if (CanWriteToInstallFolder() && SearchSettings.DetectPortableInstall() && (entry.Kind == FileEntry.FileEntryKind.Application || entry.Kind == FileEntry.FileEntryKind.Unspecified))
         {
-            dest = AppDirectories.nmq;
+            dest = AppDirectories.ApplicationFolder;
         }
         try
         {
@@ -538,7 +538,7 @@ public sealed class UpdateManager
             }
             if (LatestVersion == null)
             {
-                string text = PathHelper.GetPath(PathHelper.hca().Combine(StringTable.Get(80)));
+                string text = PathHelper.GetPath(PathHelper.GetTempFolder().Combine(StringTable.Get(80)));
                 if (Directory.Exists(text))
                 {
                     try
@@ -576,7 +576,7 @@ public sealed class UpdateManager
         if (StringUtil.HasText(history))
         {
             char[] separator = new char[1] { ' ' };
-            string[] array = StringUtil.lmy(history, StringTable.Get(85), "\n", StringSplitOptions.None);
+            string[] array = StringUtil.Split(history, StringTable.Get(85), "\n", StringSplitOptions.None);
             string[] array2 = array;
             foreach (string text2 in array2)
             {
@@ -587,14 +587,14 @@ public sealed class UpdateManager
                     {
                         try
                         {
-                            Version version3 = VersionFormatter.lnq(text3);
+                            Version version3 = VersionFormatter.ParseVersion(text3);
                             if (version3 <= version2)
                             {
                                 break;
                             }
                             if (version == null)
                             {
-                                if (isUserRequest && VersionFormatter.lnp(version3) == SearchSettings.Current.TargetFolder)
+                                if (isUserRequest && VersionFormatter.FormatVersion(version3) == SearchSettings.Current.TargetFolder)
                                 {
                                     break;
                                 }
@@ -641,8 +641,8 @@ public sealed class UpdateManager
                 try
                 {
                     num += StringTable.Get(88).Length;
-                    Version version3 = VersionFormatter.lnq(history.Substring(num, num2 - num));
-                    if (version3 > version2 && (!isUserRequest || VersionFormatter.lnp(version3) != SearchSettings.Current.TargetFolder))
+                    Version version3 = VersionFormatter.ParseVersion(history.Substring(num, num2 - num));
+                    if (version3 > version2 && (!isUserRequest || VersionFormatter.FormatVersion(version3) != SearchSettings.Current.TargetFolder))
                     {
                         version = version3;
                         list.Add(history);
@@ -666,13 +666,13 @@ public sealed class UpdateManager
         {
             return false;
         }
-        string text = PathHelper.GetPath(PathHelper.hca().Combine(StringTable.Get(80)));
+        string text = PathHelper.GetPath(PathHelper.GetTempFolder().Combine(StringTable.Get(80)));
         if (!Directory.Exists(text))
         {
             return false;
         }
         string[] directories = Directory.GetDirectories(text);
-        string versionText = VersionFormatter.lnp(LatestVersion);
+        string versionText = VersionFormatter.FormatVersion(LatestVersion);
         string text2 = directories.FirstOrDefault((string directory) => Path.GetFileName(directory) == versionText);
         if (text2 == null)
         {
@@ -693,7 +693,7 @@ public sealed class UpdateManager
     public void DownloadNewVersion(Action<bool> callback)
     {
         string channel = StringTable.Get(92);
-        if (SearchSettings.DetectPortableInstall() && CanWriteToTempDirectory())
+        if (SearchSettings.DetectPortableInstall() && CanWriteToInstallFolder())
         {
             channel = StringTable.Get(93);
         }
@@ -729,13 +729,13 @@ public sealed class UpdateManager
             return;
         }
 
-        PathHelper targetDir = PathHelper.hca().Combine(StringTable.Get(80));
+        PathHelper targetDir = PathHelper.GetTempFolder().Combine(StringTable.Get(80));
         bool saved = false;
         try
         {
             if (LatestVersion != null)
             {
-                string text = VersionFormatter.lnp(LatestVersion);
+                string text = VersionFormatter.FormatVersion(LatestVersion);
                 targetDir = targetDir.Combine(text);
             }
 
@@ -772,25 +772,25 @@ public sealed class UpdateManager
             callback.Invoke(saved);
         }
     }
-    public static bool CanWriteToTempDirectory()
+    public static bool CanWriteToInstallFolder()
     {
-        if (canWriteToTempDirectory.HasValue)
+        if (canWriteToInstallFolder.HasValue)
         {
-            return canWriteToTempDirectory.Value;
+            return canWriteToInstallFolder.Value;
         }
 
-        canWriteToTempDirectory = false;
+        canWriteToInstallFolder = false;
         try
         {
 
-            PathHelper directory = AppDirectories.nmq;
+            PathHelper directory = AppDirectories.ApplicationFolder;
             using FileStream stream = new FileStream(path: PathHelper.GetPath(directory.Combine(Guid.NewGuid().ToString())), mode: FileMode.Create, access: FileAccess.ReadWrite, share: FileShare.None, bufferSize: 8, options: FileOptions.DeleteOnClose);
-            canWriteToTempDirectory = true;
+            canWriteToInstallFolder = true;
             return true;
         }
         catch (Exception ex)
         {
-            ErrorReporter.lne(StringTable.Get(75) + ex.Message + StringTable.Get(96));
+            ErrorReporter.LogDebug(StringTable.Get(75) + ex.Message + StringTable.Get(96));
         }
 
         return false;
@@ -832,15 +832,15 @@ public sealed class UpdateManager
     {
         try
         {
-            if (!SearchSettings.DetectPortableInstall() && CanWriteToTempDirectory())
+            if (!SearchSettings.DetectPortableInstall() && CanWriteToInstallFolder())
             {
-                PathHelper directory = AppDirectories.nmq.Combine(StringTable.Get(99));
-                if (Directory.Exists(PathHelper.GetPath(directory)) && !directory.hcb(SearchSettings.DataFolder))
+                PathHelper directory = AppDirectories.ApplicationFolder.Combine(StringTable.Get(99));
+                if (Directory.Exists(PathHelper.GetPath(directory)) && !directory.ContainsOrEquals(SearchSettings.DataFolder))
                 {
                     Directory.Delete(PathHelper.GetPath(directory), recursive: true);
                 }
-                directory = AppDirectories.nmp.Combine(StringTable.Get(99));
-                if (Directory.Exists(PathHelper.GetPath(directory)) && !directory.hcb(SearchSettings.DataFolder))
+                directory = AppDirectories.DataFolder.Combine(StringTable.Get(99));
+                if (Directory.Exists(PathHelper.GetPath(directory)) && !directory.ContainsOrEquals(SearchSettings.DataFolder))
                 {
                     Directory.Delete(PathHelper.GetPath(directory), recursive: true);
                 }
@@ -852,7 +852,7 @@ public sealed class UpdateManager
     }
     public static void CleanupUpdateFiles()
     {
-        PathHelper updateDir = PathHelper.hca().Combine(StringTable.Get(80));
+        PathHelper updateDir = PathHelper.GetTempFolder().Combine(StringTable.Get(80));
         try
         {
             if (Directory.Exists(PathHelper.GetPath(updateDir)))
@@ -865,7 +865,7 @@ public sealed class UpdateManager
         }
         try
         {
-            PathHelper installDir = AppDirectories.nmq;
+            PathHelper installDir = AppDirectories.ApplicationFolder;
             string text = PathHelper.GetPath(installDir.Combine(StringTable.Get(100)));
             if (Directory.Exists(text))
             {
@@ -873,13 +873,13 @@ public sealed class UpdateManager
                 Directory.Delete(text, recursive: true);
             }
             
-            PathHelper logDir = AppDirectories.nmp.Combine(StringTable.Get(101));
-            if (AppLaunch.gxl(PathHelper.GetPath(logDir)))
+            PathHelper logDir = AppDirectories.DataFolder.Combine(StringTable.Get(101));
+            if (AppLaunch.FolderExists(PathHelper.GetPath(logDir)))
             {
                 DateTime now = DateTime.UtcNow;
                 foreach (string text5 in Directory.EnumerateFiles(PathHelper.GetPath(logDir)).Where((string file) => (now - File.GetLastWriteTimeUtc(file)).TotalDays > 15.0))
                 {
-                    FileCleaner.gzc(text5);
+                    FileCleaner.TryDeleteFile(text5);
                 }
             }
 
@@ -902,7 +902,7 @@ public sealed class UpdateManager
                     string[] array3 = files;
                     foreach (string text7 in array3)
                     {
-                        FileCleaner.gzc(text7);
+                        FileCleaner.TryDeleteFile(text7);
                     }
                     if (files.Length == 0)
                     {
@@ -919,7 +919,7 @@ public sealed class UpdateManager
                     Console.WriteLine(ex);
                 }
             }
-            FileCleaner.gzc(PathHelper.GetPath(listFile));
+            FileCleaner.TryDeleteFile(PathHelper.GetPath(listFile));
         }
         catch (Exception ex2)
         {
@@ -936,7 +936,7 @@ public sealed class UpdateManager
                 {
                     if (entry.Name.StartsWith(StringTable.Get(104), StringComparison.OrdinalIgnoreCase) && entry.Name.EndsWith(StringTable.Get(90), StringComparison.OrdinalIgnoreCase))
                     {
-                        string text = PathHelper.hbt(Path.GetDirectoryName(DownloadedPath), entry.Name);
+                        string text = PathHelper.CombinePaths(Path.GetDirectoryName(DownloadedPath), entry.Name);
                         try
                         {
                             if (File.Exists(text))
@@ -1039,13 +1039,13 @@ public sealed class UpdateManager
         {
             return result;
         }
-        if (!CanWriteToTempDirectory())
+        if (!CanWriteToInstallFolder())
         {
             return false;
         }
         try
         {
-            string text = PathHelper.GetPath(AppDirectories.nmq);
+            string text = PathHelper.GetPath(AppDirectories.ApplicationFolder);
             string folder = Path.GetFullPath(text).TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar;
             // opened before the backup, whose clean-up removes the downloaded updates folder
             using ZipReader zipReader = new ZipReader(archivePath);
@@ -1054,7 +1054,7 @@ public sealed class UpdateManager
                 foreach (ZipArchiveEntry entry in zipReader.Entries)
                 {
                     using Stream stream = entry.Open();
-                    string text2 = PathHelper.hbt(text, entry.FullName.Replace("/", "\\"));
+                    string text2 = PathHelper.CombinePaths(text, entry.FullName.Replace("/", "\\"));
                     if (!Path.GetFullPath(text2).StartsWith(folder, StringComparison.Ordinal))
                     {
                         continue;
@@ -1065,7 +1065,7 @@ public sealed class UpdateManager
                         continue;
                     }
 
-                    _ = Directory.CreateDirectory(PathHelper.hbv(text2, false));
+                    _ = Directory.CreateDirectory(PathHelper.GetFolderName(text2, false));
                     using (FileStream fileStream = File.Create(text2))
                     {
                         stream.CopyTo(fileStream);
@@ -1103,7 +1103,7 @@ public sealed class UpdateManager
         try
         {
 
-            PathHelper targetDir = AppDirectories.nmq;
+            PathHelper targetDir = AppDirectories.ApplicationFolder;
             PathHelper backupDir = targetDir.Combine(StringTable.Get(100));
             CleanupUpdateFiles();
             if (!Directory.Exists(PathHelper.GetPath(backupDir)) || Directory.GetFileSystemEntries(PathHelper.GetPath(backupDir)).Length == 0)
@@ -1115,7 +1115,7 @@ public sealed class UpdateManager
                 foreach (string text in array)
                 {
                     PathHelper current = PathHelper.FromPath(text);
-                    PathHelper destination = backupDir.Combine(PathHelper.GetPath(current.hbm()));
+                    PathHelper destination = backupDir.Combine(PathHelper.GetPath(current.GetName()));
                     File.Move(PathHelper.GetPath(current), PathHelper.GetPath(destination));
                 }
                 string[] array2 = directories.Where((string directory) => directory != PathHelper.GetPath(backupDir)).ToArray();
@@ -1123,9 +1123,9 @@ public sealed class UpdateManager
                 foreach (string directory in array3)
                 {
                     PathHelper current = PathHelper.FromPath(directory);
-                    if (!current.hbm().ToString().Equals(StringTable.Get(99)) && !current.hbm().ToString().Equals(StringTable.Get(101)))
+                    if (!current.GetName().ToString().Equals(StringTable.Get(99)) && !current.GetName().ToString().Equals(StringTable.Get(101)))
                     {
-                        PathHelper path = backupDir.Combine(PathHelper.GetPath(current.hbm()));
+                        PathHelper path = backupDir.Combine(PathHelper.GetPath(current.GetName()));
                         Directory.Move(PathHelper.GetPath(current), PathHelper.GetPath(path));
                     }
                 }
@@ -1145,7 +1145,7 @@ public sealed class UpdateManager
     {
         try
         {
-            PathHelper parent = AppDirectories.nmq;
+            PathHelper parent = AppDirectories.ApplicationFolder;
             string path = PathHelper.GetPath(parent.Combine(StringTable.Get(100)));
             MoveBack(parent, path, keepExisting);
         }
@@ -1164,7 +1164,7 @@ public sealed class UpdateManager
             foreach (string text in array)
             {
                 PathHelper current = PathHelper.FromPath(text);
-                PathHelper destination = target.Combine(PathHelper.GetPath(current.hbm()));
+                PathHelper destination = target.Combine(PathHelper.GetPath(current.GetName()));
                 if (File.Exists(PathHelper.GetPath(destination)))
                 {
                     if (keepExisting)
@@ -1181,7 +1181,7 @@ public sealed class UpdateManager
             foreach (string text2 in array2)
             {
                 PathHelper current = PathHelper.FromPath(text2);
-                PathHelper path = target.Combine(PathHelper.GetPath(current.hbm()));
+                PathHelper path = target.Combine(PathHelper.GetPath(current.GetName()));
                 if (Directory.Exists(PathHelper.GetPath(path)))
                 {
                     if (keepExisting)
@@ -1246,7 +1246,7 @@ public sealed class UpdateManager
                     lastWriteTimeUtc = File.GetLastWriteTimeUtc(text);
                     flag = false;
                 }
-                FileStream fileStream = FileOpener.gzh(path, FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.Read);
+                FileStream fileStream = FileOpener.Open(path, FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.Read);
                 try
                 {
                     if (fileStream.Length > 0)
@@ -1289,7 +1289,7 @@ public sealed class UpdateManager
                 string text = string.Empty;
                 if (!item.EndsWith(KeyFileName))
                 {
-                    IList<string> list = KeyFileReader.hqn(item);
+                    IList<string> list = KeyFileReader.GetStreamNames(item);
                     if (list.Count == 1)
                     {
                         continue;
@@ -1300,10 +1300,10 @@ public sealed class UpdateManager
                         continue;
                     }
                 }
-                FileStream fileStream = FileOpener.gzh(item + text, FileMode.Open, FileAccess.Read, FileShare.Read);
+                FileStream fileStream = FileOpener.Open(item + text, FileMode.Open, FileAccess.Read, FileShare.Read);
                 try
                 {
-                    while (StreamUtils.lls(fileStream, array, array.Length) == array.Length)
+                    while (StreamUtils.ReadFully(fileStream, array, array.Length) == array.Length)
                     {
                         Guid key = new Guid(array);
                         if (KeyStates == null)
@@ -1347,12 +1347,12 @@ public sealed class UpdateManager
         try
         {
             list.Add(SearchSettings.GetConfigFilePath());
-            string targetDir = PathHelper.GetPath(AppDirectories.nmq);
-            list.AddRange(FileSearch.liw(Path.Combine(targetDir, LanguageManager.PackageFolderName)));
-            list.AddRange(FileSearch.lix(targetDir, StringTable.Get(114)));
-            list.AddRange(FileSearch.lix(targetDir, StringTable.Get(115)));
+            string targetDir = PathHelper.GetPath(AppDirectories.ApplicationFolder);
+            list.AddRange(FileSearch.GetFiles(Path.Combine(targetDir, LanguageManager.PackageFolderName)));
+            list.AddRange(FileSearch.GetFiles(targetDir, StringTable.Get(114)));
+            list.AddRange(FileSearch.GetFiles(targetDir, StringTable.Get(115)));
             list.Add(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), StringTable.Get(116)));
-            list.Add(PathHelper.GetPath(PathHelper.hca().Combine(KeyFileName)));
+            list.Add(PathHelper.GetPath(PathHelper.GetTempFolder().Combine(KeyFileName)));
         }
         catch (Exception ex)
         {
@@ -1369,7 +1369,7 @@ public sealed class UpdateManager
                 return;
             }
 
-            string[] array = StringUtil.lmy(response, StringTable.Get(85), "\n", StringSplitOptions.RemoveEmptyEntries);
+            string[] array = StringUtil.Split(response, StringTable.Get(85), "\n", StringSplitOptions.RemoveEmptyEntries);
             Dictionary<Guid, bool> dictionary = new Dictionary<Guid, bool>();
             foreach (string item in from t in array
                 select t.Trim() into v
@@ -1420,7 +1420,7 @@ public sealed class UpdateManager
         {
             if (!(isActivated = LicenseChecker.imh()))
             {
-                ErrorReporter.lnb.Fatal(StringTable.Get(122));
+                ErrorReporter.CurrentLogger.Fatal(StringTable.Get(122));
             }
         }
         catch (Exception ex)
@@ -1462,7 +1462,7 @@ public sealed class UpdateManager
         string item = response.Headers.Where((KeyValuePair<string, IEnumerable<string>> header) => header.Key == StringTable.Get(43)).Select((KeyValuePair<string, IEnumerable<string>> header) => header.Value.FirstOrDefault()).FirstOrDefault();
         if (StringUtil.IsNullOrWhiteSpace(item))
         {
-            item = EnumerableUtil.ljr(response.Content.Headers.Where((KeyValuePair<string, IEnumerable<string>> header) => header.Key == StringTable.Get(2226)).Select((KeyValuePair<string, IEnumerable<string>> header) => header.Value.FirstOrDefault())).Split(';')
+            item = EnumerableUtil.FirstOrDefault(response.Content.Headers.Where((KeyValuePair<string, IEnumerable<string>> header) => header.Key == StringTable.Get(2226)).Select((KeyValuePair<string, IEnumerable<string>> header) => header.Value.FirstOrDefault())).Split(';')
                 .Select((string part) => part.Trim()).Where((string part) => part.StartsWith(StringTable.Get(2227)))
                 .Select((string part) => part.Replace(StringTable.Get(2227), string.Empty))
                 .FirstOrDefault();
@@ -1605,9 +1605,9 @@ public sealed class UpdateManager
             }
         }
     }
-    public static void OpenAppFolder()
+    public static void OpenHelpPage()
     {
-        string url = AppDirectory;
+        string url = WebsiteUrl;
         if (LanguageManager.IsRightToLeftLanguage())
         {
             url += StringTable.Get(129);
@@ -1615,24 +1615,24 @@ public sealed class UpdateManager
 
         try
         {
-            KeyFileReader.hqf(url + StringTable.Get(130));
+            KeyFileReader.OpenWithShell(url + StringTable.Get(130));
         }
         catch (Exception ex)
         {
             ErrorReporter.Log(ex, StringTable.Get(131));
         }
     }
-    public static void StartApp()
+    public static void OpenHomePage()
     {
         try
         {
-            string url = AppDirectory;
+            string url = WebsiteUrl;
             if (LanguageManager.IsRightToLeftLanguage())
             {
                 url += StringTable.Get(129);
             }
 
-            KeyFileReader.hqf(url);
+            KeyFileReader.OpenWithShell(url);
         }
         catch (Exception ex)
         {
@@ -1643,7 +1643,7 @@ public sealed class UpdateManager
     {
         try
         {
-            KeyFileReader.hqf(Environment.Is64BitOperatingSystem ? StringTable.Get(134) : StringTable.Get(133));
+            KeyFileReader.OpenWithShell(Environment.Is64BitOperatingSystem ? StringTable.Get(134) : StringTable.Get(133));
         }
         catch (Exception ex)
         {
@@ -1663,7 +1663,7 @@ public sealed class UpdateManager
         string url = string.Format(CultureInfo.InvariantCulture, StringTable.Get(139), StringTable.Get(140), subject, body);
         try
         {
-            KeyFileReader.hqf(url);
+            KeyFileReader.OpenWithShell(url);
         }
         catch (Exception ex)
         {
@@ -1686,7 +1686,7 @@ public sealed class UpdateManager
         }
         try
         {
-            if (KeyFileReader.nd.hsw(StringTable.Get(143)) == IntPtr.Zero)
+            if (KeyFileReader.nd.Load(StringTable.Get(143)) == IntPtr.Zero)
             {
                 return;
             }

@@ -4,7 +4,7 @@ using System.Text;
 
 public static class VersionFormatter
 {
-	public static string lnp(Version version)
+	public static string FormatVersion(Version version)
 	{
 		if (version == null)
 		{
@@ -17,7 +17,7 @@ public static class VersionFormatter
 		return version.Revision <= 0 ? version.ToString(3) : version.ToString();
 	}
 
-	public static Version lnq(string text)
+	public static Version ParseVersion(string text)
 	{
 		string value = (text ?? string.Empty).Trim().TrimStart('v', 'V');
 		int length = 0;
@@ -33,7 +33,7 @@ public static class VersionFormatter
 		return Version.Parse(value);
 	}
 
-	public static bool lnt(object a, object b)
+	public static bool AreSame(object a, object b)
 	{
 		return ReferenceEquals(a, b);
 	}
@@ -43,7 +43,7 @@ public static class VersionFormatter
 		return array == null ? -1 : Array.IndexOf(array, item);
 	}
 
-	public static bool lnu<T>(T[] array, T item)
+	public static bool Contains<T>(T[] array, T item)
 	{
 		return IndexOf(array, item) >= 0;
 	}

@@ -36,7 +36,7 @@ internal interface ViewCallback
 	/// <summary>An operation is about to start.</summary>
 	void __nae4440ba4af37cc4efd190ba();
 
-	/// <summary>The scan store changed (ItemStore.nyg).</summary>
+	/// <summary>The scan store changed (ItemStore.MessagesAdded).</summary>
 	void __nb2549eb89b56d55ba07aca29();
 
 	/// <summary>A job started.</summary>

@@ -89,7 +89,7 @@ internal sealed class ExternalToolStore
         var directory = SearchSettings.DataFolder;
         if (SearchSettings.DetectPortableInstall())
         {
-            directory = AppDirectories.nmq;
+            directory = AppDirectories.ApplicationFolder;
         }
         var filename = System.IO.Path.Combine(PathHelper.GetPath(directory), ExternalToolStore.FileName);
 
@@ -99,7 +99,7 @@ internal sealed class ExternalToolStore
         }
         else
         {
-            FileCleaner.gzc(filename);
+            FileCleaner.TryDeleteFile(filename);
         }
     }
 

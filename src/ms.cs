@@ -3,15 +3,15 @@ using System.IO;
 
 public static class ms
 {
-	public static void hkv()
+	public static void DeleteSettings()
 	{
 		try
 		{
 			string folder = PathHelper.GetPath(SearchSettings.DataFolder);
-			FileCleaner.gzc(SearchSettings.GetConfigFilePath());
+			FileCleaner.TryDeleteFile(SearchSettings.GetConfigFilePath());
 			foreach (string candidate in SearchSettings.GetConfigCandidates())
 			{
-				FileCleaner.gzc(candidate);
+				FileCleaner.TryDeleteFile(candidate);
 			}
 			ErrorReporter.LogInfo(StringTable.Get(159) + " reset in '" + folder + "'");
 		}
@@ -21,12 +21,12 @@ public static class ms
 		}
 	}
 
-	public static void hkw()
+	public static void DeleteKeyBindings()
 	{
 		try
 		{
-			FileCleaner.gzc(Path.Combine(PathHelper.GetPath(SearchSettings.DataFolder), StringTable.Get(723)));
-			FileCleaner.gzc(Path.Combine(PathHelper.GetPath(AppDirectories.nmq), StringTable.Get(723)));
+			FileCleaner.TryDeleteFile(Path.Combine(PathHelper.GetPath(SearchSettings.DataFolder), StringTable.Get(723)));
+			FileCleaner.TryDeleteFile(Path.Combine(PathHelper.GetPath(AppDirectories.ApplicationFolder), StringTable.Get(723)));
 		}
 		catch (Exception ex)
 		{

@@ -2,7 +2,7 @@ using System.Net.NetworkInformation;
 
 public static class uk
 {
-	public static bool kyi
+	public static bool IsOffline
 	{
 		get
 		{

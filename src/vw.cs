@@ -7,7 +7,7 @@ public static class vw
 	private const FileAttributes RecallOnDataAccess = (FileAttributes)0x400000;
 
 	/// <summary>The attributes say the content is not on the disk (offline or a cloud placeholder).</summary>
-	public static bool lkk(FileAttributes attributes)
+	public static bool IsOffline(FileAttributes attributes)
 	{
 		return (attributes & (FileAttributes.Offline | RecallOnOpen | RecallOnDataAccess)) != 0;
 	}

@@ -2,7 +2,7 @@ using System.Xml.Linq;
 
 public static class wt
 {
-	public static string lop(XAttribute attribute, string defaultValue)
+	public static string ValueOr(XAttribute attribute, string defaultValue)
 	{
 		return attribute == null ? defaultValue : attribute.Value;
 	}

@@ -76,7 +76,7 @@ public class FoundationTests
 		var table = new Dictionary<string, string>();
 		using (var logger = new StringTableLogger(table))
 		{
-			Messages.gde(logger);
+			Messages.WriteDefaults(logger);
 		}
 		Assert.Contains(Messages.Yes, table.Values);
 		string key = null;
@@ -90,12 +90,12 @@ public class FoundationTests
 		string english = Messages.Yes;
 		try
 		{
-			Messages.gdd(new Dictionary<string, string> { { key, "Ja" } }, (strings, name) => strings.ContainsKey(name) ? strings[name] : null);
+			Messages.ApplyTranslations(new Dictionary<string, string> { { key, "Ja" } }, (strings, name) => strings.ContainsKey(name) ? strings[name] : null);
 			Assert.Equal("Ja", Messages.Yes);
 		}
 		finally
 		{
-			Messages.gdd(table, (strings, name) => strings.ContainsKey(name) ? strings[name] : null);
+			Messages.ApplyTranslations(table, (strings, name) => strings.ContainsKey(name) ? strings[name] : null);
 		}
 		Assert.Equal(english, Messages.Yes);
 	}

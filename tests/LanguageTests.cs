@@ -8,7 +8,7 @@ using Xunit;
 public class LanguageTests : IDisposable
 {
 	private const string Language = "Testlingo";
-	private readonly string folder = PathHelper.GetPath(PathHelper.FromPath(AppDirectories.hfh(LanguageManager.PackageFolderName)));
+	private readonly string folder = PathHelper.GetPath(PathHelper.FromPath(AppDirectories.ExpandPath(LanguageManager.PackageFolderName)));
 	private readonly bool madeFolder;
 	private readonly string dataFolder = PathHelper.GetPath(SearchSettings.DataFolder);
 	private readonly string[] dataFiles;

@@ -23,7 +23,7 @@ public class OperationTests
 
 	private static List<OperationRecord> Records(MainWindow window, LogCategory category)
 	{
-		return window.fileList.Tags.GetEntries().Where(record => record.Operation == category).ToList();
+		return window.fileList.OperationHistory.GetEntries().Where(record => record.Operation == category).ToList();
 	}
 
 	/// <summary>Runs the test on a scanned tree in an open window; removes both afterwards.</summary>
@@ -180,10 +180,10 @@ public class OperationTests
 		{
 			SearchSettings.Current.MatchRules.Offset = 0;
 			OperationRunner runner = new OperationRunner();
-			runner.jcx(window.fileList.GetSortedGroups(), false, false, window.fileList.Store, window.fileList.Tags, null, SearchSettings.Current.MatchRules);
+			runner.MergeGroups(window.fileList.GetSortedGroups(), false, false, window.fileList.Store, window.fileList.OperationHistory, null, SearchSettings.Current.MatchRules);
 
 			Assert.False(File.Exists(Path.Combine(root, "b", "one.txt")));
-			Assert.Equal(3, runner.nsn.nrm.Value);
+			Assert.Equal(3, runner.Progress.ItemsDone.Value);
 			SearchSettings.Current.MatchRules.Offset = 0;
 		}, "a/one.txt", "one", "b/one.txt", "one", "c/one.txt", "one");
 	}
@@ -248,7 +248,7 @@ public class OperationTests
 				FileEntry2 entry = Entry(window, root, "b/one.txt");
 				window.fileList.OpenItem(entry);
 				window.fileList.OpenContainer(entry);
-				UpdateManager.OpenAppFolder();
+				UpdateManager.OpenHelpPage();
 				using (var about = new AboutForm())
 				{
 					var link = TestSupport.Field<LinkLabel>(about, "folderLinkLabel");
@@ -256,10 +256,10 @@ public class OperationTests
 				}
 				TestSupport.PumpUntil(() => File.Exists(opened) && File.ReadAllLines(opened).Length == 4);
 				string[] lines = File.ReadAllLines(opened);
-				Assert.Contains(UpdateManager.AppDirectory, lines);
+				Assert.Contains(UpdateManager.WebsiteUrl, lines);
 				Assert.Contains(entry.ToString(), lines);
 				Assert.Contains(Path.Combine(root, "b"), lines);
-				Assert.Contains(lines, line => line.StartsWith(UpdateManager.AppDirectory) && line.EndsWith(StringTable.Get(130)));
+				Assert.Contains(lines, line => line.StartsWith(UpdateManager.WebsiteUrl) && line.EndsWith(StringTable.Get(130)));
 			}, "a/one.txt", "one", "b/one.txt", "one");
 		}
 		finally

@@ -18,7 +18,7 @@ public class ResultsAndSettingsTests
 		try
 		{
 			Assert.Equal(2, TestSupport.Scan(window, null, root).Count);
-			using (LockedGroups locked = window.fileList.Store.kgk())
+			using (LockedGroups locked = window.fileList.Store.LockGroups())
 			{
 				window.SaveResults(Path.Combine(root, "results"), locked.List);
 			}
@@ -35,7 +35,7 @@ public class ResultsAndSettingsTests
 			OperationRunner runner = new OperationRunner();
 			window.fileList.StartFileSearch(file, runner);
 			TestSupport.PumpUntil(() => window.fileList.Groups.Count > 0);
-			Assert.Equal(5, runner.nsn.nrm.Value);
+			Assert.Equal(5, runner.Progress.ItemsDone.Value);
 		}
 		finally
 		{
@@ -57,8 +57,8 @@ public class ResultsAndSettingsTests
 				byte[] xml = Encoding.UTF8.GetBytes("<dsearcher databaseVersion=\"3\"><folders /><files /></dsearcher>");
 				zip.Write(xml, 0, xml.Length);
 			}
-			IndexFileCodec codec = new IndexFileCodec(new ItemStore().nxw);
-			Assert.Throws<InvalidDataException>(() => codec.LoadIndex(file, new OperationRunner().nsn, new string[0]));
+			IndexFileCodec codec = new IndexFileCodec(new ItemStore().PathBuilder);
+			Assert.Throws<InvalidDataException>(() => codec.LoadIndex(file, new OperationRunner().Progress, new string[0]));
 		}
 		finally
 		{
@@ -121,7 +121,7 @@ public class ResultsAndSettingsTests
 		Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", config);
 		try
 		{
-			Assert.Equal(Path.Combine(config, "DuplicateSearcher"), PathHelper.GetPath(AppDirectories.nmp));
+			Assert.Equal(Path.Combine(config, "DuplicateSearcher"), PathHelper.GetPath(AppDirectories.DataFolder));
 			Assert.Equal("Rename=F2", File.ReadAllText(Path.Combine(config, "DuplicateSearcher", "KeyBindings.txt")));
 			Assert.False(Directory.Exists(Path.Combine(config, "Duplicate Searcher")));
 		}

@@ -74,8 +74,8 @@ public class ScanTests
 			Bucket group = TestSupport.Scan(window, null, Path.Combine(root, "a"), Path.Combine(root, "b")).Single(found => found.Count == 3);
 			FileEntry2[] linked = group.Where(entry => entry.LinkCount == 2).ToArray();
 			Assert.Equal(2, linked.Length);
-			Assert.True(linked[0].__n8cf230a8f7146c639903969e(linked[1]));
-			Assert.Equal(1, group.Single(entry => entry.oeu == 0U).LinkCount);
+			Assert.True(linked[0].IsHardLinkOf(linked[1]));
+			Assert.Equal(1, group.Single(entry => entry.LinkGroup == 0U).LinkCount);
 		}
 		finally
 		{
@@ -100,7 +100,7 @@ public class ScanTests
 			List<Bucket> groups = TestSupport.Scan(window, "test-links", Path.Combine(root, "b"));
 			Assert.Equal(new[] { "b/link/one.txt + b/one-copy.txt", "b/link/sub/two.txt + b/two.txt" }, Describe(root, groups));
 			Assert.True(window.fileList.AnyFlagged);
-			Assert.Equal(Path.Combine(root, "a", "sub", "two.txt"), groups.SelectMany(group => group).Single(entry => entry.Name == "two.txt" && entry.Folder.oil).oen.ToString());
+			Assert.Equal(Path.Combine(root, "a", "sub", "two.txt"), groups.SelectMany(group => group).Single(entry => entry.Name == "two.txt" && entry.Folder.IsLinked).TargetNode.ToString());
 			window.fileList.UseSizeRule = true;
 			Assert.Equal(new[] { "b/one-copy.txt", "b/two.txt" }, Describe(root, window.fileList.GetVisibleGroups().ToList()));
 		}
