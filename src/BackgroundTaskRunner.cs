@@ -17,12 +17,12 @@ public static class BackgroundTaskRunner
                 return;
             }
             ErrorReporter.Log(aggregateException, StringTable.Get(493));
-            foreach (Exception item in aggregateException.InnerExceptions)
+            foreach (Exception inner in aggregateException.InnerExceptions)
             {
                 try
                 {
                     var statusView = MainWindow.StatusView;
-                    statusView?.AddMessage(item.Message);
+                    statusView?.AddMessage(inner.Message);
                 }
                 catch (Exception ex)
                 {

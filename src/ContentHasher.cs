@@ -53,10 +53,10 @@ public sealed class ContentHasher
 	/// <summary>Byte by byte: the two files hold the same content.</summary>
 	public bool SameContent(string first, string second, Func<bool> cancelled)
 	{
-		using (FileStream a = Open(first))
-		using (FileStream b = Open(second))
+		using (FileStream streamA = Open(first))
+		using (FileStream streamB = Open(second))
 		{
-			if (a.Length != b.Length)
+			if (streamA.Length != streamB.Length)
 			{
 				return false;
 			}
@@ -64,8 +64,8 @@ public sealed class ContentHasher
 			byte[] bufferB = new byte[chunk];
 			while (!cancelled())
 			{
-				int countA = ReadFully(a, bufferA);
-				int countB = ReadFully(b, bufferB);
+				int countA = ReadFully(streamA, bufferA);
+				int countB = ReadFully(streamB, bufferB);
 				if (countA != countB)
 				{
 					return false;

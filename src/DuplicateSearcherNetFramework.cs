@@ -40,9 +40,9 @@ internal static class LanguageManager
 		[MethodImpl(MethodImplOptions.Synchronized)]
 		get
 		{
-			return (from arg0 in packageFiles
-				orderby arg0.LastWriteTimeUtc descending
-				select arg0).FirstOrDefault();
+			return (from file in packageFiles
+				orderby file.LastWriteTimeUtc descending
+				select file).FirstOrDefault();
 		}
 	}
 	public static bool IsLoading
@@ -66,14 +66,14 @@ internal static class LanguageManager
 	public static string LanguageCode = "en";
 	public static bool IsRightToLeftLanguage()
 	{
-		string text = CultureInfo.CurrentCulture.TwoLetterISOLanguageName;
-		bool num = text == "ar" || text == "he" || text == "fa";
-		if (!num)
+		string systemLanguage = CultureInfo.CurrentCulture.TwoLetterISOLanguageName;
+		bool isRightToLeft = systemLanguage == "ar" || systemLanguage == "he" || systemLanguage == "fa";
+		if (!isRightToLeft)
 		{
-			string text2 = LanguageCode;
-			num = text2 == "ar" || text2 == "he" || text2 == "fa";
+			string currentCode = LanguageCode;
+			isRightToLeft = currentCode == "ar" || currentCode == "he" || currentCode == "fa";
 		}
-		return num;
+		return isRightToLeft;
 	}
 	private static IEnumerable<IFilterDialog> GetLocalizableComponents()
 	{
@@ -100,59 +100,59 @@ internal static class LanguageManager
 	{
 		try
 		{
-			PathHelper arg = AppDirectories.ApplicationFolder;
-			PathHelper[] array = new PathHelper[4]
+			PathHelper installFolder = AppDirectories.ApplicationFolder;
+			PathHelper[] searchFolders = new PathHelper[4]
 			{
 				PathHelper.FromPath(AppDirectories.ExpandPath(PackageFolderName)),
-				arg,
+				installFolder,
 				LanguageFolder(SearchSettings.DataFolder),
 				SearchSettings.DataFolder
 			};
-			List<string> list = new List<string>();
+			List<string> languages = new List<string>();
 			ProgressTimer timer = ProgressTimer.StartNew();
-			PathHelper[] array2 = array;
-			foreach (PathHelper folder in array2)
+			PathHelper[] folders = searchFolders;
+			foreach (PathHelper folder in folders)
 			{
 				if (!Directory.Exists(PathHelper.GetPath(folder)))
 				{
 					continue;
 				}
 				string[] files = FileSearch.GetFiles(PathHelper.GetPath(folder), "*" + StringTable.Get(2225)).Where(IsLanguageFile).ToArray();
-				foreach (string text in files)
+				foreach (string file in files)
 				{
 					try
 					{
-						fileDates[text] = File.GetLastWriteTime(text);
+						fileDates[file] = File.GetLastWriteTime(file);
 					}
 					catch (Exception ex)
 					{
-						ErrorReporter.Log("[UpdateLanguages] " + ex.Message + "! (" + text + ")");
+						ErrorReporter.Log("[UpdateLanguages] " + ex.Message + "! (" + file + ")");
 					}
 				}
-				IEnumerable<string> collection = from arg0 in files
-					select StringUtil.Trimmed(Path.GetFileNameWithoutExtension(arg0)) into arg0
-					where !arg0.StartsWith("_", StringComparison.Ordinal)
-					select arg0;
-				list.AddRange(collection);
+				IEnumerable<string> fileLanguages = from path in files
+					select StringUtil.Trimmed(Path.GetFileNameWithoutExtension(path)) into name
+					where !name.StartsWith("_", StringComparison.Ordinal)
+					select name;
+				languages.AddRange(fileLanguages);
 				foreach (string package in FileSearch.GetFiles(PathHelper.GetPath(folder), "*" + PackageFileName))
 				{
-					PathHelper val = PathHelper.FromPath(package);
+					PathHelper packagePath = PathHelper.FromPath(package);
 					try
 					{
-						using (ZipReader zipReader = new ZipReader(PathHelper.GetPath(val)))
+						using (ZipReader zipReader = new ZipReader(PathHelper.GetPath(packagePath)))
 						{
-							List<ZipArchiveEntry> list2 = (from arg0 in zipReader.Entries
-								where arg0.Name.EndsWith(".xml", StringComparison.OrdinalIgnoreCase)
-								select arg0).ToList();
-							foreach (ZipArchiveEntry zipArchiveEntry in list2)
+							List<ZipArchiveEntry> xmlEntries = (from entry in zipReader.Entries
+								where entry.Name.EndsWith(".xml", StringComparison.OrdinalIgnoreCase)
+								select entry).ToList();
+							foreach (ZipArchiveEntry zipArchiveEntry in xmlEntries)
 							{
-								fileDates[PathHelper.GetPath(val.Combine(zipArchiveEntry.Name))] = zipArchiveEntry.LastWriteTime.DateTime;
+								fileDates[PathHelper.GetPath(packagePath.Combine(zipArchiveEntry.Name))] = zipArchiveEntry.LastWriteTime.DateTime;
 							}
-							IEnumerable<string> collection2 = from arg0 in list2
-								select StringUtil.Trimmed(Path.GetFileNameWithoutExtension(arg0.Name));
-							list.AddRange(collection2);
+							IEnumerable<string> packageLanguages = from entry in xmlEntries
+								select StringUtil.Trimmed(Path.GetFileNameWithoutExtension(entry.Name));
+							languages.AddRange(packageLanguages);
 						}
-						packageFiles.Add(new FileInfo(PathHelper.GetPath(val)));
+						packageFiles.Add(new FileInfo(PathHelper.GetPath(packagePath)));
 					}
 					catch (Exception ex)
 					{
@@ -162,11 +162,11 @@ internal static class LanguageManager
 			}
 			timer.LogElapsed();
 			CleanupOldLanguageCache();
-			return list.Distinct(StringComparer.OrdinalIgnoreCase);
+			return languages.Distinct(StringComparer.OrdinalIgnoreCase);
 		}
-		catch (Exception arg2)
+		catch (Exception ex)
 		{
-			ErrorReporter.Log(arg2, "[UpdateAvailableLanguages]");
+			ErrorReporter.Log(ex, "[UpdateAvailableLanguages]");
 		}
 		return Enumerable.Empty<string>();
 	}
@@ -197,37 +197,37 @@ internal static class LanguageManager
 	{
 		try
 		{
-			string[] array = new string[3] { "_DuplicateSearcher_original", "_DuplicateSearcher_old", "_DuplicateSearcher_upd" };
-			foreach (string text in array)
+			string[] oldFolderNames = new string[3] { "_DuplicateSearcher_original", "_DuplicateSearcher_old", "_DuplicateSearcher_upd" };
+			foreach (string folderName in oldFolderNames)
 			{
-				string text2 = Path.Combine(PathHelper.GetPath(SearchSettings.DataFolder), text);
-				if (Directory.Exists(text2))
+				string folderPath = Path.Combine(PathHelper.GetPath(SearchSettings.DataFolder), folderName);
+				if (Directory.Exists(folderPath))
 				{
 					try
 					{
-						Directory.Delete(text2, recursive: true);
+						Directory.Delete(folderPath, recursive: true);
 					}
 					catch
 					{
 					}
 				}
 			}
-			List<string> list = (from arg0 in fileDates.Keys
-				where arg0.StartsWith(PathHelper.GetPath(SearchSettings.DataFolder), StringComparison.OrdinalIgnoreCase)
-				where arg0.IndexOf("_DuplicateSearcher", StringComparison.OrdinalIgnoreCase) < 0
-				select arg0).ToList();
-			var lookup = fileDates.Keys.ToLookup(Path.GetFileName, (string arg0) => new
+			List<string> dataFolderFiles = (from path in fileDates.Keys
+				where path.StartsWith(PathHelper.GetPath(SearchSettings.DataFolder), StringComparison.OrdinalIgnoreCase)
+				where path.IndexOf("_DuplicateSearcher", StringComparison.OrdinalIgnoreCase) < 0
+				select path).ToList();
+			var lookup = fileDates.Keys.ToLookup(Path.GetFileName, (string path) => new
 			{
-				Path = arg0,
-				Date = fileDates[arg0]
+				Path = path,
+				Date = fileDates[path]
 			});
-			foreach (string text3 in list)
+			foreach (string file in dataFolderFiles)
 			{
-				string fileName = Path.GetFileName(text3);
-				DateTime dateTime = fileDates[text3];
-				if (lookup[fileName].OrderByDescending(arg0 => arg0.Date).First().Date > dateTime.AddYears(1) && FileCleaner.TryDeleteFile(text3))
+				string fileName = Path.GetFileName(file);
+				DateTime fileDate = fileDates[file];
+				if (lookup[fileName].OrderByDescending(other => other.Date).First().Date > fileDate.AddYears(1) && FileCleaner.TryDeleteFile(file))
 				{
-					fileDates.Remove(text3);
+					fileDates.Remove(file);
 				}
 			}
 		}
@@ -255,25 +255,25 @@ internal static class LanguageManager
 		{
 			strings = DefaultStrings;
 		}
-		string[] array = Array.Empty<string>();
-		string text = key;
-		if (text.Contains('|'))
+		string[] args = Array.Empty<string>();
+		string lookupKey = key;
+		if (lookupKey.Contains('|'))
 		{
-			string[] array2 = text.Split('|');
-			text = array2[0];
-			array = array2.Skip(1).ToArray();
+			string[] parts = lookupKey.Split('|');
+			lookupKey = parts[0];
+			args = parts.Skip(1).ToArray();
 		}
 		if (StringUtil.HasText(suffix))
 		{
-			text += suffix;
+			lookupKey += suffix;
 		}
-		if (strings.TryGetValue(text, out var value))
+		if (strings.TryGetValue(lookupKey, out var value))
 		{
-			if (array.Length > 0)
+			if (args.Length > 0)
 			{
-				string text2 = value;
-				object[] formatArgs = array;
-				value = StringUtil.SafeFormat(text2, formatArgs);
+				string format = value;
+				object[] formatArgs = args;
+				value = StringUtil.SafeFormat(format, formatArgs);
 			}
 			return FluentString.FromString(value);
 		}
@@ -282,7 +282,7 @@ internal static class LanguageManager
 			return FluentString.FromString(fallback);
 		}
 		EnsureDefaultStrings();
-		if (defaultStrings != null && !VersionFormatter.AreSame(strings, defaultStrings) && defaultStrings.TryGetValue(text, out value))
+		if (defaultStrings != null && !VersionFormatter.AreSame(strings, defaultStrings) && defaultStrings.TryGetValue(lookupKey, out value))
 		{
 			return FluentString.FromString(value);
 		}
@@ -296,14 +296,14 @@ internal static class LanguageManager
 			return null;
 		}
 		ProgressTimer timer = ProgressTimer.StartNew();
-		Dictionary<string, string> dictionary = ParseSettings(content);
+		Dictionary<string, string> settings = ParseSettings(content);
 		timer.LogElapsed();
-		if (dictionary.Count > 0)
+		if (settings.Count > 0)
 		{
-			string text = DictionaryHelpers.GetOrDefault(dictionary, "%language_code%");
-			string text2 = DictionaryHelpers.GetOrDefault(dictionary, "%version%");
-			string hgp = DictionaryHelpers.GetOrDefault(dictionary, "%date%");
-			return new LanguageInfo(path, languageName, text2, text, hgp);
+			string code = DictionaryHelpers.GetOrDefault(settings, "%language_code%");
+			string version = DictionaryHelpers.GetOrDefault(settings, "%version%");
+			string date = DictionaryHelpers.GetOrDefault(settings, "%date%");
+			return new LanguageInfo(path, languageName, version, code, date);
 		}
 		return null;
 	}
@@ -313,26 +313,26 @@ internal static class LanguageManager
 		{
 			content = string.Empty;
 		}
-		char[] array = new char[4] { '*', ' ', '+', '-' };
-		Dictionary<string, string> dictionary = new Dictionary<string, string>(DefaultStrings.Count, StringComparer.OrdinalIgnoreCase);
+		char[] bulletChars = new char[4] { '*', ' ', '+', '-' };
+		Dictionary<string, string> settings = new Dictionary<string, string>(DefaultStrings.Count, StringComparer.OrdinalIgnoreCase);
 		try
 		{
 			string[] separator = new string[3] { "\r\n", "\r", "\n" };
 			string[] lineBreaks = StringUtil.Split("\r\n,‡,<br>,<br />", ',', StringSplitOptions.RemoveEmptyEntries);
-			string[] array2 = content.Split(separator, StringSplitOptions.RemoveEmptyEntries).Select((string line) => line.Trim()).ToArray();
-			foreach (string text in array2)
+			string[] lines = content.Split(separator, StringSplitOptions.RemoveEmptyEntries).Select((string line) => line.Trim()).ToArray();
+			foreach (string entryLine in lines)
 			{
-				if (text.Length <= 3 || text[0] == ';' || (text[1] == '/' && text[0] == '/'))
+				if (entryLine.Length <= 3 || entryLine[0] == ';' || (entryLine[1] == '/' && entryLine[0] == '/'))
 				{
 					continue;
 				}
-				int num = text.IndexOf('=');
-				if (num <= 0)
+				int equalsIndex = entryLine.IndexOf('=');
+				if (equalsIndex <= 0)
 				{
 					continue;
 				}
-				string key = text.Substring(0, num).Trim().TrimStart(array);
-				StringBuilder sb = new StringBuilder(text.Substring(num + 1).Trim());
+				string key = entryLine.Substring(0, equalsIndex).Trim().TrimStart(bulletChars);
+				StringBuilder sb = new StringBuilder(entryLine.Substring(equalsIndex + 1).Trim());
 				if (sb.Length > 0 && sb[0] == '"' && sb[sb.Length - 1] == '"')
 				{
 					sb.Remove(0, 1);
@@ -345,61 +345,61 @@ internal static class LanguageManager
 				}
 				if (key.Length > 0 && sb.Length > 0)
 				{
-					dictionary[key] = sb.ToString();
+					settings[key] = sb.ToString();
 				}
 			}
 		}
-		catch (Exception arg)
+		catch (Exception ex)
 		{
-			ErrorReporter.Log(arg, "[GetLanguageREInfoFromText]");
+			ErrorReporter.Log(ex, "[GetLanguageREInfoFromText]");
 		}
-		return dictionary;
+		return settings;
 	}
 	public static Dictionary<string, string> ParseLanguageFile(string languageName)
 	{
-		string content = ReadLanguageText(languageName, out var res);
+		string content = ReadLanguageText(languageName, out var path);
 		if (content == null)
 		{
 			ErrorReporter.Log("[ParseLanguageFile] cannot read the language '" + languageName + "'");
 		}
-		Dictionary<string, string> dictionary = ParseSettings(content);
-		dictionary["LangFile"] = res ?? string.Empty;
-		return dictionary;
+		Dictionary<string, string> settings = ParseSettings(content);
+		settings["LangFile"] = path ?? string.Empty;
+		return settings;
 	}
 	private static string ReadLanguageText(string languageName, out string path)
 	{
-		(string, DateTime) value = fileDates.Keys.ToLookup(GetLanguageKey, (string file) => (file, fileDates[file]))[GetLanguageKey(languageName)]
+		(string, DateTime) latest = fileDates.Keys.ToLookup(GetLanguageKey, (string file) => (file, fileDates[file]))[GetLanguageKey(languageName)]
 			.OrderByDescending(entry => entry.Item2)
 			.FirstOrDefault();
-		DateTime item2;
-		if (value.Item1 == null)
+		DateTime timestamp;
+		if (latest.Item1 == null)
 		{
-			item2 = value.Item2;
-			if (item2 == default(DateTime))
+			timestamp = latest.Item2;
+			if (timestamp == default(DateTime))
 			{
 				path = null;
 				return null;
 			}
 		}
-		path = value.Item1;
+		path = latest.Item1;
 		try
 		{
-			if (value.Item1.IndexOf(PackageFileName, StringComparison.OrdinalIgnoreCase) >= 0)
+			if (latest.Item1.IndexOf(PackageFileName, StringComparison.OrdinalIgnoreCase) >= 0)
 			{
-				string text = (from id in Regex.Matches(value.Item1, "^.*" + Regex.Escape(PackageFileName)).OfType<Match>()
+				string packagePath = (from id in Regex.Matches(latest.Item1, "^.*" + Regex.Escape(PackageFileName)).OfType<Match>()
 					select id.Value).FirstOrDefault(File.Exists);
-				if (text != null)
+				if (packagePath != null)
 				{
-					using (ZipReader zipReader = new ZipReader(text))
+					using (ZipReader zipReader = new ZipReader(packagePath))
 					{
-						string entryName = Path.GetFileName(value.Item1.Replace(text, string.Empty));
+						string entryName = Path.GetFileName(latest.Item1.Replace(packagePath, string.Empty));
 						ZipArchiveEntry entry = zipReader.GetEntry(entryName);
 						if (entry == null)
 						{
 							return null;
 						}
 						using StreamReader reader = new StreamReader(entry.Open());
-						string text2 = reader.ReadToEnd();
+						string content = reader.ReadToEnd();
 						try
 						{
 							PathHelper folder = LanguageFolder(AppDirectories.ApplicationFolder);
@@ -411,30 +411,30 @@ internal static class LanguageManager
 							FileInfo fileInfo = new FileInfo(Path.Combine(PathHelper.GetPath(folder), entry.Name));
 							if (!fileInfo.Exists || entry.LastWriteTime.UtcDateTime > fileInfo.LastWriteTimeUtc)
 							{
-								File.WriteAllText(fileInfo.FullName, text2);
+								File.WriteAllText(fileInfo.FullName, content);
 								FileInfo fileInfo2 = fileInfo;
-								item2 = entry.LastWriteTime.UtcDateTime;
-								fileInfo2.LastWriteTimeUtc = item2.AddSeconds(2.0);
+								timestamp = entry.LastWriteTime.UtcDateTime;
+								fileInfo2.LastWriteTimeUtc = timestamp.AddSeconds(2.0);
 							}
 						}
 						catch
 						{
 						}
-						return text2;
+						return content;
 					}
 				}
 			}
-			else if (File.Exists(value.Item1))
+			else if (File.Exists(latest.Item1))
 			{
-				using (StreamReader streamReader = File.OpenText(value.Item1))
+				using (StreamReader streamReader = File.OpenText(latest.Item1))
 				{
 					return streamReader.ReadToEnd();
 				}
 			}
 		}
-		catch (Exception arg2)
+		catch (Exception ex)
 		{
-			ErrorReporter.Log(arg2, "[GetLanguageREInfoText]");
+			ErrorReporter.Log(ex, "[GetLanguageREInfoText]");
 		}
 		return null;
 	}
@@ -442,13 +442,13 @@ internal static class LanguageManager
 	{
 		return Path.GetFileNameWithoutExtension(fileName).Trim();
 	}
-	private static StringBuilder Unescape(StringBuilder text)
+	private static StringBuilder Unescape(StringBuilder builder)
 	{
-		for (int i = 0; i < text.Length - 1; i++)
+		for (int i = 0; i < builder.Length - 1; i++)
 		{
-			if (text[i] == '\\')
+			if (builder[i] == '\\')
 			{
-				char c = text[i + 1];
+				char c = builder[i + 1];
 				switch (c)
 				{
 				case '0':
@@ -477,24 +477,24 @@ internal static class LanguageManager
 					break;
 				case 'x':
 				{
-					StringBuilder stringBuilder = new StringBuilder(4);
-					for (int j = 0; j < 4 && i + 2 + j < text.Length && Uri.IsHexDigit(text[i + 2 + j]); j++)
+					StringBuilder hexDigits = new StringBuilder(4);
+					for (int j = 0; j < 4 && i + 2 + j < builder.Length && Uri.IsHexDigit(builder[i + 2 + j]); j++)
 					{
-						stringBuilder.Append(text[i + 2 + j]);
+						hexDigits.Append(builder[i + 2 + j]);
 					}
-					if (stringBuilder.Length > 0)
+					if (hexDigits.Length > 0)
 					{
-						c = (char)int.Parse(stringBuilder.ToString(), NumberStyles.HexNumber, CultureInfo.InvariantCulture);
-						text.Remove(i + 2, stringBuilder.Length);
+						c = (char)int.Parse(hexDigits.ToString(), NumberStyles.HexNumber, CultureInfo.InvariantCulture);
+						builder.Remove(i + 2, hexDigits.Length);
 					}
 					break;
 				}
 				}
-				text.Remove(i, 1);
-				text[i] = c;
+				builder.Remove(i, 1);
+				builder[i] = c;
 			}
 		}
-		return text;
+		return builder;
 	}
 	public static void ApplyLanguage(string languageName)
 	{
@@ -530,12 +530,12 @@ internal static class LanguageManager
 			using (StringTableLogger logger = new StringTableLogger(defaultStrings))
 			{
 				Messages.WriteDefaults(logger);
-				foreach (IFilterDialog item in GetLocalizableComponents())
+				foreach (IFilterDialog component in GetLocalizableComponents())
 				{
-					item.__n502efcb2fd8e25e3b2a30ab0(logger);
-					if (item != MainWindow.mnq)
+					component.__n502efcb2fd8e25e3b2a30ab0(logger);
+					if (component != MainWindow.mnq)
 					{
-						(item as IDisposable)?.Dispose();
+						(component as IDisposable)?.Dispose();
 					}
 				}
 				IsLoading = false;
@@ -552,20 +552,20 @@ internal static class LanguageManager
 		}
 		if (!VersionFormatter.AreSame(strings, DefaultStrings))
 		{
-			var enumerable = from entry in DefaultStrings
+			var missingEntries = from entry in DefaultStrings
 				where !strings.ContainsKey(entry.Key) && entry.Key != "language_code"
 				select entry;
-			foreach (KeyValuePair<string, string> item in enumerable)
+			foreach (KeyValuePair<string, string> entry in missingEntries)
 			{
-				if (!item.Key.EndsWith("_end"))
+				if (!entry.Key.EndsWith("_end"))
 				{
-					strings[item.Key] = item.Value;
+					strings[entry.Key] = entry.Value;
 				}
 			}
 		}
 		RequestedLanguage = languageName;
 		Overrides = strings;
-		if (!strings.TryGetValue("language_code", out var value))
+		if (!strings.TryGetValue("language_code", out var code))
 		{
 			CultureInfo cultureInfo = CultureInfo.GetCultures(CultureTypes.AllCultures).FirstOrDefault((CultureInfo culture) => culture.EnglishName.Equals(languageName, StringComparison.OrdinalIgnoreCase) || culture.DisplayName.Equals(languageName, StringComparison.CurrentCultureIgnoreCase) || culture.NativeName.Equals(languageName, StringComparison.CurrentCultureIgnoreCase));
 			if (cultureInfo != null)
@@ -575,7 +575,7 @@ internal static class LanguageManager
 		}
 		else
 		{
-			LanguageCode = StringUtil.AsString(value);
+			LanguageCode = StringUtil.AsString(code);
 		}
 		Messages.ApplyTranslations(strings, TranslateFor);
 		MainWindow mainWindow = MainWindow.mnq;

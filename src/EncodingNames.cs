@@ -4,8 +4,8 @@
 public static class EncodingNames
 {
 	/// <summary>The language name of a menu text: the part before '|', as SelectEncodingMenuItem reads it.</summary>
-	public static string FromMenuText(string text)
+	public static string FromMenuText(string menuText)
 	{
-		return (text ?? string.Empty).Split('|')[0];
+		return (menuText ?? string.Empty).Split('|')[0];
 	}
 }

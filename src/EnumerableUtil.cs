@@ -73,9 +73,9 @@ public static class EnumerableUtil
 
 	public static List<T> ToList<T>(IEnumerable<T> source, int capacity)
 	{
-		List<T> list = new List<T>(capacity > 0 ? capacity : 0);
-		list.AddRange(EmptyIfNull(source));
-		return list;
+		List<T> result = new List<T>(capacity > 0 ? capacity : 0);
+		result.AddRange(EmptyIfNull(source));
+		return result;
 	}
 
 	public static void CopyInto<T>(IEnumerable<T> source, List<T> into)

@@ -42,45 +42,45 @@ public sealed class FileEntry
 		{
 			return null;
 		}
-		string text = wt.ValueOr(element.Attribute(StringTable.Get(43)), null);
-		if (StringUtil.IsEmpty(text))
+		string fileName = wt.ValueOr(element.Attribute(StringTable.Get(43)), null);
+		if (StringUtil.IsEmpty(fileName))
 		{
 			return null;
 		}
-		string text2 = wt.ValueOr(element.Attribute(StringTable.Get(44)), null);
-		string text3 = wt.ValueOr(element.Attribute(StringTable.Get(45)), null);
-		string text4 = wt.ValueOr(element.Attribute(StringTable.Get(46)), null);
-		long num = StringUtil.ParseLong(wt.ValueOr(element.Attribute(StringTable.Get(47)), null), -1L);
-		string text5 = wt.ValueOr(element.Attribute(StringTable.Get(48)), null);
-		bool flag = StringUtil.ParseBool(wt.ValueOr(element.Attribute(StringTable.Get(49)), null), false);
-		bool flag2 = StringUtil.ParseBool(wt.ValueOr(element.Attribute(StringTable.Get(50)), null), false);
-		bool flag3 = StringUtil.ParseBool(wt.ValueOr(element.Attribute(StringTable.Get(51)), null), false);
-		bool flag4 = StringUtil.ParseBool(wt.ValueOr(element.Attribute(StringTable.Get(52)), null), false);
-		DateTime dateTime = FileEntry.ParseDate(wt.ValueOr(element.Attribute(StringTable.Get(53)), null));
-		string text6 = wt.ValueOr(element.Attribute(StringTable.Get(54)), null);
-		long num2 = StringUtil.ParseLong(wt.ValueOr(element.Attribute(StringTable.Get(55)), null), -1L);
+		string destination = wt.ValueOr(element.Attribute(StringTable.Get(44)), null);
+		string source = wt.ValueOr(element.Attribute(StringTable.Get(45)), null);
+		string version = wt.ValueOr(element.Attribute(StringTable.Get(46)), null);
+		long size = StringUtil.ParseLong(wt.ValueOr(element.Attribute(StringTable.Get(47)), null), -1L);
+		string sha1 = wt.ValueOr(element.Attribute(StringTable.Get(48)), null);
+		bool isPrimary = StringUtil.ParseBool(wt.ValueOr(element.Attribute(StringTable.Get(49)), null), false);
+		bool shouldDelete = StringUtil.ParseBool(wt.ValueOr(element.Attribute(StringTable.Get(50)), null), false);
+		bool isForced = StringUtil.ParseBool(wt.ValueOr(element.Attribute(StringTable.Get(51)), null), false);
+		bool isUpdateOnly = StringUtil.ParseBool(wt.ValueOr(element.Attribute(StringTable.Get(52)), null), false);
+		DateTime lastModified = FileEntry.ParseDate(wt.ValueOr(element.Attribute(StringTable.Get(53)), null));
+		string baseSha1 = wt.ValueOr(element.Attribute(StringTable.Get(54)), null);
+		long length = StringUtil.ParseLong(wt.ValueOr(element.Attribute(StringTable.Get(55)), null), -1L);
 		FileEntry.FileEntryKind kind = (FileEntry.FileEntryKind)StringUtil.ParseInt(wt.ValueOr(element.Attribute(StringTable.Get(56)), null), 0);
 		string localName = element.Name.LocalName;
-		if (StringUtil.IsNullOrWhiteSpace(text2))
+		if (StringUtil.IsNullOrWhiteSpace(destination))
 		{
-			text2 = text;
+			destination = fileName;
 		}
 		return new FileEntry
 		{
-			FileName = text,
-			Destination = text2,
-			Version = ((text4 != null) ? text4 : ""),
-			Size = num,
-			Sha1 = ((text5 != null) ? text5 : ""),
-			IsPrimary = flag,
-			ShouldDelete = flag2,
-			IsForced = flag3,
-			LastModified = dateTime,
-			IsUpdateOnly = flag4,
-			BaseSha1 = ((text6 != null) ? text6 : ""),
+			FileName = fileName,
+			Destination = destination,
+			Version = ((version != null) ? version : ""),
+			Size = size,
+			Sha1 = ((sha1 != null) ? sha1 : ""),
+			IsPrimary = isPrimary,
+			ShouldDelete = shouldDelete,
+			IsForced = isForced,
+			LastModified = lastModified,
+			IsUpdateOnly = isUpdateOnly,
+			BaseSha1 = ((baseSha1 != null) ? baseSha1 : ""),
 			ElementName = localName,
-			Length = num2,
-			Source = ((text3 != null) ? text3 : ""),
+			Length = length,
+			Source = ((source != null) ? source : ""),
 			Kind = kind
 		};
 	}

@@ -308,12 +308,12 @@ internal sealed class FileListModel
 
     private static List<Bucket> FilterGroups(IEnumerable<Bucket> groups, bool onlyComplete, bool hideFlagged, bool onlyChecked)
     {
-        IEnumerable<Bucket> result = groups.Select(i => ExcludeFlagged(i, hideFlagged));
+        IEnumerable<Bucket> result = groups.Select(group => ExcludeFlagged(group, hideFlagged));
         if (onlyComplete)
-            result = result.Where(m => m.HasDuplicates());
-        result = result.Where(o => o.Count > 0);
+            result = result.Where(group => group.HasDuplicates());
+        result = result.Where(group => group.Count > 0);
         if (onlyChecked)
-            result = result.Where(p => p.Any(a => a.IsChecked));
+            result = result.Where(group => group.Any(item => item.IsChecked));
         return result.ToList();
     }
 
@@ -447,12 +447,12 @@ internal sealed class FileListModel
 
     private static void UpdateFlatMarks(Bucket group)
     {
-        FileEntry2[] checkedItems = group.Where(p => p.IsChecked).ToArray();
-        List<FileEntry2> related = EnumerableUtil.ToList<FileEntry2>(group.Where(s => !s.IsVirtual && !s.IsChecked && checkedItems.Any(t => t.IsSameFileInFolder(s) || s.IsSameFileInFolder(t))), group.Count);
-        EnumerableUtil.ForEach<FileEntry2>(checkedItems.Concat(related), v => v.IsKeeperCandidate = false);
+        FileEntry2[] checkedItems = group.Where(x => x.IsChecked).ToArray();
+        List<FileEntry2> related = EnumerableUtil.ToList<FileEntry2>(group.Where(candidate => !candidate.IsVirtual && !candidate.IsChecked && checkedItems.Any(checkedItem => checkedItem.IsSameFileInFolder(candidate) || candidate.IsSameFileInFolder(checkedItem))), group.Count);
+        EnumerableUtil.ForEach<FileEntry2>(checkedItems.Concat(related), x => x.IsKeeperCandidate = false);
         bool hasChecked = checkedItems.Length != 0;
         List<FileEntry2> others = EnumerableUtil.ToList<FileEntry2>(group.Except(checkedItems).Except(related).Where(x => !x.IsOffline && AccessEntryBuilder.hlc(x.TargetNode)), group.Count);
-        others.ForEach(y => y.IsKeeperCandidate = hasChecked);
+        others.ForEach(x => x.IsKeeperCandidate = hasChecked);
         FileEntry2 marked = others.FirstOrDefault(x => x.IsKeeper);
         if (marked != null)
         {
@@ -1076,10 +1076,10 @@ internal sealed class FileListModel
 
     private static string KindText(FileEntry3 kind)
     {
-        string text = kind.ToString();
+        string label = kind.ToString();
         if (kind.IsVirtualFolder)
-            text = StringTable.Get(425) + text;
-        return text;
+            label = StringTable.Get(425) + label;
+        return label;
     }
 
     private Bucket SortGroup(Bucket group)
@@ -1087,10 +1087,10 @@ internal sealed class FileListModel
         ValueTuple<SortField, SortOrder> order = SortSpec;
         if (order.Item1 == SortField.Count || order.Item1 == SortField.Size)
         {
-            IOrderedEnumerable<FileEntry2> ordered = group.OrderBy(v => v.Size);
+            IOrderedEnumerable<FileEntry2> ordered = group.OrderBy(x => x.Size);
             if (order.Item2 == SortOrder.Descending)
                 ordered = group.OrderByDescending(x => x.Size);
-            ordered = ordered.ThenBy(y => y.Name, StringComparer.CurrentCultureIgnoreCase);
+            ordered = ordered.ThenBy(x => x.Name, StringComparer.CurrentCultureIgnoreCase);
             group = EnumerableUtil.ToBucket(ordered.ThenBy(x => KindText(x.Folder), StringComparer.CurrentCultureIgnoreCase), group.Parent ?? group);
             ItemStore.UpdateSortKey(group);
             ItemStore.GatherHardLinks(group);
@@ -1169,21 +1169,21 @@ internal sealed class FileListModel
     {
         if (SortSpec.Item1 == SortField.Size)
         {
-            groups = groups.OrderBy(c => c.DuplicateSize).ThenBy(e => e[0].Folder).ThenBy(i => i[0].Name).ToList();
+            groups = groups.OrderBy(group => group.DuplicateSize).ThenBy(group => group[0].Folder).ThenBy(group => group[0].Name).ToList();
             if (SortSpec.Item2 == SortOrder.Ascending)
                 groups.Reverse();
         }
         else if (SortSpec.Item1 == SortField.Folder)
         {
             if (SortSpec.Item2 == SortOrder.Ascending)
-                groups = EnumerableUtil.ToList<Bucket>(groups.OrderBy(m => m[0].FolderSortKey).ThenByDescending(o => o.DuplicateSize), groups.Count);
+                groups = EnumerableUtil.ToList<Bucket>(groups.OrderBy(group => group[0].FolderSortKey).ThenByDescending(group => group.DuplicateSize), groups.Count);
             else if (SortSpec.Item2 == SortOrder.Descending)
-                groups = EnumerableUtil.ToList<Bucket>(groups.OrderByDescending(p => p[0].FolderSortKey).ThenByDescending(s => s.DuplicateSize), groups.Count);
+                groups = EnumerableUtil.ToList<Bucket>(groups.OrderByDescending(group => group[0].FolderSortKey).ThenByDescending(group => group.DuplicateSize), groups.Count);
         }
         else if (SortSpec.Item1 == SortField.Count)
         {
             int direction = SortSpec.Item2 == SortOrder.Ascending ? 1 : -1;
-            groups = EnumerableUtil.ToList<Bucket>(groups.OrderBy(t => t.Count * direction).ThenByDescending(v => v.DuplicateSize), groups.Count);
+            groups = EnumerableUtil.ToList<Bucket>(groups.OrderBy(group => group.Count * direction).ThenByDescending(group => group.DuplicateSize), groups.Count);
         }
         return groups;
     }
@@ -1194,11 +1194,11 @@ internal sealed class FileListModel
             return group;
         if (!RulesEnabled || rules.Count == 0)
         {
-            if (group.Any(e => e.IsRemoved))
-                return EnumerableUtil.ToBucket(group.Where(i => !i.IsRemoved), group);
+            if (group.Any(item => item.IsRemoved))
+                return EnumerableUtil.ToBucket(group.Where(item => !item.IsRemoved), group);
             return group;
         }
-        Bucket filtered = EnumerableUtil.ToBucket(group.Where(m => MatchesRules(m, rules)).Where(o => !o.IsRemoved), group);
+        Bucket filtered = EnumerableUtil.ToBucket(group.Where(item => MatchesRules(item, rules)).Where(item => !item.IsRemoved), group);
         return filtered.Count != group.Count ? filtered : group;
     }
 
@@ -1465,7 +1465,7 @@ internal sealed class FileListModel
             OperationRunner runner = new OperationRunner();
             runner.Progress.Result = PendingResult;
             List<Bucket> sorted = GetSortedGroups();
-            List<Bucket> groups = sorted.Where(group => group.Any(a => a.IsChecked && !a.IsVirtual)).ToList();
+            List<Bucket> groups = sorted.Where(group => group.Any(item => item.IsChecked && !item.IsVirtual)).ToList();
             OperationRunner.qj job = new OperationRunner.qj(groups, Store, OperationHistory, PendingResult);
             if (FeatureFlags.IsExportAllowed(AppSettings))
             {
@@ -1519,7 +1519,7 @@ internal sealed class FileListModel
             OperationRunner runner = new OperationRunner();
             runner.Progress.Result = PendingResult;
             List<Bucket> sorted = GetSortedGroups();
-            List<Bucket> groups = sorted.Where(group => group.Any(a => a.IsChecked)).ToList();
+            List<Bucket> groups = sorted.Where(group => group.Any(item => item.IsChecked)).ToList();
             OperationRunner.qj job = new OperationRunner.qj(groups, Store, OperationHistory, PendingResult);
             Task task = Task.Run(() =>
             {
@@ -1551,7 +1551,7 @@ internal sealed class FileListModel
         viewCallback?.__nae4440ba4af37cc4efd190ba();
         LogFlags(StringTable.Get(440), fastMode, secondaryOption);
         if (items == null)
-            items = EnumerableUtil.Flatten<FileEntry2>(GetSortedGroups()).Where(e => e.IsChecked).ToList();
+            items = EnumerableUtil.Flatten<FileEntry2>(GetSortedGroups()).Where(item => item.IsChecked).ToList();
         try
         {
             PendingResult = new ResultSet();
@@ -1737,7 +1737,7 @@ internal sealed class FileListModel
         List<Bucket> groups = GetSortedGroups();
         if (tool.RunMode == CommandScope.AllAtOnce)
         {
-            List<FileEntry2> selected = EnumerableUtil.Flatten<FileEntry2>(groups).Where(t => t.IsChecked).ToList();
+            List<FileEntry2> selected = EnumerableUtil.Flatten<FileEntry2>(groups).Where(item => item.IsChecked).ToList();
             if (selected.Count == 0)
             {
                 foreach (FileEntry2 item in CurrentItems)
@@ -1750,7 +1750,7 @@ internal sealed class FileListModel
         {
             foreach (Bucket group in groups)
             {
-                List<FileEntry2> selected = group.Where(v => v.IsChecked).ToList();
+                List<FileEntry2> selected = group.Where(item => item.IsChecked).ToList();
                 RunExternalCommand(tool, selected);
             }
             return;
@@ -2088,13 +2088,13 @@ internal sealed class FileListModel
     private static Action FlagCommand(string args, string name, Action<bool> run, out string error)
     {
         error = string.Empty;
-        bool? flag = ParseBool(args);
-        if (!flag.HasValue)
+        bool? parsed = ParseBool(args);
+        if (!parsed.HasValue)
         {
             error = StringUtil.Format(Messages.mzw, StringTable.Get(477), StringTable.Get(478), name);
             return null;
         }
-        bool value = flag.Value;
+        bool value = parsed.Value;
         return () => run(value);
     }
 
@@ -2125,8 +2125,8 @@ internal sealed class FileListModel
                 error = StringUtil.Format(Messages.mzx, (object)2, name, (object)parts.Length);
                 return null;
             }
-            bool? flag = ParseBool(parts[0]);
-            if (!flag.HasValue)
+            bool? parsed = ParseBool(parts[0]);
+            if (!parsed.HasValue)
             {
                 error = StringUtil.Format(Messages.mzw, StringTable.Get(477), StringTable.Get(478), name);
                 return null;
@@ -2136,7 +2136,7 @@ internal sealed class FileListModel
                 error = StringUtil.Format(Messages.mzw, StringTable.Get(479), StringTable.Get(480), name);
                 return null;
             }
-            bool status = flag.Value;
+            bool status = parsed.Value;
             return () => CheckByPattern(Unquote(parts[1]), status);
         }
         if (name == StringTable.Get(401))
@@ -2147,8 +2147,8 @@ internal sealed class FileListModel
                 error = StringUtil.Format(Messages.mzx, (object)2, name, (object)parts.Length);
                 return null;
             }
-            bool? flag = ParseBool(parts[0]);
-            if (!flag.HasValue)
+            bool? parsed = ParseBool(parts[0]);
+            if (!parsed.HasValue)
             {
                 error = StringUtil.Format(Messages.mzw, StringTable.Get(477), StringTable.Get(478), name);
                 return null;
@@ -2158,7 +2158,7 @@ internal sealed class FileListModel
                 error = StringUtil.Format(Messages.mzw, StringTable.Get(479), StringTable.Get(480), name);
                 return null;
             }
-            bool status = flag.Value;
+            bool status = parsed.Value;
             return () => CheckByKind(status, ResolveKind(parts[1]));
         }
         if (name == StringTable.Get(402))
@@ -2169,13 +2169,13 @@ internal sealed class FileListModel
                 error = string.Format(StringTable.Get(481), (object)2, (object)name, (object)parts.Length);
                 return null;
             }
-            bool? flag = ParseBool(parts[0]);
-            if (!flag.HasValue)
+            bool? parsed = ParseBool(parts[0]);
+            if (!parsed.HasValue)
             {
                 error = StringUtil.Format(Messages.mzw, StringTable.Get(477), StringTable.Get(478), name);
                 return null;
             }
-            bool status = flag.Value;
+            bool status = parsed.Value;
             return () => CheckByName(status, Unquote(parts[1]));
         }
         if (name == StringTable.Get(403))
@@ -2186,13 +2186,13 @@ internal sealed class FileListModel
                 error = StringUtil.Format(Messages.mzx, (object)2, name, (object)parts.Length);
                 return null;
             }
-            bool? flag = ParseBool(parts[0]);
-            if (!flag.HasValue)
+            bool? parsed = ParseBool(parts[0]);
+            if (!parsed.HasValue)
             {
                 error = StringUtil.Format(Messages.mzw, StringTable.Get(477), StringTable.Get(478), name);
                 return null;
             }
-            bool status = flag.Value;
+            bool status = parsed.Value;
             return () => CheckByExtension(status, Unquote(parts[1]));
         }
         if (name == StringTable.Get(404))
@@ -2310,28 +2310,28 @@ internal sealed class FileListModel
         }
         if (name == StringTable.Get(476))
         {
-            bool? flag = ParseBool(args);
-            if (!flag.HasValue)
+            bool? parsed = ParseBool(args);
+            if (!parsed.HasValue)
             {
                 error = StringUtil.Format(Messages.mzw, StringTable.Get(486), StringTable.Get(487), name);
                 return null;
             }
-            ViewState state = (ViewState)wc.llb(flag.Value);
+            ViewState state = (ViewState)wc.llb(parsed.Value);
             return () => SetState(state);
         }
         error = StringUtil.Format(Messages.mzv, name);
         return null;
     }
 
-    private static string[] SplitArguments(string text, int count)
+    private static string[] SplitArguments(string arguments, int count)
     {
         if (count < 2)
-            return new string[] { text };
-        string[] parts = StringUtil.Split(text, "|", count, StringSplitOptions.RemoveEmptyEntries);
+            return new string[] { arguments };
+        string[] parts = StringUtil.Split(arguments, "|", count, StringSplitOptions.RemoveEmptyEntries);
         if (parts.Length < count)
-            parts = StringUtil.Split(text, StringTable.Get(236), count, StringSplitOptions.RemoveEmptyEntries);
+            parts = StringUtil.Split(arguments, StringTable.Get(236), count, StringSplitOptions.RemoveEmptyEntries);
         if (parts.Length < count)
-            parts = StringUtil.Split(text, ",", count, StringSplitOptions.RemoveEmptyEntries);
+            parts = StringUtil.Split(arguments, ",", count, StringSplitOptions.RemoveEmptyEntries);
         return parts.ToArray();
     }
 
@@ -2343,11 +2343,11 @@ internal sealed class FileListModel
         LogChanged?.Invoke();
     }
 
-    private void LogFlag(string name, bool flag)
+    private void LogFlag(string name, bool status)
     {
         if (isRunningScript || !LoggingEnabled)
             return;
-        Log(name + "(" + BoolText(flag) + ")");
+        Log(name + "(" + BoolText(status) + ")");
     }
 
     private void LogFlags(string name, bool first, bool second)
@@ -2371,18 +2371,18 @@ internal sealed class FileListModel
         Log(name + StringTable.Get(489) + value + StringTable.Get(490));
     }
 
-    private void LogFlagArgument(string name, bool flag, string value)
+    private void LogFlagArgument(string name, bool status, string value)
     {
         if (isRunningScript || !LoggingEnabled)
             return;
-        Log(name + "(" + BoolText(flag) + StringTable.Get(491) + value + StringTable.Get(490));
+        Log(name + "(" + BoolText(status) + StringTable.Get(491) + value + StringTable.Get(490));
     }
 
-    private void LogFlagKind(string name, bool flag, FileEntry3 kind)
+    private void LogFlagKind(string name, bool status, FileEntry3 kind)
     {
         if (isRunningScript || !LoggingEnabled)
             return;
-        LogFlagArgument(name, flag, kind.ToString());
+        LogFlagArgument(name, status, kind.ToString());
     }
 
     public void ClearLog()

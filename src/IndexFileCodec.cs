@@ -17,16 +17,16 @@ public sealed class IndexFileCodec
   {
     pathBuilder = absolutePathBuilder;
   }
-  public void SaveIndex(string cachePath, List<Bucket> leaves)
+  public void SaveIndex(string cachePath, List<Bucket> groups)
   {
     if (StringUtil.IsEmpty(cachePath))
     {
       return;
     }
     var invariantCulture = CultureInfo.InvariantCulture;
-    var dictionary = new Dictionary<string, int>(256);
-    var list = new List<string>(256);
-    foreach (var bucket in leaves)
+    var folderNumbers = new Dictionary<string, int>(256);
+    var folderKeys = new List<string>(256);
+    foreach (var bucket in groups)
     {
       foreach (var entry in bucket)
       {
@@ -36,50 +36,50 @@ public sealed class IndexFileCodec
           ReferenceEntry reference = (ReferenceEntry)entry;
           folderKey = reference.ContainerPath + "|" + reference.InnerPath;
         }
-        if (!dictionary.ContainsKey(folderKey))
+        if (!folderNumbers.ContainsKey(folderKey))
         {
-          dictionary[folderKey] = 0;
-          list.Add(folderKey);
+          folderNumbers[folderKey] = 0;
+          folderKeys.Add(folderKey);
         }
         if (entry.Folder.IsLinked)
         {
           string centerKey = entry.TargetNode.ToString();
-          if (!dictionary.ContainsKey(centerKey))
+          if (!folderNumbers.ContainsKey(centerKey))
           {
-            dictionary[centerKey] = 0;
-            list.Add(centerKey);
+            folderNumbers[centerKey] = 0;
+            folderKeys.Add(centerKey);
           }
         }
       }
     }
-    list.Sort();
-    MemoryStream input;
+    folderKeys.Sort();
+    MemoryStream buffer;
     XmlTextWriter writer;
-    using (input = new MemoryStream())
+    using (buffer = new MemoryStream())
     {
-      using (writer = new XmlTextWriter(input, Encoding.UTF8))
+      using (writer = new XmlTextWriter(buffer, Encoding.UTF8))
       {
         writer.WriteStartDocument();
         writer.WriteStartElement("dsearcher");
         writer.WriteAttributeString("databaseVersion", DatabaseVersion.ToString(invariantCulture));
         writer.WriteStartElement("folders");
         string prev = "k:¦qlmryhmjf¦oz¦sxstnr";
-        for (int i = 0; i < list.Count; i++)
+        for (int i = 0; i < folderKeys.Count; i++)
         {
           writer.WriteStartElement("d");
-          string folderName = list[i];
+          string folderName = folderKeys[i];
           if (folderName.Length > prev.Length && folderName.StartsWith(prev, StringComparison.Ordinal) && folderName[prev.Length] == '\\')
           {
             folderName = "." + folderName.Substring(prev.Length);
           }
           writer.WriteAttributeString("n", folderName);
           writer.WriteEndElement();
-          dictionary[list[i]] = i + 1;
-          prev = list[i];
+          folderNumbers[folderKeys[i]] = i + 1;
+          prev = folderKeys[i];
         }
         writer.WriteEndElement();
         writer.WriteStartElement("files");
-        foreach (var bucket in leaves)
+        foreach (var bucket in groups)
         {
           foreach (var entry in bucket)
           {
@@ -92,14 +92,14 @@ public sealed class IndexFileCodec
               folderKey = reference.ContainerPath + "|" + reference.InnerPath;
               writer.WriteAttributeString("isVirtual", "1");
             }
-            writer.WriteAttributeString("d", dictionary[folderKey].ToString("X", invariantCulture));
+            writer.WriteAttributeString("d", folderNumbers[folderKey].ToString("X", invariantCulture));
             if (entry.IsOffline)
             {
               writer.WriteAttributeString("isVersioning", "1");
             }
             if (entry.Folder.IsLinked)
             {
-              writer.WriteAttributeString("centerDirIndex", dictionary[entry.TargetNode.ToString()].ToString("X", invariantCulture));
+              writer.WriteAttributeString("centerDirIndex", folderNumbers[entry.TargetNode.ToString()].ToString("X", invariantCulture));
             }
             if (entry.Size > 0L)
             {
@@ -134,7 +134,7 @@ public sealed class IndexFileCodec
         {
           using (GZipStream destination = new GZipStream(fileStream, CompressionMode.Compress, true))
           {
-            input.WriteTo(destination);
+            buffer.WriteTo(destination);
           }
         }
       }
@@ -206,11 +206,11 @@ public sealed class IndexFileCodec
     }
     Task.Run((System.Action) delegate
     {
-      Parallel.For(1, folders.Count, delegate(int box)
+      Parallel.For(1, folders.Count, delegate(int folderIndex)
       {
         try
         {
-          string directory = folders[box];
+          string directory = folders[folderIndex];
           if (ignoreDirectories.Any((string e) => directory.StartsWith(e)))
           {
             KeyFileReader.GetAttributes(directory, true);
@@ -299,15 +299,15 @@ public sealed class IndexFileCodec
       }
       ErrorReporter.LogDebug("ファイル生成完了({0})", entries.Count);
       ErrorReporter.LogDebug("バージョンツリー構築開始");
-      foreach (var grouping in entries.Where(doc => doc.HasVersionLink).ToLookup(dst => dst.NewestIndex))
+      foreach (var grouping in entries.Where(entry => entry.HasVersionLink).ToLookup(entry => entry.NewestIndex))
       {
         Bucket bucket = new Bucket(grouping, null);
         result.Add(bucket);
       }
-      foreach (var grouping2 in entries.Where(eof => eof.HasVersionLink == false).ToLookup(dst => dst.ContentId))
+      foreach (var group in entries.Where(entry => entry.HasVersionLink == false).ToLookup(entry => entry.ContentId))
       {
-        Bucket item = new Bucket(grouping2, null);
-        result.Add(item);
+        Bucket bucket = new Bucket(group, null);
+        result.Add(bucket);
       }
       ErrorReporter.LogDebug("ファイルツリー構築完了({0})", result.Count);
     }

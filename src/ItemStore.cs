@@ -289,12 +289,12 @@ public sealed class ItemStore
 				node.IsLinked = true;
 				node.LinkTarget = tree.GetNode(UnixRealPath == null ? folderPath : (string)UnixRealPath.Invoke(null, new object[] { folderPath }));
 			}
-			foreach (FileSystemInfo item in items)
+			foreach (FileSystemInfo child in items)
 			{
 				try
 				{
-					FileAttributes attributes = item.Attributes;
-					DirectoryInfo folder = item as DirectoryInfo;
+					FileAttributes attributes = child.Attributes;
+					DirectoryInfo folder = child as DirectoryInfo;
 					if (folder != null)
 					{
 						bool link = (attributes & FileAttributes.ReparsePoint) != 0;
@@ -303,14 +303,14 @@ public sealed class ItemStore
 							pending.Push((folder, next.Depth + 1, link || next.ViaLink));
 						}
 					}
-					else if (filter.AcceptsFile((FileInfo)item, attributes, next.Depth))
+					else if (filter.AcceptsFile((FileInfo)child, attributes, next.Depth))
 					{
-						AddFile((FileInfo)item, node, next.Depth, rank, null, found, hidden, seen);
+						AddFile((FileInfo)child, node, next.Depth, rank, null, found, hidden, seen);
 					}
 				}
 				catch (Exception ex) when (IsAccessError(ex))
 				{
-					Report(string.Format(CultureInfo.CurrentCulture, "Cannot read '{0}': {1}", item.FullName, ex.Message));
+					Report(string.Format(CultureInfo.CurrentCulture, "Cannot read '{0}': {1}", child.FullName, ex.Message));
 				}
 			}
 		}
@@ -348,23 +348,23 @@ public sealed class ItemStore
 		{
 			hashes = Hash(sameSize.Where(list => list[0].Size > 0).SelectMany(list => list).ToList(), hasher, profile, current);
 		}
-		foreach (List<FileEntry2> list in sameSize)
+		foreach (List<FileEntry2> sizeGroup in sameSize)
 		{
 			if (current.IsCancelled)
 			{
 				break;
 			}
-			if (list[0].Size == 0)
+			if (sizeGroup[0].Size == 0)
 			{
-				result.Add(MakeGroup(list, MatchLevel.Full));
+				result.Add(MakeGroup(sizeGroup, MatchLevel.Full));
 				continue;
 			}
 			if (!profile.VerifyContent)
 			{
-				result.Add(MakeGroup(list, MatchLevel.Size));
+				result.Add(MakeGroup(sizeGroup, MatchLevel.Size));
 				continue;
 			}
-			foreach (IGrouping<string, FileEntry2> sameHash in list.Where(hashes.ContainsKey).GroupBy(item => hashes[item]))
+			foreach (IGrouping<string, FileEntry2> sameHash in sizeGroup.Where(hashes.ContainsKey).GroupBy(item => hashes[item]))
 			{
 				List<FileEntry2> members = sameHash.ToList();
 				List<List<FileEntry2>> parts = profile.CompareBytes && members.Count > 1 ? SplitByContent(members, hasher, current) : new List<List<FileEntry2>> { members };

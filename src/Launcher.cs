@@ -48,12 +48,12 @@ public static class Launcher
 				{
 					return string.Empty;
 				}
-				string text = ((AssemblyInformationalVersionAttribute)customAttributes[0]).InformationalVersion;
-				if (text.Contains('+'))
+				string version = ((AssemblyInformationalVersionAttribute)customAttributes[0]).InformationalVersion;
+				if (version.Contains('+'))
 				{
-					text = text.Split('+').FirstOrDefault<string>();
+					version = version.Split('+').FirstOrDefault<string>();
 				}
-				return text ?? string.Empty;
+				return version ?? string.Empty;
 			}
 			catch
 			{
@@ -96,10 +96,10 @@ public static class Launcher
 			{
 				return 2;
 			}
-			int num = CheckPrerequisites();
-			if (num != 0)
+			int exitCode = CheckPrerequisites();
+			if (exitCode != 0)
 			{
-				return num;
+				return exitCode;
 			}
 			if (!KeyFileReader.IsAdministrator && SearchSettings.PortableMarker && TryRelaunch(args))
 			{
@@ -120,10 +120,10 @@ public static class Launcher
 		{
 			MessageBox.Show(ex.Message);
 		}
-		catch (Exception ex2)
+		catch (Exception ex)
 		{
-			MessageBox.Show(string.Format(StringTable.Get(7), ex2));
-			HandleException(ex2, StringTable.Get(8), true);
+			MessageBox.Show(string.Format(StringTable.Get(7), ex));
+			HandleException(ex, StringTable.Get(8), true);
 		}
 		return -1;
 	}
@@ -168,26 +168,26 @@ public static class Launcher
 	{
 		try
 		{
-			Func<int> func = delegate()
+			Func<int> probe = delegate()
 			{
 				ValueTuple<int, int> pair = default(ValueTuple<int, int>);
 				ZipArchiveMode mode = ZipArchiveMode.Read;
 				((object)mode).GetType();
 				return pair.Item1 + pair.Item2;
 			};
-			if (func() != 0)
+			if (probe() != 0)
 			{
 				return false;
 			}
 		}
 		catch
 		{
-			string text = string.Format(StringTable.Get(11), frameworkDescription, AssemblyVersion) + string.Format(StringTable.Get(12), AssemblyVersion);
+			string message = string.Format(StringTable.Get(11), frameworkDescription, AssemblyVersion) + string.Format(StringTable.Get(12), AssemblyVersion);
 			if (LanguageManager.IsRightToLeftLanguage())
 			{
-				text = string.Format(StringTable.Get(13), frameworkDescription, AssemblyVersion) + string.Format(StringTable.Get(14), AssemblyVersion);
+				message = string.Format(StringTable.Get(13), frameworkDescription, AssemblyVersion) + string.Format(StringTable.Get(14), AssemblyVersion);
 			}
-			MessageBox.Show(text, StringTable.Get(15), MessageBoxButtons.OK, MessageBoxIcon.Hand);
+			MessageBox.Show(message, StringTable.Get(15), MessageBoxButtons.OK, MessageBoxIcon.Hand);
 			try
 			{
 				Process.Start(new ProcessStartInfo(StringTable.Get(16))
@@ -309,11 +309,11 @@ public static class Launcher
 			return;
 		}
 		ErrorReporter.LogFatal(exception, context + StringTable.Get(24));
-		string text = string.Empty;
+		string handleInfo = string.Empty;
 		if (exception is ExternalException && (exception.HResult == -2147467259 || exception.Message.Contains(StringTable.Get(25))))
 		{
 			int handleCount = (MainWindow.mnq?.dke()).GetValueOrDefault();
-			text = string.Format(StringTable.Get(26), handleCount);
+			handleInfo = string.Format(StringTable.Get(26), handleCount);
 			GC.Collect();
 		}
 		AssemblyName name = Assembly.GetExecutingAssembly().GetName();
@@ -322,11 +322,11 @@ public static class Launcher
 			MessageBox.Show(Messages.mxr);
 			return;
 		}
-		string text2 = StringUtil.Format(Messages.mxt, exception);
-		text2 = text2 + StringTable.Get(27) + Messages.mxu;
+		string message = StringUtil.Format(Messages.mxt, exception);
+		message = message + StringTable.Get(27) + Messages.mxu;
 		if (askToSend)
 		{
-			askToSend = (MessageBox.Show(text2, Messages.mxs, MessageBoxButtons.YesNoCancel, MessageBoxIcon.Hand) == DialogResult.Yes);
+			askToSend = (MessageBox.Show(message, Messages.mxs, MessageBoxButtons.YesNoCancel, MessageBoxIcon.Hand) == DialogResult.Yes);
 		}
 		if (!askToSend)
 		{
@@ -335,17 +335,17 @@ public static class Launcher
 		try
 		{
 			Version version = Environment.Version;
-			OperatingSystem osversion = Environment.OSVersion;
+			OperatingSystem osVersion = Environment.OSVersion;
 			StringBuilder stringBuilder = new StringBuilder(1024);
 			stringBuilder.AppendLine(string.Format(StringTable.Get(28), name, InformationalVersion));
 			stringBuilder.AppendLine(string.Format(StringTable.Get(29), exception));
 			stringBuilder.AppendLine(StringTable.Get(30) + SearchSettings.Current.FilterText + "]");
 			stringBuilder.AppendLine(string.Format(StringTable.Get(31), version, frameworkDescription));
-			stringBuilder.AppendLine(string.Format(StringTable.Get(32), osversion, hardwareId));
+			stringBuilder.AppendLine(string.Format(StringTable.Get(32), osVersion, hardwareId));
 			stringBuilder.AppendLine(StringTable.Get(33) + context);
-			if (text.Length > 0)
+			if (handleInfo.Length > 0)
 			{
-				stringBuilder.AppendLine("\n" + text);
+				stringBuilder.AppendLine("\n" + handleInfo);
 			}
 			if (exception is FileNotFoundException)
 			{
@@ -403,8 +403,8 @@ public static class Launcher
 		{
 			using ManagementObjectSearcher searcher = new ManagementObjectSearcher(StringTable.Get(39));
 			using ManagementObjectCollection results = searcher.Get();
-			hardwareId = StringUtil.AsString((from arg0 in results.Cast<ManagementObject>()
-			select arg0.GetPropertyValue(StringTable.Get(387))).FirstOrDefault<object>());
+			hardwareId = StringUtil.AsString((from processor in results.Cast<ManagementObject>()
+			select processor.GetPropertyValue(StringTable.Get(387))).FirstOrDefault<object>());
 			return hardwareId;
 		}
 		catch

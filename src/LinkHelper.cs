@@ -16,10 +16,10 @@ internal static class LinkHelper
 	{
 		foreach (string line in File.ReadLines(PathHelper.GetPath(entry.FullPath)))
 		{
-			string text = line.Trim();
-			if (text.StartsWith("URL=", StringComparison.OrdinalIgnoreCase))
+			string trimmed = line.Trim();
+			if (trimmed.StartsWith("URL=", StringComparison.OrdinalIgnoreCase))
 			{
-				return text.Substring(4).Trim();
+				return trimmed.Substring(4).Trim();
 			}
 		}
 		return string.Empty;

@@ -227,10 +227,10 @@ public static class Messages
 		Dictionary<string, string> updated = new Dictionary<string, string>(texts);
 		foreach (string name in Defaults.Keys)
 		{
-			string text = translate(strings, KeyPrefix + name);
-			if (!string.IsNullOrEmpty(text))
+			string translated = translate(strings, KeyPrefix + name);
+			if (!string.IsNullOrEmpty(translated))
 			{
-				updated[name] = text;
+				updated[name] = translated;
 			}
 		}
 		texts = updated;

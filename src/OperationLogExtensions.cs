@@ -1,11 +1,11 @@
 public static class OperationLogExtensions
 {
-    public static void AddEntry(this OperationLog inst, LogCategory diskFileAdditionOperation, string originalPath)
+    public static void AddEntry(this OperationLog log, LogCategory category, string originalPath)
     {
-        inst?.Add(new OperationRecord(diskFileAdditionOperation, originalPath));
+        log?.Add(new OperationRecord(category, originalPath));
     }
-    public static void AddEntry(this OperationLog inst, LogCategory diskFileAdditionOperation, string originalPath, string secondPath)
+    public static void AddEntry(this OperationLog log, LogCategory category, string originalPath, string secondPath)
     {
-        inst?.Add(new OperationRecord(diskFileAdditionOperation, originalPath, secondPath));
+        log?.Add(new OperationRecord(category, originalPath, secondPath));
     }
 }

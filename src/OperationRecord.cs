@@ -34,49 +34,49 @@ public sealed class OperationRecord
     }
     public override string ToString()
     {
-        string str;
+        string message;
         switch (Operation)
         {
             case LogCategory.AddFile:
-                str = StringUtil.FormatWith(Messages.LogAddFile, OriginalPath);
+                message = StringUtil.FormatWith(Messages.LogAddFile, OriginalPath);
                 break;
             case LogCategory.RemoveFile:
-                str = StringUtil.FormatWith(Messages.LogRemoveFile, OriginalPath);
+                message = StringUtil.FormatWith(Messages.LogRemoveFile, OriginalPath);
                 break;
             case LogCategory.MoveChange:
-                str = StringUtil.FormatWith(Messages.LogMoveChange, OriginalPath);
+                message = StringUtil.FormatWith(Messages.LogMoveChange, OriginalPath);
                 break;
             case LogCategory.FileFailed:
-                str = StringUtil.FormatWith(Messages.LogFileFailed, OriginalPath);
+                message = StringUtil.FormatWith(Messages.LogFileFailed, OriginalPath);
                 break;
             case LogCategory.FileMove:
-                str = StringUtil.FormatWith(Messages.LogFileMove, OriginalPath, SecondPath);
+                message = StringUtil.FormatWith(Messages.LogFileMove, OriginalPath, SecondPath);
                 break;
             case LogCategory.FileMoveOverwrite:
-                str = StringUtil.FormatWith(Messages.LogFileMoveOverwrite, OriginalPath, SecondPath);
+                message = StringUtil.FormatWith(Messages.LogFileMoveOverwrite, OriginalPath, SecondPath);
                 break;
             case LogCategory.FileMoveIntoExisting:
-                str = StringUtil.FormatWith(Messages.LogFileMoveIntoExisting, OriginalPath, SecondPath);
+                message = StringUtil.FormatWith(Messages.LogFileMoveIntoExisting, OriginalPath, SecondPath);
                 break;
             case LogCategory.FileDelete:
-                str = StringUtil.FormatWith(Messages.LogFileDelete, OriginalPath, SecondPath);
+                message = StringUtil.FormatWith(Messages.LogFileDelete, OriginalPath, SecondPath);
                 break;
             case LogCategory.FileDeleteOverwrite:
-                str = StringUtil.FormatWith(Messages.LogFileDeleteOverwrite, OriginalPath, SecondPath);
+                message = StringUtil.FormatWith(Messages.LogFileDeleteOverwrite, OriginalPath, SecondPath);
                 break;
             case LogCategory.FolderMove:
-                str = StringUtil.FormatWith(Messages.LogFolderMove, OriginalPath, SecondPath);
+                message = StringUtil.FormatWith(Messages.LogFolderMove, OriginalPath, SecondPath);
                 break;
             case LogCategory.FolderDelete:
-                str = StringUtil.FormatWith(Messages.LogFolderDelete, OriginalPath);
+                message = StringUtil.FormatWith(Messages.LogFolderDelete, OriginalPath);
                 break;
             case LogCategory.FolderDeleteOverwrite:
-                str = StringUtil.FormatWith(Messages.LogFolderDeleteOverwrite, OriginalPath);
+                message = StringUtil.FormatWith(Messages.LogFolderDeleteOverwrite, OriginalPath);
                 break;
             default:
-                str = string.Empty;
+                message = string.Empty;
                 break;
         }
-        return str;
+        return message;
     }
 }

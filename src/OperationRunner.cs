@@ -122,11 +122,11 @@ internal sealed class OperationRunner
 		/// <summary>The added number goes before the extension.</summary>
 		public bool NumberBeforeExtension;
 
-		public qk(List<KeyValuePair<FileEntry2, string>> names, string target, OperationLog log, ResultSet result, ItemStore store)
+		public qk(List<KeyValuePair<FileEntry2, string>> names, string template, OperationLog log, ResultSet result, ItemStore store)
 			: base(log, result, store)
 		{
 			Names = names ?? new List<KeyValuePair<FileEntry2, string>>();
-			Template = target ?? string.Empty;
+			Template = template ?? string.Empty;
 		}
 	}
 
@@ -279,7 +279,7 @@ internal sealed class OperationRunner
 	/// Merges each group into one file: its first item (lastItems: its last) is kept and every other copy
 	/// becomes a hard link to it (status false: is deleted to the recycle bin). A trial handles rules.Remaining groups a day.
 	/// </summary>
-	public void MergeGroups(List<Bucket> groups, bool status, bool lastItems, ItemStore store, OperationLog log, ResultSet result, SearchSettings2 rules)
+	public void MergeGroups(List<Bucket> groups, bool makeLinks, bool lastItems, ItemStore store, OperationLog log, ResultSet result, SearchSettings2 rules)
 	{
 		result = result ?? new ResultSet();
 		result.Counters.AddOperation();
@@ -313,10 +313,10 @@ internal sealed class OperationRunner
 					continue;
 				}
 				Progress.ReportPath(PathHelper.GetPath(item.FullPath));
-				if (status ? LinkDuplicate(log, errors, item, keeper, group, false, LogCategory.FileMoveIntoExisting) : DeleteDuplicate(log, errors, item, keeper, LogCategory.FileDelete))
+				if (makeLinks ? LinkDuplicate(log, errors, item, keeper, group, false, LogCategory.FileMoveIntoExisting) : DeleteDuplicate(log, errors, item, keeper, LogCategory.FileDelete))
 				{
 					++done;
-					if (!status)
+					if (!makeLinks)
 					{
 						store?.Index.Remove(item);
 						for (Bucket owner = group; owner != null; owner = owner.Parent)

@@ -63,9 +63,9 @@ public class PathHelper
 		return p;
 	}
 
-	public static string CombinePaths(string a, string b)
+	public static string CombinePaths(string basePath, string relativePath)
 	{
-		return Path.Combine(WithPlatformSeparators(a), WithPlatformSeparators(b));
+		return Path.Combine(WithPlatformSeparators(basePath), WithPlatformSeparators(relativePath));
 	}
 
 	public static string GetFolderName(string p, bool withSeparator)

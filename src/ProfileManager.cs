@@ -9,9 +9,9 @@ public sealed class ProfileManager
     private readonly List<SearchProfile> profiles = new List<SearchProfile>();
     /// <summary> Reserved name. </summary>
     private readonly string[] reservedNames = new string[] { StringTable.Get(197), StringTable.Get(1921), "None", "False" };
-    public ProfileManager(SearchSettings2 searchSettings)
+    public ProfileManager(SearchSettings2 settings)
     {
-        this.settings = searchSettings;
+        this.settings = settings;
     }
     /// <summary> Default search settings. </summary>
     public SearchProfile DefaultProfile
@@ -28,7 +28,7 @@ public sealed class ProfileManager
     /// </summary>
     public bool HasSpecialProfiles
     {
-        get => Profiles.Any(e => e.Kind != ProfileKind.None);
+        get => Profiles.Any(profile => profile.Kind != ProfileKind.None);
     }
     /// <summary>
     /// Gets list of <see cref="SearchProfile"/> and appends <see cref="DefaultProfile"/> at position 0.
@@ -37,9 +37,9 @@ public sealed class ProfileManager
     {
         get
         {
-            var list = Profiles.ToList();
-            list.Insert(0, DefaultProfile);
-            return list;
+            var result = Profiles.ToList();
+            result.Insert(0, DefaultProfile);
+            return result;
         }
     }
     /// <summary>
@@ -47,57 +47,57 @@ public sealed class ProfileManager
     /// </summary>
     public void EnsureSpecialProfiles()
     {
-        if (!Profiles.Any(e => e.Kind == ProfileKind.IncludeExtensions))
+        if (!Profiles.Any(existing => existing.Kind == ProfileKind.IncludeExtensions))
         {
-            var setting = new SearchProfile(Messages.IncludeExtensionsProfileName);
-            setting.Kind = ProfileKind.IncludeExtensions;
-            setting.IncludeAll = true;
-            setting.IncludeFolders = EnumerableUtil.EmptyIfNull(settings.IncludeExtensions).Select(e => "*" + e).ToArray();
-            Profiles.Add(setting);
+            var profile = new SearchProfile(Messages.IncludeExtensionsProfileName);
+            profile.Kind = ProfileKind.IncludeExtensions;
+            profile.IncludeAll = true;
+            profile.IncludeFolders = EnumerableUtil.EmptyIfNull(settings.IncludeExtensions).Select(extension => "*" + extension).ToArray();
+            Profiles.Add(profile);
         }
-        if (!Profiles.Any(e => e.Kind == ProfileKind.ExcludeExtensions))
+        if (!Profiles.Any(existing => existing.Kind == ProfileKind.ExcludeExtensions))
         {
-            var setting = new SearchProfile(Messages.ExcludeExtensionsProfileName);
-            setting.Kind = ProfileKind.ExcludeExtensions;
-            setting.IncludeAll = true;
-            setting.IncludeFolders = EnumerableUtil.EmptyIfNull(settings.ExcludeExtensions).Select(e => "*" + e).ToArray();
-            Profiles.Add(setting);
+            var profile = new SearchProfile(Messages.ExcludeExtensionsProfileName);
+            profile.Kind = ProfileKind.ExcludeExtensions;
+            profile.IncludeAll = true;
+            profile.IncludeFolders = EnumerableUtil.EmptyIfNull(settings.ExcludeExtensions).Select(extension => "*" + extension).ToArray();
+            Profiles.Add(profile);
         }
-        if (!Profiles.Any(e => e.Kind == ProfileKind.SkipExtensions))
+        if (!Profiles.Any(existing => existing.Kind == ProfileKind.SkipExtensions))
         {
-            var setting = new SearchProfile(Messages.SkipExtensionsProfileName);
-            setting.Kind = ProfileKind.SkipExtensions;
-            setting.IncludeAll = true;
-            setting.IncludeFolders = EnumerableUtil.EmptyIfNull(settings.SkipExtensions).Select(e => "*" + e).ToArray();
-            Profiles.Add(setting);
+            var profile = new SearchProfile(Messages.SkipExtensionsProfileName);
+            profile.Kind = ProfileKind.SkipExtensions;
+            profile.IncludeAll = true;
+            profile.IncludeFolders = EnumerableUtil.EmptyIfNull(settings.SkipExtensions).Select(extension => "*" + extension).ToArray();
+            Profiles.Add(profile);
         }
     }
     public IEnumerable<SearchProfile> SortedProfiles()
     {
-        var list = Profiles.OrderBy(e => e.Name);
+        var list = Profiles.OrderBy(profile => profile.Name);
         return list;
     }
     public IEnumerable<SearchProfile> ProfilesWithDefault()
     {
-        var list = SortedProfiles().ToList();
-        list.Insert(0, DefaultProfile);
-        return list;
+        var result = SortedProfiles().ToList();
+        result.Insert(0, DefaultProfile);
+        return result;
     }
-    public void AddProfile(SearchProfile setting)
+    public void AddProfile(SearchProfile profile)
     {
-        var obj = FindProfile(setting.Name);
-        if (obj != null)
+        var existing = FindProfile(profile.Name);
+        if (existing != null)
             return;
-        Profiles.Add(setting);
+        Profiles.Add(profile);
     }
     public SearchProfile FindProfile(string name)
     {
         var nameArg = name;
         if (StringUtil.IsEmpty(nameArg))
             return DefaultProfile;
-        if (nameArg == SearchProfile.DefaultName || reservedNames.Any(e => e.Equals(nameArg, StringComparison.OrdinalIgnoreCase)))
+        if (nameArg == SearchProfile.DefaultName || reservedNames.Any(reserved => reserved.Equals(nameArg, StringComparison.OrdinalIgnoreCase)))
             return DefaultProfile;
-        return Profiles.FirstOrDefault(e => e.Name.Equals(nameArg, StringComparison.CurrentCultureIgnoreCase));
+        return Profiles.FirstOrDefault(profile => profile.Name.Equals(nameArg, StringComparison.CurrentCultureIgnoreCase));
     }
     public SearchProfile FindProfileOrDefault(string name)
     {
@@ -107,15 +107,15 @@ public sealed class ProfileManager
     {
         if (StringUtil.IsEmpty(name))
             return;
-        var searchSettingsObj = FindProfile(name);
-        RemoveProfile(searchSettingsObj);
+        var profile = FindProfile(name);
+        RemoveProfile(profile);
     }
-    public void RemoveProfile(SearchProfile org)
+    public void RemoveProfile(SearchProfile profile)
     {
-        if (org == null)
+        if (profile == null)
             return;
-        if (org.IsDefault)
+        if (profile.IsDefault)
             throw new InvalidOperationException("Remove is being called on default search settings.");
-        Profiles.Remove(org);
+        Profiles.Remove(profile);
     }
 }

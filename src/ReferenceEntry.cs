@@ -22,16 +22,16 @@ public sealed class ReferenceEntry : ArchiveItem
 	{
 		FileEntry3 containerNode = Folder.GetParent();
 		ContainerPath = containerNode != null ? containerNode.ToString() : string.Empty;
-		string text = Folder.ToString();
-		int bar = text.IndexOf('|');
-		InnerPath = bar < 0 ? string.Empty : text.Substring(bar + 1);
+		string folderText = Folder.ToString();
+		int bar = folderText.IndexOf('|');
+		InnerPath = bar < 0 ? string.Empty : folderText.Substring(bar + 1);
 	}
 
 	/// <summary>The virtual folder node for an inner path of a container file.</summary>
-	public static FileEntry3 CreateVirtualFolder(IPathBuilder builder, string path, string use)
+	public static FileEntry3 CreateVirtualFolder(IPathBuilder builder, string containerPath, string inner)
 	{
-		FileEntry3 containerNode = builder.GetNode(path);
-		FileEntry3 folder = new FileEntry3(containerNode, containerNode.ToString() + "|" + (use ?? string.Empty));
+		FileEntry3 containerNode = builder.GetNode(containerPath);
+		FileEntry3 folder = new FileEntry3(containerNode, containerNode.ToString() + "|" + (inner ?? string.Empty));
 		folder.IsVirtualFolder = true;
 		return folder;
 	}

@@ -411,16 +411,16 @@ internal sealed class SearchSettings
 	{
 		get
 		{
-			string text = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), StringTable.Get(153));
+			string folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), StringTable.Get(153));
 			string path = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), StringTable.Get(154));
-			if (Directory.Exists(path) && !Directory.Exists(text))
+			if (Directory.Exists(path) && !Directory.Exists(folder))
 			{
 				try
 				{
-					Directory.Move(path, text);
-					if (Directory.Exists(text))
+					Directory.Move(path, folder);
+					if (Directory.Exists(folder))
 					{
-						return text;
+						return folder;
 					}
 				}
 				catch (Exception ex)
@@ -429,7 +429,7 @@ internal sealed class SearchSettings
 				}
 				return path;
 			}
-			return text;
+			return folder;
 		}
 	}
 
@@ -439,7 +439,7 @@ internal sealed class SearchSettings
 		{
 			return portableInstall.Value;
 		}
-		bool flag = false;
+		bool portable = false;
 		if (StringUtil.HasText(AppDirectories.GetFilePath(StringTable.Get(156), false)))
 		{
 			portableInstall = true;
@@ -449,15 +449,15 @@ internal sealed class SearchSettings
 		{
 			if (!AppDirectories.ApplicationFolder.IsUnder(Environment.GetFolderPath(Environment.SpecialFolder.ProgramFiles), false))
 			{
-				flag = !StringUtil.HasText(AppDirectories.GetFilePath(StringTable.Get(157), false));
+				portable = !StringUtil.HasText(AppDirectories.GetFilePath(StringTable.Get(157), false));
 			}
 		}
 		catch (Exception ex)
 		{
 			ErrorReporter.Log(ex, StringTable.Get(158));
 		}
-		portableInstall = flag;
-		return flag;
+		portableInstall = portable;
+		return portable;
 	}
 
 	public static PathHelper DataFolder
@@ -499,14 +499,14 @@ internal sealed class SearchSettings
 
 	public static string[] GetConfigCandidates()
 	{
-		string text = dataFolder ?? string.Empty;
+		string folder = dataFolder ?? string.Empty;
 		return new string[5]
 		{
-			Path.Combine(text, StringTable.Get(160)),
-			Path.Combine(text, StringTable.Get(161)),
-			Path.Combine(text, StringTable.Get(162)),
-			Path.Combine(text, StringTable.Get(163)),
-			Path.Combine(text, StringTable.Get(164))
+			Path.Combine(folder, StringTable.Get(160)),
+			Path.Combine(folder, StringTable.Get(161)),
+			Path.Combine(folder, StringTable.Get(162)),
+			Path.Combine(folder, StringTable.Get(163)),
+			Path.Combine(folder, StringTable.Get(164))
 		};
 	}
 
@@ -555,12 +555,12 @@ internal sealed class SearchSettings
 				{
 					XElement sizesElement = new XElement(StringTable.Get(175));
 					windowElement.Add(sizesElement);
-					foreach (KeyValuePair<string, Size> item in FolderSizes)
+					foreach (KeyValuePair<string, Size> folderSize in FolderSizes)
 					{
 						XElement sizeElement = new XElement(StringTable.Get(176));
 						sizesElement.Add(sizeElement);
-						sizeElement.Add(new XAttribute(StringTable.Get(177), item.Key));
-						sizeElement.Add(new XAttribute(StringTable.Get(47), string.Format(invariantCulture, StringTable.Get(178), item.Value.Width, item.Value.Height)));
+						sizeElement.Add(new XAttribute(StringTable.Get(177), folderSize.Key));
+						sizeElement.Add(new XAttribute(StringTable.Get(47), string.Format(invariantCulture, StringTable.Get(178), folderSize.Value.Width, folderSize.Value.Height)));
 					}
 				}
 			}
@@ -728,22 +728,22 @@ internal sealed class SearchSettings
 	private void LoadSettings()
 	{
 		this.LoadExtensionLists();
-		string[] array = MatchRules.IncludeExtensions.Count == 0 && false ? null : DefaultExtensions.IncludedList.Except(MatchRules.ExcludeExtensions).ToArray();
-		string[] array2 = DefaultExtensions.ExcludedList.Except(MatchRules.IncludeExtensions).ToArray();
-		string[] array3 = DefaultExtensions.SkippedList.Except(MatchRules.IncludeExtensions).Except(MatchRules.ExcludeExtensions).ToArray();
-		CollectionUtil.AddRange<string>(MatchRules.IncludeExtensions, array);
-		CollectionUtil.AddRange<string>(MatchRules.ExcludeExtensions, array2);
-		CollectionUtil.AddRange<string>(MatchRules.SkipExtensions, array3);
+		string[] includeDefaults = MatchRules.IncludeExtensions.Count == 0 && false ? null : DefaultExtensions.IncludedList.Except(MatchRules.ExcludeExtensions).ToArray();
+		string[] excludeDefaults = DefaultExtensions.ExcludedList.Except(MatchRules.IncludeExtensions).ToArray();
+		string[] skipDefaults = DefaultExtensions.SkippedList.Except(MatchRules.IncludeExtensions).Except(MatchRules.ExcludeExtensions).ToArray();
+		CollectionUtil.AddRange<string>(MatchRules.IncludeExtensions, includeDefaults);
+		CollectionUtil.AddRange<string>(MatchRules.ExcludeExtensions, excludeDefaults);
+		CollectionUtil.AddRange<string>(MatchRules.SkipExtensions, skipDefaults);
 		if (!Directory.Exists(PathHelper.GetPath(DataFolder)))
 		{
 			return;
 		}
-		string text = GetConfigFilePath();
-		if (!File.Exists(text))
+		string configPath = GetConfigFilePath();
+		if (!File.Exists(configPath))
 		{
-			text = StringUtil.EmptyIfNull(GetConfigCandidates().FirstOrDefault(File.Exists));
+			configPath = StringUtil.EmptyIfNull(GetConfigCandidates().FirstOrDefault(File.Exists));
 		}
-		if (!File.Exists(text))
+		if (!File.Exists(configPath))
 		{
 			return;
 		}
@@ -752,7 +752,7 @@ internal sealed class SearchSettings
 			IFormatProvider invariantCulture = CultureInfo.InvariantCulture;
 			XmlDocument document = new XmlDocument();
 			document.XmlResolver = null;
-			document.Load(text);
+			document.Load(configPath);
 			XmlElement root = document[StringTable.Get(165)];
 			if (root == null)
 			{
@@ -766,13 +766,13 @@ internal sealed class SearchSettings
 				XmlAttribute boundsAttribute = windowElement.Attributes[StringTable.Get(169)];
 				if (boundsAttribute != null)
 				{
-					string[] array4 = boundsAttribute.Value.Split(',');
-					if (array4.Length == 4)
+					string[] parts = boundsAttribute.Value.Split(',');
+					if (parts.Length == 4)
 					{
 						try
 						{
-							Rectangle value = new Rectangle(int.Parse(array4[0], invariantCulture), int.Parse(array4[1], invariantCulture), int.Parse(array4[2], invariantCulture), int.Parse(array4[3], invariantCulture));
-							WindowBounds = value;
+							Rectangle bounds = new Rectangle(int.Parse(parts[0], invariantCulture), int.Parse(parts[1], invariantCulture), int.Parse(parts[2], invariantCulture), int.Parse(parts[3], invariantCulture));
+							WindowBounds = bounds;
 						}
 						catch (Exception ex)
 						{
@@ -859,12 +859,12 @@ internal sealed class SearchSettings
 						}
 					}
 				}
-				string[] array7 = rulesElement.Attributes[StringTable.Get(200)]?.Value?.Split(new char[1] { '|' });
-				MatchRules.IncludeFiles = array7 ?? MatchRules.IncludeFiles;
-				array7 = rulesElement.Attributes[StringTable.Get(201)]?.Value?.Split(new char[1] { '|' });
-				MatchRules.IncludeNames = array7 ?? MatchRules.IncludeNames;
-				array7 = rulesElement.Attributes[StringTable.Get(202)]?.Value?.Split(new char[1] { '|' });
-				MatchRules.ExcludeNames = array7 ?? MatchRules.ExcludeNames;
+				string[] patterns = rulesElement.Attributes[StringTable.Get(200)]?.Value?.Split(new char[1] { '|' });
+				MatchRules.IncludeFiles = patterns ?? MatchRules.IncludeFiles;
+				patterns = rulesElement.Attributes[StringTable.Get(201)]?.Value?.Split(new char[1] { '|' });
+				MatchRules.IncludeNames = patterns ?? MatchRules.IncludeNames;
+				patterns = rulesElement.Attributes[StringTable.Get(202)]?.Value?.Split(new char[1] { '|' });
+				MatchRules.ExcludeNames = patterns ?? MatchRules.ExcludeNames;
 			}
 			XmlElement viewElement = root[StringTable.Get(224)];
 			if (viewElement != null)
@@ -899,11 +899,11 @@ internal sealed class SearchSettings
 			}
 			try
 			{
-				string stamp = FileCleaner.ReadStream(text, layoutStreamName, false);
+				string stamp = FileCleaner.ReadStream(configPath, layoutStreamName, false);
 				if (StringUtil.HasText(stamp))
 				{
-					string[] array8 = stamp.Split(new char[1] { ',' });
-					if (array8.Length == 2 && DateTime.TryParseExact(array8.First(), StringTable.Get(58), CultureInfo.CurrentCulture, DateTimeStyles.None, out var stampDate) && stampDate == DateTime.Today && long.TryParse(array8.ElementAtOrDefault(1), out var offset) && offset > 0)
+					string[] parts = stamp.Split(new char[1] { ',' });
+					if (parts.Length == 2 && DateTime.TryParseExact(parts.First(), StringTable.Get(58), CultureInfo.CurrentCulture, DateTimeStyles.None, out var stampDate) && stampDate == DateTime.Today && long.TryParse(parts.ElementAtOrDefault(1), out var offset) && offset > 0)
 					{
 						MatchRules.Offset = offset;
 					}
@@ -952,13 +952,13 @@ internal sealed class SearchSettings
 				return null;
 			}
 		}
-		if (long.TryParse(element.Attributes[StringTable.Get(203)]?.Value, out var result))
+		if (long.TryParse(element.Attributes[StringTable.Get(203)]?.Value, out var size))
 		{
-			profile.MinSize = result;
+			profile.MinSize = size;
 		}
-		if (long.TryParse(element.Attributes[StringTable.Get(204)]?.Value, out result))
+		if (long.TryParse(element.Attributes[StringTable.Get(204)]?.Value, out size))
 		{
-			profile.MaxSize = result;
+			profile.MaxSize = size;
 		}
 		string text = element.Attributes[StringTable.Get(206)]?.Value;
 		text = text ?? element.Attributes[StringTable.Get(245)]?.Value;

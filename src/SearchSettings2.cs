@@ -128,24 +128,24 @@ public sealed class SearchSettings2 : SettingsBase
     public void RefreshDriveCache(WmiDiskDriveInfo[] drives, IList<ScanResult> results)
     {
         DriveInfoCache.Clear();
-        foreach (var result in results)
+        foreach (var volume in results)
         {
-            var letter = result.RootPath.Substring(0, 2);
-            var drive = drives.FirstOrDefault(d => WmiHelpers.GetDriveLetters(d, DriveLetters).Any(e => e == letter));
+            var letter = volume.RootPath.Substring(0, 2);
+            var drive = drives.FirstOrDefault(d => WmiHelpers.GetDriveLetters(d, DriveLetters).Any(candidate => candidate == letter));
             if (drive != null)
             {
                 var info = new DriveCacheInfo();
                 info.Model = WmiHelpers.GetModel(drive);
-                info.IsSsd = drive.IsSsd || IsSsdPath(result.Path);
+                info.IsSsd = drive.IsSsd || IsSsdPath(volume.Path);
                 info.IsVirtual = drive.IsVirtual;
-                DriveInfoCache[result.RootPath] = info;
+                DriveInfoCache[volume.RootPath] = info;
             }
             else
             {
-                var isSsd = IsSsdPath(result.Path);
+                var isSsd = IsSsdPath(volume.Path);
                 var info = new DriveCacheInfo();
                 info.IsSsd = isSsd;
-                DriveInfoCache[result.RootPath] = info;
+                DriveInfoCache[volume.RootPath] = info;
             }
         }
         ErrorReporter.Log(StringTable.Get(1924));

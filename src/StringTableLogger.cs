@@ -28,13 +28,13 @@ public class StringTableLogger : IDisposable, IEntryRecorder
       ErrorReporter.Log(ex, "[StringTableLogger]");
     }
   }
-  public void AddEntry(string nameOfThis, string value)
+  public void AddEntry(string key, string value)
   {
-    if (StringUtil.IsEmpty(nameOfThis))
+    if (StringUtil.IsEmpty(key))
     {
       return;
     }
-    if (nameOfThis.Contains("|"))
+    if (key.Contains("|"))
     {
       return;
     }
@@ -42,35 +42,35 @@ public class StringTableLogger : IDisposable, IEntryRecorder
     {
       value = string.Empty;
     }
-    if (table.ContainsKey(nameOfThis))
+    if (table.ContainsKey(key))
     {
       return;
     }
     if (writer != null)
     {
-      string last = value.Replace(Environment.NewLine, "¦");
+      string escapedValue = value.Replace(Environment.NewLine, "¦");
       if (Environment.NewLine != "\n")
       {
-        last = last.Replace("\n", "¦");
+        escapedValue = escapedValue.Replace("\n", "¦");
       }
-      writer.WriteLine(StringTable.Get(1822), nameOfThis, last);
+      writer.WriteLine(StringTable.Get(1822), key, escapedValue);
       XAttribute xAttribute = null;
-      FluentString elementName = FluentString.FromString(nameOfThis);
-      if (nameOfThis.Any(new Func<char, bool>(char.IsPunctuation)))
+      FluentString elementName = FluentString.FromString(key);
+      if (key.Any(new Func<char, bool>(char.IsPunctuation)))
       {
-        elementName = FluentString.FromChars(nameOfThis.Select(delegate(char i)
+        elementName = FluentString.FromChars(key.Select(delegate(char c)
         {
-          if (char.IsPunctuation(i))
+          if (char.IsPunctuation(c))
           {
             return '_';
           }
-          return i;
+          return c;
         }).ToArray<char>());
-        xAttribute = new XAttribute("graphvizName", nameOfThis);
+        xAttribute = new XAttribute("graphvizName", key);
       }
-      document?.Add(new XElement("li", new XAttribute("graphvizName", elementName), xAttribute, last));
+      document?.Add(new XElement("li", new XAttribute("graphvizName", elementName), xAttribute, escapedValue));
     }
-    table[nameOfThis] = value;
+    table[key] = value;
   }
   void CloseOutput()
   {

@@ -111,8 +111,8 @@ public static class StringUtil
 
 	public static string FormatOrDefault(string fmt, string fallback, object arg)
 	{
-		string text = AsString(arg);
-		return Format(fmt, HasText(text) ? text : fallback);
+		string argText = AsString(arg);
+		return Format(fmt, HasText(argText) ? argText : fallback);
 	}
 
 	public static bool ParseBool(string s, bool def)

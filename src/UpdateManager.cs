@@ -72,10 +72,10 @@ public sealed class UpdateManager
     {
         try
         {
-            string text = await PostFormAsync(PrepareHistoryRequest(request, out Dictionary<string, string> dictionary), dictionary);
-            if (StringUtil.HasText(text))
+            string response = await PostFormAsync(PrepareHistoryRequest(request, out Dictionary<string, string> formData), formData);
+            if (StringUtil.HasText(response))
             {
-                ParseHistory(text, state);
+                ParseHistory(response, state);
             }
         }
         catch (WebException ex)
@@ -151,9 +151,9 @@ public sealed class UpdateManager
 
             dictionary["culture"] = CultureInfo.CurrentCulture.Name + ";" + CultureInfo.CurrentUICulture.Name;
             ErrorReporter.LogDebug("RequestUpdateInfoAsync()");
-            string text3 = await PostFormAsync(CombineUrl(BaseUrl, UpdateInfoPath), dictionary);
-            ErrorReporter.LogDebug("RequestUpdateInfoAsync() returned:\n" + text3);
-            UpdateManifest manifest = ParseManifest(text3);
+            string response = await PostFormAsync(CombineUrl(BaseUrl, UpdateInfoPath), dictionary);
+            ErrorReporter.LogDebug("RequestUpdateInfoAsync() returned:\n" + response);
+            UpdateManifest manifest = ParseManifest(response);
             if (manifest != null)
             {
                 UpdateInfo = manifest;
@@ -164,9 +164,9 @@ public sealed class UpdateManager
         {
             ErrorReporter.Log("Error " + ex.Message + " in BeginRequestUpdateInfo");
         }
-        catch (Exception ex2)
+        catch (Exception ex)
         {
-            ErrorReporter.Log("Error " + ex2.Message + " in BeginRequestUpdateInfo");
+            ErrorReporter.Log("Error " + ex.Message + " in BeginRequestUpdateInfo");
         }
     }
     private static UpdateManifest ParseManifest(string xml)
@@ -199,14 +199,14 @@ public sealed class UpdateManager
     }
     private static void RemoveMarkedFiles(UpdateManifest manifest)
     {
-        PathTypePair<PathHelper, FileEntry.FileEntryKind>[] array = new PathTypePair<PathHelper, FileEntry.FileEntryKind>[] { new PathTypePair<PathHelper, FileEntry.FileEntryKind>(SearchSettings.DataFolder, FileEntry.FileEntryKind.Data), new PathTypePair<PathHelper, FileEntry.FileEntryKind>(AppDirectories.ApplicationFolder, FileEntry.FileEntryKind.Application), new PathTypePair<PathHelper, FileEntry.FileEntryKind>(AppDirectories.DataFolder, FileEntry.FileEntryKind.Application) };
+        PathTypePair<PathHelper, FileEntry.FileEntryKind>[] targetFolders = new PathTypePair<PathHelper, FileEntry.FileEntryKind>[] { new PathTypePair<PathHelper, FileEntry.FileEntryKind>(SearchSettings.DataFolder, FileEntry.FileEntryKind.Data), new PathTypePair<PathHelper, FileEntry.FileEntryKind>(AppDirectories.ApplicationFolder, FileEntry.FileEntryKind.Application), new PathTypePair<PathHelper, FileEntry.FileEntryKind>(AppDirectories.DataFolder, FileEntry.FileEntryKind.Application) };
         FileEntry.FileEntryKind anyKind = FileEntry.FileEntryKind.Unspecified;
-        foreach (FileEntry entry in manifest.Files.Where(delegate (FileEntry y)
+        foreach (FileEntry entry in manifest.Files.Where(delegate (FileEntry file)
             {
-                return y.ShouldDelete;
+                return file.ShouldDelete;
             }).ToArray())
         {
-            foreach (PathTypePair<PathHelper, FileEntry.FileEntryKind> pair in array)
+            foreach (PathTypePair<PathHelper, FileEntry.FileEntryKind> pair in targetFolders)
             {
                 try
                 {
@@ -277,44 +277,44 @@ public sealed class UpdateManager
     {
         ErrorReporter.LogDebug("ProcessLangUpdatesAsync()");
 
-        FileEntry[] array = manifest.Files.Where(delegate (FileEntry file)
+        FileEntry[] languageFiles = manifest.Files.Where(delegate (FileEntry file)
             {
                 return !file.ShouldDelete && file.FileName.EndsWith(StringTable.Get(2225), StringComparison.OrdinalIgnoreCase);
             }).ToArray();
-        if (array.Length != 0)
+        if (languageFiles.Length != 0)
         {
-            HashSet<string> hashSet = new HashSet<string>
+            HashSet<string> languageNames = new HashSet<string>
             {
                 LanguageManager.RequestedLanguage
             };
-            CultureInfo cultureInfo = CultureInfo.CurrentCulture;
-            CultureInfo cultureInfo2 = CultureInfo.CurrentUICulture;
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            CultureInfo uiCulture = CultureInfo.CurrentUICulture;
             int i = 10;
             do
             {
-                _ = hashSet.Add(cultureInfo.EnglishName);
-                _ = hashSet.Add(cultureInfo.ThreeLetterISOLanguageName);
-                _ = hashSet.Add(cultureInfo.ThreeLetterWindowsLanguageName);
-                _ = hashSet.Add(cultureInfo.Name);
-                _ = hashSet.Add(cultureInfo.NativeName);
-                _ = hashSet.Add(cultureInfo.TwoLetterISOLanguageName);
-                _ = hashSet.Add(cultureInfo2.EnglishName);
-                _ = hashSet.Add(cultureInfo2.ThreeLetterISOLanguageName);
-                _ = hashSet.Add(cultureInfo2.ThreeLetterWindowsLanguageName);
-                _ = hashSet.Add(cultureInfo2.Name);
-                _ = hashSet.Add(cultureInfo2.NativeName);
-                _ = hashSet.Add(cultureInfo2.TwoLetterISOLanguageName);
-                cultureInfo = cultureInfo.Parent;
-                cultureInfo2 = cultureInfo2.Parent;
+                _ = languageNames.Add(culture.EnglishName);
+                _ = languageNames.Add(culture.ThreeLetterISOLanguageName);
+                _ = languageNames.Add(culture.ThreeLetterWindowsLanguageName);
+                _ = languageNames.Add(culture.Name);
+                _ = languageNames.Add(culture.NativeName);
+                _ = languageNames.Add(culture.TwoLetterISOLanguageName);
+                _ = languageNames.Add(uiCulture.EnglishName);
+                _ = languageNames.Add(uiCulture.ThreeLetterISOLanguageName);
+                _ = languageNames.Add(uiCulture.ThreeLetterWindowsLanguageName);
+                _ = languageNames.Add(uiCulture.Name);
+                _ = languageNames.Add(uiCulture.NativeName);
+                _ = languageNames.Add(uiCulture.TwoLetterISOLanguageName);
+                culture = culture.Parent;
+                uiCulture = uiCulture.Parent;
                 i--;
             }
-            while (i > 0 && StringUtil.HasText(cultureInfo.Name) && StringUtil.HasText(cultureInfo2.Name));
+            while (i > 0 && StringUtil.HasText(culture.Name) && StringUtil.HasText(uiCulture.Name));
 
-            array = array.Select((FileEntry file) => new NamedPair<string, FileEntry>(Path.GetFileNameWithoutExtension(file.FileName), file)).ToArray()
-                .Where((NamedPair<string, FileEntry> pair) => hashSet.Any((string language) => pair.Lang.Contains(language) || language.Contains(pair.Lang) || pair.FileInfo.Source == language))
+            languageFiles = languageFiles.Select((FileEntry file) => new NamedPair<string, FileEntry>(Path.GetFileNameWithoutExtension(file.FileName), file)).ToArray()
+                .Where((NamedPair<string, FileEntry> pair) => languageNames.Any((string language) => pair.Lang.Contains(language) || language.Contains(pair.Lang) || pair.FileInfo.Source == language))
                 .Select((NamedPair<string, FileEntry> pair) => pair.FileInfo)
                 .ToArray();
-            foreach (FileEntry entry in array)
+            foreach (FileEntry entry in languageFiles)
             {
                 await UpdateLanguageAsync(entry);
             }
@@ -324,9 +324,9 @@ public sealed class UpdateManager
     }
     private async Task ProcessUpdateFilesAsync(UpdateManifest manifest)
     {
-        FileEntry[] array = manifest.Files.Where((FileEntry file) => !file.ShouldDelete).Where((FileEntry file) => !file.FileName.EndsWith(StringTable.Get(616), StringComparison.OrdinalIgnoreCase)).Where((FileEntry file) => !file.FileName.EndsWith(StringTable.Get(2225), StringComparison.OrdinalIgnoreCase))
+        FileEntry[] updateFiles = manifest.Files.Where((FileEntry file) => !file.ShouldDelete).Where((FileEntry file) => !file.FileName.EndsWith(StringTable.Get(616), StringComparison.OrdinalIgnoreCase)).Where((FileEntry file) => !file.FileName.EndsWith(StringTable.Get(2225), StringComparison.OrdinalIgnoreCase))
             .Where((FileEntry file) => !file.FileName.EndsWith(LanguageManager.PackageFileName, StringComparison.OrdinalIgnoreCase)).ToArray();
-        foreach (FileEntry entry in array)
+        foreach (FileEntry entry in updateFiles)
         {
             PathHelper path = SearchSettings.DataFolder;
             if (entry.Kind == FileEntry.FileEntryKind.Application)
@@ -350,8 +350,8 @@ public sealed class UpdateManager
                 PathHelper target = PathHelper.GetTempFolder().Combine(AppFolderName).Combine(manifest.ZipPackageUpdate.Version);
                 _ = Directory.CreateDirectory(PathHelper.GetPath(target));
 
-                string text = await DownloadAndSaveUpdateFileAsync(manifest.ZipPackageUpdate, target);
-                ExtractZipUpdate(text);
+                string downloadedFile = await DownloadAndSaveUpdateFileAsync(manifest.ZipPackageUpdate, target);
+                ExtractZipUpdate(downloadedFile);
                 
                 if (Directory.Exists(PathHelper.GetPath(target)))
                 {
@@ -378,10 +378,10 @@ public sealed class UpdateManager
             if (fileData?.Data != null)
             {
                 ErrorReporter.LogDebug(string.Format("loaded file {0}", entry));
-                string text = PathHelper.GetPath(target.Combine(entry.Destination));
-                ErrorReporter.LogDebug("saving file into '" + text + "'");
-                File.WriteAllBytes(text, fileData.Data);
-                return text;
+                string destinationPath = PathHelper.GetPath(target.Combine(entry.Destination));
+                ErrorReporter.LogDebug("saving file into '" + destinationPath + "'");
+                File.WriteAllBytes(destinationPath, fileData.Data);
+                return destinationPath;
             }
         }
         catch (Exception ex)
@@ -406,18 +406,18 @@ public sealed class UpdateManager
                 return false;
             }
 
-            string text = ComputeFileSha1(PathHelper.GetPath(path));
-            if (StringUtil.IsEmpty(text))
+            string sha1 = ComputeFileSha1(PathHelper.GetPath(path));
+            if (StringUtil.IsEmpty(sha1))
             {
                 return false;
             }
 
-            if (StringUtil.HasText(entry.Sha1) && text.Equals(entry.Sha1, StringComparison.OrdinalIgnoreCase))
+            if (StringUtil.HasText(entry.Sha1) && sha1.Equals(entry.Sha1, StringComparison.OrdinalIgnoreCase))
             {
                 return true;
             }
 
-            if (StringUtil.HasText(entry.BaseSha1) && !text.Equals(entry.BaseSha1, StringComparison.OrdinalIgnoreCase))
+            if (StringUtil.HasText(entry.BaseSha1) && !sha1.Equals(entry.BaseSha1, StringComparison.OrdinalIgnoreCase))
             {
                 return true;
             }
@@ -441,10 +441,10 @@ public sealed class UpdateManager
             return false;
         }
         ErrorReporter.LogDebug("Updating " + entry.FileName);
-        FileInfo fileInfo = LanguageManager.LatestFile;
-        if (fileInfo != null && fileInfo.Exists && fileInfo.LastWriteTimeUtc >= entry.LastModified)
+        FileInfo latestPackage = LanguageManager.LatestFile;
+        if (latestPackage != null && latestPackage.Exists && latestPackage.LastWriteTimeUtc >= entry.LastModified)
         {
-            ErrorReporter.LogDebug($"Updating {entry.FileName} skipped because {fileInfo.LastWriteTimeUtc:s} > {entry.LastModified:s}");
+            ErrorReporter.LogDebug($"Updating {entry.FileName} skipped because {latestPackage.LastWriteTimeUtc:s} > {entry.LastModified:s}");
             return false;
         }
 
@@ -499,7 +499,7 @@ public sealed class UpdateManager
         {
             return null;
         }
-        Dictionary<string, string> dictionary = new Dictionary<string, string>
+        Dictionary<string, string> formData = new Dictionary<string, string>
         {
             ["appId"] = StringUtil.AsString(GetAppId()),
             ["Filename"] = entry.FileName,
@@ -507,10 +507,10 @@ public sealed class UpdateManager
             ["Version"] = entry.Version,
             ["Type"] = entry.ElementName
         };
-        string text = CombineUrl(BaseUrl, FilePath);
+        string url = CombineUrl(BaseUrl, FilePath);
         try
         {
-            FileData fileData = await SendRequestAsync(text, dictionary);
+            FileData fileData = await SendRequestAsync(url, formData);
             if (fileData.Data != null && fileData.Data.Length == entry.Size && StringUtil.HasText(fileData.Filename) && StringUtil.EqualsIgnoreCase(ComputeSha1(fileData.Data), entry.Sha1))
             {
                 return fileData;
@@ -538,12 +538,12 @@ public sealed class UpdateManager
             }
             if (LatestVersion == null)
             {
-                string text = PathHelper.GetPath(PathHelper.GetTempFolder().Combine(StringTable.Get(80)));
-                if (Directory.Exists(text))
+                string updatesFolder = PathHelper.GetPath(PathHelper.GetTempFolder().Combine(StringTable.Get(80)));
+                if (Directory.Exists(updatesFolder))
                 {
                     try
                     {
-                        Directory.Delete(text, recursive: true);
+                        Directory.Delete(updatesFolder, recursive: true);
                     }
                     catch (Exception ex)
                     {
@@ -553,55 +553,55 @@ public sealed class UpdateManager
             }
             SearchSettings.Current.LastRunDate = DateTime.Now;
         }
-        catch (Exception ex2)
+        catch (Exception ex)
         {
-            ErrorReporter.Log(StringTable.Get(75) + ex2.Message + StringTable.Get(81));
+            ErrorReporter.Log(StringTable.Get(75) + ex.Message + StringTable.Get(81));
         }
     }
     private void ParseHistoryLines(string history, bool isUserRequest)
     {
         Version version = null;
         string versionName = null;
-        Version version2 = Assembly.GetExecutingAssembly().GetName().Version;
-        List<string> list = new List<string>();
-        string text = StringTable.Get(46);
+        Version currentVersion = Assembly.GetExecutingAssembly().GetName().Version;
+        List<string> changes = new List<string>();
+        string versionPrefix = StringTable.Get(46);
         if (history.Contains(StringTable.Get(82)))
         {
-            text = StringTable.Get(83);
+            versionPrefix = StringTable.Get(83);
         }
         if (history.StartsWith("#"))
         {
-            text = StringTable.Get(84);
+            versionPrefix = StringTable.Get(84);
         }
         if (StringUtil.HasText(history))
         {
             char[] separator = new char[1] { ' ' };
-            string[] array = StringUtil.Split(history, StringTable.Get(85), "\n", StringSplitOptions.None);
-            string[] array2 = array;
-            foreach (string text2 in array2)
+            string[] historyLines = StringUtil.Split(history, StringTable.Get(85), "\n", StringSplitOptions.None);
+            string[] linesToScan = historyLines;
+            foreach (string line in linesToScan)
             {
-                if (text2.StartsWith(text, StringComparison.OrdinalIgnoreCase))
+                if (line.StartsWith(versionPrefix, StringComparison.OrdinalIgnoreCase))
                 {
-                    string text3 = text2.Split(separator).FirstOrDefault((string part) => part.Contains("."));
-                    if (StringUtil.HasText(text3))
+                    string versionToken = line.Split(separator).FirstOrDefault((string part) => part.Contains("."));
+                    if (StringUtil.HasText(versionToken))
                     {
                         try
                         {
-                            Version version3 = VersionFormatter.ParseVersion(text3);
-                            if (version3 <= version2)
+                            Version lineVersion = VersionFormatter.ParseVersion(versionToken);
+                            if (lineVersion <= currentVersion)
                             {
                                 break;
                             }
                             if (version == null)
                             {
-                                if (isUserRequest && VersionFormatter.FormatVersion(version3) == SearchSettings.Current.TargetFolder)
+                                if (isUserRequest && VersionFormatter.FormatVersion(lineVersion) == SearchSettings.Current.TargetFolder)
                                 {
                                     break;
                                 }
 
-                                versionName = text3;
-                                version = version3;
-                                if (text2.EndsWith("*"))
+                                versionName = versionToken;
+                                version = lineVersion;
+                                if (line.EndsWith("*"))
                                 {
                                     versionName += "*";
                                 }
@@ -615,14 +615,14 @@ public sealed class UpdateManager
                 }
                 if (version != null)
                 {
-                    string text4 = text2.Trim().Replace(StringTable.Get(87), string.Empty);
-                    list.Add(text4);
+                    string changeLine = line.Trim().Replace(StringTable.Get(87), string.Empty);
+                    changes.Add(changeLine);
                 }
             }
         }
         if (version != null)
         {
-            ChangeLines = list;
+            ChangeLines = changes;
             LatestVersion = version;
             LatestVersionName = StringUtil.AsString(versionName);
         }
@@ -630,22 +630,22 @@ public sealed class UpdateManager
     private void ParseHistoryTag(string history, bool isUserRequest)
     {
         Version version = null;
-        Version version2 = Assembly.GetExecutingAssembly().GetName().Version;
-        List<string> list = new List<string>();
-        int num = history.IndexOf(StringTable.Get(88), StringComparison.Ordinal);
-        if (num > 0)
+        Version currentVersion = Assembly.GetExecutingAssembly().GetName().Version;
+        List<string> changes = new List<string>();
+        int start = history.IndexOf(StringTable.Get(88), StringComparison.Ordinal);
+        if (start > 0)
         {
-            int num2 = history.IndexOf("]", num + StringTable.Get(88).Length, StringComparison.Ordinal);
-            if (num2 > 0)
+            int end = history.IndexOf("]", start + StringTable.Get(88).Length, StringComparison.Ordinal);
+            if (end > 0)
             {
                 try
                 {
-                    num += StringTable.Get(88).Length;
-                    Version version3 = VersionFormatter.ParseVersion(history.Substring(num, num2 - num));
-                    if (version3 > version2 && (!isUserRequest || VersionFormatter.FormatVersion(version3) != SearchSettings.Current.TargetFolder))
+                    start += StringTable.Get(88).Length;
+                    Version tagVersion = VersionFormatter.ParseVersion(history.Substring(start, end - start));
+                    if (tagVersion > currentVersion && (!isUserRequest || VersionFormatter.FormatVersion(tagVersion) != SearchSettings.Current.TargetFolder))
                     {
-                        version = version3;
-                        list.Add(history);
+                        version = tagVersion;
+                        changes.Add(history);
                     }
                 }
                 catch (Exception ex)
@@ -656,7 +656,7 @@ public sealed class UpdateManager
         }
         if (version != null)
         {
-            ChangeLines = list;
+            ChangeLines = changes;
             LatestVersion = version;
         }
     }
@@ -666,25 +666,25 @@ public sealed class UpdateManager
         {
             return false;
         }
-        string text = PathHelper.GetPath(PathHelper.GetTempFolder().Combine(StringTable.Get(80)));
-        if (!Directory.Exists(text))
+        string updatesFolder = PathHelper.GetPath(PathHelper.GetTempFolder().Combine(StringTable.Get(80)));
+        if (!Directory.Exists(updatesFolder))
         {
             return false;
         }
-        string[] directories = Directory.GetDirectories(text);
+        string[] directories = Directory.GetDirectories(updatesFolder);
         string versionText = VersionFormatter.FormatVersion(LatestVersion);
-        string text2 = directories.FirstOrDefault((string directory) => Path.GetFileName(directory) == versionText);
-        if (text2 == null)
+        string versionFolder = directories.FirstOrDefault((string directory) => Path.GetFileName(directory) == versionText);
+        if (versionFolder == null)
         {
             return false;
         }
-        string[] files = Directory.GetFiles(text2);
-        string[] array = files;
-        foreach (string text3 in array)
+        string[] files = Directory.GetFiles(versionFolder);
+        string[] candidates = files;
+        foreach (string file in candidates)
         {
-            if (text3.EndsWith(StringTable.Get(90), StringComparison.OrdinalIgnoreCase) || text3.EndsWith(StringTable.Get(91), StringComparison.OrdinalIgnoreCase))
+            if (file.EndsWith(StringTable.Get(90), StringComparison.OrdinalIgnoreCase) || file.EndsWith(StringTable.Get(91), StringComparison.OrdinalIgnoreCase))
             {
-                DownloadedPath = text3;
+                DownloadedPath = file;
                 return true;
             }
         }
@@ -735,32 +735,32 @@ public sealed class UpdateManager
         {
             if (LatestVersion != null)
             {
-                string text = VersionFormatter.FormatVersion(LatestVersion);
-                targetDir = targetDir.Combine(text);
+                string versionFolderName = VersionFormatter.FormatVersion(LatestVersion);
+                targetDir = targetDir.Combine(versionFolderName);
             }
 
             //Create targetdir if it not exists
             _ = Directory.CreateDirectory(PathHelper.GetPath(targetDir));
 
-            string text2 = PathHelper.GetPath(targetDir.Combine(fileName));
-            int num = 2;
-            while (File.Exists(text2))
+            string targetPath = PathHelper.GetPath(targetDir.Combine(fileName));
+            int copyNumber = 2;
+            while (File.Exists(targetPath))
             {
                 try
                 {
-                    File.Delete(text2);
+                    File.Delete(targetPath);
                 }
                 catch (IOException)
                 {
-                    string alternativeName = Path.GetFileNameWithoutExtension(fileName) + StringTable.Get(30) + Convert.ToString(num, CultureInfo.InvariantCulture) + "]" + Path.GetExtension(fileName);
-                    text2 = PathHelper.GetPath(targetDir.Combine(alternativeName));
-                    num++;
+                    string alternativeName = Path.GetFileNameWithoutExtension(fileName) + StringTable.Get(30) + Convert.ToString(copyNumber, CultureInfo.InvariantCulture) + "]" + Path.GetExtension(fileName);
+                    targetPath = PathHelper.GetPath(targetDir.Combine(alternativeName));
+                    copyNumber++;
                 }
             }
 
-            File.WriteAllBytes(text2, data);
+            File.WriteAllBytes(targetPath, data);
             saved = true;
-            DownloadedPath = text2;
+            DownloadedPath = targetPath;
         }
         catch (Exception ex)
         {
@@ -816,14 +816,14 @@ public sealed class UpdateManager
             {
                 fileInfo.Attributes = FileAttributes.Normal;
             }
-            catch (Exception ex2)
+            catch (Exception ex)
             {
-                ErrorReporter.Log(string.Format(StringTable.Get(98), ex2.Message, fileInfo));
+                ErrorReporter.Log(string.Format(StringTable.Get(98), ex.Message, fileInfo));
             }
         }
         DirectoryInfo[] directories = directory.GetDirectories();
-        DirectoryInfo[] array = directories;
-        foreach (DirectoryInfo subDirectory in array)
+        DirectoryInfo[] subDirectories = directories;
+        foreach (DirectoryInfo subDirectory in subDirectories)
         {
             ResetAttributes(subDirectory);
         }
@@ -866,20 +866,20 @@ public sealed class UpdateManager
         try
         {
             PathHelper installDir = AppDirectories.ApplicationFolder;
-            string text = PathHelper.GetPath(installDir.Combine(StringTable.Get(100)));
-            if (Directory.Exists(text))
+            string backupFolder = PathHelper.GetPath(installDir.Combine(StringTable.Get(100)));
+            if (Directory.Exists(backupFolder))
             {
-                ResetAttributes(new DirectoryInfo(text));
-                Directory.Delete(text, recursive: true);
+                ResetAttributes(new DirectoryInfo(backupFolder));
+                Directory.Delete(backupFolder, recursive: true);
             }
             
             PathHelper logDir = AppDirectories.DataFolder.Combine(StringTable.Get(101));
             if (AppLaunch.FolderExists(PathHelper.GetPath(logDir)))
             {
                 DateTime now = DateTime.UtcNow;
-                foreach (string text5 in Directory.EnumerateFiles(PathHelper.GetPath(logDir)).Where((string file) => (now - File.GetLastWriteTimeUtc(file)).TotalDays > 15.0))
+                foreach (string logFile in Directory.EnumerateFiles(PathHelper.GetPath(logDir)).Where((string file) => (now - File.GetLastWriteTimeUtc(file)).TotalDays > 15.0))
                 {
-                    FileCleaner.TryDeleteFile(text5);
+                    FileCleaner.TryDeleteFile(logFile);
                 }
             }
 
@@ -888,27 +888,27 @@ public sealed class UpdateManager
             {
                 return;
             }
-            string[] array = File.ReadAllLines(PathHelper.GetPath(listFile));
-            string[] array2 = array;
-            foreach (string text6 in array2)
+            string[] cleanupLines = File.ReadAllLines(PathHelper.GetPath(listFile));
+            string[] patterns = cleanupLines;
+            foreach (string pattern in patterns)
             {
                 try
                 {
-                    if (StringUtil.IsNullOrWhiteSpace(text6))
+                    if (StringUtil.IsNullOrWhiteSpace(pattern))
                     {
                         continue;
                     }
-                    string[] files = Directory.GetFiles(PathHelper.GetPath(installDir), text6);
-                    string[] array3 = files;
-                    foreach (string text7 in array3)
+                    string[] files = Directory.GetFiles(PathHelper.GetPath(installDir), pattern);
+                    string[] filesToDelete = files;
+                    foreach (string file in filesToDelete)
                     {
-                        FileCleaner.TryDeleteFile(text7);
+                        FileCleaner.TryDeleteFile(file);
                     }
                     if (files.Length == 0)
                     {
-                        string[] directories = Directory.GetDirectories(PathHelper.GetPath(installDir), text6);
-                        string[] array4 = directories;
-                        foreach (string path in array4)
+                        string[] directories = Directory.GetDirectories(PathHelper.GetPath(installDir), pattern);
+                        string[] directoriesToDelete = directories;
+                        foreach (string path in directoriesToDelete)
                         {
                             Directory.Delete(path, recursive: true);
                         }
@@ -921,9 +921,9 @@ public sealed class UpdateManager
             }
             FileCleaner.TryDeleteFile(PathHelper.GetPath(listFile));
         }
-        catch (Exception ex2)
+        catch (Exception ex)
         {
-            ErrorReporter.Log(StringTable.Get(75) + ex2.Message + StringTable.Get(103));
+            ErrorReporter.Log(StringTable.Get(75) + ex.Message + StringTable.Get(103));
         }
     }
     public bool LaunchDownloadedUpdate()
@@ -936,21 +936,21 @@ public sealed class UpdateManager
                 {
                     if (entry.Name.StartsWith(StringTable.Get(104), StringComparison.OrdinalIgnoreCase) && entry.Name.EndsWith(StringTable.Get(90), StringComparison.OrdinalIgnoreCase))
                     {
-                        string text = PathHelper.CombinePaths(Path.GetDirectoryName(DownloadedPath), entry.Name);
+                        string setupPath = PathHelper.CombinePaths(Path.GetDirectoryName(DownloadedPath), entry.Name);
                         try
                         {
-                            if (File.Exists(text))
+                            if (File.Exists(setupPath))
                             {
-                                File.Delete(text);
+                                File.Delete(setupPath);
                             }
 
                             using (Stream stream = entry.Open())
                             {
-                                using FileStream fileStream = File.Create(text);
+                                using FileStream fileStream = File.Create(setupPath);
                                 stream.CopyTo(fileStream);
                             }
 
-                            DownloadedPath = text;
+                            DownloadedPath = setupPath;
                         }
                         catch (Exception ex)
                         {
@@ -984,33 +984,33 @@ public sealed class UpdateManager
         {
             try
             {
-                string text = AppDirectories.GetFilePath(StringTable.Get(107), false);
-                if (StringUtil.HasText(text))
+                string exePath = AppDirectories.GetFilePath(StringTable.Get(107), false);
+                if (StringUtil.HasText(exePath))
                 {
-                    _ = Process.Start(text);
+                    _ = Process.Start(exePath);
 
                     return true;
                 }
 
-                text = AppDirectories.GetFilePath(StringTable.Get(108), false);
-                if (StringUtil.HasText(text))
+                exePath = AppDirectories.GetFilePath(StringTable.Get(108), false);
+                if (StringUtil.HasText(exePath))
                 {
-                    _ = Process.Start(text);
+                    _ = Process.Start(exePath);
                     return true;
                 }
 
-                text = AppDirectories.GetFilePath(Application.ExecutablePath, false);
-                if (StringUtil.HasText(text))
+                exePath = AppDirectories.GetFilePath(Application.ExecutablePath, false);
+                if (StringUtil.HasText(exePath))
                 {
-                    _ = Process.Start(text);
+                    _ = Process.Start(exePath);
 
                     return true;
                 }
 
-                text = AppDirectories.GetFilePath(StringTable.Get(109), true);
-                if (StringUtil.HasText(text))
+                exePath = AppDirectories.GetFilePath(StringTable.Get(109), true);
+                if (StringUtil.HasText(exePath))
                 {
-                    _ = Process.Start(text);
+                    _ = Process.Start(exePath);
 
                     return true;
                 }
@@ -1045,8 +1045,8 @@ public sealed class UpdateManager
         }
         try
         {
-            string text = PathHelper.GetPath(AppDirectories.ApplicationFolder);
-            string folder = Path.GetFullPath(text).TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar;
+            string installPath = PathHelper.GetPath(AppDirectories.ApplicationFolder);
+            string folder = Path.GetFullPath(installPath).TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar;
             // opened before the backup, whose clean-up removes the downloaded updates folder
             using ZipReader zipReader = new ZipReader(archivePath);
             if (BackupInstallation())
@@ -1054,24 +1054,24 @@ public sealed class UpdateManager
                 foreach (ZipArchiveEntry entry in zipReader.Entries)
                 {
                     using Stream stream = entry.Open();
-                    string text2 = PathHelper.CombinePaths(text, entry.FullName.Replace("/", "\\"));
-                    if (!Path.GetFullPath(text2).StartsWith(folder, StringComparison.Ordinal))
+                    string targetPath = PathHelper.CombinePaths(installPath, entry.FullName.Replace("/", "\\"));
+                    if (!Path.GetFullPath(targetPath).StartsWith(folder, StringComparison.Ordinal))
                     {
                         continue;
                     }
-                    if (text2.EndsWith(Path.DirectorySeparatorChar.ToString()))
+                    if (targetPath.EndsWith(Path.DirectorySeparatorChar.ToString()))
                     {
-                        _ = Directory.CreateDirectory(text2);
+                        _ = Directory.CreateDirectory(targetPath);
                         continue;
                     }
 
-                    _ = Directory.CreateDirectory(PathHelper.GetFolderName(text2, false));
-                    using (FileStream fileStream = File.Create(text2))
+                    _ = Directory.CreateDirectory(PathHelper.GetFolderName(targetPath, false));
+                    using (FileStream fileStream = File.Create(targetPath))
                     {
                         stream.CopyTo(fileStream);
                     }
 
-                    File.SetLastWriteTimeUtc(text2, entry.LastWriteTime.UtcDateTime);
+                    File.SetLastWriteTimeUtc(targetPath, entry.LastWriteTime.UtcDateTime);
                 }
 
                 result = true;
@@ -1091,9 +1091,9 @@ public sealed class UpdateManager
                 ResetAttributes(new DirectoryInfo(path));
                 Directory.Delete(path, recursive: true);
             }
-            catch (Exception ex2)
+            catch (Exception ex)
             {
-                ErrorReporter.Log(StringTable.Get(75) + ex2.Message + StringTable.Get(111)+ archivePath);
+                ErrorReporter.Log(StringTable.Get(75) + ex.Message + StringTable.Get(111)+ archivePath);
             }
         }
         return result;
@@ -1111,16 +1111,16 @@ public sealed class UpdateManager
                 _ = Directory.CreateDirectory(PathHelper.GetPath(backupDir));
                 string[] files = Directory.GetFiles(PathHelper.GetPath(targetDir));
                 string[] directories = Directory.GetDirectories(PathHelper.GetPath(targetDir));
-                string[] array = files;
-                foreach (string text in array)
+                string[] filesToMove = files;
+                foreach (string file in filesToMove)
                 {
-                    PathHelper current = PathHelper.FromPath(text);
+                    PathHelper current = PathHelper.FromPath(file);
                     PathHelper destination = backupDir.Combine(PathHelper.GetPath(current.GetName()));
                     File.Move(PathHelper.GetPath(current), PathHelper.GetPath(destination));
                 }
-                string[] array2 = directories.Where((string directory) => directory != PathHelper.GetPath(backupDir)).ToArray();
-                string[] array3 = array2;
-                foreach (string directory in array3)
+                string[] subDirectories = directories.Where((string directory) => directory != PathHelper.GetPath(backupDir)).ToArray();
+                string[] directoriesToMove = subDirectories;
+                foreach (string directory in directoriesToMove)
                 {
                     PathHelper current = PathHelper.FromPath(directory);
                     if (!current.GetName().ToString().Equals(StringTable.Get(99)) && !current.GetName().ToString().Equals(StringTable.Get(101)))
@@ -1160,10 +1160,10 @@ public sealed class UpdateManager
         {
             string[] files = Directory.GetFiles(source);
             string[] directories = Directory.GetDirectories(source);
-            string[] array = files;
-            foreach (string text in array)
+            string[] filesToMove = files;
+            foreach (string file in filesToMove)
             {
-                PathHelper current = PathHelper.FromPath(text);
+                PathHelper current = PathHelper.FromPath(file);
                 PathHelper destination = target.Combine(PathHelper.GetPath(current.GetName()));
                 if (File.Exists(PathHelper.GetPath(destination)))
                 {
@@ -1177,10 +1177,10 @@ public sealed class UpdateManager
                 File.Move(PathHelper.GetPath(current), PathHelper.GetPath(destination));
             }
 
-            string[] array2 = directories;
-            foreach (string text2 in array2)
+            string[] directoriesToMove = directories;
+            foreach (string directory in directoriesToMove)
             {
-                PathHelper current = PathHelper.FromPath(text2);
+                PathHelper current = PathHelper.FromPath(directory);
                 PathHelper path = target.Combine(PathHelper.GetPath(current.GetName()));
                 if (Directory.Exists(PathHelper.GetPath(path)))
                 {
@@ -1439,11 +1439,11 @@ public sealed class UpdateManager
         if (formData != null)
         {
             using FormUrlEncodedContent content = new FormUrlEncodedContent(formData);
-            using HttpResponseMessage response2 = await httpClient.PostAsync(url, content);
-            return await ReadResponseAsync(response2);
+            using HttpResponseMessage postResponse = await httpClient.PostAsync(url, content);
+            return await ReadResponseAsync(postResponse);
         }
-        HttpResponseMessage httpResponseMessage = await httpClient.GetAsync(url);
-        using (HttpResponseMessage response = httpResponseMessage)
+        HttpResponseMessage getResponse = await httpClient.GetAsync(url);
+        using (HttpResponseMessage response = getResponse)
         {
             return await ReadResponseAsync(response);
         }
@@ -1454,20 +1454,20 @@ public sealed class UpdateManager
         {
             return FileData.Empty;
         }
-        byte[] array = await response.Content.ReadAsByteArrayAsync();
-        if (array.Length == 0)
+        byte[] bytes = await response.Content.ReadAsByteArrayAsync();
+        if (bytes.Length == 0)
         {
             return FileData.Empty;
         }
-        string item = response.Headers.Where((KeyValuePair<string, IEnumerable<string>> header) => header.Key == StringTable.Get(43)).Select((KeyValuePair<string, IEnumerable<string>> header) => header.Value.FirstOrDefault()).FirstOrDefault();
-        if (StringUtil.IsNullOrWhiteSpace(item))
+        string fileName = response.Headers.Where((KeyValuePair<string, IEnumerable<string>> header) => header.Key == StringTable.Get(43)).Select((KeyValuePair<string, IEnumerable<string>> header) => header.Value.FirstOrDefault()).FirstOrDefault();
+        if (StringUtil.IsNullOrWhiteSpace(fileName))
         {
-            item = EnumerableUtil.FirstOrDefault(response.Content.Headers.Where((KeyValuePair<string, IEnumerable<string>> header) => header.Key == StringTable.Get(2226)).Select((KeyValuePair<string, IEnumerable<string>> header) => header.Value.FirstOrDefault())).Split(';')
+            fileName = EnumerableUtil.FirstOrDefault(response.Content.Headers.Where((KeyValuePair<string, IEnumerable<string>> header) => header.Key == StringTable.Get(2226)).Select((KeyValuePair<string, IEnumerable<string>> header) => header.Value.FirstOrDefault())).Split(';')
                 .Select((string part) => part.Trim()).Where((string part) => part.StartsWith(StringTable.Get(2227)))
                 .Select((string part) => part.Replace(StringTable.Get(2227), string.Empty))
                 .FirstOrDefault();
         }
-        return new FileData(array, StringUtil.AsString(item));
+        return new FileData(bytes, StringUtil.AsString(fileName));
     }
     public static string PostForm(string url, IDictionary<string, string> formData)
     {
@@ -1478,9 +1478,9 @@ public sealed class UpdateManager
         using FormUrlEncodedContent content = new FormUrlEncodedContent(formData);
         using HttpClient client = new HttpClient();
         HttpResponseMessage response = await client.PostAsync(url, content);
-        string text;
-        text = ((!response.IsSuccessStatusCode) ? string.Empty : (await response.Content.ReadAsStringAsync() ?? string.Empty));
-        return text;
+        string result;
+        result = ((!response.IsSuccessStatusCode) ? string.Empty : (await response.Content.ReadAsStringAsync() ?? string.Empty));
+        return result;
     }
     public static string CombineUrl(string baseUrl, string relativeUrl)
     {
@@ -1513,8 +1513,8 @@ public sealed class UpdateManager
     }
     private static string ComputeSha1(byte[] data)
     {
-        using SHA1 sHA = SHA1.Create();
-        return BitConverter.ToString(sHA.ComputeHash(data)).Replace("-", string.Empty);
+        using SHA1 sha1 = SHA1.Create();
+        return BitConverter.ToString(sha1.ComputeHash(data)).Replace("-", string.Empty);
     }
     public static void ValidateSignature()
     {
@@ -1673,9 +1673,9 @@ public sealed class UpdateManager
         {
             Clipboard.SetText(StringTable.Get(140));
         }
-        catch (Exception ex2)
+        catch (Exception ex)
         {
-            ErrorReporter.Log(ex2, StringTable.Get(142));
+            ErrorReporter.Log(ex, StringTable.Get(142));
         }
     }
     public void CheckDependencies()

@@ -54,23 +54,23 @@ public static class VersionFormatter
 		{
 			return version ?? string.Empty;
 		}
-		StringBuilder text = new StringBuilder();
-		AppendLine(text, info.FileName);
-		AppendLine(text, info.FileDescription);
-		AppendLine(text, info.CompanyName);
+		StringBuilder builder = new StringBuilder();
+		AppendLine(builder, info.FileName);
+		AppendLine(builder, info.FileDescription);
+		AppendLine(builder, info.CompanyName);
 		string shown = StringUtil.HasText(version) ? version : info.FileVersion;
 		if (StringUtil.HasText(shown))
 		{
-			AppendLine(text, StringUtil.Format(Messages.VersionFormat, shown));
+			AppendLine(builder, StringUtil.Format(Messages.VersionFormat, shown));
 		}
-		return text.ToString().TrimEnd();
+		return builder.ToString().TrimEnd();
 	}
 
-	private static void AppendLine(StringBuilder text, string line)
+	private static void AppendLine(StringBuilder builder, string line)
 	{
 		if (StringUtil.HasText(line))
 		{
-			text.AppendLine(line.Trim());
+			builder.AppendLine(line.Trim());
 		}
 	}
 }
