@@ -47,12 +47,12 @@ public static class AccessEntryBuilder
 		return null;
 	}
 
-	public static bool hlb(FileEntry3 folder)
+	public static bool hlb(PathNode folder)
 	{
 		return folder != null && IsUsable(PathHelper.GetPath(folder.ToPath()));
 	}
 
-	public static bool hlc(FileEntry3 node)
+	public static bool hlc(PathNode node)
 	{
 		return node != null && hlb(node.GetParent());
 	}

@@ -3,11 +3,11 @@ using System.IO;
 /// <summary>
 /// An entry inside a container file (an archive); ContainerPath is the container's path on disk.
 /// </summary>
-public abstract class ArchiveItem : FileEntry2
+public abstract class ArchiveItem : ResultEntry
 {
 	private string container = string.Empty;
 
-	protected ArchiveItem(FileEntry2 source)
+	protected ArchiveItem(ResultEntry source)
 		: base(source)
 	{
 	}
@@ -24,7 +24,7 @@ public abstract class ArchiveItem : FileEntry2
 	}
 
 	/// <summary>The container's node (the parent of the virtual folder).</summary>
-	public override FileEntry3 DiskNode
+	public override PathNode DiskNode
 	{
 		get { return Folder.GetParent() ?? Folder; }
 	}

@@ -5,7 +5,7 @@ using System.Linq;
 /// <summary>
 /// A group of identical files. A group made from another one (split or sorted) keeps that one as Parent.
 /// </summary>
-public class Bucket : List<FileEntry2>
+public class Bucket : List<ResultEntry>
 {
 	/// <summary>The group this one was made from (null for a group found by a scan).</summary>
 	public Bucket Parent;
@@ -15,8 +15,8 @@ public class Bucket : List<FileEntry2>
 
 	public MatchLevel Level;
 
-	public Bucket(IEnumerable<FileEntry2> items, Bucket parent)
-		: base(items ?? Enumerable.Empty<FileEntry2>())
+	public Bucket(IEnumerable<ResultEntry> items, Bucket parent)
+		: base(items ?? Enumerable.Empty<ResultEntry>())
 	{
 		Parent = parent;
 		Level = parent != null ? parent.Level : MatchLevel.Full;
@@ -27,7 +27,7 @@ public class Bucket : List<FileEntry2>
 	public bool HasDuplicates()
 	{
 		int present = 0;
-		foreach (FileEntry2 item in this)
+		foreach (ResultEntry item in this)
 		{
 			if (!item.IsRemoved && ++present >= 2)
 			{
@@ -38,7 +38,7 @@ public class Bucket : List<FileEntry2>
 	}
 
 	/// <summary>Copies the items into the buffer (so the group may change while they are walked) and returns it.</summary>
-	public List<FileEntry2> ToList(List<FileEntry2> buffer)
+	public List<ResultEntry> ToList(List<ResultEntry> buffer)
 	{
 		buffer.Clear();
 		buffer.AddRange(this);

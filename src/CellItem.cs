@@ -12,7 +12,7 @@ internal class CellItem
 
 	public object Value;
 
-	private readonly Func<FileEntry2, object> selector;
+	private readonly Func<ResultEntry, object> selector;
 
 	private readonly FilterOperator[] operators;
 
@@ -20,7 +20,7 @@ internal class CellItem
 
 	private Regex pattern;
 
-	public CellItem(Func<FileEntry2, object> selector, params FilterOperator[] operators)
+	public CellItem(Func<ResultEntry, object> selector, params FilterOperator[] operators)
 	{
 		this.selector = selector;
 		this.operators = operators;
@@ -44,7 +44,7 @@ internal class CellItem
 	}
 
 	/// <summary>The item passes this rule (an empty rule passes every item).</summary>
-	public bool __nce45e03c0e777f9f818b71dd(FileEntry2 item)
+	public bool __nce45e03c0e777f9f818b71dd(ResultEntry item)
 	{
 		if (Operator == FilterOperator.None || Value == null || item == null)
 		{

@@ -5,7 +5,7 @@ using System.Collections.Generic;
 /// </summary>
 public sealed class EntryIndex
 {
-	private readonly Dictionary<string, FileEntry2> entries = new Dictionary<string, FileEntry2>(FileEntry3.PathComparer);
+	private readonly Dictionary<string, ResultEntry> entries = new Dictionary<string, ResultEntry>(PathNode.PathComparer);
 
 	public int Count
 	{
@@ -18,7 +18,7 @@ public sealed class EntryIndex
 		}
 	}
 
-	public void Add(FileEntry2 entry)
+	public void Add(ResultEntry entry)
 	{
 		lock (entries)
 		{
@@ -26,12 +26,12 @@ public sealed class EntryIndex
 		}
 	}
 
-	public void Remove(FileEntry2 entry)
+	public void Remove(ResultEntry entry)
 	{
 		string key = entry.ToString();
 		lock (entries)
 		{
-			FileEntry2 known;
+			ResultEntry known;
 			if (entries.TryGetValue(key, out known) && ReferenceEquals(known, entry))
 			{
 				entries.Remove(key);

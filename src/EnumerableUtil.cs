@@ -84,7 +84,7 @@ public static class EnumerableUtil
 		into.AddRange(EmptyIfNull(source));
 	}
 
-	public static Bucket ToBucket(IEnumerable<FileEntry2> items, Bucket parent)
+	public static Bucket ToBucket(IEnumerable<ResultEntry> items, Bucket parent)
 	{
 		return new Bucket(items, parent);
 	}

@@ -42,24 +42,24 @@ public sealed class FileEntry
 		{
 			return null;
 		}
-		string fileName = wt.ValueOr(element.Attribute(StringTable.Get(43)), null);
+		string fileName = XAttributeReader.ValueOr(element.Attribute(StringTable.Get(43)), null);
 		if (StringUtil.IsEmpty(fileName))
 		{
 			return null;
 		}
-		string destination = wt.ValueOr(element.Attribute(StringTable.Get(44)), null);
-		string source = wt.ValueOr(element.Attribute(StringTable.Get(45)), null);
-		string version = wt.ValueOr(element.Attribute(StringTable.Get(46)), null);
-		long size = StringUtil.ParseLong(wt.ValueOr(element.Attribute(StringTable.Get(47)), null), -1L);
-		string sha1 = wt.ValueOr(element.Attribute(StringTable.Get(48)), null);
-		bool isPrimary = StringUtil.ParseBool(wt.ValueOr(element.Attribute(StringTable.Get(49)), null), false);
-		bool shouldDelete = StringUtil.ParseBool(wt.ValueOr(element.Attribute(StringTable.Get(50)), null), false);
-		bool isForced = StringUtil.ParseBool(wt.ValueOr(element.Attribute(StringTable.Get(51)), null), false);
-		bool isUpdateOnly = StringUtil.ParseBool(wt.ValueOr(element.Attribute(StringTable.Get(52)), null), false);
-		DateTime lastModified = FileEntry.ParseDate(wt.ValueOr(element.Attribute(StringTable.Get(53)), null));
-		string baseSha1 = wt.ValueOr(element.Attribute(StringTable.Get(54)), null);
-		long length = StringUtil.ParseLong(wt.ValueOr(element.Attribute(StringTable.Get(55)), null), -1L);
-		FileEntry.FileEntryKind kind = (FileEntry.FileEntryKind)StringUtil.ParseInt(wt.ValueOr(element.Attribute(StringTable.Get(56)), null), 0);
+		string destination = XAttributeReader.ValueOr(element.Attribute(StringTable.Get(44)), null);
+		string source = XAttributeReader.ValueOr(element.Attribute(StringTable.Get(45)), null);
+		string version = XAttributeReader.ValueOr(element.Attribute(StringTable.Get(46)), null);
+		long size = StringUtil.ParseLong(XAttributeReader.ValueOr(element.Attribute(StringTable.Get(47)), null), -1L);
+		string sha1 = XAttributeReader.ValueOr(element.Attribute(StringTable.Get(48)), null);
+		bool isPrimary = StringUtil.ParseBool(XAttributeReader.ValueOr(element.Attribute(StringTable.Get(49)), null), false);
+		bool shouldDelete = StringUtil.ParseBool(XAttributeReader.ValueOr(element.Attribute(StringTable.Get(50)), null), false);
+		bool isForced = StringUtil.ParseBool(XAttributeReader.ValueOr(element.Attribute(StringTable.Get(51)), null), false);
+		bool isUpdateOnly = StringUtil.ParseBool(XAttributeReader.ValueOr(element.Attribute(StringTable.Get(52)), null), false);
+		DateTime lastModified = FileEntry.ParseDate(XAttributeReader.ValueOr(element.Attribute(StringTable.Get(53)), null));
+		string baseSha1 = XAttributeReader.ValueOr(element.Attribute(StringTable.Get(54)), null);
+		long length = StringUtil.ParseLong(XAttributeReader.ValueOr(element.Attribute(StringTable.Get(55)), null), -1L);
+		FileEntry.FileEntryKind kind = (FileEntry.FileEntryKind)StringUtil.ParseInt(XAttributeReader.ValueOr(element.Attribute(StringTable.Get(56)), null), 0);
 		string localName = element.Name.LocalName;
 		if (StringUtil.IsNullOrWhiteSpace(destination))
 		{

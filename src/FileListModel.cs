@@ -59,7 +59,7 @@ internal sealed class FileListModel
 
     public bool LoggingEnabled { get; set; }
 
-    public List<FileEntry2> AllItems { get; } = new List<FileEntry2>(64);
+    public List<ResultEntry> AllItems { get; } = new List<ResultEntry>(64);
 
     public bool NeedsRefresh { get; private set; }
 
@@ -71,9 +71,9 @@ internal sealed class FileListModel
 
     public GroupCollection<Bucket> Groups { get; } = new GroupCollection<Bucket>();
 
-    public FileEntry2 FirstItem => CurrentItems.FirstOrDefault();
+    public ResultEntry FirstItem => CurrentItems.FirstOrDefault();
 
-    public IList<FileEntry2> CurrentItems { get; set; } = new List<FileEntry2>();
+    public IList<ResultEntry> CurrentItems { get; set; } = new List<ResultEntry>();
 
     public ResultSet PendingResult { get; private set; } = new ResultSet();
 
@@ -164,7 +164,7 @@ internal sealed class FileListModel
         get
         {
             lock (Groups.SyncRoot)
-                return EnumerableUtil.Flatten<FileEntry2>(Groups).Any(item => item.Folder.IsLinked);
+                return EnumerableUtil.Flatten<ResultEntry>(Groups).Any(item => item.Folder.IsLinked);
         }
     }
 
@@ -173,7 +173,7 @@ internal sealed class FileListModel
         get
         {
             lock (Groups.SyncRoot)
-                return EnumerableUtil.Flatten<FileEntry2>(Groups).Any(item => item.HasVersionLink);
+                return EnumerableUtil.Flatten<ResultEntry>(Groups).Any(item => item.HasVersionLink);
         }
     }
 
@@ -214,19 +214,19 @@ internal sealed class FileListModel
 
     public void SetRuleSource(RuleSource source) => ruleSource = source ?? DefaultRuleSource.fhe;
 
-    public void RemoveMatching(IList<Bucket> groups, Predicate<FileEntry2> match, bool refreshLinked = true)
+    public void RemoveMatching(IList<Bucket> groups, Predicate<ResultEntry> match, bool refreshLinked = true)
     {
         NeedsRefresh = false;
         bool changed = false;
         Dictionary<uint, Bucket> linked = new Dictionary<uint, Bucket>();
-        List<FileEntry2> matched = new List<FileEntry2>();
+        List<ResultEntry> matched = new List<ResultEntry>();
         for (int index = 0; index < groups.Count; ++index)
         {
             Bucket group = groups[index];
-            EnumerableUtil.CopyInto<FileEntry2>(group.Where(x => match(x)), matched);
+            EnumerableUtil.CopyInto<ResultEntry>(group.Where(x => match(x)), matched);
             for (int itemIndex = 0; itemIndex < matched.Count; ++itemIndex)
             {
-                FileEntry2 item = matched[itemIndex];
+                ResultEntry item = matched[itemIndex];
                 Store.Index.Remove(item);
                 if (refreshLinked && item.LinkGroup > 0U)
                     linked[item.LinkGroup] = group;
@@ -252,15 +252,15 @@ internal sealed class FileListModel
         RunInBackground(() =>
         {
             foreach (KeyValuePair<uint, Bucket> pair in linked)
-                EnumerableUtil.ForEach<FileEntry2>(pair.Value.Where(x => x.LinkGroup == pair.Key), x => x.Refresh(true));
+                EnumerableUtil.ForEach<ResultEntry>(pair.Value.Where(x => x.LinkGroup == pair.Key), x => x.Refresh(true));
         });
     }
 
     public void Refresh() => Invalidate(false);
 
-    public void NotifyJobStarted(OperationRunner.qj job) => viewCallback?.__ncdaad543a8a81cc5d120e9b1(job);
+    public void NotifyJobStarted(OperationRunner.GroupJob job) => viewCallback?.__ncdaad543a8a81cc5d120e9b1(job);
 
-    public void NotifyJobFinished(OperationRunner.qh job) => viewCallback?.__ne13e231f4a470d1b0c85f311(job);
+    public void NotifyJobFinished(OperationRunner.Job job) => viewCallback?.__ne13e231f4a470d1b0c85f311(job);
 
     private void NotifyChecksChanged() => viewCallback?.__n36724517e23c07b722bb2786();
 
@@ -330,16 +330,16 @@ internal sealed class FileListModel
                     yield return group;
                     continue;
                 }
-                FileEntry3 folder = group[0].TargetNode.GetParent();
-                if (group.All(x => FileEntry3.AreSame(x.TargetNode.GetParent(), folder)))
+                PathNode folder = group[0].TargetNode.GetParent();
+                if (group.All(x => PathNode.AreSame(x.TargetNode.GetParent(), folder)))
                 {
                     yield return group;
                     continue;
                 }
-                IEnumerable<IGrouping<FileEntry3, FileEntry2>> parts = group.GroupBy(x => x.TargetNode.GetParent());
-                if (EnumerableUtil.HasAtLeast<IGrouping<FileEntry3, FileEntry2>>(parts, 2))
+                IEnumerable<IGrouping<PathNode, ResultEntry>> parts = group.GroupBy(x => x.TargetNode.GetParent());
+                if (EnumerableUtil.HasAtLeast<IGrouping<PathNode, ResultEntry>>(parts, 2))
                 {
-                    foreach (IGrouping<FileEntry3, FileEntry2> part in parts)
+                    foreach (IGrouping<PathNode, ResultEntry> part in parts)
                         yield return EnumerableUtil.ToBucket(part, group);
                 }
                 else
@@ -355,16 +355,16 @@ internal sealed class FileListModel
                     yield return group;
                     continue;
                 }
-                FileEntry3 kind = group[0].Folder;
-                if (group.All(x => FileEntry3.AreSame(x.Folder, kind)))
+                PathNode kind = group[0].Folder;
+                if (group.All(x => PathNode.AreSame(x.Folder, kind)))
                 {
                     yield return group;
                     continue;
                 }
-                IEnumerable<IGrouping<FileEntry3, FileEntry2>> parts = group.GroupBy(x => x.Folder);
-                if (EnumerableUtil.HasAtLeast<IGrouping<FileEntry3, FileEntry2>>(parts, 2))
+                IEnumerable<IGrouping<PathNode, ResultEntry>> parts = group.GroupBy(x => x.Folder);
+                if (EnumerableUtil.HasAtLeast<IGrouping<PathNode, ResultEntry>>(parts, 2))
                 {
-                    foreach (IGrouping<FileEntry3, FileEntry2> part in parts)
+                    foreach (IGrouping<PathNode, ResultEntry> part in parts)
                         yield return EnumerableUtil.ToBucket(part, group);
                 }
                 else
@@ -380,10 +380,10 @@ internal sealed class FileListModel
                     yield return group;
                     continue;
                 }
-                IEnumerable<IGrouping<string, FileEntry2>> parts = group.GroupBy(x => x.Name);
-                if (EnumerableUtil.HasAtLeast<IGrouping<string, FileEntry2>>(parts, 2))
+                IEnumerable<IGrouping<string, ResultEntry>> parts = group.GroupBy(x => x.Name);
+                if (EnumerableUtil.HasAtLeast<IGrouping<string, ResultEntry>>(parts, 2))
                 {
-                    foreach (IGrouping<string, FileEntry2> part in parts)
+                    foreach (IGrouping<string, ResultEntry> part in parts)
                         yield return EnumerableUtil.ToBucket(part, group);
                 }
                 else
@@ -406,7 +406,7 @@ internal sealed class FileListModel
             bool allChecked = true;
             bool noneChecked = true;
             bool noneLinked = true;
-            foreach (FileEntry2 item in group)
+            foreach (ResultEntry item in group)
             {
                 bool isChecked = item.IsChecked;
                 allChecked &= isChecked;
@@ -417,20 +417,20 @@ internal sealed class FileListModel
             }
             if ((allChecked | noneChecked) & noneLinked)
                 return;
-            List<IGrouping<FileEntry3, FileEntry2>> folderGroups = group
+            List<IGrouping<PathNode, ResultEntry>> folderGroups = group
                 .Where(x => !x.IsVirtual)
                 .ToLookup(x => x.TargetNode.GetParent())
                 .Where(g => AccessEntryBuilder.hlb(g.Key))
                 .ToList();
-            foreach (IGrouping<FileEntry3, FileEntry2> folderGroup in folderGroups)
+            foreach (IGrouping<PathNode, ResultEntry> folderGroup in folderGroups)
             {
-                List<FileEntry2> checkedItems = EnumerableUtil.ToList<FileEntry2>(folderGroup.Where(x => x.IsChecked), group.Count);
-                List<FileEntry2> siblings = folderGroup
+                List<ResultEntry> checkedItems = EnumerableUtil.ToList<ResultEntry>(folderGroup.Where(x => x.IsChecked), group.Count);
+                List<ResultEntry> siblings = folderGroup
                     .Where(x => !x.IsChecked && checkedItems.Any(c => c.IsHardLinkOf(x) && !c.IsSameFileInFolder(x)))
                     .ToList();
-                foreach (FileEntry2 item in checkedItems.Concat(siblings))
+                foreach (ResultEntry item in checkedItems.Concat(siblings))
                     item.IsKeeperCandidate = false;
-                List<FileEntry2> companions = EnumerableUtil.ToList<FileEntry2>(folderGroup
+                List<ResultEntry> companions = EnumerableUtil.ToList<ResultEntry>(folderGroup
                     .Where(x => !x.IsChecked)
                     .Where(x => x.LinkGroup == 0U || checkedItems.All(c => !c.IsHardLinkOf(x) || c.IsSameFileInFolder(x))), group.Count);
                 bool hasChecked = checkedItems.Count > 0;
@@ -447,16 +447,16 @@ internal sealed class FileListModel
 
     private static void UpdateFlatMarks(Bucket group)
     {
-        FileEntry2[] checkedItems = group.Where(x => x.IsChecked).ToArray();
-        List<FileEntry2> related = EnumerableUtil.ToList<FileEntry2>(group.Where(candidate => !candidate.IsVirtual && !candidate.IsChecked && checkedItems.Any(checkedItem => checkedItem.IsSameFileInFolder(candidate) || candidate.IsSameFileInFolder(checkedItem))), group.Count);
-        EnumerableUtil.ForEach<FileEntry2>(checkedItems.Concat(related), x => x.IsKeeperCandidate = false);
+        ResultEntry[] checkedItems = group.Where(x => x.IsChecked).ToArray();
+        List<ResultEntry> related = EnumerableUtil.ToList<ResultEntry>(group.Where(candidate => !candidate.IsVirtual && !candidate.IsChecked && checkedItems.Any(checkedItem => checkedItem.IsSameFileInFolder(candidate) || candidate.IsSameFileInFolder(checkedItem))), group.Count);
+        EnumerableUtil.ForEach<ResultEntry>(checkedItems.Concat(related), x => x.IsKeeperCandidate = false);
         bool hasChecked = checkedItems.Length != 0;
-        List<FileEntry2> others = EnumerableUtil.ToList<FileEntry2>(group.Except(checkedItems).Except(related).Where(x => !x.IsOffline && AccessEntryBuilder.hlc(x.TargetNode)), group.Count);
+        List<ResultEntry> others = EnumerableUtil.ToList<ResultEntry>(group.Except(checkedItems).Except(related).Where(x => !x.IsOffline && AccessEntryBuilder.hlc(x.TargetNode)), group.Count);
         others.ForEach(x => x.IsKeeperCandidate = hasChecked);
-        FileEntry2 marked = others.FirstOrDefault(x => x.IsKeeper);
+        ResultEntry marked = others.FirstOrDefault(x => x.IsKeeper);
         if (marked != null)
         {
-            foreach (FileEntry2 item in others)
+            foreach (ResultEntry item in others)
                 item.IsKeeper = item.IsSameFileAs(marked);
         }
         else if (others.Count > 0 && !others.Any(x => x.IsKeeper))
@@ -473,7 +473,7 @@ internal sealed class FileListModel
         UpdateFlatMarks(group);
     }
 
-    private Bucket FindGroup(FileEntry2 item) => GroupLookup.FindGroup(GetSortedGroups(), item);
+    private Bucket FindGroup(ResultEntry item) => GroupLookup.FindGroup(GetSortedGroups(), item);
 
     private static Bucket ExcludeFlagged(Bucket group, bool hideFlagged)
     {
@@ -482,43 +482,43 @@ internal sealed class FileListModel
         return group;
     }
 
-    private static void PropagateToLinked(FileEntry2 source, Bucket group)
+    private static void PropagateToLinked(ResultEntry source, Bucket group)
     {
         if (source == null || source.LinkGroup <= 0U)
             return;
-        EnumerableUtil.ForEach<FileEntry2>(group.Where(x => !VersionFormatter.AreSame(source, x) && x.IsSameFileAs(source)), x => x.IsChecked = source.IsChecked);
+        EnumerableUtil.ForEach<ResultEntry>(group.Where(x => !VersionFormatter.AreSame(source, x) && x.IsSameFileAs(source)), x => x.IsChecked = source.IsChecked);
     }
 
-    private static void PropagateToRelated(FileEntry2 source, Bucket group)
+    private static void PropagateToRelated(ResultEntry source, Bucket group)
     {
         if (source == null || source.LinkGroup <= 0U)
             return;
-        EnumerableUtil.ForEach<FileEntry2>(group.Where(x => !VersionFormatter.AreSame(source, x) && x.IsHardLinkOf(source)), x => x.IsChecked = source.IsChecked);
+        EnumerableUtil.ForEach<ResultEntry>(group.Where(x => !VersionFormatter.AreSame(source, x) && x.IsHardLinkOf(source)), x => x.IsChecked = source.IsChecked);
     }
 
-    public void ApplyCheckToRelated(FileEntry2 item, bool markupRelated)
+    public void ApplyCheckToRelated(ResultEntry item, bool markupRelated)
     {
         if (item == null || !item.IsKeeperCandidate)
             return;
-        FileEntry3 folder = item.TargetNode.GetParent();
+        PathNode folder = item.TargetNode.GetParent();
         Bucket group = FindGroup(item);
         if (group == null)
             return;
         if (IsIdle)
         {
-            foreach (FileEntry2 other in group.Where(x => !x.IsChecked && x.IsKeeperCandidate && FileEntry3.AreSame(x.TargetNode.GetParent(), folder)).ToArray())
+            foreach (ResultEntry other in group.Where(x => !x.IsChecked && x.IsKeeperCandidate && PathNode.AreSame(x.TargetNode.GetParent(), folder)).ToArray())
                 other.IsKeeper = other.IsKeeperCandidate & markupRelated && (VersionFormatter.AreSame(other, item) || item.IsHardLinkOf(other));
             return;
         }
-        foreach (FileEntry2 other in group.Where(x => !x.IsChecked && x.IsKeeperCandidate).ToArray())
+        foreach (ResultEntry other in group.Where(x => !x.IsChecked && x.IsKeeperCandidate).ToArray())
             other.IsKeeper = other.IsKeeperCandidate & markupRelated && (VersionFormatter.AreSame(other, item) || item.IsSameFileAs(other));
     }
 
-    public void SetCheckedWhere(Func<FileEntry2, bool> predicate)
+    public void SetCheckedWhere(Func<ResultEntry, bool> predicate)
     {
         bool changed = false;
         List<Bucket> groups = GetSortedGroups();
-        int total = EnumerableUtil.Flatten<FileEntry2>(groups).Count();
+        int total = EnumerableUtil.Flatten<ResultEntry>(groups).Count();
         ProgressTimer timer = ProgressTimer.StartNew();
         int processed = 0;
         try
@@ -532,7 +532,7 @@ internal sealed class FileListModel
                     bool groupChanged = false;
                     for (int itemIndex = 0; itemIndex < group.Count; ++itemIndex)
                     {
-                        FileEntry2 item = group[itemIndex];
+                        ResultEntry item = group[itemIndex];
                         ++processed;
                         bool status = predicate(item);
                         if (status != item.IsChecked)
@@ -566,14 +566,14 @@ internal sealed class FileListModel
         }
     }
 
-    public void SetItemChecked(bool status, FileEntry2 item, Bucket group, bool force = false)
+    public void SetItemChecked(bool status, ResultEntry item, Bucket group, bool force = false)
     {
         LogFlagKind(StringTable.Get(397), status, item.Node);
         SetItemCheckedCore(status, item, group, force);
         NotifyChecksChanged();
     }
 
-    private void SetItemCheckedCore(bool status, FileEntry2 item, Bucket group, bool force)
+    private void SetItemCheckedCore(bool status, ResultEntry item, Bucket group, bool force)
     {
         if (status == item.IsChecked && (!force || item.LinkGroup == 0U))
             return;
@@ -586,7 +586,7 @@ internal sealed class FileListModel
         item.IsChecked = status;
         if (item.LinkGroup > 0U)
         {
-            foreach (FileEntry2 other in group)
+            foreach (ResultEntry other in group)
             {
                 if (!VersionFormatter.AreSame(item, other) && (force && item.IsHardLinkOf(other) || other.IsSameFileAs(item)))
                     other.IsChecked = status;
@@ -632,7 +632,7 @@ internal sealed class FileListModel
     {
         if (group == null)
             return;
-        EnumerableUtil.ForEach<FileEntry2>(group, item => item.IsChecked = status);
+        EnumerableUtil.ForEach<ResultEntry>(group, item => item.IsChecked = status);
         ResortGroup(group);
         NotifyChecksChanged();
     }
@@ -643,19 +643,19 @@ internal sealed class FileListModel
         SetCheckedWhere(item => !item.IsChecked);
     }
 
-    public void CheckItems(ICollection<FileEntry2> items, bool status)
+    public void CheckItems(ICollection<ResultEntry> items, bool status)
     {
         CheckWhere(item => items.Contains(item), status);
     }
 
-    public void ApplyCheckModeItems(ICollection<FileEntry2> items, CheckMode mode)
+    public void ApplyCheckModeItems(ICollection<ResultEntry> items, CheckMode mode)
     {
         ApplyCheckModeWhere(item => items.Contains(item), mode);
     }
 
-    public void CheckWhere(Func<FileEntry2, bool> predicate, bool status) => ApplyCheckModeWhere(predicate, status ? CheckMode.Check : CheckMode.Uncheck);
+    public void CheckWhere(Func<ResultEntry, bool> predicate, bool status) => ApplyCheckModeWhere(predicate, status ? CheckMode.Check : CheckMode.Uncheck);
 
-    public void ApplyCheckModeWhere(Func<FileEntry2, bool> predicate, CheckMode mode)
+    public void ApplyCheckModeWhere(Func<ResultEntry, bool> predicate, CheckMode mode)
     {
         SetCheckedWhere(item =>
         {
@@ -675,7 +675,7 @@ internal sealed class FileListModel
         });
     }
 
-    public void CheckByKind(bool status, FileEntry3 kind)
+    public void CheckByKind(bool status, PathNode kind)
     {
         LogFlagKind(StringTable.Get(401), status, kind);
         SetCheckedWhere(item => MatchKind(status, kind, item));
@@ -803,7 +803,7 @@ internal sealed class FileListModel
             if (group == null)
                 continue;
             DateTime date = pickDate(group);
-            FileEntry2 item = group.First(m => m.Modified == date);
+            ResultEntry item = group.First(m => m.Modified == date);
             item.IsChecked = status;
             PropagateToLinked(item, group);
             PropagateToRelated(item, group);
@@ -826,7 +826,7 @@ internal sealed class FileListModel
             return;
         for (int index = 0; index < group.Count; ++index)
         {
-            FileEntry2 item = group[index];
+            ResultEntry item = group[index];
             if (item.IsChecked == status && item.LinkGroup > 0U)
             {
                 for (int before = index - 1; before >= 0 && item.IsHardLinkOf(group[before]); --before)
@@ -859,7 +859,7 @@ internal sealed class FileListModel
         foreach (Bucket group in GetSortedGroups())
         {
             if (group.All(item => !item.IsChecked))
-                EnumerableUtil.ForEach<FileEntry2>(group, item => item.IsChecked = true);
+                EnumerableUtil.ForEach<ResultEntry>(group, item => item.IsChecked = true);
         }
         NotifyChecksChanged();
     }
@@ -870,21 +870,21 @@ internal sealed class FileListModel
         foreach (Bucket group in GetSortedGroups())
         {
             if (group.All(item => item.IsChecked))
-                EnumerableUtil.ForEach<FileEntry2>(group, item => item.IsChecked = false);
+                EnumerableUtil.ForEach<ResultEntry>(group, item => item.IsChecked = false);
         }
         NotifyChecksChanged();
     }
 
-    public void CheckPicked(Func<Bucket, FileEntry2> pick)
+    public void CheckPicked(Func<Bucket, ResultEntry> pick)
     {
         foreach (Bucket group in GetSortedGroups())
         {
-            FileEntry2 keep = pick(group);
+            ResultEntry keep = pick(group);
             if (keep == null)
                 continue;
             if (group.All(m => !m.IsChecked))
             {
-                foreach (FileEntry2 item in group)
+                foreach (ResultEntry item in group)
                 {
                     item.IsKeeper = false;
                     item.IsChecked = true;
@@ -914,16 +914,16 @@ internal sealed class FileListModel
         CheckPicked(group => group.OrderByDescending(item => item.FolderRank).FirstOrDefault());
     }
 
-    public void CheckByKindInGroups(FileEntry3 kind)
+    public void CheckByKindInGroups(PathNode kind)
     {
         LogKind(StringTable.Get(418), kind);
-        CheckPicked(group => group.FirstOrDefault(item => FileEntry3.AreSame(item.Folder, kind)));
+        CheckPicked(group => group.FirstOrDefault(item => PathNode.AreSame(item.Folder, kind)));
     }
 
     public void CheckByNameInGroups(string name)
     {
         LogArgument(StringTable.Get(418), name);
-        CheckPicked(group => group.FirstOrDefault(item => FileEntry3.IsInFolder(item.Folder, name)));
+        CheckPicked(group => group.FirstOrDefault(item => PathNode.IsInFolder(item.Folder, name)));
     }
 
     public void CheckByPrefixInGroups(string prefix)
@@ -937,7 +937,7 @@ internal sealed class FileListModel
         Log(StringTable.Get(420));
         CheckPicked(group =>
         {
-            IEnumerable<FileEntry2> present = group.Where(item => !item.IsOffline);
+            IEnumerable<ResultEntry> present = group.Where(item => !item.IsOffline);
             if (present.Any())
             {
                 int shortest = present.Min(item => item.PathDepth);
@@ -979,7 +979,7 @@ internal sealed class FileListModel
         });
     }
 
-    public void CheckMatchingInGroups(Func<FileEntry2, bool> predicate)
+    public void CheckMatchingInGroups(Func<ResultEntry, bool> predicate)
     {
         CheckPicked(group => group.FirstOrDefault(predicate));
     }
@@ -1003,7 +1003,7 @@ internal sealed class FileListModel
             int checkedInGroup = 0;
             for (int index = 0; index < group.Count; ++index)
             {
-                FileEntry2 item = group[index];
+                ResultEntry item = group[index];
                 stats.AnyLocked |= item.IsReadOnly;
                 if (item.IsChecked)
                 {
@@ -1021,7 +1021,7 @@ internal sealed class FileListModel
                         bool wholeRunChecked = true;
                         for (int next = index + 1; next < group.Count; ++next)
                         {
-                            FileEntry2 other = group[next];
+                            ResultEntry other = group[next];
                             if (!other.IsOffline && other.IsHardLinkOf(item) && !other.IsChecked)
                             {
                                 wholeRunChecked = false;
@@ -1046,7 +1046,7 @@ internal sealed class FileListModel
                     {
                         for (int next = index + 1; next < group.Count; ++next)
                         {
-                            FileEntry2 other = group[next];
+                            ResultEntry other = group[next];
                             if (other.IsHardLinkOf(item) && other.IsChecked)
                             {
                                 stats.HasPartialLinks = true;
@@ -1074,7 +1074,7 @@ internal sealed class FileListModel
         return stats;
     }
 
-    private static string KindText(FileEntry3 kind)
+    private static string KindText(PathNode kind)
     {
         string label = kind.ToString();
         if (kind.IsVirtualFolder)
@@ -1087,7 +1087,7 @@ internal sealed class FileListModel
         ValueTuple<SortField, SortOrder> order = SortSpec;
         if (order.Item1 == SortField.Count || order.Item1 == SortField.Size)
         {
-            IOrderedEnumerable<FileEntry2> ordered = group.OrderBy(x => x.Size);
+            IOrderedEnumerable<ResultEntry> ordered = group.OrderBy(x => x.Size);
             if (order.Item2 == SortOrder.Descending)
                 ordered = group.OrderByDescending(x => x.Size);
             ordered = ordered.ThenBy(x => x.Name, StringComparer.CurrentCultureIgnoreCase);
@@ -1098,7 +1098,7 @@ internal sealed class FileListModel
         }
         if (order.Item1 == SortField.Name)
         {
-            IOrderedEnumerable<FileEntry2> ordered = group.OrderBy(x => x.Name, StringComparer.CurrentCultureIgnoreCase);
+            IOrderedEnumerable<ResultEntry> ordered = group.OrderBy(x => x.Name, StringComparer.CurrentCultureIgnoreCase);
             if (order.Item2 == SortOrder.Descending)
                 ordered = group.OrderByDescending(x => x.Name, StringComparer.CurrentCultureIgnoreCase);
             group = EnumerableUtil.ToBucket(ordered.ThenBy(x => KindText(x.Folder), StringComparer.CurrentCultureIgnoreCase), group.Parent ?? group);
@@ -1108,7 +1108,7 @@ internal sealed class FileListModel
         }
         if (order.Item1 == SortField.Folder)
         {
-            IOrderedEnumerable<FileEntry2> ordered = group.OrderBy(x => x.FolderSortKey);
+            IOrderedEnumerable<ResultEntry> ordered = group.OrderBy(x => x.FolderSortKey);
             if (order.Item2 == SortOrder.Descending)
                 ordered = group.OrderByDescending(x => x.FolderSortKey);
             group = EnumerableUtil.ToBucket(ordered
@@ -1120,7 +1120,7 @@ internal sealed class FileListModel
         }
         if (order.Item1 == SortField.Type)
         {
-            IOrderedEnumerable<FileEntry2> ordered = group.OrderBy(x => KindText(x.Folder), StringComparer.CurrentCultureIgnoreCase);
+            IOrderedEnumerable<ResultEntry> ordered = group.OrderBy(x => KindText(x.Folder), StringComparer.CurrentCultureIgnoreCase);
             if (order.Item2 == SortOrder.Descending)
                 ordered = group.OrderByDescending(x => KindText(x.Folder), StringComparer.CurrentCultureIgnoreCase);
             group = EnumerableUtil.ToBucket(ordered.ThenBy(x => x.Name, StringComparer.CurrentCultureIgnoreCase), group.Parent ?? group);
@@ -1132,7 +1132,7 @@ internal sealed class FileListModel
         {
             if (group.All(x => x.Modified == group[0].Modified))
                 return group;
-            IOrderedEnumerable<FileEntry2> ordered = group.OrderBy(x => x.Modified);
+            IOrderedEnumerable<ResultEntry> ordered = group.OrderBy(x => x.Modified);
             if (order.Item2 == SortOrder.Descending)
                 ordered = group.OrderByDescending(x => x.Modified);
             group = EnumerableUtil.ToBucket(ordered
@@ -1147,7 +1147,7 @@ internal sealed class FileListModel
             if (group.All(x => x.FolderRank == group[0].FolderRank))
                 return group;
             int direction = order.Item2 == SortOrder.Ascending ? 1 : -1;
-            Bucket sorted = EnumerableUtil.ToBucket(EnumerableUtil.Flatten<FileEntry2>(group.ToLookup(x => x.FolderRank).OrderBy(g => direction * g.Key)), group.Parent ?? group);
+            Bucket sorted = EnumerableUtil.ToBucket(EnumerableUtil.Flatten<ResultEntry>(group.ToLookup(x => x.FolderRank).OrderBy(g => direction * g.Key)), group.Parent ?? group);
             ItemStore.UpdateSortKey(sorted);
             ItemStore.GatherHardLinks(sorted);
             return sorted;
@@ -1157,7 +1157,7 @@ internal sealed class FileListModel
             if (group.All(x => x.PathDepth == group[0].PathDepth))
                 return group;
             int direction = order.Item2 == SortOrder.Ascending ? 1 : -1;
-            Bucket sorted = EnumerableUtil.ToBucket(EnumerableUtil.Flatten<FileEntry2>(group.ToLookup(x => x.PathDepth).OrderBy(g => direction * g.Key)), group.Parent ?? group);
+            Bucket sorted = EnumerableUtil.ToBucket(EnumerableUtil.Flatten<ResultEntry>(group.ToLookup(x => x.PathDepth).OrderBy(g => direction * g.Key)), group.Parent ?? group);
             ItemStore.UpdateSortKey(sorted);
             ItemStore.GatherHardLinks(sorted);
             return sorted;
@@ -1202,7 +1202,7 @@ internal sealed class FileListModel
         return filtered.Count != group.Count ? filtered : group;
     }
 
-    private static bool MatchesRules(FileEntry2 item, IEnumerable<CellItem> rules)
+    private static bool MatchesRules(ResultEntry item, IEnumerable<CellItem> rules)
     {
         return rules.All(rule => rule.__nce45e03c0e777f9f818b71dd(item));
     }
@@ -1222,11 +1222,11 @@ internal sealed class FileListModel
                 try
                 {
                     bool changed = true;
-                    List<FileEntry2> buffer = new List<FileEntry2>(16);
+                    List<ResultEntry> buffer = new List<ResultEntry>(16);
                     ProgressTimer timer = default(ProgressTimer);
                     foreach (Bucket group in groups)
                     {
-                        foreach (FileEntry2 item in group.ToList(buffer))
+                        foreach (ResultEntry item in group.ToList(buffer))
                         {
                             if ((!onlyChecked || item.IsChecked) && !item.IsRemoved && !item.Exists)
                             {
@@ -1271,7 +1271,7 @@ internal sealed class FileListModel
             int linkedCount = 0;
             for (int index = 0; index < group.Count; ++index)
             {
-                FileEntry2 item = group[index];
+                ResultEntry item = group[index];
                 if (item.IsOffline)
                     ++missingCount;
                 else if (index > 0)
@@ -1304,7 +1304,7 @@ internal sealed class FileListModel
         return stats;
     }
 
-    public void OpenItem(FileEntry2 item)
+    public void OpenItem(ResultEntry item)
     {
         if (item == null)
             return;
@@ -1317,7 +1317,7 @@ internal sealed class FileListModel
         NeedsRefresh = true;
     }
 
-    public void OpenContainer(FileEntry2 item)
+    public void OpenContainer(ResultEntry item)
     {
         if (item == null)
             return;
@@ -1350,7 +1350,7 @@ internal sealed class FileListModel
 
     public void ScanFolders(string[] folders, string profileName, string searchRoot)
     {
-        SearchSettings2 settings = new SearchSettings2
+        ScanSettings settings = new ScanSettings
         {
             ActiveProfile = Settings.MatchRules.Profiles.FindProfileOrDefault(profileName).Clone(),
             SearchRoot = searchRoot,
@@ -1375,7 +1375,7 @@ internal sealed class FileListModel
         StartScan(settings, folders);
     }
 
-    public void StartScan(SearchSettings2 settings, string[] folders)
+    public void StartScan(ScanSettings settings, string[] folders)
     {
         LogMessages.Clear();
         ClearAll();
@@ -1392,7 +1392,7 @@ internal sealed class FileListModel
         viewCallback?.__n6ada25a68fbc152faab64e84(string.Empty, Store.LoadProgress);
     }
 
-    private void RunScan(SearchSettings2 settings, string[] folders)
+    private void RunScan(ScanSettings settings, string[] folders)
     {
         IsRunning = true;
         try
@@ -1407,7 +1407,7 @@ internal sealed class FileListModel
         }
     }
 
-    private void FinishScan(SearchSettings2 settings)
+    private void FinishScan(ScanSettings settings)
     {
         try
         {
@@ -1466,7 +1466,7 @@ internal sealed class FileListModel
             runner.Progress.Result = PendingResult;
             List<Bucket> sorted = GetSortedGroups();
             List<Bucket> groups = sorted.Where(group => group.Any(item => item.IsChecked && !item.IsVirtual)).ToList();
-            OperationRunner.qj job = new OperationRunner.qj(groups, Store, OperationHistory, PendingResult);
+            OperationRunner.GroupJob job = new OperationRunner.GroupJob(groups, Store, OperationHistory, PendingResult);
             if (FeatureFlags.IsExportAllowed(AppSettings))
             {
                 job.DeleteDuplicates = isDuplicateDetector;
@@ -1520,7 +1520,7 @@ internal sealed class FileListModel
             runner.Progress.Result = PendingResult;
             List<Bucket> sorted = GetSortedGroups();
             List<Bucket> groups = sorted.Where(group => group.Any(item => item.IsChecked)).ToList();
-            OperationRunner.qj job = new OperationRunner.qj(groups, Store, OperationHistory, PendingResult);
+            OperationRunner.GroupJob job = new OperationRunner.GroupJob(groups, Store, OperationHistory, PendingResult);
             Task task = Task.Run(() =>
             {
                 try
@@ -1546,16 +1546,16 @@ internal sealed class FileListModel
         }
     }
 
-    public void StartFolderCompare(List<FileEntry2> items, bool fastMode, bool secondaryOption)
+    public void StartFolderCompare(List<ResultEntry> items, bool fastMode, bool secondaryOption)
     {
         viewCallback?.__nae4440ba4af37cc4efd190ba();
         LogFlags(StringTable.Get(440), fastMode, secondaryOption);
         if (items == null)
-            items = EnumerableUtil.Flatten<FileEntry2>(GetSortedGroups()).Where(item => item.IsChecked).ToList();
+            items = EnumerableUtil.Flatten<ResultEntry>(GetSortedGroups()).Where(item => item.IsChecked).ToList();
         try
         {
             PendingResult = new ResultSet();
-            OperationRunner.qi job = new OperationRunner.qi(items, OperationHistory, PendingResult, Store);
+            OperationRunner.ItemJob job = new OperationRunner.ItemJob(items, OperationHistory, PendingResult, Store);
             job.RemoveEmptyFolders = secondaryOption;
             OperationRunner runner = new OperationRunner();
             runner.Progress.Result = PendingResult;
@@ -1601,13 +1601,13 @@ internal sealed class FileListModel
         }
     }
 
-    public void StartRenameMatch(List<KeyValuePair<FileEntry2, string>> newNames, string target, bool markDuplicates, bool reMarkDuplicates)
+    public void StartRenameMatch(List<KeyValuePair<ResultEntry, string>> newNames, string target, bool markDuplicates, bool reMarkDuplicates)
     {
         viewCallback?.__nae4440ba4af37cc4efd190ba();
         PendingResult = new ResultSet();
         OperationRunner runner = new OperationRunner();
         runner.Progress.Result = PendingResult;
-        OperationRunner.qk job = new OperationRunner.qk(newNames, target, OperationHistory, PendingResult, Store);
+        OperationRunner.RenameJob job = new OperationRunner.RenameJob(newNames, target, OperationHistory, PendingResult, Store);
         job.NumberTakenNames = markDuplicates;
         job.NumberBeforeExtension = reMarkDuplicates;
         Task task = Task.Run(() =>
@@ -1653,7 +1653,7 @@ internal sealed class FileListModel
         Invalidate(false);
     }
 
-    public void OpenLocation(FileEntry2 item)
+    public void OpenLocation(ResultEntry item)
     {
         if (item == null)
             return;
@@ -1665,7 +1665,7 @@ internal sealed class FileListModel
         RunPendingScan(false);
     }
 
-    public void OpenFile(FileEntry2 item)
+    public void OpenFile(ResultEntry item)
     {
         try
         {
@@ -1680,7 +1680,7 @@ internal sealed class FileListModel
         }
     }
 
-    public void OpenWith(FileEntry2 item, string program)
+    public void OpenWith(ResultEntry item, string program)
     {
         try
         {
@@ -1700,7 +1700,7 @@ internal sealed class FileListModel
         }
     }
 
-    public bool RenameItem(Bucket group, FileEntry2 item, string newName)
+    public bool RenameItem(Bucket group, ResultEntry item, string newName)
     {
         if (newName == null || item == null || group == null)
             return false;
@@ -1713,7 +1713,7 @@ internal sealed class FileListModel
             FileCleaner.Move(PathHelper.GetPath(oldPath), target);
             if (item.LinkGroup != 0U)
             {
-                foreach (FileEntry2 other in group)
+                foreach (ResultEntry other in group)
                 {
                     if (!VersionFormatter.AreSame(item, other) && item.IsSameFileAs(other))
                         other.Name = newName;
@@ -1737,10 +1737,10 @@ internal sealed class FileListModel
         List<Bucket> groups = GetSortedGroups();
         if (tool.RunMode == CommandScope.AllAtOnce)
         {
-            List<FileEntry2> selected = EnumerableUtil.Flatten<FileEntry2>(groups).Where(item => item.IsChecked).ToList();
+            List<ResultEntry> selected = EnumerableUtil.Flatten<ResultEntry>(groups).Where(item => item.IsChecked).ToList();
             if (selected.Count == 0)
             {
-                foreach (FileEntry2 item in CurrentItems)
+                foreach (ResultEntry item in CurrentItems)
                     selected.Add(item);
             }
             RunExternalCommand(tool, selected);
@@ -1750,19 +1750,19 @@ internal sealed class FileListModel
         {
             foreach (Bucket group in groups)
             {
-                List<FileEntry2> selected = group.Where(item => item.IsChecked).ToList();
+                List<ResultEntry> selected = group.Where(item => item.IsChecked).ToList();
                 RunExternalCommand(tool, selected);
             }
             return;
         }
         if (tool.RunMode == CommandScope.PerItem)
         {
-            foreach (FileEntry2 item in EnumerableUtil.Flatten<FileEntry2>(groups).Where(x => x.IsChecked).ToList())
-                RunExternalCommand(tool, new List<FileEntry2>(1) { item });
+            foreach (ResultEntry item in EnumerableUtil.Flatten<ResultEntry>(groups).Where(x => x.IsChecked).ToList())
+                RunExternalCommand(tool, new List<ResultEntry>(1) { item });
         }
     }
 
-    public static void RunExternalCommand(ExternalTool tool, IList<FileEntry2> items)
+    public static void RunExternalCommand(ExternalTool tool, IList<ResultEntry> items)
     {
         if (items.Count == 0)
             return;
@@ -1814,7 +1814,7 @@ internal sealed class FileListModel
                 Counter missing = new Counter();
                 Counter changed = new Counter();
                 object sync = new object();
-                List<FileEntry2> items = EnumerableUtil.ToList<FileEntry2>(loaded.SelectMany(group => (IEnumerable<FileEntry2>)group), loaded.Sum(group => group.Count));
+                List<ResultEntry> items = EnumerableUtil.ToList<ResultEntry>(loaded.SelectMany(group => (IEnumerable<ResultEntry>)group), loaded.Sum(group => group.Count));
                 ErrorReporter.LogInfo(string.Format(StringTable.Get(2231), (object)items.Count));
                 bool anyLocal = items.Any(item => item.DiskNode.IsOnSolidState);
                 int parallelism = anyLocal ? Environment.ProcessorCount : 1;
@@ -1851,7 +1851,7 @@ internal sealed class FileListModel
                         FileAttributes attributes = KeyFileReader.GetAttributes(PathHelper.GetPath(path), true);
                         if (attributes != (FileAttributes)(-1))
                         {
-                            if (vw.IsOffline(attributes))
+                            if (FileAttributeUtil.IsOffline(attributes))
                                 item.IsOffline = true;
                             long oldSize = item.Size;
                             DateTime oldTime = item.Modified;
@@ -2009,7 +2009,7 @@ internal sealed class FileListModel
         return text;
     }
 
-    private FileEntry3 ResolveKind(string text)
+    private PathNode ResolveKind(string text)
     {
         text = StringUtil.Trim(text, '\'');
         return Store.PathBuilder.GetNode(text);
@@ -2357,7 +2357,7 @@ internal sealed class FileListModel
         Log(name + "(" + BoolText(first) + StringTable.Get(236) + BoolText(second) + ")");
     }
 
-    private void LogKind(string name, FileEntry3 kind)
+    private void LogKind(string name, PathNode kind)
     {
         if (isRunningScript || !LoggingEnabled)
             return;
@@ -2378,7 +2378,7 @@ internal sealed class FileListModel
         Log(name + "(" + BoolText(status) + StringTable.Get(491) + value + StringTable.Get(490));
     }
 
-    private void LogFlagKind(string name, bool status, FileEntry3 kind)
+    private void LogFlagKind(string name, bool status, PathNode kind)
     {
         if (isRunningScript || !LoggingEnabled)
             return;
@@ -2399,17 +2399,17 @@ internal sealed class FileListModel
 
     public static SessionDictionary GetGlobalOptions() => globalOptions;
 
-    internal static bool MatchKind(bool status, FileEntry3 kind, FileEntry2 item)
+    internal static bool MatchKind(bool status, PathNode kind, ResultEntry item)
     {
         return kind.Contains(item.TargetNode) ? status : item.IsChecked;
     }
 
-    internal static bool MatchQuery(bool status, string query, FileEntry2 item)
+    internal static bool MatchQuery(bool status, string query, ResultEntry item)
     {
         return item.TargetNode.ToPath().ContainsText(query, false) ? status : item.IsChecked;
     }
 
-    internal static bool MatchSuffix(bool status, string suffix, FileEntry2 item)
+    internal static bool MatchSuffix(bool status, string suffix, ResultEntry item)
     {
         return item.Name.EndsWith(suffix, StringComparison.OrdinalIgnoreCase) ? status : item.IsChecked;
     }

@@ -79,27 +79,27 @@ internal sealed partial class FilterDialog :
   }
 
   public void LoadItems(List<Bucket> buckets, bool includeDuplicates) {
-    HashSet<FileEntry3> masters = new HashSet<FileEntry3>();
-    HashSet<FileEntry3> duplicates = new HashSet<FileEntry3>();
+    HashSet<PathNode> masters = new HashSet<PathNode>();
+    HashSet<PathNode> duplicates = new HashSet<PathNode>();
     foreach (Bucket bucket in buckets) {
-      foreach (FileEntry2 entry in bucket) {
+      foreach (ResultEntry entry in bucket) {
         if (entry.Folder.Depth < (byte) 85) {
           masters.Add(entry.Folder);
         }
-        CollectionUtil.AddToSet<FileEntry3>((ISet<FileEntry3>) masters, EntryLookup.GetAncestors(entry.Folder).Where<FileEntry3>((Func<FileEntry3, bool>) (x => x.Depth < (byte) 85)));
+        CollectionUtil.AddToSet<PathNode>((ISet<PathNode>) masters, EntryLookup.GetAncestors(entry.Folder).Where<PathNode>((Func<PathNode, bool>) (x => x.Depth < (byte) 85)));
       }
     }
     if (includeDuplicates) {
-      foreach (FileEntry3 item in ((IEnumerable<FileEntry3>) masters).Where<FileEntry3>((Func<FileEntry3, bool>) (y => y.IsLinked))) {
-        FileEntry3 duplicate = item.LinkTarget;
+      foreach (PathNode item in ((IEnumerable<PathNode>) masters).Where<PathNode>((Func<PathNode, bool>) (y => y.IsLinked))) {
+        PathNode duplicate = item.LinkTarget;
         if (duplicate.Depth < (byte) 85) {
           duplicates.Add(duplicate);
         }
-        CollectionUtil.AddToSet<FileEntry3>((ISet<FileEntry3>) duplicates, EntryLookup.GetAncestors(duplicate).Where<FileEntry3>((Func<FileEntry3, bool>) (z => z.Depth < (byte) 85)));
+        CollectionUtil.AddToSet<PathNode>((ISet<PathNode>) duplicates, EntryLookup.GetAncestors(duplicate).Where<PathNode>((Func<PathNode, bool>) (z => z.Depth < (byte) 85)));
       }
     }
-    string[] masterNames = ((IEnumerable<FileEntry3>) masters).Take<FileEntry3>(1000).Select<FileEntry3, string>((Func<FileEntry3, string>) (m => m.ToString())).ToArray<string>();
-    string[] duplicateNames = ((IEnumerable<FileEntry3>) duplicates).Take<FileEntry3>(1000).Select<FileEntry3, string>((Func<FileEntry3, string>) (d => d.ToString())).ToArray<string>();
+    string[] masterNames = ((IEnumerable<PathNode>) masters).Take<PathNode>(1000).Select<PathNode, string>((Func<PathNode, string>) (m => m.ToString())).ToArray<string>();
+    string[] duplicateNames = ((IEnumerable<PathNode>) duplicates).Take<PathNode>(1000).Select<PathNode, string>((Func<PathNode, string>) (d => d.ToString())).ToArray<string>();
     Array.Sort<string>(masterNames);
     Array.Sort<string>(duplicateNames);
     this.masterComboBox.Items.Clear();
@@ -121,7 +121,7 @@ internal sealed partial class FilterDialog :
     this.combinePanel.Enabled = this.excludePathCheckBox.Checked && (this.excludeMasterCheckBox.Checked || this.excludeDuplicateCheckBox.Checked);
   }
 
-  public bool Matches(FileEntry2 entry) {
+  public bool Matches(ResultEntry entry) {
     bool flag = this.excludePathCheckBox.Checked && StringUtil.HasText(this.excludePathTextBox.Text) && entry.Name.IndexOf(this.excludePathTextBox.Text, StringComparison.OrdinalIgnoreCase) >= 0;
     bool match = this.excludeMasterCheckBox.Checked && StringUtil.HasText(this.masterComboBox.Text) && entry.Folder.ToString().IndexOf(this.masterComboBox.Text, StringComparison.OrdinalIgnoreCase) >= 0;
     bool flag2 = match | (this.excludeDuplicateCheckBox.Checked && StringUtil.HasText(this.duplicateComboBox.Text) && (entry.Folder.IsLinked && entry.TargetNode.ToString().IndexOf(this.duplicateComboBox.Text, StringComparison.OrdinalIgnoreCase) >= 0));

@@ -8,25 +8,25 @@ using System.IO;
 /// </summary>
 public sealed class FolderTree : IPathBuilder
 {
-	private readonly ConcurrentDictionary<string, FileEntry3> nodes = new ConcurrentDictionary<string, FileEntry3>(FileEntry3.PathComparer);
+	private readonly ConcurrentDictionary<string, PathNode> nodes = new ConcurrentDictionary<string, PathNode>(PathNode.PathComparer);
 
-	private HashSet<string> ssdRoots = new HashSet<string>(FileEntry3.PathComparer);
+	private HashSet<string> ssdRoots = new HashSet<string>(PathNode.PathComparer);
 
-	public FileEntry3 GetNode(string path)
+	public PathNode GetNode(string path)
 	{
 		if (string.IsNullOrEmpty(path))
 		{
-			return FileEntry3.Root;
+			return PathNode.Root;
 		}
 		string full = Normalize(path);
-		FileEntry3 node;
+		PathNode node;
 		if (nodes.TryGetValue(full, out node))
 		{
 			return node;
 		}
 		string parentPath = Path.GetDirectoryName(full);
-		FileEntry3 parent = string.IsNullOrEmpty(parentPath) ? FileEntry3.Root : GetNode(parentPath);
-		node = new FileEntry3(parent, full);
+		PathNode parent = string.IsNullOrEmpty(parentPath) ? PathNode.Root : GetNode(parentPath);
+		node = new PathNode(parent, full);
 		if (ssdRoots.Contains(full))
 		{
 			node.IsOnSolidState = true;
@@ -37,7 +37,7 @@ public sealed class FolderTree : IPathBuilder
 	/// <summary>Forgets the nodes made so far and takes the roots of solid-state drives.</summary>
 	public void Reset(IEnumerable<string> solidStateRoots)
 	{
-		HashSet<string> roots = new HashSet<string>(FileEntry3.PathComparer);
+		HashSet<string> roots = new HashSet<string>(PathNode.PathComparer);
 		foreach (string root in solidStateRoots)
 		{
 			if (!string.IsNullOrEmpty(root))
@@ -49,7 +49,7 @@ public sealed class FolderTree : IPathBuilder
 		nodes.Clear();
 	}
 
-	/// <summary>The full path with the platform's separators and no separator at the end (except for a root).</summary>
+	/// <summary>The full path with the platform's separators and ShFileInfo separator at the end (except for a root).</summary>
 	public static string Normalize(string path)
 	{
 		string full = PathHelper.Normalize(path);

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 public static class GroupLookup
 {
 	/// <summary>The group that holds the item (null if none does).</summary>
-	public static Bucket FindGroup(IEnumerable<Bucket> groups, FileEntry2 item)
+	public static Bucket FindGroup(IEnumerable<Bucket> groups, ResultEntry item)
 	{
 		if (groups == null || item == null)
 		{

@@ -3,5 +3,5 @@
 /// </summary>
 public interface IPathBuilder
 {
-	FileEntry3 GetNode(string path);
+	PathNode GetNode(string path);
 }

@@ -46,7 +46,7 @@ internal static class IconLoader
 
     public static Icon ExtractIcon(string filename, out int iconIndex)
     {
-        KeyFileReader.no info = default(KeyFileReader.no);
+        KeyFileReader.ShFileInfo info = default(KeyFileReader.ShFileInfo);
         try
         {
             KeyFileReader.GetShellFileInfo(filename, 0u, ref info, 1297u);
@@ -67,7 +67,7 @@ internal static class IconLoader
 
     public static Icon LoadIconFromPath(string filename, out int iconIndex, bool forceClone = false)
     {
-        KeyFileReader.no info = default(KeyFileReader.no);
+        KeyFileReader.ShFileInfo info = default(KeyFileReader.ShFileInfo);
         IntPtr result = KeyFileReader.GetShellFileInfo(filename, 0u, ref info, 257u);
         if (result == (IntPtr)0)
         {

@@ -221,9 +221,9 @@ public sealed class IndexFileCodec
         }
       });
     });
-    var references = new Dictionary<string, FileEntry3>();
-    var directories = new FileEntry3[folders.Count];
-    directories[0] = FileEntry3.Root;
+    var references = new Dictionary<string, PathNode>();
+    var directories = new PathNode[folders.Count];
+    directories[0] = PathNode.Root;
     ErrorReporter.LogDebug("ルートディレクトリ生成");
     for (int j = 1; j < folders.Count; j++)
     {
@@ -235,7 +235,7 @@ public sealed class IndexFileCodec
       else
       {
         string[] parts = path.Split(new char[] { '|' });
-        FileEntry3 existing;
+        PathNode existing;
         if (references.TryGetValue(path, out existing))
         {
           directories[j] = existing;
@@ -252,14 +252,14 @@ public sealed class IndexFileCodec
     {
       ErrorReporter.LogDebug("ファイル生成開始");
       Dictionary<string, string> names = new Dictionary<string, string>(fileNodes.Count * 3 / 4);
-      List<FileEntry2> entries = new List<FileEntry2>();
+      List<ResultEntry> entries = new List<ResultEntry>();
       float step = 100f / (float)fileNodes.Count;
       result = new BucketList(fileNodes.Count / 4);
       foreach (XmlElement fileElement in fileNodes.OfType<XmlElement>())
       {
         bool isVirtual = GetText(fileElement.Attributes["isVirtual"]) == "1";
         int newest = GetHexInt(fileElement.Attributes["newest"], -1);
-        FileEntry2 entry = new PlainEntry();
+        ResultEntry entry = new PlainEntry();
         entry.Name = GetText(fileElement.Attributes["n"]);
         entry.Name = Intern(entry.Name, names);
         XmlAttribute xmlAttribute;

@@ -16,7 +16,7 @@ using System.Threading.Tasks;
 /// </summary>
 public sealed class ItemStore
 {
-	/// <summary>Mono's path with every link resolved; null where the runtime has no Mono.Posix.</summary>
+	/// <summary>Mono's path with every link resolved; null where the runtime has ShFileInfo Mono.Posix.</summary>
 	private static readonly MethodInfo UnixRealPath = Type.GetType("Mono.Unix.UnixPath, Mono.Posix, Version=4.0.0.0, Culture=neutral, PublicKeyToken=0738eb9f132ed756")?.GetMethod("GetCompleteRealPath");
 
 	private readonly object sync = new object();
@@ -118,14 +118,14 @@ public sealed class ItemStore
 	}
 
 	/// <summary>Scans the folders (a file in the list is compared as it is) and keeps the groups of identical files.</summary>
-	public void Scan(SearchSettings2 settings, string[] folders)
+	public void Scan(ScanSettings settings, string[] folders)
 	{
 		ScanProgress current = progress;
 		try
 		{
 			tree.Reset(SolidStateRoots(settings));
-			HashSet<FileEntry2> hidden = new HashSet<FileEntry2>();
-			List<FileEntry2> found = Collect(settings, folders ?? new string[0], current, hidden);
+			HashSet<ResultEntry> hidden = new HashSet<ResultEntry>();
+			List<ResultEntry> found = Collect(settings, folders ?? new string[0], current, hidden);
 			List<Bucket> result = current.IsCancelled ? new List<Bucket>() : Compare(found, settings.ActiveProfile, current);
 			if (current.IsCancelled)
 			{
@@ -167,7 +167,7 @@ public sealed class ItemStore
 	public static void UpdateSortKey(Bucket group)
 	{
 		long total = 0;
-		foreach (FileEntry2 item in group)
+		foreach (ResultEntry item in group)
 		{
 			total += item.Size;
 		}
@@ -181,11 +181,11 @@ public sealed class ItemStore
 		{
 			return;
 		}
-		List<FileEntry2> ordered = new List<FileEntry2>(group.Count);
-		HashSet<FileEntry2> placed = new HashSet<FileEntry2>();
+		List<ResultEntry> ordered = new List<ResultEntry>(group.Count);
+		HashSet<ResultEntry> placed = new HashSet<ResultEntry>();
 		for (int index = 0; index < group.Count; index++)
 		{
-			FileEntry2 item = group[index];
+			ResultEntry item = group[index];
 			if (!placed.Add(item))
 			{
 				continue;
@@ -219,12 +219,12 @@ public sealed class ItemStore
 		progress = new ScanProgress(false);
 	}
 
-	private List<FileEntry2> Collect(SearchSettings2 settings, string[] folders, ScanProgress current, HashSet<FileEntry2> hidden)
+	private List<ResultEntry> Collect(ScanSettings settings, string[] folders, ScanProgress current, HashSet<ResultEntry> hidden)
 	{
 		ScanFilter filter = new ScanFilter(settings);
-		List<FileEntry2> found = new List<FileEntry2>();
-		HashSet<string> visited = new HashSet<string>(FileEntry3.PathComparer);
-		HashSet<string> seen = new HashSet<string>(FileEntry3.PathComparer);
+		List<ResultEntry> found = new List<ResultEntry>();
+		HashSet<string> visited = new HashSet<string>(PathNode.PathComparer);
+		HashSet<string> seen = new HashSet<string>(PathNode.PathComparer);
 		for (int index = 0; index < folders.Length && !current.IsCancelled; index++)
 		{
 			string folder = (folders[index] ?? string.Empty).Trim().Trim('"', '*').Trim();
@@ -259,8 +259,8 @@ public sealed class ItemStore
 		return found;
 	}
 
-	/// <summary>Walks the folder tree; a link to a folder is followed only outside other followed links (no loops).</summary>
-	private void Walk(DirectoryInfo root, int rank, bool recurse, ScanFilter filter, ScanProgress current, List<FileEntry2> found, HashSet<FileEntry2> hidden, HashSet<string> visited, HashSet<string> seen)
+	/// <summary>Walks the folder tree; a link to a folder is followed only outside other followed links (ShFileInfo loops).</summary>
+	private void Walk(DirectoryInfo root, int rank, bool recurse, ScanFilter filter, ScanProgress current, List<ResultEntry> found, HashSet<ResultEntry> hidden, HashSet<string> visited, HashSet<string> seen)
 	{
 		Stack<(DirectoryInfo Folder, int Depth, bool ViaLink)> pending = new Stack<(DirectoryInfo, int, bool)>();
 		pending.Push((root, 0, false));
@@ -283,7 +283,7 @@ public sealed class ItemStore
 				Report(string.Format(CultureInfo.CurrentCulture, "Cannot read folder '{0}': {1}", folderPath, ex.Message));
 				continue;
 			}
-			FileEntry3 node = tree.GetNode(folderPath);
+			PathNode node = tree.GetNode(folderPath);
 			if (next.ViaLink)
 			{
 				node.IsLinked = true;
@@ -317,7 +317,7 @@ public sealed class ItemStore
 	}
 
 	/// <summary>Adds the file as an entry (filter: checks it first; null when it was checked).</summary>
-	private static void AddFile(FileInfo file, FileEntry3 folder, int depth, int rank, ScanFilter filter, List<FileEntry2> found, HashSet<FileEntry2> hidden, HashSet<string> seen)
+	private static void AddFile(FileInfo file, PathNode folder, int depth, int rank, ScanFilter filter, List<ResultEntry> found, HashSet<ResultEntry> hidden, HashSet<string> seen)
 	{
 		FileAttributes attributes = file.Attributes;
 		if (filter != null && !filter.AcceptsFile(file, attributes, depth) || !seen.Add(file.FullName))
@@ -338,17 +338,17 @@ public sealed class ItemStore
 	}
 
 	/// <summary>Same size, then same hash (then the same bytes, if the profile says so). Empty files are one group.</summary>
-	private List<Bucket> Compare(List<FileEntry2> found, SearchProfile profile, ScanProgress current)
+	private List<Bucket> Compare(List<ResultEntry> found, SearchProfile profile, ScanProgress current)
 	{
-		List<List<FileEntry2>> sameSize = found.GroupBy(item => item.Size).Select(group => group.ToList()).Where(list => list.Count > 1).ToList();
+		List<List<ResultEntry>> sameSize = found.GroupBy(item => item.Size).Select(group => group.ToList()).Where(list => list.Count > 1).ToList();
 		List<Bucket> result = new List<Bucket>();
 		ContentHasher hasher = new ContentHasher(profile);
-		ConcurrentDictionary<FileEntry2, string> hashes = new ConcurrentDictionary<FileEntry2, string>();
+		ConcurrentDictionary<ResultEntry, string> hashes = new ConcurrentDictionary<ResultEntry, string>();
 		if (profile.VerifyContent)
 		{
 			hashes = Hash(sameSize.Where(list => list[0].Size > 0).SelectMany(list => list).ToList(), hasher, profile, current);
 		}
-		foreach (List<FileEntry2> sizeGroup in sameSize)
+		foreach (List<ResultEntry> sizeGroup in sameSize)
 		{
 			if (current.IsCancelled)
 			{
@@ -364,13 +364,13 @@ public sealed class ItemStore
 				result.Add(MakeGroup(sizeGroup, MatchLevel.Size));
 				continue;
 			}
-			foreach (IGrouping<string, FileEntry2> sameHash in sizeGroup.Where(hashes.ContainsKey).GroupBy(item => hashes[item]))
+			foreach (IGrouping<string, ResultEntry> sameHash in sizeGroup.Where(hashes.ContainsKey).GroupBy(item => hashes[item]))
 			{
-				List<FileEntry2> members = sameHash.ToList();
-				List<List<FileEntry2>> parts = profile.CompareBytes && members.Count > 1 ? SplitByContent(members, hasher, current) : new List<List<FileEntry2>> { members };
-				foreach (List<FileEntry2> part in parts.Where(part => part.Count > 1))
+				List<ResultEntry> members = sameHash.ToList();
+				List<List<ResultEntry>> parts = profile.CompareBytes && members.Count > 1 ? SplitByContent(members, hasher, current) : new List<List<ResultEntry>> { members };
+				foreach (List<ResultEntry> part in parts.Where(part => part.Count > 1))
 				{
-					foreach (FileEntry2 item in part)
+					foreach (ResultEntry item in part)
 					{
 						item.IsPartial = hasher.IsSampled(item.Size) && !profile.CompareBytes;
 					}
@@ -387,12 +387,12 @@ public sealed class ItemStore
 	}
 
 	/// <summary>Hashes the files: in parallel (the profile's threads) on solid-state drives, one at a time elsewhere.</summary>
-	private ConcurrentDictionary<FileEntry2, string> Hash(List<FileEntry2> items, ContentHasher hasher, SearchProfile profile, ScanProgress current)
+	private ConcurrentDictionary<ResultEntry, string> Hash(List<ResultEntry> items, ContentHasher hasher, SearchProfile profile, ScanProgress current)
 	{
-		ConcurrentDictionary<FileEntry2, string> hashes = new ConcurrentDictionary<FileEntry2, string>();
+		ConcurrentDictionary<ResultEntry, string> hashes = new ConcurrentDictionary<ResultEntry, string>();
 		current.BeginCount(items.Count);
 		Func<bool> cancelled = () => current.IsCancelled;
-		Action<FileEntry2> hashOne = item =>
+		Action<ResultEntry> hashOne = item =>
 		{
 			string path = item.ToString();
 			current.ReportPath(path);
@@ -422,7 +422,7 @@ public sealed class ItemStore
 			}
 			hashOne(item);
 		});
-		foreach (FileEntry2 item in items.Where(item => !item.Folder.IsOnSolidState))
+		foreach (ResultEntry item in items.Where(item => !item.Folder.IsOnSolidState))
 		{
 			if (current.IsCancelled)
 			{
@@ -433,10 +433,10 @@ public sealed class ItemStore
 		return hashes;
 	}
 
-	private List<List<FileEntry2>> SplitByContent(List<FileEntry2> members, ContentHasher hasher, ScanProgress current)
+	private List<List<ResultEntry>> SplitByContent(List<ResultEntry> members, ContentHasher hasher, ScanProgress current)
 	{
-		List<List<FileEntry2>> parts = new List<List<FileEntry2>>();
-		foreach (FileEntry2 item in members)
+		List<List<ResultEntry>> parts = new List<List<ResultEntry>>();
+		foreach (ResultEntry item in members)
 		{
 			if (current.IsCancelled)
 			{
@@ -444,14 +444,14 @@ public sealed class ItemStore
 			}
 			try
 			{
-				List<FileEntry2> same = parts.FirstOrDefault(part => hasher.SameContent(part[0].ToString(), item.ToString(), () => current.IsCancelled));
+				List<ResultEntry> same = parts.FirstOrDefault(part => hasher.SameContent(part[0].ToString(), item.ToString(), () => current.IsCancelled));
 				if (same != null)
 				{
 					same.Add(item);
 				}
 				else
 				{
-					parts.Add(new List<FileEntry2> { item });
+					parts.Add(new List<ResultEntry> { item });
 				}
 			}
 			catch (Exception ex) when (IsAccessError(ex))
@@ -463,7 +463,7 @@ public sealed class ItemStore
 	}
 
 	/// <summary>A group of the items, the first search folder's items first.</summary>
-	private static Bucket MakeGroup(List<FileEntry2> items, MatchLevel level)
+	private static Bucket MakeGroup(List<ResultEntry> items, MatchLevel level)
 	{
 		Bucket group = new Bucket(items.OrderByDescending(item => item.FolderRank).ThenBy(item => item.ToString(), StringComparer.CurrentCultureIgnoreCase), null);
 		group.Level = level;
@@ -471,7 +471,7 @@ public sealed class ItemStore
 	}
 
 	/// <summary>Roots of drives known to be solid-state (drive cache) or marked so by the user.</summary>
-	private static IEnumerable<string> SolidStateRoots(SearchSettings2 settings)
+	private static IEnumerable<string> SolidStateRoots(ScanSettings settings)
 	{
 		List<string> roots = new List<string>();
 		if (settings.DriveInfoCache != null)

@@ -74,7 +74,7 @@ internal static class KeyFileReader
 		}
 	}
 
-	/// <summary>Keeps Windows from showing critical-error boxes (no disk in drive) while drives are read.</summary>
+	/// <summary>Keeps Windows from showing critical-error boxes (ShFileInfo disk in drive) while drives are read.</summary>
 	public static void SuppressCriticalErrorBoxes()
 	{
 		if (IsWindows)
@@ -186,11 +186,11 @@ internal static class KeyFileReader
 	}
 
 	/// <summary>SHGetFileInfo; elsewhere than Windows a blank placeholder icon.</summary>
-	public static IntPtr GetShellFileInfo(string path, uint attributes, ref no info, uint flags)
+	public static IntPtr GetShellFileInfo(string path, uint attributes, ref ShFileInfo info, uint flags)
 	{
 		if (IsWindows)
 		{
-			return NativeMethods.SHGetFileInfo(path, attributes, ref info, (uint)Marshal.SizeOf(typeof(no)), flags);
+			return NativeMethods.SHGetFileInfo(path, attributes, ref info, (uint)Marshal.SizeOf(typeof(ShFileInfo)), flags);
 		}
 		info.hIcon = GetPlaceholderIcon((flags & ShgfiSmallIcon) != 0 ? 16 : 32);
 		info.iIcon = 0;
@@ -238,7 +238,7 @@ internal static class KeyFileReader
 
 	/// <summary>SHFILEINFO.</summary>
 	[StructLayout(LayoutKind.Sequential, CharSet = CharSet.Auto)]
-	public struct no
+	public struct ShFileInfo
 	{
 		public IntPtr hIcon;
 		public int iIcon;
@@ -302,7 +302,7 @@ internal static class KeyFileReader
 		public static extern bool SHGetPathFromIDList(IntPtr pidl, IntPtr buffer);
 
 		[DllImport("shell32.dll", CharSet = CharSet.Auto)]
-		public static extern IntPtr SHGetFileInfo(string path, uint attributes, ref no info, uint size, uint flags);
+		public static extern IntPtr SHGetFileInfo(string path, uint attributes, ref ShFileInfo info, uint size, uint flags);
 
 		[DllImport("user32.dll", CharSet = CharSet.Auto)]
 		public static extern IntPtr SendMessage(HandleRef hwnd, int msg, int wParam, string lParam);
@@ -338,7 +338,7 @@ internal static class KeyFileReader
 		public static extern int CoInitializeEx(IntPtr reserved, int mode);
 	}
 
-	public static class nd
+	public static class LibraryLoader
 	{
 		/// <summary>Loads a Windows library; IntPtr.Zero where it cannot be had.</summary>
 		public static IntPtr Load(string name)

@@ -247,8 +247,8 @@ public static class Launcher
 	{
 		if (args.Any((string a) => a.Equals(StringTable.Get(2224), StringComparison.OrdinalIgnoreCase)))
 		{
-			ms.DeleteSettings();
-			ms.DeleteKeyBindings();
+			SettingsReset.DeleteSettings();
+			SettingsReset.DeleteKeyBindings();
 		}
 	}
 
@@ -317,7 +317,7 @@ public static class Launcher
 			GC.Collect();
 		}
 		AssemblyName name = Assembly.GetExecutingAssembly().GetName();
-		if (uk.IsOffline)
+		if (NetworkStatus.IsOffline)
 		{
 			MessageBox.Show(Messages.mxr);
 			return;

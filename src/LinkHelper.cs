@@ -12,7 +12,7 @@ internal static class LinkHelper
 	}
 
 	/// <summary>The URL= value of the shortcut file; empty when it has none.</summary>
-	public static string GetUrl(FileEntry2 entry)
+	public static string GetUrl(ResultEntry entry)
 	{
 		foreach (string line in File.ReadLines(PathHelper.GetPath(entry.FullPath)))
 		{

@@ -392,7 +392,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
                 {
                     arg1.Value = null; return;
                 }
-                FileEntry2 数据 = this.GetEntryAt(arg1.RowIndex);
+                ResultEntry 数据 = this.GetEntryAt(arg1.RowIndex);
                 if (数据 != null)
                 {
                     if (arg1.ColumnIndex == this.nameColumn.Index)
@@ -448,7 +448,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
             {
                 if (arg1.ColumnIndex == this.nameColumn.Index)
                 {
-                    FileEntry2 数据 = this.GetEntryAt(arg1.RowIndex);
+                    ResultEntry 数据 = this.GetEntryAt(arg1.RowIndex);
                     if (数据 == null) return;
                     if (数据.Exists)
                     {
@@ -490,7 +490,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
                     arg1.ToolTipText = StringUtil.AsString(this.resultsGrid.Rows[arg1.RowIndex].Cells[arg1.ColumnIndex].FormattedValue);
                     return; 
                 }
-                FileEntry2 数据 = this.GetEntryAt(arg1.RowIndex);
+                ResultEntry 数据 = this.GetEntryAt(arg1.RowIndex);
                 if (数据 == null) return;
                 (string tiStr, System.DateTime date) = DictionaryHelpers.GetOrDefault(this.toolTipCache, PathHelper.GetPath(数据.FullPath), default((string, System.DateTime)));
                 if (StringUtil.HasText(tiStr) && date == 数据.Modified) { arg1.ToolTipText = tiStr; return; }
@@ -523,7 +523,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.resultsGrid.CellValueNeeded += new System.Windows.Forms.DataGridViewCellValueEventHandler((System.Object arg0, System.Windows.Forms.DataGridViewCellValueEventArgs arg1) =>
             {
                 if (arg1.ColumnIndex != this.nameColumn.Index) return;
-                FileEntry2 数据 = this.GetEntryAt(arg1.RowIndex);
+                ResultEntry 数据 = this.GetEntryAt(arg1.RowIndex);
                 if (数据 != null) arg1.Value = 数据.Name;
             });
         this.resultsGrid.CellValuePushed += new System.Windows.Forms.DataGridViewCellValueEventHandler((System.Object arg0, System.Windows.Forms.DataGridViewCellValueEventArgs arg1) =>
@@ -810,7 +810,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
                 if (行 == null) { arg1.Cancel = true; return; }
                 if (this.IsEntryRow(行.Index))
                 {
-                    FileEntry2 v = this.fileList.FirstItem;
+                    ResultEntry v = this.fileList.FirstItem;
                     try
                     {
                         using (IconHandle fileIco = this.GetFileIcon(v?.Extension))
@@ -836,7 +836,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.openMenuItem.Text = StringTable.Get(816);
         this.openMenuItem.Click += new System.EventHandler((System.Object arg0, System.EventArgs arg1) =>
             {
-                FileEntry2 v = this.fileList.FirstItem; if (v == null) return;
+                ResultEntry v = this.fileList.FirstItem; if (v == null) return;
                 this.fileList.OpenItem(v);
             });
         // 
@@ -848,7 +848,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.openFolderMenuItem.Text = StringTable.Get(818);
         this.openFolderMenuItem.Click += new System.EventHandler((System.Object arg0, System.EventArgs arg1) =>
             {
-                FileEntry2 v = this.fileList.FirstItem;
+                ResultEntry v = this.fileList.FirstItem;
                 if (v != null)
                     this.fileList.OpenContainer(v);
             });
@@ -995,7 +995,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.moveLinkedMenuItem.Text = StringTable.Get(694);
         this.moveLinkedMenuItem.Click += new System.EventHandler((System.Object arg0, System.EventArgs arg1) =>
             {
-                int num = this.checkedEntries.Count((FileEntry2 e) => e.LinkCount > 1 && e.Exists);
+                int num = this.checkedEntries.Count((ResultEntry e) => e.LinkCount > 1 && e.Exists);
                 if (num == 0) return;
                 this.CommitEdit();
                 DialogResult v = System.Windows.Forms.MessageBox.Show(string.Format(CultureInfo.CurrentCulture, Messages.MoveLinkedPrompt, num), Messages.MoveLinkedTitle, System.Windows.Forms.MessageBoxButtons.YesNo, System.Windows.Forms.MessageBoxIcon.Question);
@@ -1016,7 +1016,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.moveFlaggedMenuItem.Click += new System.EventHandler((System.Object arg0, System.EventArgs arg1) =>
             {
                 this.CommitEdit();
-                int num = this.checkedEntries.Count((FileEntry2 e) => e.IsReadOnly && e.Exists);
+                int num = this.checkedEntries.Count((ResultEntry e) => e.IsReadOnly && e.Exists);
                 if (num == 0) return;
                 System.Windows.Forms.DialogResult num2 = System.Windows.Forms.MessageBox.Show(string.Format(CultureInfo.CurrentCulture, Messages.MoveFlaggedPrompt, num), Messages.MoveFlaggedTitle, System.Windows.Forms.MessageBoxButtons.YesNo, System.Windows.Forms.MessageBoxIcon.Question);
                 if (System.Windows.Forms.DialogResult.No == num2) return;
@@ -1062,12 +1062,12 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.renameMatchMenuItem.Click += new System.EventHandler((System.Object arg0, System.EventArgs arg1) =>
             {
                 this.CommitEdit();
-                List<FileEntry2> list = new List<FileEntry2>();
-                Dictionary<string, FileEntry2> dictionary = new Dictionary<string, FileEntry2>(this.checkedEntries.Count);
+                List<ResultEntry> list = new List<ResultEntry>();
+                Dictionary<string, ResultEntry> dictionary = new Dictionary<string, ResultEntry>(this.checkedEntries.Count);
                 HashSet<string> hashSet = new HashSet<string>();
                 foreach (Bucket group in this.GetBuckets())
                 {
-                    foreach(FileEntry2 e in group)
+                    foreach(ResultEntry e in group)
                     {
                         hashSet.Add(e.DiskNode.ToString());
                         if(e.IsChecked && !e.IsDirectory)
@@ -1087,7 +1087,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
                 using (SortDialog hideForm = new SortDialog(list, EnumerableUtil.Ordered(hashSet).ToArray()))
                 {
                     hideForm.Font = this.Font;
-                    List<KeyValuePair<FileEntry2, string>> result = hideForm.ShowAndGetRenames();
+                    List<KeyValuePair<ResultEntry, string>> result = hideForm.ShowAndGetRenames();
                     if (result == null || result.Count <= 0) return;
                     this.fileList.StartRenameMatch(result, hideForm.Template, hideForm.ApplyToAll, hideForm.KeepExtension);
                 }
@@ -1213,7 +1213,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
                 list.Add(stringBuilder);
                 foreach (DataGridViewRow dataGridViewRow in this.resultsGrid.Rows.OfType<DataGridViewRow>())
                 {
-                    FileEntry2 group = this.GetEntryAt(dataGridViewRow.Index);
+                    ResultEntry group = this.GetEntryAt(dataGridViewRow.Index);
                     if (group != null && group.IsChecked)
                     {
                         StringBuilder stringBuilder2 = new StringBuilder(256);
@@ -1411,7 +1411,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.openLocationMenuItem.Text = StringTable.Get(645);
         this.openLocationMenuItem.Click += new System.EventHandler((System.Object arg0, System.EventArgs arg1) =>
             {
-                FileEntry2 firstItem = this.fileList.FirstItem;
+                ResultEntry firstItem = this.fileList.FirstItem;
                 if (firstItem != null)
                     this.fileList.OpenLocation(firstItem);
             });
@@ -2490,7 +2490,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.checkMenu.ToolTipText = StringTable.Get(927);
         this.checkMenu.DropDownOpening += new System.EventHandler((System.Object arg0, System.EventArgs arg1) =>
             {
-                FileEntry2 firstItem = this.fileList.FirstItem;
+                ResultEntry firstItem = this.fileList.FirstItem;
                 if (firstItem == null) return;
                 this.checkMenuFolderItem.Text = StringUtil.Format(Messages.CheckInFolderFormat, firstItem.Folder);
                 this.checkMenuFolderTreeItem.Text = StringUtil.Format(Messages.CheckInTreeFormat, firstItem.Folder);
@@ -2498,14 +2498,14 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
                 this.checkMenuFolderTreeItem.DropDownItems.Clear();
                 if (this.checkMenuFolderTreeItem.Enabled)
                 {
-                    List<FileEntry3> folders = EntryLookup.GetAncestors(firstItem.Folder).ToList();
+                    List<PathNode> folders = EntryLookup.GetAncestors(firstItem.Folder).ToList();
                     if (this.fileList.CurrentItems.Count > 1)
                     {
-                        foreach (FileEntry2 each in this.fileList.CurrentItems.Skip(1))
+                        foreach (ResultEntry each in this.fileList.CurrentItems.Skip(1))
                         {
-                            if (FileEntry3.AreRelated(firstItem.Folder, each.Folder) && !folders.Contains(each.Folder))
+                            if (PathNode.AreRelated(firstItem.Folder, each.Folder) && !folders.Contains(each.Folder))
                                 folders.Add(each.Folder);
-                            List<FileEntry3> more = EntryLookup.GetAncestors(each.Folder).Except(folders).ToList();
+                            List<PathNode> more = EntryLookup.GetAncestors(each.Folder).Except(folders).ToList();
                             folders.AddRange(more);
                         }
                     }
@@ -2700,7 +2700,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.uncheckMenu.Text = StringTable.Get(954);
         this.uncheckMenu.DropDownOpening += new System.EventHandler((System.Object arg0, System.EventArgs arg1) =>
             {
-                FileEntry2 firstItem = this.fileList.FirstItem;
+                ResultEntry firstItem = this.fileList.FirstItem;
                 if (firstItem == null) return;
                 this.uncheckMenuFolderItem.Text = StringUtil.Format(Messages.UncheckInFolderFormat, firstItem.Folder);
                 this.uncheckMenuFolderTreeItem.Text = StringUtil.Format(Messages.UncheckInTreeFormat, firstItem.Folder);
@@ -2708,14 +2708,14 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
                 this.uncheckMenuFolderTreeItem.DropDownItems.Clear();
                 if (this.uncheckMenuFolderTreeItem.Enabled)
                 {
-                    List<FileEntry3> folders = EntryLookup.GetAncestors(firstItem.Folder).ToList();
+                    List<PathNode> folders = EntryLookup.GetAncestors(firstItem.Folder).ToList();
                     if (this.fileList.CurrentItems.Count > 1)
                     {
-                        foreach (FileEntry2 each in this.fileList.CurrentItems.Skip(1))
+                        foreach (ResultEntry each in this.fileList.CurrentItems.Skip(1))
                         {
-                            if (FileEntry3.AreRelated(firstItem.Folder, each.Folder) && !folders.Contains(each.Folder))
+                            if (PathNode.AreRelated(firstItem.Folder, each.Folder) && !folders.Contains(each.Folder))
                                 folders.Add(each.Folder);
-                            List<FileEntry3> more = EntryLookup.GetAncestors(each.Folder).Except(folders).ToList();
+                            List<PathNode> more = EntryLookup.GetAncestors(each.Folder).Except(folders).ToList();
                             folders.AddRange(more);
                         }
                     }
@@ -2922,7 +2922,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.groupMenu.Text = StringTable.Get(983);
         this.groupMenu.DropDownOpening += new System.EventHandler((System.Object arg0, System.EventArgs arg1) =>
             {
-                FileEntry2 v = this.fileList.FirstItem;
+                ResultEntry v = this.fileList.FirstItem;
                 if (v == null)
                 {
                     this.groupByKindItem.Available = false; return;
@@ -2943,7 +2943,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
                                 {
                                     if (!(约定 is System.Windows.Forms.ToolStripMenuItem 项)) return;
                                     string tag = StringUtil.AsString(项.Tag);
-                                    FileEntry2 s = this.fileList.FirstItem;
+                                    ResultEntry s = this.fileList.FirstItem;
                                     tag = PathHelper.Normalize(tag);
                                     if (StringUtil.IsEmpty(tag) && s != null)
                                         tag = PathHelper.GetPath(s.Folder.ToPath().GetParent());
@@ -2986,10 +2986,10 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.groupByKindItem.Text = StringTable.Get(987);
         this.groupByKindItem.Click += new System.EventHandler((System.Object arg0, System.EventArgs arg1) =>
             {
-                FileEntry2 v = this.fileList.FirstItem;
+                ResultEntry v = this.fileList.FirstItem;
                 if (v != null)
                 {
-                    FileEntry3 d = v.DiskNode;
+                    PathNode d = v.DiskNode;
                     this.fileList.CheckByKindInGroups(d);
                 }
             });
@@ -3437,7 +3437,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.groupModeComboBox.TabIndex = 1;
         this.groupModeComboBox.SelectedIndexChanged += new System.EventHandler((System.Object arg0, System.EventArgs arg1) =>
             {
-                HashSet<FileEntry2> previouslyChecked = new HashSet<FileEntry2>(this.checkedEntries);
+                HashSet<ResultEntry> previouslyChecked = new HashSet<ResultEntry>(this.checkedEntries);
                 this.fileList.CheckAll(false);
                 GroupMode mode = (GroupMode)this.groupModeComboBox.SelectedIndex;
                 this.fileList.GroupMode = mode;

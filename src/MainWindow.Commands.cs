@@ -17,32 +17,32 @@ internal sealed partial class MainWindow
 
     private bool IsRowChecked(int row)
     {
-        FileEntry2 entry = GetEntryAt(row);
+        ResultEntry entry = GetEntryAt(row);
         return entry != null && entry.IsChecked;
     }
 
     private void SetRowChecked(int row, bool value)
     {
-        FileEntry2 entry = GetEntryAt(row);
+        ResultEntry entry = GetEntryAt(row);
         if (entry != null)
             fileList.SetItemChecked(value, entry, GetBucketAt(GetGroupHeaderIndex(row)));
     }
 
     private bool CanMarkRow(int row)
     {
-        FileEntry2 entry = GetEntryAt(row);
+        ResultEntry entry = GetEntryAt(row);
         return entry != null && entry.IsKeeperCandidate;
     }
 
     private bool IsRowMarked(int row)
     {
-        FileEntry2 entry = GetEntryAt(row);
+        ResultEntry entry = GetEntryAt(row);
         return entry != null && entry.IsKeeper;
     }
 
     private void SetRowMarked(int row, bool value)
     {
-        FileEntry2 entry = GetEntryAt(row);
+        ResultEntry entry = GetEntryAt(row);
         if (entry == null)
             return;
         fileList.ApplyCheckToRelated(entry, value);
@@ -55,11 +55,11 @@ internal sealed partial class MainWindow
     }
 
     /// <summary>The entries of the selected rows in row order; withGroups: a selected group row gives all its entries.</summary>
-    private IEnumerable<FileEntry2> GetSelectedEntries(bool withGroups)
+    private IEnumerable<ResultEntry> GetSelectedEntries(bool withGroups)
     {
         foreach (DataGridViewRow row in resultsGrid.SelectedRows.Cast<DataGridViewRow>().OrderBy(r => r.Index))
         {
-            FileEntry2 entry = GetEntryAt(row.Index);
+            ResultEntry entry = GetEntryAt(row.Index);
             if (entry != null)
             {
                 yield return entry;
@@ -68,7 +68,7 @@ internal sealed partial class MainWindow
             Bucket group = withGroups ? GetBucketAt(row.Index) : null;
             if (group == null)
                 continue;
-            foreach (FileEntry2 item in group)
+            foreach (ResultEntry item in group)
                 yield return item;
         }
     }
@@ -78,7 +78,7 @@ internal sealed partial class MainWindow
         return fileList.GetSortedGroups().ToList();
     }
 
-    private List<FileEntry2> GetCheckedEntries()
+    private List<ResultEntry> GetCheckedEntries()
     {
         return GetBuckets().SelectMany(group => group).Where(entry => entry.IsChecked).Distinct().ToList();
     }
@@ -97,7 +97,7 @@ internal sealed partial class MainWindow
     {
         string tag = TagOf(sender);
         CheckMode mode = tag == StringTable.Get(592) ? CheckMode.Check : tag == StringTable.Get(598) ? CheckMode.Uncheck : CheckMode.Toggle;
-        HashSet<FileEntry2> entries = GetSelectedEntries(true).ToHashSet();
+        HashSet<ResultEntry> entries = GetSelectedEntries(true).ToHashSet();
         if (entries.Count > 0)
             fileList.ApplyCheckModeItems(entries, mode);
     }
@@ -114,7 +114,7 @@ internal sealed partial class MainWindow
 
     private void OnCheckFolderClicked(object sender, EventArgs e)
     {
-        FileEntry3 folder = fileList.FirstItem?.Folder;
+        PathNode folder = fileList.FirstItem?.Folder;
         if (folder != null)
             fileList.CheckWhere(entry => folder.Equals(entry.Folder), TagOf(sender) == StringTable.Get(755));
     }
@@ -123,12 +123,12 @@ internal sealed partial class MainWindow
     private void OnCheckFolderTreeClicked(object sender, EventArgs e)
     {
         string tag = TagOf(sender);
-        FileEntry3 folder;
+        PathNode folder;
         bool status;
         if (tag.StartsWith("+") || tag.StartsWith("-"))
         {
             status = tag[0] == '+';
-            folder = tag.Length > 1 ? new FileEntry3(null, tag.Substring(1)) : null;
+            folder = tag.Length > 1 ? new PathNode(null, tag.Substring(1)) : null;
         }
         else
         {
@@ -152,7 +152,7 @@ internal sealed partial class MainWindow
         {
             dialog.Description = StringUtil.AsString((sender as ToolStripItem)?.Text).Replace("&", string.Empty);
             dialog.ShowNewFolderButton = false;
-            FileEntry2 first = fileList.FirstItem;
+            ResultEntry first = fileList.FirstItem;
             if (first != null)
                 dialog.SelectedPath = first.Folder.ToString();
             if (dialog.ShowDialog(this) != DialogResult.OK || StringUtil.IsEmpty(dialog.SelectedPath))
@@ -185,7 +185,7 @@ internal sealed partial class MainWindow
     /// <summary>Files named as a selected file.</summary>
     private void OnCheckSameClicked(object sender, EventArgs e)
     {
-        HashSet<string> names = new HashSet<string>(fileList.CurrentItems.Select(entry => entry.Name), FileEntry3.PathComparer);
+        HashSet<string> names = new HashSet<string>(fileList.CurrentItems.Select(entry => entry.Name), PathNode.PathComparer);
         if (names.Count > 0)
             fileList.CheckWhere(entry => names.Contains(entry.Name), sender != uncheckMenuSameItem);
     }
@@ -221,7 +221,7 @@ internal sealed partial class MainWindow
     private void OnDeleteClicked(object sender, EventArgs e)
     {
         CommitEdit();
-        List<FileEntry2> items = GetCheckedEntries();
+        List<ResultEntry> items = GetCheckedEntries();
         if (items.Count == 0 || !ConfirmOperation(sender, items.Count))
             return;
         fileList.StartFolderCompare(items, sender == deleteAltMenuItem, false);
@@ -246,7 +246,7 @@ internal sealed partial class MainWindow
     {
         if (!AskTargetFolder(false))
             return;
-        OperationRunner.MoveFilter = sender == moveLinkedMenuItem ? (Predicate<FileEntry2>)(entry => entry.LinkCount > 1) : entry => entry.IsReadOnly;
+        OperationRunner.MoveFilter = sender == moveLinkedMenuItem ? (Predicate<ResultEntry>)(entry => entry.LinkCount > 1) : entry => entry.IsReadOnly;
         try
         {
             fileList.StartMove();
@@ -261,18 +261,18 @@ internal sealed partial class MainWindow
     private async void OnCopyFilesClicked(object sender, EventArgs e)
     {
         CommitEdit();
-        List<FileEntry2> items = GetCheckedEntries();
+        List<ResultEntry> items = GetCheckedEntries();
         if (items.Count > 0 && AskTargetFolder(sender == copyFilesAltMenuItem))
             await CopyFiles(items);
     }
 
     /// <summary>Copies the items into OperationRunner.TargetFolder on a worker; the files it could not copy go to the log panel.</summary>
-    internal async Task CopyFiles(List<FileEntry2> items)
+    internal async Task CopyFiles(List<ResultEntry> items)
     {
         ViewCallback view = this;
         view.__nae4440ba4af37cc4efd190ba();
         OperationRunner runner = new OperationRunner();
-        OperationRunner.qi job = new OperationRunner.qi(items, fileList.OperationHistory, runner.Progress.Result, fileList.Store);
+        OperationRunner.ItemJob job = new OperationRunner.ItemJob(items, fileList.OperationHistory, runner.Progress.Result, fileList.Store);
         Task task = Task.Run(() =>
         {
             try
@@ -300,18 +300,18 @@ internal sealed partial class MainWindow
     /// <summary>Takes the selected file, or every file of its folder, off the list.</summary>
     private void OnExcludeClicked(object sender, EventArgs e)
     {
-        List<FileEntry2> items = fileList.CurrentItems.ToList();
+        List<ResultEntry> items = fileList.CurrentItems.ToList();
         if (items.Count == 0)
             return;
-        Predicate<FileEntry2> match;
+        Predicate<ResultEntry> match;
         if (sender == excludeFolderMenuItem)
         {
-            HashSet<FileEntry3> folders = new HashSet<FileEntry3>(items.Select(entry => entry.Folder));
+            HashSet<PathNode> folders = new HashSet<PathNode>(items.Select(entry => entry.Folder));
             match = entry => folders.Contains(entry.Folder);
         }
         else
         {
-            HashSet<FileEntry2> excluded = new HashSet<FileEntry2>(items);
+            HashSet<ResultEntry> excluded = new HashSet<ResultEntry>(items);
             match = excluded.Contains;
         }
         fileList.RemoveMatching(fileList.Groups.ToList(), match, false);
@@ -319,12 +319,12 @@ internal sealed partial class MainWindow
 
     private void OnCopyToClipboardClicked(object sender, EventArgs e)
     {
-        List<FileEntry2> items = GetSelectedEntries(true).Distinct().ToList();
+        List<ResultEntry> items = GetSelectedEntries(true).Distinct().ToList();
         if (items.Count == 0)
             return;
         string separator = StringTable.Get(685);
         StringBuilder text = new StringBuilder();
-        foreach (FileEntry2 item in items)
+        foreach (ResultEntry item in items)
         {
             if (sender == copyNamesMenuItem)
                 text.AppendLine(item.Name);
@@ -424,7 +424,7 @@ internal sealed partial class MainWindow
         fileList.StartDedupe(rights, item == actionDangerMenuItem);
     }
 
-    /// <summary>F2 in the list renames the current file as the Rename item does (the grid starts no edit by itself).</summary>
+    /// <summary>F2 in the list renames the current file as the Rename item does (the grid starts ShFileInfo edit by itself).</summary>
     protected override bool ProcessCmdKey(ref Message msg, Keys keyData)
     {
         DataGridViewRow row = resultsGrid.CurrentRow;

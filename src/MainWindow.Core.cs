@@ -54,7 +54,7 @@ internal sealed partial class MainWindow
     private int headerRowCount;
     private readonly Dictionary<DataGridViewColumn, SortField> columnSortFields;
     private DataGridViewRow contextRow;
-    private readonly List<FileEntry2> checkedEntries;
+    private readonly List<ResultEntry> checkedEntries;
     private bool showCheckedImage;
     private readonly ToolTip statusTip = new ToolTip();
     private readonly Thread uiThread = Thread.CurrentThread;
@@ -459,18 +459,18 @@ internal sealed partial class MainWindow
             AddMessage(message);
     }
 
-    public void __ncdaad543a8a81cc5d120e9b1(OperationRunner.qj job)
+    public void __ncdaad543a8a81cc5d120e9b1(OperationRunner.GroupJob job)
     {
         ShowJobResult(job);
     }
 
-    public void __ne13e231f4a470d1b0c85f311(OperationRunner.qh job)
+    public void __ne13e231f4a470d1b0c85f311(OperationRunner.Job job)
     {
         ShowJobResult(job);
     }
 
     /// <summary>The files a job could not touch go to the log panel; the list shows what is left.</summary>
-    private void ShowJobResult(OperationRunner.qh job)
+    private void ShowJobResult(OperationRunner.Job job)
     {
         foreach (string message in job.Errors.ToArray())
             AddMessage(message);
@@ -527,7 +527,7 @@ internal sealed partial class MainWindow
     {
         FileListModel.CheckStats checks = fileList.GetCheckStats();
         StringBuilder text = new StringBuilder(checkedCaptionLabel.Text + " " + FormatNumber(checks.CheckedCount) + " (" + FormatSize(checks.CheckedSize, false) + ")");
-        foreach (FileEntry2 entry in checkedEntries.Take(20))
+        foreach (ResultEntry entry in checkedEntries.Take(20))
             text.Append(lineBreak).Append(PathHelper.GetPath(entry.FullPath));
         if (checkedEntries.Count > 20)
             text.Append(lineBreak).Append(StringTable.Get(799));

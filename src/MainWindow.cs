@@ -995,7 +995,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
             return;
 
         var check = item.Tag == checkMenuMatchingItem.Tag || item.Tag == checkMenuMatchingAltItem.Tag;
-        var entries = new HashSet<FileEntry2>();
+        var entries = new HashSet<ResultEntry>();
         var index = 1;
         var end = row.Index;
 

@@ -42,7 +42,7 @@ internal sealed class OperationRunner
 	public static bool KeepStructure { get; set; }
 
 	/// <summary>Which checked files the next move takes (null: all of them).</summary>
-	public static Predicate<FileEntry2> MoveFilter { get; set; }
+	public static Predicate<ResultEntry> MoveFilter { get; set; }
 
 	private static bool IsUnix
 	{
@@ -50,7 +50,7 @@ internal sealed class OperationRunner
 	}
 
 	/// <summary>A job: where it logs, counts and finds the items.</summary>
-	public abstract class qh
+	public abstract class Job
 	{
 		/// <summary>Files that could not be touched, with the reason.</summary>
 		public readonly List<string> Errors = new List<string>();
@@ -61,7 +61,7 @@ internal sealed class OperationRunner
 
 		public readonly ItemStore Store;
 
-		protected qh(OperationLog log, ResultSet result, ItemStore store)
+		protected Job(OperationLog log, ResultSet result, ItemStore store)
 		{
 			Log = log;
 			Result = result ?? new ResultSet();
@@ -70,7 +70,7 @@ internal sealed class OperationRunner
 	}
 
 	/// <summary>A job over groups: remove duplicates (RemoveDuplicates) or move the checked files (MoveCheckedFiles).</summary>
-	public sealed class qj : qh
+	public sealed class GroupJob : Job
 	{
 		public readonly List<Bucket> Groups;
 
@@ -83,7 +83,7 @@ internal sealed class OperationRunner
 		/// <summary>Access rights per duplicate path (from the rights editor): Keep leaves the file as it is, Merge adds its rights to the kept file.</summary>
 		public Dictionary<string, AccessState> AccessStates = new Dictionary<string, AccessState>();
 
-		public qj(List<Bucket> groups, ItemStore store, OperationLog log, ResultSet result)
+		public GroupJob(List<Bucket> groups, ItemStore store, OperationLog log, ResultSet result)
 			: base(log, result, store)
 		{
 			Groups = groups ?? new List<Bucket>();
@@ -91,27 +91,27 @@ internal sealed class OperationRunner
 	}
 
 	/// <summary>A job over a list of items: delete (RecycleItems to the recycle bin, DeleteItemsPermanently permanently) or copy (CopyItems).</summary>
-	public sealed class qi : qh
+	public sealed class ItemJob : Job
 	{
-		public readonly List<FileEntry2> Items;
+		public readonly List<ResultEntry> Items;
 
 		/// <summary>The items the job has done.</summary>
-		public readonly List<FileEntry2> DoneItems = new List<FileEntry2>();
+		public readonly List<ResultEntry> DoneItems = new List<ResultEntry>();
 
 		/// <summary>Also remove the folders the deletion leaves empty.</summary>
 		public bool RemoveEmptyFolders;
 
-		public qi(List<FileEntry2> items, OperationLog log, ResultSet result, ItemStore store)
+		public ItemJob(List<ResultEntry> items, OperationLog log, ResultSet result, ItemStore store)
 			: base(log, result, store)
 		{
-			Items = items ?? new List<FileEntry2>();
+			Items = items ?? new List<ResultEntry>();
 		}
 	}
 
 	/// <summary>A rename job: each item gets its new name in its own folder.</summary>
-	public sealed class qk : qh
+	public sealed class RenameJob : Job
 	{
-		public readonly List<KeyValuePair<FileEntry2, string>> Names;
+		public readonly List<KeyValuePair<ResultEntry, string>> Names;
 
 		/// <summary>The name template the new names were made from.</summary>
 		public readonly string Template;
@@ -122,16 +122,16 @@ internal sealed class OperationRunner
 		/// <summary>The added number goes before the extension.</summary>
 		public bool NumberBeforeExtension;
 
-		public qk(List<KeyValuePair<FileEntry2, string>> names, string template, OperationLog log, ResultSet result, ItemStore store)
+		public RenameJob(List<KeyValuePair<ResultEntry, string>> names, string template, OperationLog log, ResultSet result, ItemStore store)
 			: base(log, result, store)
 		{
-			Names = names ?? new List<KeyValuePair<FileEntry2, string>>();
+			Names = names ?? new List<KeyValuePair<ResultEntry, string>>();
 			Template = template ?? string.Empty;
 		}
 	}
 
 	/// <summary>Deletes the items to the recycle bin (a plain delete where there is none).</summary>
-	public void RecycleItems(qi job)
+	public void RecycleItems(ItemJob job)
 	{
 		job.Result.Counters.AddOperation();
 		DeleteItems(job, true);
@@ -139,7 +139,7 @@ internal sealed class OperationRunner
 	}
 
 	/// <summary>Deletes the items permanently (the fast run; the caller counts it).</summary>
-	public void DeleteItemsPermanently(qi job)
+	public void DeleteItemsPermanently(ItemJob job)
 	{
 		DeleteItems(job, false);
 	}
@@ -148,17 +148,17 @@ internal sealed class OperationRunner
 	/// Removes the checked duplicates of each group: each is replaced by a hard link to a kept copy of its
 	/// group (DeleteDuplicates: deleted instead). A trial handles rules.Remaining groups a day.
 	/// </summary>
-	public void RemoveDuplicates(qj job, SearchSettings2 rules)
+	public void RemoveDuplicates(GroupJob job, ScanSettings rules)
 	{
 		job.Result.Counters.AddOperation();
-		List<KeyValuePair<FileEntry2, Bucket>> work = new List<KeyValuePair<FileEntry2, Bucket>>();
+		List<KeyValuePair<ResultEntry, Bucket>> work = new List<KeyValuePair<ResultEntry, Bucket>>();
 		foreach (Bucket group in job.Groups)
 		{
-			foreach (FileEntry2 item in group)
+			foreach (ResultEntry item in group)
 			{
 				if (item.IsChecked && !item.IsVirtual && !item.IsRemoved)
 				{
-					work.Add(new KeyValuePair<FileEntry2, Bucket>(item, group));
+					work.Add(new KeyValuePair<ResultEntry, Bucket>(item, group));
 				}
 			}
 		}
@@ -166,13 +166,13 @@ internal sealed class OperationRunner
 		int done = 0;
 		Bucket counted = null;
 		bool limitReached = false;
-		foreach (KeyValuePair<FileEntry2, Bucket> pair in work)
+		foreach (KeyValuePair<ResultEntry, Bucket> pair in work)
 		{
 			if (Progress.IsCancelled)
 			{
 				break;
 			}
-			FileEntry2 item = pair.Key;
+			ResultEntry item = pair.Key;
 			Bucket group = pair.Value;
 			string path = PathHelper.GetPath(item.FullPath);
 			Progress.ReportPath(path);
@@ -196,7 +196,7 @@ internal sealed class OperationRunner
 				}
 				counted = group;
 			}
-			FileEntry2 keeper = FindKeeper(group, item, job.ViewState == ViewState.Idle);
+			ResultEntry keeper = FindKeeper(group, item, job.ViewState == ViewState.Idle);
 			if (keeper == null)
 			{
 				Fail(job.Log, job.Errors, path, NoKeptCopyText);
@@ -222,16 +222,16 @@ internal sealed class OperationRunner
 	}
 
 	/// <summary>Moves the checked files of the groups (those MoveFilter takes) into TargetFolder; the items follow them.</summary>
-	public void MoveCheckedFiles(qj job)
+	public void MoveCheckedFiles(GroupJob job)
 	{
 		string target = TargetFolder;
-		Predicate<FileEntry2> filter = MoveFilter;
+		Predicate<ResultEntry> filter = MoveFilter;
 		if (StringUtil.IsNullOrWhiteSpace(target))
 		{
 			throw new InvalidOperationException(NoTargetText);
 		}
 		job.Result.Counters.AddOperation();
-		List<FileEntry2> items = job.Groups.SelectMany(group => group).Where(item => item.IsChecked && !item.IsRemoved && (filter == null || filter(item))).Distinct().ToList();
+		List<ResultEntry> items = job.Groups.SelectMany(group => group).Where(item => item.IsChecked && !item.IsRemoved && (filter == null || filter(item))).Distinct().ToList();
 		Progress.Begin(items.Count);
 		int done = EachFile(job, items, item => item, (item, path) =>
 		{
@@ -247,17 +247,17 @@ internal sealed class OperationRunner
 	}
 
 	/// <summary>Renames each item in its folder to its new name.</summary>
-	public void RenameItems(qk job)
+	public void RenameItems(RenameJob job)
 	{
 		job.Result.Counters.AddOperation();
 		ErrorReporter.LogInfo(string.Format(CultureInfo.InvariantCulture, "Rename to match '{0}': {1} files", job.Template, job.Names.Count));
 		Progress.Begin(job.Names.Count);
 		int done = EachFile(job, job.Names, pair => pair.Key, (pair, path) =>
 		{
-			FileEntry2 item = pair.Key;
+			ResultEntry item = pair.Key;
 			string name = pair.Value;
 			string destination = item.Folder.CreateChild(name).ToString();
-			if (!FileEntry3.PathComparer.Equals(destination, path) && (File.Exists(destination) || Directory.Exists(destination)))
+			if (!PathNode.PathComparer.Equals(destination, path) && (File.Exists(destination) || Directory.Exists(destination)))
 			{
 				if (!job.NumberTakenNames)
 				{
@@ -279,7 +279,7 @@ internal sealed class OperationRunner
 	/// Merges each group into one file: its first item (lastItems: its last) is kept and every other copy
 	/// becomes a hard link to it (status false: is deleted to the recycle bin). A trial handles rules.Remaining groups a day.
 	/// </summary>
-	public void MergeGroups(List<Bucket> groups, bool makeLinks, bool lastItems, ItemStore store, OperationLog log, ResultSet result, SearchSettings2 rules)
+	public void MergeGroups(List<Bucket> groups, bool makeLinks, bool lastItems, ItemStore store, OperationLog log, ResultSet result, ScanSettings rules)
 	{
 		result = result ?? new ResultSet();
 		result.Counters.AddOperation();
@@ -294,7 +294,7 @@ internal sealed class OperationRunner
 				break;
 			}
 			int groupCount = group.Count;
-			List<FileEntry2> items = group.Where(item => !item.IsVirtual && !item.IsRemoved && item.Exists).ToList();
+			List<ResultEntry> items = group.Where(item => !item.IsVirtual && !item.IsRemoved && item.Exists).ToList();
 			if (items.Count < 2 || items.All(item => item.IsSameFileAs(items[0])))
 			{
 				AdvanceBy(group.Count);
@@ -305,8 +305,8 @@ internal sealed class OperationRunner
 				limitReached = true;
 				break;
 			}
-			FileEntry2 keeper = lastItems ? items[items.Count - 1] : items[0];
-			foreach (FileEntry2 item in items)
+			ResultEntry keeper = lastItems ? items[items.Count - 1] : items[0];
+			foreach (ResultEntry item in items)
 			{
 				if (ReferenceEquals(item, keeper) || item.IsSameFileAs(keeper))
 				{
@@ -339,15 +339,15 @@ internal sealed class OperationRunner
 		}
 	}
 
-	/// <summary>The checked duplicates whose access rights differ from those of the copy a dedupe run keeps (First: the kept file); none where the file system has no ACLs.</summary>
+	/// <summary>The checked duplicates whose access rights differ from those of the copy a dedupe run keeps (First: the kept file); none where the file system has ShFileInfo ACLs.</summary>
 	public static List<FilePair> GetRightsPairs(IEnumerable<Bucket> groups, ViewState state)
 	{
 		List<FilePair> pairs = new List<FilePair>();
 		foreach (Bucket group in groups)
 		{
-			foreach (FileEntry2 item in group.Where(entry => entry.IsChecked && !entry.IsVirtual && !entry.IsRemoved))
+			foreach (ResultEntry item in group.Where(entry => entry.IsChecked && !entry.IsVirtual && !entry.IsRemoved))
 			{
-				FileEntry2 keeper = FindKeeper(group, item, state == ViewState.Idle);
+				ResultEntry keeper = FindKeeper(group, item, state == ViewState.Idle);
 				if (keeper == null)
 				{
 					continue;
@@ -381,7 +381,7 @@ internal sealed class OperationRunner
 	}
 
 	/// <summary>Copies the items into TargetFolder (KeepStructure: below their folder paths); the list does not change.</summary>
-	public void CopyItems(qi job)
+	public void CopyItems(ItemJob job)
 	{
 		string target = TargetFolder;
 		if (StringUtil.IsNullOrWhiteSpace(target))
@@ -408,10 +408,10 @@ internal sealed class OperationRunner
 		job.Result.Counters.AddItems(job.DoneItems.Count);
 	}
 
-	private void DeleteItems(qi job, bool recycle)
+	private void DeleteItems(ItemJob job, bool recycle)
 	{
 		Progress.Begin(job.Items.Count);
-		HashSet<string> folders = new HashSet<string>(FileEntry3.PathComparer);
+		HashSet<string> folders = new HashSet<string>(PathNode.PathComparer);
 		EachFile(job, job.Items, item => item, (item, path) =>
 		{
 			if (recycle)
@@ -449,7 +449,7 @@ internal sealed class OperationRunner
 	}
 
 	/// <summary>Counts a group against a trial's daily allowance; false when it is used up.</summary>
-	private static bool CountGroup(SearchSettings2 rules)
+	private static bool CountGroup(ScanSettings rules)
 	{
 		if (rules == null || LicenseChecker.imh())
 		{
@@ -464,18 +464,18 @@ internal sealed class OperationRunner
 	}
 
 	/// <summary>The copy of the group that stays: an unchecked file on disk, marked ones (IsKeeper) first, in the duplicate's folder first when sameFolder.</summary>
-	private static FileEntry2 FindKeeper(Bucket group, FileEntry2 item, bool sameFolder)
+	private static ResultEntry FindKeeper(Bucket group, ResultEntry item, bool sameFolder)
 	{
-		FileEntry2 best = null;
+		ResultEntry best = null;
 		int bestScore = -1;
-		FileEntry3 folder = item.TargetNode.GetParent();
-		foreach (FileEntry2 other in group)
+		PathNode folder = item.TargetNode.GetParent();
+		foreach (ResultEntry other in group)
 		{
 			if (ReferenceEquals(other, item) || other.IsChecked || other.IsVirtual || other.IsRemoved || !other.Exists)
 			{
 				continue;
 			}
-			int score = (sameFolder && FileEntry3.AreSame(other.TargetNode.GetParent(), folder) ? 2 : 0) + (other.IsKeeper ? 1 : 0);
+			int score = (sameFolder && PathNode.AreSame(other.TargetNode.GetParent(), folder) ? 2 : 0) + (other.IsKeeper ? 1 : 0);
 			if (score > bestScore)
 			{
 				best = other;
@@ -486,7 +486,7 @@ internal sealed class OperationRunner
 	}
 
 	/// <summary>Replaces the duplicate with a hard link to the kept file; merge: the duplicate's access rights are added to it.</summary>
-	private static bool LinkDuplicate(OperationLog log, List<string> errors, FileEntry2 item, FileEntry2 keeper, Bucket group, bool mergeRights, LogCategory category)
+	private static bool LinkDuplicate(OperationLog log, List<string> errors, ResultEntry item, ResultEntry keeper, Bucket group, bool mergeRights, LogCategory category)
 	{
 		string path = PathHelper.GetPath(item.FullPath);
 		string keeperPath = PathHelper.GetPath(keeper.FullPath);
@@ -519,7 +519,7 @@ internal sealed class OperationRunner
 		}
 		item.LinkGroup = keeper.LinkGroup;
 		int links = Math.Max(keeper.LinkCount, 1) + 1;
-		foreach (FileEntry2 other in group)
+		foreach (ResultEntry other in group)
 		{
 			if (other.IsSameFileAs(keeper))
 			{
@@ -532,7 +532,7 @@ internal sealed class OperationRunner
 	}
 
 	/// <summary>Deletes a duplicate (to the recycle bin) of which the kept file stays.</summary>
-	private static bool DeleteDuplicate(OperationLog log, List<string> errors, FileEntry2 item, FileEntry2 keeper, LogCategory category)
+	private static bool DeleteDuplicate(OperationLog log, List<string> errors, ResultEntry item, ResultEntry keeper, LogCategory category)
 	{
 		string path = PathHelper.GetPath(item.FullPath);
 		string keeperPath = PathHelper.GetPath(keeper.FullPath);
@@ -600,7 +600,7 @@ internal sealed class OperationRunner
 	/// Runs the action on the file of each entry until the run is cancelled, with progress. An item inside an
 	/// archive, or a file the action fails on, is recorded as failed and the rest go on. Returns how many it did.
 	/// </summary>
-	private int EachFile<T>(qh job, IEnumerable<T> entries, Func<T, FileEntry2> itemOf, Action<T, string> action)
+	private int EachFile<T>(Job job, IEnumerable<T> entries, Func<T, ResultEntry> itemOf, Action<T, string> action)
 	{
 		int done = 0;
 		foreach (T entry in entries)
@@ -653,8 +653,8 @@ internal sealed class OperationRunner
 		return drive.Length > 0 ? Path.Combine(target, drive, relative) : Path.Combine(target, relative);
 	}
 
-	/// <summary>A name in the folder that no file has: the name with " (2)", " (3)" … added.</summary>
-	private static string FreeName(FileEntry3 folder, string name, bool beforeExtension)
+	/// <summary>A name in the folder that ShFileInfo file has: the name with " (2)", " (3)" … added.</summary>
+	private static string FreeName(PathNode folder, string name, bool beforeExtension)
 	{
 		string extension = beforeExtension ? Path.GetExtension(name) : string.Empty;
 		string stem = name.Substring(0, name.Length - extension.Length);
@@ -669,13 +669,13 @@ internal sealed class OperationRunner
 		}
 	}
 
-	private static FileEntry3 FolderNode(string path)
+	private static PathNode FolderNode(string path)
 	{
-		FileEntry3 node = FileEntry3.Root;
+		PathNode node = PathNode.Root;
 		string root = Path.GetPathRoot(path);
 		if (!string.IsNullOrEmpty(root))
 		{
-			node = new FileEntry3(node, root);
+			node = new PathNode(node, root);
 		}
 		foreach (string part in path.Substring(root?.Length ?? 0).Split(new char[] { Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar }, StringSplitOptions.RemoveEmptyEntries))
 		{

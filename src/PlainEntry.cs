@@ -1,7 +1,7 @@
 /// <summary>
 /// A file found on disk.
 /// </summary>
-public sealed class PlainEntry : FileEntry2
+public sealed class PlainEntry : ResultEntry
 {
 	public PlainEntry()
 	{

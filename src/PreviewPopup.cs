@@ -24,7 +24,7 @@ internal sealed class PreviewPopup : Form
 	// Cache the images we preview to avoid generating them every time
 	private readonly List<KeyValuePair<int, Image>> imagesCache = new List<KeyValuePair<int, Image>>();
 
-	private FileEntry2 fileMetaData
+	private ResultEntry fileMetaData
 	{
 		get { return _fileMetaData; }
 		set { _fileMetaData = value; }
@@ -42,7 +42,7 @@ internal sealed class PreviewPopup : Form
 		get { return true; }
 	}
 
-	private FileEntry2 _fileMetaData;
+	private ResultEntry _fileMetaData;
 	private Point _currentLocation;
 	private const int imagesCacheSize = 16;
 	private static PreviewPopup instance;
@@ -57,7 +57,7 @@ internal sealed class PreviewPopup : Form
 		InitializeComponent();
 	}
 
-	public void ShowPreview(FileEntry2 fileMetaData, Point currentLocation)
+	public void ShowPreview(ResultEntry fileMetaData, Point currentLocation)
 	{
 		if (supportedReadingFileTypeFilenameExtension.Any(e => fileMetaData.Name.EndsWith(e, StringComparison.OrdinalIgnoreCase))
 			&& fileMetaData.Size <= maximumImageSizeInBytes)
@@ -124,7 +124,7 @@ internal sealed class PreviewPopup : Form
 		imagesCache.Add(new KeyValuePair<int, Image>(id, image));
 	}
 
-	private void displayPreview(FileEntry2 fileMetaData)
+	private void displayPreview(ResultEntry fileMetaData)
 	{
 		var cachedImage = getCachedImage(fileMetaData.ContentId);
 		if (cachedImage != null)

@@ -4,12 +4,12 @@ using System.Linq;
 
 public sealed class ProfileManager
 {
-    private readonly SearchSettings2 settings;
+    private readonly ScanSettings settings;
     private readonly SearchProfile defaultProfile = new SearchProfile(true);
     private readonly List<SearchProfile> profiles = new List<SearchProfile>();
     /// <summary> Reserved name. </summary>
     private readonly string[] reservedNames = new string[] { StringTable.Get(197), StringTable.Get(1921), "None", "False" };
-    public ProfileManager(SearchSettings2 settings)
+    public ProfileManager(ScanSettings settings)
     {
         this.settings = settings;
     }

@@ -6,7 +6,7 @@ public sealed class ReferenceEntry : ArchiveItem
 {
 	private string innerPath = string.Empty;
 
-	public ReferenceEntry(FileEntry2 source)
+	public ReferenceEntry(ResultEntry source)
 		: base(source)
 	{
 	}
@@ -20,7 +20,7 @@ public sealed class ReferenceEntry : ArchiveItem
 	/// <summary>Takes container and inner path from the entry's virtual folder.</summary>
 	public void ReadPathsFromFolder()
 	{
-		FileEntry3 containerNode = Folder.GetParent();
+		PathNode containerNode = Folder.GetParent();
 		ContainerPath = containerNode != null ? containerNode.ToString() : string.Empty;
 		string folderText = Folder.ToString();
 		int bar = folderText.IndexOf('|');
@@ -28,10 +28,10 @@ public sealed class ReferenceEntry : ArchiveItem
 	}
 
 	/// <summary>The virtual folder node for an inner path of a container file.</summary>
-	public static FileEntry3 CreateVirtualFolder(IPathBuilder builder, string containerPath, string inner)
+	public static PathNode CreateVirtualFolder(IPathBuilder builder, string containerPath, string inner)
 	{
-		FileEntry3 containerNode = builder.GetNode(containerPath);
-		FileEntry3 folder = new FileEntry3(containerNode, containerNode.ToString() + "|" + (inner ?? string.Empty));
+		PathNode containerNode = builder.GetNode(containerPath);
+		PathNode folder = new PathNode(containerNode, containerNode.ToString() + "|" + (inner ?? string.Empty));
 		folder.IsVirtualFolder = true;
 		return folder;
 	}

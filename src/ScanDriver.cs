@@ -5,16 +5,16 @@ using WmiDriveInfo;
 using WmiDriveInfo.WmiObjects;
 
 /// <summary>
-/// Lists the machine's volumes for the drive cache (SearchSettings2.RefreshDriveCache) and records which disk
-/// each drive letter is on (SearchSettings2.DriveLetters: letter -> disk id).
+/// Lists the machine's volumes for the drive cache (ScanSettings.RefreshDriveCache) and records which disk
+/// each drive letter is on (ScanSettings.DriveLetters: letter -> disk id).
 /// </summary>
 public sealed class ScanDriver
 {
 	private readonly WmiDriveInfoLoader loader;
 
-	private readonly SearchSettings2 settings;
+	private readonly ScanSettings settings;
 
-	public ScanDriver(WmiDriveInfoLoader loader, SearchSettings2 settings)
+	public ScanDriver(WmiDriveInfoLoader loader, ScanSettings settings)
 	{
 		this.loader = loader;
 		this.settings = settings;

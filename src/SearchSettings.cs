@@ -81,7 +81,7 @@ internal sealed class SearchSettings
 
 	private static bool? portableInstall;
 
-	private SearchSettings2 matchRules = new SearchSettings2();
+	private ScanSettings matchRules = new ScanSettings();
 
 	public string LastFolderOne
 	{
@@ -395,7 +395,7 @@ internal sealed class SearchSettings
 		}
 	}
 
-	public SearchSettings2 MatchRules
+	public ScanSettings MatchRules
 	{
 		get
 		{

@@ -1,5 +1,5 @@
 /// <summary>
-/// Base of the settings objects (SearchSettings2).
+/// Base of the settings objects (ScanSettings).
 /// </summary>
 public abstract class SettingsBase
 {

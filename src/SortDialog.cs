@@ -9,7 +9,7 @@ using System.Windows.Forms;
 
 internal sealed class SortDialog : Form, IFilterDialog
 {
-	private readonly List<FileEntry2> items;
+	private readonly List<ResultEntry> items;
 	private IContainer components;
 	private Label templateLabel;
 	private TextBox templateTextBox;
@@ -23,9 +23,9 @@ internal sealed class SortDialog : Form, IFilterDialog
 	private Button okButton;
 	private Button cancelButton;
 
-	public SortDialog(List<FileEntry2> items, string[] kinds)
+	public SortDialog(List<ResultEntry> items, string[] kinds)
 	{
-		this.items = items ?? new List<FileEntry2>();
+		this.items = items ?? new List<ResultEntry>();
 		this.InitializeComponent();
 		MainWindow.PrepareDialog(this);
 		if (kinds != null)
@@ -65,7 +65,7 @@ internal sealed class SortDialog : Form, IFilterDialog
 		get { return this.keepExtensionCheckBox.Checked; }
 	}
 
-	public List<KeyValuePair<FileEntry2, string>> ShowAndGetRenames()
+	public List<KeyValuePair<ResultEntry, string>> ShowAndGetRenames()
 	{
 		if (this.ShowDialog() != DialogResult.OK)
 		{
@@ -74,15 +74,15 @@ internal sealed class SortDialog : Form, IFilterDialog
 		return this.GetRenames().Where(pair => pair.Value != null && pair.Value != pair.Key.Name).ToList();
 	}
 
-	private List<KeyValuePair<FileEntry2, string>> GetRenames()
+	private List<KeyValuePair<ResultEntry, string>> GetRenames()
 	{
 		string kind = this.kindComboBox.SelectedItem as string;
-		List<FileEntry2> selected = this.items.Where(item => this.ApplyToAll || kind == null || item.DiskNode.ToString() == kind).ToList();
+		List<ResultEntry> selected = this.items.Where(item => this.ApplyToAll || kind == null || item.DiskNode.ToString() == kind).ToList();
 		string digits = "D" + selected.Count.ToString(CultureInfo.InvariantCulture).Length.ToString(CultureInfo.InvariantCulture);
-		List<KeyValuePair<FileEntry2, string>> result = new List<KeyValuePair<FileEntry2, string>>(selected.Count);
+		List<KeyValuePair<ResultEntry, string>> result = new List<KeyValuePair<ResultEntry, string>>(selected.Count);
 		for (int i = 0; i < selected.Count; i++)
 		{
-			result.Add(new KeyValuePair<FileEntry2, string>(selected[i], this.MakeName(selected[i].Name, (i + 1).ToString(digits, CultureInfo.InvariantCulture))));
+			result.Add(new KeyValuePair<ResultEntry, string>(selected[i], this.MakeName(selected[i].Name, (i + 1).ToString(digits, CultureInfo.InvariantCulture))));
 		}
 		return result;
 	}
@@ -105,10 +105,10 @@ internal sealed class SortDialog : Form, IFilterDialog
 	private void RefreshPreview()
 	{
 		this.kindComboBox.Enabled = !this.ApplyToAll;
-		List<KeyValuePair<FileEntry2, string>> renames = this.GetRenames();
+		List<KeyValuePair<ResultEntry, string>> renames = this.GetRenames();
 		this.previewListView.BeginUpdate();
 		this.previewListView.Items.Clear();
-		foreach (KeyValuePair<FileEntry2, string> pair in renames)
+		foreach (KeyValuePair<ResultEntry, string> pair in renames)
 		{
 			this.previewListView.Items.Add(new ListViewItem(new string[] { pair.Key.Name, pair.Value ?? "?" }));
 		}

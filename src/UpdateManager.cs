@@ -90,7 +90,7 @@ public sealed class UpdateManager
         }
         callback?.Invoke(state);
     }
-    /// <summary>A request to the server failed (the server down, no network): the main window's log panel tells.</summary>
+    /// <summary>A request to the server failed (the server down, ShFileInfo network): the main window's log panel tells.</summary>
     private static void ReportFailure(Exception ex)
     {
         MainWindow.StatusView?.AddMessage(StringTable.Get(75) + ex.GetBaseException().Message);
@@ -1686,7 +1686,7 @@ public sealed class UpdateManager
         }
         try
         {
-            if (KeyFileReader.nd.Load(StringTable.Get(143)) == IntPtr.Zero)
+            if (KeyFileReader.LibraryLoader.Load(StringTable.Get(143)) == IntPtr.Zero)
             {
                 return;
             }

@@ -40,11 +40,11 @@ internal interface ViewCallback
 	void __nb2549eb89b56d55ba07aca29();
 
 	/// <summary>A job started.</summary>
-	void __ncdaad543a8a81cc5d120e9b1(OperationRunner.qj job);
+	void __ncdaad543a8a81cc5d120e9b1(OperationRunner.GroupJob job);
 
 	/// <summary>The progress run ended.</summary>
 	void __nd3207914b5c6768e7ee9086c();
 
 	/// <summary>A job finished.</summary>
-	void __ne13e231f4a470d1b0c85f311(OperationRunner.qh job);
+	void __ne13e231f4a470d1b0c85f311(OperationRunner.Job job);
 }

@@ -90,7 +90,7 @@ public class CheckTests : IDisposable
 		}
 	}
 
-	private FileEntry2 Entry(string name)
+	private ResultEntry Entry(string name)
 	{
 		return window.fileList.Groups.SelectMany(group => group).Single(entry => entry.Name == name);
 	}
@@ -125,7 +125,7 @@ public class CheckTests : IDisposable
 	[Fact]
 	public void ThisFolderAndItsFolderTree()
 	{
-		window.fileList.CurrentItems = new List<FileEntry2> { Entry("x2.txt") };
+		window.fileList.CurrentItems = new List<ResultEntry> { Entry("x2.txt") };
 		Click(755);
 		Assert.Equal("x2 y2", Checked());
 		Click(756);

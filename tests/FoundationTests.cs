@@ -51,7 +51,7 @@ public class FoundationTests
 	[Fact]
 	public void EveryMissingExtensionProfileIsAddedBesideOneAlreadyThere()
 	{
-		ProfileManager profiles = new SearchSettings2().Profiles;
+		ProfileManager profiles = new ScanSettings().Profiles;
 		profiles.AddProfile(new SearchProfile("Included") { Kind = ProfileKind.IncludeExtensions });
 		profiles.EnsureSpecialProfiles();
 		Assert.Equal(new[] { ProfileKind.IncludeExtensions, ProfileKind.ExcludeExtensions, ProfileKind.SkipExtensions }, profiles.AllProfiles.Skip(1).Select(profile => profile.Kind).ToArray());

@@ -10,13 +10,13 @@ using Xunit;
 /// <summary>The file operations as the main window starts them through its model, on files a scan has grouped.</summary>
 public class OperationTests
 {
-	private static FileEntry2 Entry(MainWindow window, string root, string relativePath)
+	private static ResultEntry Entry(MainWindow window, string root, string relativePath)
 	{
 		string path = Path.Combine(root, relativePath.Replace('/', Path.DirectorySeparatorChar));
 		return window.fileList.Groups.SelectMany(group => group).Single(entry => entry.ToString() == path);
 	}
 
-	private static void Check(MainWindow window, params FileEntry2[] entries)
+	private static void Check(MainWindow window, params ResultEntry[] entries)
 	{
 		window.fileList.CheckWhere(entries.Contains, true);
 	}
@@ -60,10 +60,10 @@ public class OperationTests
 			Environment.SetEnvironmentVariable("XDG_DATA_HOME", Path.Combine(root, "data"));
 			try
 			{
-				FileEntry2 recycled = Entry(window, root, "b/one.txt");
-				FileEntry2 deleted = Entry(window, root, "b/two.txt");
-				window.fileList.StartFolderCompare(new List<FileEntry2> { recycled }, false, false);
-				window.fileList.StartFolderCompare(new List<FileEntry2> { deleted }, true, false);
+				ResultEntry recycled = Entry(window, root, "b/one.txt");
+				ResultEntry deleted = Entry(window, root, "b/two.txt");
+				window.fileList.StartFolderCompare(new List<ResultEntry> { recycled }, false, false);
+				window.fileList.StartFolderCompare(new List<ResultEntry> { deleted }, true, false);
 
 				Assert.False(File.Exists(Path.Combine(root, "b", "one.txt")));
 				Assert.Equal("one", File.ReadAllText(Path.Combine(trash, "files", "one.txt")));
@@ -88,7 +88,7 @@ public class OperationTests
 		WithScannedTree((window, root) =>
 		{
 			string target = Path.Combine(root, "target");
-			FileEntry2 moved = Entry(window, root, "b/one.txt");
+			ResultEntry moved = Entry(window, root, "b/one.txt");
 			Check(window, moved);
 			OperationRunner.TargetFolder = target;
 			OperationRunner.KeepStructure = false;
@@ -110,13 +110,13 @@ public class OperationTests
 		WithScannedTree((window, root) =>
 		{
 			string target = Path.Combine(root, "target");
-			FileEntry2 copied = Entry(window, root, "b/one.txt");
+			ResultEntry copied = Entry(window, root, "b/one.txt");
 			OperationRunner.TargetFolder = target;
 			OperationRunner.KeepStructure = false;
-			Task flat = window.CopyFiles(new List<FileEntry2> { copied });
+			Task flat = window.CopyFiles(new List<ResultEntry> { copied });
 			TestSupport.PumpUntil(() => flat.IsCompleted);
 			OperationRunner.KeepStructure = true;
-			Task nested = window.CopyFiles(new List<FileEntry2> { copied });
+			Task nested = window.CopyFiles(new List<ResultEntry> { copied });
 			TestSupport.PumpUntil(() => nested.IsCompleted);
 
 			string below = Path.Combine(target, copied.ToString().TrimStart(Path.DirectorySeparatorChar));
@@ -133,10 +133,10 @@ public class OperationTests
 	{
 		WithScannedTree((window, root) =>
 		{
-			SearchSettings2 rules = SearchSettings.Current.MatchRules;
+			ScanSettings rules = SearchSettings.Current.MatchRules;
 			rules.Offset = 0;
-			FileEntry2 linked = Entry(window, root, "b/one.txt");
-			FileEntry2 kept = Entry(window, root, "b/two.txt");
+			ResultEntry linked = Entry(window, root, "b/one.txt");
+			ResultEntry kept = Entry(window, root, "b/two.txt");
 			Check(window, linked, kept);
 			window.fileList.StartDedupe(new Dictionary<string, AccessState> { { kept.ToString(), AccessState.Keep } }, false);
 
@@ -147,7 +147,7 @@ public class OperationTests
 			Assert.Equal(1, rules.Offset);
 
 			rules.Offset = rules.Limit;
-			FileEntry2 late = Entry(window, root, "b/three.txt");
+			ResultEntry late = Entry(window, root, "b/three.txt");
 			Check(window, late);
 			window.fileList.StartDedupe(new Dictionary<string, AccessState>(), false);
 			Assert.False(AreHardLinked(Path.Combine(root, "a", "three.txt"), late.ToString()));
@@ -193,8 +193,8 @@ public class OperationTests
 	{
 		WithScannedTree((window, root) =>
 		{
-			FileEntry2 renamed = Entry(window, root, "b/one.txt");
-			window.fileList.StartRenameMatch(new List<KeyValuePair<FileEntry2, string>> { new KeyValuePair<FileEntry2, string>(renamed, "match.txt") }, "match", false, true);
+			ResultEntry renamed = Entry(window, root, "b/one.txt");
+			window.fileList.StartRenameMatch(new List<KeyValuePair<ResultEntry, string>> { new KeyValuePair<ResultEntry, string>(renamed, "match.txt") }, "match", false, true);
 
 			Assert.False(File.Exists(Path.Combine(root, "b", "one.txt")));
 			Assert.Equal("one", File.ReadAllText(Path.Combine(root, "b", "match.txt")));
@@ -203,10 +203,10 @@ public class OperationTests
 			Assert.Equal(Path.Combine(root, "b", "one.txt"), record.OriginalPath);
 			Assert.Equal("match.txt", record.SecondPath);
 
-			using (SortDialog dialog = new SortDialog(new List<FileEntry2> { Entry(window, root, "a/tw#o.txt") }, null))
+			using (SortDialog dialog = new SortDialog(new List<ResultEntry> { Entry(window, root, "a/tw#o.txt") }, null))
 			{
 				TestSupport.Field<TextBox>(dialog, "templateTextBox").Text = "*_#";
-				var renames = (List<KeyValuePair<FileEntry2, string>>)typeof(SortDialog).GetMethod("GetRenames", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(dialog, null);
+				var renames = (List<KeyValuePair<ResultEntry, string>>)typeof(SortDialog).GetMethod("GetRenames", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(dialog, null);
 				Assert.Equal("tw#o_1.txt", renames.Single().Value);
 			}
 		}, "a/one.txt", "one", "b/one.txt", "one", "a/tw#o.txt", "two", "b/tw#o.txt", "two");
@@ -219,8 +219,8 @@ public class OperationTests
 		{
 			string target = Path.Combine(root, "target");
 			Directory.CreateDirectory(Path.Combine(target, "one.txt"));
-			FileEntry2 blocked = Entry(window, root, "b/one.txt");
-			FileEntry2 moved = Entry(window, root, "b/two.txt");
+			ResultEntry blocked = Entry(window, root, "b/one.txt");
+			ResultEntry moved = Entry(window, root, "b/two.txt");
 			Check(window, blocked, moved);
 			OperationRunner.TargetFolder = target;
 			OperationRunner.KeepStructure = false;
@@ -245,7 +245,7 @@ public class OperationTests
 		{
 			WithScannedTree((window, root) =>
 			{
-				FileEntry2 entry = Entry(window, root, "b/one.txt");
+				ResultEntry entry = Entry(window, root, "b/one.txt");
 				window.fileList.OpenItem(entry);
 				window.fileList.OpenContainer(entry);
 				UpdateManager.OpenHelpPage();

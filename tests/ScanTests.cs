@@ -72,7 +72,7 @@ public class ScanTests
 		try
 		{
 			Bucket group = TestSupport.Scan(window, null, Path.Combine(root, "a"), Path.Combine(root, "b")).Single(found => found.Count == 3);
-			FileEntry2[] linked = group.Where(entry => entry.LinkCount == 2).ToArray();
+			ResultEntry[] linked = group.Where(entry => entry.LinkCount == 2).ToArray();
 			Assert.Equal(2, linked.Length);
 			Assert.True(linked[0].IsHardLinkOf(linked[1]));
 			Assert.Equal(1, group.Single(entry => entry.LinkGroup == 0U).LinkCount);

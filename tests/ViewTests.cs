@@ -100,7 +100,7 @@ public class ViewTests : IDisposable
 
 	private string Current()
 	{
-		FileEntry2 entry = window.fileList.CurrentItems.First();
+		ResultEntry entry = window.fileList.CurrentItems.First();
 		return Path.GetFileName(entry.Folder.ToString().TrimEnd(Path.DirectorySeparatorChar)) + "/" + entry.Name;
 	}
 

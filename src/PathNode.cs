@@ -5,13 +5,13 @@ using System.IO;
 /// A node of the folder tree: a folder, a file's own path, or a virtual folder inside a container file.
 /// Nodes with the same path are equal.
 /// </summary>
-public class FileEntry3 : IComparable<FileEntry3>, IComparable
+public class PathNode : IComparable<PathNode>, IComparable
 {
 	private static readonly StringComparer comparer = Path.DirectorySeparatorChar == '\\' ? StringComparer.OrdinalIgnoreCase : StringComparer.Ordinal;
 
-	private static readonly FileEntry3 root = new FileEntry3(null, string.Empty);
+	private static readonly PathNode root = new PathNode(null, string.Empty);
 
-	private readonly FileEntry3 parent;
+	private readonly PathNode parent;
 
 	private readonly string path;
 
@@ -26,7 +26,7 @@ public class FileEntry3 : IComparable<FileEntry3>, IComparable
 	/// <summary>Reached through a link; LinkTarget is the folder the link leads to.</summary>
 	public bool IsLinked;
 
-	public FileEntry3 LinkTarget;
+	public PathNode LinkTarget;
 
 	/// <summary>On a solid-state drive (files here may be read in parallel).</summary>
 	public bool IsOnSolidState;
@@ -34,7 +34,7 @@ public class FileEntry3 : IComparable<FileEntry3>, IComparable
 	/// <summary>Left out: entries in this folder are not taken from a results file.</summary>
 	public bool IsExcluded;
 
-	public FileEntry3(FileEntry3 parent, string path)
+	public PathNode(PathNode parent, string path)
 	{
 		this.parent = parent;
 		this.path = path ?? string.Empty;
@@ -46,7 +46,7 @@ public class FileEntry3 : IComparable<FileEntry3>, IComparable
 	}
 
 	/// <summary>The root above every path (its path is empty).</summary>
-	public static FileEntry3 Root
+	public static PathNode Root
 	{
 		get { return root; }
 	}
@@ -58,26 +58,26 @@ public class FileEntry3 : IComparable<FileEntry3>, IComparable
 	}
 
 	/// <summary>Same node.</summary>
-	public static bool AreSame(FileEntry3 a, FileEntry3 b)
+	public static bool AreSame(PathNode a, PathNode b)
 	{
 		return a == null ? b == null : a.Equals(b);
 	}
 
 	/// <summary>One node is the other or lies inside it.</summary>
-	public static bool AreRelated(FileEntry3 a, FileEntry3 b)
+	public static bool AreRelated(PathNode a, PathNode b)
 	{
 		return a != null && b != null && (a.Contains(b) || b.Contains(a));
 	}
 
 	/// <summary>The node's path is the given path or lies inside it.</summary>
-	public static bool IsInFolder(FileEntry3 a, string folder)
+	public static bool IsInFolder(PathNode a, string folder)
 	{
 		if (a == null || string.IsNullOrEmpty(folder))
 		{
 			return false;
 		}
 		string wanted = PathHelper.Normalize(folder);
-		for (FileEntry3 node = a; node != null; node = node.parent)
+		for (PathNode node = a; node != null; node = node.parent)
 		{
 			if (comparer.Equals(node.path, wanted))
 			{
@@ -88,30 +88,30 @@ public class FileEntry3 : IComparable<FileEntry3>, IComparable
 	}
 
 	/// <summary>The child node with the given name.</summary>
-	public FileEntry3 CreateChild(string name)
+	public PathNode CreateChild(string name)
 	{
 		if (path.Length == 0)
 		{
-			return new FileEntry3(this, name);
+			return new PathNode(this, name);
 		}
 		char last = path[path.Length - 1];
 		if (last == Path.DirectorySeparatorChar || last == Path.AltDirectorySeparatorChar)
 		{
-			return new FileEntry3(this, path + name);
+			return new PathNode(this, path + name);
 		}
-		return new FileEntry3(this, path + Path.DirectorySeparatorChar + name);
+		return new PathNode(this, path + Path.DirectorySeparatorChar + name);
 	}
 
 	/// <summary>The parent node (null for the root).</summary>
-	public FileEntry3 GetParent()
+	public PathNode GetParent()
 	{
 		return parent;
 	}
 
 	/// <summary>The other node is this one or lies inside it.</summary>
-	public bool Contains(FileEntry3 other)
+	public bool Contains(PathNode other)
 	{
-		for (FileEntry3 node = other; node != null; node = node.parent)
+		for (PathNode node = other; node != null; node = node.parent)
 		{
 			if (Equals(node))
 			{
@@ -137,7 +137,7 @@ public class FileEntry3 : IComparable<FileEntry3>, IComparable
 
 	public override bool Equals(object obj)
 	{
-		FileEntry3 other = obj as FileEntry3;
+		PathNode other = obj as PathNode;
 		return other != null && (ReferenceEquals(this, other) || comparer.Equals(path, other.path));
 	}
 
@@ -146,13 +146,13 @@ public class FileEntry3 : IComparable<FileEntry3>, IComparable
 		return comparer.GetHashCode(path);
 	}
 
-	public int CompareTo(FileEntry3 other)
+	public int CompareTo(PathNode other)
 	{
 		return other == null ? 1 : string.Compare(path, other.path, StringComparison.CurrentCultureIgnoreCase);
 	}
 
 	int IComparable.CompareTo(object obj)
 	{
-		return CompareTo(obj as FileEntry3);
+		return CompareTo(obj as PathNode);
 	}
 }

@@ -7,9 +7,9 @@ using System.Reflection;
 /// One file of the results. MainWindow reads it by readable names, FileListModel, IndexFileCodec,
 /// PreviewPopup and FilterDialog by short names; paired names reach the same value.
 /// </summary>
-public abstract class FileEntry2
+public abstract class ResultEntry
 {
-	/// <summary>Mono's view of a Unix file (link count, inode); null where the runtime has no Mono.Posix.</summary>
+	/// <summary>Mono's view of a Unix file (link count, inode); null where the runtime has ShFileInfo Mono.Posix.</summary>
 	private static readonly Type UnixFileInfo = Type.GetType("Mono.Unix.UnixFileInfo, Mono.Posix, Version=4.0.0.0, Culture=neutral, PublicKeyToken=0738eb9f132ed756");
 
 	private static readonly PropertyInfo UnixLinkCount = UnixFileInfo?.GetProperty("LinkCount");
@@ -18,9 +18,9 @@ public abstract class FileEntry2
 
 	private string name = string.Empty;
 
-	private FileEntry3 folder = FileEntry3.Root;
+	private PathNode folder = PathNode.Root;
 
-	private FileEntry3 node;
+	private PathNode node;
 
 	private DateTime modified;
 
@@ -83,11 +83,11 @@ public abstract class FileEntry2
 	/// <summary>Rank of the search folder the item was found in (the first folder ranks highest).</summary>
 	public int FolderRank;
 
-	protected FileEntry2()
+	protected ResultEntry()
 	{
 	}
 
-	protected FileEntry2(FileEntry2 source)
+	protected ResultEntry(ResultEntry source)
 	{
 		name = source.name;
 		folder = source.folder;
@@ -135,28 +135,28 @@ public abstract class FileEntry2
 		}
 	}
 
-	public FileEntry3 Folder
+	public PathNode Folder
 	{
 		get { return folder; }
 		set
 		{
-			folder = value ?? FileEntry3.Root;
+			folder = value ?? PathNode.Root;
 			node = null;
 		}
 	}
 
 	/// <summary>The node the item belongs to on disk: its folder, or the container of a virtual item.</summary>
-	public virtual FileEntry3 DiskNode
+	public virtual PathNode DiskNode
 	{
 		get { return Folder; }
 	}
 
 	/// <summary>The item's own path node.</summary>
-	public FileEntry3 Node
+	public PathNode Node
 	{
 		get
 		{
-			FileEntry3 own = node;
+			PathNode own = node;
 			if (own == null)
 			{
 				own = folder.CreateChild(name);
@@ -167,7 +167,7 @@ public abstract class FileEntry2
 	}
 
 	/// <summary>The item's path node where its folder really is (through a link).</summary>
-	public FileEntry3 TargetNode
+	public PathNode TargetNode
 	{
 		get { return folder.IsLinked && folder.LinkTarget != null ? folder.LinkTarget.CreateChild(name) : Node; }
 	}
@@ -257,25 +257,25 @@ public abstract class FileEntry2
 	}
 
 	/// <summary>Hard links of one file (same link group).</summary>
-	public bool IsHardLinkOf(FileEntry2 other)
+	public bool IsHardLinkOf(ResultEntry other)
 	{
 		return other != null && LinkGroup != 0 && LinkGroup == other.LinkGroup;
 	}
 
 	/// <summary>The same file on disk: same link group on the same drive.</summary>
-	public bool IsSameFileAs(FileEntry2 other)
+	public bool IsSameFileAs(ResultEntry other)
 	{
-		return IsHardLinkOf(other) && FileEntry3.AreSame(DriveOf(DiskNode), DriveOf(other.DiskNode));
+		return IsHardLinkOf(other) && PathNode.AreSame(DriveOf(DiskNode), DriveOf(other.DiskNode));
 	}
 
 	/// <summary>The same file, in the same folder.</summary>
-	public bool IsSameFileInFolder(FileEntry2 other)
+	public bool IsSameFileInFolder(ResultEntry other)
 	{
-		return IsSameFileAs(other) && FileEntry3.AreSame(folder, other.folder);
+		return IsSameFileAs(other) && PathNode.AreSame(folder, other.folder);
 	}
 
 	/// <summary>Only similar: in one group, but with other content.</summary>
-	public bool IsOnlySimilarTo(FileEntry2 other)
+	public bool IsOnlySimilarTo(ResultEntry other)
 	{
 		return other != null && ContentId != other.ContentId;
 	}
@@ -337,7 +337,7 @@ public abstract class FileEntry2
 		modified = info.LastWriteTime;
 		IsReadOnly = (attributes & FileAttributes.ReadOnly) != 0;
 		IsSystem = (attributes & FileAttributes.System) != 0;
-		IsOffline = vw.IsOffline(attributes);
+		IsOffline = FileAttributeUtil.IsOffline(attributes);
 		if (UnixFileInfo != null)
 		{
 			object unixInfo = Activator.CreateInstance(UnixFileInfo, info.FullName);
@@ -351,10 +351,10 @@ public abstract class FileEntry2
 		return Node.ToString();
 	}
 
-	private static FileEntry3 DriveOf(FileEntry3 node)
+	private static PathNode DriveOf(PathNode node)
 	{
-		FileEntry3 drive = node;
-		while (drive != null && drive.GetParent() != null && drive.GetParent() != FileEntry3.Root)
+		PathNode drive = node;
+		while (drive != null && drive.GetParent() != null && drive.GetParent() != PathNode.Root)
 		{
 			drive = drive.GetParent();
 		}

@@ -1,7 +1,7 @@
 using System;
 using System.IO;
 
-public static class ms
+public static class SettingsReset
 {
 	public static void DeleteSettings()
 	{

@@ -1,6 +1,6 @@
 using System.Xml.Linq;
 
-public static class wt
+public static class XAttributeReader
 {
 	public static string ValueOr(XAttribute attribute, string defaultValue)
 	{

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using WmiDriveInfo.WmiObjects;
 
-public sealed class SearchSettings2 : SettingsBase
+public sealed class ScanSettings : SettingsBase
 {
     private SearchProfile activeProfile;
     public IList<string> IncludedPaths;
@@ -20,7 +20,7 @@ public sealed class SearchSettings2 : SettingsBase
     private long offset;
     private string[] excludedSuffixes;
     private int refreshPercent;
-    public SearchSettings2()
+    public ScanSettings()
     {
         IncludedPaths = new string[] { StringTable.Get(1926) };
         ExcludedPaths = new string[] { StringTable.Get(1927) };

@@ -11,14 +11,14 @@ using System;
 [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Resources.Tools.StronglyTypedResourceBuilder", "17.0.0.0")]
 [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
 [global::System.Runtime.CompilerServices.CompilerGeneratedAttribute()]
-internal class Resources2 {
+internal class Resources {
     
     private static global::System.Resources.ResourceManager resourceMan;
     
     private static global::System.Globalization.CultureInfo resourceCulture;
     
     [global::System.Diagnostics.CodeAnalysis.SuppressMessageAttribute("Microsoft.Performance", "CA1811:AvoidUncalledPrivateCode")]
-    internal Resources2() {
+    internal Resources() {
     }
     
     /// <summary>
@@ -28,7 +28,7 @@ internal class Resources2 {
     internal static global::System.Resources.ResourceManager ResourceManager {
         get {
             if (object.ReferenceEquals(resourceMan, null)) {
-                global::System.Resources.ResourceManager temp = new global::System.Resources.ResourceManager("DuplicateSearcherNetFramework.Properties.Resources", typeof(Resources2).Assembly);
+                global::System.Resources.ResourceManager temp = new global::System.Resources.ResourceManager("DuplicateSearcherNetFramework.Properties.Resources", typeof(Resources).Assembly);
                 resourceMan = temp;
             }
             return resourceMan;

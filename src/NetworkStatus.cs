@@ -1,6 +1,6 @@
 using System.Net.NetworkInformation;
 
-public static class uk
+public static class NetworkStatus
 {
 	public static bool IsOffline
 	{

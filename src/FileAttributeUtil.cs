@@ -1,6 +1,6 @@
 using System.IO;
 
-public static class vw
+public static class FileAttributeUtil
 {
 	private const FileAttributes RecallOnOpen = (FileAttributes)0x40000;
 
