@@ -700,6 +700,6 @@ internal sealed class AboutForm : Form, IFilterDialog
 		ResumeLayout(false);
 	}
 
-	void IFilterDialog.__n502efcb2fd8e25e3b2a30ab0(StringTableLogger logger) { SaveTranslations(logger); }
-	void IFilterDialog.__n80e22b40b6ed7b2d8127bb1c(Dictionary<string, string> strings) { ApplyTranslations(strings); }
+	void IFilterDialog.ExportTexts(StringTableLogger logger) { SaveTranslations(logger); }
+	void IFilterDialog.ApplyTexts(Dictionary<string, string> strings) { ApplyTranslations(strings); }
 }

@@ -47,14 +47,14 @@ public static class AccessEntryBuilder
 		return null;
 	}
 
-	public static bool hlb(PathNode folder)
+	public static bool IsFolderUsable(PathNode folder)
 	{
 		return folder != null && IsUsable(PathHelper.GetPath(folder.ToPath()));
 	}
 
-	public static bool hlc(PathNode node)
+	public static bool IsParentFolderUsable(PathNode node)
 	{
-		return node != null && hlb(node.GetParent());
+		return node != null && IsFolderUsable(node.GetParent());
 	}
 
 	private static bool IsUsable(string folder)

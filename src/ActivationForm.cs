@@ -166,6 +166,6 @@ internal sealed class ActivationForm : Form, IFilterDialog
         PerformLayout();
     }
 
-    void IFilterDialog.__n502efcb2fd8e25e3b2a30ab0(StringTableLogger logger) { SaveValues(logger); }
-    void IFilterDialog.__n80e22b40b6ed7b2d8127bb1c(System.Collections.Generic.Dictionary<string, string> strings) { LoadValues(strings); }
+    void IFilterDialog.ExportTexts(StringTableLogger logger) { SaveValues(logger); }
+    void IFilterDialog.ApplyTexts(System.Collections.Generic.Dictionary<string, string> strings) { LoadValues(strings); }
 }

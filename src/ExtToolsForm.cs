@@ -405,6 +405,6 @@ internal sealed class ExtToolsForm : Form, IFilterDialog
         this.ResumeLayout(false);
     }
 
-    void IFilterDialog.__n502efcb2fd8e25e3b2a30ab0(StringTableLogger logger) { SaveLocalization(logger); }
-    void IFilterDialog.__n80e22b40b6ed7b2d8127bb1c(Dictionary<string, string> strings) { ApplyLocalization(strings); }
+    void IFilterDialog.ExportTexts(StringTableLogger logger) { SaveLocalization(logger); }
+    void IFilterDialog.ApplyTexts(Dictionary<string, string> strings) { ApplyLocalization(strings); }
 }

@@ -5,11 +5,6 @@ public static class FieldValueHelper
 		return text.IsNotEmpty;
 	}
 
-	public static bool hjv(FluentString text)
-	{
-		return HasValue(text);
-	}
-
 	public static bool HasCustomText(object value)
 	{
 		if (value is FluentString)

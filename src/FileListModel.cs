@@ -420,7 +420,7 @@ internal sealed class FileListModel
             List<IGrouping<PathNode, ResultEntry>> folderGroups = group
                 .Where(x => !x.IsVirtual)
                 .ToLookup(x => x.TargetNode.GetParent())
-                .Where(g => AccessEntryBuilder.hlb(g.Key))
+                .Where(g => AccessEntryBuilder.IsFolderUsable(g.Key))
                 .ToList();
             foreach (IGrouping<PathNode, ResultEntry> folderGroup in folderGroups)
             {
@@ -451,7 +451,7 @@ internal sealed class FileListModel
         List<ResultEntry> related = EnumerableUtil.ToList<ResultEntry>(group.Where(candidate => !candidate.IsVirtual && !candidate.IsChecked && checkedItems.Any(checkedItem => checkedItem.IsSameFileInFolder(candidate) || candidate.IsSameFileInFolder(checkedItem))), group.Count);
         EnumerableUtil.ForEach<ResultEntry>(checkedItems.Concat(related), x => x.IsKeeperCandidate = false);
         bool hasChecked = checkedItems.Length != 0;
-        List<ResultEntry> others = EnumerableUtil.ToList<ResultEntry>(group.Except(checkedItems).Except(related).Where(x => !x.IsOffline && AccessEntryBuilder.hlc(x.TargetNode)), group.Count);
+        List<ResultEntry> others = EnumerableUtil.ToList<ResultEntry>(group.Except(checkedItems).Except(related).Where(x => !x.IsOffline && AccessEntryBuilder.IsParentFolderUsable(x.TargetNode)), group.Count);
         others.ForEach(x => x.IsKeeperCandidate = hasChecked);
         ResultEntry marked = others.FirstOrDefault(x => x.IsKeeper);
         if (marked != null)

@@ -61,7 +61,7 @@ internal sealed partial class FilterDialog :
     }
     foreach (Control control in this.LocalizedControls()) {
       FluentString text = LanguageManager.LookupString(strings, control.Tag as string, null, null);
-      if (FieldValueHelper.hjv(text)) {
+      if (FieldValueHelper.HasValue(text)) {
         control.Text = FluentString.ToPlainString(text);
       }
     }
@@ -138,6 +138,6 @@ internal sealed partial class FilterDialog :
     base.Dispose(disposing);
   }
 
-  void IFilterDialog.__n502efcb2fd8e25e3b2a30ab0(StringTableLogger logger) { SaveStrings(logger); }
-  void IFilterDialog.__n80e22b40b6ed7b2d8127bb1c(Dictionary<string, string> strings) { ApplyStrings(strings); }
+  void IFilterDialog.ExportTexts(StringTableLogger logger) { SaveStrings(logger); }
+  void IFilterDialog.ApplyTexts(Dictionary<string, string> strings) { ApplyStrings(strings); }
 }

@@ -5,7 +5,7 @@ using System.Collections.Generic;
 /// </summary>
 public interface IFilterDialog
 {
-	void __n502efcb2fd8e25e3b2a30ab0(StringTableLogger logger);
+	void ExportTexts(StringTableLogger logger);
 
-	void __n80e22b40b6ed7b2d8127bb1c(Dictionary<string, string> strings);
+	void ApplyTexts(Dictionary<string, string> strings);
 }

@@ -532,7 +532,7 @@ internal static class LanguageManager
 				Messages.WriteDefaults(logger);
 				foreach (IFilterDialog component in GetLocalizableComponents())
 				{
-					component.__n502efcb2fd8e25e3b2a30ab0(logger);
+					component.ExportTexts(logger);
 					if (component != MainWindow.mnq)
 					{
 						(component as IDisposable)?.Dispose();
@@ -581,22 +581,22 @@ internal static class LanguageManager
 		MainWindow mainWindow = MainWindow.mnq;
 		if (mainWindow != null)
 		{
-			mainWindow.__n80e22b40b6ed7b2d8127bb1c(strings);
+			mainWindow.ApplyTexts(strings);
 			if (mainWindow.mon != null)
 			{
-				mainWindow.mon.__n80e22b40b6ed7b2d8127bb1c(strings);
+				mainWindow.mon.ApplyTexts(strings);
 			}
 			if (mainWindow.mol != null)
 			{
-				mainWindow.mol.__n80e22b40b6ed7b2d8127bb1c(strings);
+				mainWindow.mol.ApplyTexts(strings);
 			}
 			if (mainWindow.moo != null)
 			{
-				mainWindow.moo.__n80e22b40b6ed7b2d8127bb1c(strings);
+				mainWindow.moo.ApplyTexts(strings);
 			}
 			if (mainWindow.mop != null)
 			{
-				mainWindow.mop.__n80e22b40b6ed7b2d8127bb1c(strings);
+				mainWindow.mop.ApplyTexts(strings);
 			}
 		}
 	}

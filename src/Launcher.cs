@@ -367,9 +367,9 @@ public static class Launcher
 			try
 			{
 				ja view = MainWindow.mnq?.mom;
-				if (view != null && !view.mpg)
+				if (view != null && !view.IsHidden)
 				{
-					stringBuilder.AppendLine(StringTable.Get(35) + view.Text + StringTable.Get(36) + view.fan() + "'");
+					stringBuilder.AppendLine(StringTable.Get(35) + view.Text + StringTable.Get(36) + view.GetStateText() + "'");
 				}
 				ILoadProgress progress = MainWindow.mnq?.mok.LoadProgress;
 				if (progress != null)

@@ -9,41 +9,41 @@ using System.Windows.Forms;
 
 internal sealed class LogViewerForm : Form, IFilterDialog
 {
-	private OperationRecord lastRecordAddedToTextRepresentation;
-	private readonly Dictionary<LogCategory, CheckBox> _regexToCheckbox;
+	private OperationRecord lastShownRecord;
+	private readonly Dictionary<LogCategory, CheckBox> categoryCheckBoxes;
 	private IContainer components;
-	private TextBox textBox;
-	private FlowLayoutPanel exceptionTypesPanel;
-	private CheckBox exceptionTypeOtherCheckBox;
-	private CheckBox exceptionTypePageFaultWinCheckBox;
-	private CheckBox exceptionTypePageFaultPcieCheckBox;
-	private CheckBox exceptionTypePageDirtyCheckBox;
-	private GroupBox exceptionTypesGroupBox;
-	private CheckBox exceptionTypeProcessUnresponsiveCheckBox;
-	private CheckBox exceptionTypeProcess26TimeoutCheckBox;
-	private ContextMenuStrip copyMenuStrip;
+	private TextBox logTextBox;
+	private FlowLayoutPanel operationTypesPanel;
+	private CheckBox deleteCheckBox;
+	private CheckBox deletePermanentlyCheckBox;
+	private CheckBox copyCheckBox;
+	private CheckBox moveLinkedCheckBox;
+	private GroupBox operationTypesGroupBox;
+	private CheckBox moveCheckBox;
+	private CheckBox removedFromListCheckBox;
+	private ContextMenuStrip checkMenuStrip;
 	private ToolStripMenuItem checkAllToolStripMenuItem;
 	private ToolStripMenuItem uncheckAllToolStripMenuItem;
-	private Button copyButton;
+	private Button saveButton;
 	private SaveFileDialog saveFileDialog;
-	private System.Windows.Forms.Timer timerWhichPrintsTheNewestContent;
-	private CheckBox exceptionTypePteCheckBox;
-	private CheckBox exceptionTypeBadHandleCheckBox;
-	private CheckBox exceptionTypeProcess2ACrashCheckBox;
-	private CheckBox exceptionTypeDpcCheckBox;
+	private System.Windows.Forms.Timer refreshTimer;
+	private CheckBox mergeCheckBox;
+	private CheckBox errorsCheckBox;
+	private CheckBox copyWithFoldersCheckBox;
+	private CheckBox moveFlaggedCheckBox;
 
-	private OperationLog textRepresentation
+	private OperationLog ShownLog
 	{
-		get { return _textRepresentation; }
-		set { _textRepresentation = value; }
+		get { return shownLog; }
+		set { shownLog = value; }
 	}
 
-	private Dictionary<LogCategory, CheckBox> checkBoxesByCategory
+	private Dictionary<LogCategory, CheckBox> CategoryCheckBoxes
 	{
-		get { return _regexToCheckbox; }
+		get { return categoryCheckBoxes; }
 	}
 
-	private OperationLog _textRepresentation = new OperationLog();
+	private OperationLog shownLog = new OperationLog();
 
 	public LogViewerForm()
 	{
@@ -53,42 +53,42 @@ internal sealed class LogViewerForm : Form, IFilterDialog
 			this.ApplyStrings(LanguageManager.Overrides);
 		}
 
-		_regexToCheckbox = new Dictionary<LogCategory, CheckBox>
+		categoryCheckBoxes = new Dictionary<LogCategory, CheckBox>
 		{
-			{ LogCategory.ram1, exceptionTypeOtherCheckBox },
-			{ LogCategory.pcie1, exceptionTypeOtherCheckBox },
-			{ LogCategory.ram2, exceptionTypePageFaultWinCheckBox },
-			{ LogCategory.pcie2, exceptionTypePageFaultWinCheckBox },
-			{ LogCategory.pcie3, exceptionTypePageFaultPcieCheckBox },
-			{ LogCategory.pcie5, exceptionTypePageDirtyCheckBox },
-			{ LogCategory.pcie7, exceptionTypeProcess26TimeoutCheckBox },
-			{ LogCategory.pcie8, exceptionTypeProcessUnresponsiveCheckBox },
-			{ LogCategory.pcie9, exceptionTypePteCheckBox },
-			{ LogCategory.pcie10, exceptionTypeBadHandleCheckBox },
-			{ LogCategory.pcie4, exceptionTypeProcess2ACrashCheckBox },
-			{ LogCategory.pcie6, exceptionTypeDpcCheckBox }
+			{ LogCategory.ram1, deleteCheckBox },
+			{ LogCategory.pcie1, deleteCheckBox },
+			{ LogCategory.ram2, deletePermanentlyCheckBox },
+			{ LogCategory.pcie2, deletePermanentlyCheckBox },
+			{ LogCategory.pcie3, copyCheckBox },
+			{ LogCategory.pcie5, moveLinkedCheckBox },
+			{ LogCategory.pcie7, removedFromListCheckBox },
+			{ LogCategory.pcie8, moveCheckBox },
+			{ LogCategory.pcie9, mergeCheckBox },
+			{ LogCategory.pcie10, errorsCheckBox },
+			{ LogCategory.pcie4, copyWithFoldersCheckBox },
+			{ LogCategory.pcie6, moveFlaggedCheckBox }
 		};
 
 		MainWindow.dmj(this);
 	}
 
-	private IEnumerable<Control> localizableControls()
+	private IEnumerable<Control> GetLocalizableControls()
 	{
 		return new Control[]
 		{
-			this, exceptionTypeOtherCheckBox, exceptionTypePageFaultWinCheckBox,
-			exceptionTypePageFaultPcieCheckBox, exceptionTypePageDirtyCheckBox, exceptionTypeProcess26TimeoutCheckBox,
-			exceptionTypeProcessUnresponsiveCheckBox, exceptionTypePteCheckBox, exceptionTypeBadHandleCheckBox,
-			exceptionTypeProcess2ACrashCheckBox, exceptionTypeDpcCheckBox, copyButton, exceptionTypesGroupBox
+			this, deleteCheckBox, deletePermanentlyCheckBox,
+			copyCheckBox, moveLinkedCheckBox, removedFromListCheckBox,
+			moveCheckBox, mergeCheckBox, errorsCheckBox,
+			copyWithFoldersCheckBox, moveFlaggedCheckBox, saveButton, operationTypesGroupBox
 		};
 	}
 
 	public void ApplyStrings(Dictionary<string, string> strings)
 	{
-		foreach (var control in this.localizableControls())
+		foreach (var control in this.GetLocalizableControls())
 		{
 			var text = LanguageManager.LookupString(strings, control.Tag as string, null, null);
-			if (FieldValueHelper.hjv(text))
+			if (FieldValueHelper.HasValue(text))
 			{
 				control.Text = FluentString.ToPlainString(text);
 			}
@@ -97,7 +97,7 @@ internal sealed class LogViewerForm : Form, IFilterDialog
 
 	public void SaveStrings(StringTableLogger logger)
 	{
-		foreach (var control in this.localizableControls())
+		foreach (var control in this.GetLocalizableControls())
 		{
 			logger.AddEntry(control.Tag as string, control.Text);
 		}
@@ -105,50 +105,50 @@ internal sealed class LogViewerForm : Form, IFilterDialog
 
 	public void ShowLog(OperationLog textRepresentation)
 	{
-		this.textRepresentation = textRepresentation;
+		this.ShownLog = textRepresentation;
 
-		checkBoxesToReflectContent();
-		newestContentToCheckedCheckboxes();
+		EnableCheckBoxesOfLoggedCategories();
+		RefreshLogText();
 
 		Show();
-		timerWhichPrintsTheNewestContent.Enabled = true;
+		refreshTimer.Enabled = true;
 	}
 
-	private void checkBoxesToReflectContent()
+	private void EnableCheckBoxesOfLoggedCategories()
 	{
-		EnumerableUtil.ForEach(exceptionTypesPanel.Controls.OfType<CheckBox>(), c => c.Enabled = false);
+		EnumerableUtil.ForEach(operationTypesPanel.Controls.OfType<CheckBox>(), c => c.Enabled = false);
 
 		EnumerableUtil.ForEach(
 			EnumerableUtil.WhereNotNull(
-				textRepresentation
+				ShownLog
 					.GetEntries().Select(l => l.Operation)
 					.Distinct()
-					.Select(this.checkboxForRegexMatch)),
+					.Select(this.GetCheckBox)),
 			c => c.Enabled = true);
 	}
 
-	private CheckBox checkboxForRegexMatch(LogCategory regexMatchType)
+	private CheckBox GetCheckBox(LogCategory regexMatchType)
 	{
-		return DictionaryHelpers.GetOrDefault(checkBoxesByCategory, regexMatchType);
+		return DictionaryHelpers.GetOrDefault(CategoryCheckBoxes, regexMatchType);
 	}
 
-	private void newestContentToCheckedCheckboxes()
+	private void RefreshLogText()
 	{
-		var selectionStart = textBox.SelectionStart;
-		var oldTextLength = textBox.Text.Length;
+		var selectionStart = logTextBox.SelectionStart;
+		var oldTextLength = logTextBox.Text.Length;
 
-		textBox.Clear();
+		logTextBox.Clear();
 
 		try
 		{
-			var currentTextRepresentation = this.textRepresentation;
+			var currentTextRepresentation = this.ShownLog;
 			if (currentTextRepresentation.Count > 0)
 			{
 				var sb = new StringBuilder(4096);
 
 				foreach (var line in currentTextRepresentation.GetEntries())
 				{
-					var checkBox = this.checkboxForRegexMatch(line.Operation);
+					var checkBox = this.GetCheckBox(line.Operation);
 					if (checkBox != null && checkBox.Checked)
 					{
 						sb.Append(line.Timestamp.ToLongTimeString());
@@ -157,27 +157,27 @@ internal sealed class LogViewerForm : Form, IFilterDialog
 					}
 				}
 
-				textBox.Text = sb.ToString();
+				logTextBox.Text = sb.ToString();
 			}
 
 			if (selectionStart > 0)
 			{
-				if (selectionStart == oldTextLength || selectionStart >= textBox.Text.Length)
+				if (selectionStart == oldTextLength || selectionStart >= logTextBox.Text.Length)
 				{
-					textBox.SelectionStart = textBox.Text.Length; // Caret is towards end always
+					logTextBox.SelectionStart = logTextBox.Text.Length; // Caret is towards end always
 				}
 				else
 				{
-					textBox.SelectionStart = selectionStart;
+					logTextBox.SelectionStart = selectionStart;
 				}
 
-				textBox.ScrollToCaret();
+				logTextBox.ScrollToCaret();
 			}
 
-			textBox.SelectionLength = 1;
-			textBox.SelectionLength = 0;
+			logTextBox.SelectionLength = 1;
+			logTextBox.SelectionLength = 0;
 
-			lastRecordAddedToTextRepresentation =
+			lastShownRecord =
 				currentTextRepresentation.GetEntries().LastOrDefault();
 		}
 		catch (Exception e)
@@ -191,14 +191,14 @@ internal sealed class LogViewerForm : Form, IFilterDialog
 		var check = sender == checkAllToolStripMenuItem;
 
 		EnumerableUtil.ForEach(
-			exceptionTypesPanel.Controls.OfType<CheckBox>()
+			operationTypesPanel.Controls.OfType<CheckBox>()
 				.Where(c => c.Enabled),
 			c => c.Checked = check);
 	}
 
-	private void exceptionTypeCheckBox_CheckedChanged(object sender, EventArgs e)
+	private void operationTypeCheckBox_CheckedChanged(object sender, EventArgs e)
 	{
-		newestContentToCheckedCheckboxes();
+		RefreshLogText();
 	}
 
 	protected override void Dispose(bool disposing)
@@ -214,71 +214,71 @@ internal sealed class LogViewerForm : Form, IFilterDialog
 	private void InitializeComponent()
 	{
 		this.components = new Container();
-		this.textBox = new TextBox();
-		this.exceptionTypesPanel = new FlowLayoutPanel();
-		this.copyMenuStrip = new ContextMenuStrip(this.components);
+		this.logTextBox = new TextBox();
+		this.operationTypesPanel = new FlowLayoutPanel();
+		this.checkMenuStrip = new ContextMenuStrip(this.components);
 		this.checkAllToolStripMenuItem = new ToolStripMenuItem();
 		this.uncheckAllToolStripMenuItem = new ToolStripMenuItem();
-		this.exceptionTypeOtherCheckBox = new CheckBox();
-		this.exceptionTypePageFaultWinCheckBox = new CheckBox();
-		this.exceptionTypePageFaultPcieCheckBox = new CheckBox();
-		this.exceptionTypePageDirtyCheckBox = new CheckBox();
-		this.exceptionTypeProcessUnresponsiveCheckBox = new CheckBox();
-		this.exceptionTypeProcess26TimeoutCheckBox = new CheckBox();
-		this.exceptionTypePteCheckBox = new CheckBox();
-		this.exceptionTypeBadHandleCheckBox = new CheckBox();
-		this.exceptionTypesGroupBox = new GroupBox();
-		this.copyButton = new Button();
+		this.deleteCheckBox = new CheckBox();
+		this.deletePermanentlyCheckBox = new CheckBox();
+		this.copyCheckBox = new CheckBox();
+		this.moveLinkedCheckBox = new CheckBox();
+		this.moveCheckBox = new CheckBox();
+		this.removedFromListCheckBox = new CheckBox();
+		this.mergeCheckBox = new CheckBox();
+		this.errorsCheckBox = new CheckBox();
+		this.operationTypesGroupBox = new GroupBox();
+		this.saveButton = new Button();
 		this.saveFileDialog = new SaveFileDialog();
-		this.timerWhichPrintsTheNewestContent = new System.Windows.Forms.Timer(this.components);
-		this.exceptionTypeProcess2ACrashCheckBox = new CheckBox();
-		this.exceptionTypeDpcCheckBox = new CheckBox();
-		this.exceptionTypesPanel.SuspendLayout();
-		this.copyMenuStrip.SuspendLayout();
-		this.exceptionTypesGroupBox.SuspendLayout();
+		this.refreshTimer = new System.Windows.Forms.Timer(this.components);
+		this.copyWithFoldersCheckBox = new CheckBox();
+		this.moveFlaggedCheckBox = new CheckBox();
+		this.operationTypesPanel.SuspendLayout();
+		this.checkMenuStrip.SuspendLayout();
+		this.operationTypesGroupBox.SuspendLayout();
 		this.SuspendLayout();
 		// 
-		// textBox
+		// logTextBox
 		// 
-		this.textBox.Anchor = AnchorStyles.Top | AnchorStyles.Bottom |
+		this.logTextBox.Anchor = AnchorStyles.Top | AnchorStyles.Bottom |
 		                      AnchorStyles.Left | AnchorStyles.Right;
-		this.textBox.BackColor = SystemColors.Window;
-		this.textBox.Location = new Point(15, 83);
-		this.textBox.Multiline = true;
-		this.textBox.Name = "";
-		this.textBox.ReadOnly = true;
-		this.textBox.ScrollBars = ScrollBars.Both;
-		this.textBox.Size = new Size(819, 192);
-		this.textBox.TabIndex = 0;
+		this.logTextBox.BackColor = SystemColors.Window;
+		this.logTextBox.Location = new Point(15, 83);
+		this.logTextBox.Multiline = true;
+		this.logTextBox.Name = "";
+		this.logTextBox.ReadOnly = true;
+		this.logTextBox.ScrollBars = ScrollBars.Both;
+		this.logTextBox.Size = new Size(819, 192);
+		this.logTextBox.TabIndex = 0;
 		// 
-		// exceptionTypesPanel
+		// operationTypesPanel
 		// 
-		this.exceptionTypesPanel.ContextMenuStrip = this.copyMenuStrip;
-		this.exceptionTypesPanel.Controls.Add(this.exceptionTypeOtherCheckBox);
-		this.exceptionTypesPanel.Controls.Add(this.exceptionTypePageFaultWinCheckBox);
-		this.exceptionTypesPanel.Controls.Add(this.exceptionTypePageFaultPcieCheckBox);
-		this.exceptionTypesPanel.Controls.Add(this.exceptionTypePageDirtyCheckBox);
-		this.exceptionTypesPanel.Controls.Add(this.exceptionTypeProcessUnresponsiveCheckBox);
-		this.exceptionTypesPanel.Controls.Add(this.exceptionTypeProcess26TimeoutCheckBox);
-		this.exceptionTypesPanel.Controls.Add(this.exceptionTypePteCheckBox);
-		this.exceptionTypesPanel.Controls.Add(this.exceptionTypeBadHandleCheckBox);
-		this.exceptionTypesPanel.Controls.Add(this.exceptionTypeProcess2ACrashCheckBox);
-		this.exceptionTypesPanel.Controls.Add(this.exceptionTypeDpcCheckBox);
-		this.exceptionTypesPanel.Dock = DockStyle.Fill;
-		this.exceptionTypesPanel.FlowDirection = FlowDirection.TopDown;
-		this.exceptionTypesPanel.Location = new Point(3, 16);
-		this.exceptionTypesPanel.Name = "";
-		this.exceptionTypesPanel.Size = new Size(816, 50);
-		this.exceptionTypesPanel.TabIndex = 1;
+		this.operationTypesPanel.ContextMenuStrip = this.checkMenuStrip;
+		this.operationTypesPanel.Controls.Add(this.deleteCheckBox);
+		this.operationTypesPanel.Controls.Add(this.deletePermanentlyCheckBox);
+		this.operationTypesPanel.Controls.Add(this.copyCheckBox);
+		this.operationTypesPanel.Controls.Add(this.moveLinkedCheckBox);
+		this.operationTypesPanel.Controls.Add(this.moveCheckBox);
+		this.operationTypesPanel.Controls.Add(this.removedFromListCheckBox);
+		this.operationTypesPanel.Controls.Add(this.mergeCheckBox);
+		this.operationTypesPanel.Controls.Add(this.errorsCheckBox);
+		this.operationTypesPanel.Controls.Add(this.copyWithFoldersCheckBox);
+		this.operationTypesPanel.Controls.Add(this.moveFlaggedCheckBox);
+		this.operationTypesPanel.Dock = DockStyle.Fill;
+		this.operationTypesPanel.FlowDirection = FlowDirection.TopDown;
+		this.operationTypesPanel.Location = new Point(3, 16);
+		this.operationTypesPanel.Name = "";
+		this.operationTypesPanel.Size = new Size(816, 50);
+		this.operationTypesPanel.TabIndex = 1;
 		// 
-		// copyMenuStrip
+		// checkMenuStrip
 		// 
-		this.copyMenuStrip.Items.AddRange(new ToolStripItem[]
+		this.checkMenuStrip.Items.AddRange(new ToolStripItem[]
 		{
 			this.checkAllToolStripMenuItem, this.uncheckAllToolStripMenuItem
 		});
-		this.copyMenuStrip.Name = "";
-		this.copyMenuStrip.Size = new Size(138, 48);
+		this.checkMenuStrip.Name = "";
+		this.checkMenuStrip.Size = new Size(138, 48);
 		// 
 		// checkAllToolStripMenuItem
 		// 
@@ -296,146 +296,146 @@ internal sealed class LogViewerForm : Form, IFilterDialog
 		this.uncheckAllToolStripMenuItem.Text = StringTable.Get(668);
 		this.uncheckAllToolStripMenuItem.Click += this.checkAllMenuItem_Click;
 		// 
-		// exceptionTypeOtherCheckBox
+		// deleteCheckBox
 		// 
-		this.exceptionTypeOtherCheckBox.AutoSize = true;
-		this.exceptionTypeOtherCheckBox.Checked = true;
-		this.exceptionTypeOtherCheckBox.CheckState = CheckState.Checked;
-		this.exceptionTypeOtherCheckBox.ContextMenuStrip = this.copyMenuStrip;
-		this.exceptionTypeOtherCheckBox.Location = new Point(3, 3);
-		this.exceptionTypeOtherCheckBox.Name = "";
-		this.exceptionTypeOtherCheckBox.Size = new Size(57, 17);
-		this.exceptionTypeOtherCheckBox.TabIndex = 0;
-		this.exceptionTypeOtherCheckBox.Tag = StringTable.Get(688);
-		this.exceptionTypeOtherCheckBox.Text = StringTable.Get(688);
-		this.exceptionTypeOtherCheckBox.UseVisualStyleBackColor = true;
-		this.exceptionTypeOtherCheckBox.CheckedChanged += this.exceptionTypeCheckBox_CheckedChanged;
+		this.deleteCheckBox.AutoSize = true;
+		this.deleteCheckBox.Checked = true;
+		this.deleteCheckBox.CheckState = CheckState.Checked;
+		this.deleteCheckBox.ContextMenuStrip = this.checkMenuStrip;
+		this.deleteCheckBox.Location = new Point(3, 3);
+		this.deleteCheckBox.Name = "";
+		this.deleteCheckBox.Size = new Size(57, 17);
+		this.deleteCheckBox.TabIndex = 0;
+		this.deleteCheckBox.Tag = StringTable.Get(688);
+		this.deleteCheckBox.Text = StringTable.Get(688);
+		this.deleteCheckBox.UseVisualStyleBackColor = true;
+		this.deleteCheckBox.CheckedChanged += this.operationTypeCheckBox_CheckedChanged;
 		// 
-		// exceptionTypePageFaultWinCheckBox
+		// deletePermanentlyCheckBox
 		// 
-		this.exceptionTypePageFaultWinCheckBox.AutoSize = true;
-		this.exceptionTypePageFaultWinCheckBox.Checked = true;
-		this.exceptionTypePageFaultWinCheckBox.CheckState = CheckState.Checked;
-		this.exceptionTypePageFaultWinCheckBox.ContextMenuStrip = this.copyMenuStrip;
-		this.exceptionTypePageFaultWinCheckBox.Location = new Point(3, 26);
-		this.exceptionTypePageFaultWinCheckBox.Name = "";
-		this.exceptionTypePageFaultWinCheckBox.Size = new Size(133, 17);
-		this.exceptionTypePageFaultWinCheckBox.TabIndex = 1;
-		this.exceptionTypePageFaultWinCheckBox.Tag = StringTable.Get(689);
-		this.exceptionTypePageFaultWinCheckBox.Text = StringTable.Get(690);
-		this.exceptionTypePageFaultWinCheckBox.UseVisualStyleBackColor = true;
-		this.exceptionTypePageFaultWinCheckBox.CheckedChanged += this.exceptionTypeCheckBox_CheckedChanged;
+		this.deletePermanentlyCheckBox.AutoSize = true;
+		this.deletePermanentlyCheckBox.Checked = true;
+		this.deletePermanentlyCheckBox.CheckState = CheckState.Checked;
+		this.deletePermanentlyCheckBox.ContextMenuStrip = this.checkMenuStrip;
+		this.deletePermanentlyCheckBox.Location = new Point(3, 26);
+		this.deletePermanentlyCheckBox.Name = "";
+		this.deletePermanentlyCheckBox.Size = new Size(133, 17);
+		this.deletePermanentlyCheckBox.TabIndex = 1;
+		this.deletePermanentlyCheckBox.Tag = StringTable.Get(689);
+		this.deletePermanentlyCheckBox.Text = StringTable.Get(690);
+		this.deletePermanentlyCheckBox.UseVisualStyleBackColor = true;
+		this.deletePermanentlyCheckBox.CheckedChanged += this.operationTypeCheckBox_CheckedChanged;
 		// 
-		// exceptionTypePageFaultPcieCheckBox
+		// copyCheckBox
 		// 
-		this.exceptionTypePageFaultPcieCheckBox.AutoSize = true;
-		this.exceptionTypePageFaultPcieCheckBox.Checked = true;
-		this.exceptionTypePageFaultPcieCheckBox.CheckState = CheckState.Checked;
-		this.exceptionTypePageFaultPcieCheckBox.ContextMenuStrip = this.copyMenuStrip;
-		this.exceptionTypePageFaultPcieCheckBox.Location = new Point(142, 3);
-		this.exceptionTypePageFaultPcieCheckBox.Name = "";
-		this.exceptionTypePageFaultPcieCheckBox.Size = new Size(169, 17);
-		this.exceptionTypePageFaultPcieCheckBox.TabIndex = 2;
-		this.exceptionTypePageFaultPcieCheckBox.Tag = StringTable.Get(691);
-		this.exceptionTypePageFaultPcieCheckBox.Text = StringTable.Get(692);
-		this.exceptionTypePageFaultPcieCheckBox.UseVisualStyleBackColor = true;
-		this.exceptionTypePageFaultPcieCheckBox.CheckedChanged += this.exceptionTypeCheckBox_CheckedChanged;
+		this.copyCheckBox.AutoSize = true;
+		this.copyCheckBox.Checked = true;
+		this.copyCheckBox.CheckState = CheckState.Checked;
+		this.copyCheckBox.ContextMenuStrip = this.checkMenuStrip;
+		this.copyCheckBox.Location = new Point(142, 3);
+		this.copyCheckBox.Name = "";
+		this.copyCheckBox.Size = new Size(169, 17);
+		this.copyCheckBox.TabIndex = 2;
+		this.copyCheckBox.Tag = StringTable.Get(691);
+		this.copyCheckBox.Text = StringTable.Get(692);
+		this.copyCheckBox.UseVisualStyleBackColor = true;
+		this.copyCheckBox.CheckedChanged += this.operationTypeCheckBox_CheckedChanged;
 		// 
-		// exceptionTypePageDirtyCheckBox
+		// moveLinkedCheckBox
 		// 
-		this.exceptionTypePageDirtyCheckBox.AutoSize = true;
-		this.exceptionTypePageDirtyCheckBox.Checked = true;
-		this.exceptionTypePageDirtyCheckBox.CheckState = CheckState.Checked;
-		this.exceptionTypePageDirtyCheckBox.ContextMenuStrip = this.copyMenuStrip;
-		this.exceptionTypePageDirtyCheckBox.Location = new Point(142, 26);
-		this.exceptionTypePageDirtyCheckBox.Name = "";
-		this.exceptionTypePageDirtyCheckBox.Size = new Size(115, 17);
-		this.exceptionTypePageDirtyCheckBox.TabIndex = 3;
-		this.exceptionTypePageDirtyCheckBox.Tag = StringTable.Get(693);
-		this.exceptionTypePageDirtyCheckBox.Text = StringTable.Get(694);
-		this.exceptionTypePageDirtyCheckBox.UseVisualStyleBackColor = true;
-		this.exceptionTypePageDirtyCheckBox.CheckedChanged += this.exceptionTypeCheckBox_CheckedChanged;
+		this.moveLinkedCheckBox.AutoSize = true;
+		this.moveLinkedCheckBox.Checked = true;
+		this.moveLinkedCheckBox.CheckState = CheckState.Checked;
+		this.moveLinkedCheckBox.ContextMenuStrip = this.checkMenuStrip;
+		this.moveLinkedCheckBox.Location = new Point(142, 26);
+		this.moveLinkedCheckBox.Name = "";
+		this.moveLinkedCheckBox.Size = new Size(115, 17);
+		this.moveLinkedCheckBox.TabIndex = 3;
+		this.moveLinkedCheckBox.Tag = StringTable.Get(693);
+		this.moveLinkedCheckBox.Text = StringTable.Get(694);
+		this.moveLinkedCheckBox.UseVisualStyleBackColor = true;
+		this.moveLinkedCheckBox.CheckedChanged += this.operationTypeCheckBox_CheckedChanged;
 		// 
-		// exceptionTypeProcessUnresponsiveCheckBox
+		// moveCheckBox
 		// 
-		this.exceptionTypeProcessUnresponsiveCheckBox.AutoSize = true;
-		this.exceptionTypeProcessUnresponsiveCheckBox.Checked = true;
-		this.exceptionTypeProcessUnresponsiveCheckBox.CheckState = CheckState.Checked;
-		this.exceptionTypeProcessUnresponsiveCheckBox.ContextMenuStrip = this.copyMenuStrip;
-		this.exceptionTypeProcessUnresponsiveCheckBox.Location = new Point(317, 3);
-		this.exceptionTypeProcessUnresponsiveCheckBox.Name = "";
-		this.exceptionTypeProcessUnresponsiveCheckBox.Size = new Size(53, 17);
-		this.exceptionTypeProcessUnresponsiveCheckBox.TabIndex = 4;
-		this.exceptionTypeProcessUnresponsiveCheckBox.Tag = StringTable.Get(695);
-		this.exceptionTypeProcessUnresponsiveCheckBox.Text = StringTable.Get(695);
-		this.exceptionTypeProcessUnresponsiveCheckBox.UseVisualStyleBackColor = true;
-		this.exceptionTypeProcessUnresponsiveCheckBox.CheckedChanged += this.exceptionTypeCheckBox_CheckedChanged;
+		this.moveCheckBox.AutoSize = true;
+		this.moveCheckBox.Checked = true;
+		this.moveCheckBox.CheckState = CheckState.Checked;
+		this.moveCheckBox.ContextMenuStrip = this.checkMenuStrip;
+		this.moveCheckBox.Location = new Point(317, 3);
+		this.moveCheckBox.Name = "";
+		this.moveCheckBox.Size = new Size(53, 17);
+		this.moveCheckBox.TabIndex = 4;
+		this.moveCheckBox.Tag = StringTable.Get(695);
+		this.moveCheckBox.Text = StringTable.Get(695);
+		this.moveCheckBox.UseVisualStyleBackColor = true;
+		this.moveCheckBox.CheckedChanged += this.operationTypeCheckBox_CheckedChanged;
 		// 
-		// exceptionTypeProcess26TimeoutCheckBox
+		// removedFromListCheckBox
 		// 
-		this.exceptionTypeProcess26TimeoutCheckBox.AutoSize = true;
-		this.exceptionTypeProcess26TimeoutCheckBox.Checked = true;
-		this.exceptionTypeProcess26TimeoutCheckBox.CheckState = CheckState.Checked;
-		this.exceptionTypeProcess26TimeoutCheckBox.ContextMenuStrip = this.copyMenuStrip;
-		this.exceptionTypeProcess26TimeoutCheckBox.Location = new Point(317, 26);
-		this.exceptionTypeProcess26TimeoutCheckBox.Name = "";
-		this.exceptionTypeProcess26TimeoutCheckBox.Size = new Size(66, 17);
-		this.exceptionTypeProcess26TimeoutCheckBox.TabIndex = 5;
-		this.exceptionTypeProcess26TimeoutCheckBox.Tag = StringTable.Get(696);
-		this.exceptionTypeProcess26TimeoutCheckBox.Text = StringTable.Get(696);
-		this.exceptionTypeProcess26TimeoutCheckBox.UseVisualStyleBackColor = true;
-		this.exceptionTypeProcess26TimeoutCheckBox.CheckedChanged += this.exceptionTypeCheckBox_CheckedChanged;
+		this.removedFromListCheckBox.AutoSize = true;
+		this.removedFromListCheckBox.Checked = true;
+		this.removedFromListCheckBox.CheckState = CheckState.Checked;
+		this.removedFromListCheckBox.ContextMenuStrip = this.checkMenuStrip;
+		this.removedFromListCheckBox.Location = new Point(317, 26);
+		this.removedFromListCheckBox.Name = "";
+		this.removedFromListCheckBox.Size = new Size(66, 17);
+		this.removedFromListCheckBox.TabIndex = 5;
+		this.removedFromListCheckBox.Tag = StringTable.Get(696);
+		this.removedFromListCheckBox.Text = StringTable.Get(696);
+		this.removedFromListCheckBox.UseVisualStyleBackColor = true;
+		this.removedFromListCheckBox.CheckedChanged += this.operationTypeCheckBox_CheckedChanged;
 		// 
-		// exceptionTypePteCheckBox
+		// mergeCheckBox
 		// 
-		this.exceptionTypePteCheckBox.AutoSize = true;
-		this.exceptionTypePteCheckBox.Checked = true;
-		this.exceptionTypePteCheckBox.CheckState = CheckState.Checked;
-		this.exceptionTypePteCheckBox.Location = new Point(389, 3);
-		this.exceptionTypePteCheckBox.Name = "";
-		this.exceptionTypePteCheckBox.Size = new Size(72, 17);
-		this.exceptionTypePteCheckBox.TabIndex = 5;
-		this.exceptionTypePteCheckBox.Tag = StringTable.Get(697);
-		this.exceptionTypePteCheckBox.Text = StringTable.Get(697);
-		this.exceptionTypePteCheckBox.UseVisualStyleBackColor = true;
-		this.exceptionTypePteCheckBox.CheckedChanged += this.exceptionTypeCheckBox_CheckedChanged;
+		this.mergeCheckBox.AutoSize = true;
+		this.mergeCheckBox.Checked = true;
+		this.mergeCheckBox.CheckState = CheckState.Checked;
+		this.mergeCheckBox.Location = new Point(389, 3);
+		this.mergeCheckBox.Name = "";
+		this.mergeCheckBox.Size = new Size(72, 17);
+		this.mergeCheckBox.TabIndex = 5;
+		this.mergeCheckBox.Tag = StringTable.Get(697);
+		this.mergeCheckBox.Text = StringTable.Get(697);
+		this.mergeCheckBox.UseVisualStyleBackColor = true;
+		this.mergeCheckBox.CheckedChanged += this.operationTypeCheckBox_CheckedChanged;
 		// 
-		// exceptionTypeBadHandleCheckBox
+		// errorsCheckBox
 		// 
-		this.exceptionTypeBadHandleCheckBox.AutoSize = true;
-		this.exceptionTypeBadHandleCheckBox.Checked = true;
-		this.exceptionTypeBadHandleCheckBox.CheckState = CheckState.Checked;
-		this.exceptionTypeBadHandleCheckBox.Location = new Point(389, 26);
-		this.exceptionTypeBadHandleCheckBox.Name = "";
-		this.exceptionTypeBadHandleCheckBox.Size = new Size(65, 17);
-		this.exceptionTypeBadHandleCheckBox.TabIndex = 5;
-		this.exceptionTypeBadHandleCheckBox.Tag = StringTable.Get(698);
-		this.exceptionTypeBadHandleCheckBox.Text = StringTable.Get(698);
-		this.exceptionTypeBadHandleCheckBox.UseVisualStyleBackColor = true;
-		this.exceptionTypeBadHandleCheckBox.CheckedChanged += this.exceptionTypeCheckBox_CheckedChanged;
+		this.errorsCheckBox.AutoSize = true;
+		this.errorsCheckBox.Checked = true;
+		this.errorsCheckBox.CheckState = CheckState.Checked;
+		this.errorsCheckBox.Location = new Point(389, 26);
+		this.errorsCheckBox.Name = "";
+		this.errorsCheckBox.Size = new Size(65, 17);
+		this.errorsCheckBox.TabIndex = 5;
+		this.errorsCheckBox.Tag = StringTable.Get(698);
+		this.errorsCheckBox.Text = StringTable.Get(698);
+		this.errorsCheckBox.UseVisualStyleBackColor = true;
+		this.errorsCheckBox.CheckedChanged += this.operationTypeCheckBox_CheckedChanged;
 		// 
-		// exceptionTypesGroupBox
+		// operationTypesGroupBox
 		// 
-		this.exceptionTypesGroupBox.Controls.Add(this.exceptionTypesPanel);
-		this.exceptionTypesGroupBox.Location = new Point(12, 8);
-		this.exceptionTypesGroupBox.Name = "";
-		this.exceptionTypesGroupBox.Size = new Size(822, 69);
-		this.exceptionTypesGroupBox.TabIndex = 2;
-		this.exceptionTypesGroupBox.TabStop = false;
-		this.exceptionTypesGroupBox.Tag = StringTable.Get(699);
-		this.exceptionTypesGroupBox.Text = StringTable.Get(700);
+		this.operationTypesGroupBox.Controls.Add(this.operationTypesPanel);
+		this.operationTypesGroupBox.Location = new Point(12, 8);
+		this.operationTypesGroupBox.Name = "";
+		this.operationTypesGroupBox.Size = new Size(822, 69);
+		this.operationTypesGroupBox.TabIndex = 2;
+		this.operationTypesGroupBox.TabStop = false;
+		this.operationTypesGroupBox.Tag = StringTable.Get(699);
+		this.operationTypesGroupBox.Text = StringTable.Get(700);
 		// 
-		// copyButton
+		// saveButton
 		// 
-		this.copyButton.Anchor = AnchorStyles.Bottom | AnchorStyles.Right;
-		this.copyButton.Location = new Point(695, 283);
-		this.copyButton.Name = "";
-		this.copyButton.Size = new Size(139, 23);
-		this.copyButton.TabIndex = 3;
-		this.copyButton.Tag = StringTable.Get(701);
-		this.copyButton.Text = StringTable.Get(702);
-		this.copyButton.UseVisualStyleBackColor = true;
-		this.copyButton.Click += delegate
+		this.saveButton.Anchor = AnchorStyles.Bottom | AnchorStyles.Right;
+		this.saveButton.Location = new Point(695, 283);
+		this.saveButton.Name = "";
+		this.saveButton.Size = new Size(139, 23);
+		this.saveButton.TabIndex = 3;
+		this.saveButton.Tag = StringTable.Get(701);
+		this.saveButton.Text = StringTable.Get(702);
+		this.saveButton.UseVisualStyleBackColor = true;
+		this.saveButton.Click += delegate
 		{
 			this.saveFileDialog.FileName = string.Format(System.Globalization.CultureInfo.CurrentCulture,
 				StringTable.Get(687), DateTime.Now);
@@ -444,7 +444,7 @@ internal sealed class LogViewerForm : Form, IFilterDialog
 			{
 				try
 				{
-					File.WriteAllText(this.saveFileDialog.FileName, this.textBox.Text, Encoding.UTF8);
+					File.WriteAllText(this.saveFileDialog.FileName, this.logTextBox.Text, Encoding.UTF8);
 				}
 				catch (Exception e)
 				{
@@ -459,54 +459,54 @@ internal sealed class LogViewerForm : Form, IFilterDialog
 		this.saveFileDialog.Tag = StringTable.Get(704);
 		this.saveFileDialog.Title = StringTable.Get(705);
 		// 
-		// timerWhichPrintsTheNewestContent
+		// refreshTimer
 		// 
-		this.timerWhichPrintsTheNewestContent.Interval = 1000;
-		this.timerWhichPrintsTheNewestContent.Tick += delegate
+		this.refreshTimer.Interval = 1000;
+		this.refreshTimer.Tick += delegate
 		{
-			if (textRepresentation.GetEntries().LastOrDefault() !=
-			    lastRecordAddedToTextRepresentation)
+			if (ShownLog.GetEntries().LastOrDefault() !=
+			    lastShownRecord)
 			{
-				this.newestContentToCheckedCheckboxes();
+				this.RefreshLogText();
 			}
 		};
 		// 
-		// exceptionTypeProcess2ACrashCheckBox
+		// copyWithFoldersCheckBox
 		// 
-		this.exceptionTypeProcess2ACrashCheckBox.AutoSize = true;
-		this.exceptionTypeProcess2ACrashCheckBox.Checked = true;
-		this.exceptionTypeProcess2ACrashCheckBox.CheckState = CheckState.Checked;
-		this.exceptionTypeProcess2ACrashCheckBox.Location = new Point(467, 3);
-		this.exceptionTypeProcess2ACrashCheckBox.Name = "";
-		this.exceptionTypeProcess2ACrashCheckBox.Size = new Size(188, 17);
-		this.exceptionTypeProcess2ACrashCheckBox.TabIndex = 2;
-		this.exceptionTypeProcess2ACrashCheckBox.Tag = StringTable.Get(706);
-		this.exceptionTypeProcess2ACrashCheckBox.Text = StringTable.Get(707);
-		this.exceptionTypeProcess2ACrashCheckBox.UseVisualStyleBackColor = true;
-		this.exceptionTypeProcess2ACrashCheckBox.CheckedChanged += this.exceptionTypeCheckBox_CheckedChanged;
+		this.copyWithFoldersCheckBox.AutoSize = true;
+		this.copyWithFoldersCheckBox.Checked = true;
+		this.copyWithFoldersCheckBox.CheckState = CheckState.Checked;
+		this.copyWithFoldersCheckBox.Location = new Point(467, 3);
+		this.copyWithFoldersCheckBox.Name = "";
+		this.copyWithFoldersCheckBox.Size = new Size(188, 17);
+		this.copyWithFoldersCheckBox.TabIndex = 2;
+		this.copyWithFoldersCheckBox.Tag = StringTable.Get(706);
+		this.copyWithFoldersCheckBox.Text = StringTable.Get(707);
+		this.copyWithFoldersCheckBox.UseVisualStyleBackColor = true;
+		this.copyWithFoldersCheckBox.CheckedChanged += this.operationTypeCheckBox_CheckedChanged;
 		// 
-		// exceptionTypeDpcCheckBox
+		// moveFlaggedCheckBox
 		// 
-		this.exceptionTypeDpcCheckBox.AutoSize = true;
-		this.exceptionTypeDpcCheckBox.Checked = true;
-		this.exceptionTypeDpcCheckBox.CheckState = CheckState.Checked;
-		this.exceptionTypeDpcCheckBox.Location = new Point(467, 26);
-		this.exceptionTypeDpcCheckBox.Name = "";
-		this.exceptionTypeDpcCheckBox.Size = new Size(188, 17);
-		this.exceptionTypeDpcCheckBox.TabIndex = 2;
-		this.exceptionTypeDpcCheckBox.Tag = StringTable.Get(708);
-		this.exceptionTypeDpcCheckBox.Text = StringTable.Get(709);
-		this.exceptionTypeDpcCheckBox.UseVisualStyleBackColor = true;
-		this.exceptionTypeDpcCheckBox.CheckedChanged += this.exceptionTypeCheckBox_CheckedChanged;
+		this.moveFlaggedCheckBox.AutoSize = true;
+		this.moveFlaggedCheckBox.Checked = true;
+		this.moveFlaggedCheckBox.CheckState = CheckState.Checked;
+		this.moveFlaggedCheckBox.Location = new Point(467, 26);
+		this.moveFlaggedCheckBox.Name = "";
+		this.moveFlaggedCheckBox.Size = new Size(188, 17);
+		this.moveFlaggedCheckBox.TabIndex = 2;
+		this.moveFlaggedCheckBox.Tag = StringTable.Get(708);
+		this.moveFlaggedCheckBox.Text = StringTable.Get(709);
+		this.moveFlaggedCheckBox.UseVisualStyleBackColor = true;
+		this.moveFlaggedCheckBox.CheckedChanged += this.operationTypeCheckBox_CheckedChanged;
 		// 
 		// LogViewerForm
 		// 
 		this.AutoScaleDimensions = new SizeF(6F, 13F);
 		this.AutoScaleMode = AutoScaleMode.Font;
 		this.ClientSize = new Size(843, 318);
-		this.Controls.Add(this.copyButton);
-		this.Controls.Add(this.textBox);
-		this.Controls.Add(this.exceptionTypesGroupBox);
+		this.Controls.Add(this.saveButton);
+		this.Controls.Add(this.logTextBox);
+		this.Controls.Add(this.operationTypesGroupBox);
 		this.Font = new Font(StringTable.Get(544), 8.25F, FontStyle.Regular,
 			GraphicsUnit.Point, (byte)204);
 		this.FormBorderStyle = FormBorderStyle.SizableToolWindow;
@@ -521,16 +521,16 @@ internal sealed class LogViewerForm : Form, IFilterDialog
 			}
 
 			Visible = false;
-			timerWhichPrintsTheNewestContent.Enabled = false;
+			refreshTimer.Enabled = false;
 		};
-		this.exceptionTypesPanel.ResumeLayout(false);
-		this.exceptionTypesPanel.PerformLayout();
-		this.copyMenuStrip.ResumeLayout(false);
-		this.exceptionTypesGroupBox.ResumeLayout(false);
+		this.operationTypesPanel.ResumeLayout(false);
+		this.operationTypesPanel.PerformLayout();
+		this.checkMenuStrip.ResumeLayout(false);
+		this.operationTypesGroupBox.ResumeLayout(false);
 		this.ResumeLayout(false);
 		this.PerformLayout();
 	}
 
-	void IFilterDialog.__n502efcb2fd8e25e3b2a30ab0(StringTableLogger logger) { SaveStrings(logger); }
-	void IFilterDialog.__n80e22b40b6ed7b2d8127bb1c(Dictionary<string, string> strings) { ApplyStrings(strings); }
+	void IFilterDialog.ExportTexts(StringTableLogger logger) { SaveStrings(logger); }
+	void IFilterDialog.ApplyTexts(Dictionary<string, string> strings) { ApplyStrings(strings); }
 }

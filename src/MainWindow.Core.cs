@@ -276,7 +276,7 @@ internal sealed partial class MainWindow
 
     // ---- translation (IFilterDialog) ----
 
-    public void __n502efcb2fd8e25e3b2a30ab0(StringTableLogger logger)
+    public void ExportTexts(StringTableLogger logger)
     {
         foreach (ToolStripItem item in GetLocalizableItems())
             logger.AddEntry(item.Tag as string, item.Text);
@@ -284,7 +284,7 @@ internal sealed partial class MainWindow
             logger.AddEntry(control.Tag as string, control.Text);
     }
 
-    public void __n80e22b40b6ed7b2d8127bb1c(Dictionary<string, string> strings)
+    public void ApplyTexts(Dictionary<string, string> strings)
     {
         foreach (ToolStripItem item in GetLocalizableItems())
             SetValueToComponent(strings, item);

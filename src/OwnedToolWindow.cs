@@ -31,7 +31,7 @@ internal sealed class OwnedToolWindow : TextWindow, IFilterDialog
 		}
 		if (LanguageManager.Overrides != null)
 		{
-			this.__n80e22b40b6ed7b2d8127bb1c(LanguageManager.Overrides);
+			this.ApplyTexts(LanguageManager.Overrides);
 		}
 	}
 
@@ -58,7 +58,7 @@ internal sealed class OwnedToolWindow : TextWindow, IFilterDialog
 		return new ToolStripItem[] { this.recordButton, this.runButton, this.checkButton, this.clearButton };
 	}
 
-	public void __n80e22b40b6ed7b2d8127bb1c(Dictionary<string, string> strings)
+	public void ApplyTexts(Dictionary<string, string> strings)
 	{
 		DialogTexts.Apply(strings, new Control[] { this });
 		foreach (ToolStripItem item in this.GetLocalizableItems())
@@ -72,7 +72,7 @@ internal sealed class OwnedToolWindow : TextWindow, IFilterDialog
 		}
 	}
 
-	public void __n502efcb2fd8e25e3b2a30ab0(StringTableLogger logger)
+	public void ExportTexts(StringTableLogger logger)
 	{
 		logger.AddEntry(this.Tag as string, this.Text);
 		foreach (ToolStripItem item in this.GetLocalizableItems())

@@ -311,8 +311,8 @@ internal sealed class RightsEditorForm : Form, IFilterDialog
                         if (boolRight.Key == SpecialRights)
                         {
                             FileSystemRights flag = boolRight.Key;
-                            check1 = RightsChecker.HasAll(p1.GetRights(accessTypes[i]), flag);
-                            check2 = p2 != null && RightsChecker.HasAll(p2.GetRights(accessTypes[i]), flag);
+                            check1 = RightsChecker.HasAny(p1.GetRights(accessTypes[i]), flag);
+                            check2 = p2 != null && RightsChecker.HasAny(p2.GetRights(accessTypes[i]), flag);
                             if (!check1 && !check2)
                             {
                                 continue;
@@ -436,7 +436,7 @@ internal sealed class RightsEditorForm : Form, IFilterDialog
                         bool check2 = false;
                         if (boolRight.Key == SpecialRights)
                         {
-                            check2 = RightsChecker.HasAll(p2.GetRights(accessTypes[i]), boolRight.Key);
+                            check2 = RightsChecker.HasAny(p2.GetRights(accessTypes[i]), boolRight.Key);
                             if (!check2)
                             {
                                 continue;
@@ -1046,6 +1046,6 @@ internal sealed class RightsEditorForm : Form, IFilterDialog
     }
     #endregion
 
-    void IFilterDialog.__n502efcb2fd8e25e3b2a30ab0(StringTableLogger logger) { SaveLocalization(logger); }
-    void IFilterDialog.__n80e22b40b6ed7b2d8127bb1c(Dictionary<string, string> strings) { ApplyLocalization(strings); }
+    void IFilterDialog.ExportTexts(StringTableLogger logger) { SaveLocalization(logger); }
+    void IFilterDialog.ApplyTexts(Dictionary<string, string> strings) { ApplyLocalization(strings); }
 }

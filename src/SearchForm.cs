@@ -128,7 +128,7 @@ internal sealed class SearchForm : Form, IFilterDialog {
     /// ラベルリストを作成
     /// </summary>
     /// <returns></returns>
-    private IEnumerable<Control> CreateStringControlEnum() {
+    private IEnumerable<Control> GetLocalizableControls() {
         return new Control[] {
             this,
             modeSelectArea,
@@ -152,7 +152,7 @@ internal sealed class SearchForm : Form, IFilterDialog {
         Rectangle oldPrevButtonRect = new Rectangle(prevButton.Bounds.Left, prevButton.Bounds.Top,
             prevButton.Bounds.Width, prevButton.Bounds.Height);
         int oldOptionButtonLeft = optionButton.Left;
-        foreach (Control control in CreateStringControlEnum()) {
+        foreach (Control control in GetLocalizableControls()) {
             FluentString option = LanguageManager.LookupString(values, control.Tag as string, null, null);
             if (FieldValueHelper.HasCustomText(option)) {
                 control.Text = FluentString.ToPlainString(option);
@@ -179,7 +179,7 @@ internal sealed class SearchForm : Form, IFilterDialog {
     public void ExportTranslation(StringTableLogger f) {
 
         // コントロールの文言を保存
-        foreach (Control c in CreateStringControlEnum()) {
+        foreach (Control c in GetLocalizableControls()) {
             f.AddEntry(c.Tag as string, c.Text);
         }
 
@@ -241,7 +241,7 @@ internal sealed class SearchForm : Form, IFilterDialog {
     /// </summary>
     /// <param name="sender"></param>
     /// <param name="e"></param>
-    private void OnSearchRequestedForConsoleHelper(object sender, EventArgs e) {
+    private void OnFindButtonClick(object sender, EventArgs e) {
         MainWindow.Instance?.SearchNextOrPreviousLine(sender == prevButton);
     }
 
@@ -250,7 +250,7 @@ internal sealed class SearchForm : Form, IFilterDialog {
     /// </summary>
     /// <param name="sender"></param>
     /// <param name="e"></param>
-    private void OnModeSelectRequestedForModeSelect(object sender, EventArgs e) {
+    private void OnModeItemClick(object sender, EventArgs e) {
 
         bool isnormal = sender == normalModeItem;
         MainWindow.Instance?.SwitchAutoRegisterCountMode(isnormal);
@@ -373,7 +373,7 @@ internal sealed class SearchForm : Form, IFilterDialog {
         prevButton.Tag = StringTable.Get(592);
         prevButton.Text = StringTable.Get(592);
         prevButton.UseVisualStyleBackColor = true;
-        prevButton.Click += OnSearchRequestedForConsoleHelper;
+        prevButton.Click += OnFindButtonClick;
 
         upperPanelForPadding.AutoSize = true;
         upperPanelForPadding.BorderStyle = BorderStyle.FixedSingle;
@@ -425,13 +425,13 @@ internal sealed class SearchForm : Form, IFilterDialog {
         normalModeItem.Size = new Size(143, 22);
         normalModeItem.Tag = StringTable.Get(665);
         normalModeItem.Text = StringTable.Get(666);
-        normalModeItem.Click += OnModeSelectRequestedForModeSelect;
+        normalModeItem.Click += OnModeItemClick;
 
         extendedModeItem.Name = "";
         extendedModeItem.Size = new Size(143, 22);
         extendedModeItem.Tag = StringTable.Get(667);
         extendedModeItem.Text = StringTable.Get(668);
-        extendedModeItem.Click += OnModeSelectRequestedForModeSelect;
+        extendedModeItem.Click += OnModeItemClick;
 
         AcceptButton = nextButton;
         AutoScaleDimensions = new SizeF(6F, 13F);
@@ -502,6 +502,6 @@ internal sealed class SearchForm : Form, IFilterDialog {
         PerformLayout();
     }
 
-    void IFilterDialog.__n502efcb2fd8e25e3b2a30ab0(StringTableLogger logger) { ExportTranslation(logger); }
-    void IFilterDialog.__n80e22b40b6ed7b2d8127bb1c(Dictionary<string, string> strings) { ApplyTranslation(strings); }
+    void IFilterDialog.ExportTexts(StringTableLogger logger) { ExportTranslation(logger); }
+    void IFilterDialog.ApplyTexts(Dictionary<string, string> strings) { ApplyTranslation(strings); }
 }

@@ -42,7 +42,7 @@ internal sealed class SortDialog : Form, IFilterDialog
 		}
 		if (LanguageManager.Overrides != null)
 		{
-			this.__n80e22b40b6ed7b2d8127bb1c(LanguageManager.Overrides);
+			this.ApplyTexts(LanguageManager.Overrides);
 		}
 		this.RefreshPreview();
 	}
@@ -121,12 +121,12 @@ internal sealed class SortDialog : Form, IFilterDialog
 		return new Control[] { this, this.templateLabel, this.keepExtensionCheckBox, this.kindLabel, this.applyToAllCheckBox, this.okButton, this.cancelButton };
 	}
 
-	public void __n80e22b40b6ed7b2d8127bb1c(Dictionary<string, string> strings)
+	public void ApplyTexts(Dictionary<string, string> strings)
 	{
 		DialogTexts.Apply(strings, this.GetLocalizableControls(), this.previewListView);
 	}
 
-	public void __n502efcb2fd8e25e3b2a30ab0(StringTableLogger logger)
+	public void ExportTexts(StringTableLogger logger)
 	{
 		DialogTexts.Export(logger, this.GetLocalizableControls(), this.previewListView);
 	}

@@ -11,12 +11,12 @@ internal sealed class hs : IFilterDialog, IDisposable
 		return this.form.ShowDialog(owner);
 	}
 
-	public void __n80e22b40b6ed7b2d8127bb1c(Dictionary<string, string> strings)
+	public void ApplyTexts(Dictionary<string, string> strings)
 	{
 		this.form.LoadValues(strings);
 	}
 
-	public void __n502efcb2fd8e25e3b2a30ab0(StringTableLogger logger)
+	public void ExportTexts(StringTableLogger logger)
 	{
 		this.form.SaveValues(logger);
 	}

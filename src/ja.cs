@@ -7,7 +7,7 @@ using System.Windows.Forms;
 
 internal sealed class ja : Form, IFilterDialog
 {
-	public bool mpg = true;
+	public bool IsHidden = true;
 	private readonly List<string> folders = new List<string>();
 	private string profileName = string.Empty;
 	private IContainer components;
@@ -34,7 +34,7 @@ internal sealed class ja : Form, IFilterDialog
 		this.UpdateButtons();
 		if (LanguageManager.Overrides != null)
 		{
-			this.__n80e22b40b6ed7b2d8127bb1c(LanguageManager.Overrides);
+			this.ApplyTexts(LanguageManager.Overrides);
 		}
 	}
 
@@ -51,7 +51,7 @@ internal sealed class ja : Form, IFilterDialog
 		set { this.profileName = value ?? string.Empty; }
 	}
 
-	public string fan()
+	public string GetStateText()
 	{
 		return this.profileName + StringTable.Get(24) + string.Join(StringTable.Get(236), this.folders);
 	}
@@ -93,12 +93,12 @@ internal sealed class ja : Form, IFilterDialog
 		return new Control[] { this, this.foldersLabel, this.addButton, this.removeButton, this.profileLabel, this.okButton, this.cancelButton };
 	}
 
-	public void __n80e22b40b6ed7b2d8127bb1c(Dictionary<string, string> strings)
+	public void ApplyTexts(Dictionary<string, string> strings)
 	{
 		DialogTexts.Apply(strings, this.GetLocalizableControls());
 	}
 
-	public void __n502efcb2fd8e25e3b2a30ab0(StringTableLogger logger)
+	public void ExportTexts(StringTableLogger logger)
 	{
 		DialogTexts.Export(logger, this.GetLocalizableControls());
 	}
@@ -241,7 +241,7 @@ internal sealed class ja : Form, IFilterDialog
 		this.Tag = "NewSearchDialog";
 		this.Text = "New Search";
 		this.Load += (sender, e) => this.LoadProfiles();
-		this.VisibleChanged += (sender, e) => this.mpg = !this.Visible;
+		this.VisibleChanged += (sender, e) => this.IsHidden = !this.Visible;
 		this.ResumeLayout(false);
 		this.PerformLayout();
 	}
