@@ -224,21 +224,21 @@ internal sealed class AboutForm : Form, IFilterDialog
 
 	public void ApplyTranslations(Dictionary<string, string> translations)
 	{
-		foreach (Control item in GetTranslatableControls())
+		foreach (Control control in GetTranslatableControls())
 		{
-			FluentString translated = LanguageManager.LookupString(translations, item.Tag as string, null, null);
+			FluentString translated = LanguageManager.LookupString(translations, control.Tag as string, null, null);
 			if (FieldValueHelper.HasValue(translated))
 			{
-				item.Text = FluentString.ToPlainString(translated);
+				control.Text = FluentString.ToPlainString(translated);
 			}
 		}
 	}
 
 	public void SaveTranslations(StringTableLogger logger)
 	{
-		foreach (Control item in GetTranslatableControls())
+		foreach (Control control in GetTranslatableControls())
 		{
-			logger.AddEntry(item.Tag as string, item.Text);
+			logger.AddEntry(control.Tag as string, control.Text);
 		}
 	}
 

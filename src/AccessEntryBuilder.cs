@@ -35,9 +35,9 @@ public static class AccessEntryBuilder
 		return entries;
 	}
 
-	public static AccessEntry Find(IList<AccessEntry> list, AccessEntry like)
+	public static AccessEntry Find(IList<AccessEntry> entries, AccessEntry like)
 	{
-		foreach (AccessEntry entry in list)
+		foreach (AccessEntry entry in entries)
 		{
 			if (entry != null && string.Equals(entry.Identity, like.Identity, StringComparison.OrdinalIgnoreCase))
 			{

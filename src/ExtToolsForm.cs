@@ -41,12 +41,12 @@ internal sealed class ExtToolsForm : Form, IFilterDialog
         this.browseButton.Enabled = this.pathTextBox.Enabled = this.argumentsTextBox.Enabled = enabled;
         this.removeButton.Enabled = this.renameButton.Enabled = enabled;
 
-        var data = this.SelectedCommand;
-        if (data != null)
+        var tool = this.SelectedCommand;
+        if (tool != null)
         {
-            this.pathTextBox.Text = data.Path;
-            this.argumentsTextBox.Text = data.Arguments;
-            this.runModeComboBox.SelectedIndex = (int)data.RunMode;
+            this.pathTextBox.Text = tool.Path;
+            this.argumentsTextBox.Text = tool.Arguments;
+            this.runModeComboBox.SelectedIndex = (int)tool.RunMode;
         }
     }
 
@@ -103,38 +103,38 @@ internal sealed class ExtToolsForm : Form, IFilterDialog
         if (LanguageManager.Overrides != null) this.ApplyLocalization(LanguageManager.Overrides);
     }
 
-    public void ApplyLocalization(Dictionary<string, string> arg0)
+    public void ApplyLocalization(Dictionary<string, string> strings)
     {
-        foreach (Control c in GetLocalizableControls())
+        foreach (Control control in GetLocalizableControls())
         {
-            var key = (c.Tag as string) + string.Empty;
-            var value = LanguageManager.LookupString(arg0, key, null, null);
-            string text;
+            var key = (control.Tag as string) + string.Empty;
+            var translated = LanguageManager.LookupString(strings, key, null, null);
+            string toolTipText;
             if (!key.EndsWith(StringTable.Get(513), StringComparison.OrdinalIgnoreCase))
             {
-                if (FieldValueHelper.HasValue(value)) c.Text = FluentString.ToPlainString(value);
-                text = FluentString.ToPlainString(LanguageManager.LookupString(arg0, key, StringTable.Get(513), string.Empty));
+                if (FieldValueHelper.HasValue(translated)) control.Text = FluentString.ToPlainString(translated);
+                toolTipText = FluentString.ToPlainString(LanguageManager.LookupString(strings, key, StringTable.Get(513), string.Empty));
             }
             else
             {
-                text = FluentString.ToPlainString(value);
+                toolTipText = FluentString.ToPlainString(translated);
             }
-            if (StringUtil.HasText(text)) this.toolTip.SetToolTip(c, text);
+            if (StringUtil.HasText(toolTipText)) this.toolTip.SetToolTip(control, toolTipText);
         }
         this.Text = StringUtil.NormalizeEllipsis(this.Text, '…');
     }
 
-    public void SaveLocalization(StringTableLogger arg0)
+    public void SaveLocalization(StringTableLogger logger)
     {
-        foreach (Control c in GetLocalizableControls())
+        foreach (Control control in GetLocalizableControls())
         {
-            var key = StringUtil.EmptyIfNull(c.Tag as string);
-            if (!key.EndsWith(StringTable.Get(513), StringComparison.OrdinalIgnoreCase)) arg0.AddEntry(c.Tag as string, c.Text);
-            var text = this.toolTip.GetToolTip(c);
-            if (StringUtil.HasText(text))
+            var key = StringUtil.EmptyIfNull(control.Tag as string);
+            if (!key.EndsWith(StringTable.Get(513), StringComparison.OrdinalIgnoreCase)) logger.AddEntry(control.Tag as string, control.Text);
+            var toolTipText = this.toolTip.GetToolTip(control);
+            if (StringUtil.HasText(toolTipText))
             {
                 if (!key.EndsWith(StringTable.Get(513), StringComparison.OrdinalIgnoreCase)) key += StringTable.Get(513);
-                arg0.AddEntry(key, text);
+                logger.AddEntry(key, toolTipText);
             }
         }
     }
@@ -210,10 +210,10 @@ internal sealed class ExtToolsForm : Form, IFilterDialog
         this.runModeComboBox.Name = StringTable.Get(586);
         this.runModeComboBox.Size = new Size(444, 21);
         this.runModeComboBox.TabIndex = 6;
-        this.runModeComboBox.SelectedIndexChanged += (arg0, arg1) =>
+        this.runModeComboBox.SelectedIndexChanged += (sender, e) =>
         {
-            var data = this.SelectedCommand;
-            if (data != null) this.SelectedCommand = new ExternalTool(data.Caption, data.Path, data.Arguments, (CommandScope)this.runModeComboBox.SelectedIndex);
+            var tool = this.SelectedCommand;
+            if (tool != null) this.SelectedCommand = new ExternalTool(tool.Caption, tool.Path, tool.Arguments, (CommandScope)this.runModeComboBox.SelectedIndex);
         };
         // buttonLayout
         this.buttonLayout.ColumnCount = 3;
@@ -241,7 +241,7 @@ internal sealed class ExtToolsForm : Form, IFilterDialog
         this.renameButton.Tag = StringTable.Get(568);
         this.toolTip.SetToolTip(this.renameButton, StringTable.Get(569));
         this.renameButton.UseVisualStyleBackColor = true;
-        this.renameButton.Click += (arg0, arg1) =>
+        this.renameButton.Click += (sender, e) =>
         {
             // 送り先の名前を修正する
             if (this.commandComboBox.SelectedIndex < 0) return;
@@ -263,7 +263,7 @@ internal sealed class ExtToolsForm : Form, IFilterDialog
         this.addButton.Tag = StringTable.Get(570);
         this.toolTip.SetToolTip(this.addButton, StringTable.Get(571));
         this.addButton.UseVisualStyleBackColor = true;
-        this.addButton.Click += (arg0, arg1) =>
+        this.addButton.Click += (sender, e) =>
         {
             using var dialog = new ToolEditDialog(string.Format(StringTable.Get(565), this.Commands.Count + 1), this.nameLabel.Text);
             if (dialog.ShowDialog() != DialogResult.OK || StringUtil.IsEmpty(dialog.EnteredName)) return;
@@ -282,7 +282,7 @@ internal sealed class ExtToolsForm : Form, IFilterDialog
         this.removeButton.Tag = StringTable.Get(572);
         this.toolTip.SetToolTip(this.removeButton, StringTable.Get(573));
         this.removeButton.UseVisualStyleBackColor = true;
-        this.removeButton.Click += (arg0, arg1) =>
+        this.removeButton.Click += (sender, e) =>
         {
             if (this.commandComboBox.SelectedIndex < 0) return;
             this.Commands.RemoveAt(this.commandComboBox.SelectedIndex);
@@ -294,10 +294,10 @@ internal sealed class ExtToolsForm : Form, IFilterDialog
         this.pathTextBox.Name = StringTable.Get(347);
         this.pathTextBox.Size = new Size(444, 20);
         this.pathTextBox.TabIndex = 0;
-        this.pathTextBox.TextChanged += (arg0, arg1) =>
+        this.pathTextBox.TextChanged += (sender, e) =>
         {
-            var data = this.SelectedCommand;
-            if (data != null) this.SelectedCommand = new ExternalTool(data.Caption, this.pathTextBox.Text.Trim(), data.Arguments, data.RunMode);
+            var tool = this.SelectedCommand;
+            if (tool != null) this.SelectedCommand = new ExternalTool(tool.Caption, this.pathTextBox.Text.Trim(), tool.Arguments, tool.RunMode);
         };
         // argumentsLabel
         this.argumentsLabel.AutoSize = true;
@@ -315,10 +315,10 @@ internal sealed class ExtToolsForm : Form, IFilterDialog
         this.argumentsTextBox.Name = StringTable.Get(352);
         this.argumentsTextBox.Size = new Size(444, 20);
         this.argumentsTextBox.TabIndex = 0;
-        this.argumentsTextBox.TextChanged += (arg0, arg1) =>
+        this.argumentsTextBox.TextChanged += (sender, e) =>
         {
-            var data = this.SelectedCommand;
-            if (data != null) this.SelectedCommand = new ExternalTool(data.Caption, data.Path, this.argumentsTextBox.Text.Trim(), data.RunMode);
+            var tool = this.SelectedCommand;
+            if (tool != null) this.SelectedCommand = new ExternalTool(tool.Caption, tool.Path, this.argumentsTextBox.Text.Trim(), tool.RunMode);
         };
         // pathLabel
         this.pathLabel.AutoSize = true;
@@ -346,7 +346,7 @@ internal sealed class ExtToolsForm : Form, IFilterDialog
         this.commandComboBox.Name = StringTable.Get(358);
         this.commandComboBox.Size = new Size(444, 21);
         this.commandComboBox.TabIndex = 3;
-        this.commandComboBox.SelectedIndexChanged += (arg0, arg1) => this.UpdateEditorState();
+        this.commandComboBox.SelectedIndexChanged += (sender, e) => this.UpdateEditorState();
         // browseButton
         this.browseButton.Location = new Point(627, 33);
         this.browseButton.Name = StringTable.Get(359);
@@ -354,7 +354,7 @@ internal sealed class ExtToolsForm : Form, IFilterDialog
         this.browseButton.TabIndex = 2;
         this.browseButton.Text = "…";
         this.browseButton.UseVisualStyleBackColor = true;
-        this.browseButton.Click += (arg0, arg1) =>
+        this.browseButton.Click += (sender, e) =>
         {
             if (this.openFileDialog.ShowDialog() == DialogResult.OK) this.pathTextBox.Text = this.openFileDialog.FileName;
         };

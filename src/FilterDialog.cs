@@ -60,16 +60,16 @@ internal sealed partial class FilterDialog :
       FilterDialog.minimumRightMargin = new int?(((Control)this).Right - this.cancelButton.Right);
     }
     foreach (Control control in this.LocalizedControls()) {
-      FluentString text = LanguageManager.LookupString(strings, control.Tag as string, null, null);
-      if (FieldValueHelper.HasValue(text)) {
-        control.Text = FluentString.ToPlainString(text);
+      FluentString translated = LanguageManager.LookupString(strings, control.Tag as string, null, null);
+      if (FieldValueHelper.HasValue(translated)) {
+        control.Text = FluentString.ToPlainString(translated);
       }
     }
-    int num = ((Control)this).Right - this.cancelButton.Right;
-    if (num >= FilterDialog.minimumRightMargin.Value) {
+    int rightMargin = ((Control)this).Right - this.cancelButton.Right;
+    if (rightMargin >= FilterDialog.minimumRightMargin.Value) {
       return;
     }
-    this.Width = this.Width + FilterDialog.minimumRightMargin.Value - num;
+    this.Width = this.Width + FilterDialog.minimumRightMargin.Value - rightMargin;
   }
 
   public void SaveStrings(StringTableLogger logger) {
@@ -90,8 +90,8 @@ internal sealed partial class FilterDialog :
       }
     }
     if (includeDuplicates) {
-      foreach (PathNode item in ((IEnumerable<PathNode>) masters).Where<PathNode>((Func<PathNode, bool>) (y => y.IsLinked))) {
-        PathNode duplicate = item.LinkTarget;
+      foreach (PathNode master in ((IEnumerable<PathNode>) masters).Where<PathNode>((Func<PathNode, bool>) (y => y.IsLinked))) {
+        PathNode duplicate = master.LinkTarget;
         if (duplicate.Depth < (byte) 85) {
           duplicates.Add(duplicate);
         }
@@ -122,13 +122,13 @@ internal sealed partial class FilterDialog :
   }
 
   public bool Matches(ResultEntry entry) {
-    bool flag = this.excludePathCheckBox.Checked && StringUtil.HasText(this.excludePathTextBox.Text) && entry.Name.IndexOf(this.excludePathTextBox.Text, StringComparison.OrdinalIgnoreCase) >= 0;
-    bool match = this.excludeMasterCheckBox.Checked && StringUtil.HasText(this.masterComboBox.Text) && entry.Folder.ToString().IndexOf(this.masterComboBox.Text, StringComparison.OrdinalIgnoreCase) >= 0;
-    bool flag2 = match | (this.excludeDuplicateCheckBox.Checked && StringUtil.HasText(this.duplicateComboBox.Text) && (entry.Folder.IsLinked && entry.TargetNode.ToString().IndexOf(this.duplicateComboBox.Text, StringComparison.OrdinalIgnoreCase) >= 0));
+    bool pathMatches = this.excludePathCheckBox.Checked && StringUtil.HasText(this.excludePathTextBox.Text) && entry.Name.IndexOf(this.excludePathTextBox.Text, StringComparison.OrdinalIgnoreCase) >= 0;
+    bool masterMatches = this.excludeMasterCheckBox.Checked && StringUtil.HasText(this.masterComboBox.Text) && entry.Folder.ToString().IndexOf(this.masterComboBox.Text, StringComparison.OrdinalIgnoreCase) >= 0;
+    bool entryMatches = masterMatches | (this.excludeDuplicateCheckBox.Checked && StringUtil.HasText(this.duplicateComboBox.Text) && (entry.Folder.IsLinked && entry.TargetNode.ToString().IndexOf(this.duplicateComboBox.Text, StringComparison.OrdinalIgnoreCase) >= 0));
     if (!this.combinePanel.Enabled || this.andRadioButton.Checked) {
-      return flag | flag2;
+      return pathMatches | entryMatches;
     }
-    return flag && flag2;
+    return pathMatches && entryMatches;
   }
 
   protected override void Dispose(bool disposing) {

@@ -15,12 +15,12 @@ internal sealed class HelpPopupForm : Form
         this.InitializeComponent();
     }
 
-    public static void ShowOrActivate(Form arg0)
+    public static void ShowOrActivate(Form owner)
     {
         if (instance == null)
         {
             var frm = new HelpPopupForm();
-            frm.Owner = arg0;
+            frm.Owner = owner;
             instance = frm;
         }
         instance.Show();
@@ -49,15 +49,15 @@ internal sealed class HelpPopupForm : Form
         this.browser.Size = new Size(740, 100);
         this.browser.TabIndex = 0;
         this.browser.WebBrowserShortcutsEnabled = false;
-        this.browser.DocumentCompleted += (arg0, arg1) =>
+        this.browser.DocumentCompleted += (sender, e) =>
         {
         };
-        this.browser.Navigated += (arg0, arg1) =>
+        this.browser.Navigated += (sender, e) =>
         {
             // URLが不正の場合はなかったことにする
             if (StringUtil.UriToString(this.browser.Url) != this.expectedUrl) { this.browser.GoBack(); }
         };
-        this.browser.Move += (arg0, arg1) =>
+        this.browser.Move += (sender, e) =>
         {
         };
         // closeButton
@@ -71,7 +71,7 @@ internal sealed class HelpPopupForm : Form
         this.closeButton.Text = "X";
         this.closeButton.TextAlign = ContentAlignment.TopCenter;
         this.closeButton.UseVisualStyleBackColor = true;
-        this.closeButton.Click += (arg0, arg1) =>
+        this.closeButton.Click += (sender, e) =>
         {
             this.Close();
         };
@@ -86,20 +86,20 @@ internal sealed class HelpPopupForm : Form
         this.Opacity = 0.8D;
         this.ShowInTaskbar = false;
         this.StartPosition = FormStartPosition.CenterParent;
-        this.FormClosing += (arg0, arg1) =>
+        this.FormClosing += (sender, e) =>
         {
             instance = null;
         };
-        this.Shown += (arg0, arg1) =>
+        this.Shown += (sender, e) =>
         {
             try
             {
-                var file = StringTable.Get(152);
-                this.expectedUrl = file; this.browser.Navigate(file);
+                var url = StringTable.Get(152);
+                this.expectedUrl = url; this.browser.Navigate(url);
             }
             catch (Exception ex) { ErrorReporter.Log(ex, StringTable.Get(586)); }
         };
-        this.MouseDown += (arg0, arg1) =>
+        this.MouseDown += (sender, e) =>
         {
         };
         this.ResumeLayout(false);

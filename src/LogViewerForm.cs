@@ -87,10 +87,10 @@ internal sealed class LogViewerForm : Form, IFilterDialog
 	{
 		foreach (var control in this.GetLocalizableControls())
 		{
-			var text = LanguageManager.LookupString(strings, control.Tag as string, null, null);
-			if (FieldValueHelper.HasValue(text))
+			var translated = LanguageManager.LookupString(strings, control.Tag as string, null, null);
+			if (FieldValueHelper.HasValue(translated))
 			{
-				control.Text = FluentString.ToPlainString(text);
+				control.Text = FluentString.ToPlainString(translated);
 			}
 		}
 	}
@@ -103,9 +103,9 @@ internal sealed class LogViewerForm : Form, IFilterDialog
 		}
 	}
 
-	public void ShowLog(OperationLog textRepresentation)
+	public void ShowLog(OperationLog log)
 	{
-		this.ShownLog = textRepresentation;
+		this.ShownLog = log;
 
 		EnableCheckBoxesOfLoggedCategories();
 		RefreshLogText();
@@ -127,9 +127,9 @@ internal sealed class LogViewerForm : Form, IFilterDialog
 			c => c.Enabled = true);
 	}
 
-	private CheckBox GetCheckBox(LogCategory regexMatchType)
+	private CheckBox GetCheckBox(LogCategory category)
 	{
-		return DictionaryHelpers.GetOrDefault(CategoryCheckBoxes, regexMatchType);
+		return DictionaryHelpers.GetOrDefault(CategoryCheckBoxes, category);
 	}
 
 	private void RefreshLogText()
@@ -141,19 +141,19 @@ internal sealed class LogViewerForm : Form, IFilterDialog
 
 		try
 		{
-			var currentTextRepresentation = this.ShownLog;
-			if (currentTextRepresentation.Count > 0)
+			var log = this.ShownLog;
+			if (log.Count > 0)
 			{
 				var sb = new StringBuilder(4096);
 
-				foreach (var line in currentTextRepresentation.GetEntries())
+				foreach (var record in log.GetEntries())
 				{
-					var checkBox = this.GetCheckBox(line.Operation);
+					var checkBox = this.GetCheckBox(record.Operation);
 					if (checkBox != null && checkBox.Checked)
 					{
-						sb.Append(line.Timestamp.ToLongTimeString());
+						sb.Append(record.Timestamp.ToLongTimeString());
 						sb.Append(StringTable.Get(685));
-						sb.AppendLine(line.ToString());
+						sb.AppendLine(record.ToString());
 					}
 				}
 
@@ -178,7 +178,7 @@ internal sealed class LogViewerForm : Form, IFilterDialog
 			logTextBox.SelectionLength = 0;
 
 			lastShownRecord =
-				currentTextRepresentation.GetEntries().LastOrDefault();
+				log.GetEntries().LastOrDefault();
 		}
 		catch (Exception e)
 		{
@@ -188,12 +188,12 @@ internal sealed class LogViewerForm : Form, IFilterDialog
 
 	private void checkAllMenuItem_Click(object sender, EventArgs e)
 	{
-		var check = sender == checkAllToolStripMenuItem;
+		var checkAll = sender == checkAllToolStripMenuItem;
 
 		EnumerableUtil.ForEach(
 			operationTypesPanel.Controls.OfType<CheckBox>()
 				.Where(c => c.Enabled),
-			c => c.Checked = check);
+			c => c.Checked = checkAll);
 	}
 
 	private void operationTypeCheckBox_CheckedChanged(object sender, EventArgs e)

@@ -94,7 +94,7 @@ internal sealed class RightsEditorForm : Form, IFilterDialog
         SetupInterface();
         MainWindow.ApplyStyle(this);
         filePairs = filesPairs ?? new List<FilePair>();
-        var colors = new Color[] { ColorShading.Lighten(pairBaseColor, 30), ColorShading.Lighten(pairBaseColor, 20) };
+        var pairColors = new Color[] { ColorShading.Lighten(pairBaseColor, 30), ColorShading.Lighten(pairBaseColor, 20) };
         entryColors = new Color[] { ColorShading.Lighten(entryBaseColor, 20), ColorShading.Lighten(entryBaseColor, 7) };
         boldFont = new Font(rightsGrid.Font, FontStyle.Bold);
         treeGrid = new TreeGrid(rightsGrid)
@@ -107,26 +107,26 @@ internal sealed class RightsEditorForm : Form, IFilterDialog
         treeGrid.LevelCells[2].Image = Images.Image53;
         if (filesPairs != null)
         {
-            int n = 0;
-            foreach (var fp in filesPairs)
+            int pairIndex = 0;
+            foreach (var pair in filesPairs)
             {
-                var pr = new TreeRow()
+                var pairRow = new TreeRow()
                 {
-                    Data = fp,
+                    Data = pair,
                 };
-                treeGrid.Rows.Add(pr);
-                pr[3].Text = stateNames[0];
-                pr[3].Tag = stateNames;
-                pr[2].Image = stateImages[0];
+                treeGrid.Rows.Add(pairRow);
+                pairRow[3].Text = stateNames[0];
+                pairRow[3].Tag = stateNames;
+                pairRow[2].Image = stateImages[0];
                 // First path cell
-                pr[0].Text = PathHelper.ToDisplayPath(fp.First.FullName);
-                pr[0].Image = MainWindow.Instance?.GetIcon(fp.First.FileName);
+                pairRow[0].Text = PathHelper.ToDisplayPath(pair.First.FullName);
+                pairRow[0].Image = MainWindow.Instance?.GetIcon(pair.First.FileName);
                 // Second path cell
-                pr[1].Text = PathHelper.ToDisplayPath(fp.Second.FullName);
-                pr[1].Image = pr[0].Image;
-                pr.BackColor = colors[n & 1];
-                FillEntries(pr);
-                n++;
+                pairRow[1].Text = PathHelper.ToDisplayPath(pair.Second.FullName);
+                pairRow[1].Image = pairRow[0].Image;
+                pairRow.BackColor = pairColors[pairIndex & 1];
+                FillEntries(pairRow);
+                pairIndex++;
             }
             congruenceColumn.DisplayIndex = 1;
             adjustColumn.DataSource = stateNames;
@@ -167,17 +167,17 @@ internal sealed class RightsEditorForm : Form, IFilterDialog
             }
             adjustMenu.Items[i].Enabled       = false;
             clickMenu.Items[i].Enabled        = false;
-            string text                       = ' ' + Messages.RequiresPrivileges;
-            adjustMenu.Items[i].Text         += text;
-            clickMenu.Items[i].Text          += text;
+            string suffix                       = ' ' + Messages.RequiresPrivileges;
+            adjustMenu.Items[i].Text         += suffix;
+            clickMenu.Items[i].Text          += suffix;
             adjustMenu.Items[i].ToolTipText  += Environment.NewLine + Messages.RequiresPrivileges;
             clickMenu.Items[i].ToolTipText   += Environment.NewLine + Messages.RequiresPrivileges;
         }
         iconPictureBox.Image = SystemIcons.Information.ToBitmap();
         int cellHeight;
-        using (var g = CreateGraphics())
+        using (var graphics = CreateGraphics())
         {
-            cellHeight = (int)Math.Ceiling(g.MeasureString(StringTable.Get(623), rightsGrid.DefaultCellStyle.Font ?? Font).Height);
+            cellHeight = (int)Math.Ceiling(graphics.MeasureString(StringTable.Get(623), rightsGrid.DefaultCellStyle.Font ?? Font).Height);
         }
         rightsGrid.ColumnHeadersHeight = Math.Max(cellHeight + 6, 22);
         rightsGrid.RowTemplate.Height = Math.Max(cellHeight + 4, 18);
@@ -191,24 +191,24 @@ internal sealed class RightsEditorForm : Form, IFilterDialog
         for (int i = 0; i < rightsGrid.ColumnCount; i++)
         {
             string localizationKey = rightsGrid.Columns[i].Tag as string;
-            FluentString tr = LanguageManager.LookupString(strings, localizationKey, null, null);
-            if (FieldValueHelper.HasValue(tr))
+            FluentString translated = LanguageManager.LookupString(strings, localizationKey, null, null);
+            if (FieldValueHelper.HasValue(translated))
             {
-                rightsGrid.Columns[i].HeaderText = FluentString.ToPlainString(tr);
+                rightsGrid.Columns[i].HeaderText = FluentString.ToPlainString(translated);
             }
         }
         foreach (Control control in LocalizableControls())
         {
-            FluentString tr = LanguageManager.LookupString(strings, control.Tag as string, null, null);
-            if (FieldValueHelper.HasValue(tr))
+            FluentString translated = LanguageManager.LookupString(strings, control.Tag as string, null, null);
+            if (FieldValueHelper.HasValue(translated))
             {
-                control.Text = FluentString.ToPlainString(tr);
+                control.Text = FluentString.ToPlainString(translated);
             }
             // Tooltip
-            tr = LanguageManager.LookupString(strings, StringUtil.EmptyIfNull(control.Tag as string), StringTable.Get(513), string.Empty);
-            if (FieldValueHelper.HasValue(tr))
+            translated = LanguageManager.LookupString(strings, StringUtil.EmptyIfNull(control.Tag as string), StringTable.Get(513), string.Empty);
+            if (FieldValueHelper.HasValue(translated))
             {
-                toolTip.SetToolTip(control, FluentString.ToPlainString(tr));
+                toolTip.SetToolTip(control, FluentString.ToPlainString(translated));
             }
         }
     }
@@ -233,244 +233,244 @@ internal sealed class RightsEditorForm : Form, IFilterDialog
     #region Код, исполняющийся более 1 раза
     private void FillEntries(TreeRow pairRow)
     {
-        FilePair fp = pairRow.Data as FilePair;
-        if (fp == null)
+        FilePair pair = pairRow.Data as FilePair;
+        if (pair == null)
         {
             return;
         }
         try
         {
-            IList<AccessEntry> pe1 = AccessEntryBuilder.Read(fp.First, false);
-            IList<AccessEntry> pe2 = AccessEntryBuilder.Read(fp.Second, false);
-            int n = 0;
-            foreach (var p1 in pe1)
+            IList<AccessEntry> firstEntries = AccessEntryBuilder.Read(pair.First, false);
+            IList<AccessEntry> secondEntries = AccessEntryBuilder.Read(pair.Second, false);
+            int entryIndex = 0;
+            foreach (var firstEntry in firstEntries)
             {
-                if (p1 == null)
+                if (firstEntry == null)
                 {
-                    n++;
+                    entryIndex++;
                     continue;
                 }
-                var new1 = pairRow.Add(new TreeRow());
-                new1.BackColor = entryColors[n & 1];
-                new1[0].Text = StringUtil.EmptyIfNull(p1.Identity);
-                new1[0].Image = imageList.Images[StringTable.Get(624)];
-                AccessEntry p2 = AccessEntryBuilder.Find(pe2, p1);
-                if (p2 != null)
+                var entryRow = pairRow.Add(new TreeRow());
+                entryRow.BackColor = entryColors[entryIndex & 1];
+                entryRow[0].Text = StringUtil.EmptyIfNull(firstEntry.Identity);
+                entryRow[0].Image = imageList.Images[StringTable.Get(624)];
+                AccessEntry secondEntry = AccessEntryBuilder.Find(secondEntries, firstEntry);
+                if (secondEntry != null)
                 {
-                    new1[1].Text = new1[0].Text;
-                    new1[1].Image = new1[0].Image;
-                    if (p1.AllowRights != p2.AllowRights || p1.DenyRights != p2.DenyRights)
+                    entryRow[1].Text = entryRow[0].Text;
+                    entryRow[1].Image = entryRow[0].Image;
+                    if (firstEntry.AllowRights != secondEntry.AllowRights || firstEntry.DenyRights != secondEntry.DenyRights)
                     {
-                        if (fp.State == AccessState.Keep)
+                        if (pair.State == AccessState.Keep)
                         {
-                            new1[2].Tag = StringTable.Get(625);
-                            new1[2].Image = entryKeepImage;
+                            entryRow[2].Tag = StringTable.Get(625);
+                            entryRow[2].Image = entryKeepImage;
                         }
                         else
                         {
-                            new1[2].Tag = StringTable.Get(626);
-                            new1[2].Image = entryReplaceImage;
+                            entryRow[2].Tag = StringTable.Get(626);
+                            entryRow[2].Image = entryReplaceImage;
                         }
-                        if (((p1.AllowRights & p2.AllowRights) != p2.AllowRights || (p1.DenyRights & p2.DenyRights) != p2.DenyRights) && fp.State == AccessState.Merge)
+                        if (((firstEntry.AllowRights & secondEntry.AllowRights) != secondEntry.AllowRights || (firstEntry.DenyRights & secondEntry.DenyRights) != secondEntry.DenyRights) && pair.State == AccessState.Merge)
                         {
-                            new1[2].Tag = StringTable.Get(627);
-                            new1[2].Image = entryMergeImage;
+                            entryRow[2].Tag = StringTable.Get(627);
+                            entryRow[2].Image = entryMergeImage;
                         }
                     }
                 }
                 else
                 {
-                    new1[1].Text = missingText;
-                    if (fp.State == AccessState.Keep)
+                    entryRow[1].Text = missingText;
+                    if (pair.State == AccessState.Keep)
                     {
-                        new1[2].Tag = StringTable.Get(625);
-                        new1[2].Image = entryMissingImage;
+                        entryRow[2].Tag = StringTable.Get(625);
+                        entryRow[2].Image = entryMissingImage;
                     }
                     else
                     {
-                        new1[2].Tag = StringTable.Get(626);
-                        new1[2].Image = entryReplaceImage;
+                        entryRow[2].Tag = StringTable.Get(626);
+                        entryRow[2].Image = entryReplaceImage;
                     }
                 }
                 for (int i = 0; i < accessTypes.Length; i++)
                 {
-                    if (!p1.Has(accessTypes[i]) && (p2 == null || !p2.Has(accessTypes[i])))
+                    if (!firstEntry.Has(accessTypes[i]) && (secondEntry == null || !secondEntry.Has(accessTypes[i])))
                     {
                         continue;
                     }
-                    string cellValue = accessTypeNames[i];
-                    var row = new1.Add(new TreeRow());
-                    row[0].Text = cellValue;
-                    row[1].Text = cellValue;
-                    row.BackColor = new1.BackColor;
-                    row.Font = boldFont;
-                    foreach (var boolRight in rightsLabels)
+                    string typeName = accessTypeNames[i];
+                    var typeRow = entryRow.Add(new TreeRow());
+                    typeRow[0].Text = typeName;
+                    typeRow[1].Text = typeName;
+                    typeRow.BackColor = entryRow.BackColor;
+                    typeRow.Font = boldFont;
+                    foreach (var rightLabel in rightsLabels)
                     {
-                        bool check1 = false;
-                        bool check2 = false;
-                        if (boolRight.Key == SpecialRights)
+                        bool firstHasSpecial = false;
+                        bool secondHasSpecial = false;
+                        if (rightLabel.Key == SpecialRights)
                         {
-                            FileSystemRights flag = boolRight.Key;
-                            check1 = RightsChecker.HasAny(p1.GetRights(accessTypes[i]), flag);
-                            check2 = p2 != null && RightsChecker.HasAny(p2.GetRights(accessTypes[i]), flag);
-                            if (!check1 && !check2)
+                            FileSystemRights rights = rightLabel.Key;
+                            firstHasSpecial = RightsChecker.HasAny(firstEntry.GetRights(accessTypes[i]), rights);
+                            secondHasSpecial = secondEntry != null && RightsChecker.HasAny(secondEntry.GetRights(accessTypes[i]), rights);
+                            if (!firstHasSpecial && !secondHasSpecial)
                             {
                                 continue;
                             }
                         }
-                        TreeRow prow = new1.Add(new TreeRow());
-                        prow[0].Text = boolRight.Value;
-                        bool flag1 = false;
-                        if ((p1.GetRights(accessTypes[i]).HasFlag(boolRight.Key) || check1) != false)
+                        TreeRow rightRow = entryRow.Add(new TreeRow());
+                        rightRow[0].Text = rightLabel.Value;
+                        bool firstHasRight = false;
+                        if ((firstEntry.GetRights(accessTypes[i]).HasFlag(rightLabel.Key) || firstHasSpecial) != false)
                         {
-                            prow[0].Image = checkImage;
-                            flag1 = true;
+                            rightRow[0].Image = checkImage;
+                            firstHasRight = true;
                         }
                         else
                         {
-                            prow[0].Image = crossImage;
+                            rightRow[0].Image = crossImage;
                         }
-                        if (p2 != null)
+                        if (secondEntry != null)
                         {
-                            bool flag2 = false;
-                            prow[1].Text = prow[0].Text;
-                            if ((p2.GetRights(accessTypes[i]).HasFlag(boolRight.Key) || check2) != false)
+                            bool secondHasRight = false;
+                            rightRow[1].Text = rightRow[0].Text;
+                            if ((secondEntry.GetRights(accessTypes[i]).HasFlag(rightLabel.Key) || secondHasSpecial) != false)
                             {
-                                prow[1].Image = checkImage;
-                                flag2 = true;
+                                rightRow[1].Image = checkImage;
+                                secondHasRight = true;
                             }
                             else
                             {
-                                prow[1].Image = crossImage;
+                                rightRow[1].Image = crossImage;
                             }
-                            if ((flag2 && !flag1) || (check1 && check2 && (p1.GetRights(accessTypes[i]) & SpecialRights) != (p2.GetRights(accessTypes[i]) & SpecialRights)))
+                            if ((secondHasRight && !firstHasRight) || (firstHasSpecial && secondHasSpecial && (firstEntry.GetRights(accessTypes[i]) & SpecialRights) != (secondEntry.GetRights(accessTypes[i]) & SpecialRights)))
                             {
-                                if (fp.State == AccessState.Merge)
+                                if (pair.State == AccessState.Merge)
                                 {
-                                    prow[2].Tag = StringTable.Get(627);
-                                    prow[2].Image = rightMergeImage;
+                                    rightRow[2].Tag = StringTable.Get(627);
+                                    rightRow[2].Image = rightMergeImage;
                                 }
-                                else if (fp.State == AccessState.Keep)
+                                else if (pair.State == AccessState.Keep)
                                 {
-                                    prow[2].Tag = StringTable.Get(625);
-                                    prow[2].Image = rightKeepImage;
+                                    rightRow[2].Tag = StringTable.Get(625);
+                                    rightRow[2].Image = rightKeepImage;
                                 }
-                                else if (fp.State == AccessState.Replace)
+                                else if (pair.State == AccessState.Replace)
                                 {
-                                    prow[2].Tag = StringTable.Get(626);
-                                    prow[2].Image = rightReplaceImage;
+                                    rightRow[2].Tag = StringTable.Get(626);
+                                    rightRow[2].Image = rightReplaceImage;
                                 }
                             }
-                            else if (flag2 != flag1)
+                            else if (secondHasRight != firstHasRight)
                             {
-                                if (fp.State == AccessState.Keep)
+                                if (pair.State == AccessState.Keep)
                                 {
-                                    prow[2].Tag = StringTable.Get(625);
-                                    prow[2].Image = rightKeepImage;
+                                    rightRow[2].Tag = StringTable.Get(625);
+                                    rightRow[2].Image = rightKeepImage;
                                 }
                                 else
                                 {
-                                    prow[2].Tag = StringTable.Get(626);
-                                    prow[2].Image = rightReplaceImage;
+                                    rightRow[2].Tag = StringTable.Get(626);
+                                    rightRow[2].Image = rightReplaceImage;
                                 }
                             }
                         }
                         else
                         {
-                            prow[1].Text = StringTable.Get(628);
-                            if (fp.State == AccessState.Keep)
+                            rightRow[1].Text = StringTable.Get(628);
+                            if (pair.State == AccessState.Keep)
                             {
-                                prow[2].Tag = null;
-                                prow[2].Image = null;
+                                rightRow[2].Tag = null;
+                                rightRow[2].Image = null;
                             }
                             else
                             {
-                                prow[2].Tag = StringTable.Get(626);
-                                prow[2].Image = rightReplaceImage;
+                                rightRow[2].Tag = StringTable.Get(626);
+                                rightRow[2].Image = rightReplaceImage;
                             }
                         }
                     }
                 }
-                n++;
+                entryIndex++;
             }
-            foreach (var p2 in pe2)
+            foreach (var secondEntry in secondEntries)
             {
-                if (AccessEntryBuilder.Find(pe1, p2) != null)
+                if (AccessEntryBuilder.Find(firstEntries, secondEntry) != null)
                 {
                     continue;
                 }
-                var new2 = pairRow.Add(new TreeRow());
-                new2.BackColor = entryColors[n & 1];
-                new2[1].Text = StringUtil.EmptyIfNull(p2.Identity);
-                new2[1].Image = imageList.Images[StringTable.Get(624)];
-                new2[0].Text = missingText;
-                if (fp.State == AccessState.Merge)
+                var entryRow = pairRow.Add(new TreeRow());
+                entryRow.BackColor = entryColors[entryIndex & 1];
+                entryRow[1].Text = StringUtil.EmptyIfNull(secondEntry.Identity);
+                entryRow[1].Image = imageList.Images[StringTable.Get(624)];
+                entryRow[0].Text = missingText;
+                if (pair.State == AccessState.Merge)
                 {
-                    new2[2].Tag = StringTable.Get(627);
-                    new2[2].Image = entryMergeImage;
+                    entryRow[2].Tag = StringTable.Get(627);
+                    entryRow[2].Image = entryMergeImage;
                 }
-                else if (fp.State == AccessState.Keep)
+                else if (pair.State == AccessState.Keep)
                 {
-                    new2[2].Tag = StringTable.Get(625);
-                    new2[2].Image = entryKeepImage;
+                    entryRow[2].Tag = StringTable.Get(625);
+                    entryRow[2].Image = entryKeepImage;
                 }
-                else if (fp.State == AccessState.Replace)
+                else if (pair.State == AccessState.Replace)
                 {
-                    new2[2].Tag = StringTable.Get(626);
-                    new2[2].Image = entryReplaceImage;
+                    entryRow[2].Tag = StringTable.Get(626);
+                    entryRow[2].Image = entryReplaceImage;
                 }
                 for (int i = 0; i < accessTypes.Length; i++)
                 {
-                    if (!p2.Has(accessTypes[i]))
+                    if (!secondEntry.Has(accessTypes[i]))
                     {
                         continue;
                     }
-                    string cellValue = accessTypeNames[i];
-                    var row = new2.Add(new TreeRow());
-                    row[1].Text = cellValue;
-                    row[0].Text = cellValue;
-                    row.BackColor = new2.BackColor;
-                    row.Font = boldFont;
-                    foreach (var boolRight in rightsLabels)
+                    string typeName = accessTypeNames[i];
+                    var typeRow = entryRow.Add(new TreeRow());
+                    typeRow[1].Text = typeName;
+                    typeRow[0].Text = typeName;
+                    typeRow.BackColor = entryRow.BackColor;
+                    typeRow.Font = boldFont;
+                    foreach (var rightLabel in rightsLabels)
                     {
-                        bool check2 = false;
-                        if (boolRight.Key == SpecialRights)
+                        bool secondHasSpecial = false;
+                        if (rightLabel.Key == SpecialRights)
                         {
-                            check2 = RightsChecker.HasAny(p2.GetRights(accessTypes[i]), boolRight.Key);
-                            if (!check2)
+                            secondHasSpecial = RightsChecker.HasAny(secondEntry.GetRights(accessTypes[i]), rightLabel.Key);
+                            if (!secondHasSpecial)
                             {
                                 continue;
                             }
                         }
-                        TreeRow prow = new2.Add(new TreeRow());
-                        prow[1].Text = boolRight.Value;
-                        prow[0].Text = StringTable.Get(628);
-                        if ((p2.GetRights(accessTypes[i]).HasFlag(boolRight.Key) || check2) != false)
+                        TreeRow rightRow = entryRow.Add(new TreeRow());
+                        rightRow[1].Text = rightLabel.Value;
+                        rightRow[0].Text = StringTable.Get(628);
+                        if ((secondEntry.GetRights(accessTypes[i]).HasFlag(rightLabel.Key) || secondHasSpecial) != false)
                         {
-                            prow[1].Image = checkImage;
+                            rightRow[1].Image = checkImage;
                         }
                         else
                         {
-                            prow[1].Image = crossImage;
+                            rightRow[1].Image = crossImage;
                         }
-                        if (fp.State == AccessState.Merge)
+                        if (pair.State == AccessState.Merge)
                         {
-                            prow[2].Tag = StringTable.Get(627);
-                            prow[2].Image = rightMergeImage;
+                            rightRow[2].Tag = StringTable.Get(627);
+                            rightRow[2].Image = rightMergeImage;
                         }
-                        else if (fp.State == AccessState.Keep)
+                        else if (pair.State == AccessState.Keep)
                         {
-                            prow[2].Tag = null;
-                            prow[2].Image = null;
+                            rightRow[2].Tag = null;
+                            rightRow[2].Image = null;
                         }
-                        else if (fp.State == AccessState.Replace)
+                        else if (pair.State == AccessState.Replace)
                         {
-                            prow[2].Tag = StringTable.Get(626);
-                            prow[2].Image = rightReplaceImage;
+                            rightRow[2].Tag = StringTable.Get(626);
+                            rightRow[2].Image = rightReplaceImage;
                         }
                     }
                 }
-                n++;
+                entryIndex++;
             }
         }
         catch (Exception ex)
@@ -509,20 +509,20 @@ internal sealed class RightsEditorForm : Form, IFilterDialog
         {
             return;
         }
-        string adjusting = rightsGrid[e.ColumnIndex, e.RowIndex].Value as string;
-        if (gridRow[e.ColumnIndex].Text == adjusting)
+        string stateName = rightsGrid[e.ColumnIndex, e.RowIndex].Value as string;
+        if (gridRow[e.ColumnIndex].Text == stateName)
         {
             return;
         }
-        gridRow[e.ColumnIndex].Text = adjusting;
-        if (!(gridRow.Data is FilePair pr))
+        gridRow[e.ColumnIndex].Text = stateName;
+        if (!(gridRow.Data is FilePair pair))
         {
             return;
         }
-        int index = VersionFormatter.IndexOf<string>(stateNames, adjusting);
+        int index = VersionFormatter.IndexOf<string>(stateNames, stateName);
         if (index >= 0)
         {
-            pr.State = (AccessState)index;
+            pair.State = (AccessState)index;
             gridRow[2].Image = stateImages[index];
             if (rightsGrid[e.ColumnIndex, e.RowIndex] is DataGridViewComboBoxCell cell)
             {
@@ -542,20 +542,20 @@ internal sealed class RightsEditorForm : Form, IFilterDialog
         {
             return;
         }
-        string adjusting = rightsGrid.CurrentCell.EditedFormattedValue as string;
-        if (gridRow[rightsGrid.CurrentCell.ColumnIndex].Text == adjusting)
+        string stateName = rightsGrid.CurrentCell.EditedFormattedValue as string;
+        if (gridRow[rightsGrid.CurrentCell.ColumnIndex].Text == stateName)
         {
             return;
         }
-        gridRow[rightsGrid.CurrentCell.ColumnIndex].Text = adjusting;
-        if (!(gridRow.Data is FilePair pr))
+        gridRow[rightsGrid.CurrentCell.ColumnIndex].Text = stateName;
+        if (!(gridRow.Data is FilePair pair))
         {
             return;
         }
-        int index = VersionFormatter.IndexOf<string>(stateNames, adjusting);
+        int index = VersionFormatter.IndexOf<string>(stateNames, stateName);
         if (index >= 0)
         {
-            pr.State = (AccessState)index;
+            pair.State = (AccessState)index;
             gridRow[2].Image = stateImages[index];
         }
         RefreshEntries(gridRow, true);
@@ -571,14 +571,14 @@ internal sealed class RightsEditorForm : Form, IFilterDialog
         {
             return;
         }
-        var adjust = (AccessState)index;
+        var state = (AccessState)index;
         for (int i = 0; i < rightsGrid.RowCount; i++)
         {
             TreeRow gridRow = treeGrid.GetRow(i);
-            FilePair pr = gridRow?.Data as FilePair;
-            if (pr != null && pr.State != adjust)
+            FilePair pair = gridRow?.Data as FilePair;
+            if (pair != null && pair.State != state)
             {
-                pr.State = adjust;
+                pair.State = state;
                 gridRow[3].Text = item.Name;
                 gridRow[2].Image = stateImages[index];
                 RefreshEntries(gridRow, false);
@@ -602,17 +602,17 @@ internal sealed class RightsEditorForm : Form, IFilterDialog
         {
             return;
         }
-        var adjust = (AccessState)index;
-        var adjusting = treeGrid.GetRow(selectedRows[0].Index);
-        var fp = adjusting?.Data as FilePair;
-        if (fp == null || fp.State == adjust)
+        var state = (AccessState)index;
+        var gridRow = treeGrid.GetRow(selectedRows[0].Index);
+        var pair = gridRow?.Data as FilePair;
+        if (pair == null || pair.State == state)
         {
             return;
         }
-        fp.State = adjust;
-        adjusting[3].Text = item.Name;
-        adjusting[2].Image = stateImages[index];
-        RefreshEntries(adjusting, true);
+        pair.State = state;
+        gridRow[3].Text = item.Name;
+        gridRow[2].Image = stateImages[index];
+        RefreshEntries(gridRow, true);
     }
     private void OnClickMenuOpening(object sender, CancelEventArgs e)
     {
@@ -622,24 +622,24 @@ internal sealed class RightsEditorForm : Form, IFilterDialog
         {
             return;
         }
-        var grow = treeGrid.GetRow(selectedRows[0].Index);
-        if (grow != null)
+        var gridRow = treeGrid.GetRow(selectedRows[0].Index);
+        if (gridRow != null)
         {
-            var fp = grow.Data as FilePair;
-            if (fp != null)
+            var pair = gridRow.Data as FilePair;
+            if (pair != null)
             {
                 e.Cancel = false;
-                int index = (int)fp.State;
+                int index = (int)pair.State;
                 for (int i = 0; i < clickMenu.Items.Count; i++)
                 {
                     ((ToolStripMenuItem)clickMenu.Items[i]).Checked = i == index;
                 }
                 return;
             }
-            else if (grow[2].Tag != null)
+            else if (gridRow[2].Tag != null)
             {
-                var loc = PointToClient(Cursor.Position);
-                toolTip.Show(Messages.StateNotApplicable, this, loc, 3000);
+                var location = PointToClient(Cursor.Position);
+                toolTip.Show(Messages.StateNotApplicable, this, location, 3000);
                 return;
             }
         }
@@ -760,7 +760,7 @@ internal sealed class RightsEditorForm : Form, IFilterDialog
         };
         rightsGrid.CellMouseMove += (object sender, DataGridViewCellMouseEventArgs e) =>
         {
-            string text = string.Empty;
+            string hint = string.Empty;
             if (e.ColumnIndex == adjustColumn.Index && e.RowIndex >= 0)
             {
                 if (rightsGrid[e.ColumnIndex, e.RowIndex].EditedFormattedValue is string stateName && StringUtil.HasText(stateName))
@@ -768,11 +768,11 @@ internal sealed class RightsEditorForm : Form, IFilterDialog
                     int index = VersionFormatter.IndexOf<string>(stateNames, stateName);
                     if (index >= 0 && index < stateHints.Length)
                     {
-                        text = stateHints[index];
+                        hint = stateHints[index];
                     }
                 }
             }
-            hintLabel.Text = text;
+            hintLabel.Text = hint;
         };
         rightsGrid.CellValueChanged += OnCellValueChanged;
         firstColumn.FillWeight = 132.5762F;
@@ -966,21 +966,21 @@ internal sealed class RightsEditorForm : Form, IFilterDialog
             {
                 return;
             }
-            var grow = treeGrid.GetRow(rightsGrid.CurrentCell.RowIndex);
-            if (grow?.Data is FilePair prb)
+            var gridRow = treeGrid.GetRow(rightsGrid.CurrentCell.RowIndex);
+            if (gridRow?.Data is FilePair pair)
             {
-                string copy = null;
+                string path = null;
                 if (rightsGrid.CurrentCell.ColumnIndex == firstColumn.Index)
                 {
-                    copy = PathHelper.ToDisplayPath(prb.First.FullName);
+                    path = PathHelper.ToDisplayPath(pair.First.FullName);
                 }
                 else if (rightsGrid.CurrentCell.ColumnIndex == secondColumn.Index)
                 {
-                    copy = PathHelper.ToDisplayPath(prb.Second.FullName);
+                    path = PathHelper.ToDisplayPath(pair.Second.FullName);
                 }
-                if (copy != null)
+                if (path != null)
                 {
-                    KeyFileReader.CopyToClipboard(copy);
+                    KeyFileReader.CopyToClipboard(path);
                 }
             }
         };
@@ -1004,8 +1004,8 @@ internal sealed class RightsEditorForm : Form, IFilterDialog
             {
                 return;
             }
-            Point loc = strategiesButton.Parent.PointToScreen(new System.Drawing.Point(strategiesButton.Left, strategiesButton.Bottom)); // Левый нижний 1 к-та.
-            adjustMenu.Show(loc);
+            Point location = strategiesButton.Parent.PointToScreen(new System.Drawing.Point(strategiesButton.Left, strategiesButton.Bottom)); // Левый нижний 1 к-та.
+            adjustMenu.Show(location);
         };
         // 
         // RightsEditorForm

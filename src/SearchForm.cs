@@ -153,9 +153,9 @@ internal sealed class SearchForm : Form, IFilterDialog {
             prevButton.Bounds.Width, prevButton.Bounds.Height);
         int oldOptionButtonLeft = optionButton.Left;
         foreach (Control control in GetLocalizableControls()) {
-            FluentString option = LanguageManager.LookupString(values, control.Tag as string, null, null);
-            if (FieldValueHelper.HasCustomText(option)) {
-                control.Text = FluentString.ToPlainString(option);
+            FluentString translated = LanguageManager.LookupString(values, control.Tag as string, null, null);
+            if (FieldValueHelper.HasCustomText(translated)) {
+                control.Text = FluentString.ToPlainString(translated);
             }
         }
 
@@ -175,17 +175,17 @@ internal sealed class SearchForm : Form, IFilterDialog {
     /// <summary>
     /// 指定のアプリの文言ファイルを作成
     /// </summary>
-    /// <param name="f"></param>
-    public void ExportTranslation(StringTableLogger f) {
+    /// <param name="logger"></param>
+    public void ExportTranslation(StringTableLogger logger) {
 
         // コントロールの文言を保存
-        foreach (Control c in GetLocalizableControls()) {
-            f.AddEntry(c.Tag as string, c.Text);
+        foreach (Control control in GetLocalizableControls()) {
+            logger.AddEntry(control.Tag as string, control.Text);
         }
 
         // ポップアップメニューの文言を保存
         for (int i = 0; i < optionMenu.Items.Count; i++) {
-            f.AddEntry(optionMenu.Items[i].Tag as string, optionMenu.Items[i].Text);
+            logger.AddEntry(optionMenu.Items[i].Tag as string, optionMenu.Items[i].Text);
         }
     }
 
@@ -252,8 +252,8 @@ internal sealed class SearchForm : Form, IFilterDialog {
     /// <param name="e"></param>
     private void OnModeItemClick(object sender, EventArgs e) {
 
-        bool isnormal = sender == normalModeItem;
-        MainWindow.Instance?.SwitchAutoRegisterCountMode(isnormal);
+        bool isNormal = sender == normalModeItem;
+        MainWindow.Instance?.SwitchAutoRegisterCountMode(isNormal);
     }
 
     /// <summary>

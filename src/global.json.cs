@@ -74,14 +74,14 @@ internal sealed class ExternalToolStore
         var payload = new List<object>();
         foreach (var tool in this.Tools)
         {
-            var item = new Dictionary<string, string>
+            var entry = new Dictionary<string, string>
             {
                 { "Caption", tool.Caption },
                 { "Path", tool.Path },
                 { "Params", tool.Arguments },
                 { "RunMode", tool.RunMode.ToString() }
             };
-            payload.Add(item);
+            payload.Add(entry);
         }
 
         var configString = System.Text.Json.JsonSerializer.Serialize(payload);
@@ -121,20 +121,20 @@ internal sealed class ExternalToolStore
             }
 
             var jsonString = File.ReadAllText(filename);
-            var list = System.Text.Json.JsonSerializer.Deserialize<List<Dictionary<string, string>>>(jsonString);
-            if (list == null)
+            var entries = System.Text.Json.JsonSerializer.Deserialize<List<Dictionary<string, string>>>(jsonString);
+            if (entries == null)
             {
                 return;
             }
 
-            foreach (var item in list)
+            foreach (var entry in entries)
             {
                 CommandScope runMode;
-                System.Enum.TryParse<CommandScope>(DictionaryHelpers.GetOrDefault<string, string>(item, "RunMode"), out runMode);
+                System.Enum.TryParse<CommandScope>(DictionaryHelpers.GetOrDefault<string, string>(entry, "RunMode"), out runMode);
                 var tool = new ExternalTool(
-                    DictionaryHelpers.GetOrDefault<string, string>(item, "Caption"),
-                    DictionaryHelpers.GetOrDefault<string, string>(item, "Path"),
-                    DictionaryHelpers.GetOrDefault<string, string>(item, "Params"),
+                    DictionaryHelpers.GetOrDefault<string, string>(entry, "Caption"),
+                    DictionaryHelpers.GetOrDefault<string, string>(entry, "Path"),
+                    DictionaryHelpers.GetOrDefault<string, string>(entry, "Params"),
                     runMode);
                 this.Tools.Add(tool);
             }
