@@ -654,7 +654,7 @@ internal sealed class AboutForm : Form, IFilterDialog
 		activateLicenseButton.Text = StringTable.Get(619);
 		activateLicenseButton.Click += delegate
 		{
-			using (hs activation = new hs())
+			using (ActivationDialog activation = new ActivationDialog())
 			{
 				activation.ShowDialog(this);
 			}

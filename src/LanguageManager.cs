@@ -82,13 +82,13 @@ internal static class LanguageManager
 			yield return MainWindow.mnq;
 		}
 		yield return new FilterDialog();
-		yield return new ja(null);
+		yield return new NewSearchDialog(null);
 		yield return new SortDialog(null, null);
-		yield return new hs();
+		yield return new ActivationDialog();
 		yield return new SearchForm();
-		yield return new FilterDialog2(null);
+		yield return new RenameGroupDialog(null);
 		yield return new RightsEditorForm(null);
-		yield return new hp(true);
+		yield return new CopyTargetDialog(true);
 		yield return new LogViewerForm();
 		yield return new ToolEditDialog("", "");
 		yield return new KeyBindingsDialog(null);

@@ -366,7 +366,7 @@ public static class Launcher
 			}
 			try
 			{
-				ja view = MainWindow.mnq?.mom;
+				NewSearchDialog view = MainWindow.mnq?.mom;
 				if (view != null && !view.IsHidden)
 				{
 					stringBuilder.AppendLine(StringTable.Get(35) + view.Text + StringTable.Get(36) + view.GetStateText() + "'");

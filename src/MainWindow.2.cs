@@ -881,7 +881,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
                 var group = this.GetBucketForRow(行); if (group == null) return;
                 List<string> items = new List<string>(group.Count);
                 items.AddRange(group.Select(m => m.Name));
-                using (FilterDialog2 modeForm = new FilterDialog2(items))
+                using (RenameGroupDialog modeForm = new RenameGroupDialog(items))
                 {
                     if (modeForm.ShowDialog() == System.Windows.Forms.DialogResult.OK && StringUtil.HasText(modeForm.NewName))
                     {

@@ -230,7 +230,7 @@ internal sealed partial class MainWindow
     /// <summary>Asks for the folder the next copy or move goes to (and whether the files keep their folder paths below it).</summary>
     private bool AskTargetFolder(bool keepStructure)
     {
-        using (hp dialog = new hp(keepStructure))
+        using (CopyTargetDialog dialog = new CopyTargetDialog(keepStructure))
         {
             dialog.TargetFolder = OperationRunner.TargetFolder;
             if (dialog.ShowDialog(this) != DialogResult.OK)

@@ -220,9 +220,9 @@ internal sealed partial class MainWindow
     }
 
     /// <summary>The search dialog of the current search.</summary>
-    internal ja mom
+    internal NewSearchDialog mom
     {
-        get { return currentDialog as ja; }
+        get { return currentDialog as NewSearchDialog; }
     }
 
     internal IFilterDialog mon
@@ -635,7 +635,7 @@ internal sealed partial class MainWindow
     /// <summary>Asks for the folders and the profile (the last search's folders, else one chosen with the folder browser) and searches them.</summary>
     private void OnNewSearchClicked(object arg0, EventArgs arg1)
     {
-        ja previous = mom;
+        NewSearchDialog previous = mom;
         string[] folders = previous != null ? previous.Folders : new string[0];
         if (folders.Length == 0)
         {
@@ -644,7 +644,7 @@ internal sealed partial class MainWindow
                 return;
             folders = new[] { folder };
         }
-        ja dialog = new ja(folders) { ProfileName = previous?.ProfileName };
+        NewSearchDialog dialog = new NewSearchDialog(folders) { ProfileName = previous?.ProfileName };
         if (dialog.ShowDialog(this) != DialogResult.OK)
         {
             dialog.Dispose();

@@ -6,7 +6,7 @@ using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 
-internal sealed class FilterDialog2 : Form, IFilterDialog
+internal sealed class RenameGroupDialog : Form, IFilterDialog
 {
 	private IContainer components;
 	private Label newNameLabel;
@@ -15,7 +15,7 @@ internal sealed class FilterDialog2 : Form, IFilterDialog
 	private Button okButton;
 	private Button cancelButton;
 
-	public FilterDialog2(List<string> names)
+	public RenameGroupDialog(List<string> names)
 	{
 		this.InitializeComponent();
 		MainWindow.PrepareDialog(this);
@@ -131,7 +131,7 @@ internal sealed class FilterDialog2 : Form, IFilterDialog
 		this.cancelButton.Tag = StringTable.Get(580);
 		this.cancelButton.Text = StringTable.Get(580);
 		this.cancelButton.UseVisualStyleBackColor = true;
-		// FilterDialog2
+		// RenameGroupDialog
 		this.AcceptButton = this.okButton;
 		this.AutoScaleDimensions = new SizeF(6F, 13F);
 		this.AutoScaleMode = AutoScaleMode.Font;
@@ -145,7 +145,7 @@ internal sealed class FilterDialog2 : Form, IFilterDialog
 		this.FormBorderStyle = FormBorderStyle.FixedDialog;
 		this.MaximizeBox = false;
 		this.MinimizeBox = false;
-		this.Name = "FilterDialog2";
+		this.Name = "RenameGroupDialog";
 		this.ShowIcon = false;
 		this.ShowInTaskbar = false;
 		this.StartPosition = FormStartPosition.CenterParent;

@@ -3,7 +3,7 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 
-internal sealed class hp : Form, IFilterDialog
+internal sealed class CopyTargetDialog : Form, IFilterDialog
 {
 	private IContainer components;
 	private Label folderLabel;
@@ -13,7 +13,7 @@ internal sealed class hp : Form, IFilterDialog
 	private Button okButton;
 	private Button cancelButton;
 
-	public hp(bool keepStructure)
+	public CopyTargetDialog(bool keepStructure)
 	{
 		this.InitializeComponent();
 		MainWindow.PrepareDialog(this);
@@ -134,7 +134,7 @@ internal sealed class hp : Form, IFilterDialog
 		this.cancelButton.Tag = StringTable.Get(580);
 		this.cancelButton.Text = StringTable.Get(580);
 		this.cancelButton.UseVisualStyleBackColor = true;
-		// hp
+		// CopyTargetDialog
 		this.AcceptButton = this.okButton;
 		this.AutoScaleDimensions = new SizeF(6F, 13F);
 		this.AutoScaleMode = AutoScaleMode.Font;
@@ -149,7 +149,7 @@ internal sealed class hp : Form, IFilterDialog
 		this.FormBorderStyle = FormBorderStyle.FixedDialog;
 		this.MaximizeBox = false;
 		this.MinimizeBox = false;
-		this.Name = "hp";
+		this.Name = "CopyTargetDialog";
 		this.ShowIcon = false;
 		this.ShowInTaskbar = false;
 		this.StartPosition = FormStartPosition.CenterParent;

@@ -5,7 +5,7 @@ using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 
-internal sealed class ja : Form, IFilterDialog
+internal sealed class NewSearchDialog : Form, IFilterDialog
 {
 	public bool IsHidden = true;
 	private readonly List<string> folders = new List<string>();
@@ -20,7 +20,7 @@ internal sealed class ja : Form, IFilterDialog
 	private Button okButton;
 	private Button cancelButton;
 
-	public ja(IEnumerable<string> folders)
+	public NewSearchDialog(IEnumerable<string> folders)
 	{
 		this.InitializeComponent();
 		MainWindow.PrepareDialog(this);
@@ -218,7 +218,7 @@ internal sealed class ja : Form, IFilterDialog
 		this.cancelButton.Tag = StringTable.Get(580);
 		this.cancelButton.Text = StringTable.Get(580);
 		this.cancelButton.UseVisualStyleBackColor = true;
-		// ja
+		// NewSearchDialog
 		this.AcceptButton = this.okButton;
 		this.AutoScaleDimensions = new SizeF(6F, 13F);
 		this.AutoScaleMode = AutoScaleMode.Font;
@@ -234,7 +234,7 @@ internal sealed class ja : Form, IFilterDialog
 		this.Controls.Add(this.cancelButton);
 		this.MinimizeBox = false;
 		this.MinimumSize = new Size(400, 250);
-		this.Name = "ja";
+		this.Name = "NewSearchDialog";
 		this.ShowIcon = false;
 		this.ShowInTaskbar = false;
 		this.StartPosition = FormStartPosition.CenterParent;

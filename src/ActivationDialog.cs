@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
 
-internal sealed class hs : IFilterDialog, IDisposable
+internal sealed class ActivationDialog : IFilterDialog, IDisposable
 {
 	private readonly ActivationForm form = new ActivationForm();
 
