@@ -159,9 +159,9 @@ internal sealed class AboutForm : Form, IFilterDialog
 		licenseHeaderLabel.Text = Messages.LicenseHeader;
 		descriptionHeaderLabel.Text = Messages.DescriptionHeader;
 		badgePictureBox.Left = copyrightLabel.Right + 10;
-		MainWindow.ApplyStyle(this);
+		MainWindow.PrepareDialog(this);
 		logoPictureBox.Image = MainWindow.Instance?.Icon?.ToBitmap();
-		badgePictureBox.Image = Images.Image106;
+		badgePictureBox.Image = Images.application_x_executable_decompressed_Image;
 		if (LanguageManager.Overrides != null)
 		{
 			ApplyTranslations(LanguageManager.Overrides);
@@ -497,7 +497,7 @@ internal sealed class AboutForm : Form, IFilterDialog
 		linkButton2.FlatAppearance.MouseDownBackColor = SystemColors.Control;
 		linkButton2.FlatAppearance.MouseOverBackColor = SystemColors.Control;
 		linkButton2.FlatStyle = FlatStyle.Flat;
-		linkButton2.Image = Images.Image46;
+		linkButton2.Image = Images.Image_Image;
 		linkButton2.Location = new Point(160, 4);
 		linkButton2.Margin = new Padding(4);
 		linkButton2.Name = "";
@@ -510,7 +510,7 @@ internal sealed class AboutForm : Form, IFilterDialog
 		linkButton1.FlatAppearance.MouseDownBackColor = SystemColors.Control;
 		linkButton1.FlatAppearance.MouseOverBackColor = SystemColors.Control;
 		linkButton1.FlatStyle = FlatStyle.Flat;
-		linkButton1.Image = Images.Image20;
+		linkButton1.Image = Images.Fit_to_Width_Image;
 		linkButton1.Location = new Point(0, 4);
 		linkButton1.Margin = new Padding(4);
 		linkButton1.Name = "";
@@ -522,7 +522,7 @@ internal sealed class AboutForm : Form, IFilterDialog
 		extraLinkButton.FlatAppearance.MouseDownBackColor = SystemColors.Control;
 		extraLinkButton.FlatAppearance.MouseOverBackColor = SystemColors.Control;
 		extraLinkButton.FlatStyle = FlatStyle.Flat;
-		extraLinkButton.Image = Images.Image19;
+		extraLinkButton.Image = Images.Fit_to_Visible_Image;
 		extraLinkButton.Location = new Point(402, 4);
 		extraLinkButton.Margin = new Padding(4);
 		extraLinkButton.Name = "";
@@ -536,7 +536,7 @@ internal sealed class AboutForm : Form, IFilterDialog
 		rtlLinkButton.FlatAppearance.MouseDownBackColor = SystemColors.Control;
 		rtlLinkButton.FlatAppearance.MouseOverBackColor = SystemColors.Control;
 		rtlLinkButton.FlatStyle = FlatStyle.Flat;
-		rtlLinkButton.Image = Images.Image125;
+		rtlLinkButton.Image = Images.button_star_12_Image;
 		rtlLinkButton.Location = new Point(307, 4);
 		rtlLinkButton.Margin = new Padding(4);
 		rtlLinkButton.Name = "";

@@ -2,13 +2,13 @@ using System;
 
 public static class ArgArrays
 {
-	public static object[] Empty
+	public static object[] EmptyEventArgs
 	{
 		get { return new object[] { EventArgs.Empty }; }
 	}
 
 	public static object[] Create(params object[] args)
 	{
-		return args ?? Empty;
+		return args ?? EmptyEventArgs;
 	}
 }

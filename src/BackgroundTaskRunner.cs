@@ -21,7 +21,7 @@ public static class BackgroundTaskRunner
             {
                 try
                 {
-                    var statusView = MainWindow.StatusView;
+                    var statusView = MainWindow.Instance;
                     statusView?.AddMessage(inner.Message);
                 }
                 catch (Exception ex)

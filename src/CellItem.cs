@@ -44,7 +44,7 @@ internal class CellItem
 	}
 
 	/// <summary>The item passes this rule (an empty rule passes every item).</summary>
-	public bool __nce45e03c0e777f9f818b71dd(ResultEntry item)
+	public bool Accepts(ResultEntry item)
 	{
 		if (Operator == FilterOperator.None || Value == null || item == null)
 		{

@@ -8,12 +8,12 @@ internal sealed class DefaultRuleSource : RuleSource
 {
 	private static readonly DefaultRuleSource instance = new DefaultRuleSource();
 
-	public static DefaultRuleSource fhe
+	public static DefaultRuleSource Instance
 	{
 		get { return instance; }
 	}
 
-	public IEnumerable<CellItem> __n658c2dd8799d70ed86b2e5eb()
+	public IEnumerable<CellItem> GetRules()
 	{
 		return Enumerable.Empty<CellItem>();
 	}

@@ -3,7 +3,7 @@
 /// </summary>
 public static class EncodingNames
 {
-	/// <summary>The language name of a menu text: the part before '|', as SelectEncodingMenuItem reads it.</summary>
+	/// <summary>The language name of a menu text: the part before '|', as SelectLanguageMenuItem reads it.</summary>
 	public static string FromMenuText(string menuText)
 	{
 		return (menuText ?? string.Empty).Split('|')[0];

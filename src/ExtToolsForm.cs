@@ -254,7 +254,7 @@ internal sealed class ExtToolsForm : Form, IFilterDialog
         };
         // addButton
         this.addButton.Anchor = ((AnchorStyles)((AnchorStyles.Top | AnchorStyles.Right)));
-        this.addButton.Image = Images.Image04;
+        this.addButton.Image = Images.application_lightning_Image;
         this.addButton.Location = new Point(2, 1);
         this.addButton.Margin = new Padding(2, 1, 2, 3);
         this.addButton.Name = StringTable.Get(338);
@@ -273,7 +273,7 @@ internal sealed class ExtToolsForm : Form, IFilterDialog
         };
         // removeButton
         this.removeButton.Anchor = ((AnchorStyles)((AnchorStyles.Top | AnchorStyles.Right)));
-        this.removeButton.Image = Images.Image100;
+        this.removeButton.Image = Images.Trash_Image;
         this.removeButton.Location = new Point(27, 1);
         this.removeButton.Margin = new Padding(2, 1, 2, 3);
         this.removeButton.Name = StringTable.Get(344);

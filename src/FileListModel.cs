@@ -38,7 +38,7 @@ internal sealed class FileListModel
     public FileListModel(ViewCallback mainViewCallback)
     {
         SortSpec = (SortField.Name, SortOrder.Ascending);
-        Store.MessagesAdded += () => viewCallback?.__nb2549eb89b56d55ba07aca29();
+        Store.MessagesAdded += () => viewCallback?.OnScanMessages();
         Store.GroupsChanged += () => NeedsRefresh = true;
         Store.HiddenGroupFound += group => ShowHidden = true;
         Store.SizeOnlyGroupFound += group => ShowAll = true;
@@ -212,7 +212,7 @@ internal sealed class FileListModel
         AllItems.Clear();
     }
 
-    public void SetRuleSource(RuleSource source) => ruleSource = source ?? DefaultRuleSource.fhe;
+    public void SetRuleSource(RuleSource source) => ruleSource = source ?? DefaultRuleSource.Instance;
 
     public void RemoveMatching(IList<Bucket> groups, Predicate<ResultEntry> match, bool refreshLinked = true)
     {
@@ -258,23 +258,23 @@ internal sealed class FileListModel
 
     public void Refresh() => Invalidate(false);
 
-    public void NotifyJobStarted(OperationRunner.GroupJob job) => viewCallback?.__ncdaad543a8a81cc5d120e9b1(job);
+    public void NotifyJobStarted(OperationRunner.GroupJob job) => viewCallback?.OnJobStarted(job);
 
-    public void NotifyJobFinished(OperationRunner.Job job) => viewCallback?.__ne13e231f4a470d1b0c85f311(job);
+    public void NotifyJobFinished(OperationRunner.Job job) => viewCallback?.OnJobFinished(job);
 
-    private void NotifyChecksChanged() => viewCallback?.__n36724517e23c07b722bb2786();
+    private void NotifyChecksChanged() => viewCallback?.OnChecksChanged();
 
     private void Invalidate(bool reset)
     {
         needsRebuild = true;
-        viewCallback?.__n2e4880f6365210e1fcf4dd29(reset);
+        viewCallback?.RedrawList(reset);
     }
 
-    private void BeginProgress() => viewCallback?.__n372b29f9f9d7bb3a10cd635a();
+    private void BeginProgress() => viewCallback?.OnProgressStarted();
 
-    private void EndProgress() => viewCallback?.__nd3207914b5c6768e7ee9086c();
+    private void EndProgress() => viewCallback?.OnProgressEnded();
 
-    private void ReportProgress(int value) => viewCallback?.__n86a8b4d11a4e7fc86457a79e(value);
+    private void ReportProgress(int value) => viewCallback?.SetProgressValue(value);
 
     public List<Bucket> GetSortedGroups()
     {
@@ -283,7 +283,7 @@ internal sealed class FileListModel
         needsRebuild = false;
         CurrentItems.Clear();
         sortedGroups.Clear();
-        activeRules = ruleSource.__n658c2dd8799d70ed86b2e5eb().ToList();
+        activeRules = ruleSource.GetRules().ToList();
         IList<Bucket> visible = GetVisibleGroups();
         if (visible.Count <= 0)
             return sortedGroups;
@@ -396,7 +396,7 @@ internal sealed class FileListModel
     {
         GetSortedGroups().ForEach(ResortGroup);
         NotifyChecksChanged();
-        viewCallback?.__n855a926f3c1103cb154f233c();
+        viewCallback?.OnViewStateRebuilt();
     }
 
     private static void UpdateGroupedMarks(Bucket group)
@@ -1204,7 +1204,7 @@ internal sealed class FileListModel
 
     private static bool MatchesRules(ResultEntry item, IEnumerable<CellItem> rules)
     {
-        return rules.All(rule => rule.__nce45e03c0e777f9f818b71dd(item));
+        return rules.All(rule => rule.Accepts(item));
     }
 
     public void RunPendingScan(bool onlyChecked)
@@ -1379,7 +1379,7 @@ internal sealed class FileListModel
     {
         LogMessages.Clear();
         ClearAll();
-        viewCallback?.__n801e9bea7f6bda521748c8cc();
+        viewCallback?.OnScanStarting();
         OperationHistory.Clear();
         CommittedResult = new ResultSet();
         PendingResult = CommittedResult;
@@ -1389,7 +1389,7 @@ internal sealed class FileListModel
             Store.PrepareQuietScan();
         GC.Collect();
         Task.Run(() => RunScan(settings, folders)).ContinueWith(task => FinishScan(settings), TaskScheduler.FromCurrentSynchronizationContext());
-        viewCallback?.__n6ada25a68fbc152faab64e84(string.Empty, Store.LoadProgress);
+        viewCallback?.ShowProgress(string.Empty, Store.LoadProgress);
     }
 
     private void RunScan(ScanSettings settings, string[] folders)
@@ -1412,11 +1412,11 @@ internal sealed class FileListModel
         try
         {
             IsRunning = false;
-            viewCallback?.__n2756f424332bcf6f4678dbcc();
+            viewCallback?.OnWorkFinished();
             using (var locked = Store.LockGroups())
             {
                 LoadGroups(locked.List);
-                viewCallback?.__n02c8a57afad67dc62877df6d();
+                viewCallback?.OnGroupsLoaded();
                 RunStartupScript(settings.SearchRoot);
             }
         }
@@ -1440,22 +1440,22 @@ internal sealed class FileListModel
             {
                 string message = string.Format(StringTable.Get(434), (object)path, (object)(size / 1024L));
                 ErrorReporter.Log(message);
-                viewCallback?.__n1b4acaffc390d80ac583f1a2(message);
+                viewCallback?.ReportMessage(message);
                 return;
             }
             string script = File.ReadAllText(path);
-            RunScript(script, false, line => viewCallback?.__n1b4acaffc390d80ac583f1a2(line));
+            RunScript(script, false, line => viewCallback?.ReportMessage(line));
         }
         catch (Exception ex)
         {
             ErrorReporter.Log(ex, StringTable.Get(435));
-            viewCallback?.__n1b4acaffc390d80ac583f1a2(ex.Message);
+            viewCallback?.ReportMessage(ex.Message);
         }
     }
 
     public void StartDedupe(Dictionary<string, AccessState> missingFiles, bool isDuplicateDetector)
     {
-        viewCallback?.__nae4440ba4af37cc4efd190ba();
+        viewCallback?.OnOperationStarting();
         Log(StringTable.Get(436));
         if (missingFiles == null)
             missingFiles = new Dictionary<string, AccessState>();
@@ -1495,10 +1495,10 @@ internal sealed class FileListModel
                     }
                     RemoveMarked();
                     CommittedResult = ResultSet.Combine(CommittedResult, PendingResult);
-                    viewCallback?.__n2756f424332bcf6f4678dbcc();
+                    viewCallback?.OnWorkFinished();
                 }
             });
-            viewCallback?.__n6ada25a68fbc152faab64e84(caption, runner.Progress);
+            viewCallback?.ShowProgress(caption, runner.Progress);
             WaitTask(task);
             needsRebuild = true;
             NotifyJobStarted(job);
@@ -1511,7 +1511,7 @@ internal sealed class FileListModel
 
     public void StartMove()
     {
-        viewCallback?.__nae4440ba4af37cc4efd190ba();
+        viewCallback?.OnOperationStarting();
         Log(StringTable.Get(438));
         try
         {
@@ -1532,10 +1532,10 @@ internal sealed class FileListModel
                     foreach (Bucket group in groups)
                         ResortGroup(group);
                     CommittedResult = ResultSet.Combine(CommittedResult, PendingResult);
-                    viewCallback?.__n2756f424332bcf6f4678dbcc();
+                    viewCallback?.OnWorkFinished();
                 }
             });
-            viewCallback?.__n6ada25a68fbc152faab64e84(Messages.mtn, runner.Progress);
+            viewCallback?.ShowProgress(Messages.mtn, runner.Progress);
             WaitTask(task);
             needsRebuild = true;
             NotifyJobStarted(job);
@@ -1548,7 +1548,7 @@ internal sealed class FileListModel
 
     public void StartFolderCompare(List<ResultEntry> items, bool fastMode, bool secondaryOption)
     {
-        viewCallback?.__nae4440ba4af37cc4efd190ba();
+        viewCallback?.OnOperationStarting();
         LogFlags(StringTable.Get(440), fastMode, secondaryOption);
         if (items == null)
             items = EnumerableUtil.Flatten<ResultEntry>(GetSortedGroups()).Where(item => item.IsChecked).ToList();
@@ -1586,11 +1586,11 @@ internal sealed class FileListModel
                 finally
                 {
                     CommittedResult = ResultSet.Combine(CommittedResult, PendingResult);
-                    viewCallback?.__n2756f424332bcf6f4678dbcc();
+                    viewCallback?.OnWorkFinished();
                 }
                 RunPendingScan(true);
             });
-            viewCallback?.__n6ada25a68fbc152faab64e84(Messages.mtj, runner.Progress);
+            viewCallback?.ShowProgress(Messages.mtj, runner.Progress);
             WaitTask(task);
             RemoveMarked();
             NotifyJobFinished(job);
@@ -1603,7 +1603,7 @@ internal sealed class FileListModel
 
     public void StartRenameMatch(List<KeyValuePair<ResultEntry, string>> newNames, string target, bool markDuplicates, bool reMarkDuplicates)
     {
-        viewCallback?.__nae4440ba4af37cc4efd190ba();
+        viewCallback?.OnOperationStarting();
         PendingResult = new ResultSet();
         OperationRunner runner = new OperationRunner();
         runner.Progress.Result = PendingResult;
@@ -1619,10 +1619,10 @@ internal sealed class FileListModel
             finally
             {
                 CommittedResult = ResultSet.Combine(CommittedResult, PendingResult);
-                viewCallback?.__n2756f424332bcf6f4678dbcc();
+                viewCallback?.OnWorkFinished();
             }
         });
-        viewCallback?.__n6ada25a68fbc152faab64e84(Messages.mtp, runner.Progress);
+        viewCallback?.ShowProgress(Messages.mtp, runner.Progress);
         WaitTask(task);
         RemoveMarked();
         Invalidate(false);
@@ -1631,7 +1631,7 @@ internal sealed class FileListModel
 
     public void StartMerge(bool status, bool lastItems = false)
     {
-        viewCallback?.__nae4440ba4af37cc4efd190ba();
+        viewCallback?.OnOperationStarting();
         LogFlags(StringTable.Get(442), status, lastItems);
         PendingResult = new ResultSet();
         OperationRunner runner = new OperationRunner();
@@ -1645,10 +1645,10 @@ internal sealed class FileListModel
             finally
             {
                 CommittedResult = ResultSet.Combine(CommittedResult, PendingResult);
-                viewCallback?.__n2756f424332bcf6f4678dbcc();
+                viewCallback?.OnWorkFinished();
             }
         });
-        viewCallback?.__n6ada25a68fbc152faab64e84(Messages.nan, runner.Progress);
+        viewCallback?.ShowProgress(Messages.nan, runner.Progress);
         WaitTask(task);
         Invalidate(false);
     }
@@ -1726,14 +1726,14 @@ internal sealed class FileListModel
         catch (Exception ex)
         {
             ErrorReporter.Log(ex, StringTable.Get(444));
-            viewCallback?.__n1b4acaffc390d80ac583f1a2(Messages.mte + StringTable.Get(24) + ex.Message);
+            viewCallback?.ReportMessage(Messages.mte + StringTable.Get(24) + ex.Message);
         }
         return false;
     }
 
     public void RunCommand(ExternalTool tool)
     {
-        viewCallback?.__nae4440ba4af37cc4efd190ba();
+        viewCallback?.OnOperationStarting();
         List<Bucket> groups = GetSortedGroups();
         if (tool.RunMode == CommandScope.AllAtOnce)
         {
@@ -1925,10 +1925,10 @@ internal sealed class FileListModel
                     completed = true;
                 }
             }
-            viewCallback?.__n2756f424332bcf6f4678dbcc();
+            viewCallback?.OnWorkFinished();
         }, TaskScheduler.FromCurrentSynchronizationContext());
         runner.Progress.ShowSummary = false;
-        viewCallback?.__n6ada25a68fbc152faab64e84(Messages.muu, runner.Progress);
+        viewCallback?.ShowProgress(Messages.muu, runner.Progress);
         return completed;
     }
 
@@ -1969,14 +1969,14 @@ internal sealed class FileListModel
         AggregateException aggregateException = exception as AggregateException;
         if (aggregateException == null)
         {
-            viewCallback?.__n1b4acaffc390d80ac583f1a2(exception.Message);
+            viewCallback?.ReportMessage(exception.Message);
             return;
         }
         foreach (Exception innerException in aggregateException.InnerExceptions)
         {
             try
             {
-                viewCallback?.__n1b4acaffc390d80ac583f1a2(innerException.Message);
+                viewCallback?.ReportMessage(innerException.Message);
             }
             catch (Exception ex)
             {
@@ -2316,7 +2316,7 @@ internal sealed class FileListModel
                 error = StringUtil.Format(Messages.mzw, StringTable.Get(486), StringTable.Get(487), name);
                 return null;
             }
-            ViewState state = (ViewState)wc.llb(parsed.Value);
+            ViewState state = (ViewState)wc.FromBusy(parsed.Value);
             return () => SetState(state);
         }
         error = StringUtil.Format(Messages.mzv, name);

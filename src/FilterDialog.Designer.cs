@@ -88,7 +88,7 @@ internal sealed partial class FilterDialog : Form, IFilterDialog {
     });
     this.deleteButton.AutoSize = true;
     this.deleteButton.DialogResult = DialogResult.OK;
-    this.deleteButton.Image = (Image) Images.Image30;
+    this.deleteButton.Image = (Image) Images.Hourglass_Image;
     this.deleteButton.ImageAlign = ContentAlignment.MiddleLeft;
     this.deleteButton.Location = new Point(3, 3);
     this.deleteButton.Name = "cjb";
@@ -190,7 +190,7 @@ internal sealed partial class FilterDialog : Form, IFilterDialog {
     this.entryPanel.TabIndex = 4;
     this.moveButton.AutoSize = true;
     this.moveButton.DialogResult = DialogResult.OK;
-    this.moveButton.Image = (Image) Images.Image34;
+    this.moveButton.Image = (Image) Images.images_Image;
     this.moveButton.ImageAlign = ContentAlignment.MiddleLeft;
     this.moveButton.Location = new Point(84, 3);
     this.moveButton.Name = "cjl";
@@ -203,7 +203,7 @@ internal sealed partial class FilterDialog : Form, IFilterDialog {
     this.moveButton.Click += (EventHandler) ((sender, e) => this.Result = CheckMode.Move);
     this.linkButton.AutoSize = true;
     this.linkButton.DialogResult = DialogResult.OK;
-    this.linkButton.Image = (Image) Images.Image77;
+    this.linkButton.Image = (Image) Images.Sync_with_Scribus_Image;
     this.linkButton.ImageAlign = ContentAlignment.TopLeft;
     this.linkButton.Location = new Point(167, 3);
     this.linkButton.Name = "cjm";

@@ -25,7 +25,7 @@ internal sealed partial class FilterDialog :
       this.ApplyStrings(LanguageManager.Overrides);
     }
     this.initialHeight = ((Form)this).Height;
-    MainWindow.dmj((Form)(object)this);
+    MainWindow.PrepareDialog((Form)(object)this);
   }
 
   private IEnumerable<Control> LocalizedControls() {
@@ -47,11 +47,11 @@ internal sealed partial class FilterDialog :
     if (mode == ViewMode.Normal) {
       this.moveButton.Visible = true;
       this.linkButton.Visible = true;
-      this.deleteButton.Image = (Image) Images.Image30;
+      this.deleteButton.Image = (Image) Images.Hourglass_Image;
     } else {
       this.moveButton.Visible = false;
       this.linkButton.Visible = false;
-      this.deleteButton.Image = (Image) Images.Image90;
+      this.deleteButton.Image = (Image) Images.ToolsEditText;
     }
   }
 

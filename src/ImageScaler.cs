@@ -4,7 +4,7 @@ using System.Drawing.Drawing2D;
 
 public static class ImageScaler
 {
-	public static Image fje(Image source, int width, int height)
+	public static Image Resize(Image source, int width, int height)
 	{
 		Bitmap result = new Bitmap(Math.Max(1, width), Math.Max(1, height));
 		using (Graphics graphics = Graphics.FromImage(result))

@@ -57,7 +57,7 @@ internal class Images
     /// <summary>
     ///   Looks up a localized resource of type System.Drawing.Icon similar to (Icon).
     /// </summary>
-    internal static System.Drawing.Icon Icon01
+    internal static System.Drawing.Icon fugitive
     {
         get
         {
@@ -69,7 +69,7 @@ internal class Images
     /// <summary>
     ///   Looks up a localized resource of type System.Drawing.Bitmap.
     /// </summary>
-    internal static System.Drawing.Bitmap Image02
+    internal static System.Drawing.Bitmap fugitive_Image
     {
         get
         {
@@ -81,7 +81,7 @@ internal class Images
     /// <summary>
     ///   Looks up a localized resource of type System.Drawing.Bitmap.
     /// </summary>
-    internal static System.Drawing.Bitmap Image03
+    internal static System.Drawing.Bitmap application_add_Image
     {
         get
         {
@@ -93,7 +93,7 @@ internal class Images
     /// <summary>
     ///   Looks up a localized resource of type System.Drawing.Bitmap.
     /// </summary>
-    internal static System.Drawing.Bitmap Image04
+    internal static System.Drawing.Bitmap application_lightning_Image
     {
         get
         {
@@ -105,7 +105,7 @@ internal class Images
     /// <summary>
     ///   Looks up a localized resource of type System.Drawing.Bitmap.
     /// </summary>
-    internal static System.Drawing.Bitmap Image05
+    internal static System.Drawing.Bitmap button_cancel_Image
     {
         get
         {
@@ -117,7 +117,7 @@ internal class Images
     /// <summary>
     ///   Looks up a localized resource of type System.Drawing.Bitmap.
     /// </summary>
-    internal static System.Drawing.Bitmap Image06
+    internal static System.Drawing.Bitmap button_star_01_Image
     {
         get
         {
@@ -129,7 +129,7 @@ internal class Images
     /// <summary>
     ///   Looks up a localized resource of type System.Drawing.Bitmap.
     /// </summary>
-    internal static System.Drawing.Bitmap Image07
+    internal static System.Drawing.Bitmap add_Image
     {
         get
         {
@@ -141,7 +141,7 @@ internal class Images
     /// <summary>
     ///   Looks up a localized resource of type System.Drawing.Bitmap.
     /// </summary>
-    internal static System.Drawing.Bitmap Image08
+    internal static System.Drawing.Bitmap Delete_Image
     {
         get
         {
@@ -153,7 +153,7 @@ internal class Images
     /// <summary>
     ///   Looks up a localized resource of type System.Drawing.Bitmap.
     /// </summary>
-    internal static System.Drawing.Bitmap Image09
+    internal static System.Drawing.Bitmap Document_Refresh_Image
     {
         get
         {
@@ -165,7 +165,7 @@ internal class Images
     /// <summary>
     ///   Looks up a localized resource of type System.Drawing.Bitmap.
     /// </summary>
-    internal static System.Drawing.Bitmap Image10
+    internal static System.Drawing.Bitmap Document_Save_Image
     {
         get
         {
@@ -177,7 +177,7 @@ internal class Images
     /// <summary>
     ///   Looks up a localized resource of type System.Drawing.Bitmap.
     /// </summary>
-    internal static System.Drawing.Bitmap Image11
+    internal static System.Drawing.Bitmap Document_Subscript_Image
     {
         get
         {
@@ -189,7 +189,7 @@ internal class Images
     /// <summary>
     ///   Looks up a localized resource of type System.Drawing.Bitmap.
     /// </summary>
-    internal static System.Drawing.Bitmap Image12
+    internal static System.Drawing.Bitmap Document_Superscript_Image
     {
         get
         {
@@ -201,7 +201,7 @@ internal class Images
     /// <summary>
     ///   Looks up a localized resource of type System.Drawing.Bitmap.
     /// </summary>
-    internal static System.Drawing.Bitmap Image13
+    internal static System.Drawing.Bitmap Download_Image
     {
         get
         {
@@ -213,7 +213,7 @@ internal class Images
     /// <summary>
     ///   Looks up a localized resource of type System.Drawing.Bitmap.
     /// </summary>
-    internal static System.Drawing.Bitmap Image14
+    internal static System.Drawing.Bitmap edit_Image
     {
         get
         {
@@ -225,7 +225,7 @@ internal class Images
     /// <summary>
     ///   Looks up a localized resource of type System.Drawing.Bitmap.
     /// </summary>
-    internal static System.Drawing.Bitmap Image15
+    internal static System.Drawing.Bitmap Favorites_Add_Image
     {
         get
         {
@@ -237,7 +237,7 @@ internal class Images
     /// <summary>
     ///   Looks up a localized resource of type System.Drawing.Bitmap.
     /// </summary>
-    internal static System.Drawing.Bitmap Image16
+    internal static System.Drawing.Bitmap Favorites_Remove_Image
     {
         get
         {
@@ -249,7 +249,7 @@ internal class Images
     /// <summary>
     ///   Looks up a localized resource of type System.Drawing.Bitmap.
     /// </summary>
-    internal static System.Drawing.Bitmap Image17
+    internal static System.Drawing.Bitmap files_Image
     {
         get
         {
@@ -261,7 +261,7 @@ internal class Images
     /// <summary>
     ///   Looks up a localized resource of type System.Drawing.Bitmap.
     /// </summary>
-    internal static System.Drawing.Bitmap Image18
+    internal static System.Drawing.Bitmap Fit_to_Height_Image
     {
         get
         {
@@ -273,7 +273,7 @@ internal class Images
     /// <summary>
     ///   Looks up a localized resource of type System.Drawing.Bitmap.
     /// </summary>
-    internal static System.Drawing.Bitmap Image19
+    internal static System.Drawing.Bitmap Fit_to_Visible_Image
     {
         get
         {
@@ -285,7 +285,7 @@ internal class Images
     /// <summary>
     ///   Looks up a localized resource of type System.Drawing.Bitmap.
     /// </summary>
-    internal static System.Drawing.Bitmap Image20
+    internal static System.Drawing.Bitmap Fit_to_Width_Image
     {
         get
         {
@@ -297,7 +297,7 @@ internal class Images
     /// <summary>
     ///   Looks up a localized resource of type System.Drawing.Bitmap.
     /// </summary>
-    internal static System.Drawing.Bitmap Image21
+    internal static System.Drawing.Bitmap Folder_Image
     {
         get
         {
@@ -309,7 +309,7 @@ internal class Images
     /// <summary>
     ///   Looks up a localized resource of type System.Drawing.Bitmap.
     /// </summary>
-    internal static System.Drawing.Bitmap Image22
+    internal static System.Drawing.Bitmap font_Image
     {
         get
         {
@@ -321,7 +321,7 @@ internal class Images
     /// <summary>
     ///   Looks up a localized resource of type System.Drawing.Bitmap.
     /// </summary>
-    internal static System.Drawing.Bitmap Image23
+    internal static System.Drawing.Bitmap Fullscreen_Image
     {
         get
         {
@@ -333,7 +333,7 @@ internal class Images
     /// <summary>
     ///   Looks up a localized resource of type System.Drawing.Bitmap.
     /// </summary>
-    internal static System.Drawing.Bitmap Image24
+    internal static System.Drawing.Bitmap Gear_Image
     {
         get
         {
@@ -345,7 +345,7 @@ internal class Images
     /// <summary>
     ///   Looks up a localized resource of type System.Drawing.Bitmap.
     /// </summary>
-    internal static System.Drawing.Bitmap Image25
+    internal static System.Drawing.Bitmap Genstep_Image
     {
         get
         {
@@ -357,7 +357,7 @@ internal class Images
     /// <summary>
     ///   Looks up a localized resource of type System.Drawing.Bitmap.
     /// </summary>
-    internal static System.Drawing.Bitmap Image26
+    internal static System.Drawing.Bitmap Gone_Camping_Image
     {
         get
         {
@@ -369,7 +369,7 @@ internal class Images
     /// <summary>
     ///   Looks up a localized resource of type System.Drawing.Bitmap.
     /// </summary>
-    internal static System.Drawing.Bitmap Image27
+    internal static System.Drawing.Bitmap Help_and_Support_Image
     {
         get
         {
@@ -381,7 +381,7 @@ internal class Images
     /// <summary>
     ///   Looks up a localized resource of type System.Drawing.Bitmap.
     /// </summary>
-    internal static System.Drawing.Bitmap Image28
+    internal static System.Drawing.Bitmap History_Image
     {
         get
         {
@@ -393,7 +393,7 @@ internal class Images
     /// <summary>
     ///   Looks up a localized resource of type System.Drawing.Bitmap.
     /// </summary>
-    internal static System.Drawing.Bitmap Image29
+    internal static System.Drawing.Bitmap Home_Image
     {
         get
         {
@@ -405,7 +405,7 @@ internal class Images
     /// <summary>
     ///   Looks up a localized resource of type System.Drawing.Bitmap.
     /// </summary>
-    internal static System.Drawing.Bitmap Image30
+    internal static System.Drawing.Bitmap Hourglass_Image
     {
         get
         {
@@ -417,7 +417,7 @@ internal class Images
     /// <summary>
     ///   Looks up a localized resource of type System.Drawing.Bitmap.
     /// </summary>
-    internal static System.Drawing.Bitmap Image31
+    internal static System.Drawing.Bitmap Hourglass_Pause_Image
     {
         get
         {
@@ -429,7 +429,7 @@ internal class Images
     /// <summary>
     ///   Looks up a localized resource of type System.Drawing.Bitmap.
     /// </summary>
-    internal static System.Drawing.Bitmap Image32
+    internal static System.Drawing.Bitmap icon_rating0_Image
     {
         get
         {
@@ -441,7 +441,7 @@ internal class Images
     /// <summary>
     ///   Looks up a localized resource of type System.Drawing.Bitmap.
     /// </summary>
-    internal static System.Drawing.Bitmap Image33
+    internal static System.Drawing.Bitmap icon_Image
     {
         get
         {
@@ -453,7 +453,7 @@ internal class Images
     /// <summary>
     ///   Looks up a localized resource of type System.Drawing.Bitmap.
     /// </summary>
-    internal static System.Drawing.Bitmap Image34
+    internal static System.Drawing.Bitmap images_Image
     {
         get
         {
@@ -465,7 +465,7 @@ internal class Images
     /// <summary>
     ///   Looks up a localized resource of type System.Drawing.Bitmap.
     /// </summary>
-    internal static System.Drawing.Bitmap Image35
+    internal static System.Drawing.Bitmap images_Image1
     {
         get
         {
@@ -477,7 +477,7 @@ internal class Images
     /// <summary>
     ///   Looks up a localized resource of type System.Drawing.Bitmap.
     /// </summary>
-    internal static System.Drawing.Bitmap Image36
+    internal static System.Drawing.Bitmap IMG_20220809_124757
     {
         get
         {
@@ -489,7 +489,7 @@ internal class Images
     /// <summary>
     ///   Looks up a localized resource of type System.Drawing.Bitmap.
     /// </summary>
-    internal static System.Drawing.Bitmap Image37
+    internal static System.Drawing.Bitmap IMG_20220809_124822
     {
         get
         {
@@ -501,7 +501,7 @@ internal class Images
     /// <summary>
     ///   Looks up a localized resource of type System.Drawing.Bitmap.
     /// </summary>
-    internal static System.Drawing.Bitmap Image38
+    internal static System.Drawing.Bitmap IMG_20220809_125939
     {
         get
         {
@@ -513,7 +513,7 @@ internal class Images
     /// <summary>
     ///   Looks up a localized resource of type System.Drawing.Bitmap.
     /// </summary>
-    internal static System.Drawing.Bitmap Image39
+    internal static System.Drawing.Bitmap IMG_20220920_134303
     {
         get
         {
@@ -525,7 +525,7 @@ internal class Images
     /// <summary>
     ///   Looks up a localized resource of type System.Drawing.Bitmap.
     /// </summary>
-    internal static System.Drawing.Bitmap Image40
+    internal static System.Drawing.Bitmap IMG_20220920_134521
     {
         get
         {
@@ -537,7 +537,7 @@ internal class Images
     /// <summary>
     ///   Looks up a localized resource of type System.Drawing.Bitmap.
     /// </summary>
-    internal static System.Drawing.Bitmap Image41
+    internal static System.Drawing.Bitmap IMG_20220920_134537
     {
         get
         {
@@ -549,7 +549,7 @@ internal class Images
     /// <summary>
     ///   Looks up a localized resource of type System.Drawing.Bitmap.
     /// </summary>
-    internal static System.Drawing.Bitmap Image42
+    internal static System.Drawing.Bitmap IMG_20220920_134538
     {
         get
         {
@@ -561,7 +561,7 @@ internal class Images
     /// <summary>
     ///   Looks up a localized resource of type System.Drawing.Bitmap.
     /// </summary>
-    internal static System.Drawing.Bitmap Image43
+    internal static System.Drawing.Bitmap IMG_20220920_134553
     {
         get
         {
@@ -573,7 +573,7 @@ internal class Images
     /// <summary>
     ///   Looks up a localized resource of type System.Drawing.Bitmap.
     /// </summary>
-    internal static System.Drawing.Bitmap Image44
+    internal static System.Drawing.Bitmap IMG_20220920_134554
     {
         get
         {
@@ -585,7 +585,7 @@ internal class Images
     /// <summary>
     ///   Looks up a localized resource of type System.Drawing.Bitmap.
     /// </summary>
-    internal static System.Drawing.Bitmap Image45
+    internal static System.Drawing.Bitmap IMG_20220920_134703
     {
         get
         {
@@ -597,7 +597,7 @@ internal class Images
     /// <summary>
     ///   Looks up a localized resource of type System.Drawing.Bitmap.
     /// </summary>
-    internal static System.Drawing.Bitmap Image46
+    internal static System.Drawing.Bitmap Image_Image
     {
         get
         {
@@ -609,7 +609,7 @@ internal class Images
     /// <summary>
     ///   Looks up a localized resource of type System.Drawing.Bitmap.
     /// </summary>
-    internal static System.Drawing.Bitmap Image47
+    internal static System.Drawing.Bitmap Image_Image1
     {
         get
         {
@@ -621,7 +621,7 @@ internal class Images
     /// <summary>
     ///   Looks up a localized resource of type System.Drawing.Bitmap.
     /// </summary>
-    internal static System.Drawing.Bitmap Image48
+    internal static System.Drawing.Bitmap info_Image
     {
         get
         {
@@ -633,7 +633,7 @@ internal class Images
     /// <summary>
     ///   Looks up a localized resource of type System.Drawing.Bitmap.
     /// </summary>
-    internal static System.Drawing.Bitmap Image49
+    internal static System.Drawing.Bitmap Jyro_Face_Image
     {
         get
         {
@@ -645,7 +645,7 @@ internal class Images
     /// <summary>
     ///   Looks up a localized resource of type System.Drawing.Bitmap.
     /// </summary>
-    internal static System.Drawing.Bitmap Image50
+    internal static System.Drawing.Bitmap network_computer_Image
     {
         get
         {
@@ -657,7 +657,7 @@ internal class Images
     /// <summary>
     ///   Looks up a localized resource of type System.Drawing.Bitmap.
     /// </summary>
-    internal static System.Drawing.Bitmap Image51
+    internal static System.Drawing.Bitmap network_local_Image
     {
         get
         {
@@ -669,7 +669,7 @@ internal class Images
     /// <summary>
     ///   Looks up a localized resource of type System.Drawing.Bitmap.
     /// </summary>
-    internal static System.Drawing.Bitmap Image52
+    internal static System.Drawing.Bitmap plugin_Image
     {
         get
         {
@@ -681,7 +681,7 @@ internal class Images
     /// <summary>
     ///   Looks up a localized resource of type System.Drawing.Bitmap.
     /// </summary>
-    internal static System.Drawing.Bitmap Image53
+    internal static System.Drawing.Bitmap Preferences_desktop_theme_Image
     {
         get
         {
@@ -693,7 +693,7 @@ internal class Images
     /// <summary>
     ///   Looks up a localized resource of type System.Drawing.Bitmap.
     /// </summary>
-    internal static System.Drawing.Bitmap Image54
+    internal static System.Drawing.Bitmap Print_Image
     {
         get
         {
@@ -705,7 +705,7 @@ internal class Images
     /// <summary>
     ///   Looks up a localized resource of type System.Drawing.Bitmap.
     /// </summary>
-    internal static System.Drawing.Bitmap Image55
+    internal static System.Drawing.Bitmap Properties_Image
     {
         get
         {
@@ -717,7 +717,7 @@ internal class Images
     /// <summary>
     ///   Looks up a localized resource of type System.Drawing.Bitmap.
     /// </summary>
-    internal static System.Drawing.Bitmap Image56
+    internal static System.Drawing.Bitmap Properties_Image1
     {
         get
         {
@@ -729,7 +729,7 @@ internal class Images
     /// <summary>
     ///   Looks up a localized resource of type System.Drawing.Bitmap.
     /// </summary>
-    internal static System.Drawing.Bitmap Image57
+    internal static System.Drawing.Bitmap Recent_Image
     {
         get
         {
@@ -741,7 +741,7 @@ internal class Images
     /// <summary>
     ///   Looks up a localized resource of type System.Drawing.Bitmap.
     /// </summary>
-    internal static System.Drawing.Bitmap Image58
+    internal static System.Drawing.Bitmap refresh_Image
     {
         get
         {
@@ -753,7 +753,7 @@ internal class Images
     /// <summary>
     ///   Looks up a localized resource of type System.Drawing.Bitmap.
     /// </summary>
-    internal static System.Drawing.Bitmap Image59
+    internal static System.Drawing.Bitmap Relations_Image
     {
         get
         {
@@ -765,7 +765,7 @@ internal class Images
     /// <summary>
     ///   Looks up a localized resource of type System.Drawing.Bitmap.
     /// </summary>
-    internal static System.Drawing.Bitmap Image60
+    internal static System.Drawing.Bitmap replace_Image
     {
         get
         {
@@ -777,7 +777,7 @@ internal class Images
     /// <summary>
     ///   Looks up a localized resource of type System.Drawing.Bitmap.
     /// </summary>
-    internal static System.Drawing.Bitmap Image61
+    internal static System.Drawing.Bitmap Save_Image
     {
         get
         {
@@ -789,7 +789,7 @@ internal class Images
     /// <summary>
     ///   Looks up a localized resource of type System.Drawing.Bitmap.
     /// </summary>
-    internal static System.Drawing.Bitmap Image62
+    internal static System.Drawing.Bitmap Scribus_Scripter_Image
     {
         get
         {
@@ -801,7 +801,7 @@ internal class Images
     /// <summary>
     ///   Looks up a localized resource of type System.Drawing.Bitmap.
     /// </summary>
-    internal static System.Drawing.Bitmap Image63
+    internal static System.Drawing.Bitmap search_Image
     {
         get
         {
@@ -813,7 +813,7 @@ internal class Images
     /// <summary>
     ///   Looks up a localized resource of type System.Drawing.Bitmap.
     /// </summary>
-    internal static System.Drawing.Bitmap Image64
+    internal static System.Drawing.Bitmap computer
     {
         get
         {
@@ -825,7 +825,7 @@ internal class Images
     /// <summary>
     ///   Looks up a localized resource of type System.Drawing.Bitmap.
     /// </summary>
-    internal static System.Drawing.Bitmap Image65
+    internal static System.Drawing.Bitmap Settings_Image
     {
         get
         {
@@ -837,7 +837,7 @@ internal class Images
     /// <summary>
     ///   Looks up a localized resource of type System.Drawing.Bitmap.
     /// </summary>
-    internal static System.Drawing.Bitmap Image66
+    internal static System.Drawing.Bitmap show_log_messages_Image
     {
         get
         {
@@ -849,7 +849,7 @@ internal class Images
     /// <summary>
     ///   Looks up a localized resource of type System.Drawing.Bitmap.
     /// </summary>
-    internal static System.Drawing.Bitmap Image67
+    internal static System.Drawing.Bitmap network_Image
     {
         get
         {
@@ -861,7 +861,7 @@ internal class Images
     /// <summary>
     ///   Looks up a localized resource of type System.Drawing.Bitmap.
     /// </summary>
-    internal static System.Drawing.Bitmap Image68
+    internal static System.Drawing.Bitmap star1_Image
     {
         get
         {
@@ -873,7 +873,7 @@ internal class Images
     /// <summary>
     ///   Looks up a localized resource of type System.Drawing.Bitmap.
     /// </summary>
-    internal static System.Drawing.Bitmap Image69
+    internal static System.Drawing.Bitmap star2_Image
     {
         get
         {
@@ -885,7 +885,7 @@ internal class Images
     /// <summary>
     ///   Looks up a localized resource of type System.Drawing.Bitmap.
     /// </summary>
-    internal static System.Drawing.Bitmap Image70
+    internal static System.Drawing.Bitmap star3_Image
     {
         get
         {
@@ -897,7 +897,7 @@ internal class Images
     /// <summary>
     ///   Looks up a localized resource of type System.Drawing.Bitmap.
     /// </summary>
-    internal static System.Drawing.Bitmap Image71
+    internal static System.Drawing.Bitmap star4_Image
     {
         get
         {
@@ -909,7 +909,7 @@ internal class Images
     /// <summary>
     ///   Looks up a localized resource of type System.Drawing.Bitmap.
     /// </summary>
-    internal static System.Drawing.Bitmap Image72
+    internal static System.Drawing.Bitmap Stop_and_Favorite_Image
     {
         get
         {
@@ -921,7 +921,7 @@ internal class Images
     /// <summary>
     ///   Looks up a localized resource of type System.Drawing.Bitmap.
     /// </summary>
-    internal static System.Drawing.Bitmap Image73
+    internal static System.Drawing.Bitmap stopwatch2
     {
         get
         {
@@ -933,7 +933,7 @@ internal class Images
     /// <summary>
     ///   Looks up a localized resource of type System.Drawing.Bitmap.
     /// </summary>
-    internal static System.Drawing.Bitmap Image74
+    internal static System.Drawing.Bitmap stopwatch2_Image
     {
         get
         {
@@ -945,7 +945,7 @@ internal class Images
     /// <summary>
     ///   Looks up a localized resource of type System.Drawing.Icon.
     /// </summary>
-    internal static System.Drawing.Icon Icon75
+    internal static System.Drawing.Icon stopwatch3_Image
     {
         get
         {
@@ -957,7 +957,7 @@ internal class Images
     /// <summary>
     ///   Looks up a localized resource of type System.Drawing.Bitmap.
     /// </summary>
-    internal static System.Drawing.Bitmap Image76
+    internal static System.Drawing.Bitmap storage_Image
     {
         get
         {
@@ -969,7 +969,7 @@ internal class Images
     /// <summary>
     ///   Looks up a localized resource of type System.Drawing.Bitmap.
     /// </summary>
-    internal static System.Drawing.Bitmap Image77
+    internal static System.Drawing.Bitmap Sync_with_Scribus_Image
     {
         get
         {
@@ -981,7 +981,7 @@ internal class Images
     /// <summary>
     ///   Looks up a localized resource of type System.Drawing.Bitmap.
     /// </summary>
-    internal static System.Drawing.Bitmap Image78
+    internal static System.Drawing.Bitmap terminal_3_Image
     {
         get
         {
@@ -993,7 +993,7 @@ internal class Images
     /// <summary>
     ///   Looks up a localized resource of type System.Drawing.Bitmap.
     /// </summary>
-    internal static System.Drawing.Bitmap Image79
+    internal static System.Drawing.Bitmap ToolsAdjustImage
     {
         get
         {
@@ -1005,7 +1005,7 @@ internal class Images
     /// <summary>
     ///   Looks up a localized resource of type System.Drawing.Bitmap.
     /// </summary>
-    internal static System.Drawing.Bitmap Image80
+    internal static System.Drawing.Bitmap ToolsAlign_Arrange_BringForwardHS
     {
         get
         {
@@ -1017,7 +1017,7 @@ internal class Images
     /// <summary>
     ///   Looks up a localized resource of type System.Drawing.Bitmap.
     /// </summary>
-    internal static System.Drawing.Bitmap Image81
+    internal static System.Drawing.Bitmap ToolsAlign_Arrange_BringForwardLS
     {
         get
         {
@@ -1029,7 +1029,7 @@ internal class Images
     /// <summary>
     ///   Looks up a localized resource of type System.Drawing.Bitmap.
     /// </summary>
-    internal static System.Drawing.Bitmap Image82
+    internal static System.Drawing.Bitmap ToolsAlign_Arrange_BringFrontHS
     {
         get
         {
@@ -1041,7 +1041,7 @@ internal class Images
     /// <summary>
     ///   Looks up a localized resource of type System.Drawing.Bitmap.
     /// </summary>
-    internal static System.Drawing.Bitmap Image83
+    internal static System.Drawing.Bitmap ToolsAlign_Arrange_BringFrontLS
     {
         get
         {
@@ -1053,7 +1053,7 @@ internal class Images
     /// <summary>
     ///   Looks up a localized resource of type System.Drawing.Bitmap.
     /// </summary>
-    internal static System.Drawing.Bitmap Image84
+    internal static System.Drawing.Bitmap ToolsAlign_Arrange_SendBackwardsHS
     {
         get
         {
@@ -1065,7 +1065,7 @@ internal class Images
     /// <summary>
     ///   Looks up a localized resource of type System.Drawing.Bitmap.
     /// </summary>
-    internal static System.Drawing.Bitmap Image85
+    internal static System.Drawing.Bitmap ToolsAlign_Arrange_SendBackwardsLS
     {
         get
         {
@@ -1077,7 +1077,7 @@ internal class Images
     /// <summary>
     ///   Looks up a localized resource of type System.Drawing.Bitmap.
     /// </summary>
-    internal static System.Drawing.Bitmap Image86
+    internal static System.Drawing.Bitmap ToolsAlign_Arrange_SendToBackHS
     {
         get
         {
@@ -1089,7 +1089,7 @@ internal class Images
     /// <summary>
     ///   Looks up a localized resource of type System.Drawing.Bitmap.
     /// </summary>
-    internal static System.Drawing.Bitmap Image87
+    internal static System.Drawing.Bitmap ToolsAlign_Arrange_SendToBackLS
     {
         get
         {
@@ -1101,7 +1101,7 @@ internal class Images
     /// <summary>
     ///   Looks up a localized resource of type System.Drawing.Bitmap.
     /// </summary>
-    internal static System.Drawing.Bitmap Image88
+    internal static System.Drawing.Bitmap ToolsContent
     {
         get
         {
@@ -1113,7 +1113,7 @@ internal class Images
     /// <summary>
     ///   Looks up a localized resource of type System.Drawing.Bitmap.
     /// </summary>
-    internal static System.Drawing.Bitmap Image89
+    internal static System.Drawing.Bitmap ToolsEdit
     {
         get
         {
@@ -1125,7 +1125,7 @@ internal class Images
     /// <summary>
     ///   Looks up a localized resource of type System.Drawing.Bitmap.
     /// </summary>
-    internal static System.Drawing.Bitmap Image90
+    internal static System.Drawing.Bitmap ToolsEditText
     {
         get
         {
@@ -1137,7 +1137,7 @@ internal class Images
     /// <summary>
     ///   Looks up a localized resource of type System.Drawing.Bitmap.
     /// </summary>
-    internal static System.Drawing.Bitmap Image91
+    internal static System.Drawing.Bitmap ToolsEditView
     {
         get
         {
@@ -1149,7 +1149,7 @@ internal class Images
     /// <summary>
     ///   Looks up a localized resource of type System.Drawing.Bitmap.
     /// </summary>
-    internal static System.Drawing.Bitmap Image92
+    internal static System.Drawing.Bitmap ToolsImport
     {
         get
         {
@@ -1161,7 +1161,7 @@ internal class Images
     /// <summary>
     ///   Looks up a localized resource of type System.Drawing.Bitmap.
     /// </summary>
-    internal static System.Drawing.Bitmap Image93
+    internal static System.Drawing.Bitmap ToolsLinkTextFrames
     {
         get
         {
@@ -1173,7 +1173,7 @@ internal class Images
     /// <summary>
     ///   Looks up a localized resource of type System.Drawing.Bitmap.
     /// </summary>
-    internal static System.Drawing.Bitmap Image94
+    internal static System.Drawing.Bitmap ToolsMeasurements
     {
         get
         {
@@ -1185,7 +1185,7 @@ internal class Images
     /// <summary>
     ///   Looks up a localized resource of type System.Drawing.Bitmap.
     /// </summary>
-    internal static System.Drawing.Bitmap Image95
+    internal static System.Drawing.Bitmap ToolsMove
     {
         get
         {
@@ -1197,7 +1197,7 @@ internal class Images
     /// <summary>
     ///   Looks up a localized resource of type System.Drawing.Icon.
     /// </summary>
-    internal static System.Drawing.Icon Icon96
+    internal static System.Drawing.Icon ToolsPDFForms
     {
         get
         {
@@ -1209,7 +1209,7 @@ internal class Images
     /// <summary>
     ///   Looks up a localized resource of type System.Drawing.Bitmap.
     /// </summary>
-    internal static System.Drawing.Bitmap Image97
+    internal static System.Drawing.Bitmap ToolsPDFLinkAnnotation
     {
         get
         {
@@ -1221,7 +1221,7 @@ internal class Images
     /// <summary>
     ///   Looks up a localized resource of type System.Drawing.Bitmap.
     /// </summary>
-    internal static System.Drawing.Bitmap Image98
+    internal static System.Drawing.Bitmap ToolsShapes
     {
         get
         {
@@ -1233,7 +1233,7 @@ internal class Images
     /// <summary>
     ///   Looks up a localized resource of type System.Drawing.Bitmap.
     /// </summary>
-    internal static System.Drawing.Bitmap Image99
+    internal static System.Drawing.Bitmap ToolsZoom
     {
         get
         {
@@ -1245,7 +1245,7 @@ internal class Images
     /// <summary>
     ///   Looks up a localized resource of type System.Drawing.Bitmap.
     /// </summary>
-    internal static System.Drawing.Bitmap Image100
+    internal static System.Drawing.Bitmap Trash_Image
     {
         get
         {
@@ -1257,7 +1257,7 @@ internal class Images
     /// <summary>
     ///   Looks up a localized resource of type System.Drawing.Bitmap.
     /// </summary>
-    internal static System.Drawing.Bitmap Image101
+    internal static System.Drawing.Bitmap up_Image
     {
         get
         {
@@ -1269,7 +1269,7 @@ internal class Images
     /// <summary>
     ///   Looks up a localized resource of type System.Drawing.Bitmap.
     /// </summary>
-    internal static System.Drawing.Bitmap Image102
+    internal static System.Drawing.Bitmap view_history_Image
     {
         get
         {
@@ -1281,7 +1281,7 @@ internal class Images
     /// <summary>
     ///   Looks up a localized resource of type System.Drawing.Bitmap.
     /// </summary>
-    internal static System.Drawing.Bitmap Image103
+    internal static System.Drawing.Bitmap view_refresh_Image
     {
         get
         {
@@ -1293,7 +1293,7 @@ internal class Images
     /// <summary>
     ///   Looks up a localized resource of type System.Drawing.Bitmap.
     /// </summary>
-    internal static System.Drawing.Bitmap Image104
+    internal static System.Drawing.Bitmap about_Image
     {
         get
         {
@@ -1305,7 +1305,7 @@ internal class Images
     /// <summary>
     ///   Looks up a localized resource of type System.Drawing.Bitmap.
     /// </summary>
-    internal static System.Drawing.Bitmap Image105
+    internal static System.Drawing.Bitmap application_x_executable_Image
     {
         get
         {
@@ -1317,7 +1317,7 @@ internal class Images
     /// <summary>
     ///   Looks up a localized resource of type System.Drawing.Bitmap.
     /// </summary>
-    internal static System.Drawing.Bitmap Image106
+    internal static System.Drawing.Bitmap application_x_executable_decompressed_Image
     {
         get
         {
@@ -1329,7 +1329,7 @@ internal class Images
     /// <summary>
     ///   Looks up a localized resource of type System.Drawing.Bitmap.
     /// </summary>
-    internal static System.Drawing.Bitmap Image107
+    internal static System.Drawing.Bitmap application_x_textedit
     {
         get
         {
@@ -1341,7 +1341,7 @@ internal class Images
     /// <summary>
     ///   Looks up a localized resource of type System.Drawing.Bitmap.
     /// </summary>
-    internal static System.Drawing.Bitmap Image108
+    internal static System.Drawing.Bitmap arrow_Image
     {
         get
         {
@@ -1353,7 +1353,7 @@ internal class Images
     /// <summary>
     ///   Looks up a localized resource of type System.Drawing.Bitmap.
     /// </summary>
-    internal static System.Drawing.Bitmap Image109
+    internal static System.Drawing.Bitmap arrowgreenD
     {
         get
         {
@@ -1365,7 +1365,7 @@ internal class Images
     /// <summary>
     ///   Looks up a localized resource of type System.Drawing.Bitmap.
     /// </summary>
-    internal static System.Drawing.Bitmap Image110
+    internal static System.Drawing.Bitmap arrowgreenDM
     {
         get
         {
@@ -1377,7 +1377,7 @@ internal class Images
     /// <summary>
     ///   Looks up a localized resource of type System.Drawing.Bitmap.
     /// </summary>
-    internal static System.Drawing.Bitmap Image111
+    internal static System.Drawing.Bitmap arrowmixedD
     {
         get
         {
@@ -1389,7 +1389,7 @@ internal class Images
     /// <summary>
     ///   Looks up a localized resource of type System.Drawing.Bitmap.
     /// </summary>
-    internal static System.Drawing.Bitmap Image112
+    internal static System.Drawing.Bitmap arrowmixedDM
     {
         get
         {
@@ -1401,7 +1401,7 @@ internal class Images
     /// <summary>
     ///   Looks up a localized resource of type System.Drawing.Bitmap.
     /// </summary>
-    internal static System.Drawing.Bitmap Image113
+    internal static System.Drawing.Bitmap author
     {
         get
         {
@@ -1413,7 +1413,7 @@ internal class Images
     /// <summary>
     ///   Looks up a localized resource of type System.Drawing.Bitmap.
     /// </summary>
-    internal static System.Drawing.Bitmap Image114
+    internal static System.Drawing.Bitmap bug
     {
         get
         {
@@ -1425,7 +1425,7 @@ internal class Images
     /// <summary>
     ///   Looks up a localized resource of type System.Drawing.Bitmap.
     /// </summary>
-    internal static System.Drawing.Bitmap Image115
+    internal static System.Drawing.Bitmap button_star_02_Image
     {
         get
         {
@@ -1437,7 +1437,7 @@ internal class Images
     /// <summary>
     ///   Looks up a localized resource of type System.Drawing.Bitmap.
     /// </summary>
-    internal static System.Drawing.Bitmap Image116
+    internal static System.Drawing.Bitmap button_star_03_Image
     {
         get
         {
@@ -1449,7 +1449,7 @@ internal class Images
     /// <summary>
     ///   Looks up a localized resource of type System.Drawing.Bitmap.
     /// </summary>
-    internal static System.Drawing.Bitmap Image117
+    internal static System.Drawing.Bitmap button_star_04_Image
     {
         get
         {
@@ -1461,7 +1461,7 @@ internal class Images
     /// <summary>
     ///   Looks up a localized resource of type System.Drawing.Bitmap.
     /// </summary>
-    internal static System.Drawing.Bitmap Image118
+    internal static System.Drawing.Bitmap button_star_05_Image
     {
         get
         {
@@ -1473,7 +1473,7 @@ internal class Images
     /// <summary>
     ///   Looks up a localized resource of type System.Drawing.Bitmap.
     /// </summary>
-    internal static System.Drawing.Bitmap Image119
+    internal static System.Drawing.Bitmap button_star_06_Image
     {
         get
         {
@@ -1485,7 +1485,7 @@ internal class Images
     /// <summary>
     ///   Looks up a localized resource of type System.Drawing.Bitmap.
     /// </summary>
-    internal static System.Drawing.Bitmap Image120
+    internal static System.Drawing.Bitmap button_star_07_Image
     {
         get
         {
@@ -1497,7 +1497,7 @@ internal class Images
     /// <summary>
     ///   Looks up a localized resource of type System.Drawing.Bitmap.
     /// </summary>
-    internal static System.Drawing.Bitmap Image121
+    internal static System.Drawing.Bitmap button_star_08_Image
     {
         get
         {
@@ -1509,7 +1509,7 @@ internal class Images
     /// <summary>
     ///   Looks up a localized resource of type System.Drawing.Bitmap.
     /// </summary>
-    internal static System.Drawing.Bitmap Image122
+    internal static System.Drawing.Bitmap button_star_09_Image
     {
         get
         {
@@ -1521,7 +1521,7 @@ internal class Images
     /// <summary>
     ///   Looks up a localized resource of type System.Drawing.Bitmap.
     /// </summary>
-    internal static System.Drawing.Bitmap Image123
+    internal static System.Drawing.Bitmap button_star_10_Image
     {
         get
         {
@@ -1533,7 +1533,7 @@ internal class Images
     /// <summary>
     ///   Looks up a localized resource of type System.Drawing.Bitmap.
     /// </summary>
-    internal static System.Drawing.Bitmap Image124
+    internal static System.Drawing.Bitmap button_star_11_Image
     {
         get
         {
@@ -1545,7 +1545,7 @@ internal class Images
     /// <summary>
     ///   Looks up a localized resource of type System.Drawing.Bitmap.
     /// </summary>
-    internal static System.Drawing.Bitmap Image125
+    internal static System.Drawing.Bitmap button_star_12_Image
     {
         get
         {

@@ -77,9 +77,9 @@ internal static class LanguageManager
 	}
 	private static IEnumerable<IFilterDialog> GetLocalizableComponents()
 	{
-		if (MainWindow.mnq != null)
+		if (MainWindow.Instance != null)
 		{
-			yield return MainWindow.mnq;
+			yield return MainWindow.Instance;
 		}
 		yield return new FilterDialog();
 		yield return new NewSearchDialog(null);
@@ -533,7 +533,7 @@ internal static class LanguageManager
 				foreach (IFilterDialog component in GetLocalizableComponents())
 				{
 					component.ExportTexts(logger);
-					if (component != MainWindow.mnq)
+					if (component != MainWindow.Instance)
 					{
 						(component as IDisposable)?.Dispose();
 					}
@@ -578,25 +578,25 @@ internal static class LanguageManager
 			LanguageCode = StringUtil.AsString(code);
 		}
 		Messages.ApplyTranslations(strings, TranslateFor);
-		MainWindow mainWindow = MainWindow.mnq;
+		MainWindow mainWindow = MainWindow.Instance;
 		if (mainWindow != null)
 		{
 			mainWindow.ApplyTexts(strings);
-			if (mainWindow.mon != null)
+			if (mainWindow.SearchFormIfOpen != null)
 			{
-				mainWindow.mon.ApplyTexts(strings);
+				mainWindow.SearchFormIfOpen.ApplyTexts(strings);
 			}
-			if (mainWindow.mol != null)
+			if (mainWindow.LogViewerIfOpen != null)
 			{
-				mainWindow.mol.ApplyTexts(strings);
+				mainWindow.LogViewerIfOpen.ApplyTexts(strings);
 			}
-			if (mainWindow.moo != null)
+			if (mainWindow.FilterDialogIfOpen != null)
 			{
-				mainWindow.moo.ApplyTexts(strings);
+				mainWindow.FilterDialogIfOpen.ApplyTexts(strings);
 			}
-			if (mainWindow.mop != null)
+			if (mainWindow.ToolWindowIfOpen != null)
 			{
-				mainWindow.mop.ApplyTexts(strings);
+				mainWindow.ToolWindowIfOpen.ApplyTexts(strings);
 			}
 		}
 	}

@@ -312,7 +312,7 @@ public static class Launcher
 		string handleInfo = string.Empty;
 		if (exception is ExternalException && (exception.HResult == -2147467259 || exception.Message.Contains(StringTable.Get(25))))
 		{
-			int handleCount = (MainWindow.mnq?.dke()).GetValueOrDefault();
+			int handleCount = (MainWindow.Instance?.GetGdiHandleCount()).GetValueOrDefault();
 			handleInfo = string.Format(StringTable.Get(26), handleCount);
 			GC.Collect();
 		}
@@ -366,12 +366,12 @@ public static class Launcher
 			}
 			try
 			{
-				NewSearchDialog view = MainWindow.mnq?.mom;
+				NewSearchDialog view = MainWindow.Instance?.CurrentSearchDialog;
 				if (view != null && !view.IsHidden)
 				{
 					stringBuilder.AppendLine(StringTable.Get(35) + view.Text + StringTable.Get(36) + view.GetStateText() + "'");
 				}
-				ILoadProgress progress = MainWindow.mnq?.mok.LoadProgress;
+				ILoadProgress progress = MainWindow.Instance?.Store.LoadProgress;
 				if (progress != null)
 				{
 					string state = progress.DescribeState();

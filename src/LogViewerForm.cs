@@ -69,7 +69,7 @@ internal sealed class LogViewerForm : Form, IFilterDialog
 			{ LogCategory.pcie6, moveFlaggedCheckBox }
 		};
 
-		MainWindow.dmj(this);
+		MainWindow.PrepareDialog(this);
 	}
 
 	private IEnumerable<Control> GetLocalizableControls()

@@ -109,7 +109,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.remainingLabel = new System.Windows.Forms.ToolStripStatusLabel();
         this.memoryLabel = new System.Windows.Forms.ToolStripStatusLabel();
         this.refreshTimer = new System.Windows.Forms.Timer(this.components);
-        this.optionCheckBox1 = new System.Windows.Forms.CheckBox();
+        this.completeGroupsCheckBox = new System.Windows.Forms.CheckBox();
         this.logTextBox = new System.Windows.Forms.TextBox();
         this.mainSplit = new System.Windows.Forms.SplitContainer();
         this.gridContainer = new System.Windows.Forms.ToolStripContainer();
@@ -135,7 +135,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.sideToolStrip = new System.Windows.Forms.ToolStrip();
         this.anchorRuleButton = new System.Windows.Forms.ToolStripButton();
         this.closeLogButton = new System.Windows.Forms.Button();
-        this.optionCheckBox2 = new System.Windows.Forms.CheckBox();
+        this.hideFlaggedCheckBox = new System.Windows.Forms.CheckBox();
         this.saveResultsDialog = new System.Windows.Forms.SaveFileDialog();
         this.openResultsDialog = new System.Windows.Forms.OpenFileDialog();
         this.newSearchButton = new System.Windows.Forms.ToolStripButton();
@@ -160,11 +160,11 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.fileMenu = new System.Windows.Forms.ToolStripMenuItem();
         this.saveResultsMenuItem = new System.Windows.Forms.ToolStripMenuItem();
         this.openResultsMenuItem = new System.Windows.Forms.ToolStripMenuItem();
-        this.fileMenuItem1 = new System.Windows.Forms.ToolStripMenuItem();
-        this.fileMenuItem2 = new System.Windows.Forms.ToolStripMenuItem();
-        this.fileMenuItem3 = new System.Windows.Forms.ToolStripMenuItem();
+        this.exportMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+        this.importMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+        this.printMenuItem = new System.Windows.Forms.ToolStripMenuItem();
         this.fileSeparator1 = new System.Windows.Forms.ToolStripSeparator();
-        this.fileInfoMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+        this.recentFilesMenuItem = new System.Windows.Forms.ToolStripMenuItem();
         this.fileSeparator2 = new System.Windows.Forms.ToolStripSeparator();
         this.exitMenuItem = new System.Windows.Forms.ToolStripMenuItem();
         this.menuSeparator1 = new System.Windows.Forms.ToolStripSeparator();
@@ -215,8 +215,8 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.viewDropDown = new System.Windows.Forms.ToolStripDropDownButton();
         this.menuSeparator2 = new System.Windows.Forms.ToolStripSeparator();
         this.settingsMenu = new System.Windows.Forms.ToolStripMenuItem();
-        this.encodingMenuItem = new System.Windows.Forms.ToolStripMenuItem();
-        this.defaultEncodingMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+        this.languageMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+        this.defaultLanguageMenuItem = new System.Windows.Forms.ToolStripMenuItem();
         this.encodingSeparator = new System.Windows.Forms.ToolStripSeparator();
         this.fontSizeMenuItem = new System.Windows.Forms.ToolStripMenuItem();
         this.fontSmallMenuItem = new System.Windows.Forms.ToolStripMenuItem();
@@ -245,14 +245,14 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.groupModeLayout = new System.Windows.Forms.TableLayoutPanel();
         this.groupModeComboBox = new System.Windows.Forms.ComboBox();
         this.groupModeLabel = new System.Windows.Forms.Label();
-        this.spareContextMenu = new System.Windows.Forms.ContextMenuStrip(this.components);
-        this.spareMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+        this.copyTextContextMenu = new System.Windows.Forms.ContextMenuStrip(this.components);
+        this.copyTextMenuItem = new System.Windows.Forms.ToolStripMenuItem();
         this.spareTimer = new System.Windows.Forms.Timer(this.components);
         this.folderContextMenu = new System.Windows.Forms.ContextMenuStrip(this.components);
-        this.folderMenuItem1 = new System.Windows.Forms.ToolStripMenuItem();
-        this.folderMenuItem2 = new System.Windows.Forms.ToolStripMenuItem();
-        this.extraContextMenu = new System.Windows.Forms.ContextMenuStrip(this.components);
-        this.extraMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+        this.copyWithFoldersMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+        this.moveFlaggedFilesMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+        this.clearLogContextMenu = new System.Windows.Forms.ContextMenuStrip(this.components);
+        this.clearLogMenuItem = new System.Windows.Forms.ToolStripMenuItem();
         this.toolbarContextMenu = new System.Windows.Forms.ContextMenuStrip(this.components);
         this.toolbarNewSearchItem = new System.Windows.Forms.ToolStripMenuItem();
         this.toolbarShowCheckedItem = new System.Windows.Forms.ToolStripMenuItem();
@@ -285,9 +285,9 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.bottomPanel.SuspendLayout();
         this.optionsPanel.SuspendLayout();
         this.groupModeLayout.SuspendLayout();
-        this.spareContextMenu.SuspendLayout();
+        this.copyTextContextMenu.SuspendLayout();
         this.folderContextMenu.SuspendLayout();
-        this.extraContextMenu.SuspendLayout();
+        this.clearLogContextMenu.SuspendLayout();
         this.toolbarContextMenu.SuspendLayout();
         this.SuspendLayout();
         // 
@@ -855,7 +855,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         // 
         // renameMenuItem
         // 
-        this.renameMenuItem.Image = Images.Image52;
+        this.renameMenuItem.Image = Images.plugin_Image;
         this.renameMenuItem.Name = "";
         this.renameMenuItem.Size = new System.Drawing.Size(418, 26);
         this.renameMenuItem.Tag = (object) StringTable.Get(819);
@@ -925,7 +925,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         // 
         // excludeMenuItem
         // 
-        this.excludeMenuItem.Image = Images.Image40;
+        this.excludeMenuItem.Image = Images.IMG_20220920_134521;
         this.excludeMenuItem.Name = "";
         this.excludeMenuItem.Size = new System.Drawing.Size(418, 26);
         this.excludeMenuItem.Tag = (object) StringTable.Get(824);
@@ -934,7 +934,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         // 
         // excludeFolderMenuItem
         // 
-        this.excludeFolderMenuItem.Image = Images.Image57;
+        this.excludeFolderMenuItem.Image = Images.Recent_Image;
         this.excludeFolderMenuItem.Name = "";
         this.excludeFolderMenuItem.Size = new System.Drawing.Size(418, 26);
         this.excludeFolderMenuItem.Tag = (object) StringTable.Get(826);
@@ -948,7 +948,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         // 
         // removeUncheckedMenuItem
         // 
-        this.removeUncheckedMenuItem.Image = Images.Image56;
+        this.removeUncheckedMenuItem.Image = Images.Properties_Image1;
         this.removeUncheckedMenuItem.Name = "";
         this.removeUncheckedMenuItem.ShortcutKeys = ((System.Windows.Forms.Keys) ((System.Windows.Forms.Keys.Control | System.Windows.Forms.Keys.E)));
         this.removeUncheckedMenuItem.Size = new System.Drawing.Size(418, 26);
@@ -966,7 +966,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         // 
         // copyFilesMenuItem
         // 
-        this.copyFilesMenuItem.Image = Images.Image98;
+        this.copyFilesMenuItem.Image = Images.ToolsShapes;
         this.copyFilesMenuItem.ImageTransparentColor = System.Drawing.Color.Lime;
         this.copyFilesMenuItem.Name = "";
         this.copyFilesMenuItem.ShortcutKeys = System.Windows.Forms.Keys.F5;
@@ -977,7 +977,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         // 
         // copyFilesAltMenuItem
         // 
-        this.copyFilesAltMenuItem.Image = Images.Image102;
+        this.copyFilesAltMenuItem.Image = Images.view_history_Image;
         this.copyFilesAltMenuItem.Name = "";
         this.copyFilesAltMenuItem.Size = new System.Drawing.Size(418, 26);
         this.copyFilesAltMenuItem.Tag = (object) StringTable.Get(706);
@@ -986,7 +986,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         // 
         // moveLinkedMenuItem
         // 
-        this.moveLinkedMenuItem.Image = Images.Image48;
+        this.moveLinkedMenuItem.Image = Images.info_Image;
         this.moveLinkedMenuItem.ImageTransparentColor = System.Drawing.Color.Lime;
         this.moveLinkedMenuItem.Name = "";
         this.moveLinkedMenuItem.ShortcutKeys = ((System.Windows.Forms.Keys) ((System.Windows.Forms.Keys.F5 | System.Windows.Forms.Keys.Shift)));
@@ -1008,7 +1008,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         // 
         // moveFlaggedMenuItem
         // 
-        this.moveFlaggedMenuItem.Image = Images.Image101;
+        this.moveFlaggedMenuItem.Image = Images.up_Image;
         this.moveFlaggedMenuItem.Name = "";
         this.moveFlaggedMenuItem.Size = new System.Drawing.Size(418, 26);
         this.moveFlaggedMenuItem.Tag = (object) StringTable.Get(708);
@@ -1030,7 +1030,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         // 
         // deleteMenuItem
         // 
-        this.deleteMenuItem.Image = Images.Image47;
+        this.deleteMenuItem.Image = Images.Image_Image1;
         this.deleteMenuItem.ImageTransparentColor = System.Drawing.Color.Lime;
         this.deleteMenuItem.Name = "";
         this.deleteMenuItem.ShortcutKeys = System.Windows.Forms.Keys.F8;
@@ -1041,7 +1041,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         // 
         // deleteAltMenuItem
         // 
-        this.deleteAltMenuItem.Image = Images.Image97;
+        this.deleteAltMenuItem.Image = Images.ToolsPDFLinkAnnotation;
         this.deleteAltMenuItem.ImageTransparentColor = System.Drawing.Color.Lime;
         this.deleteAltMenuItem.Name = "";
         this.deleteAltMenuItem.ShortcutKeys = ((System.Windows.Forms.Keys) ((System.Windows.Forms.Keys.F8 | System.Windows.Forms.Keys.Alt)));
@@ -1052,7 +1052,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         // 
         // renameMatchMenuItem
         // 
-        this.renameMatchMenuItem.Image = Images.Image81;
+        this.renameMatchMenuItem.Image = Images.ToolsAlign_Arrange_BringForwardLS;
         this.renameMatchMenuItem.ImageTransparentColor = System.Drawing.Color.Lime;
         this.renameMatchMenuItem.Name = "";
         this.renameMatchMenuItem.ShortcutKeys = System.Windows.Forms.Keys.F6;
@@ -1096,7 +1096,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         // mergeMenuItem
         // 
         this.mergeMenuItem.ForeColor = System.Drawing.Color.Blue;
-        this.mergeMenuItem.Image = Images.Image42;
+        this.mergeMenuItem.Image = Images.IMG_20220920_134538;
         this.mergeMenuItem.Name = "";
         this.mergeMenuItem.ShortcutKeys = System.Windows.Forms.Keys.F4;
         this.mergeMenuItem.Size = new System.Drawing.Size(418, 26);
@@ -1149,7 +1149,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.copyPathsMenuItem,
         this.copyDetailsMenuItem,
         this.copyTableMenuItem});
-        this.clipboardMenuItem.Image = Images.Image43;
+        this.clipboardMenuItem.Image = Images.IMG_20220920_134553;
         this.clipboardMenuItem.ImageTransparentColor = System.Drawing.Color.Lime;
         this.clipboardMenuItem.Name = "";
         this.clipboardMenuItem.Size = new System.Drawing.Size(418, 26);
@@ -1158,7 +1158,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         // 
         // copyNamesMenuItem
         // 
-        this.copyNamesMenuItem.Image = Images.Image43;
+        this.copyNamesMenuItem.Image = Images.IMG_20220920_134553;
         this.copyNamesMenuItem.ImageTransparentColor = System.Drawing.Color.Lime;
         this.copyNamesMenuItem.Name = "";
         this.copyNamesMenuItem.ShortcutKeys = ((System.Windows.Forms.Keys) ((System.Windows.Forms.Keys.Control | System.Windows.Forms.Keys.C)));
@@ -1170,7 +1170,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         // 
         // copyPathsMenuItem
         // 
-        this.copyPathsMenuItem.Image = Images.Image45;
+        this.copyPathsMenuItem.Image = Images.IMG_20220920_134703;
         this.copyPathsMenuItem.ImageTransparentColor = System.Drawing.Color.Lime;
         this.copyPathsMenuItem.Name = "";
         this.copyPathsMenuItem.ShortcutKeys = ((System.Windows.Forms.Keys) (((System.Windows.Forms.Keys.Control | System.Windows.Forms.Keys.Alt)
@@ -1183,7 +1183,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         // 
         // copyDetailsMenuItem
         // 
-        this.copyDetailsMenuItem.Image = Images.Image44;
+        this.copyDetailsMenuItem.Image = Images.IMG_20220920_134554;
         this.copyDetailsMenuItem.ImageTransparentColor = System.Drawing.Color.Lime;
         this.copyDetailsMenuItem.Name = "";
         this.copyDetailsMenuItem.Size = new System.Drawing.Size(375, 22);
@@ -1257,7 +1257,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         // 
         // checkAllMenuItem
         // 
-        this.checkAllMenuItem.Image = Images.Image23;
+        this.checkAllMenuItem.Image = Images.Fullscreen_Image;
         this.checkAllMenuItem.Name = "";
         this.checkAllMenuItem.ShortcutKeys = ((System.Windows.Forms.Keys) ((System.Windows.Forms.Keys.Control | System.Windows.Forms.Keys.A)));
         this.checkAllMenuItem.Size = new System.Drawing.Size(418, 26);
@@ -1269,7 +1269,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         // 
         this.checkFolderTreeMenuItem.DropDownItems.AddRange(new System.Windows.Forms.ToolStripItem[] {
         this.checkFolderMenuItem});
-        this.checkFolderTreeMenuItem.Image = Images.Image65;
+        this.checkFolderTreeMenuItem.Image = Images.Settings_Image;
         this.checkFolderTreeMenuItem.Name = "";
         this.checkFolderTreeMenuItem.ShortcutKeys = ((System.Windows.Forms.Keys) ((System.Windows.Forms.Keys.Control | System.Windows.Forms.Keys.D)));
         this.checkFolderTreeMenuItem.Size = new System.Drawing.Size(418, 26);
@@ -1287,7 +1287,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         // 
         // checkFlaggedMenuItem
         // 
-        this.checkFlaggedMenuItem.Image = Images.Image24;
+        this.checkFlaggedMenuItem.Image = Images.Gear_Image;
         this.checkFlaggedMenuItem.Name = "";
         this.checkFlaggedMenuItem.Size = new System.Drawing.Size(418, 26);
         this.checkFlaggedMenuItem.Tag = (object) "1";
@@ -1296,7 +1296,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         // 
         // checkByFilterMenuItem
         // 
-        this.checkByFilterMenuItem.Image = Images.Image25;
+        this.checkByFilterMenuItem.Image = Images.Genstep_Image;
         this.checkByFilterMenuItem.Name = "";
         this.checkByFilterMenuItem.ShortcutKeys = ((System.Windows.Forms.Keys) (((System.Windows.Forms.Keys.Control | System.Windows.Forms.Keys.Alt)
                     | System.Windows.Forms.Keys.F)));
@@ -1307,7 +1307,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         // 
         // uncheckAllMenuItem
         // 
-        this.uncheckAllMenuItem.Image = Images.Image116;
+        this.uncheckAllMenuItem.Image = Images.button_star_03_Image;
         this.uncheckAllMenuItem.Name = "";
         this.uncheckAllMenuItem.ShortcutKeys = ((System.Windows.Forms.Keys) (((System.Windows.Forms.Keys.Shift | System.Windows.Forms.Keys.Control)
                     | System.Windows.Forms.Keys.A)));
@@ -1318,7 +1318,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         // 
         // checkFirstMenuItem
         // 
-        this.checkFirstMenuItem.Image = Images.Image118;
+        this.checkFirstMenuItem.Image = Images.button_star_05_Image;
         this.checkFirstMenuItem.Name = "";
         this.checkFirstMenuItem.ShortcutKeys = ((System.Windows.Forms.Keys) (((System.Windows.Forms.Keys.D1 | System.Windows.Forms.Keys.Shift) 
                     | System.Windows.Forms.Keys.Control)));
@@ -1329,7 +1329,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         // 
         // checkLastMenuItem
         // 
-        this.checkLastMenuItem.Image = Images.Image120;
+        this.checkLastMenuItem.Image = Images.button_star_07_Image;
         this.checkLastMenuItem.Name = "";
         this.checkLastMenuItem.ShortcutKeys = ((System.Windows.Forms.Keys) (((System.Windows.Forms.Keys.D2 | System.Windows.Forms.Keys.Shift) 
                     | System.Windows.Forms.Keys.Control)));
@@ -1340,7 +1340,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         // 
         // uncheckFlaggedMenuItem
         // 
-        this.uncheckFlaggedMenuItem.Image = Images.Image117;
+        this.uncheckFlaggedMenuItem.Image = Images.button_star_04_Image;
         this.uncheckFlaggedMenuItem.Name = "";
         this.uncheckFlaggedMenuItem.Size = new System.Drawing.Size(418, 26);
         this.uncheckFlaggedMenuItem.Tag = (object) "";
@@ -1349,7 +1349,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         // 
         // checkByLocationMenuItem
         // 
-        this.checkByLocationMenuItem.Image = Images.Image121;
+        this.checkByLocationMenuItem.Image = Images.button_star_08_Image;
         this.checkByLocationMenuItem.Name = "";
         this.checkByLocationMenuItem.ShortcutKeys = ((System.Windows.Forms.Keys) ((System.Windows.Forms.Keys.Control | System.Windows.Forms.Keys.L)));
         this.checkByLocationMenuItem.Size = new System.Drawing.Size(418, 26);
@@ -1361,7 +1361,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         // 
         this.uncheckFolderTreeMenuItem.DropDownItems.AddRange(new System.Windows.Forms.ToolStripItem[] {
         this.uncheckFolderMenuItem});
-        this.uncheckFolderTreeMenuItem.Image = Images.Image66;
+        this.uncheckFolderTreeMenuItem.Image = Images.show_log_messages_Image;
         this.uncheckFolderTreeMenuItem.Name = "";
         this.uncheckFolderTreeMenuItem.ShortcutKeys = ((System.Windows.Forms.Keys) (((System.Windows.Forms.Keys.Shift | System.Windows.Forms.Keys.Control)
                     | System.Windows.Forms.Keys.D)));
@@ -1380,7 +1380,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         // 
         // invertCheckMenuItem
         // 
-        this.invertCheckMenuItem.Image = Images.Image76;
+        this.invertCheckMenuItem.Image = Images.storage_Image;
         this.invertCheckMenuItem.Name = "";
         this.invertCheckMenuItem.ShortcutKeys = ((System.Windows.Forms.Keys) ((System.Windows.Forms.Keys.Control | System.Windows.Forms.Keys.I)));
         this.invertCheckMenuItem.Size = new System.Drawing.Size(418, 26);
@@ -1606,21 +1606,21 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
                 this.Text = this.windowTitle;
             });
         // 
-        // optionCheckBox1
+        // completeGroupsCheckBox
         // 
-        this.optionCheckBox1.Anchor = ((System.Windows.Forms.AnchorStyles) ((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left)));
-        this.optionCheckBox1.AutoSize = true;
-        this.optionCheckBox1.Enabled = false;
-        this.optionCheckBox1.FlatStyle = System.Windows.Forms.FlatStyle.Flat;
-        this.optionCheckBox1.Location = new System.Drawing.Point(3, 73);
-        this.optionCheckBox1.Name = "";
-        this.optionCheckBox1.Size = new System.Drawing.Size(292, 17);
-        this.optionCheckBox1.TabIndex = 8;
-        this.optionCheckBox1.Tag = (object) StringTable.Get(876);
-        this.optionCheckBox1.Text = StringTable.Get(877);
-        this.toolTip.SetToolTip(this.optionCheckBox1, StringTable.Get(878));
-        this.optionCheckBox1.UseVisualStyleBackColor = true;
-        this.optionCheckBox1.CheckedChanged += new System.EventHandler(OnOptionCheckChanged);
+        this.completeGroupsCheckBox.Anchor = ((System.Windows.Forms.AnchorStyles) ((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left)));
+        this.completeGroupsCheckBox.AutoSize = true;
+        this.completeGroupsCheckBox.Enabled = false;
+        this.completeGroupsCheckBox.FlatStyle = System.Windows.Forms.FlatStyle.Flat;
+        this.completeGroupsCheckBox.Location = new System.Drawing.Point(3, 73);
+        this.completeGroupsCheckBox.Name = "";
+        this.completeGroupsCheckBox.Size = new System.Drawing.Size(292, 17);
+        this.completeGroupsCheckBox.TabIndex = 8;
+        this.completeGroupsCheckBox.Tag = (object) StringTable.Get(876);
+        this.completeGroupsCheckBox.Text = StringTable.Get(877);
+        this.toolTip.SetToolTip(this.completeGroupsCheckBox, StringTable.Get(878));
+        this.completeGroupsCheckBox.UseVisualStyleBackColor = true;
+        this.completeGroupsCheckBox.CheckedChanged += new System.EventHandler(OnOptionCheckChanged);
         // 
         // logTextBox
         // 
@@ -1740,7 +1740,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         // 
         // clearFiltersMenuItem
         // 
-        this.clearFiltersMenuItem.Image = Images.Image70;
+        this.clearFiltersMenuItem.Image = Images.star3_Image;
         this.clearFiltersMenuItem.Name = "";
         this.clearFiltersMenuItem.Size = new System.Drawing.Size(152, 26);
         this.clearFiltersMenuItem.Tag = (object) StringTable.Get(880);
@@ -1759,7 +1759,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         // filterIcon
         // 
         this.filterIcon.ContextMenuStrip = this.filterContextMenu;
-        this.filterIcon.Image = Images.Image71;
+        this.filterIcon.Image = Images.star4_Image;
         this.filterIcon.Location = new System.Drawing.Point(8, 0);
         this.filterIcon.Name = "";
         this.filterIcon.Padding = new Padding(0, 1, 0, 0);
@@ -1996,7 +1996,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.applyFilterButton.AutoSize = true;
         this.applyFilterButton.AutoSizeMode = AutoSizeMode.GrowAndShrink;
         this.applyFilterButton.FlatStyle = System.Windows.Forms.FlatStyle.Flat;
-        this.applyFilterButton.Image = Images.Image69;
+        this.applyFilterButton.Image = Images.star2_Image;
         this.applyFilterButton.ImageAlign = System.Drawing.ContentAlignment.TopLeft;
         this.applyFilterButton.Location = new System.Drawing.Point(594, 2);
         this.applyFilterButton.Margin = new Padding(4, 2, 4, 3);
@@ -2026,7 +2026,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         // 
         this.clearFilterButton.AutoSizeMode = AutoSizeMode.GrowAndShrink;
         this.clearFilterButton.FlatStyle = System.Windows.Forms.FlatStyle.Flat;
-        this.clearFilterButton.Image = Images.Image124;
+        this.clearFilterButton.Image = Images.button_star_11_Image;
         this.clearFilterButton.Location = new System.Drawing.Point(558, 2);
         this.clearFilterButton.Margin = new Padding(4, 2, 4, 3);
         this.clearFilterButton.Name = "";
@@ -2053,7 +2053,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.anchorRuleButton.BackColor = System.Drawing.SystemColors.Control;
         this.anchorRuleButton.CheckOnClick = true;
         this.anchorRuleButton.DisplayStyle = System.Windows.Forms.ToolStripItemDisplayStyle.Image;
-        this.anchorRuleButton.Image = Images.Image59;
+        this.anchorRuleButton.Image = Images.Relations_Image;
         this.anchorRuleButton.ImageTransparentColor = System.Drawing.Color.Magenta;
         this.anchorRuleButton.Name = "";
         this.anchorRuleButton.Size = new System.Drawing.Size(23, 24);
@@ -2062,14 +2062,14 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.anchorRuleButton.CheckedChanged += new System.EventHandler((System.Object arg0, System.EventArgs arg1) =>
             {
                 bool toggleState = this.anchorRuleButton.Checked;
-                this.anchorRuleButton.Image = toggleState ? Images.Image60 : Images.Image59;
+                this.anchorRuleButton.Image = toggleState ? Images.replace_Image : Images.Relations_Image;
                 this.fileList.UseAnchorRule = toggleState;
             });
         // 
         // closeLogButton
         // 
         this.closeLogButton.Anchor = ((AnchorStyles) (AnchorStyles.Top | AnchorStyles.Right));
-        this.closeLogButton.Image = Images.Image39;
+        this.closeLogButton.Image = Images.IMG_20220920_134303;
         this.closeLogButton.Location = new System.Drawing.Point(801, 2);
         this.closeLogButton.Name = "";
         this.closeLogButton.Size = new System.Drawing.Size(14, 14);
@@ -2080,28 +2080,28 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
                 this.logMessages.Clear(); this.logTextBox.Text = string.Empty; this.mainSplit.Panel2Collapsed = true;
             });
         // 
-        // optionCheckBox2
+        // hideFlaggedCheckBox
         // 
-        this.optionCheckBox2.Anchor = ((AnchorStyles) (AnchorStyles.Bottom | AnchorStyles.Left));
-        this.optionCheckBox2.AutoSize = true;
-        this.optionCheckBox2.Enabled = false;
-        this.optionCheckBox2.FlatStyle = System.Windows.Forms.FlatStyle.Flat;
-        this.optionCheckBox2.Location = new System.Drawing.Point(3, 50);
-        this.optionCheckBox2.Name = "";
-        this.optionCheckBox2.Size = new System.Drawing.Size(188, 17);
-        this.optionCheckBox2.TabIndex = 11;
-        this.optionCheckBox2.Tag = (object) StringTable.Get(894);
-        this.optionCheckBox2.Text = StringTable.Get(895);
-        this.toolTip.SetToolTip(this.optionCheckBox2, StringTable.Get(896));
-        this.optionCheckBox2.UseVisualStyleBackColor = true;
-        this.optionCheckBox2.CheckedChanged += new System.EventHandler(OnOptionCheckChanged);
+        this.hideFlaggedCheckBox.Anchor = ((AnchorStyles) (AnchorStyles.Bottom | AnchorStyles.Left));
+        this.hideFlaggedCheckBox.AutoSize = true;
+        this.hideFlaggedCheckBox.Enabled = false;
+        this.hideFlaggedCheckBox.FlatStyle = System.Windows.Forms.FlatStyle.Flat;
+        this.hideFlaggedCheckBox.Location = new System.Drawing.Point(3, 50);
+        this.hideFlaggedCheckBox.Name = "";
+        this.hideFlaggedCheckBox.Size = new System.Drawing.Size(188, 17);
+        this.hideFlaggedCheckBox.TabIndex = 11;
+        this.hideFlaggedCheckBox.Tag = (object) StringTable.Get(894);
+        this.hideFlaggedCheckBox.Text = StringTable.Get(895);
+        this.toolTip.SetToolTip(this.hideFlaggedCheckBox, StringTable.Get(896));
+        this.hideFlaggedCheckBox.UseVisualStyleBackColor = true;
+        this.hideFlaggedCheckBox.CheckedChanged += new System.EventHandler(OnOptionCheckChanged);
         this.saveResultsDialog.DefaultExt = StringTable.Get(897);
         this.saveResultsDialog.Filter = StringTable.Get(898);
         this.openResultsDialog.Filter = StringTable.Get(899);
         // 
         // newSearchButton
         // 
-        this.newSearchButton.Image = Images.Image112;
+        this.newSearchButton.Image = Images.arrowmixedDM;
         this.newSearchButton.ImageTransparentColor = System.Drawing.Color.White;
         this.newSearchButton.Name = "";
         this.newSearchButton.Size = new System.Drawing.Size(102, 24);
@@ -2116,7 +2116,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         // 
         // findButton
         // 
-        this.findButton.Image = Images.Image64;
+        this.findButton.Image = Images.computer;
         this.findButton.ImageTransparentColor = System.Drawing.Color.Magenta;
         this.findButton.Name = "";
         this.findButton.Size = new System.Drawing.Size(97, 24);
@@ -2143,7 +2143,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         // updateButton
         // 
         this.updateButton.Alignment = System.Windows.Forms.ToolStripItemAlignment.Right;
-        this.updateButton.Image = Images.Image55;
+        this.updateButton.Image = Images.Properties_Image;
         this.updateButton.ImageTransparentColor = System.Drawing.Color.White;
         this.updateButton.Name = "";
         this.updateButton.Size = new System.Drawing.Size(165, 24);
@@ -2152,7 +2152,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.updateButton.TextDirection = ToolStripTextDirection.Horizontal;
         this.updateButton.Click += new System.EventHandler((System.Object arg0, System.EventArgs arg1) =>
             {
-                this.CheckAndSaveChanges();
+                this.OfferUpdate();
             });
         this.updateButton.TextChanged += new System.EventHandler((System.Object arg0, System.EventArgs arg1) =>
             {
@@ -2193,7 +2193,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         // showCheckedButton
         // 
         this.showCheckedButton.CheckOnClick = true;
-        this.showCheckedButton.Image = Images.Image71;
+        this.showCheckedButton.Image = Images.star4_Image;
         this.showCheckedButton.ImageTransparentColor = System.Drawing.Color.Magenta;
         this.showCheckedButton.Name = "";
         this.showCheckedButton.Size = new System.Drawing.Size(122, 24);
@@ -2219,7 +2219,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.actionMenuItem,
         this.actionDangerMenuItem});
         this.actionDropDown.ForeColor = System.Drawing.Color.Blue;
-        this.actionDropDown.Image = Images.Image73;
+        this.actionDropDown.Image = Images.stopwatch2;
         this.actionDropDown.ImageTransparentColor = System.Drawing.Color.Magenta;
         this.actionDropDown.Name = "";
         this.actionDropDown.Size = new System.Drawing.Size(90, 24);
@@ -2229,7 +2229,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         // actionMenuItem
         // 
         this.actionMenuItem.ForeColor = System.Drawing.Color.Blue;
-        this.actionMenuItem.Image = Images.Image73;
+        this.actionMenuItem.Image = Images.stopwatch2;
         this.actionMenuItem.Name = "";
         this.actionMenuItem.Size = new System.Drawing.Size(124, 22);
         this.actionMenuItem.Tag = (object) StringTable.Get(911);
@@ -2240,7 +2240,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         // actionDangerMenuItem
         // 
         this.actionDangerMenuItem.ForeColor = System.Drawing.Color.Red;
-        this.actionDangerMenuItem.Image = Images.Image114;
+        this.actionDangerMenuItem.Image = Images.bug;
         this.actionDangerMenuItem.Name = "";
         this.actionDangerMenuItem.Size = new System.Drawing.Size(124, 22);
         this.actionDangerMenuItem.Tag = (object) StringTable.Get(913);
@@ -2255,7 +2255,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         // 
         // logButton
         // 
-        this.logButton.Image = Images.Image79;
+        this.logButton.Image = Images.ToolsAdjustImage;
         this.logButton.ImageTransparentColor = System.Drawing.Color.Magenta;
         this.logButton.Name = "";
         this.logButton.Size = new System.Drawing.Size(51, 24);
@@ -2270,7 +2270,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         // 
         // toolWindowButton
         // 
-        this.toolWindowButton.Image = Images.Image110;
+        this.toolWindowButton.Image = Images.arrowgreenDM;
         this.toolWindowButton.ImageTransparentColor = System.Drawing.Color.Magenta;
         this.toolWindowButton.Name = "";
         this.toolWindowButton.Size = new System.Drawing.Size(78, 24);
@@ -2318,14 +2318,14 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.fileMenu.DropDownItems.AddRange(new System.Windows.Forms.ToolStripItem[] {
         this.saveResultsMenuItem,
         this.openResultsMenuItem,
-        this.fileMenuItem1,
-        this.fileMenuItem2,
-        this.fileMenuItem3,
+        this.exportMenuItem,
+        this.importMenuItem,
+        this.printMenuItem,
         this.fileSeparator1,
-        this.fileInfoMenuItem,
+        this.recentFilesMenuItem,
         this.fileSeparator2,
         this.exitMenuItem});
-        this.fileMenu.Image = Images.Image49;
+        this.fileMenu.Image = Images.Jyro_Face_Image;
         this.fileMenu.ImageTransparentColor = System.Drawing.Color.Magenta;
         this.fileMenu.Name = "";
         this.fileMenu.Size = new System.Drawing.Size(57, 24);
@@ -2345,7 +2345,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         // saveResultsMenuItem
         // 
         this.saveResultsMenuItem.Enabled = false;
-        this.saveResultsMenuItem.Image = Images.Image107;
+        this.saveResultsMenuItem.Image = Images.application_x_textedit;
         this.saveResultsMenuItem.Name = "";
         this.saveResultsMenuItem.ShortcutKeys = ((System.Windows.Forms.Keys) ((System.Windows.Forms.Keys.Control | System.Windows.Forms.Keys.S)));
         this.saveResultsMenuItem.Size = new System.Drawing.Size(192, 22);
@@ -2398,7 +2398,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         // 
         // openResultsMenuItem
         // 
-        this.openResultsMenuItem.Image = Images.Image89;
+        this.openResultsMenuItem.Image = Images.ToolsEdit;
         this.openResultsMenuItem.Name = "";
         this.openResultsMenuItem.ShortcutKeys = ((System.Windows.Forms.Keys) ((System.Windows.Forms.Keys.Control | System.Windows.Forms.Keys.O)));
         this.openResultsMenuItem.Size = new System.Drawing.Size(192, 22);
@@ -2406,41 +2406,41 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.openResultsMenuItem.Text = StringTable.Get(921);
         this.openResultsMenuItem.Click += new System.EventHandler(OpenFileFromMenu);
         // 
-        // fileMenuItem1
+        // exportMenuItem
         // 
-        this.fileMenuItem1.Image = Images.Image109;
-        this.fileMenuItem1.Name = "";
-        this.fileMenuItem1.Size = new System.Drawing.Size(192, 22);
-        this.fileMenuItem1.Text = StringTable.Get(922);
-        this.fileMenuItem1.Click += new System.EventHandler((System.Object arg0, System.EventArgs arg1) => { });
+        this.exportMenuItem.Image = Images.arrowgreenD;
+        this.exportMenuItem.Name = "";
+        this.exportMenuItem.Size = new System.Drawing.Size(192, 22);
+        this.exportMenuItem.Text = StringTable.Get(922);
+        this.exportMenuItem.Click += new System.EventHandler((System.Object arg0, System.EventArgs arg1) => { });
         // 
-        // fileMenuItem2
+        // importMenuItem
         // 
-        this.fileMenuItem2.Name = "";
-        this.fileMenuItem2.Size = new System.Drawing.Size(192, 22);
-        this.fileMenuItem2.Text = StringTable.Get(923);
-        this.fileMenuItem2.Click += new System.EventHandler((System.Object arg0, System.EventArgs arg1) => { });
+        this.importMenuItem.Name = "";
+        this.importMenuItem.Size = new System.Drawing.Size(192, 22);
+        this.importMenuItem.Text = StringTable.Get(923);
+        this.importMenuItem.Click += new System.EventHandler((System.Object arg0, System.EventArgs arg1) => { });
         // 
-        // fileMenuItem3
+        // printMenuItem
         // 
-        this.fileMenuItem3.Name = "";
-        this.fileMenuItem3.Size = new System.Drawing.Size(192, 22);
-        this.fileMenuItem3.Text = StringTable.Get(924);
-        this.fileMenuItem3.Visible = false;
-        this.fileMenuItem3.Click += new System.EventHandler((System.Object arg0, System.EventArgs arg1) => { });
+        this.printMenuItem.Name = "";
+        this.printMenuItem.Size = new System.Drawing.Size(192, 22);
+        this.printMenuItem.Text = StringTable.Get(924);
+        this.printMenuItem.Visible = false;
+        this.printMenuItem.Click += new System.EventHandler((System.Object arg0, System.EventArgs arg1) => { });
         // 
         // fileSeparator1
         // 
         this.fileSeparator1.Name = "";
         this.fileSeparator1.Size = new System.Drawing.Size(189, 6);
         // 
-        // fileInfoMenuItem
+        // recentFilesMenuItem
         // 
-        this.fileInfoMenuItem.Enabled = false;
-        this.fileInfoMenuItem.Name = "";
-        this.fileInfoMenuItem.Size = new System.Drawing.Size(192, 22);
-        this.fileInfoMenuItem.Tag = (object) StringTable.Get(232);
-        this.fileInfoMenuItem.Text = StringTable.Get(925);
+        this.recentFilesMenuItem.Enabled = false;
+        this.recentFilesMenuItem.Name = "";
+        this.recentFilesMenuItem.Size = new System.Drawing.Size(192, 22);
+        this.recentFilesMenuItem.Tag = (object) StringTable.Get(232);
+        this.recentFilesMenuItem.Text = StringTable.Get(925);
         // 
         // fileSeparator2
         // 
@@ -2481,7 +2481,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.checkMenuMatchingItem,
         this.checkMenuMatchingAltItem,
         this.checkMenuWholeGroupsItem});
-        this.checkMenu.Image = Images.Image37;
+        this.checkMenu.Image = Images.IMG_20220809_124822;
         this.checkMenu.ImageTransparentColor = System.Drawing.Color.Lime;
         this.checkMenu.Name = "";
         this.checkMenu.Size = new System.Drawing.Size(70, 24);
@@ -2525,7 +2525,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         // 
         // checkMenuAllItem
         // 
-        this.checkMenuAllItem.Image = Images.Image23;
+        this.checkMenuAllItem.Image = Images.Fullscreen_Image;
         this.checkMenuAllItem.Name = "";
         this.checkMenuAllItem.ShortcutKeys = ((System.Windows.Forms.Keys) ((System.Windows.Forms.Keys.Control | System.Windows.Forms.Keys.A)));
         this.checkMenuAllItem.Size = new System.Drawing.Size(338, 22);
@@ -2536,7 +2536,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         // 
         // checkMenuFirstItem
         // 
-        this.checkMenuFirstItem.Image = Images.Image26;
+        this.checkMenuFirstItem.Image = Images.Gone_Camping_Image;
         this.checkMenuFirstItem.Name = "";
         this.checkMenuFirstItem.ShortcutKeys = ((System.Windows.Forms.Keys) ((System.Windows.Forms.Keys.D1 | System.Windows.Forms.Keys.Control)));
         this.checkMenuFirstItem.Size = new System.Drawing.Size(338, 22);
@@ -2547,7 +2547,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         // 
         // checkMenuLastItem
         // 
-        this.checkMenuLastItem.Image = Images.Image28;
+        this.checkMenuLastItem.Image = Images.History_Image;
         this.checkMenuLastItem.Name = "";
         this.checkMenuLastItem.ShortcutKeys = ((System.Windows.Forms.Keys) ((System.Windows.Forms.Keys.D2 | System.Windows.Forms.Keys.Control)));
         this.checkMenuLastItem.Size = new System.Drawing.Size(338, 22);
@@ -2558,7 +2558,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         // 
         // checkMenuFolderItem
         // 
-        this.checkMenuFolderItem.Image = Images.Image65;
+        this.checkMenuFolderItem.Image = Images.Settings_Image;
         this.checkMenuFolderItem.Name = "";
         this.checkMenuFolderItem.ShortcutKeys = ((System.Windows.Forms.Keys) ((System.Windows.Forms.Keys.Control | System.Windows.Forms.Keys.D)));
         this.checkMenuFolderItem.Size = new System.Drawing.Size(338, 22);
@@ -2569,7 +2569,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         // 
         // checkMenuFolderTreeItem
         // 
-        this.checkMenuFolderTreeItem.Image = Images.Image67;
+        this.checkMenuFolderTreeItem.Image = Images.network_Image;
         this.checkMenuFolderTreeItem.Name = "";
         this.checkMenuFolderTreeItem.Size = new System.Drawing.Size(338, 22);
         this.checkMenuFolderTreeItem.Tag = (object) StringTable.Get(756);
@@ -2578,7 +2578,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         // 
         // checkMenuFlaggedItem
         // 
-        this.checkMenuFlaggedItem.Image = Images.Image24;
+        this.checkMenuFlaggedItem.Image = Images.Gear_Image;
         this.checkMenuFlaggedItem.Name = "";
         this.checkMenuFlaggedItem.Size = new System.Drawing.Size(338, 22);
         this.checkMenuFlaggedItem.Tag = (object) "1";
@@ -2587,7 +2587,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         // 
         // checkMenuLocationItem
         // 
-        this.checkMenuLocationItem.Image = Images.Image29;
+        this.checkMenuLocationItem.Image = Images.Home_Image;
         this.checkMenuLocationItem.Name = "";
         this.checkMenuLocationItem.ShortcutKeys = ((System.Windows.Forms.Keys) ((System.Windows.Forms.Keys.Control | System.Windows.Forms.Keys.L)));
         this.checkMenuLocationItem.Size = new System.Drawing.Size(338, 22);
@@ -2598,7 +2598,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         // 
         // checkMenuFilterItem
         // 
-        this.checkMenuFilterItem.Image = Images.Image25;
+        this.checkMenuFilterItem.Image = Images.Genstep_Image;
         this.checkMenuFilterItem.Name = "";
         this.checkMenuFilterItem.ShortcutKeys = ((System.Windows.Forms.Keys)((System.Windows.Forms.Keys.Alt | System.Windows.Forms.Keys.Control | System.Windows.Forms.Keys.F)));
         this.checkMenuFilterItem.Size = new System.Drawing.Size(338, 22);
@@ -2609,7 +2609,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         // 
         // checkMenuInvertItem
         // 
-        this.checkMenuInvertItem.Image = Images.Image76;
+        this.checkMenuInvertItem.Image = Images.storage_Image;
         this.checkMenuInvertItem.Name = "";
         this.checkMenuInvertItem.ShortcutKeys = ((System.Windows.Forms.Keys) ((System.Windows.Forms.Keys.Control | System.Windows.Forms.Keys.I)));
         this.checkMenuInvertItem.Size = new System.Drawing.Size(338, 22);
@@ -2692,7 +2692,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.uncheckMenuMatchingItem,
         this.uncheckMenuMatchingAltItem,
         this.uncheckMenuWholeGroupsItem});
-        this.uncheckMenu.Image = Images.Image36;
+        this.uncheckMenu.Image = Images.IMG_20220809_124757;
         this.uncheckMenu.ImageTransparentColor = System.Drawing.Color.Lime;
         this.uncheckMenu.Name = "";
         this.uncheckMenu.Size = new System.Drawing.Size(84, 24);
@@ -2735,7 +2735,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         // 
         // uncheckMenuAllItem
         // 
-        this.uncheckMenuAllItem.Image = Images.Image116;
+        this.uncheckMenuAllItem.Image = Images.button_star_03_Image;
         this.uncheckMenuAllItem.Name = "";
         this.uncheckMenuAllItem.ShortcutKeys = ((System.Windows.Forms.Keys) (((System.Windows.Forms.Keys.Shift | System.Windows.Forms.Keys.Control)
                     | System.Windows.Forms.Keys.A)));
@@ -2747,7 +2747,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         // 
         // uncheckMenuFirstItem
         // 
-        this.uncheckMenuFirstItem.Image = Images.Image118;
+        this.uncheckMenuFirstItem.Image = Images.button_star_05_Image;
         this.uncheckMenuFirstItem.Name = "";
         this.uncheckMenuFirstItem.ShortcutKeys = ((System.Windows.Forms.Keys) (((System.Windows.Forms.Keys.D1 | System.Windows.Forms.Keys.Shift) 
                     | System.Windows.Forms.Keys.Control)));
@@ -2759,7 +2759,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         // 
         // uncheckMenuLastItem
         // 
-        this.uncheckMenuLastItem.Image = Images.Image120;
+        this.uncheckMenuLastItem.Image = Images.button_star_07_Image;
         this.uncheckMenuLastItem.Name = "";
         this.uncheckMenuLastItem.ShortcutKeys = ((System.Windows.Forms.Keys) (((System.Windows.Forms.Keys.D2 | System.Windows.Forms.Keys.Shift) 
                     | System.Windows.Forms.Keys.Control)));
@@ -2771,7 +2771,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         // 
         // uncheckMenuFolderItem
         // 
-        this.uncheckMenuFolderItem.Image = Images.Image66;
+        this.uncheckMenuFolderItem.Image = Images.show_log_messages_Image;
         this.uncheckMenuFolderItem.Name = "";
         this.uncheckMenuFolderItem.ShortcutKeys = ((System.Windows.Forms.Keys) (((System.Windows.Forms.Keys.Shift | System.Windows.Forms.Keys.Control)
                     | System.Windows.Forms.Keys.D)));
@@ -2783,7 +2783,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         // 
         // uncheckMenuFolderTreeItem
         // 
-        this.uncheckMenuFolderTreeItem.Image = Images.Image68;
+        this.uncheckMenuFolderTreeItem.Image = Images.star1_Image;
         this.uncheckMenuFolderTreeItem.Name = "";
         this.uncheckMenuFolderTreeItem.Size = new System.Drawing.Size(398, 22);
         this.uncheckMenuFolderTreeItem.Tag = (object) StringTable.Get(861);
@@ -2792,7 +2792,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         // 
         // uncheckMenuFlaggedItem
         // 
-        this.uncheckMenuFlaggedItem.Image = Images.Image117;
+        this.uncheckMenuFlaggedItem.Image = Images.button_star_04_Image;
         this.uncheckMenuFlaggedItem.Name = "";
         this.uncheckMenuFlaggedItem.Size = new System.Drawing.Size(398, 22);
         this.uncheckMenuFlaggedItem.Tag = (object) "";
@@ -2801,7 +2801,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         // 
         // uncheckMenuLocationItem
         // 
-        this.uncheckMenuLocationItem.Image = Images.Image121;
+        this.uncheckMenuLocationItem.Image = Images.button_star_08_Image;
         this.uncheckMenuLocationItem.Name = "";
         this.uncheckMenuLocationItem.ShortcutKeys = ((System.Windows.Forms.Keys) (((System.Windows.Forms.Keys.Shift | System.Windows.Forms.Keys.Control)
                     | System.Windows.Forms.Keys.L)));
@@ -2813,7 +2813,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         // 
         // uncheckMenuTopRankItem
         // 
-        this.uncheckMenuTopRankItem.Image = Images.Image121;
+        this.uncheckMenuTopRankItem.Image = Images.button_star_08_Image;
         this.uncheckMenuTopRankItem.Name = "";
         this.uncheckMenuTopRankItem.Size = new System.Drawing.Size(398, 22);
         this.uncheckMenuTopRankItem.Tag = (object) StringTable.Get(963);
@@ -2915,7 +2915,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.groupNewestItem,
         this.groupOldestItem,
         this.groupMatchingItem});
-        this.groupMenu.Image = Images.Image91;
+        this.groupMenu.Image = Images.ToolsEditView;
         this.groupMenu.Name = "";
         this.groupMenu.Size = new System.Drawing.Size(191, 24);
         this.groupMenu.Tag = (object) StringTable.Get(982);
@@ -3077,7 +3077,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         // 
         // viewDropDown
         // 
-        this.viewDropDown.Image = Images.Image03;
+        this.viewDropDown.Image = Images.application_add_Image;
         this.viewDropDown.ImageTransparentColor = System.Drawing.Color.Magenta;
         this.viewDropDown.Name = "";
         this.viewDropDown.Size = new System.Drawing.Size(98, 24);
@@ -3094,38 +3094,38 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         // settingsMenu
         // 
         this.settingsMenu.DropDownItems.AddRange(new System.Windows.Forms.ToolStripItem[] {
-        this.encodingMenuItem,
+        this.languageMenuItem,
         this.fontSizeMenuItem,
         this.showSizesMenuItem,
         this.portableMenuItem,
         this.keyBindingsMenuItem,
         this.settingsExtrasMenuItem});
-        this.settingsMenu.Image = Images.Image113;
+        this.settingsMenu.Image = Images.author;
         this.settingsMenu.ImageTransparentColor = System.Drawing.Color.Magenta;
         this.settingsMenu.Name = "";
         this.settingsMenu.Size = new System.Drawing.Size(81, 24);
         this.settingsMenu.Tag = (object) StringTable.Get(99);
         this.settingsMenu.Text = StringTable.Get(99);
         // 
-        // encodingMenuItem
+        // languageMenuItem
         // 
-        this.encodingMenuItem.DropDownItems.AddRange(new System.Windows.Forms.ToolStripItem[] {
-        this.defaultEncodingMenuItem,
+        this.languageMenuItem.DropDownItems.AddRange(new System.Windows.Forms.ToolStripItem[] {
+        this.defaultLanguageMenuItem,
         this.encodingSeparator});
-        this.encodingMenuItem.Name = "";
-        this.encodingMenuItem.Size = new System.Drawing.Size(313, 22);
-        this.encodingMenuItem.Tag = (object) StringTable.Get(501);
-        this.encodingMenuItem.Text = StringTable.Get(501);
-        this.encodingMenuItem.ToolTipText = StringTable.Get(1001);
+        this.languageMenuItem.Name = "";
+        this.languageMenuItem.Size = new System.Drawing.Size(313, 22);
+        this.languageMenuItem.Tag = (object) StringTable.Get(501);
+        this.languageMenuItem.Text = StringTable.Get(501);
+        this.languageMenuItem.ToolTipText = StringTable.Get(1001);
         // 
-        // defaultEncodingMenuItem
+        // defaultLanguageMenuItem
         // 
-        this.defaultEncodingMenuItem.Checked = true;
-        this.defaultEncodingMenuItem.CheckState = System.Windows.Forms.CheckState.Checked;
-        this.defaultEncodingMenuItem.Name = "";
-        this.defaultEncodingMenuItem.Size = new System.Drawing.Size(160, 22);
-        this.defaultEncodingMenuItem.Text = StringTable.Get(516);
-        this.defaultEncodingMenuItem.Click += new System.EventHandler(SelectEncodingMenuItem);
+        this.defaultLanguageMenuItem.Checked = true;
+        this.defaultLanguageMenuItem.CheckState = System.Windows.Forms.CheckState.Checked;
+        this.defaultLanguageMenuItem.Name = "";
+        this.defaultLanguageMenuItem.Size = new System.Drawing.Size(160, 22);
+        this.defaultLanguageMenuItem.Text = StringTable.Get(516);
+        this.defaultLanguageMenuItem.Click += new System.EventHandler(SelectLanguageMenuItem);
         // 
         // encodingSeparator
         // 
@@ -3185,7 +3185,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         // 
         // portableMenuItem
         // 
-        this.portableMenuItem.Image = Images.Image06;
+        this.portableMenuItem.Image = Images.button_star_01_Image;
         this.portableMenuItem.Name = "";
         this.portableMenuItem.Size = new System.Drawing.Size(313, 22);
         this.portableMenuItem.Tag = (object) StringTable.Get(1012);
@@ -3254,7 +3254,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         // 
         // helpMenuItem
         // 
-        this.helpMenuItem.Image = Images.Image54;
+        this.helpMenuItem.Image = Images.Print_Image;
         this.helpMenuItem.Name = "";
         this.helpMenuItem.Size = new System.Drawing.Size(285, 22);
         this.helpMenuItem.Tag = (object) StringTable.Get(1017);
@@ -3266,7 +3266,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         // 
         this.startAppMenuItem.Font = new System.Drawing.Font(StringTable.Get(1020), 9F, System.Drawing.FontStyle.Underline);
         this.startAppMenuItem.ForeColor = System.Drawing.Color.Blue;
-        this.startAppMenuItem.Image = Images.Image123;
+        this.startAppMenuItem.Image = Images.button_star_10_Image;
         this.startAppMenuItem.Name = "";
         this.startAppMenuItem.Size = new System.Drawing.Size(285, 22);
         this.startAppMenuItem.Tag = (object) StringTable.Get(1021);
@@ -3280,7 +3280,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         // 
         this.supportMenuItem.Font = new System.Drawing.Font(StringTable.Get(1020), 9F, System.Drawing.FontStyle.Underline);
         this.supportMenuItem.ForeColor = System.Drawing.Color.Blue;
-        this.supportMenuItem.Image = Images.Image80;
+        this.supportMenuItem.Image = Images.ToolsAlign_Arrange_BringForwardHS;
         this.supportMenuItem.Name = "";
         this.supportMenuItem.Size = new System.Drawing.Size(285, 22);
         this.supportMenuItem.Tag = (object) StringTable.Get(1023);
@@ -3297,7 +3297,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         // 
         // bugReportMenuItem
         // 
-        this.bugReportMenuItem.Image = Images.Image50;
+        this.bugReportMenuItem.Image = Images.network_computer_Image;
         this.bugReportMenuItem.Name = "";
         this.bugReportMenuItem.Size = new System.Drawing.Size(285, 22);
         this.bugReportMenuItem.Tag = (object) StringTable.Get(1025);
@@ -3309,7 +3309,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         // 
         // backgroundLoadMenuItem
         // 
-        this.backgroundLoadMenuItem.Image = Images.Image122;
+        this.backgroundLoadMenuItem.Image = Images.button_star_09_Image;
         this.backgroundLoadMenuItem.Name = "";
         this.backgroundLoadMenuItem.Size = new System.Drawing.Size(285, 22);
         this.backgroundLoadMenuItem.Tag = StringTable.Get(1027);
@@ -3331,7 +3331,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         // 
         // aboutMenuItem
         // 
-        this.aboutMenuItem.Image = Images.Image02;
+        this.aboutMenuItem.Image = Images.fugitive_Image;
         this.aboutMenuItem.Name = "";
         this.aboutMenuItem.Size = new System.Drawing.Size(285, 22);
         this.aboutMenuItem.Tag = (object) StringTable.Get(1029);
@@ -3405,8 +3405,8 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.optionsPanel.AutoSize = true;
         this.optionsPanel.AutoSizeMode = AutoSizeMode.GrowAndShrink;
         this.optionsPanel.Controls.Add(this.groupModeLayout);
-        this.optionsPanel.Controls.Add(this.optionCheckBox2);
-        this.optionsPanel.Controls.Add(this.optionCheckBox1);
+        this.optionsPanel.Controls.Add(this.hideFlaggedCheckBox);
+        this.optionsPanel.Controls.Add(this.completeGroupsCheckBox);
         this.optionsPanel.Location = new System.Drawing.Point(3, 3);
         this.optionsPanel.Name = "";
         this.optionsPanel.Size = new System.Drawing.Size(335, 93);
@@ -3457,20 +3457,20 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.groupModeLabel.Text = StringTable.Get(1037);
         this.groupModeLabel.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
         // 
-        // spareContextMenu
+        // copyTextContextMenu
         // 
-        this.spareContextMenu.ImageScalingSize = new System.Drawing.Size(20, 20);
-        this.spareContextMenu.Items.AddRange(new System.Windows.Forms.ToolStripItem[] {
-        this.spareMenuItem});
-        this.spareContextMenu.Name = "";
-        this.spareContextMenu.Size = new System.Drawing.Size(146, 26);
+        this.copyTextContextMenu.ImageScalingSize = new System.Drawing.Size(20, 20);
+        this.copyTextContextMenu.Items.AddRange(new System.Windows.Forms.ToolStripItem[] {
+        this.copyTextMenuItem});
+        this.copyTextContextMenu.Name = "";
+        this.copyTextContextMenu.Size = new System.Drawing.Size(146, 26);
         // 
-        // spareMenuItem
+        // copyTextMenuItem
         // 
-        this.spareMenuItem.Name = "";
-        this.spareMenuItem.Size = new System.Drawing.Size(145, 22);
-        this.spareMenuItem.Tag = (object) StringTable.Get(1038);
-        this.spareMenuItem.Text = StringTable.Get(1039);
+        this.copyTextMenuItem.Name = "";
+        this.copyTextMenuItem.Size = new System.Drawing.Size(145, 22);
+        this.copyTextMenuItem.Tag = (object) StringTable.Get(1038);
+        this.copyTextMenuItem.Text = StringTable.Get(1039);
         // 
         // spareTimer
         // 
@@ -3480,38 +3480,38 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         // 
         this.folderContextMenu.ImageScalingSize = new System.Drawing.Size(20, 20);
         this.folderContextMenu.Items.AddRange(new System.Windows.Forms.ToolStripItem[] {
-        this.folderMenuItem1,
-        this.folderMenuItem2});
+        this.copyWithFoldersMenuItem,
+        this.moveFlaggedFilesMenuItem});
         this.folderContextMenu.Name = "";
         this.folderContextMenu.Size = new System.Drawing.Size(252, 48);
         // 
-        // folderMenuItem1
+        // copyWithFoldersMenuItem
         // 
-        this.folderMenuItem1.Name = "";
-        this.folderMenuItem1.Size = new System.Drawing.Size(251, 22);
-        this.folderMenuItem1.Tag = (object) StringTable.Get(706);
-        this.folderMenuItem1.Text = StringTable.Get(707);
+        this.copyWithFoldersMenuItem.Name = "";
+        this.copyWithFoldersMenuItem.Size = new System.Drawing.Size(251, 22);
+        this.copyWithFoldersMenuItem.Tag = (object) StringTable.Get(706);
+        this.copyWithFoldersMenuItem.Text = StringTable.Get(707);
         // 
-        // folderMenuItem2
+        // moveFlaggedFilesMenuItem
         // 
-        this.folderMenuItem2.Name = "";
-        this.folderMenuItem2.Size = new System.Drawing.Size(251, 22);
-        this.folderMenuItem2.Text = StringTable.Get(709);
+        this.moveFlaggedFilesMenuItem.Name = "";
+        this.moveFlaggedFilesMenuItem.Size = new System.Drawing.Size(251, 22);
+        this.moveFlaggedFilesMenuItem.Text = StringTable.Get(709);
         // 
-        // extraContextMenu
+        // clearLogContextMenu
         // 
-        this.extraContextMenu.ImageScalingSize = new System.Drawing.Size(20, 20);
-        this.extraContextMenu.Items.AddRange(new System.Windows.Forms.ToolStripItem[] {
-        this.extraMenuItem});
-        this.extraContextMenu.Name = "";
-        this.extraContextMenu.Size = new System.Drawing.Size(164, 26);
+        this.clearLogContextMenu.ImageScalingSize = new System.Drawing.Size(20, 20);
+        this.clearLogContextMenu.Items.AddRange(new System.Windows.Forms.ToolStripItem[] {
+        this.clearLogMenuItem});
+        this.clearLogContextMenu.Name = "";
+        this.clearLogContextMenu.Size = new System.Drawing.Size(164, 26);
         // 
-        // extraMenuItem
+        // clearLogMenuItem
         // 
-        this.extraMenuItem.Name = "";
-        this.extraMenuItem.Size = new System.Drawing.Size(163, 22);
-        this.extraMenuItem.Tag = (object) StringTable.Get(1040);
-        this.extraMenuItem.Text = StringTable.Get(1041);
+        this.clearLogMenuItem.Name = "";
+        this.clearLogMenuItem.Size = new System.Drawing.Size(163, 22);
+        this.clearLogMenuItem.Tag = (object) StringTable.Get(1040);
+        this.clearLogMenuItem.Text = StringTable.Get(1041);
         // 
         // toolbarContextMenu
         // 
@@ -3647,7 +3647,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
                 {
                     this.scanner.Watcher.Stop();
                     KeyFileReader.Current.Flush();
-                    this.settings.LastOutputPath = this.selectedEncodingItem != null && !VersionFormatter.AreSame(this.selectedEncodingItem, this.defaultEncodingMenuItem) ? EncodingNames.FromMenuText(this.selectedEncodingItem.Text ?? "") : StringTable.Get(197);
+                    this.settings.LastOutputPath = this.selectedLanguageItem != null && !VersionFormatter.AreSame(this.selectedLanguageItem, this.defaultLanguageMenuItem) ? EncodingNames.FromMenuText(this.selectedLanguageItem.Text ?? "") : StringTable.Get(197);
                     DataGridViewColumn[] columnS = this.resultsGrid.Columns.OfType<DataGridViewColumn>().ToArray();
                     bool changed = columnS.Any(p => p.DisplayIndex != p.Index);
                     if (changed)
@@ -3661,7 +3661,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
                     if (!(this.gridContainer.LeftToolStripPanel.Controls.Contains(this.sideToolStrip) && this.sideToolStrip.Top == 3 && this.sideToolStrip.Left == 0))
                         this.settings.LastFolderThree = string.Format(CultureInfo.InvariantCulture, StringTable.Get(769), this.sideToolStrip.Parent?.Tag, this.sideToolStrip.Left, this.sideToolStrip.Top);
                     this.settings.ShowFileSizes = this.showSizesMenuItem.Checked;
-                    this.settings.RecentFolders = this.recentFolders;
+                    this.settings.RecentFolders = this.recentFiles;
                     this.settings.SaveSettings();
                     updater.ApplyKeyFiles();
                 }
@@ -3761,9 +3761,9 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.optionsPanel.PerformLayout();
         this.groupModeLayout.ResumeLayout(false);
         this.groupModeLayout.PerformLayout();
-        this.spareContextMenu.ResumeLayout(false);
+        this.copyTextContextMenu.ResumeLayout(false);
         this.folderContextMenu.ResumeLayout(false);
-        this.extraContextMenu.ResumeLayout(false);
+        this.clearLogContextMenu.ResumeLayout(false);
         this.toolbarContextMenu.ResumeLayout(false);
         this.ResumeLayout(false);
         this.PerformLayout();

@@ -195,7 +195,7 @@ internal sealed partial class MainWindow
     {
         List<CellItem> rules = GetActiveFilterItems().ToList();
         if (rules.Count > 0)
-            fileList.CheckWhere(entry => rules.All(rule => rule.__nce45e03c0e777f9f818b71dd(entry)), TagOf(sender) == StringTable.Get(945));
+            fileList.CheckWhere(entry => rules.All(rule => rule.Accepts(entry)), TagOf(sender) == StringTable.Get(945));
     }
 
     /// <summary>Rule 1: the newest file of each group.</summary>
@@ -270,7 +270,7 @@ internal sealed partial class MainWindow
     internal async Task CopyFiles(List<ResultEntry> items)
     {
         ViewCallback view = this;
-        view.__nae4440ba4af37cc4efd190ba();
+        view.OnOperationStarting();
         OperationRunner runner = new OperationRunner();
         OperationRunner.ItemJob job = new OperationRunner.ItemJob(items, fileList.OperationHistory, runner.Progress.Result, fileList.Store);
         Task task = Task.Run(() =>
@@ -281,10 +281,10 @@ internal sealed partial class MainWindow
             }
             finally
             {
-                view.__n2756f424332bcf6f4678dbcc();
+                view.OnWorkFinished();
             }
         });
-        view.__n6ada25a68fbc152faab64e84(Messages.mtj, runner.Progress);
+        view.ShowProgress(Messages.mtj, runner.Progress);
         try
         {
             await task;
@@ -292,7 +292,7 @@ internal sealed partial class MainWindow
         catch (Exception ex)
         {
             ErrorReporter.Log(ex, StringTable.Get(691));
-            view.__n1b4acaffc390d80ac583f1a2(ex.Message);
+            view.ReportMessage(ex.Message);
         }
         fileList.NotifyJobFinished(job);
     }

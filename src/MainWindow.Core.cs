@@ -30,8 +30,8 @@ internal sealed partial class MainWindow
     private IEnumerable<KeyBinding> keyBindings = new List<KeyBinding>();
     private string keyBindingsFile;
     private MethodInfo performClickMethod;
-    private readonly List<string> recentFolders = new List<string>();
-    private ToolStripMenuItem selectedEncodingItem;
+    private readonly List<string> recentFiles = new List<string>();
+    private ToolStripMenuItem selectedLanguageItem;
     private readonly string lineBreak = Environment.NewLine;
     private bool busy;
     private bool stateUpdatesEnabled = true;
@@ -47,7 +47,7 @@ internal sealed partial class MainWindow
     private SearchForm searchForm;
     private OwnedToolWindow toolWindow;
     private FilterDialog filterDialog;
-    private bool ignoreDuplicateSets;
+    private bool updateAccepted;
     private bool hideDisabledToolItems;
     private readonly StringBuilder typedKeys = new StringBuilder();
     private int keyboardRowIndex;
@@ -63,7 +63,7 @@ internal sealed partial class MainWindow
     {
         InitializeComponent();
         optionsPanel.SuspendLayout();
-        optionCheckBox1.Anchor = optionCheckBox2.Anchor = AnchorStyles.Top | AnchorStyles.Left;
+        completeGroupsCheckBox.Anchor = hideFlaggedCheckBox.Anchor = AnchorStyles.Top | AnchorStyles.Left;
         optionsPanel.ResumeLayout();
         resultsGrid.CellFormatting += OnInfoCellFormatting;
         foreach (Control editor in new Control[] { filterTextBox, dateFilterPicker, attributeFilterComboBox }.Concat(sizeFilterValue.Controls.Cast<Control>()))
@@ -116,7 +116,7 @@ internal sealed partial class MainWindow
         showSizesMenuItem.CheckedChanged += (sender, e) => sizeColumn.Visible = showSizesMenuItem.Checked;
 
         foreach (string language in LanguageManager.GetAvailableLanguages())
-            encodingMenuItem.DropDownItems.Add(new ToolStripMenuItem(language, null, SelectEncodingMenuItem));
+            languageMenuItem.DropDownItems.Add(new ToolStripMenuItem(language, null, SelectLanguageMenuItem));
         LoadKeyBindings();
         LoadExternalTools();
         PreviewPopup.GetInstance(); // made (shown and hidden) before this window shows: on Mono, made later it takes the keyboard from this window
@@ -125,16 +125,16 @@ internal sealed partial class MainWindow
         RestoreWindowState();
         showSizesMenuItem.Checked = settings.ShowFileSizes;
         portableMenuItem.Checked = SearchSettings.PortableMarker;
-        recentFolders.AddRange(settings.RecentFolders);
+        recentFiles.AddRange(settings.RecentFolders);
         RebuildRecentMenu();
         groupModeComboBox.SelectedIndex = 0;
         statusTimer.Start();
         etaTimer.Start();
-        ToolStripMenuItem languageItem = encodingMenuItem.DropDownItems.OfType<ToolStripMenuItem>().FirstOrDefault(item => item != defaultEncodingMenuItem && EncodingNames.FromMenuText(item.Text) == settings.LastOutputPath);
+        ToolStripMenuItem languageItem = languageMenuItem.DropDownItems.OfType<ToolStripMenuItem>().FirstOrDefault(item => item != defaultLanguageMenuItem && EncodingNames.FromMenuText(item.Text) == settings.LastOutputPath);
         try
         {
             if (languageItem != null)
-                SelectEncodingMenuItem(languageItem, EventArgs.Empty);
+                SelectLanguageMenuItem(languageItem, EventArgs.Empty);
         }
         catch (Exception ex)
         {
@@ -147,38 +147,12 @@ internal sealed partial class MainWindow
 
     public static MainWindow Instance { get; private set; }
 
-    public static MainWindow mnq
-    {
-        get { return Instance; }
-    }
-
-    /// <summary>Where background work reports its errors: the log panel.</summary>
-    public static MainWindow StatusView
-    {
-        get { return Instance; }
-    }
-
     /// <summary>Gives a dialog the main window's font.</summary>
     public static void PrepareDialog(Form form)
     {
         MainWindow window = Instance;
         if (form != null && window != null && !window.IsDisposed)
             form.Font = window.Font;
-    }
-
-    public static void ApplyStyle(Form form)
-    {
-        PrepareDialog(form);
-    }
-
-    public static void ApplyFont(Form form)
-    {
-        PrepareDialog(form);
-    }
-
-    public static void dmj(Form form)
-    {
-        PrepareDialog(form);
     }
 
     /// <summary>The licence's values become the session options.</summary>
@@ -199,7 +173,7 @@ internal sealed partial class MainWindow
     private static extern int GetGuiResources(IntPtr process, int flags);
 
     /// <summary>The GDI handles the process holds (0 where Windows cannot tell).</summary>
-    public int dke()
+    public int GetGdiHandleCount()
     {
         if (Environment.OSVersion.Platform != PlatformID.Win32NT)
             return 0;
@@ -214,33 +188,33 @@ internal sealed partial class MainWindow
         }
     }
 
-    internal ItemStore mok
+    internal ItemStore Store
     {
         get { return scanner; }
     }
 
     /// <summary>The search dialog of the current search.</summary>
-    internal NewSearchDialog mom
+    internal NewSearchDialog CurrentSearchDialog
     {
         get { return currentDialog as NewSearchDialog; }
     }
 
-    internal IFilterDialog mon
+    internal IFilterDialog SearchFormIfOpen
     {
         get { return OpenOrNull(searchForm); }
     }
 
-    internal IFilterDialog mol
+    internal IFilterDialog LogViewerIfOpen
     {
         get { return OpenOrNull(logViewer); }
     }
 
-    internal IFilterDialog moo
+    internal IFilterDialog FilterDialogIfOpen
     {
         get { return OpenOrNull(filterDialog); }
     }
 
-    internal IFilterDialog mop
+    internal IFilterDialog ToolWindowIfOpen
     {
         get { return OpenOrNull(toolWindow); }
     }
@@ -298,7 +272,7 @@ internal sealed partial class MainWindow
 
     private IEnumerable<ToolStripItem> GetLocalizableItems()
     {
-        ToolStrip[] strips = { mainMenu, mainToolStrip, sideToolStrip, statusStrip, gridContextMenu, filterContextMenu, toolbarContextMenu, spareContextMenu, folderContextMenu, extraContextMenu };
+        ToolStrip[] strips = { mainMenu, mainToolStrip, sideToolStrip, statusStrip, gridContextMenu, filterContextMenu, toolbarContextMenu, copyTextContextMenu, folderContextMenu, clearLogContextMenu };
         return strips.SelectMany(strip => strip.Items.Cast<ToolStripItem>()).SelectMany(WithSubItems).Where(item => item.Tag is string);
     }
 
@@ -342,12 +316,12 @@ internal sealed partial class MainWindow
         }
     }
 
-    public void __n801e9bea7f6bda521748c8cc()
+    public void OnScanStarting()
     {
         RunOnUiThread(ClearResults);
     }
 
-    public void __n6ada25a68fbc152faab64e84(string caption, ILoadProgress progress)
+    public void ShowProgress(string caption, ILoadProgress progress)
     {
         RunOnUiThread(() =>
         {
@@ -356,7 +330,7 @@ internal sealed partial class MainWindow
         });
     }
 
-    public void __n2756f424332bcf6f4678dbcc()
+    public void OnWorkFinished()
     {
         RunOnUiThread(() =>
         {
@@ -372,7 +346,7 @@ internal sealed partial class MainWindow
         });
     }
 
-    public void __n02c8a57afad67dc62877df6d()
+    public void OnGroupsLoaded()
     {
         RunOnUiThread(() =>
         {
@@ -385,12 +359,12 @@ internal sealed partial class MainWindow
         });
     }
 
-    public void __n1b4acaffc390d80ac583f1a2(string message)
+    public void ReportMessage(string message)
     {
         AddMessage(message);
     }
 
-    public void __nae4440ba4af37cc4efd190ba()
+    public void OnOperationStarting()
     {
         RunOnUiThread(() =>
         {
@@ -400,7 +374,7 @@ internal sealed partial class MainWindow
         });
     }
 
-    public void __n2e4880f6365210e1fcf4dd29(bool reset)
+    public void RedrawList(bool reset)
     {
         RunOnUiThread(() =>
         {
@@ -411,7 +385,7 @@ internal sealed partial class MainWindow
         });
     }
 
-    public void __n36724517e23c07b722bb2786()
+    public void OnChecksChanged()
     {
         RunOnUiThread(() =>
         {
@@ -424,7 +398,7 @@ internal sealed partial class MainWindow
         });
     }
 
-    public void __n372b29f9f9d7bb3a10cd635a()
+    public void OnProgressStarted()
     {
         RunOnUiThread(() =>
         {
@@ -433,17 +407,17 @@ internal sealed partial class MainWindow
         });
     }
 
-    public void __n86a8b4d11a4e7fc86457a79e(int value)
+    public void SetProgressValue(int value)
     {
         RunOnUiThread(() => progressBar.Value = MathUtil.Clamp(0, value, progressBar.Maximum));
     }
 
-    public void __nd3207914b5c6768e7ee9086c()
+    public void OnProgressEnded()
     {
         RunOnUiThread(() => progressBar.Visible = backgroundLoader != null && !backgroundLoader.IsDone);
     }
 
-    public void __n855a926f3c1103cb154f233c()
+    public void OnViewStateRebuilt()
     {
         RunOnUiThread(() =>
         {
@@ -453,18 +427,18 @@ internal sealed partial class MainWindow
     }
 
     /// <summary>The scan has messages (folders it could not read): into the log panel.</summary>
-    public void __nb2549eb89b56d55ba07aca29()
+    public void OnScanMessages()
     {
         foreach (string message in scanner.TakeMessages())
             AddMessage(message);
     }
 
-    public void __ncdaad543a8a81cc5d120e9b1(OperationRunner.GroupJob job)
+    public void OnJobStarted(OperationRunner.GroupJob job)
     {
         ShowJobResult(job);
     }
 
-    public void __ne13e231f4a470d1b0c85f311(OperationRunner.Job job)
+    public void OnJobFinished(OperationRunner.Job job)
     {
         ShowJobResult(job);
     }
@@ -594,7 +568,7 @@ internal sealed partial class MainWindow
         bool anyChecked = checkedEntries.Count > 0;
         foreach (ToolStripItem item in new ToolStripItem[] { removeUncheckedMenuItem, copyFilesMenuItem, copyFilesAltMenuItem, moveLinkedMenuItem, moveFlaggedMenuItem, deleteMenuItem, deleteAltMenuItem, renameMatchMenuItem, actionDropDown })
             item.Enabled = anyChecked;
-        optionCheckBox2.Enabled = optionCheckBox2.Checked || fileList.AnyFlagged;
+        hideFlaggedCheckBox.Enabled = hideFlaggedCheckBox.Checked || fileList.AnyFlagged;
     }
 
     private void ClearResults()
@@ -635,7 +609,7 @@ internal sealed partial class MainWindow
     /// <summary>Asks for the folders and the profile (the last search's folders, else one chosen with the folder browser) and searches them.</summary>
     private void OnNewSearchClicked(object arg0, EventArgs arg1)
     {
-        NewSearchDialog previous = mom;
+        NewSearchDialog previous = CurrentSearchDialog;
         string[] folders = previous != null ? previous.Folders : new string[0];
         if (folders.Length == 0)
         {
@@ -715,7 +689,7 @@ internal sealed partial class MainWindow
     }
 
     /// <summary>Downloads the new version and installs it once it is there.</summary>
-    private void ResumeProcessing(bool quiet)
+    private void DownloadAndInstallUpdate(bool quiet)
     {
         updateButton.Enabled = false;
         updater.DownloadNewVersion(saved => RunOnUiThread(() =>
@@ -728,10 +702,10 @@ internal sealed partial class MainWindow
 
     private void OnOptionCheckChanged(object arg0, EventArgs arg1)
     {
-        if (arg0 == optionCheckBox1)
-            fileList.KeepOriginals = optionCheckBox1.Checked;
-        else if (arg0 == optionCheckBox2)
-            fileList.UseSizeRule = optionCheckBox2.Checked;
+        if (arg0 == completeGroupsCheckBox)
+            fileList.KeepOriginals = completeGroupsCheckBox.Checked;
+        else if (arg0 == hideFlaggedCheckBox)
+            fileList.UseSizeRule = hideFlaggedCheckBox.Checked;
     }
 
     // ---- key bindings ----

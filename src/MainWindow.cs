@@ -250,7 +250,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
                 visibleItem.Available = visibleItem.Enabled;
         }
 
-        optionCheckBox1.Enabled = fileList.HasIncomplete;
+        completeGroupsCheckBox.Enabled = fileList.HasIncomplete;
     }
 
     private void ToggleHiddenPanelOnModifiers(object arg0, EventArgs arg1)
@@ -262,7 +262,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
             debugMenu.Visible = !debugMenu.Visible;
     }
 
-    private void SelectEncodingMenuItem(object arg0, EventArgs arg1)
+    private void SelectLanguageMenuItem(object arg0, EventArgs arg1)
     {
         var item=arg0 as ToolStripMenuItem;
 
@@ -270,8 +270,8 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
             return;
 
         // reset to default settings
-        if(VersionFormatter.AreSame(item, defaultEncodingMenuItem))
-            LanguageManager.SetLanguage(null, StringUtil.AsString(defaultEncodingMenuItem.Text));
+        if(VersionFormatter.AreSame(item, defaultLanguageMenuItem))
+            LanguageManager.SetLanguage(null, StringUtil.AsString(defaultLanguageMenuItem.Text));
         else
         {
             var translations=LanguageManager.ParseLanguageFile(EnumerableUtil.FirstOr(StringUtil.AsString(item.Text).Split('|'), string.Empty));
@@ -283,12 +283,12 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
             }
         }
 
-        if(selectedEncodingItem == null)
-            selectedEncodingItem = defaultEncodingMenuItem;
+        if(selectedLanguageItem == null)
+            selectedLanguageItem = defaultLanguageMenuItem;
 
-        selectedEncodingItem.Checked = false;
+        selectedLanguageItem.Checked = false;
         item.Checked = true;
-        selectedEncodingItem = item;
+        selectedLanguageItem = item;
     }
 
     private bool IsBusy
@@ -521,14 +521,14 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
             {
                 if(menuItem.ShortcutKeys == arg1.KeyData)
                 {
-                    performClickMethod?.Invoke(menuItem, ArgArrays.Empty);
+                    performClickMethod?.Invoke(menuItem, ArgArrays.EmptyEventArgs);
                     arg1.Handled = true;
                 }
                 else
                     for(var subIndex = 0; subIndex < menuItem.DropDownItems.Count && !arg1.Handled; subIndex++)
                         if(menuItem.DropDownItems[subIndex] is ToolStripMenuItem subItem && subItem.Enabled && subItem.Available && subItem.ShortcutKeys == arg1.KeyData)
                         {
-                            performClickMethod?.Invoke(subItem, ArgArrays.Empty);
+                            performClickMethod?.Invoke(subItem, ArgArrays.EmptyEventArgs);
                             arg1.Handled = true;
                         }
             }
@@ -644,14 +644,14 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         try
         {
             // move project to top if already defined
-            for(var index=0; index < recentFolders.Count; index++)
-                if(recentFolders[index].Equals(arg0, StringComparison.CurrentCultureIgnoreCase))
-                    recentFolders.RemoveAt(index--);
+            for(var index=0; index < recentFiles.Count; index++)
+                if(recentFiles[index].Equals(arg0, StringComparison.CurrentCultureIgnoreCase))
+                    recentFiles.RemoveAt(index--);
 
-            recentFolders.Insert(0, arg0);
+            recentFiles.Insert(0, arg0);
 
-            while(recentFolders.Count > 8)
-                recentFolders.RemoveAt(8);
+            while(recentFiles.Count > 8)
+                recentFiles.RemoveAt(8);
 
             RebuildRecentMenu();
         }
@@ -663,17 +663,17 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
 
     private void RebuildRecentMenu()
     {
-        fileInfoMenuItem.DropDownItems.Clear();
+        recentFilesMenuItem.DropDownItems.Clear();
 
-        foreach(var file in recentFolders.ToArray())
+        foreach(var file in recentFiles.ToArray())
         {
             if(File.Exists(file))
-                fileInfoMenuItem.DropDownItems.Add(file, null, OpenFileFromMenu);
+                recentFilesMenuItem.DropDownItems.Add(file, null, OpenFileFromMenu);
             else
-                recentFolders.Remove(file);
+                recentFiles.Remove(file);
         }
 
-        fileInfoMenuItem.Enabled = fileInfoMenuItem.DropDownItems.Count > 0;
+        recentFilesMenuItem.Enabled = recentFilesMenuItem.DropDownItems.Count > 0;
     }
 
     private void ResizeColumnsToFit()
@@ -708,7 +708,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         UpdateManager.OpenHelpPage();
     }
 
-    private void CheckAndSaveChanges()
+    private void OfferUpdate()
     {
         if(updater.LatestVersion == null)
             return;
@@ -755,9 +755,9 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
 
         if(DialogHelper.ShowConfirmation(details, message, versionName, updater.LatestVersion) == DialogResult.Yes)
         {
-            ignoreDuplicateSets = true;
+            updateAccepted = true;
 
-            ResumeProcessing(false);
+            DownloadAndInstallUpdate(false);
         }
     }
 
@@ -1021,7 +1021,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
 
     private void ToggleCheckedImage(object arg0, EventArgs arg1)
     {
-        showCheckedButton.Image = showCheckedButton.Checked ? Images.Image72 : Images.Image71;
+        showCheckedButton.Image = showCheckedButton.Checked ? Images.Stop_and_Favorite_Image : Images.star4_Image;
         showCheckedImage = showCheckedButton.Checked;
 
         RefreshCheckedView();

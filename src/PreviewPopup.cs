@@ -130,7 +130,7 @@ internal sealed class PreviewPopup : Form
 		if (cachedImage != null)
 		{
 			showImage(cachedImage);
-			MainWindow.mnq?.Activate();
+			MainWindow.Instance?.Activate();
 
 			return;
 		}
@@ -166,7 +166,7 @@ internal sealed class PreviewPopup : Form
 						if (sourceImage.Width > maxWidth || sourceImage.Height > maxHeight)
 						{
 							var ratio = Math.Min((double)maxWidth / sourceImage.Width, (double)maxHeight / sourceImage.Height);
-							var resizedImage = ImageScaler.fje(
+							var resizedImage = ImageScaler.Resize(
 								sourceImage,
 								(int)(sourceImage.Width * ratio),
 								(int)(sourceImage.Height * ratio));

@@ -79,20 +79,20 @@ internal sealed class RightsEditorForm : Form, IFilterDialog
         accessTypeNames = new string[] { Messages.AccessAllow, Messages.AccessDeny };
         stateNames = new string[] { Messages.StateKeep, Messages.StateReplace, Messages.StateMerge };
         stateHints = new string[] { Messages.StateKeepHint, Messages.StateReplaceHint, Messages.StateMergeHint };
-        stateImages = new Image[] { Images.Image103, Images.Image105, Images.Image104 };
+        stateImages = new Image[] { Images.view_refresh_Image, Images.application_x_executable_Image, Images.about_Image };
         missingText = new string('-', 20);
-        checkImage = Images.Image124;
-        crossImage = Images.Image53;
-        entryKeepImage = Images.Image85;
-        rightKeepImage = Images.Image87;
-        entryMissingImage = Images.Image84;
-        entryReplaceImage = Images.Image08;
-        rightReplaceImage = Images.Image12;
-        entryMergeImage = Images.Image07;
-        rightMergeImage = Images.Image10;
+        checkImage = Images.button_star_11_Image;
+        crossImage = Images.Preferences_desktop_theme_Image;
+        entryKeepImage = Images.ToolsAlign_Arrange_SendBackwardsLS;
+        rightKeepImage = Images.ToolsAlign_Arrange_SendToBackLS;
+        entryMissingImage = Images.ToolsAlign_Arrange_SendBackwardsHS;
+        entryReplaceImage = Images.Delete_Image;
+        rightReplaceImage = Images.Document_Superscript_Image;
+        entryMergeImage = Images.add_Image;
+        rightMergeImage = Images.Document_Save_Image;
         InitializeComponent();
         SetupInterface();
-        MainWindow.ApplyStyle(this);
+        MainWindow.PrepareDialog(this);
         filePairs = filesPairs ?? new List<FilePair>();
         var pairColors = new Color[] { ColorShading.Lighten(pairBaseColor, 30), ColorShading.Lighten(pairBaseColor, 20) };
         entryColors = new Color[] { ColorShading.Lighten(entryBaseColor, 20), ColorShading.Lighten(entryBaseColor, 7) };
@@ -103,8 +103,8 @@ internal sealed class RightsEditorForm : Form, IFilterDialog
             MinusImage = imageList.Images["-"],
         };
         treeGrid.LevelCells[0].Image = imageList.Images["*"];
-        treeGrid.LevelCells[1].Image = Images.Image38;
-        treeGrid.LevelCells[2].Image = Images.Image53;
+        treeGrid.LevelCells[1].Image = Images.IMG_20220809_125939;
+        treeGrid.LevelCells[2].Image = Images.Preferences_desktop_theme_Image;
         if (filesPairs != null)
         {
             int pairIndex = 0;
@@ -989,7 +989,7 @@ internal sealed class RightsEditorForm : Form, IFilterDialog
         // 
         strategiesButton.Anchor = AnchorStyles.Top | AnchorStyles.Right;
         strategiesButton.ContextMenuStrip = adjustMenu;
-        strategiesButton.Image = Images.Image16;
+        strategiesButton.Image = Images.Favorites_Remove_Image;
         strategiesButton.ImageAlign = System.Drawing.ContentAlignment.MiddleRight;
         strategiesButton.Location = new System.Drawing.Point(520, 64);
         strategiesButton.Name = "cmdStrategies";

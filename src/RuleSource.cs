@@ -5,5 +5,5 @@ using System.Collections.Generic;
 /// </summary>
 internal interface RuleSource
 {
-	IEnumerable<CellItem> __n658c2dd8799d70ed86b2e5eb();
+	IEnumerable<CellItem> GetRules();
 }

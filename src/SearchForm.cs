@@ -87,7 +87,7 @@ internal sealed class SearchForm : Form, IFilterDialog {
     public SearchForm() {
         InitializeComponent();
         //フォントを適用する
-        MainWindow.ApplyFont(this);
+        MainWindow.PrepareDialog(this);
         SetKeyDownEventRecursive(this, (sender, e) => {
             if (e.KeyData == Keys.F3) {
                 FindNext();
@@ -106,7 +106,7 @@ internal sealed class SearchForm : Form, IFilterDialog {
     /// <param name="sender"></param>
     /// <param name="e"></param>
     private void OnFontChanged(object sender, EventArgs e) {
-        MainWindow.ApplyFont(this);
+        MainWindow.PrepareDialog(this);
     }
 
     /// <summary>
@@ -227,9 +227,9 @@ internal sealed class SearchForm : Form, IFilterDialog {
             return;
         }
         //検索を実行
-        int index = MainWindow.Instance.SearchNextProc(lastResultIndex + 1, true);
+        int index = MainWindow.Instance.SelectNextMatch(lastResultIndex + 1, true);
         if (index < 0 && lastResultIndex > 0) {
-            index = MainWindow.Instance.SearchNextProc(1, true);
+            index = MainWindow.Instance.SelectNextMatch(1, true);
         }
 
         //この時のインデックスを保持
@@ -253,7 +253,7 @@ internal sealed class SearchForm : Form, IFilterDialog {
     private void OnModeItemClick(object sender, EventArgs e) {
 
         bool isNormal = sender == normalModeItem;
-        MainWindow.Instance?.SwitchAutoRegisterCountMode(isNormal);
+        MainWindow.Instance?.SetSearchMode(isNormal);
     }
 
     /// <summary>
@@ -389,7 +389,7 @@ internal sealed class SearchForm : Form, IFilterDialog {
         upperPanelForPadding.TabIndex = 5;
 
         optionButton.FlatStyle = FlatStyle.Popup;
-        optionButton.Image = Images.Image16;
+        optionButton.Image = Images.Favorites_Remove_Image;
         optionButton.Location = new Point(203, 127);
         optionButton.Name = "";
         optionButton.Size = new Size(16, 25);
@@ -481,7 +481,7 @@ internal sealed class SearchForm : Form, IFilterDialog {
                 MainWindow.Instance.FontChanged += OnFontChanged;
 
                 // 部分パスマーク機能設定
-                marginModeCheck.Enabled = MainWindow.Instance.IsMarginEnabled;
+                marginModeCheck.Enabled = MainWindow.Instance.IsTypeSearchEnabled;
             }
 
             //ライブ検索実行

@@ -4,7 +4,7 @@ using System.Windows.Forms;
 internal sealed partial class TextViewerDialog : Form {
   public TextViewerDialog() {
     this.InitializeComponent();
-    MainWindow.dmj((Form)(object) this);
+    MainWindow.PrepareDialog((Form)(object) this);
   }
 
   [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]

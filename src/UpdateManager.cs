@@ -93,7 +93,7 @@ public sealed class UpdateManager
     /// <summary>A request to the server failed (the server down, ShFileInfo network): the main window's log panel tells.</summary>
     private static void ReportFailure(Exception ex)
     {
-        MainWindow.StatusView?.AddMessage(StringTable.Get(75) + ex.GetBaseException().Message);
+        MainWindow.Instance?.AddMessage(StringTable.Get(75) + ex.GetBaseException().Message);
     }
     public void RequestKeyList(string request)
     {
@@ -969,7 +969,7 @@ public sealed class UpdateManager
             try
             {
                 _ = Process.Start(DownloadedPath);
-                MainWindow.mnq?.Close();
+                MainWindow.Instance?.Close();
 
                 return true;
             }

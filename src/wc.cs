@@ -1,7 +1,7 @@
 public static class wc
 {
 	/// <summary>The state number for a busy flag (1 = busy, 0 = idle).</summary>
-	public static int llb(bool busy)
+	public static int FromBusy(bool busy)
 	{
 		return busy ? (int)ViewState.Busy : (int)ViewState.Idle;
 	}

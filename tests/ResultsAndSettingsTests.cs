@@ -30,7 +30,7 @@ public class ResultsAndSettingsTests
 
 			string[] groups = window.fileList.Groups.Select(group => string.Join(",", group.Select(entry => entry.Name).OrderBy(name => name))).OrderBy(text => text).ToArray();
 			Assert.Equal(new[] { "p.bin,q.bin", "x.txt,x.txt" }, groups);
-			Assert.Equal(file, TestSupport.Field<ToolStripMenuItem>(window, "fileInfoMenuItem").DropDownItems[0].Text);
+			Assert.Equal(file, TestSupport.Field<ToolStripMenuItem>(window, "recentFilesMenuItem").DropDownItems[0].Text);
 
 			OperationRunner runner = new OperationRunner();
 			window.fileList.StartFileSearch(file, runner);
@@ -98,7 +98,7 @@ public class ResultsAndSettingsTests
 			Assert.Equal(111, TestSupport.Field<DataGridViewColumn>(window, "folderColumn").Width);
 			Assert.Equal(folderPlace, TestSupport.Field<DataGridViewColumn>(window, "folderColumn").DisplayIndex);
 			Assert.False(TestSupport.Field<DataGridViewColumn>(window, "sizeColumn").Visible);
-			Assert.Equal(recent, TestSupport.Field<ToolStripMenuItem>(window, "fileInfoMenuItem").DropDownItems[0].Text);
+			Assert.Equal(recent, TestSupport.Field<ToolStripMenuItem>(window, "recentFilesMenuItem").DropDownItems[0].Text);
 			Bucket group = Assert.Single(TestSupport.Scan(window, "Not small", Path.Combine(root, "files")));
 			Assert.All(group, entry => Assert.Equal("large.txt", entry.Name));
 		}
