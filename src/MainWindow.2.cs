@@ -352,227 +352,227 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.resultsGrid.StandardTab = true;
         this.resultsGrid.TabIndex = 5;
         this.resultsGrid.VirtualMode = true;
-        this.resultsGrid.CellBeginEdit += new System.Windows.Forms.DataGridViewCellCancelEventHandler((System.Object arg0, System.Windows.Forms.DataGridViewCellCancelEventArgs arg1) =>
+        this.resultsGrid.CellBeginEdit += new System.Windows.Forms.DataGridViewCellCancelEventHandler((System.Object sender, System.Windows.Forms.DataGridViewCellCancelEventArgs e) =>
             {
-                if ((!this.allowEdit) || (IsGroupRow(arg1.RowIndex)))
+                if ((!this.allowEdit) || (IsGroupRow(e.RowIndex)))
                 {
-                    arg1.Cancel = true; return;
+                    e.Cancel = true; return;
                 }
                 this.cellValueChanged = false; this.isEditingCell = true;
             });
-        this.resultsGrid.CellEndEdit += new System.Windows.Forms.DataGridViewCellEventHandler((System.Object arg0, System.Windows.Forms.DataGridViewCellEventArgs arg1) =>
+        this.resultsGrid.CellEndEdit += new System.Windows.Forms.DataGridViewCellEventHandler((System.Object sender, System.Windows.Forms.DataGridViewCellEventArgs e) =>
             {
                 this.isEditingCell = false;
                 if (!this.cellValueChanged || this.resultsGrid.VirtualMode) return;
-                int a = arg1.RowIndex;
-                if (arg1.ColumnIndex == this.nameColumn.Index)
+                int rowIndex = e.RowIndex;
+                if (e.ColumnIndex == this.nameColumn.Index)
                 {
-                    string newName = this.resultsGrid[arg1.ColumnIndex, a].Value as string;
-                    this.ApplyCellEdit(a, newName + string.Empty);
-                    this.resultsGrid.InvalidateColumn(arg1.ColumnIndex);
-                    this.resultsGrid[arg1.ColumnIndex, a].Value = null;
-                    this.resultsGrid.Rows[a].Selected = true;
+                    string newName = this.resultsGrid[e.ColumnIndex, rowIndex].Value as string;
+                    this.ApplyCellEdit(rowIndex, newName + string.Empty);
+                    this.resultsGrid.InvalidateColumn(e.ColumnIndex);
+                    this.resultsGrid[e.ColumnIndex, rowIndex].Value = null;
+                    this.resultsGrid.Rows[rowIndex].Selected = true;
                 }
                 else
-                    this.resultsGrid[arg1.ColumnIndex, a].Value = null;
+                    this.resultsGrid[e.ColumnIndex, rowIndex].Value = null;
             });
-        this.resultsGrid.CellFormatting += new System.Windows.Forms.DataGridViewCellFormattingEventHandler((System.Object arg0, System.Windows.Forms.DataGridViewCellFormattingEventArgs arg1) =>
+        this.resultsGrid.CellFormatting += new System.Windows.Forms.DataGridViewCellFormattingEventHandler((System.Object sender, System.Windows.Forms.DataGridViewCellFormattingEventArgs e) =>
             {
-                if(this.filterRowVisible && arg1.RowIndex == 0)
+                if(this.filterRowVisible && e.RowIndex == 0)
                 {
-                    CellItem mode = this.GetFilterItem(this.nameColumn.Index);
-                    if(mode != null && mode.Operator != FilterOperator.None && mode.Value != null )
+                    CellItem nameFilter = this.GetFilterItem(this.nameColumn.Index);
+                    if(nameFilter != null && nameFilter.Operator != FilterOperator.None && nameFilter.Value != null )
                     {
-                        object value = mode.Value;
+                        object value = nameFilter.Value;
                         if(StringUtil.HasText(value.ToString()))
-                            arg1.Value = mode.Operator.ToString() + " " + value;
+                            e.Value = nameFilter.Operator.ToString() + " " + value;
                     }
                 }
-                if (arg1.ColumnIndex == this.markColumn.Index)
+                if (e.ColumnIndex == this.markColumn.Index)
                 {
-                    arg1.Value = null; return;
+                    e.Value = null; return;
                 }
-                ResultEntry 数据 = this.GetEntryAt(arg1.RowIndex);
-                if (数据 != null)
+                ResultEntry entry = this.GetEntryAt(e.RowIndex);
+                if (entry != null)
                 {
-                    if (arg1.ColumnIndex == this.nameColumn.Index)
-                    { arg1.Value = 数据.Name; return; }
-                    if (arg1.ColumnIndex == this.extensionColumn.Index)
-                    { arg1.Value = 数据.Extension; return; }
-                    if (arg1.ColumnIndex == this.folderColumn.Index)
-                    { arg1.Value = 数据.Folder.ToString(); return; }
-                    if (arg1.ColumnIndex == this.sizeColumn.Index)
-                    { arg1.Value = this.FormatSize(数据.Size, 数据.IsSizeEstimated); return; }
-                    if (arg1.ColumnIndex == this.itemCountColumn.Index)
-                    { arg1.Value = 数据.IsDirectory ? (object)null : 数据.ItemCount >= 0 ? this.FormatNumber(数据.ItemCount) : "-"; return; }
-                    if (arg1.ColumnIndex == this.linkCountColumn.Index)
-                    { arg1.Value = !数据.IsDirectory ? 数据.LinkCount is var n && n >= 0 ? this.FormatNumber(n) : "?" : (object)null; return; }
-                    if (arg1.ColumnIndex == this.dateColumn.Index)
-                    { arg1.Value = !DateUtil.IsEmpty(数据.Modified) ? this.FormatDate(数据.Modified) : StringTable.Get(771); return; }
-                    if (arg1.ColumnIndex == this.kindColumn.Index)
+                    if (e.ColumnIndex == this.nameColumn.Index)
+                    { e.Value = entry.Name; return; }
+                    if (e.ColumnIndex == this.extensionColumn.Index)
+                    { e.Value = entry.Extension; return; }
+                    if (e.ColumnIndex == this.folderColumn.Index)
+                    { e.Value = entry.Folder.ToString(); return; }
+                    if (e.ColumnIndex == this.sizeColumn.Index)
+                    { e.Value = this.FormatSize(entry.Size, entry.IsSizeEstimated); return; }
+                    if (e.ColumnIndex == this.itemCountColumn.Index)
+                    { e.Value = entry.IsDirectory ? (object)null : entry.ItemCount >= 0 ? this.FormatNumber(entry.ItemCount) : "-"; return; }
+                    if (e.ColumnIndex == this.linkCountColumn.Index)
+                    { e.Value = !entry.IsDirectory ? entry.LinkCount is var linkCount && linkCount >= 0 ? this.FormatNumber(linkCount) : "?" : (object)null; return; }
+                    if (e.ColumnIndex == this.dateColumn.Index)
+                    { e.Value = !DateUtil.IsEmpty(entry.Modified) ? this.FormatDate(entry.Modified) : StringTable.Get(771); return; }
+                    if (e.ColumnIndex == this.kindColumn.Index)
                     {
-                        if (数据.Folder.IsVirtualFolder)
+                        if (entry.Folder.IsVirtualFolder)
                         {
-                            string typeStr = 数据.DiskNode.ToString();
-                            arg1.Value = typeStr;
+                            string typeStr = entry.DiskNode.ToString();
+                            e.Value = typeStr;
                             if (typeStr == StringTable.Get(772))
-                                arg1.Value = Messages.NoKind; return;
+                                e.Value = Messages.NoKind; return;
                         }
                     }
-                    else if (arg1.ColumnIndex == this.commentColumn.Index && 数据.Metadata != null &&
-                                StringUtil.HasText(数据.Metadata.Comment))
-                        arg1.Value = 数据.Metadata.Comment.Replace(StringTable.Get(85), StringTable.Get(773));
+                    else if (e.ColumnIndex == this.commentColumn.Index && entry.Metadata != null &&
+                                StringUtil.HasText(entry.Metadata.Comment))
+                        e.Value = entry.Metadata.Comment.Replace(StringTable.Get(85), StringTable.Get(773));
                 }
                 else
                 {
-                    Bucket group = this.GetBucketAt(arg1.RowIndex);
+                    Bucket group = this.GetBucketAt(e.RowIndex);
                     if (group != null && group.Count > 0)
                     {
-                        if (arg1.ColumnIndex == this.nameColumn.Index)
+                        if (e.ColumnIndex == this.nameColumn.Index)
                         {
-                            string str = this.FormatGroupTitle(group.Count);
+                            string title = this.FormatGroupTitle(group.Count);
                             if (group.Level >= MatchLevel.Full && group[0].IsPartial)
-                                str += StringTable.Get(732) + Messages.PartialMatch + ")";
-                            arg1.Value = str; return;
+                                title += StringTable.Get(732) + Messages.PartialMatch + ")";
+                            e.Value = title; return;
                         }
-                        else if (arg1.ColumnIndex == this.sizeColumn.Index)
-                            arg1.Value = this.FormatGroupSize(group[0].Size);
-                        else if (arg1.ColumnIndex == this.groupCountColumn.Index)
-                            arg1.Value = this.FormatNumber(group.Count);
+                        else if (e.ColumnIndex == this.sizeColumn.Index)
+                            e.Value = this.FormatGroupSize(group[0].Size);
+                        else if (e.ColumnIndex == this.groupCountColumn.Index)
+                            e.Value = this.FormatNumber(group.Count);
                     }
                 }
             });
         this.resultsGrid.CellMouseClick += new System.Windows.Forms.DataGridViewCellMouseEventHandler(OnCellMouseClick);
         this.resultsGrid.CellMouseDoubleClick += new System.Windows.Forms.DataGridViewCellMouseEventHandler(OnCellMouseClick);
-        this.resultsGrid.CellMouseEnter += new System.Windows.Forms.DataGridViewCellEventHandler((System.Object arg0, System.Windows.Forms.DataGridViewCellEventArgs arg1) =>
+        this.resultsGrid.CellMouseEnter += new System.Windows.Forms.DataGridViewCellEventHandler((System.Object sender, System.Windows.Forms.DataGridViewCellEventArgs e) =>
             {
-                if (arg1.ColumnIndex == this.nameColumn.Index)
+                if (e.ColumnIndex == this.nameColumn.Index)
                 {
-                    ResultEntry 数据 = this.GetEntryAt(arg1.RowIndex);
-                    if (数据 == null) return;
-                    if (数据.Exists)
+                    ResultEntry entry = this.GetEntryAt(e.RowIndex);
+                    if (entry == null) return;
+                    if (entry.Exists)
                     {
                         PreviewPopup.GetInstance().Owner = this;
-                        PreviewPopup.GetInstance().ShowPreview(数据, Cursor.Position);
+                        PreviewPopup.GetInstance().ShowPreview(entry, Cursor.Position);
                     }
                     else this.UpdateHoverPreview(false);
                 }
             });
-        this.resultsGrid.CellMouseLeave += new System.Windows.Forms.DataGridViewCellEventHandler((System.Object arg0, System.Windows.Forms.DataGridViewCellEventArgs arg1) =>
+        this.resultsGrid.CellMouseLeave += new System.Windows.Forms.DataGridViewCellEventHandler((System.Object sender, System.Windows.Forms.DataGridViewCellEventArgs e) =>
             {
                 this.hintLabel.Text = string.Empty;
                 PreviewPopup.GetInstance().HidePreview();
             });
-        this.resultsGrid.CellMouseMove += new System.Windows.Forms.DataGridViewCellMouseEventHandler((System.Object arg0, System.Windows.Forms.DataGridViewCellMouseEventArgs arg1) =>
+        this.resultsGrid.CellMouseMove += new System.Windows.Forms.DataGridViewCellMouseEventHandler((System.Object sender, System.Windows.Forms.DataGridViewCellMouseEventArgs e) =>
             {
-                try { this.hintLabel.Text = this.GetCellHint(arg1); }
+                try { this.hintLabel.Text = this.GetCellHint(e); }
                 catch (System.Exception ex) { ErrorReporter.Log(ex, StringTable.Get(751)); }
             });
-        this.resultsGrid.CellPainting += new System.Windows.Forms.DataGridViewCellPaintingEventHandler((System.Object arg0, System.Windows.Forms.DataGridViewCellPaintingEventArgs arg1) =>
+        this.resultsGrid.CellPainting += new System.Windows.Forms.DataGridViewCellPaintingEventHandler((System.Object sender, System.Windows.Forms.DataGridViewCellPaintingEventArgs e) =>
             {
-                if (arg1.RowIndex < 0) return;
+                if (e.RowIndex < 0) return;
                 try
                 {
-                    if (this.filterRowVisible && arg1.RowIndex == 0)
-                        this.PaintFilterRow(arg1);
+                    if (this.filterRowVisible && e.RowIndex == 0)
+                        this.PaintFilterRow(e);
                     else
-                        this.PaintCell(arg1);
+                        this.PaintCell(e);
                 }
                 catch (System.Exception ex)
-                { ErrorReporter.Log(ex, StringTable.Get(744)); this.PaintCellError(arg1, ex); }
+                { ErrorReporter.Log(ex, StringTable.Get(744)); this.PaintCellError(e, ex); }
                 return;
             });
-        this.resultsGrid.CellToolTipTextNeeded += new System.Windows.Forms.DataGridViewCellToolTipTextNeededEventHandler((System.Object arg0, System.Windows.Forms.DataGridViewCellToolTipTextNeededEventArgs arg1) =>
+        this.resultsGrid.CellToolTipTextNeeded += new System.Windows.Forms.DataGridViewCellToolTipTextNeededEventHandler((System.Object sender, System.Windows.Forms.DataGridViewCellToolTipTextNeededEventArgs e) =>
             {
-                if (!this.IsEntryRow(arg1.RowIndex)) return;
-                if (arg1.ColumnIndex > this.nameColumn.Index) 
+                if (!this.IsEntryRow(e.RowIndex)) return;
+                if (e.ColumnIndex > this.nameColumn.Index) 
                 { 
-                    arg1.ToolTipText = StringUtil.AsString(this.resultsGrid.Rows[arg1.RowIndex].Cells[arg1.ColumnIndex].FormattedValue);
+                    e.ToolTipText = StringUtil.AsString(this.resultsGrid.Rows[e.RowIndex].Cells[e.ColumnIndex].FormattedValue);
                     return; 
                 }
-                ResultEntry 数据 = this.GetEntryAt(arg1.RowIndex);
-                if (数据 == null) return;
-                (string tiStr, System.DateTime date) = DictionaryHelpers.GetOrDefault(this.toolTipCache, PathHelper.GetPath(数据.FullPath), default((string, System.DateTime)));
-                if (StringUtil.HasText(tiStr) && date == 数据.Modified) { arg1.ToolTipText = tiStr; return; }
+                ResultEntry entry = this.GetEntryAt(e.RowIndex);
+                if (entry == null) return;
+                (string tiStr, System.DateTime date) = DictionaryHelpers.GetOrDefault(this.toolTipCache, PathHelper.GetPath(entry.FullPath), default((string, System.DateTime)));
+                if (StringUtil.HasText(tiStr) && date == entry.Modified) { e.ToolTipText = tiStr; return; }
                 try
                 {
-                    if (LinkHelper.IsUrlFileExtension(数据.Extension))
+                    if (LinkHelper.IsUrlFileExtension(entry.Extension))
                     {
-                        string urlStr = LinkHelper.GetUrl(数据);
-                        tiStr = PathHelper.GetPath(数据.FullPath) + this.lineBreak;
-                        if (StringUtil.HasText(数据.Version))
-                            tiStr += "." + StringUtil.Format(Messages.VersionFormat, 数据.Version) + this.lineBreak;
-                        if (数据.HasWarning)
+                        string urlStr = LinkHelper.GetUrl(entry);
+                        tiStr = PathHelper.GetPath(entry.FullPath) + this.lineBreak;
+                        if (StringUtil.HasText(entry.Version))
+                            tiStr += "." + StringUtil.Format(Messages.VersionFormat, entry.Version) + this.lineBreak;
+                        if (entry.HasWarning)
                             tiStr = tiStr.TrimEnd() + this.lineBreak + StringTable.Get(752) + Messages.WarningNote;
-                        arg1.ToolTipText = (tiStr + this.lineBreak + urlStr).Trim();
+                        e.ToolTipText = (tiStr + this.lineBreak + urlStr).Trim();
                     }
                     else
                     {
-                        var fvi = 数据.VersionInfo;
-                        arg1.ToolTipText = VersionFormatter.DescribeFile(fvi, 数据.Version);
-                        if (数据.HasWarning) arg1.ToolTipText += this.lineBreak + StringTable.Get(752) + Messages.WarningNote;
+                        var fvi = entry.VersionInfo;
+                        e.ToolTipText = VersionFormatter.DescribeFile(fvi, entry.Version);
+                        if (entry.HasWarning) e.ToolTipText += this.lineBreak + StringTable.Get(752) + Messages.WarningNote;
                     }
-                    this.toolTipCache[PathHelper.GetPath(数据.FullPath)] = (arg1.ToolTipText, 数据.Modified);
+                    this.toolTipCache[PathHelper.GetPath(entry.FullPath)] = (e.ToolTipText, entry.Modified);
                 }
-                catch { arg1.ToolTipText = PathHelper.GetPath(数据.FullPath); }
+                catch { e.ToolTipText = PathHelper.GetPath(entry.FullPath); }
             });
-        this.resultsGrid.CellValueChanged += new System.Windows.Forms.DataGridViewCellEventHandler((System.Object arg0, System.Windows.Forms.DataGridViewCellEventArgs arg1) =>
+        this.resultsGrid.CellValueChanged += new System.Windows.Forms.DataGridViewCellEventHandler((System.Object sender, System.Windows.Forms.DataGridViewCellEventArgs e) =>
             {
                 this.cellValueChanged = true;
             });
-        this.resultsGrid.CellValueNeeded += new System.Windows.Forms.DataGridViewCellValueEventHandler((System.Object arg0, System.Windows.Forms.DataGridViewCellValueEventArgs arg1) =>
+        this.resultsGrid.CellValueNeeded += new System.Windows.Forms.DataGridViewCellValueEventHandler((System.Object sender, System.Windows.Forms.DataGridViewCellValueEventArgs e) =>
             {
-                if (arg1.ColumnIndex != this.nameColumn.Index) return;
-                ResultEntry 数据 = this.GetEntryAt(arg1.RowIndex);
-                if (数据 != null) arg1.Value = 数据.Name;
+                if (e.ColumnIndex != this.nameColumn.Index) return;
+                ResultEntry entry = this.GetEntryAt(e.RowIndex);
+                if (entry != null) e.Value = entry.Name;
             });
-        this.resultsGrid.CellValuePushed += new System.Windows.Forms.DataGridViewCellValueEventHandler((System.Object arg0, System.Windows.Forms.DataGridViewCellValueEventArgs arg1) =>
+        this.resultsGrid.CellValuePushed += new System.Windows.Forms.DataGridViewCellValueEventHandler((System.Object sender, System.Windows.Forms.DataGridViewCellValueEventArgs e) =>
             {
-                if (arg1.Value == null || !this.isEditingCell) return;
-                var 新名 = arg1.Value as string;
-                int types = arg1.RowIndex;
-                this.ApplyCellEdit(types, 新名);
-                this.resultsGrid.InvalidateColumn(arg1.ColumnIndex);
+                if (e.Value == null || !this.isEditingCell) return;
+                var newName = e.Value as string;
+                int rowIndex = e.RowIndex;
+                this.ApplyCellEdit(rowIndex, newName);
+                this.resultsGrid.InvalidateColumn(e.ColumnIndex);
             });
-        this.resultsGrid.ColumnHeaderMouseClick += new System.Windows.Forms.DataGridViewCellMouseEventHandler((System.Object arg0, System.Windows.Forms.DataGridViewCellMouseEventArgs arg1) =>
+        this.resultsGrid.ColumnHeaderMouseClick += new System.Windows.Forms.DataGridViewCellMouseEventHandler((System.Object sender, System.Windows.Forms.DataGridViewCellMouseEventArgs e) =>
             {
                 if (System.Windows.Forms.Control.ModifierKeys == System.Windows.Forms.Keys.Control ||
-                        arg1.Button != System.Windows.Forms.MouseButtons.Left) return;
-                if (arg1.ColumnIndex == this.sizeColumn.Index)
+                        e.Button != System.Windows.Forms.MouseButtons.Left) return;
+                if (e.ColumnIndex == this.sizeColumn.Index)
                     this.ApplySortGlyph(this.sizeColumn, System.Windows.Forms.SortOrder.Descending);
-                else if (ArrayUtil.Contains(arg1.ColumnIndex, new int[]{
+                else if (ArrayUtil.Contains(e.ColumnIndex, new int[]{
                                     this.linkCountColumn.Index, this.itemCountColumn.Index,
                                     this.nameColumn.Index, this.extensionColumn.Index,
                                     this.folderColumn.Index, this.dateColumn.Index,
                                     this.groupCountColumn.Index}))
-                    this.ApplySortGlyph(this.resultsGrid.Columns[arg1.ColumnIndex], System.Windows.Forms.SortOrder.Ascending);
+                    this.ApplySortGlyph(this.resultsGrid.Columns[e.ColumnIndex], System.Windows.Forms.SortOrder.Ascending);
             });
-        this.resultsGrid.ColumnHeaderMouseDoubleClick += new System.Windows.Forms.DataGridViewCellMouseEventHandler((System.Object arg0, System.Windows.Forms.DataGridViewCellMouseEventArgs arg1) =>
+        this.resultsGrid.ColumnHeaderMouseDoubleClick += new System.Windows.Forms.DataGridViewCellMouseEventHandler((System.Object sender, System.Windows.Forms.DataGridViewCellMouseEventArgs e) =>
             {
                 if ((System.Windows.Forms.Control.ModifierKeys == System.Windows.Forms.Keys.Control)
-                        && arg1.ColumnIndex != this.sizeColumn.Index
-                        && arg1.Button == System.Windows.Forms.MouseButtons.Left)
+                        && e.ColumnIndex != this.sizeColumn.Index
+                        && e.Button == System.Windows.Forms.MouseButtons.Left)
                     this.ResizeColumnsToFit();
             });
-        this.resultsGrid.ColumnWidthChanged += new System.Windows.Forms.DataGridViewColumnEventHandler((System.Object arg0, System.Windows.Forms.DataGridViewColumnEventArgs arg1) =>
+        this.resultsGrid.ColumnWidthChanged += new System.Windows.Forms.DataGridViewColumnEventHandler((System.Object sender, System.Windows.Forms.DataGridViewColumnEventArgs e) =>
             {
                 this.UpdateFilterBarLayout();
             });
-        this.resultsGrid.Scroll += new System.Windows.Forms.ScrollEventHandler((System.Object arg0, System.Windows.Forms.ScrollEventArgs arg1) =>
+        this.resultsGrid.Scroll += new System.Windows.Forms.ScrollEventHandler((System.Object sender, System.Windows.Forms.ScrollEventArgs e) =>
             {
-                if (arg1.NewValue == 0 || arg1.OldValue == 0)
+                if (e.NewValue == 0 || e.OldValue == 0)
                     this.resultsGrid.InvalidateColumn(this.markColumn.Index);
             });
-        this.resultsGrid.SelectionChanged += new System.EventHandler((System.Object arg0, System.EventArgs arg1) =>
+        this.resultsGrid.SelectionChanged += new System.EventHandler((System.Object sender, System.EventArgs e) =>
             {
                 if (this.updatingSelection) return;
                 this.updatingSelection = true;
                 try { this.UpdateSelection(false); }
                 finally { this.updatingSelection = false; }
             });
-        this.resultsGrid.DragDrop += new System.Windows.Forms.DragEventHandler((System.Object arg0, System.Windows.Forms.DragEventArgs arg1) =>
+        this.resultsGrid.DragDrop += new System.Windows.Forms.DragEventHandler((System.Object sender, System.Windows.Forms.DragEventArgs e) =>
             {
-                string[] dragFiles = arg1.Data?.GetData(System.Windows.Forms.DataFormats.FileDrop)
+                string[] dragFiles = e.Data?.GetData(System.Windows.Forms.DataFormats.FileDrop)
                                    as string[] ?? System.Array.Empty<string>();
                 if (dragFiles.Length < 1) return;
                 string filePath = StringUtil.Clean(dragFiles.FirstOrDefault());
@@ -595,33 +595,33 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
                 }
                 else this.AddSearchPaths(dragFiles, string.Empty, string.Empty);
             });
-        this.resultsGrid.DragOver += new System.Windows.Forms.DragEventHandler((System.Object arg0, System.Windows.Forms.DragEventArgs arg1) =>
+        this.resultsGrid.DragOver += new System.Windows.Forms.DragEventHandler((System.Object sender, System.Windows.Forms.DragEventArgs e) =>
             {
-                if (!(arg1.Data?.GetData(DataFormats.FileDrop) is string[]))
+                if (!(e.Data?.GetData(DataFormats.FileDrop) is string[]))
                     return;
-                arg1.Effect = DragDropEffects.All;
+                e.Effect = DragDropEffects.All;
                 return;
             });
-        this.resultsGrid.Paint += new System.Windows.Forms.PaintEventHandler((System.Object arg0, System.Windows.Forms.PaintEventArgs arg1) =>
+        this.resultsGrid.Paint += new System.Windows.Forms.PaintEventHandler((System.Object sender, System.Windows.Forms.PaintEventArgs e) =>
             {
                 if (this.pendingMarks.Count <= 0) return;
                 if (this.headerRowCount > 0)
                 {
-                    var 带框 = this.resultsGrid.GetCellDisplayRectangle(this.markColumn.Index, 0, false);
-                    arg1.Graphics.ExcludeClip(带框);
+                    var headerCellRect = this.resultsGrid.GetCellDisplayRectangle(this.markColumn.Index, 0, false);
+                    e.Graphics.ExcludeClip(headerCellRect);
                 }
                 foreach (var kvp in this.pendingMarks)
-                    this.PaintMark(kvp.Value, arg1.Graphics);
+                    this.PaintMark(kvp.Value, e.Graphics);
                 this.pendingMarks.Clear();
             });
         this.resultsGrid.KeyDown += new System.Windows.Forms.KeyEventHandler(this.HandleGridKeyDown);
-        this.resultsGrid.MouseClick += new System.Windows.Forms.MouseEventHandler((System.Object arg0, System.Windows.Forms.MouseEventArgs arg1) =>
+        this.resultsGrid.MouseClick += new System.Windows.Forms.MouseEventHandler((System.Object sender, System.Windows.Forms.MouseEventArgs e) =>
             {
-                if (arg1.Button != System.Windows.Forms.MouseButtons.Right) return;
-                var info = this.resultsGrid.HitTest(arg1.X, arg1.Y);
+                if (e.Button != System.Windows.Forms.MouseButtons.Right) return;
+                var info = this.resultsGrid.HitTest(e.X, e.Y);
                 if (info.RowIndex >= this.headerRowCount)
                     this.SelectRowAt(info.RowIndex);
-                this.gridContextMenu.Show(this.resultsGrid, arg1.X, arg1.Y);
+                this.gridContextMenu.Show(this.resultsGrid, e.X, e.Y);
             });
         // 
         // markColumn
@@ -803,29 +803,29 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.openLocationMenuItem});
         this.gridContextMenu.Name = "";
         this.gridContextMenu.Size = new System.Drawing.Size(419, 904);
-        this.gridContextMenu.Opening += new System.ComponentModel.CancelEventHandler((System.Object arg0, System.ComponentModel.CancelEventArgs arg1) =>
+        this.gridContextMenu.Opening += new System.ComponentModel.CancelEventHandler((System.Object sender, System.ComponentModel.CancelEventArgs e) =>
             {
-                if (this.resultsGrid.RowCount < 2) arg1.Cancel = true;
-                this.UpdateContextRow(); this.UpdateContextItems(); var 行 = this.contextRow;
-                if (行 == null) { arg1.Cancel = true; return; }
-                if (this.IsEntryRow(行.Index))
+                if (this.resultsGrid.RowCount < 2) e.Cancel = true;
+                this.UpdateContextRow(); this.UpdateContextItems(); var row = this.contextRow;
+                if (row == null) { e.Cancel = true; return; }
+                if (this.IsEntryRow(row.Index))
                 {
-                    ResultEntry v = this.fileList.FirstItem;
+                    ResultEntry firstItem = this.fileList.FirstItem;
                     try
                     {
-                        using (IconHandle fileIco = this.GetFileIcon(v?.Extension))
-                            if (fileIco.Icon != null)
-                                using (this.openMenuItem.Image) this.openMenuItem.Image = fileIco.Icon.ToBitmap();
+                        using (IconHandle fileIcon = this.GetFileIcon(firstItem?.Extension))
+                            if (fileIcon.Icon != null)
+                                using (this.openMenuItem.Image) this.openMenuItem.Image = fileIcon.Icon.ToBitmap();
                     }
                     catch (System.Exception ex) { ErrorReporter.Log(ex, StringTable.Get(754)); }
                     try
                     {
-                        Icon icon = IconLoader.LoadIcon(StringUtil.AsString(v?.Folder), false);
+                        Icon icon = IconLoader.LoadIcon(StringUtil.AsString(firstItem?.Folder), false);
                         if (icon != null) using (this.openFolderMenuItem.Image) this.openFolderMenuItem.Image = icon.ToBitmap();
                     }
                     catch (System.Exception ex) { ErrorReporter.Log(ex, StringTable.Get(754)); }
                 }
-                else if (行.Index < this.headerRowCount) arg1.Cancel = true;
+                else if (row.Index < this.headerRowCount) e.Cancel = true;
             });
         // 
         // openMenuItem
@@ -834,10 +834,10 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.openMenuItem.Size = new System.Drawing.Size(418, 26);
         this.openMenuItem.Tag = (object) StringTable.Get(815);
         this.openMenuItem.Text = StringTable.Get(816);
-        this.openMenuItem.Click += new System.EventHandler((System.Object arg0, System.EventArgs arg1) =>
+        this.openMenuItem.Click += new System.EventHandler((System.Object sender, System.EventArgs e) =>
             {
-                ResultEntry v = this.fileList.FirstItem; if (v == null) return;
-                this.fileList.OpenItem(v);
+                ResultEntry firstItem = this.fileList.FirstItem; if (firstItem == null) return;
+                this.fileList.OpenItem(firstItem);
             });
         // 
         // openFolderMenuItem
@@ -846,11 +846,11 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.openFolderMenuItem.Size = new System.Drawing.Size(418, 26);
         this.openFolderMenuItem.Tag = (object) StringTable.Get(817);
         this.openFolderMenuItem.Text = StringTable.Get(818);
-        this.openFolderMenuItem.Click += new System.EventHandler((System.Object arg0, System.EventArgs arg1) =>
+        this.openFolderMenuItem.Click += new System.EventHandler((System.Object sender, System.EventArgs e) =>
             {
-                ResultEntry v = this.fileList.FirstItem;
-                if (v != null)
-                    this.fileList.OpenContainer(v);
+                ResultEntry firstItem = this.fileList.FirstItem;
+                if (firstItem != null)
+                    this.fileList.OpenContainer(firstItem);
             });
         // 
         // renameMenuItem
@@ -860,7 +860,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.renameMenuItem.Size = new System.Drawing.Size(418, 26);
         this.renameMenuItem.Tag = (object) StringTable.Get(819);
         this.renameMenuItem.Text = StringTable.Get(820);
-        this.renameMenuItem.Click += new System.EventHandler((System.Object arg0, System.EventArgs arg1) =>
+        this.renameMenuItem.Click += new System.EventHandler((System.Object sender, System.EventArgs e) =>
             {
                 this.allowEdit = true;
                 this.resultsGrid.BeginEdit(false);
@@ -875,19 +875,19 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.renameGroupMenuItem.Tag = (object) StringTable.Get(821);
         this.renameGroupMenuItem.Text = StringTable.Get(822);
         this.renameGroupMenuItem.ToolTipText = StringTable.Get(823);
-        this.renameGroupMenuItem.Click += new System.EventHandler((System.Object arg0, System.EventArgs arg1) =>
+        this.renameGroupMenuItem.Click += new System.EventHandler((System.Object sender, System.EventArgs e) =>
             {
-                var 行 = this.contextRow; if (行 == null || !this.IsGroupRow(行.Index)) return;
-                var group = this.GetBucketForRow(行); if (group == null) return;
-                List<string> items = new List<string>(group.Count);
-                items.AddRange(group.Select(m => m.Name));
-                using (RenameGroupDialog modeForm = new RenameGroupDialog(items))
+                var row = this.contextRow; if (row == null || !this.IsGroupRow(row.Index)) return;
+                var group = this.GetBucketForRow(row); if (group == null) return;
+                List<string> names = new List<string>(group.Count);
+                names.AddRange(group.Select(entry => entry.Name));
+                using (RenameGroupDialog dialog = new RenameGroupDialog(names))
                 {
-                    if (modeForm.ShowDialog() == System.Windows.Forms.DialogResult.OK && StringUtil.HasText(modeForm.NewName))
+                    if (dialog.ShowDialog() == System.Windows.Forms.DialogResult.OK && StringUtil.HasText(dialog.NewName))
                     {
-                        var newName = modeForm.NewName;
-                        bool checkAll = modeForm.ApplyToAll;
-                        foreach (var item in group.Where(v => (checkAll || v.IsChecked) && v.Name != newName))
+                        var newName = dialog.NewName;
+                        bool checkAll = dialog.ApplyToAll;
+                        foreach (var item in group.Where(entry => (checkAll || entry.IsChecked) && entry.Name != newName))
                             this.fileList.RenameItem(group, item, newName);
                         this.resultsGrid.InvalidateColumn(this.nameColumn.Index);
                     }
@@ -954,7 +954,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.removeUncheckedMenuItem.Size = new System.Drawing.Size(418, 26);
         this.removeUncheckedMenuItem.Tag = (object) StringTable.Get(828);
         this.removeUncheckedMenuItem.Text = StringTable.Get(829);
-        this.removeUncheckedMenuItem.Click += new System.EventHandler((System.Object arg0, System.EventArgs arg1) =>
+        this.removeUncheckedMenuItem.Click += new System.EventHandler((System.Object sender, System.EventArgs e) =>
             {
                 this.fileList.RemoveUnchecked();
             });
@@ -993,15 +993,15 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.moveLinkedMenuItem.Size = new System.Drawing.Size(418, 26);
         this.moveLinkedMenuItem.Tag = (object) StringTable.Get(693);
         this.moveLinkedMenuItem.Text = StringTable.Get(694);
-        this.moveLinkedMenuItem.Click += new System.EventHandler((System.Object arg0, System.EventArgs arg1) =>
+        this.moveLinkedMenuItem.Click += new System.EventHandler((System.Object sender, System.EventArgs e) =>
             {
-                int num = this.checkedEntries.Count((ResultEntry e) => e.LinkCount > 1 && e.Exists);
-                if (num == 0) return;
+                int linkedCount = this.checkedEntries.Count((ResultEntry entry) => entry.LinkCount > 1 && entry.Exists);
+                if (linkedCount == 0) return;
                 this.CommitEdit();
-                DialogResult v = System.Windows.Forms.MessageBox.Show(string.Format(CultureInfo.CurrentCulture, Messages.MoveLinkedPrompt, num), Messages.MoveLinkedTitle, System.Windows.Forms.MessageBoxButtons.YesNo, System.Windows.Forms.MessageBoxIcon.Question);
-                if (System.Windows.Forms.DialogResult.No == v) return;
+                DialogResult answer = System.Windows.Forms.MessageBox.Show(string.Format(CultureInfo.CurrentCulture, Messages.MoveLinkedPrompt, linkedCount), Messages.MoveLinkedTitle, System.Windows.Forms.MessageBoxButtons.YesNo, System.Windows.Forms.MessageBoxIcon.Question);
+                if (System.Windows.Forms.DialogResult.No == answer) return;
                 try
-                { this.MoveCheckedFiles(arg0); }
+                { this.MoveCheckedFiles(sender); }
                 catch (System.Exception ex)
                 { ErrorReporter.Log(ex, StringTable.Get(765)); }
             });
@@ -1013,14 +1013,14 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.moveFlaggedMenuItem.Size = new System.Drawing.Size(418, 26);
         this.moveFlaggedMenuItem.Tag = (object) StringTable.Get(708);
         this.moveFlaggedMenuItem.Text = StringTable.Get(832);
-        this.moveFlaggedMenuItem.Click += new System.EventHandler((System.Object arg0, System.EventArgs arg1) =>
+        this.moveFlaggedMenuItem.Click += new System.EventHandler((System.Object sender, System.EventArgs e) =>
             {
                 this.CommitEdit();
-                int num = this.checkedEntries.Count((ResultEntry e) => e.IsReadOnly && e.Exists);
-                if (num == 0) return;
-                System.Windows.Forms.DialogResult num2 = System.Windows.Forms.MessageBox.Show(string.Format(CultureInfo.CurrentCulture, Messages.MoveFlaggedPrompt, num), Messages.MoveFlaggedTitle, System.Windows.Forms.MessageBoxButtons.YesNo, System.Windows.Forms.MessageBoxIcon.Question);
-                if (System.Windows.Forms.DialogResult.No == num2) return;
-                this.MoveCheckedFiles(arg0);
+                int flaggedCount = this.checkedEntries.Count((ResultEntry entry) => entry.IsReadOnly && entry.Exists);
+                if (flaggedCount == 0) return;
+                System.Windows.Forms.DialogResult answer = System.Windows.Forms.MessageBox.Show(string.Format(CultureInfo.CurrentCulture, Messages.MoveFlaggedPrompt, flaggedCount), Messages.MoveFlaggedTitle, System.Windows.Forms.MessageBoxButtons.YesNo, System.Windows.Forms.MessageBoxIcon.Question);
+                if (System.Windows.Forms.DialogResult.No == answer) return;
+                this.MoveCheckedFiles(sender);
             });
         // 
         // contextSeparator4
@@ -1059,37 +1059,37 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.renameMatchMenuItem.Size = new System.Drawing.Size(418, 26);
         this.renameMatchMenuItem.Tag = (object) StringTable.Get(833);
         this.renameMatchMenuItem.Text = StringTable.Get(834);
-        this.renameMatchMenuItem.Click += new System.EventHandler((System.Object arg0, System.EventArgs arg1) =>
+        this.renameMatchMenuItem.Click += new System.EventHandler((System.Object sender, System.EventArgs e) =>
             {
                 this.CommitEdit();
-                List<ResultEntry> list = new List<ResultEntry>();
-                Dictionary<string, ResultEntry> dictionary = new Dictionary<string, ResultEntry>(this.checkedEntries.Count);
-                HashSet<string> hashSet = new HashSet<string>();
+                List<ResultEntry> toRename = new List<ResultEntry>();
+                Dictionary<string, ResultEntry> byTargetPath = new Dictionary<string, ResultEntry>(this.checkedEntries.Count);
+                HashSet<string> kinds = new HashSet<string>();
                 foreach (Bucket group in this.GetBuckets())
                 {
-                    foreach(ResultEntry e in group)
+                    foreach(ResultEntry entry in group)
                     {
-                        hashSet.Add(e.DiskNode.ToString());
-                        if(e.IsChecked && !e.IsDirectory)
+                        kinds.Add(entry.DiskNode.ToString());
+                        if(entry.IsChecked && !entry.IsDirectory)
                         {
-                            string key = PathHelper.GetPath(e.TargetPath);
-                            if (dictionary.ContainsKey(key))
+                            string key = PathHelper.GetPath(entry.TargetPath);
+                            if (byTargetPath.ContainsKey(key))
                             {
-                                if (e.Folder.IsVirtualFolder) continue;
-                                list.Remove(dictionary[key]);
+                                if (entry.Folder.IsVirtualFolder) continue;
+                                toRename.Remove(byTargetPath[key]);
                             }
-                            list.Add(e);
-                            dictionary[key] = e;
+                            toRename.Add(entry);
+                            byTargetPath[key] = entry;
                         }
                     }                   
                 }
-                if (list.Count <= 0) return;
-                using (SortDialog hideForm = new SortDialog(list, EnumerableUtil.Ordered(hashSet).ToArray()))
+                if (toRename.Count <= 0) return;
+                using (SortDialog dialog = new SortDialog(toRename, EnumerableUtil.Ordered(kinds).ToArray()))
                 {
-                    hideForm.Font = this.Font;
-                    List<KeyValuePair<ResultEntry, string>> result = hideForm.ShowAndGetRenames();
-                    if (result == null || result.Count <= 0) return;
-                    this.fileList.StartRenameMatch(result, hideForm.Template, hideForm.ApplyToAll, hideForm.KeepExtension);
+                    dialog.Font = this.Font;
+                    List<KeyValuePair<ResultEntry, string>> renames = dialog.ShowAndGetRenames();
+                    if (renames == null || renames.Count <= 0) return;
+                    this.fileList.StartRenameMatch(renames, dialog.Template, dialog.ApplyToAll, dialog.KeepExtension);
                 }
             });
         // 
@@ -1102,21 +1102,21 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.mergeMenuItem.Size = new System.Drawing.Size(418, 26);
         this.mergeMenuItem.Tag = (object) StringTable.Get(697);
         this.mergeMenuItem.Text = StringTable.Get(697);
-        this.mergeMenuItem.Click += new System.EventHandler((System.Object arg0, System.EventArgs arg1) =>
+        this.mergeMenuItem.Click += new System.EventHandler((System.Object sender, System.EventArgs e) =>
             {
-                bool flag = this.settings.SortAscending;
-                bool flag2 = this.settings.ExpandAll;
+                bool sortAscending = this.settings.SortAscending;
+                bool expandAll = this.settings.ExpandAll;
                 string message = string.Format(CultureInfo.CurrentCulture, Messages.MergePrompt, this.sizeLabel.Text);
-                System.Windows.Forms.DialogResult num;
+                System.Windows.Forms.DialogResult answer;
                 if (System.Environment.OSVersion.Version >= new System.Version(6, 2))
-                    num = MessageBoxWithTwoChecks.ShowMessageBoxWithChecks(message, Messages.MergeTitle, Messages.MergeExpandOption, ref flag2, Messages.MergeExpandNote, Messages.MergeSortOption, ref flag, StringUtil.FormatOrDefault(Messages.MergeSortNote, StringTable.Get(243), this.settings.MatchRules.Description), System.Windows.Forms.MessageBoxButtons.YesNo, System.Windows.Forms.MessageBoxIcon.Question);
+                    answer = MessageBoxWithTwoChecks.ShowMessageBoxWithChecks(message, Messages.MergeTitle, Messages.MergeExpandOption, ref expandAll, Messages.MergeExpandNote, Messages.MergeSortOption, ref sortAscending, StringUtil.FormatOrDefault(Messages.MergeSortNote, StringTable.Get(243), this.settings.MatchRules.Description), System.Windows.Forms.MessageBoxButtons.YesNo, System.Windows.Forms.MessageBoxIcon.Question);
                 else
-                    num = MessageBoxWithCheck.ShowMessageBox(message, Messages.MergeTitle, Messages.MergeSortOption, ref flag, StringUtil.FormatOrDefault(Messages.MergeSortNote, StringTable.Get(243), this.settings.MatchRules.Description), System.Windows.Forms.MessageBoxButtons.YesNo, System.Windows.Forms.MessageBoxIcon.Question);
-                if (System.Windows.Forms.DialogResult.Yes == num)
+                    answer = MessageBoxWithCheck.ShowMessageBox(message, Messages.MergeTitle, Messages.MergeSortOption, ref sortAscending, StringUtil.FormatOrDefault(Messages.MergeSortNote, StringTable.Get(243), this.settings.MatchRules.Description), System.Windows.Forms.MessageBoxButtons.YesNo, System.Windows.Forms.MessageBoxIcon.Question);
+                if (System.Windows.Forms.DialogResult.Yes == answer)
                 {
-                    this.settings.SortAscending = flag;
-                    this.settings.ExpandAll = flag2;
-                    this.fileList.StartMerge(flag, flag2);
+                    this.settings.SortAscending = sortAscending;
+                    this.settings.ExpandAll = expandAll;
+                    this.fileList.StartMerge(sortAscending, expandAll);
                 }
             });
         // 
@@ -1198,50 +1198,50 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.copyTableMenuItem.Size = new System.Drawing.Size(375, 22);
         this.copyTableMenuItem.Tag = (object) StringTable.Get(847);
         this.copyTableMenuItem.Text = StringTable.Get(848);
-        this.copyTableMenuItem.Click += new System.EventHandler((System.Object arg0, System.EventArgs arg1) =>
+        this.copyTableMenuItem.Click += new System.EventHandler((System.Object sender, System.EventArgs e) =>
             {
-                List<StringBuilder> list = new List<StringBuilder>();
-                StringBuilder stringBuilder = new StringBuilder(256);
+                List<StringBuilder> lines = new List<StringBuilder>();
+                StringBuilder headerLine = new StringBuilder(256);
                 foreach (DataGridViewColumn dataGridViewColumn in this.resultsGrid.Columns.OfType<DataGridViewColumn>().Skip(1))
                 {
                     if (dataGridViewColumn.Visible)
                     {
-                        stringBuilder.Append(dataGridViewColumn.HeaderText);
-                        stringBuilder.Append(";");
+                        headerLine.Append(dataGridViewColumn.HeaderText);
+                        headerLine.Append(";");
                     }
                 }
-                list.Add(stringBuilder);
+                lines.Add(headerLine);
                 foreach (DataGridViewRow dataGridViewRow in this.resultsGrid.Rows.OfType<DataGridViewRow>())
                 {
-                    ResultEntry group = this.GetEntryAt(dataGridViewRow.Index);
-                    if (group != null && group.IsChecked)
+                    ResultEntry entry = this.GetEntryAt(dataGridViewRow.Index);
+                    if (entry != null && entry.IsChecked)
                     {
-                        StringBuilder stringBuilder2 = new StringBuilder(256);
+                        StringBuilder rowLine = new StringBuilder(256);
                         foreach (DataGridViewCell cell in dataGridViewRow.Cells.OfType<DataGridViewCell>().Skip(1))
                         {
                             if (cell.Visible)
                             {
-                                string text = StringUtil.AsString(cell.FormattedValue);
-                                if (text.Contains("\n"))
-                                    text = text.Replace(StringTable.Get(85), StringTable.Get(798)).Replace("\n", StringTable.Get(798));
-                                if (text.Contains(";"))
-                                    text = "\"" + text.Replace("\"", "\"\"") + "\"";
-                                stringBuilder2.Append(text);
-                                stringBuilder2.Append(";");
+                                string cellText = StringUtil.AsString(cell.FormattedValue);
+                                if (cellText.Contains("\n"))
+                                    cellText = cellText.Replace(StringTable.Get(85), StringTable.Get(798)).Replace("\n", StringTable.Get(798));
+                                if (cellText.Contains(";"))
+                                    cellText = "\"" + cellText.Replace("\"", "\"\"") + "\"";
+                                rowLine.Append(cellText);
+                                rowLine.Append(";");
                             }
                         }
-                        list.Add(stringBuilder2);
+                        lines.Add(rowLine);
                     }
                 }
-                StringBuilder stringBuilder3 = new StringBuilder(list.Sum((StringBuilder by) => by.Length + 1));
-                foreach (StringBuilder item in list)
+                StringBuilder table = new StringBuilder(lines.Sum((StringBuilder builder) => builder.Length + 1));
+                foreach (StringBuilder line in lines)
                 {
-                    item.Length--;
-                    stringBuilder3.AppendLine(item.ToString());
+                    line.Length--;
+                    table.AppendLine(line.ToString());
                 }
                 try
                 { 
-                    Clipboard.SetText(stringBuilder3.ToString(), TextDataFormat.UnicodeText);
+                    Clipboard.SetText(table.ToString(), TextDataFormat.UnicodeText);
                 }
                 catch (System.Exception ex)
                 {
@@ -1409,7 +1409,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.openLocationMenuItem.Size = new System.Drawing.Size(418, 26);
         this.openLocationMenuItem.Tag = (object) StringTable.Get(645);
         this.openLocationMenuItem.Text = StringTable.Get(645);
-        this.openLocationMenuItem.Click += new System.EventHandler((System.Object arg0, System.EventArgs arg1) =>
+        this.openLocationMenuItem.Click += new System.EventHandler((System.Object sender, System.EventArgs e) =>
             {
                 ResultEntry firstItem = this.fileList.FirstItem;
                 if (firstItem != null)
@@ -1419,7 +1419,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         // statusTimer
         // 
         this.statusTimer.Interval = 1000;
-        this.statusTimer.Tick += new System.EventHandler((System.Object arg0, System.EventArgs arg1) =>
+        this.statusTimer.Tick += new System.EventHandler((System.Object sender, System.EventArgs e) =>
             {
                 long elapsedMilliseconds = this.tickWatch.ElapsedMilliseconds;
                 if (elapsedMilliseconds < 10L)
@@ -1431,8 +1431,8 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
                 this.UpdateStatusCounts();
                 if (this.scanner.Progress.IsFinished == false)
                 {
-                    int num = (int) this.scanner.Progress.Stopwatch.Elapsed.TotalSeconds;
-                    this.elapsedLabel.Text = TimeSpan.FromSeconds((double) num).ToString();
+                    int elapsedSeconds = (int) this.scanner.Progress.Stopwatch.Elapsed.TotalSeconds;
+                    this.elapsedLabel.Text = TimeSpan.FromSeconds((double) elapsedSeconds).ToString();
                 }
                 this.UpdateProgress();
                 this.tickWatch.Restart();
@@ -1526,11 +1526,11 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.checkedLabel.Name = "";
         this.checkedLabel.Size = new System.Drawing.Size(23, 29);
         this.checkedLabel.Text = StringTable.Get(867);
-        this.checkedLabel.Click += new System.EventHandler((System.Object arg0, System.EventArgs arg1) =>
+        this.checkedLabel.Click += new System.EventHandler((System.Object sender, System.EventArgs e) =>
             {
                 this.ShowCheckedSummary(20000);
             });
-        this.checkedLabel.MouseHover += new System.EventHandler((System.Object arg0, System.EventArgs arg1) =>
+        this.checkedLabel.MouseHover += new System.EventHandler((System.Object sender, System.EventArgs e) =>
             {
                 this.ShowCheckedSummary(6000);
             });
@@ -1590,17 +1590,17 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         // 
         this.refreshTimer.Enabled = true;
         this.refreshTimer.Interval = 500;
-        this.refreshTimer.Tick += new System.EventHandler((System.Object arg0, System.EventArgs arg1) =>
+        this.refreshTimer.Tick += new System.EventHandler((System.Object sender, System.EventArgs e) =>
             {
                 if (this.fileList.NeedsRefresh && this.resultsGrid.RowCount > 0)
                     this.RefreshRows();
                 if (this.memoryLabel.Visible)
                 {
-                    int 头代数 = System.GC.CollectionCount(0);
-                    if (头代数 != this.lastGcCount)
+                    int gen0Count = System.GC.CollectionCount(0);
+                    if (gen0Count != this.lastGcCount)
                     {
-                        this.memoryLabel.Text = string.Format(CultureInfo.InvariantCulture, StringTable.Get(743), System.GC.CollectionCount(2), System.GC.CollectionCount(1), 头代数, System.GC.GetTotalMemory(false) / 1024);
-                        this.lastGcCount = 头代数;
+                        this.memoryLabel.Text = string.Format(CultureInfo.InvariantCulture, StringTable.Get(743), System.GC.CollectionCount(2), System.GC.CollectionCount(1), gen0Count, System.GC.GetTotalMemory(false) / 1024);
+                        this.lastGcCount = gen0Count;
                     }
                 }
                 this.Text = this.windowTitle;
@@ -1633,12 +1633,12 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.logTextBox.ScrollBars = ScrollBars.Vertical;
         this.logTextBox.Size = new System.Drawing.Size(836, 57);
         this.logTextBox.TabIndex = 9;
-        this.logTextBox.TextChanged += new System.EventHandler((System.Object arg0, System.EventArgs arg1) =>
+        this.logTextBox.TextChanged += new System.EventHandler((System.Object sender, System.EventArgs e) =>
             {
-                bool flag = this.logMessages.Count == 0;
-                if (this.mainSplit.Panel2Collapsed && !flag)
+                bool logEmpty = this.logMessages.Count == 0;
+                if (this.mainSplit.Panel2Collapsed && !logEmpty)
                     this.mainSplit.SplitterDistance = System.Math.Max(0, this.mainSplit.Height - 50);
-                this.mainSplit.Panel2Collapsed = flag;
+                this.mainSplit.Panel2Collapsed = logEmpty;
             });
         // 
         // mainSplit
@@ -1659,7 +1659,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.mainSplit.SplitterDistance = 375;
         this.mainSplit.SplitterWidth = 5;
         this.mainSplit.TabIndex = 10;
-        this.mainSplit.SplitterMoved += new System.Windows.Forms.SplitterEventHandler((System.Object arg0, System.Windows.Forms.SplitterEventArgs arg1) =>
+        this.mainSplit.SplitterMoved += new System.Windows.Forms.SplitterEventHandler((System.Object sender, System.Windows.Forms.SplitterEventArgs e) =>
             {
                 if (!this.mainSplit.Panel2Collapsed)
                     this.logPanelHeight = this.mainSplit.Panel2.Height;
@@ -1733,7 +1733,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.clearFiltersMenuItem});
         this.filterContextMenu.Name = "";
         this.filterContextMenu.Size = new System.Drawing.Size(153, 30);
-        this.filterContextMenu.Opening += new System.ComponentModel.CancelEventHandler((System.Object arg0, System.ComponentModel.CancelEventArgs arg1) =>
+        this.filterContextMenu.Opening += new System.ComponentModel.CancelEventHandler((System.Object sender, System.ComponentModel.CancelEventArgs e) =>
             {
                 this.clearFiltersMenuItem.Enabled = this.GetActiveFilterItems().Any();
             });
@@ -1745,9 +1745,9 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.clearFiltersMenuItem.Size = new System.Drawing.Size(152, 26);
         this.clearFiltersMenuItem.Tag = (object) StringTable.Get(880);
         this.clearFiltersMenuItem.Text = StringTable.Get(881);
-        this.clearFiltersMenuItem.Click += new System.EventHandler((System.Object arg0, System.EventArgs arg1) =>
+        this.clearFiltersMenuItem.Click += new System.EventHandler((System.Object sender, System.EventArgs e) =>
             {
-                this.OnClearFilterClicked(arg0, arg1);
+                this.OnClearFilterClicked(sender, e);
                 foreach (CellItem each in this.filterRow.GetItems())
                 {
                     each.Value = null;
@@ -1766,7 +1766,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.filterIcon.Size = new System.Drawing.Size(26, 26);
         this.filterIcon.TabIndex = 4;
         this.filterIcon.TabStop = false;
-        this.filterIcon.Click += new System.EventHandler((System.Object arg0, System.EventArgs arg1) =>
+        this.filterIcon.Click += new System.EventHandler((System.Object sender, System.EventArgs e) =>
             {
                 this.filterIcon.ContextMenuStrip?.Show(Cursor.Position);
             });
@@ -1836,13 +1836,13 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.filterOperatorComboBox.Name = "";
         this.filterOperatorComboBox.Size = new System.Drawing.Size(50, 21);
         this.filterOperatorComboBox.TabIndex = 3;
-        this.filterOperatorComboBox.SelectedIndexChanged += new System.EventHandler((System.Object arg0, System.EventArgs arg1) =>
+        this.filterOperatorComboBox.SelectedIndexChanged += new System.EventHandler((System.Object sender, System.EventArgs e) =>
             {
                 if (this.activeFilter == null) return;
-                FilterOperator value = this.activeFilter.Operators.FirstOrDefault(c => FilterOperatorNames.GetName(c) == StringUtil.AsString(this.filterOperatorComboBox.SelectedItem));
-                if (this.activeFilter.Operator != value)
+                FilterOperator selectedOperator = this.activeFilter.Operators.FirstOrDefault(op => FilterOperatorNames.GetName(op) == StringUtil.AsString(this.filterOperatorComboBox.SelectedItem));
+                if (this.activeFilter.Operator != selectedOperator)
                 {
-                    this.activeFilter.Operator = value;
+                    this.activeFilter.Operator = selectedOperator;
                     this.ApplyFilters();
                 }
             });
@@ -1860,7 +1860,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.filterTextBox.TabIndex = 1;
         this.filterTextBox.Tag = (object) StringTable.Get(883);
         this.filterTextBox.Text = StringTable.Get(884);
-        this.filterTextBox.TextChanged += new System.EventHandler((System.Object arg0, System.EventArgs arg1) =>
+        this.filterTextBox.TextChanged += new System.EventHandler((System.Object sender, System.EventArgs e) =>
             {
                 if (this.activeFilter == null) return;
                 if (StringUtil.AsString(this.activeFilter.Value) != this.filterTextBox.Text)
@@ -1917,15 +1917,15 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.sizeFilterValue.Size = new System.Drawing.Size(85, 20);
         this.sizeFilterValue.TabIndex = 1;
         this.sizeFilterValue.ThousandsSeparator = true;
-        this.sizeFilterValue.ValueChanged += new System.EventHandler((System.Object arg0, System.EventArgs arg1) =>
+        this.sizeFilterValue.ValueChanged += new System.EventHandler((System.Object sender, System.EventArgs e) =>
             {
                 if (this.activeFilter == null || this.sizeUnitComboBox.SelectedIndex <= -1) return;
-                decimal multipler = this.sizeFilterValue.Value;
-                int[] numArray = new int[]{ 1, 1024, 1048576, 1073741824 };
-                multipler *= (decimal)numArray[Math.Min(this.sizeUnitComboBox.SelectedIndex, numArray.Length - 1)];
-                if ((decimal?)(this.activeFilter.Value as long?) != multipler)
+                decimal sizeInBytes = this.sizeFilterValue.Value;
+                int[] unitFactors = new int[]{ 1, 1024, 1048576, 1073741824 };
+                sizeInBytes *= (decimal)unitFactors[Math.Min(this.sizeUnitComboBox.SelectedIndex, unitFactors.Length - 1)];
+                if ((decimal?)(this.activeFilter.Value as long?) != sizeInBytes)
                 {
-                    this.activeFilter.Value = (long)multipler;
+                    this.activeFilter.Value = (long)sizeInBytes;
                     this.ApplyFilters();
                 }
             });
@@ -1941,14 +1941,14 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.sizeUnitComboBox.Size = new System.Drawing.Size(50, 21);
         this.sizeUnitComboBox.TabIndex = 2;
         this.sizeUnitComboBox.Tag = (object) StringTable.Get(888);
-        this.sizeUnitComboBox.SelectedIndexChanged += new System.EventHandler((System.Object arg0, System.EventArgs arg1) =>
+        this.sizeUnitComboBox.SelectedIndexChanged += new System.EventHandler((System.Object sender, System.EventArgs e) =>
             {
                 if (this.activeFilter == null || this.sizeUnitComboBox.SelectedIndex <= -1) return;
-                int[] numArray = new int[]{ 1, 1024, 1048576, 1073741824 };
-                int multipler = numArray[Math.Min(this.sizeUnitComboBox.SelectedIndex, numArray.Length - 1)];
-                long value = (this.activeFilter.Value as long?).GetValueOrDefault();
-                this.sizeFilterValue.DecimalPlaces = (multipler == 1) ? 0 : 3;
-                this.sizeFilterValue.Value = (decimal)value / multipler;
+                int[] unitFactors = new int[]{ 1, 1024, 1048576, 1073741824 };
+                int unitFactor = unitFactors[Math.Min(this.sizeUnitComboBox.SelectedIndex, unitFactors.Length - 1)];
+                long sizeInBytes = (this.activeFilter.Value as long?).GetValueOrDefault();
+                this.sizeFilterValue.DecimalPlaces = (unitFactor == 1) ? 0 : 3;
+                this.sizeFilterValue.Value = (decimal)sizeInBytes / unitFactor;
             });
         // 
         // dateFilterPicker
@@ -1960,7 +1960,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.dateFilterPicker.Name = "";
         this.dateFilterPicker.Size = new System.Drawing.Size(138, 20);
         this.dateFilterPicker.TabIndex = 1;
-        this.dateFilterPicker.ValueChanged += new System.EventHandler((System.Object arg0, System.EventArgs arg1) =>
+        this.dateFilterPicker.ValueChanged += new System.EventHandler((System.Object sender, System.EventArgs e) =>
             {
                 if (this.activeFilter == null) return;
                 System.DateTime value = this.dateFilterPicker.Value;
@@ -1977,17 +1977,17 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.attributeFilterComboBox.Name = "";
         this.attributeFilterComboBox.Size = new System.Drawing.Size(70, 21);
         this.attributeFilterComboBox.TabIndex = 1;
-        this.attributeFilterComboBox.SelectedIndexChanged += new System.EventHandler((System.Object arg0, System.EventArgs arg1) =>
+        this.attributeFilterComboBox.SelectedIndexChanged += new System.EventHandler((System.Object sender, System.EventArgs e) =>
             {
                 if (this.activeFilter == null || this.attributeFilterComboBox.SelectedIndex < 0) return;
                 if (!(this.activeFilter is ExtensionFilterItem))
                 {
-                    string theAttribute = StringUtil.AsString(this.attributeFilterComboBox.SelectedItem);
-                    this.activeFilter.Value = theAttribute;
+                    string attributeText = StringUtil.AsString(this.attributeFilterComboBox.SelectedItem);
+                    this.activeFilter.Value = attributeText;
                     this.ApplyFilters();
                 }
                 else
-                    this.OnAttributeFilterChanged(arg0, arg1);
+                    this.OnAttributeFilterChanged(sender, e);
             });
         this.attributeFilterComboBox.TextUpdate += new System.EventHandler(OnAttributeFilterChanged);
         // 
@@ -2007,7 +2007,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.applyFilterButton.Text = StringTable.Get(891);
         this.applyFilterButton.TextImageRelation = System.Windows.Forms.TextImageRelation.ImageBeforeText;
         this.applyFilterButton.UseVisualStyleBackColor = true;
-        this.applyFilterButton.SizeChanged += new System.EventHandler((System.Object arg0, System.EventArgs arg1) =>
+        this.applyFilterButton.SizeChanged += new System.EventHandler((System.Object sender, System.EventArgs e) =>
             {
                 this.clearFilterButton.Height = this.applyFilterButton.Height;
                 this.filterTextBox.MinimumSize = new System.Drawing.Size(this.filterTextBox.MinimumSize.Width, this.applyFilterButton.Height - 2);
@@ -2015,7 +2015,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
                 this.dateFilterPicker.MinimumSize = new System.Drawing.Size(0, this.applyFilterButton.Height);
                 this.sizeFilterValue.MinimumSize = new System.Drawing.Size(0, this.applyFilterButton.Height);
             });
-        this.applyFilterButton.Click += new System.EventHandler((System.Object arg0, System.EventArgs arg1) =>
+        this.applyFilterButton.Click += new System.EventHandler((System.Object sender, System.EventArgs e) =>
             {
                 if (this.activeFilter == null) return;
                 this.activeFilter.Commit();
@@ -2059,7 +2059,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.anchorRuleButton.Size = new System.Drawing.Size(23, 24);
         this.anchorRuleButton.Tag = (object) StringTable.Get(892);
         this.anchorRuleButton.Text = StringTable.Get(893);
-        this.anchorRuleButton.CheckedChanged += new System.EventHandler((System.Object arg0, System.EventArgs arg1) =>
+        this.anchorRuleButton.CheckedChanged += new System.EventHandler((System.Object sender, System.EventArgs e) =>
             {
                 bool toggleState = this.anchorRuleButton.Checked;
                 this.anchorRuleButton.Image = toggleState ? Images.replace_Image : Images.Relations_Image;
@@ -2075,7 +2075,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.closeLogButton.Size = new System.Drawing.Size(14, 14);
         this.closeLogButton.TabIndex = 10;
         this.closeLogButton.UseVisualStyleBackColor = true;
-        this.closeLogButton.Click += new System.EventHandler((System.Object arg0, System.EventArgs arg1) =>
+        this.closeLogButton.Click += new System.EventHandler((System.Object sender, System.EventArgs e) =>
             {
                 this.logMessages.Clear(); this.logTextBox.Text = string.Empty; this.mainSplit.Panel2Collapsed = true;
             });
@@ -2124,14 +2124,14 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.findButton.Text = StringTable.Get(903);
         this.findButton.ToolTipText = StringTable.Get(904);
         this.findButton.Click += new System.EventHandler(OnFindClicked);
-        this.findButton.MouseEnter += new System.EventHandler((System.Object arg0, System.EventArgs arg1) =>
+        this.findButton.MouseEnter += new System.EventHandler((System.Object sender, System.EventArgs e) =>
             {
                 TypeConverter keysConverter = TypeDescriptor.GetConverter(typeof(Keys));
-                string text = "(" + keysConverter.ConvertToString(Keys.F | Keys.Control) + ")";
-                if (StringUtil.HasText(findButton.ToolTipText) && !findButton.ToolTipText.Contains(text))
+                string shortcutText = "(" + keysConverter.ConvertToString(Keys.F | Keys.Control) + ")";
+                if (StringUtil.HasText(findButton.ToolTipText) && !findButton.ToolTipText.Contains(shortcutText))
                 {
-                    ToolStripButton dd = findButton;
-                    dd.ToolTipText = dd.ToolTipText + " " + text;
+                    ToolStripButton button = findButton;
+                    button.ToolTipText = button.ToolTipText + " " + shortcutText;
                 }
             });
         // 
@@ -2150,11 +2150,11 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.updateButton.Tag = (object) StringTable.Get(905);
         this.updateButton.Text = StringTable.Get(906);
         this.updateButton.TextDirection = ToolStripTextDirection.Horizontal;
-        this.updateButton.Click += new System.EventHandler((System.Object arg0, System.EventArgs arg1) =>
+        this.updateButton.Click += new System.EventHandler((System.Object sender, System.EventArgs e) =>
             {
                 this.OfferUpdate();
             });
-        this.updateButton.TextChanged += new System.EventHandler((System.Object arg0, System.EventArgs arg1) =>
+        this.updateButton.TextChanged += new System.EventHandler((System.Object sender, System.EventArgs e) =>
             {
                 if (updateButton.Text == Messages.UpdateAvailable)
                     updateButton.ToolTipText = string.Format(CultureInfo.InvariantCulture, Messages.UpdateToolTipFormat, VersionFormatter.FormatVersion(updater.LatestVersion));
@@ -2276,7 +2276,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.toolWindowButton.Size = new System.Drawing.Size(78, 24);
         this.toolWindowButton.Tag = (object) StringTable.Get(916);
         this.toolWindowButton.Text = StringTable.Get(916);
-        this.toolWindowButton.Click += new System.EventHandler((System.Object arg0, System.EventArgs arg1) =>
+        this.toolWindowButton.Click += new System.EventHandler((System.Object sender, System.EventArgs e) =>
             {
                 if (this.toolWindow == null)
                 {
@@ -2351,18 +2351,18 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.saveResultsMenuItem.Size = new System.Drawing.Size(192, 22);
         this.saveResultsMenuItem.Tag = (object) StringTable.Get(918);
         this.saveResultsMenuItem.Text = StringTable.Get(919);
-        this.saveResultsMenuItem.Click += new System.EventHandler((System.Object arg0, System.EventArgs arg1) =>
+        this.saveResultsMenuItem.Click += new System.EventHandler((System.Object sender, System.EventArgs e) =>
             {
-                bool flag = true;
+                bool dialogFailed = true;
                 try
                 {
-                    string str = string.Format(CultureInfo.CurrentCulture, Messages.ResultsFileNameFormat, DateTime.Now);
-                    str = Path.GetInvalidFileNameChars().Aggregate(str, (current, invalid) => current.Replace(invalid, '_'));
+                    string fileName = string.Format(CultureInfo.CurrentCulture, Messages.ResultsFileNameFormat, DateTime.Now);
+                    fileName = Path.GetInvalidFileNameChars().Aggregate(fileName, (current, invalid) => current.Replace(invalid, '_'));
                     this.saveResultsDialog.FilterIndex = 1;
-                    this.saveResultsDialog.FileName = str;
-                    DialogResult num = DialogResult.Cancel;
+                    this.saveResultsDialog.FileName = fileName;
+                    DialogResult answer = DialogResult.Cancel;
                     try
-                    { num = this.saveResultsDialog.ShowDialog(); flag = false; }
+                    { answer = this.saveResultsDialog.ShowDialog(); dialogFailed = false; }
                     catch (System.Exception ex)
                     {
                         var message = ex.Message;
@@ -2371,26 +2371,26 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
                             try
                             {
                                 this.saveResultsDialog.AutoUpgradeEnabled = false;
-                                num = this.saveResultsDialog.ShowDialog();
-                                flag = false;
+                                answer = this.saveResultsDialog.ShowDialog();
+                                dialogFailed = false;
                             }
                             catch (System.Exception ex2) { message += "/" + ex2.Message; }
                         }
-                        if (flag)
+                        if (dialogFailed)
                         {
                             string folder = Path.Combine(Path.GetTempPath(), StringTable.Get(15));
-                            string path = Path.Combine(folder, str);
-                            using (var a = this.scanner.LockGroups())
+                            string path = Path.Combine(folder, fileName);
+                            using (var locked = this.scanner.LockGroups())
                             {
-                                this.SaveResults(path, a.List);
+                                this.SaveResults(path, locked.List);
                                 MessageBox.Show(StringTable.Get(776) + message + StringTable.Get(777) + folder + "\"");
                                 return;
                             }
                         }
                     }
-                    if (num == System.Windows.Forms.DialogResult.OK)
-                        using (var a = this.scanner.LockGroups())
-                            this.SaveResults(this.saveResultsDialog.FileName, a.List);
+                    if (answer == System.Windows.Forms.DialogResult.OK)
+                        using (var locked = this.scanner.LockGroups())
+                            this.SaveResults(this.saveResultsDialog.FileName, locked.List);
                 }
                 catch (System.Exception ex)
                 { ErrorReporter.Log(ex, StringTable.Get(778)); MessageBox.Show(ex.Message); }
@@ -2412,14 +2412,14 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.exportMenuItem.Name = "";
         this.exportMenuItem.Size = new System.Drawing.Size(192, 22);
         this.exportMenuItem.Text = StringTable.Get(922);
-        this.exportMenuItem.Click += new System.EventHandler((System.Object arg0, System.EventArgs arg1) => { });
+        this.exportMenuItem.Click += new System.EventHandler((System.Object sender, System.EventArgs e) => { });
         // 
         // importMenuItem
         // 
         this.importMenuItem.Name = "";
         this.importMenuItem.Size = new System.Drawing.Size(192, 22);
         this.importMenuItem.Text = StringTable.Get(923);
-        this.importMenuItem.Click += new System.EventHandler((System.Object arg0, System.EventArgs arg1) => { });
+        this.importMenuItem.Click += new System.EventHandler((System.Object sender, System.EventArgs e) => { });
         // 
         // printMenuItem
         // 
@@ -2427,7 +2427,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.printMenuItem.Size = new System.Drawing.Size(192, 22);
         this.printMenuItem.Text = StringTable.Get(924);
         this.printMenuItem.Visible = false;
-        this.printMenuItem.Click += new System.EventHandler((System.Object arg0, System.EventArgs arg1) => { });
+        this.printMenuItem.Click += new System.EventHandler((System.Object sender, System.EventArgs e) => { });
         // 
         // fileSeparator1
         // 
@@ -2453,7 +2453,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.exitMenuItem.Size = new System.Drawing.Size(192, 22);
         this.exitMenuItem.Tag = (object) StringTable.Get(926);
         this.exitMenuItem.Text = StringTable.Get(926);
-        this.exitMenuItem.Click += new System.EventHandler((System.Object arg0, System.EventArgs arg1) =>
+        this.exitMenuItem.Click += new System.EventHandler((System.Object sender, System.EventArgs e) =>
             {
                 this.Close();
             });
@@ -2488,7 +2488,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.checkMenu.Tag = (object) StringTable.Get(592);
         this.checkMenu.Text = StringTable.Get(927);
         this.checkMenu.ToolTipText = StringTable.Get(927);
-        this.checkMenu.DropDownOpening += new System.EventHandler((System.Object arg0, System.EventArgs arg1) =>
+        this.checkMenu.DropDownOpening += new System.EventHandler((System.Object sender, System.EventArgs e) =>
             {
                 ResultEntry firstItem = this.fileList.FirstItem;
                 if (firstItem == null) return;
@@ -2509,13 +2509,13 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
                             folders.AddRange(more);
                         }
                     }
-                    foreach (var item in folders)
+                    foreach (var folder in folders)
                     {
                         try
                         {
-                            System.Windows.Forms.ToolStripItem 子 = this.checkMenuFolderTreeItem.DropDownItems.Add(StringUtil.Format(Messages.CheckInTreeFormat, item));
-                            子.Click += new System.EventHandler(OnCheckFolderTreeClicked);
-                            子.Tag = "+" + item?.ToString();
+                            System.Windows.Forms.ToolStripItem subItem = this.checkMenuFolderTreeItem.DropDownItems.Add(StringUtil.Format(Messages.CheckInTreeFormat, folder));
+                            subItem.Click += new System.EventHandler(OnCheckFolderTreeClicked);
+                            subItem.Tag = "+" + folder?.ToString();
                         }
                         catch { }
                     }
@@ -2668,7 +2668,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.checkMenuWholeGroupsItem.Size = new System.Drawing.Size(338, 22);
         this.checkMenuWholeGroupsItem.Tag = (object) StringTable.Get(952);
         this.checkMenuWholeGroupsItem.Text = StringTable.Get(953);
-        this.checkMenuWholeGroupsItem.Click += new System.EventHandler((System.Object arg0, System.EventArgs arg1) =>
+        this.checkMenuWholeGroupsItem.Click += new System.EventHandler((System.Object sender, System.EventArgs e) =>
             {
                 this.fileList.CheckWholeGroups();
             });
@@ -2698,7 +2698,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.uncheckMenu.Size = new System.Drawing.Size(84, 24);
         this.uncheckMenu.Tag = (object) StringTable.Get(598);
         this.uncheckMenu.Text = StringTable.Get(954);
-        this.uncheckMenu.DropDownOpening += new System.EventHandler((System.Object arg0, System.EventArgs arg1) =>
+        this.uncheckMenu.DropDownOpening += new System.EventHandler((System.Object sender, System.EventArgs e) =>
             {
                 ResultEntry firstItem = this.fileList.FirstItem;
                 if (firstItem == null) return;
@@ -2719,13 +2719,13 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
                             folders.AddRange(more);
                         }
                     }
-                    foreach (var item in folders)
+                    foreach (var folder in folders)
                     {
                         try
                         {
-                            System.Windows.Forms.ToolStripItem 子 = this.uncheckMenuFolderTreeItem.DropDownItems.Add(StringUtil.Format(Messages.UncheckInTreeFormat, item));
-                            子.Click += new System.EventHandler(OnCheckFolderTreeClicked);
-                            子.Tag = "-" + item?.ToString();
+                            System.Windows.Forms.ToolStripItem subItem = this.uncheckMenuFolderTreeItem.DropDownItems.Add(StringUtil.Format(Messages.UncheckInTreeFormat, folder));
+                            subItem.Click += new System.EventHandler(OnCheckFolderTreeClicked);
+                            subItem.Tag = "-" + folder?.ToString();
                         }
                         catch { }
                     }
@@ -2818,7 +2818,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.uncheckMenuTopRankItem.Size = new System.Drawing.Size(398, 22);
         this.uncheckMenuTopRankItem.Tag = (object) StringTable.Get(963);
         this.uncheckMenuTopRankItem.Text = StringTable.Get(964);
-        this.uncheckMenuTopRankItem.Click += new System.EventHandler((System.Object arg0, System.EventArgs arg1) =>
+        this.uncheckMenuTopRankItem.Click += new System.EventHandler((System.Object sender, System.EventArgs e) =>
             {
                 this.fileList.CheckTopRankInGroups();
             });
@@ -2852,7 +2852,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.uncheckMenuUnprotectedItem.Tag = (object) StringTable.Get(969);
         this.uncheckMenuUnprotectedItem.Text = StringTable.Get(970);
         this.uncheckMenuUnprotectedItem.ToolTipText = resources.GetString(StringTable.Get(971));
-        this.uncheckMenuUnprotectedItem.Click += new System.EventHandler((System.Object arg0, System.EventArgs arg1) =>
+        this.uncheckMenuUnprotectedItem.Click += new System.EventHandler((System.Object sender, System.EventArgs e) =>
             {
                 this.fileList.CheckUnprotected();
             });
@@ -2897,7 +2897,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.uncheckMenuWholeGroupsItem.Size = new System.Drawing.Size(398, 22);
         this.uncheckMenuWholeGroupsItem.Tag = (object) StringTable.Get(980);
         this.uncheckMenuWholeGroupsItem.Text = StringTable.Get(981);
-        this.uncheckMenuWholeGroupsItem.Click += new System.EventHandler((System.Object arg0, System.EventArgs arg1) =>
+        this.uncheckMenuWholeGroupsItem.Click += new System.EventHandler((System.Object sender, System.EventArgs e) =>
             {
                 this.fileList.UncheckWholeGroups();
             });
@@ -2920,36 +2920,36 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.groupMenu.Size = new System.Drawing.Size(191, 24);
         this.groupMenu.Tag = (object) StringTable.Get(982);
         this.groupMenu.Text = StringTable.Get(983);
-        this.groupMenu.DropDownOpening += new System.EventHandler((System.Object arg0, System.EventArgs arg1) =>
+        this.groupMenu.DropDownOpening += new System.EventHandler((System.Object sender, System.EventArgs e) =>
             {
-                ResultEntry v = this.fileList.FirstItem;
-                if (v == null)
+                ResultEntry firstItem = this.fileList.FirstItem;
+                if (firstItem == null)
                 {
                     this.groupByKindItem.Available = false; return;
                 }
                 this.groupByKindItem.Available = true;
-                string 特征提示 = Messages.SelectByKindFormat;
-                this.groupByKindItem.Text = StringUtil.Format(特征提示, v.Folder);
-                this.groupByKindItem.Tag = "+" + v.Folder?.ToString();
+                string format = Messages.SelectByKindFormat;
+                this.groupByKindItem.Text = StringUtil.Format(format, firstItem.Folder);
+                this.groupByKindItem.Tag = "+" + firstItem.Folder?.ToString();
                 this.groupByKindItem.DropDownItems.Clear();
                 if (this.groupByKindItem.Enabled)
                 {
-                    foreach (var item in EntryLookup.GetAncestors(v.Folder).ToList())
+                    foreach (var folder in EntryLookup.GetAncestors(firstItem.Folder).ToList())
                     {
                         try
                         {
-                            System.Windows.Forms.ToolStripItem 子 = this.groupByKindItem.DropDownItems.Add(StringUtil.Format(特征提示, item));
-                            子.Click += new System.EventHandler((System.Object 约定, System.EventArgs 输入) =>
+                            System.Windows.Forms.ToolStripItem subItem = this.groupByKindItem.DropDownItems.Add(StringUtil.Format(format, folder));
+                            subItem.Click += new System.EventHandler((System.Object itemSender, System.EventArgs itemArgs) =>
                                 {
-                                    if (!(约定 is System.Windows.Forms.ToolStripMenuItem 项)) return;
-                                    string tag = StringUtil.AsString(项.Tag);
-                                    ResultEntry s = this.fileList.FirstItem;
+                                    if (!(itemSender is System.Windows.Forms.ToolStripMenuItem clickedItem)) return;
+                                    string tag = StringUtil.AsString(clickedItem.Tag);
+                                    ResultEntry firstEntry = this.fileList.FirstItem;
                                     tag = PathHelper.Normalize(tag);
-                                    if (StringUtil.IsEmpty(tag) && s != null)
-                                        tag = PathHelper.GetPath(s.Folder.ToPath().GetParent());
+                                    if (StringUtil.IsEmpty(tag) && firstEntry != null)
+                                        tag = PathHelper.GetPath(firstEntry.Folder.ToPath().GetParent());
                                     this.fileList.CheckByNameInGroups(tag);
                                 });
-                            子.Tag = item;
+                            subItem.Tag = folder;
                         }
                         catch { }
                     }
@@ -2962,7 +2962,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.groupFirstItem.Size = new System.Drawing.Size(365, 22);
         this.groupFirstItem.Tag = (object) StringTable.Get(465);
         this.groupFirstItem.Text = StringTable.Get(984);
-        this.groupFirstItem.Click += new System.EventHandler((System.Object arg0, System.EventArgs arg1) =>
+        this.groupFirstItem.Click += new System.EventHandler((System.Object sender, System.EventArgs e) =>
             {
                 this.fileList.CheckFirstInGroups();
             });
@@ -2973,7 +2973,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.groupLastItem.Size = new System.Drawing.Size(365, 22);
         this.groupLastItem.Tag = (object) StringTable.Get(466);
         this.groupLastItem.Text = StringTable.Get(985);
-        this.groupLastItem.Click += new System.EventHandler((System.Object arg0, System.EventArgs arg1) =>
+        this.groupLastItem.Click += new System.EventHandler((System.Object sender, System.EventArgs e) =>
             {
                 this.fileList.CheckLastInGroups();
             });
@@ -2984,13 +2984,13 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.groupByKindItem.Size = new System.Drawing.Size(365, 22);
         this.groupByKindItem.Tag = (object) StringTable.Get(986);
         this.groupByKindItem.Text = StringTable.Get(987);
-        this.groupByKindItem.Click += new System.EventHandler((System.Object arg0, System.EventArgs arg1) =>
+        this.groupByKindItem.Click += new System.EventHandler((System.Object sender, System.EventArgs e) =>
             {
-                ResultEntry v = this.fileList.FirstItem;
-                if (v != null)
+                ResultEntry firstItem = this.fileList.FirstItem;
+                if (firstItem != null)
                 {
-                    PathNode d = v.DiskNode;
-                    this.fileList.CheckByKindInGroups(d);
+                    PathNode kind = firstItem.DiskNode;
+                    this.fileList.CheckByKindInGroups(kind);
                 }
             });
         // 
@@ -3000,7 +3000,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.groupTopRankItem.Size = new System.Drawing.Size(365, 22);
         this.groupTopRankItem.Tag = (object) StringTable.Get(467);
         this.groupTopRankItem.Text = StringTable.Get(988);
-        this.groupTopRankItem.Click += new System.EventHandler((System.Object arg0, System.EventArgs arg1) =>
+        this.groupTopRankItem.Click += new System.EventHandler((System.Object sender, System.EventArgs e) =>
             {
                 this.fileList.CheckTopRankPicked();
             });
@@ -3011,7 +3011,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.groupShortestPathItem.Size = new System.Drawing.Size(365, 22);
         this.groupShortestPathItem.Tag = (object) StringTable.Get(468);
         this.groupShortestPathItem.Text = StringTable.Get(989);
-        this.groupShortestPathItem.Click += new System.EventHandler((System.Object arg0, System.EventArgs arg1) =>
+        this.groupShortestPathItem.Click += new System.EventHandler((System.Object sender, System.EventArgs e) =>
             {
                 this.fileList.CheckShortestPath();
             });
@@ -3022,7 +3022,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.groupFlaggedItem.Size = new System.Drawing.Size(365, 22);
         this.groupFlaggedItem.Tag = (object) StringTable.Get(990);
         this.groupFlaggedItem.Text = StringTable.Get(991);
-        this.groupFlaggedItem.Click += new System.EventHandler((System.Object arg0, System.EventArgs arg1) =>
+        this.groupFlaggedItem.Click += new System.EventHandler((System.Object sender, System.EventArgs e) =>
             {
                 this.fileList.CheckFlaggedInGroups();
             });
@@ -3033,7 +3033,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.groupProtectedItem.Size = new System.Drawing.Size(365, 22);
         this.groupProtectedItem.Tag = (object) StringTable.Get(472);
         this.groupProtectedItem.Text = StringTable.Get(992);
-        this.groupProtectedItem.Click += new System.EventHandler((System.Object arg0, System.EventArgs arg1) =>
+        this.groupProtectedItem.Click += new System.EventHandler((System.Object sender, System.EventArgs e) =>
             {
                 this.fileList.CheckProtectedInGroups();
             });
@@ -3044,7 +3044,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.groupNewestItem.Size = new System.Drawing.Size(365, 22);
         this.groupNewestItem.Tag = (object) StringTable.Get(993);
         this.groupNewestItem.Text = StringTable.Get(994);
-        this.groupNewestItem.Click += new System.EventHandler((System.Object arg0, System.EventArgs arg1) =>
+        this.groupNewestItem.Click += new System.EventHandler((System.Object sender, System.EventArgs e) =>
             {
                 this.fileList.CheckNewestInGroups();
             });
@@ -3055,7 +3055,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.groupOldestItem.Size = new System.Drawing.Size(365, 22);
         this.groupOldestItem.Tag = (object) StringTable.Get(995);
         this.groupOldestItem.Text = StringTable.Get(996);
-        this.groupOldestItem.Click += new System.EventHandler((System.Object arg0, System.EventArgs arg1) =>
+        this.groupOldestItem.Click += new System.EventHandler((System.Object sender, System.EventArgs e) =>
             {
                 this.fileList.CheckOldestInGroups();
             });
@@ -3066,7 +3066,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.groupMatchingItem.Size = new System.Drawing.Size(365, 22);
         this.groupMatchingItem.Tag = (object) StringTable.Get(997);
         this.groupMatchingItem.Text = StringTable.Get(998);
-        this.groupMatchingItem.Click += new System.EventHandler((System.Object arg0, System.EventArgs arg1) =>
+        this.groupMatchingItem.Click += new System.EventHandler((System.Object sender, System.EventArgs e) =>
             {
                 if (this.filterDialog == null)
                     this.filterDialog = new FilterDialog();
@@ -3178,7 +3178,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.showSizesMenuItem.Tag = (object) StringTable.Get(183);
         this.showSizesMenuItem.Text = StringTable.Get(1010);
         this.showSizesMenuItem.ToolTipText = resources.GetString(StringTable.Get(1011));
-        this.showSizesMenuItem.Click += new System.EventHandler((System.Object arg0, System.EventArgs arg1) =>
+        this.showSizesMenuItem.Click += new System.EventHandler((System.Object sender, System.EventArgs e) =>
             {
                 this.showSizesMenuItem.Checked = !this.showSizesMenuItem.Checked;
             });
@@ -3190,7 +3190,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.portableMenuItem.Size = new System.Drawing.Size(313, 22);
         this.portableMenuItem.Tag = (object) StringTable.Get(1012);
         this.portableMenuItem.Text = StringTable.Get(1013);
-        this.portableMenuItem.Click += new System.EventHandler((System.Object arg0, System.EventArgs arg1) =>
+        this.portableMenuItem.Click += new System.EventHandler((System.Object sender, System.EventArgs e) =>
             {
                 this.portableMenuItem.Checked = !this.portableMenuItem.Checked;
                 SearchSettings.PortableMarker = this.portableMenuItem.Checked;
@@ -3202,22 +3202,22 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.keyBindingsMenuItem.Size = new System.Drawing.Size(313, 22);
         this.keyBindingsMenuItem.Tag = (object) StringTable.Get(1014);
         this.keyBindingsMenuItem.Text = StringTable.Get(1015);
-        this.keyBindingsMenuItem.Click += new System.EventHandler((System.Object arg0, System.EventArgs arg1) =>
+        this.keyBindingsMenuItem.Click += new System.EventHandler((System.Object sender, System.EventArgs e) =>
             {
-                var target = this.GetKeyBindings();
-                using KeyBindingsDialog keyForm = new KeyBindingsDialog(target);
+                var currentBindings = this.GetKeyBindings();
+                using KeyBindingsDialog dialog = new KeyBindingsDialog(currentBindings);
 
-                if (keyForm.ShowDialog() == System.Windows.Forms.DialogResult.OK)
+                if (dialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
                 {
-                    this.ApplyKeyBindings(keyForm.Bindings);
-                    System.ComponentModel.TypeConverter theConverter = System.ComponentModel.TypeDescriptor.GetConverter(typeof(Keys));
-                    var keyText = keyForm.Bindings.Select(m => (m.Command + StringTable.Get(2242)) + theConverter.ConvertToInvariantString(m.Shortcut));
-                    PathHelper conf = SearchSettings.DataFolder;
+                    this.ApplyKeyBindings(dialog.Bindings);
+                    System.ComponentModel.TypeConverter keysConverter = System.ComponentModel.TypeDescriptor.GetConverter(typeof(Keys));
+                    var lines = dialog.Bindings.Select(binding => (binding.Command + StringTable.Get(2242)) + keysConverter.ConvertToInvariantString(binding.Shortcut));
+                    PathHelper folder = SearchSettings.DataFolder;
                     if (SearchSettings.DetectPortableInstall())
-                        conf = AppDirectories.ApplicationFolder;
+                        folder = AppDirectories.ApplicationFolder;
                     if (StringUtil.IsEmpty(this.keyBindingsFile))
-                        this.keyBindingsFile = System.IO.Path.Combine(PathHelper.GetPath(conf), StringTable.Get(723));
-                    File.WriteAllLines(this.keyBindingsFile, keyText);
+                        this.keyBindingsFile = System.IO.Path.Combine(PathHelper.GetPath(folder), StringTable.Get(723));
+                    File.WriteAllLines(this.keyBindingsFile, lines);
                 }
             });
         // 
@@ -3271,7 +3271,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.startAppMenuItem.Size = new System.Drawing.Size(285, 22);
         this.startAppMenuItem.Tag = (object) StringTable.Get(1021);
         this.startAppMenuItem.Text = StringTable.Get(1022);
-        this.startAppMenuItem.Click += new System.EventHandler((System.Object arg0, System.EventArgs arg1) =>
+        this.startAppMenuItem.Click += new System.EventHandler((System.Object sender, System.EventArgs e) =>
             {
                 UpdateManager.OpenHomePage();
             });
@@ -3285,7 +3285,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.supportMenuItem.Size = new System.Drawing.Size(285, 22);
         this.supportMenuItem.Tag = (object) StringTable.Get(1023);
         this.supportMenuItem.Text = StringTable.Get(1024);
-        this.supportMenuItem.Click += new System.EventHandler((System.Object arg0, System.EventArgs arg1) =>
+        this.supportMenuItem.Click += new System.EventHandler((System.Object sender, System.EventArgs e) =>
             {
                 try
                 {
@@ -3302,7 +3302,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.bugReportMenuItem.Size = new System.Drawing.Size(285, 22);
         this.bugReportMenuItem.Tag = (object) StringTable.Get(1025);
         this.bugReportMenuItem.Text = StringTable.Get(1026);
-        this.bugReportMenuItem.Click += new System.EventHandler((System.Object arg0, System.EventArgs arg1) =>
+        this.bugReportMenuItem.Click += new System.EventHandler((System.Object sender, System.EventArgs e) =>
             {
                 UpdateManager.OpenBugReport();
             });
@@ -3314,9 +3314,9 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.backgroundLoadMenuItem.Size = new System.Drawing.Size(285, 22);
         this.backgroundLoadMenuItem.Tag = StringTable.Get(1027);
         this.backgroundLoadMenuItem.Text = StringTable.Get(1028);
-        this.backgroundLoadMenuItem.Click += new System.EventHandler((System.Object arg0, System.EventArgs arg1) =>
+        this.backgroundLoadMenuItem.Click += new System.EventHandler((System.Object sender, System.EventArgs e) =>
             {
-                ToolStripItem clickedItem = arg0 as System.Windows.Forms.ToolStripItem;
+                ToolStripItem clickedItem = sender as System.Windows.Forms.ToolStripItem;
                 if (clickedItem == null) return;
                 if (clickedItem == this.backgroundLoadMenuItem)
                     this.backgroundLoadMenuItem.Enabled = false;
@@ -3337,7 +3337,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.aboutMenuItem.Tag = (object) StringTable.Get(1029);
         this.aboutMenuItem.Text = StringTable.Get(1030);
         this.aboutMenuItem.ToolTipText = StringTable.Get(1030);
-        this.aboutMenuItem.Click += new System.EventHandler((System.Object arg0, System.EventArgs arg1) =>
+        this.aboutMenuItem.Click += new System.EventHandler((System.Object sender, System.EventArgs e) =>
             {
                 new AboutForm().ShowDialog();
             });
@@ -3358,14 +3358,14 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.debugMenuItem1.ShortcutKeys = ((System.Windows.Forms.Keys) ((System.Windows.Forms.Keys.Control | System.Windows.Forms.Keys.T)));
         this.debugMenuItem1.Size = new System.Drawing.Size(133, 22);
         this.debugMenuItem1.Text = StringTable.Get(1032);
-        this.debugMenuItem1.Click += new System.EventHandler((System.Object arg0, System.EventArgs arg1) => { });
+        this.debugMenuItem1.Click += new System.EventHandler((System.Object sender, System.EventArgs e) => { });
         // 
         // debugMenuItem2
         // 
         this.debugMenuItem2.Name = "";
         this.debugMenuItem2.Size = new System.Drawing.Size(133, 22);
         this.debugMenuItem2.Text = StringTable.Get(1033);
-        this.debugMenuItem2.Click += new System.EventHandler((System.Object arg0, System.EventArgs arg1) => { });
+        this.debugMenuItem2.Click += new System.EventHandler((System.Object sender, System.EventArgs e) => { });
         // 
         // bottomPanel
         // 
@@ -3435,14 +3435,14 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.groupModeComboBox.Name = "";
         this.groupModeComboBox.Size = new System.Drawing.Size(156, 21);
         this.groupModeComboBox.TabIndex = 1;
-        this.groupModeComboBox.SelectedIndexChanged += new System.EventHandler((System.Object arg0, System.EventArgs arg1) =>
+        this.groupModeComboBox.SelectedIndexChanged += new System.EventHandler((System.Object sender, System.EventArgs e) =>
             {
                 HashSet<ResultEntry> previouslyChecked = new HashSet<ResultEntry>(this.checkedEntries);
                 this.fileList.CheckAll(false);
                 GroupMode mode = (GroupMode)this.groupModeComboBox.SelectedIndex;
                 this.fileList.GroupMode = mode;
                 if (previouslyChecked.Any())
-                    this.fileList.SetCheckedWhere(e => previouslyChecked.Contains(e));
+                    this.fileList.SetCheckedWhere(entry => previouslyChecked.Contains(entry));
             });
         // 
         // groupModeLabel
@@ -3560,55 +3560,55 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         // etaTimer
         // 
         this.etaTimer.Interval = 10000;
-        this.etaTimer.Tick += new System.EventHandler((System.Object arg0, System.EventArgs arg1) =>
+        this.etaTimer.Tick += new System.EventHandler((System.Object sender, System.EventArgs e) =>
             {
-                var watcher = this.backgroundLoader?.Progress;
-                if (watcher == null || watcher.IsFinished) return;
-                if (!Counter.IsBelow(watcher.Processed, 2) && watcher.Total > 0
-                        && !Counter.HasReached(watcher.Processed, watcher.Total))
+                var progress = this.backgroundLoader?.Progress;
+                if (progress == null || progress.IsFinished) return;
+                if (!Counter.IsBelow(progress.Processed, 2) && progress.Total > 0
+                        && !Counter.HasReached(progress.Processed, progress.Total))
                 {
-                    float t = watcher.Stopwatch.ElapsedMilliseconds - watcher.StartOffsetMs;
-                    if (t > 10000f)
+                    float elapsedMs = progress.Stopwatch.ElapsedMilliseconds - progress.StartOffsetMs;
+                    if (elapsedMs > 10000f)
                     {
-                        double 估速 = 1000d * watcher.Processed.Value / t;
-                        int 估秒 = (int)((watcher.Total - watcher.Processed.Value) / 估速);
-                        int 估分 = 估秒 / 60, 估时 = 估秒 / 3600;
-                        if (this.remainingLabel.Text != "-" || 估秒 > 10)
+                        double itemsPerSecond = 1000d * progress.Processed.Value / elapsedMs;
+                        int secondsLeft = (int)((progress.Total - progress.Processed.Value) / itemsPerSecond);
+                        int minutesLeft = secondsLeft / 60, hoursLeft = secondsLeft / 3600;
+                        if (this.remainingLabel.Text != "-" || secondsLeft > 10)
                         {
-                            string 估值;
-                            if (估秒 < 60)
+                            string remainingText;
+                            if (secondsLeft < 60)
                             {
-                                if (估秒 >= 30) 估秒 = RoundTo(估秒, 10);
-                                估值 = StringUtil.Format(估秒 == 1 ? Messages.OneSecond : Messages.SecondsFormat, 估秒);
+                                if (secondsLeft >= 30) secondsLeft = RoundTo(secondsLeft, 10);
+                                remainingText = StringUtil.Format(secondsLeft == 1 ? Messages.OneSecond : Messages.SecondsFormat, secondsLeft);
                             }
-                            else if (估秒 < 120)
+                            else if (secondsLeft < 120)
                             {
-                                估值 = Messages.OneMinute;
-                                估秒 = RoundTo(估秒 - 60, 10);
-                                if (估秒 > 0)
+                                remainingText = Messages.OneMinute;
+                                secondsLeft = RoundTo(secondsLeft - 60, 10);
+                                if (secondsLeft > 0)
                                 {
-                                    string 复挂 = Messages.SecondsFormat;
-                                    估值 += " " + StringUtil.Format(复挂, 估秒);
+                                    string secondsFormat = Messages.SecondsFormat;
+                                    remainingText += " " + StringUtil.Format(secondsFormat, secondsLeft);
                                 }
                             }
-                            else if (估秒 < 3600)
+                            else if (secondsLeft < 3600)
                             {
-                                if (估分 >= 20) 估分 = RoundTo(估分, 5);
-                                估值 = StringUtil.Format(Messages.MinutesFormat, 估分);
+                                if (minutesLeft >= 20) minutesLeft = RoundTo(minutesLeft, 5);
+                                remainingText = StringUtil.Format(Messages.MinutesFormat, minutesLeft);
                             }
-                            else if (估秒 < 7200)
+                            else if (secondsLeft < 7200)
                             {
-                                估值 = Messages.OneHour;
-                                估分 = RoundTo(估分 - 60, 5);
-                                if (估分 > 0)
+                                remainingText = Messages.OneHour;
+                                minutesLeft = RoundTo(minutesLeft - 60, 5);
+                                if (minutesLeft > 0)
                                 {
-                                    string g = Messages.MinutesFormat;
-                                    估值 += " " + StringUtil.Format(g, 估分);
+                                    string minutesFormat = Messages.MinutesFormat;
+                                    remainingText += " " + StringUtil.Format(minutesFormat, minutesLeft);
                                 }
                             }
                             else
-                                估值 = StringUtil.Format(Messages.HoursFormat, 估时);
-                            this.remainingLabel.Text = StringUtil.Format(Messages.RemainingFormat, "~" + 估值);
+                                remainingText = StringUtil.Format(Messages.HoursFormat, hoursLeft);
+                            this.remainingLabel.Text = StringUtil.Format(Messages.RemainingFormat, "~" + remainingText);
                             return;
                         }
                     }
@@ -3641,21 +3641,21 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.StartPosition = FormStartPosition.CenterScreen;
         this.Activated += new System.EventHandler(OnDeactivateFade);
         this.Deactivate += new System.EventHandler(OnDeactivateFade);
-        this.FormClosing += new FormClosingEventHandler((System.Object arg0, FormClosingEventArgs arg1) =>
+        this.FormClosing += new FormClosingEventHandler((System.Object sender, FormClosingEventArgs e) =>
             {
                 try
                 {
                     this.scanner.Watcher.Stop();
                     KeyFileReader.Current.Flush();
                     this.settings.LastOutputPath = this.selectedLanguageItem != null && !VersionFormatter.AreSame(this.selectedLanguageItem, this.defaultLanguageMenuItem) ? EncodingNames.FromMenuText(this.selectedLanguageItem.Text ?? "") : StringTable.Get(197);
-                    DataGridViewColumn[] columnS = this.resultsGrid.Columns.OfType<DataGridViewColumn>().ToArray();
-                    bool changed = columnS.Any(p => p.DisplayIndex != p.Index);
-                    if (changed)
+                    DataGridViewColumn[] columns = this.resultsGrid.Columns.OfType<DataGridViewColumn>().ToArray();
+                    bool orderChanged = columns.Any(column => column.DisplayIndex != column.Index);
+                    if (orderChanged)
                     {
-                        var count = columnS.Select(s => ArrayUtil.ToInvariant(s.DisplayIndex));
-                        this.settings.LastFolderOne = string.Join(",", count);
+                        var displayOrder = columns.Select(column => ArrayUtil.ToInvariant(column.DisplayIndex));
+                        this.settings.LastFolderOne = string.Join(",", displayOrder);
                     }
-                    var widths = columnS.Select(t => ArrayUtil.ToInvariant(t.Width));
+                    var widths = columns.Select(column => ArrayUtil.ToInvariant(column.Width));
                     this.settings.LastFolderTwo = string.Join(",", widths);
                     this.settings.LastFolderThree = string.Empty;
                     if (!(this.gridContainer.LeftToolStripPanel.Controls.Contains(this.sideToolStrip) && this.sideToolStrip.Top == 3 && this.sideToolStrip.Left == 0))
@@ -3667,7 +3667,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
                 }
                 catch (System.Exception ex) { ErrorReporter.Log(ex, StringTable.Get(770)); }
             });
-        this.FormClosed += new FormClosedEventHandler((System.Object arg0, FormClosedEventArgs arg1) =>
+        this.FormClosed += new FormClosedEventHandler((System.Object sender, FormClosedEventArgs e) =>
             {
                 this.IsBusy = true; this.currentDialog = null;
             });
@@ -3683,7 +3683,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
                     }));
                 this.CheckForUpdates();this.ProcessCommandLine();
             });
-        this.SizeChanged += new System.EventHandler((System.Object arg0, System.EventArgs arg1) =>
+        this.SizeChanged += new System.EventHandler((System.Object sender, System.EventArgs e) =>
             {
                 this.ResizeSidePanel(null, null);
                 if (this.WindowState == FormWindowState.Minimized)
@@ -3702,23 +3702,23 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
                     this.mainSplit.SplitterDistance = System.Math.Max(0, this.mainSplit.Height - this.logPanelHeight - this.mainSplit.SplitterWidth);
                 this.closeLogButton.Location = new System.Drawing.Point(this.logTextBox.Right - 34, 2);
             });
-        this.KeyDown += new System.Windows.Forms.KeyEventHandler((System.Object arg0, System.Windows.Forms.KeyEventArgs arg1) =>
+        this.KeyDown += new System.Windows.Forms.KeyEventHandler((System.Object sender, System.Windows.Forms.KeyEventArgs e) =>
             {
-                KeyEventArgs dow = arg1;
-                if (dow.KeyData == Keys.Escape)
+                KeyEventArgs keyArgs = e;
+                if (keyArgs.KeyData == Keys.Escape)
                 {
                     if (this.filterBar.Visible)
                         this.HideFilterBar();
                     return;
                 }
-                KeyBinding binding = keyBindings.FirstOrDefault(ea => ea.Shortcut == dow.KeyData);
+                KeyBinding binding = keyBindings.FirstOrDefault(candidate => candidate.Shortcut == keyArgs.KeyData);
                 if (binding != null)
                 {
                     string command = binding.Command;
                     if (command.EndsWith(StringTable.Get(730))) command = command.Substring(0, command.Length - 2);
                     ToolStripMenuItem menuItem = toolbarContextMenu.Items.OfType<ToolStripMenuItem>()
                             .Concat(gridContextMenu.Items.OfType<ToolStripMenuItem>())
-                            .FirstOrDefault(o => StringUtil.AsString(o.Tag) == command);
+                            .FirstOrDefault(item => StringUtil.AsString(item.Tag) == command);
                     if (menuItem != null && menuItem.Enabled)
                         performClickMethod?.Invoke(menuItem, new object[] { EventArgs.Empty });
                 }

@@ -508,14 +508,14 @@ internal sealed partial class MainWindow
         ShowStatusTip(text.ToString(), checkedLabel, ms);
     }
 
-    private void OnCountLabelHover(object arg0, EventArgs arg1)
+    private void OnCountLabelHover(object sender, EventArgs e)
     {
         List<Bucket> groups = fileList.GetSortedGroups();
         GroupStats stats = FileListModel.ComputeStats(groups);
         string text = StringUtil.AsString(groupsCaptionLabel.Tag) + StringTable.Get(24) + FormatNumber(groups.Count) + lineBreak
             + StringTable.Get(34) + " " + FormatNumber(stats.ItemCount) + lineBreak
             + sizeCaptionLabel.Text + " " + FormatSize(stats.TotalSize, false);
-        ShowStatusTip(text, arg0 as ToolStripItem ?? groupsLabel, 6000);
+        ShowStatusTip(text, sender as ToolStripItem ?? groupsLabel, 6000);
     }
 
     private void ShowStatusTip(string text, ToolStripItem item, int ms)
@@ -523,9 +523,9 @@ internal sealed partial class MainWindow
         statusTip.Show(text, statusStrip, item.Bounds.Left, item.Bounds.Top, ms);
     }
 
-    public static int RoundTo(int v, int step)
+    public static int RoundTo(int value, int step)
     {
-        return (v + step / 2) / step * step;
+        return (value + step / 2) / step * step;
     }
 
     /// <summary>Runs the action once the window has handled what is waiting (after it has been shown).</summary>
@@ -607,7 +607,7 @@ internal sealed partial class MainWindow
     }
 
     /// <summary>Asks for the folders and the profile (the last search's folders, else one chosen with the folder browser) and searches them.</summary>
-    private void OnNewSearchClicked(object arg0, EventArgs arg1)
+    private void OnNewSearchClicked(object sender, EventArgs e)
     {
         NewSearchDialog previous = CurrentSearchDialog;
         string[] folders = previous != null ? previous.Folders : new string[0];
@@ -700,11 +700,11 @@ internal sealed partial class MainWindow
         }));
     }
 
-    private void OnOptionCheckChanged(object arg0, EventArgs arg1)
+    private void OnOptionCheckChanged(object sender, EventArgs e)
     {
-        if (arg0 == completeGroupsCheckBox)
+        if (sender == completeGroupsCheckBox)
             fileList.KeepOriginals = completeGroupsCheckBox.Checked;
-        else if (arg0 == hideFlaggedCheckBox)
+        else if (sender == hideFlaggedCheckBox)
             fileList.UseSizeRule = hideFlaggedCheckBox.Checked;
     }
 

@@ -10,11 +10,11 @@ using System.Windows.Forms;
 
 internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, ViewCallback
 {
-    private ToolStripItem CloneMenuForToolbar(ToolStripItem arg0)
+    private ToolStripItem CloneMenuForToolbar(ToolStripItem source)
     {
         var keysConverter = TypeDescriptor.GetConverter(typeof(Keys));
 
-        if(arg0 is ToolStripSeparator)
+        if(source is ToolStripSeparator)
             return(new ToolStripSeparator());
 
         if(performClickMethod == null)
@@ -31,9 +31,9 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
 
         ToolStripItem result = null;
 
-        if(arg0 is ToolStripMenuItem menuItem && menuItem.DropDownItems.Count > 0 && menuItem != openMenuItem && menuItem != openFolderMenuItem)
+        if(source is ToolStripMenuItem menuItem && menuItem.DropDownItems.Count > 0 && menuItem != openMenuItem && menuItem != openFolderMenuItem)
         {
-            var dropDownButton = new ToolStripDropDownButton(arg0.Text, arg0.Image, forwardClickHandler);
+            var dropDownButton = new ToolStripDropDownButton(source.Text, source.Image, forwardClickHandler);
 
             dropDownButton.MouseHover += OpenDropDownOnHover;
 
@@ -59,26 +59,26 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         }
 
         if(result == null)
-            result = new ToolStripMenuItem(arg0.Text, arg0.Image, forwardClickHandler);
+            result = new ToolStripMenuItem(source.Text, source.Image, forwardClickHandler);
 
-        result.Tag = arg0;
+        result.Tag = source;
 
-        var toolTip = arg0.ToolTipText ?? StringUtil.AsString(arg0.Text);
+        var toolTip = source.ToolTipText ?? StringUtil.AsString(source.Text);
 
-        if(arg0 is ToolStripMenuItem shortcutItem && shortcutItem.ShortcutKeys != 0)
+        if(source is ToolStripMenuItem shortcutItem && shortcutItem.ShortcutKeys != 0)
             toolTip = toolTip + StringTable.Get(732) + keysConverter.ConvertToString(shortcutItem.ShortcutKeys) + ")";
 
         result.ToolTipText = toolTip.Replace("&", string.Empty);
         result.DisplayStyle = ToolStripItemDisplayStyle.Image;
-        result.Available = arg0.Available;
+        result.Available = source.Available;
         result.AutoToolTip = true;
 
         return result;
     }
 
-    private static void OpenDropDownOnHover(object arg0, EventArgs arg1)
+    private static void OpenDropDownOnHover(object sender, EventArgs e)
     {
-        var button = arg0 as ToolStripDropDownButton;
+        var button = sender as ToolStripDropDownButton;
 
         if(button != null)
         {
@@ -89,18 +89,18 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         }
     }
 
-    private ToolStripItem CopyMenuItem(ToolStripItem arg0)
+    private ToolStripItem CopyMenuItem(ToolStripItem source)
     {
-        if(arg0 is ToolStripSeparator)
+        if(source is ToolStripSeparator)
             return(new ToolStripSeparator());
 
-        var copy = new ToolStripMenuItem(arg0.Text, arg0.Image, forwardClickHandler);
+        var copy = new ToolStripMenuItem(source.Text, source.Image, forwardClickHandler);
 
-        copy.Tag = arg0;
-        copy.ToolTipText = arg0.ToolTipText;
-        copy.Available = arg0.Available;
+        copy.Tag = source;
+        copy.ToolTipText = source.ToolTipText;
+        copy.Available = source.Available;
 
-        if(arg0 is ToolStripMenuItem menuItem)
+        if(source is ToolStripMenuItem menuItem)
         {
             copy.ShortcutKeys = menuItem.ShortcutKeys;
 
@@ -253,7 +253,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         completeGroupsCheckBox.Enabled = fileList.HasIncomplete;
     }
 
-    private void ToggleHiddenPanelOnModifiers(object arg0, EventArgs arg1)
+    private void ToggleHiddenPanelOnModifiers(object sender, EventArgs e)
     {
         var modifiers=ModifierKeys;
 
@@ -262,9 +262,9 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
             debugMenu.Visible = !debugMenu.Visible;
     }
 
-    private void SelectLanguageMenuItem(object arg0, EventArgs arg1)
+    private void SelectLanguageMenuItem(object sender, EventArgs e)
     {
-        var item=arg0 as ToolStripMenuItem;
+        var item=sender as ToolStripMenuItem;
 
         if(item == null || item.Checked)
             return;
@@ -303,7 +303,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         }
     }
 
-    private void HandleGridKeyDown(object arg0, KeyEventArgs arg1)
+    private void HandleGridKeyDown(object sender, KeyEventArgs e)
     {
         var modifiers= ModifierKeys;
 
@@ -311,27 +311,27 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         if(modifiers == Keys.Control)
         {
             // move to first element
-            if(arg1.KeyCode == Keys.PageUp || arg1.KeyCode == Keys.Home)
+            if(e.KeyCode == Keys.PageUp || e.KeyCode == Keys.Home)
             {
                 keyboardRowIndex = 0;
                 SelectRowAt(keyboardRowIndex);
-                arg1.Handled = true;
+                e.Handled = true;
 
                 return;
             }
 
             // move to last element
-            if(arg1.KeyCode == Keys.PageDown || arg1.KeyCode == Keys.End)
+            if(e.KeyCode == Keys.PageDown || e.KeyCode == Keys.End)
             {
                 keyboardRowIndex = resultsGrid.RowCount-1;
                 SelectRowAt(resultsGrid.RowCount-1);
-                arg1.Handled = true;
+                e.Handled = true;
 
                 return;
             }
 
             // move up
-            if(arg1.KeyCode == Keys.Up)
+            if(e.KeyCode == Keys.Up)
             {
                 if(resultsGrid.CurrentCell != null)
                 {
@@ -347,18 +347,18 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
                             break;
                         }
 
-                    arg1.Handled = true;
+                    e.Handled = true;
 
                     return;
                 }
 
-                arg1.Handled = true;
+                e.Handled = true;
 
                 return;
             }
 
             // move down
-            if(arg1.KeyCode == Keys.Down)
+            if(e.KeyCode == Keys.Down)
             {
                 if(resultsGrid.CurrentCell != null)
                 {
@@ -370,19 +370,19 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
                             break;
                         }
 
-                    arg1.Handled = true;
+                    e.Handled = true;
 
                     return;
                 }
 
-                arg1.Handled = true;
+                e.Handled = true;
 
                 return;
             }
         }
 
         // move the scroll to the very left
-        if(arg1.KeyCode == Keys.Home && modifiers == 0)
+        if(e.KeyCode == Keys.Home && modifiers == 0)
         {
             resultsGrid.HorizontalScrollingOffset = 0;
 
@@ -390,14 +390,14 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         }
 
         // move the scroll to the very right
-        if(arg1.KeyCode == Keys.End && modifiers == 0)
+        if(e.KeyCode == Keys.End && modifiers == 0)
         {
             resultsGrid.HorizontalScrollingOffset = Int32.MaxValue;
 
             return;
         }
 
-        if(arg1.KeyCode == Keys.Space)
+        if(e.KeyCode == Keys.Space)
         {
             if(resultsGrid.SelectedRows.Count == 1)
             {
@@ -420,19 +420,19 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
                             });
 
                             SetBucketChecked(row.Index, !anyChecked);
-                            arg1.Handled = true;
+                            e.Handled = true;
                         }
                     }
                 }
                 else if((modifiers & Keys.Control) == 0)
                 {
                     SetRowChecked(row.Index, !IsRowChecked(row.Index));
-                    arg1.Handled = true;
+                    e.Handled = true;
                 }
                 else if(CanMarkRow(row.Index))
                 {
                     SetRowMarked(row.Index, !IsRowMarked(row.Index));
-                    arg1.Handled = true;
+                    e.Handled = true;
                 }
             }
             else
@@ -442,39 +442,39 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
                     var selectedEntries = GetSelectedEntries(true).ToHashSet();
 
                     fileList.ApplyCheckModeItems(selectedEntries, CheckMode.Toggle);
-                    arg1.Handled = true;
+                    e.Handled = true;
                 }
             }
 
             // exit quickly if possible
-            if(arg1.Handled)
+            if(e.Handled)
                 return;
         }
 
         var resetTypedKeys = true;
 
         // expand/collapse rows in Group-by-view mode
-        if(arg1.KeyCode == Keys.Add || arg1.KeyCode == Keys.Subtract)
+        if(e.KeyCode == Keys.Add || e.KeyCode == Keys.Subtract)
         {
             var row = resultsGrid.CurrentRow;
 
             if(row != null && IsGroupHeader(row.Index))
             {
-                if(arg1.KeyCode == Keys.Subtract && !IsGroupCollapsed(row.Index))
+                if(e.KeyCode == Keys.Subtract && !IsGroupCollapsed(row.Index))
                 {
                     SetGroupCollapsed(row.Index, true);
-                    arg1.Handled = true;
+                    e.Handled = true;
                 }
-                else if(arg1.KeyCode == Keys.Add && IsGroupCollapsed(row.Index))
+                else if(e.KeyCode == Keys.Add && IsGroupCollapsed(row.Index))
                 {
                     SetGroupCollapsed(row.Index, false);
-                    arg1.Handled = true;
+                    e.Handled = true;
                 }
             }
         }
         else if((modifiers & Keys.Shift) == 0)
         {
-            var keyValue = arg1.KeyValue;
+            var keyValue = e.KeyValue;
 
             if(keyValue >= 65 && keyValue <= 90)
             {
@@ -483,12 +483,12 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
                 if(typedKeys.Length == StringTable.Get(774).Length)
                     typedKeys.Remove(0, 1);
 
-                typedKeys.Append((Char) arg1.KeyValue);
+                typedKeys.Append((Char) e.KeyValue);
 
                 if(typedKeys.Length == StringTable.Get(774).Length && typedKeys.ToString() == StringTable.Get(774))
                 {
                     debugMenu.Visible = true;
-                    arg1.Handled = true;
+                    e.Handled = true;
 
                     return;
                 }
@@ -496,19 +496,19 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         }
 
         // open search window
-        if(arg1.KeyData == (Keys.F | Keys.Control))
+        if(e.KeyData == (Keys.F | Keys.Control))
         {
             ShowFindBar();
-            arg1.Handled = true;
+            e.Handled = true;
         }
 
         // highlight next
-        if(arg1.KeyData == Keys.F3)
+        if(e.KeyData == Keys.F3)
         {
             if(searchForm != null && searchForm.Visible)
                 searchForm.FindNext();
 
-            arg1.Handled = true;
+            e.Handled = true;
         }
 
         // reset key sequence filter if only this key was pressed
@@ -516,27 +516,27 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
             typedKeys.Remove(0, typedKeys.Length);
 
         // process pre-defined user key-bindings
-        for(var itemIndex = 0; itemIndex < mainMenu.Items.Count && !arg1.Handled; itemIndex++)
+        for(var itemIndex = 0; itemIndex < mainMenu.Items.Count && !e.Handled; itemIndex++)
             if(mainMenu.Items[itemIndex] is ToolStripMenuItem menuItem && menuItem.Enabled && menuItem.Available)
             {
-                if(menuItem.ShortcutKeys == arg1.KeyData)
+                if(menuItem.ShortcutKeys == e.KeyData)
                 {
                     performClickMethod?.Invoke(menuItem, ArgArrays.EmptyEventArgs);
-                    arg1.Handled = true;
+                    e.Handled = true;
                 }
                 else
-                    for(var subIndex = 0; subIndex < menuItem.DropDownItems.Count && !arg1.Handled; subIndex++)
-                        if(menuItem.DropDownItems[subIndex] is ToolStripMenuItem subItem && subItem.Enabled && subItem.Available && subItem.ShortcutKeys == arg1.KeyData)
+                    for(var subIndex = 0; subIndex < menuItem.DropDownItems.Count && !e.Handled; subIndex++)
+                        if(menuItem.DropDownItems[subIndex] is ToolStripMenuItem subItem && subItem.Enabled && subItem.Available && subItem.ShortcutKeys == e.KeyData)
                         {
                             performClickMethod?.Invoke(subItem, ArgArrays.EmptyEventArgs);
-                            arg1.Handled = true;
+                            e.Handled = true;
                         }
             }
     }
 
-    private void SelectRowAt(int arg0)
+    private void SelectRowAt(int rowIndex)
     {
-        if(arg0 < 0 || resultsGrid.Rows.Count <= arg0)
+        if(rowIndex < 0 || resultsGrid.Rows.Count <= rowIndex)
             return;
 
         try
@@ -547,8 +547,8 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
                 row.Selected = false;
 
             stateUpdatesEnabled = true;
-            resultsGrid.Rows[arg0].Selected = true;
-            resultsGrid.CurrentCell = resultsGrid.Rows[arg0].Cells[0];
+            resultsGrid.Rows[rowIndex].Selected = true;
+            resultsGrid.CurrentCell = resultsGrid.Rows[rowIndex].Cells[0];
         }
         finally
         {
@@ -556,7 +556,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         }
     }
 
-    private void ResizeSidePanel(object arg0, EventArgs arg1)
+    private void ResizeSidePanel(object sender, EventArgs e)
     {
         if(progressBar.Visible)
         {
@@ -568,38 +568,38 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
             item.Visible = !progressBar.Visible;
     }
 
-    private void ApplySortGlyph(DataGridViewColumn arg0, SortOrder arg1)
+    private void ApplySortGlyph(DataGridViewColumn sortColumn, SortOrder defaultOrder)
     {
-        var order=arg1;
+        var order=defaultOrder;
 
-        if(arg0.HeaderCell.SortGlyphDirection != SortOrder.None)
-            order = arg0.HeaderCell.SortGlyphDirection == SortOrder.Descending ? SortOrder.Ascending : SortOrder.Descending;
+        if(sortColumn.HeaderCell.SortGlyphDirection != SortOrder.None)
+            order = sortColumn.HeaderCell.SortGlyphDirection == SortOrder.Descending ? SortOrder.Ascending : SortOrder.Descending;
 
-        arg0.HeaderCell.SortGlyphDirection = order;
-        arg0.HeaderCell.Style.Font = FontUtil.WithStyle(resultsGrid.Font, FontStyle.Bold);
+        sortColumn.HeaderCell.SortGlyphDirection = order;
+        sortColumn.HeaderCell.Style.Font = FontUtil.WithStyle(resultsGrid.Font, FontStyle.Bold);
 
         foreach(DataGridViewColumn column in resultsGrid.Columns)
         {
             if(column.SortMode == DataGridViewColumnSortMode.NotSortable)
                 continue;
 
-            if(column == arg0)
+            if(column == sortColumn)
                 continue;
 
             column.HeaderCell.SortGlyphDirection = SortOrder.None;
             column.HeaderCell.Style.Font = null;
         }
 
-        fileList.SortSpec = (columnSortFields[arg0], order);
+        fileList.SortSpec = (columnSortFields[sortColumn], order);
     }
 
-    private void OpenFileFromMenu(object arg0, EventArgs arg1)
+    private void OpenFileFromMenu(object sender, EventArgs e)
     {
         try
         {
             string fileName = null;
 
-            if(arg0 == openResultsMenuItem)
+            if(sender == openResultsMenuItem)
             {
                 var result=DialogResult.Cancel;
 
@@ -617,7 +617,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
                 if(result == DialogResult.OK)
                     fileName = openResultsDialog.FileName;
             }
-            else if(arg0 is ToolStripItem item)
+            else if(sender is ToolStripItem item)
                 fileName = item.Text;
 
             if(StringUtil.HasText(fileName))
@@ -636,19 +636,19 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         }
     }
 
-    internal void AddRecentFile(string arg0)
+    internal void AddRecentFile(string path)
     {
-        if(StringUtil.IsEmpty(arg0))
+        if(StringUtil.IsEmpty(path))
             return;
 
         try
         {
             // move project to top if already defined
             for(var index=0; index < recentFiles.Count; index++)
-                if(recentFiles[index].Equals(arg0, StringComparison.CurrentCultureIgnoreCase))
+                if(recentFiles[index].Equals(path, StringComparison.CurrentCultureIgnoreCase))
                     recentFiles.RemoveAt(index--);
 
-            recentFiles.Insert(0, arg0);
+            recentFiles.Insert(0, path);
 
             while(recentFiles.Count > 8)
                 recentFiles.RemoveAt(8);
@@ -695,15 +695,15 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
             commentColumn.Width -= (commentColumn.Width * excess / resizable);
     }
 
-    private void ApplyCellEdit(int arg0, string arg1)
+    private void ApplyCellEdit(int rowIndex, string newName)
     {
-        var entry = GetEntryAt(arg0);
-        var bucket = GetBucketAt(GetGroupHeaderIndex(arg0));
+        var entry = GetEntryAt(rowIndex);
+        var bucket = GetBucketAt(GetGroupHeaderIndex(rowIndex));
 
-        fileList.RenameItem(bucket, entry, arg1);
+        fileList.RenameItem(bucket, entry, newName);
     }
 
-    public void OnAboutClicked(object arg0, EventArgs arg1)
+    public void OnAboutClicked(object sender, EventArgs e)
     {
         UpdateManager.OpenHelpPage();
     }
@@ -840,9 +840,9 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         }
     }
 
-    private void StartBackgroundLoad(object arg0)
+    private void StartBackgroundLoad(object state)
     {
-        updater.RunRequestHistoryInBackground(arg0, applicationId, arg => OnUpdateInfo(arg));
+        updater.RunRequestHistoryInBackground(state, applicationId, arg => OnUpdateInfo(arg));
 
         var options = FileListModel.GetGlobalOptions();
 
@@ -854,12 +854,12 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         updater.BeginRequestUpdateInfo();
     }
 
-    private void OpenDocument(string arg0)
+    private void OpenDocument(string path)
     {
-        RunBusy(new OpenDocumentTask { Window = this, FilePath = arg0 }.Run);
+        RunBusy(new OpenDocumentTask { Window = this, FilePath = path }.Run);
     }
 
-    private void OnFindClicked(object arg0, EventArgs arg1)
+    private void OnFindClicked(object sender, EventArgs e)
     {
         ShowFindBar();
     }
@@ -885,7 +885,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         searchForm.Show();
     }
 
-    private void OnDeactivateFade(object arg0, EventArgs arg1)
+    private void OnDeactivateFade(object sender, EventArgs e)
     {
         if(searchForm != null && searchForm.Visible && ActiveForm != searchForm)
             searchForm.Opacity = 0.7;
@@ -904,12 +904,12 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         {}
     }
 
-    private void OpenDropDownOnClick(object arg0, EventArgs arg1)
+    private void OpenDropDownOnClick(object sender, EventArgs e)
     {
-        (arg0 as ToolStripDropDownItem)?.ShowDropDown();
+        (sender as ToolStripDropDownItem)?.ShowDropDown();
     }
 
-    private void ToggleLogWindow(object arg0, EventArgs arg1)
+    private void ToggleLogWindow(object sender, EventArgs e)
     {
         if(logViewer == null || logViewer.Handle == IntPtr.Zero)
             logViewer = new LogViewerForm();
@@ -929,15 +929,15 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         return(VersionFormatter.IndexOf(fonts, this.Font));
     }
 
-    public void SetFontSize(int arg0)
+    public void SetFontSize(int sizeIndex)
     {
-        arg0 = Math.Min(Math.Max(arg0, 0), fonts.Length-1);
+        sizeIndex = Math.Min(Math.Max(sizeIndex, 0), fonts.Length-1);
 
-        if(arg0 == GetCurrentFontIndex())
+        if(sizeIndex == GetCurrentFontIndex())
             return;
 
         var items=fontSizeMenuItems;
-        var font=menuFonts[arg0];
+        var font=menuFonts[sizeIndex];
 
         menuFont = font;
         statusStrip.Font = font;
@@ -945,7 +945,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         mainToolStrip.Font = font;
         filterBar.Visible = false;
 
-        Font = fonts[arg0];
+        Font = fonts[sizeIndex];
 
         boldFont = FontUtil.WithStyle(resultsGrid.Font, FontStyle.Bold);
 
@@ -955,7 +955,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
             items[i].Font = menuFonts[i];
         }
 
-        items[arg0].Checked = true;
+        items[sizeIndex].Checked = true;
 
         ApplyFontLayout();
 
@@ -970,9 +970,9 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         RefreshGrid();
     }
 
-    private void OnFontSizeSelected(object arg0, EventArgs arg1)
+    private void OnFontSizeSelected(object sender, EventArgs e)
     {
-        var item=arg0 as ToolStripMenuItem;
+        var item=sender as ToolStripMenuItem;
 
         if(item == null || item.Checked)
             return;
@@ -982,9 +982,9 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         SetFontSize(index);
     }
 
-    private void SelectMatchingRows(object arg0, EventArgs arg1)
+    private void SelectMatchingRows(object sender, EventArgs e)
     {
-        var item = arg0 as ToolStripItem;
+        var item = sender as ToolStripItem;
 
         if(item == null)
             return;
@@ -1019,7 +1019,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
             fileList.CheckItems(entries, check);
     }
 
-    private void ToggleCheckedImage(object arg0, EventArgs arg1)
+    private void ToggleCheckedImage(object sender, EventArgs e)
     {
         showCheckedButton.Image = showCheckedButton.Checked ? Images.Stop_and_Favorite_Image : Images.star4_Image;
         showCheckedImage = showCheckedButton.Checked;
@@ -1027,9 +1027,9 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         RefreshCheckedView();
     }
 
-    private void RunMenuCommand(object arg0, EventArgs arg1)
+    private void RunMenuCommand(object sender, EventArgs e)
     {
-        var item= arg0 as ToolStripMenuItem;
+        var item= sender as ToolStripMenuItem;
 
         if(item == null)
             return;

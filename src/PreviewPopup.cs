@@ -59,7 +59,7 @@ internal sealed class PreviewPopup : Form
 
 	public void ShowPreview(ResultEntry fileMetaData, Point currentLocation)
 	{
-		if (supportedReadingFileTypeFilenameExtension.Any(e => fileMetaData.Name.EndsWith(e, StringComparison.OrdinalIgnoreCase))
+		if (supportedReadingFileTypeFilenameExtension.Any(extension => fileMetaData.Name.EndsWith(extension, StringComparison.OrdinalIgnoreCase))
 			&& fileMetaData.Size <= maximumImageSizeInBytes)
 		{
 			this.fileMetaData = fileMetaData;
@@ -89,7 +89,7 @@ internal sealed class PreviewPopup : Form
 
 	private Image getCachedImage(int id)
 	{
-		var cachedImage = imagesCache.FirstOrDefault(i => i.Key == id);
+		var cachedImage = imagesCache.FirstOrDefault(entry => entry.Key == id);
 		if (cachedImage.Key > 0) // If found
 		{
 			// Move the entry to the last position as the list is ordered from least recently used to most recently used

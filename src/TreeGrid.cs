@@ -78,9 +78,9 @@ public sealed class TreeGrid
 		grid.Invalidate();
 	}
 
-	private void AddShown(List<TreeRow> list, int level)
+	private void AddShown(List<TreeRow> siblings, int level)
 	{
-		foreach (TreeRow row in list)
+		foreach (TreeRow row in siblings)
 		{
 			shownRows.Add(row);
 			shownLevels.Add(level);
