@@ -2316,7 +2316,7 @@ internal sealed class FileListModel
                 error = StringUtil.Format(Messages.mzw, StringTable.Get(486), StringTable.Get(487), name);
                 return null;
             }
-            ViewState state = (ViewState)wc.FromBusy(parsed.Value);
+            ViewState state = (ViewState)ViewStateUtil.FromBusy(parsed.Value);
             return () => SetState(state);
         }
         error = StringUtil.Format(Messages.mzv, name);

@@ -1,4 +1,4 @@
-public static class wc
+public static class ViewStateUtil
 {
 	/// <summary>The state number for a busy flag (1 = busy, 0 = idle).</summary>
 	public static int FromBusy(bool busy)
