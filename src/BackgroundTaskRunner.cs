@@ -21,8 +21,7 @@ public static class BackgroundTaskRunner
             {
                 try
                 {
-                    var statusView = MainWindow.Instance;
-                    statusView?.AddMessage(inner.Message);
+                    MainWindow.Instance?.AddMessage(inner.Message);
                 }
                 catch (Exception ex)
                 {

@@ -17,12 +17,12 @@ public sealed class Counter
 
 	public static bool IsBelow(Counter counter, long limit)
 	{
-		return (counter == null ? 0 : counter.Value) < limit;
+		return (counter?.Value ?? 0) < limit;
 	}
 
 	public static bool HasReached(Counter counter, long total)
 	{
-		return (counter == null ? 0 : counter.Value) >= total;
+		return (counter?.Value ?? 0) >= total;
 	}
 
 	public override string ToString()

@@ -34,7 +34,7 @@ public sealed class FileEntry
 
 	public long Length = 1L;
 
-	public FileEntry.FileEntryKind Kind;
+	public FileEntryKind Kind;
 
 	public static FileEntry FromXml(XElement element)
 	{
@@ -56,10 +56,10 @@ public sealed class FileEntry
 		bool shouldDelete = StringUtil.ParseBool(XAttributeReader.ValueOr(element.Attribute(StringTable.Get(50)), null), false);
 		bool isForced = StringUtil.ParseBool(XAttributeReader.ValueOr(element.Attribute(StringTable.Get(51)), null), false);
 		bool isUpdateOnly = StringUtil.ParseBool(XAttributeReader.ValueOr(element.Attribute(StringTable.Get(52)), null), false);
-		DateTime lastModified = FileEntry.ParseDate(XAttributeReader.ValueOr(element.Attribute(StringTable.Get(53)), null));
+		DateTime lastModified = ParseDate(XAttributeReader.ValueOr(element.Attribute(StringTable.Get(53)), null));
 		string baseSha1 = XAttributeReader.ValueOr(element.Attribute(StringTable.Get(54)), null);
 		long length = StringUtil.ParseLong(XAttributeReader.ValueOr(element.Attribute(StringTable.Get(55)), null), -1L);
-		FileEntry.FileEntryKind kind = (FileEntry.FileEntryKind)StringUtil.ParseInt(XAttributeReader.ValueOr(element.Attribute(StringTable.Get(56)), null), 0);
+		FileEntryKind kind = (FileEntryKind)StringUtil.ParseInt(XAttributeReader.ValueOr(element.Attribute(StringTable.Get(56)), null), 0);
 		string localName = element.Name.LocalName;
 		if (StringUtil.IsNullOrWhiteSpace(destination))
 		{
@@ -69,18 +69,18 @@ public sealed class FileEntry
 		{
 			FileName = fileName,
 			Destination = destination,
-			Version = ((version != null) ? version : ""),
+			Version = version ?? "",
 			Size = size,
-			Sha1 = ((sha1 != null) ? sha1 : ""),
+			Sha1 = sha1 ?? "",
 			IsPrimary = isPrimary,
 			ShouldDelete = shouldDelete,
 			IsForced = isForced,
 			LastModified = lastModified,
 			IsUpdateOnly = isUpdateOnly,
-			BaseSha1 = ((baseSha1 != null) ? baseSha1 : ""),
+			BaseSha1 = baseSha1 ?? "",
 			ElementName = localName,
 			Length = length,
-			Source = ((source != null) ? source : ""),
+			Source = source ?? "",
 			Kind = kind
 		};
 	}

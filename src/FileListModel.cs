@@ -193,7 +193,7 @@ internal sealed class FileListModel
             throw new InvalidOperationException(StringTable.Get(393) + Messages.myd);
         viewState = state;
         Rebuild();
-        Log(string.Format(StringTable.Get(394), (object)(int)state));
+        Log(string.Format(StringTable.Get(394), (int)state));
     }
 
     public void LoadGroups(IList<Bucket> groups)
@@ -1326,13 +1326,13 @@ internal sealed class FileListModel
             try
             {
                 if (!item.IsVirtual)
-                    Process.Start(StringTable.Get(426), string.Format(StringTable.Get(427), (object)item.FullPath));
+                    Process.Start(StringTable.Get(426), string.Format(StringTable.Get(427), item.FullPath));
                 else
-                    KeyFileReader.OpenWithShell(((ArchiveItem)(object)item).ContainerPath);
+                    KeyFileReader.OpenWithShell(((ArchiveItem)item).ContainerPath);
             }
             catch (Exception ex)
             {
-                ErrorReporter.Log(ex, string.Format(StringTable.Get(428), (object)item.FullPath));
+                ErrorReporter.Log(ex, string.Format(StringTable.Get(428), item.FullPath));
                 KeyFileReader.OpenWithShell(item.Folder?.ToString() + "\\");
             }
         }
@@ -1438,7 +1438,7 @@ internal sealed class FileListModel
             long size = KeyFileReader.GetSizeAndAttributes(path, out attributes, out creationTime);
             if (size > 65536L)
             {
-                string message = string.Format(StringTable.Get(434), (object)path, (object)(size / 1024L));
+                string message = string.Format(StringTable.Get(434), path, size / 1024L);
                 ErrorReporter.Log(message);
                 viewCallback?.ReportMessage(message);
                 return;
@@ -1685,9 +1685,9 @@ internal sealed class FileListModel
         try
         {
             if (AppLaunch.FolderExists(program))
-                Process.Start(StringTable.Get(426), string.Format(StringTable.Get(427), (object)item.FullPath));
+                Process.Start(StringTable.Get(426), string.Format(StringTable.Get(427), item.FullPath));
             else if (item.IsVirtual)
-                Process.Start(new ProcessStartInfo(StringUtil.AsString(((object)item as ReferenceEntry)?.ContainerPath))
+                Process.Start(new ProcessStartInfo(StringUtil.AsString((item as ReferenceEntry)?.ContainerPath))
                 {
                     UseShellExecute = true
                 });
@@ -1768,11 +1768,11 @@ internal sealed class FileListModel
             return;
         string arguments = tool.Arguments;
         for (int index = 0; index < items.Count; ++index)
-            arguments = arguments.Replace(string.Format(StringTable.Get(445), (object)(index + 1)), PathHelper.GetPath(items[index].TargetPath));
+            arguments = arguments.Replace(string.Format(StringTable.Get(445), index + 1), PathHelper.GetPath(items[index].TargetPath));
         if (arguments.Contains(StringTable.Get(446)))
         {
             for (int index = 0; index < items.Count; ++index)
-                arguments = arguments.Replace(string.Format(StringTable.Get(447), (object)(index + 1)), items[index].Folder.ToString());
+                arguments = arguments.Replace(string.Format(StringTable.Get(447), index + 1), items[index].Folder.ToString());
         }
         try
         {
@@ -1815,7 +1815,7 @@ internal sealed class FileListModel
                 Counter changed = new Counter();
                 object sync = new object();
                 List<ResultEntry> items = EnumerableUtil.ToList<ResultEntry>(loaded.SelectMany(group => (IEnumerable<ResultEntry>)group), loaded.Sum(group => group.Count));
-                ErrorReporter.LogInfo(string.Format(StringTable.Get(2231), (object)items.Count));
+                ErrorReporter.LogInfo(string.Format(StringTable.Get(2231), items.Count));
                 bool anyLocal = items.Any(item => item.DiskNode.IsOnSolidState);
                 int parallelism = anyLocal ? Environment.ProcessorCount : 1;
                 ParallelOptions options = new ParallelOptions
@@ -1836,7 +1836,7 @@ internal sealed class FileListModel
                             Monitor.Enter(sync, ref lockTaken);
                         if (item.IsVirtual)
                         {
-                            ArchiveItem archive = (object)item as ArchiveItem;
+                            ArchiveItem archive = item as ArchiveItem;
                             if (archive != null && FileCleaner.PathExists(archive.ContainerPath))
                             {
                                 item.Refresh(true);
@@ -1858,14 +1858,14 @@ internal sealed class FileListModel
                             item.Refresh(true);
                             if (item.Size != oldSize && !item.IsOffline)
                             {
-                                ErrorReporter.LogDebug(string.Format(StringTable.Get(2235), (object)item, (object)item.Size, (object)oldSize));
+                                ErrorReporter.LogDebug(string.Format(StringTable.Get(2235), item, item.Size, oldSize));
                                 item.IsRemoved = true;
                                 changed.Increment();
                                 return;
                             }
                             if (item.Modified != oldTime && item.Size > 0L)
                             {
-                                ErrorReporter.LogDebug(string.Format(StringTable.Get(2236), (object)item, (object)item.Modified, (object)oldTime));
+                                ErrorReporter.LogDebug(string.Format(StringTable.Get(2236), item, item.Modified, oldTime));
                                 item.IsRemoved = true;
                                 changed.Increment();
                                 return;
@@ -1876,14 +1876,14 @@ internal sealed class FileListModel
                         }
                         else
                         {
-                            ErrorReporter.LogDebug(string.Format(StringTable.Get(2237), (object)item));
+                            ErrorReporter.LogDebug(string.Format(StringTable.Get(2237), item));
                             item.IsRemoved = true;
                             missing.Increment();
                         }
                     }
                     catch (Exception ex)
                     {
-                        ErrorReporter.Log(ex, string.Format(StringTable.Get(2238), (object)item));
+                        ErrorReporter.Log(ex, string.Format(StringTable.Get(2238), item));
                     }
                     finally
                     {
@@ -1895,7 +1895,7 @@ internal sealed class FileListModel
                     }
                 });
                 hasMarked = items.Any(item => item.IsRemoved);
-                ErrorReporter.LogInfo(string.Format(StringTable.Get(2232), (object)verified, (object)missing, (object)changed));
+                ErrorReporter.LogInfo(string.Format(StringTable.Get(2232), verified, missing, changed));
             }
             catch (InvalidDataException ex)
             {
@@ -2005,14 +2005,12 @@ internal sealed class FileListModel
 
     private static string Unquote(string text)
     {
-        text = text.Trim().Trim('\'', '"');
-        return text;
+        return text.Trim().Trim('\'', '"');
     }
 
     private PathNode ResolveKind(string text)
     {
-        text = StringUtil.Trim(text, '\'');
-        return Store.PathBuilder.GetNode(text);
+        return Store.PathBuilder.GetNode(StringUtil.Trim(text, '\''));
     }
 
     public bool RunScript(string script, bool plainErrors, Action<string> output)
@@ -2034,7 +2032,7 @@ internal sealed class FileListModel
                     ParseCommand(line, out error)?.Invoke();
                     if (StringUtil.HasText(error))
                     {
-                        string message = !plainErrors ? string.Format(StringTable.Get(453), (object)(index + 1), (object)error) : error;
+                        string message = !plainErrors ? string.Format(StringTable.Get(453), index + 1, error) : error;
                         output(message);
                         output(Messages.mzz);
                         success = false;
@@ -2043,7 +2041,7 @@ internal sealed class FileListModel
                 }
                 catch (Exception ex)
                 {
-                    output(string.Format(StringTable.Get(453), (object)(index + 1), (object)ex.Message));
+                    output(string.Format(StringTable.Get(453), index + 1, ex.Message));
                     success = false;
                     break;
                 }
@@ -2072,13 +2070,13 @@ internal sealed class FileListModel
                 ParseCommand(line, out error);
                 if (StringUtil.HasText(error))
                 {
-                    output(string.Format(StringTable.Get(453), (object)(index + 1), (object)error));
+                    output(string.Format(StringTable.Get(453), index + 1, error));
                     success = false;
                 }
             }
             catch (Exception ex)
             {
-                output(string.Format(StringTable.Get(453), (object)(index + 1), (object)ex.Message));
+                output(string.Format(StringTable.Get(453), index + 1, ex.Message));
                 success = false;
             }
         }
@@ -2122,7 +2120,7 @@ internal sealed class FileListModel
             string[] parts = SplitArguments(args, 2);
             if (parts.Length < 2)
             {
-                error = StringUtil.Format(Messages.mzx, (object)2, name, (object)parts.Length);
+                error = StringUtil.Format(Messages.mzx, 2, name, parts.Length);
                 return null;
             }
             bool? parsed = ParseBool(parts[0]);
@@ -2144,7 +2142,7 @@ internal sealed class FileListModel
             string[] parts = SplitArguments(args, 2);
             if (parts.Length < 2)
             {
-                error = StringUtil.Format(Messages.mzx, (object)2, name, (object)parts.Length);
+                error = StringUtil.Format(Messages.mzx, 2, name, parts.Length);
                 return null;
             }
             bool? parsed = ParseBool(parts[0]);
@@ -2166,7 +2164,7 @@ internal sealed class FileListModel
             string[] parts = SplitArguments(args, 2);
             if (parts.Length < 2)
             {
-                error = string.Format(StringTable.Get(481), (object)2, (object)name, (object)parts.Length);
+                error = string.Format(StringTable.Get(481), 2, name, parts.Length);
                 return null;
             }
             bool? parsed = ParseBool(parts[0]);
@@ -2183,7 +2181,7 @@ internal sealed class FileListModel
             string[] parts = SplitArguments(args, 2);
             if (parts.Length < 2)
             {
-                error = StringUtil.Format(Messages.mzx, (object)2, name, (object)parts.Length);
+                error = StringUtil.Format(Messages.mzx, 2, name, parts.Length);
                 return null;
             }
             bool? parsed = ParseBool(parts[0]);
@@ -2244,7 +2242,7 @@ internal sealed class FileListModel
             string[] parts = SplitArguments(args, 2);
             if (parts.Length < 2)
             {
-                error = StringUtil.Format(Messages.mzx, (object)2, name, (object)parts.Length);
+                error = StringUtil.Format(Messages.mzx, 2, name, parts.Length);
                 return null;
             }
             if (!IsQuoted(parts[0]))
@@ -2270,7 +2268,7 @@ internal sealed class FileListModel
             string[] parts = SplitArguments(args, 2);
             if (parts.Length < 2)
             {
-                error = StringUtil.Format(Messages.mzx, (object)2, name, (object)parts.Length);
+                error = StringUtil.Format(Messages.mzx, 2, name, parts.Length);
                 return null;
             }
             bool? first = ParseBool(parts[0]);
@@ -2361,7 +2359,7 @@ internal sealed class FileListModel
     {
         if (isRunningScript || !LoggingEnabled)
             return;
-        Log(string.Format(StringTable.Get(488), (object)name, (object)kind));
+        Log(string.Format(StringTable.Get(488), name, kind));
     }
 
     private void LogArgument(string name, string value)

@@ -49,7 +49,7 @@ public sealed class FolderTree : IPathBuilder
 		nodes.Clear();
 	}
 
-	/// <summary>The full path with the platform's separators and ShFileInfo separator at the end (except for a root).</summary>
+	/// <summary>The full path with the platform's separators and no separator at the end (except for a root).</summary>
 	public static string Normalize(string path)
 	{
 		string full = PathHelper.Normalize(path);

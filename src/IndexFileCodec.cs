@@ -228,7 +228,7 @@ public sealed class IndexFileCodec
     for (int j = 1; j < folders.Count; j++)
     {
       string path = folders[j];
-      if (path.Contains('|') == false)
+      if (!path.Contains('|'))
       {
         directories[j] = pathBuilder.GetNode(path);
       }
@@ -253,7 +253,7 @@ public sealed class IndexFileCodec
       ErrorReporter.LogDebug("ファイル生成開始");
       Dictionary<string, string> names = new Dictionary<string, string>(fileNodes.Count * 3 / 4);
       List<ResultEntry> entries = new List<ResultEntry>();
-      float step = 100f / (float)fileNodes.Count;
+      float step = 100f / fileNodes.Count;
       result = new BucketList(fileNodes.Count / 4);
       foreach (XmlElement fileElement in fileNodes.OfType<XmlElement>())
       {
@@ -291,10 +291,10 @@ public sealed class IndexFileCodec
         entry.SetPathDepth(GetHexInt(fileElement.Attributes["publicity"], 1));
         entry.SetModified(new DateTime(GetHexLong(fileElement.Attributes["t"], 0L)));
         entry.SetVersionRevision(GetHexInt(fileElement.Attributes["versionRevision"], 0));
-        if (!StringUtil.IsEmpty(entry.Name) && entry.Folder.IsExcluded == false)
+        if (!StringUtil.IsEmpty(entry.Name) && !entry.Folder.IsExcluded)
         {
           entries.Add(entry);
-          progress.Percent = (float)entries.Count * step;
+          progress.Percent = entries.Count * step;
         }
       }
       ErrorReporter.LogDebug("ファイル生成完了({0})", entries.Count);
@@ -304,7 +304,7 @@ public sealed class IndexFileCodec
         Bucket bucket = new Bucket(grouping, null);
         result.Add(bucket);
       }
-      foreach (var group in entries.Where(entry => entry.HasVersionLink == false).ToLookup(entry => entry.ContentId))
+      foreach (var group in entries.Where(entry => !entry.HasVersionLink).ToLookup(entry => entry.ContentId))
       {
         Bucket bucket = new Bucket(group, null);
         result.Add(bucket);

@@ -16,7 +16,7 @@ using System.Threading.Tasks;
 /// </summary>
 public sealed class ItemStore
 {
-	/// <summary>Mono's path with every link resolved; null where the runtime has ShFileInfo Mono.Posix.</summary>
+	/// <summary>Mono's path with every link resolved; null where the runtime has no Mono.Posix.</summary>
 	private static readonly MethodInfo UnixRealPath = Type.GetType("Mono.Unix.UnixPath, Mono.Posix, Version=4.0.0.0, Culture=neutral, PublicKeyToken=0738eb9f132ed756")?.GetMethod("GetCompleteRealPath");
 
 	private readonly object sync = new object();
@@ -259,7 +259,7 @@ public sealed class ItemStore
 		return found;
 	}
 
-	/// <summary>Walks the folder tree; a link to a folder is followed only outside other followed links (ShFileInfo loops).</summary>
+	/// <summary>Walks the folder tree; a link to a folder is followed only outside other followed links (no loops).</summary>
 	private void Walk(DirectoryInfo root, int rank, bool recurse, ScanFilter filter, ScanProgress current, List<ResultEntry> found, HashSet<ResultEntry> hidden, HashSet<string> visited, HashSet<string> seen)
 	{
 		Stack<(DirectoryInfo Folder, int Depth, bool ViaLink)> pending = new Stack<(DirectoryInfo, int, bool)>();

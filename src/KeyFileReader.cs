@@ -65,7 +65,7 @@ internal static class KeyFileReader
 		Clipboard.SetText(text);
 	}
 
-	/// <summary>Initialises COM on the calling thread (CoInitializeEx(reserved, mode)); Windows only.</summary>
+	/// <summary>Initialises COM on the calling thread (CoInitializeEx(NULL, mode)); Windows only.</summary>
 	public static void InitializeCom(int mode, object reserved)
 	{
 		if (IsWindows)
@@ -74,7 +74,7 @@ internal static class KeyFileReader
 		}
 	}
 
-	/// <summary>Keeps Windows from showing critical-error boxes (ShFileInfo disk in drive) while drives are read.</summary>
+	/// <summary>Keeps Windows from showing critical-error boxes (no disk in drive) while drives are read.</summary>
 	public static void SuppressCriticalErrorBoxes()
 	{
 		if (IsWindows)

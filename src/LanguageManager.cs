@@ -110,8 +110,7 @@ internal static class LanguageManager
 			};
 			List<string> languages = new List<string>();
 			ProgressTimer timer = ProgressTimer.StartNew();
-			PathHelper[] folders = searchFolders;
-			foreach (PathHelper folder in folders)
+			foreach (PathHelper folder in searchFolders)
 			{
 				if (!Directory.Exists(PathHelper.GetPath(folder)))
 				{
@@ -271,9 +270,7 @@ internal static class LanguageManager
 		{
 			if (args.Length > 0)
 			{
-				string format = value;
-				object[] formatArgs = args;
-				value = StringUtil.SafeFormat(format, formatArgs);
+				value = StringUtil.SafeFormat(value, args);
 			}
 			return FluentString.FromString(value);
 		}

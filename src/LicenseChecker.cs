@@ -3,7 +3,7 @@
 /// </summary>
 internal static class LicenseChecker
 {
-	/// <summary>A licence with its keys is loaded and has not expired or been revoked (ShFileInfo licence: not activated).</summary>
+	/// <summary>A licence with its keys is loaded and has not expired or been revoked (no licence: not activated).</summary>
 	public static bool imh()
 	{
 		SessionDictionary options = FileListModel.GetGlobalOptions();

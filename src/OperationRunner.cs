@@ -277,7 +277,7 @@ internal sealed class OperationRunner
 
 	/// <summary>
 	/// Merges each group into one file: its first item (lastItems: its last) is kept and every other copy
-	/// becomes a hard link to it (status false: is deleted to the recycle bin). A trial handles rules.Remaining groups a day.
+	/// becomes a hard link to it (makeLinks false: is deleted to the recycle bin). A trial handles rules.Remaining groups a day.
 	/// </summary>
 	public void MergeGroups(List<Bucket> groups, bool makeLinks, bool lastItems, ItemStore store, OperationLog log, ResultSet result, ScanSettings rules)
 	{
@@ -339,7 +339,7 @@ internal sealed class OperationRunner
 		}
 	}
 
-	/// <summary>The checked duplicates whose access rights differ from those of the copy a dedupe run keeps (First: the kept file); none where the file system has ShFileInfo ACLs.</summary>
+	/// <summary>The checked duplicates whose access rights differ from those of the copy a dedupe run keeps (First: the kept file); none where the file system has no ACLs.</summary>
 	public static List<FilePair> GetRightsPairs(IEnumerable<Bucket> groups, ViewState state)
 	{
 		List<FilePair> pairs = new List<FilePair>();
@@ -595,7 +595,6 @@ internal sealed class OperationRunner
 		}
 	}
 
-	/// <summary>Where a file goes in the target folder: by its name, or below its folder path.</summary>
 	/// <summary>
 	/// Runs the action on the file of each entry until the run is cancelled, with progress. An item inside an
 	/// archive, or a file the action fails on, is recorded as failed and the rest go on. Returns how many it did.
@@ -641,6 +640,7 @@ internal sealed class OperationRunner
 		return destination;
 	}
 
+	/// <summary>Where a file goes in the target folder: by its name, or below its folder path.</summary>
 	private static string Destination(string target, string path, bool keepStructure)
 	{
 		if (!keepStructure)
@@ -653,7 +653,7 @@ internal sealed class OperationRunner
 		return drive.Length > 0 ? Path.Combine(target, drive, relative) : Path.Combine(target, relative);
 	}
 
-	/// <summary>A name in the folder that ShFileInfo file has: the name with " (2)", " (3)" … added.</summary>
+	/// <summary>A name in the folder that no file has: the name with " (2)", " (3)" … added.</summary>
 	private static string FreeName(PathNode folder, string name, bool beforeExtension)
 	{
 		string extension = beforeExtension ? Path.GetExtension(name) : string.Empty;

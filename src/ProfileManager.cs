@@ -74,8 +74,7 @@ public sealed class ProfileManager
     }
     public IEnumerable<SearchProfile> SortedProfiles()
     {
-        var list = Profiles.OrderBy(profile => profile.Name);
-        return list;
+        return Profiles.OrderBy(profile => profile.Name);
     }
     public IEnumerable<SearchProfile> ProfilesWithDefault()
     {
@@ -92,12 +91,11 @@ public sealed class ProfileManager
     }
     public SearchProfile FindProfile(string name)
     {
-        var nameArg = name;
-        if (StringUtil.IsEmpty(nameArg))
+        if (StringUtil.IsEmpty(name))
             return DefaultProfile;
-        if (nameArg == SearchProfile.DefaultName || reservedNames.Any(reserved => reserved.Equals(nameArg, StringComparison.OrdinalIgnoreCase)))
+        if (name == SearchProfile.DefaultName || reservedNames.Any(reserved => reserved.Equals(name, StringComparison.OrdinalIgnoreCase)))
             return DefaultProfile;
-        return Profiles.FirstOrDefault(profile => profile.Name.Equals(nameArg, StringComparison.CurrentCultureIgnoreCase));
+        return Profiles.FirstOrDefault(profile => profile.Name.Equals(name, StringComparison.CurrentCultureIgnoreCase));
     }
     public SearchProfile FindProfileOrDefault(string name)
     {

@@ -4,12 +4,11 @@ using System.IO;
 using System.Reflection;
 
 /// <summary>
-/// One file of the results. MainWindow reads it by readable names, FileListModel, IndexFileCodec,
-/// PreviewPopup and FilterDialog by short names; paired names reach the same value.
+/// One file or folder of the results.
 /// </summary>
 public abstract class ResultEntry
 {
-	/// <summary>Mono's view of a Unix file (link count, inode); null where the runtime has ShFileInfo Mono.Posix.</summary>
+	/// <summary>Mono's view of a Unix file (link count, inode); null where the runtime has no Mono.Posix.</summary>
 	private static readonly Type UnixFileInfo = Type.GetType("Mono.Unix.UnixFileInfo, Mono.Posix, Version=4.0.0.0, Culture=neutral, PublicKeyToken=0738eb9f132ed756");
 
 	private static readonly PropertyInfo UnixLinkCount = UnixFileInfo?.GetProperty("LinkCount");
@@ -228,7 +227,7 @@ public abstract class ResultEntry
 
 	public int NewestIndex
 	{
-		get { return versionLink != null ? versionLink.NewestIndex : 0; }
+		get { return versionLink?.NewestIndex ?? 0; }
 	}
 
 	public FileVersionInfo VersionInfo

@@ -9,8 +9,8 @@ public sealed class ResultSet
 	public static ResultSet Combine(ResultSet a, ResultSet b)
 	{
 		ResultSet merged = new ResultSet();
-		merged.Counters.Add(a != null ? a.Counters : null);
-		merged.Counters.Add(b != null ? b.Counters : null);
+		merged.Counters.Add(a?.Counters);
+		merged.Counters.Add(b?.Counters);
 		return merged;
 	}
 }

@@ -30,7 +30,7 @@ public class SearchProfile
     private bool recurse = true;
     private int minDepth;
     private int threadCount = Environment.ProcessorCount;
-    private int chunkSize = 25;
+    private int chunkSize = DefaultChunkSize;
     private bool parallel = true;
     private AutoBool hashMode;
     private bool useHashCache;

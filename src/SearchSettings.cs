@@ -855,7 +855,7 @@ internal sealed class SearchSettings
 					{
 						if (existing.ChunkSize == 250)
 						{
-							existing.ChunkSize = 25;
+							existing.ChunkSize = SearchProfile.DefaultChunkSize;
 						}
 					}
 				}
@@ -960,9 +960,7 @@ internal sealed class SearchSettings
 		{
 			profile.MaxSize = size;
 		}
-		string text = element.Attributes[StringTable.Get(206)]?.Value;
-		text = text ?? element.Attributes[StringTable.Get(245)]?.Value;
-		string systemText = text;
+		string systemText = element.Attributes[StringTable.Get(206)]?.Value ?? element.Attributes[StringTable.Get(245)]?.Value;
 		profile.IncludeFiles = element.Attributes[StringTable.Get(200)]?.Value?.Split(new char[1] { '|' }) ?? profile.IncludeFiles;
 		profile.IncludeNames = element.Attributes[StringTable.Get(201)]?.Value?.Split(new char[1] { '|' }) ?? profile.IncludeNames;
 		profile.ExcludeNames = element.Attributes[StringTable.Get(202)]?.Value?.Split(new char[1] { '|' }) ?? profile.ExcludeNames;

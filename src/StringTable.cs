@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 
 /// <summary>
-/// The program's fixed strings, by index (Get, GetString and ilu read the same table).
+/// The program's fixed strings, by index.
 /// </summary>
 public static class StringTable
 {

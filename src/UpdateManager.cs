@@ -90,7 +90,7 @@ public sealed class UpdateManager
         }
         callback?.Invoke(state);
     }
-    /// <summary>A request to the server failed (the server down, ShFileInfo network): the main window's log panel tells.</summary>
+    /// <summary>A request to the server failed (the server down, no network): the main window's log panel tells.</summary>
     private static void ReportFailure(Exception ex)
     {
         MainWindow.Instance?.AddMessage(StringTable.Get(75) + ex.GetBaseException().Message);
@@ -577,8 +577,7 @@ public sealed class UpdateManager
         {
             char[] separator = new char[1] { ' ' };
             string[] historyLines = StringUtil.Split(history, StringTable.Get(85), "\n", StringSplitOptions.None);
-            string[] linesToScan = historyLines;
-            foreach (string line in linesToScan)
+            foreach (string line in historyLines)
             {
                 if (line.StartsWith(versionPrefix, StringComparison.OrdinalIgnoreCase))
                 {
@@ -679,8 +678,7 @@ public sealed class UpdateManager
             return false;
         }
         string[] files = Directory.GetFiles(versionFolder);
-        string[] candidates = files;
-        foreach (string file in candidates)
+        foreach (string file in files)
         {
             if (file.EndsWith(StringTable.Get(90), StringComparison.OrdinalIgnoreCase) || file.EndsWith(StringTable.Get(91), StringComparison.OrdinalIgnoreCase))
             {

@@ -1,4 +1,4 @@
-// UpdateServer: a loopback stand-in for DuplicateSearcher's update server (issue 11), written from
+// UpdateServer: a loopback stand-in for DuplicateSearcher's update server, written from
 // UpdateManager's requests and replies. It serves one folder:
 //   <folder>/<version>/   each sub-folder named as a version (1.2.0) is a version the server holds: its
 //                         changes.txt gives the change lines, its *.exe / *.zip is the setup / portable package

@@ -27,7 +27,7 @@ namespace WmiDriveInfo.WmiObjects
 			get { return deviceId; }
 		}
 
-		/// <summary>DriveInfo has ShFileInfo disk model; the file system's name stands in.</summary>
+		/// <summary>DriveInfo has no disk model; the file system's name stands in.</summary>
 		public string Model
 		{
 			get { return model; }
