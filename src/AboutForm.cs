@@ -247,7 +247,7 @@ internal sealed class AboutForm : Form, IFilterDialog
 		return new Control[4] { this, closeButton, importLicenseButton, activateLicenseButton };
 	}
 
-	/// <summary>Why the file is ShFileInfo licence file (too large, ShFileInfo trailer, checksum mismatch); null when it passes these tests.</summary>
+	/// <summary>Why the file is no licence file (too large, no trailer, checksum mismatch); null when it passes these tests.</summary>
 	internal static string CheckLicenseFile(string fileName, out byte[] data)
 	{
 		data = null;

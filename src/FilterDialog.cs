@@ -24,8 +24,8 @@ internal sealed partial class FilterDialog :
     if (LanguageManager.Overrides != null) {
       this.ApplyStrings(LanguageManager.Overrides);
     }
-    this.initialHeight = ((Form)this).Height;
-    MainWindow.PrepareDialog((Form)(object)this);
+    this.initialHeight = this.Height;
+    MainWindow.PrepareDialog(this);
   }
 
   private IEnumerable<Control> LocalizedControls() {
@@ -47,17 +47,17 @@ internal sealed partial class FilterDialog :
     if (mode == ViewMode.Normal) {
       this.moveButton.Visible = true;
       this.linkButton.Visible = true;
-      this.deleteButton.Image = (Image) Images.Hourglass_Image;
+      this.deleteButton.Image = Images.Hourglass_Image;
     } else {
       this.moveButton.Visible = false;
       this.linkButton.Visible = false;
-      this.deleteButton.Image = (Image) Images.ToolsEditText;
+      this.deleteButton.Image = Images.ToolsEditText;
     }
   }
 
   public void ApplyStrings(Dictionary<string, string> strings) {
     if (!FilterDialog.minimumRightMargin.HasValue) {
-      FilterDialog.minimumRightMargin = new int?(((Control)this).Right - this.cancelButton.Right);
+      FilterDialog.minimumRightMargin = new int?(this.Right - this.cancelButton.Right);
     }
     foreach (Control control in this.LocalizedControls()) {
       FluentString translated = LanguageManager.LookupString(strings, control.Tag as string, null, null);
@@ -65,7 +65,7 @@ internal sealed partial class FilterDialog :
         control.Text = FluentString.ToPlainString(translated);
       }
     }
-    int rightMargin = ((Control)this).Right - this.cancelButton.Right;
+    int rightMargin = this.Right - this.cancelButton.Right;
     if (rightMargin >= FilterDialog.minimumRightMargin.Value) {
       return;
     }
@@ -86,20 +86,20 @@ internal sealed partial class FilterDialog :
         if (entry.Folder.Depth < (byte) 85) {
           masters.Add(entry.Folder);
         }
-        CollectionUtil.AddToSet<PathNode>((ISet<PathNode>) masters, EntryLookup.GetAncestors(entry.Folder).Where<PathNode>((Func<PathNode, bool>) (x => x.Depth < (byte) 85)));
+        CollectionUtil.AddToSet(masters, EntryLookup.GetAncestors(entry.Folder).Where(x => x.Depth < (byte) 85));
       }
     }
     if (includeDuplicates) {
-      foreach (PathNode master in ((IEnumerable<PathNode>) masters).Where<PathNode>((Func<PathNode, bool>) (y => y.IsLinked))) {
+      foreach (PathNode master in masters.Where(y => y.IsLinked)) {
         PathNode duplicate = master.LinkTarget;
         if (duplicate.Depth < (byte) 85) {
           duplicates.Add(duplicate);
         }
-        CollectionUtil.AddToSet<PathNode>((ISet<PathNode>) duplicates, EntryLookup.GetAncestors(duplicate).Where<PathNode>((Func<PathNode, bool>) (z => z.Depth < (byte) 85)));
+        CollectionUtil.AddToSet(duplicates, EntryLookup.GetAncestors(duplicate).Where(z => z.Depth < (byte) 85));
       }
     }
-    string[] masterNames = ((IEnumerable<PathNode>) masters).Take<PathNode>(1000).Select<PathNode, string>((Func<PathNode, string>) (m => m.ToString())).ToArray<string>();
-    string[] duplicateNames = ((IEnumerable<PathNode>) duplicates).Take<PathNode>(1000).Select<PathNode, string>((Func<PathNode, string>) (d => d.ToString())).ToArray<string>();
+    string[] masterNames = masters.Take(1000).Select(m => m.ToString()).ToArray();
+    string[] duplicateNames = duplicates.Take(1000).Select(d => d.ToString()).ToArray();
     Array.Sort<string>(masterNames);
     Array.Sort<string>(duplicateNames);
     this.masterComboBox.Items.Clear();
@@ -108,13 +108,13 @@ internal sealed partial class FilterDialog :
     this.excludeDuplicateCheckBox.Visible = includeDuplicates;
     this.excludeDuplicateCheckBox.Checked &= includeDuplicates;
     this.Height = includeDuplicates ? this.initialHeight : this.initialHeight - 50;
-    this.masterComboBox.Items.AddRange((object[]) masterNames);
-    this.duplicateComboBox.Items.AddRange((object[]) duplicateNames);
+    this.masterComboBox.Items.AddRange(masterNames);
+    this.duplicateComboBox.Items.AddRange(duplicateNames);
   }
 
   public DialogResult ShowFilterDialog(List<Bucket> buckets, bool includeDuplicates) {
     this.LoadItems(buckets, includeDuplicates);
-    return ((Form)this).ShowDialog();
+    return this.ShowDialog();
   }
 
   private void UpdateCombineState() {

@@ -82,7 +82,7 @@ internal sealed class FolderBrowserDialog : CommonDialog
         flags |= BrowseFlags.BrowseForComputer;
         rootFolder = SpecialFolder.Network;
         Description = StringTable.Get(672);
-        KeyFileReader.NativeMethods.SHGetSpecialFolderLocation(IntPtr.Zero, 18, ref rootFolderLocation);
+        KeyFileReader.NativeMethods.SHGetSpecialFolderLocation(IntPtr.Zero, (int)SpecialFolder.Network, ref rootFolderLocation);
         ShowNewFolderButton = false;
         ShowEditBox = false;
     }

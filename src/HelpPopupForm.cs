@@ -61,7 +61,7 @@ internal sealed class HelpPopupForm : Form
         {
         };
         // closeButton
-        this.closeButton.Anchor = ((AnchorStyles)((AnchorStyles.Top | AnchorStyles.Right)));
+        this.closeButton.Anchor = AnchorStyles.Top | AnchorStyles.Right;
         this.closeButton.FlatStyle = FlatStyle.Flat;
         this.closeButton.Font = new Font(StringTable.Get(544), 8.25F, FontStyle.Bold, GraphicsUnit.Point, 204);
         this.closeButton.Location = new Point(720, 0);

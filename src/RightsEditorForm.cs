@@ -321,7 +321,7 @@ internal sealed class RightsEditorForm : Form, IFilterDialog
                         TreeRow rightRow = entryRow.Add(new TreeRow());
                         rightRow[0].Text = rightLabel.Value;
                         bool firstHasRight = false;
-                        if ((firstEntry.GetRights(accessTypes[i]).HasFlag(rightLabel.Key) || firstHasSpecial) != false)
+                        if (firstEntry.GetRights(accessTypes[i]).HasFlag(rightLabel.Key) || firstHasSpecial)
                         {
                             rightRow[0].Image = checkImage;
                             firstHasRight = true;
@@ -334,7 +334,7 @@ internal sealed class RightsEditorForm : Form, IFilterDialog
                         {
                             bool secondHasRight = false;
                             rightRow[1].Text = rightRow[0].Text;
-                            if ((secondEntry.GetRights(accessTypes[i]).HasFlag(rightLabel.Key) || secondHasSpecial) != false)
+                            if (secondEntry.GetRights(accessTypes[i]).HasFlag(rightLabel.Key) || secondHasSpecial)
                             {
                                 rightRow[1].Image = checkImage;
                                 secondHasRight = true;
@@ -445,7 +445,7 @@ internal sealed class RightsEditorForm : Form, IFilterDialog
                         TreeRow rightRow = entryRow.Add(new TreeRow());
                         rightRow[1].Text = rightLabel.Value;
                         rightRow[0].Text = StringTable.Get(628);
-                        if ((secondEntry.GetRights(accessTypes[i]).HasFlag(rightLabel.Key) || secondHasSpecial) != false)
+                        if (secondEntry.GetRights(accessTypes[i]).HasFlag(rightLabel.Key) || secondHasSpecial)
                         {
                             rightRow[1].Image = checkImage;
                         }

@@ -4,7 +4,7 @@ using System.Windows.Forms;
 internal sealed partial class TextViewerDialog : Form {
   public TextViewerDialog() {
     this.InitializeComponent();
-    MainWindow.PrepareDialog((Form)(object) this);
+    MainWindow.PrepareDialog(this);
   }
 
   [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
