@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 
 /// <summary>
-/// The rule source used when ShFileInfo window supplies filter rules: ShFileInfo rules.
+/// The rule source used when no window supplies filter rules: no rules.
 /// </summary>
 internal sealed class DefaultRuleSource : RuleSource
 {

@@ -69,7 +69,7 @@ internal static class IconLoader
     {
         KeyFileReader.ShFileInfo info = default(KeyFileReader.ShFileInfo);
         IntPtr result = KeyFileReader.GetShellFileInfo(filename, 0u, ref info, 257u);
-        if (result == (IntPtr)0)
+        if (result == IntPtr.Zero)
         {
             Marshal.GetLastWin32Error();
             iconIndex = 0;
@@ -86,7 +86,7 @@ internal static class IconLoader
             {
                 return Icon.FromHandle(info.hIcon).Clone() as Icon;
             }
-            return iconCache.GetOrAdd(iconIndex, (int idx) => info.hIcon == (IntPtr)0 ? null : (Icon.FromHandle(info.hIcon).Clone() as Icon));
+            return iconCache.GetOrAdd(iconIndex, (int idx) => info.hIcon == IntPtr.Zero ? null : (Icon.FromHandle(info.hIcon).Clone() as Icon));
         }
         finally
         {

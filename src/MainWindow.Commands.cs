@@ -424,7 +424,7 @@ internal sealed partial class MainWindow
         fileList.StartDedupe(rights, item == actionDangerMenuItem);
     }
 
-    /// <summary>F2 in the list renames the current file as the Rename item does (the grid starts ShFileInfo edit by itself).</summary>
+    /// <summary>F2 in the list renames the current file as the Rename item does (the grid starts no edit by itself).</summary>
     protected override bool ProcessCmdKey(ref Message msg, Keys keyData)
     {
         DataGridViewRow row = resultsGrid.CurrentRow;

@@ -404,9 +404,9 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
                     if (e.ColumnIndex == this.sizeColumn.Index)
                     { e.Value = this.FormatSize(entry.Size, entry.IsSizeEstimated); return; }
                     if (e.ColumnIndex == this.itemCountColumn.Index)
-                    { e.Value = entry.IsDirectory ? (object)null : entry.ItemCount >= 0 ? this.FormatNumber(entry.ItemCount) : "-"; return; }
+                    { e.Value = entry.IsDirectory ? null : entry.ItemCount >= 0 ? this.FormatNumber(entry.ItemCount) : "-"; return; }
                     if (e.ColumnIndex == this.linkCountColumn.Index)
-                    { e.Value = !entry.IsDirectory ? entry.LinkCount is var linkCount && linkCount >= 0 ? this.FormatNumber(linkCount) : "?" : (object)null; return; }
+                    { e.Value = !entry.IsDirectory ? entry.LinkCount is var linkCount && linkCount >= 0 ? this.FormatNumber(linkCount) : "?" : null; return; }
                     if (e.ColumnIndex == this.dateColumn.Index)
                     { e.Value = !DateUtil.IsEmpty(entry.Modified) ? this.FormatDate(entry.Modified) : StringTable.Get(771); return; }
                     if (e.ColumnIndex == this.kindColumn.Index)
@@ -832,7 +832,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         // 
         this.openMenuItem.Name = "";
         this.openMenuItem.Size = new System.Drawing.Size(418, 26);
-        this.openMenuItem.Tag = (object) StringTable.Get(815);
+        this.openMenuItem.Tag = StringTable.Get(815);
         this.openMenuItem.Text = StringTable.Get(816);
         this.openMenuItem.Click += new System.EventHandler((System.Object sender, System.EventArgs e) =>
             {
@@ -844,7 +844,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         // 
         this.openFolderMenuItem.Name = "";
         this.openFolderMenuItem.Size = new System.Drawing.Size(418, 26);
-        this.openFolderMenuItem.Tag = (object) StringTable.Get(817);
+        this.openFolderMenuItem.Tag = StringTable.Get(817);
         this.openFolderMenuItem.Text = StringTable.Get(818);
         this.openFolderMenuItem.Click += new System.EventHandler((System.Object sender, System.EventArgs e) =>
             {
@@ -858,7 +858,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.renameMenuItem.Image = Images.plugin_Image;
         this.renameMenuItem.Name = "";
         this.renameMenuItem.Size = new System.Drawing.Size(418, 26);
-        this.renameMenuItem.Tag = (object) StringTable.Get(819);
+        this.renameMenuItem.Tag = StringTable.Get(819);
         this.renameMenuItem.Text = StringTable.Get(820);
         this.renameMenuItem.Click += new System.EventHandler((System.Object sender, System.EventArgs e) =>
             {
@@ -872,7 +872,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.renameGroupMenuItem.Name = "";
         this.renameGroupMenuItem.ShortcutKeyDisplayString = "";
         this.renameGroupMenuItem.Size = new System.Drawing.Size(418, 26);
-        this.renameGroupMenuItem.Tag = (object) StringTable.Get(821);
+        this.renameGroupMenuItem.Tag = StringTable.Get(821);
         this.renameGroupMenuItem.Text = StringTable.Get(822);
         this.renameGroupMenuItem.ToolTipText = StringTable.Get(823);
         this.renameGroupMenuItem.Click += new System.EventHandler((System.Object sender, System.EventArgs e) =>
@@ -898,7 +898,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         // 
         this.contextCheckMenuItem.Name = "";
         this.contextCheckMenuItem.Size = new System.Drawing.Size(418, 26);
-        this.contextCheckMenuItem.Tag = (object) StringTable.Get(592);
+        this.contextCheckMenuItem.Tag = StringTable.Get(592);
         this.contextCheckMenuItem.Text = StringTable.Get(592);
         this.contextCheckMenuItem.Click += new System.EventHandler(OnCheckCommandClicked);
         // 
@@ -906,7 +906,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         // 
         this.contextUncheckMenuItem.Name = "";
         this.contextUncheckMenuItem.Size = new System.Drawing.Size(418, 26);
-        this.contextUncheckMenuItem.Tag = (object) StringTable.Get(598);
+        this.contextUncheckMenuItem.Tag = StringTable.Get(598);
         this.contextUncheckMenuItem.Text = StringTable.Get(598);
         this.contextUncheckMenuItem.Click += new System.EventHandler(OnCheckCommandClicked);
         // 
@@ -914,7 +914,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         // 
         this.contextInvertMenuItem.Name = "";
         this.contextInvertMenuItem.Size = new System.Drawing.Size(418, 26);
-        this.contextInvertMenuItem.Tag = (object) StringTable.Get(457);
+        this.contextInvertMenuItem.Tag = StringTable.Get(457);
         this.contextInvertMenuItem.Text = StringTable.Get(599);
         this.contextInvertMenuItem.Click += new System.EventHandler(OnCheckCommandClicked);
         // 
@@ -928,7 +928,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.excludeMenuItem.Image = Images.IMG_20220920_134521;
         this.excludeMenuItem.Name = "";
         this.excludeMenuItem.Size = new System.Drawing.Size(418, 26);
-        this.excludeMenuItem.Tag = (object) StringTable.Get(824);
+        this.excludeMenuItem.Tag = StringTable.Get(824);
         this.excludeMenuItem.Text = StringTable.Get(825);
         this.excludeMenuItem.Click += new System.EventHandler(OnExcludeClicked);
         // 
@@ -937,7 +937,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.excludeFolderMenuItem.Image = Images.Recent_Image;
         this.excludeFolderMenuItem.Name = "";
         this.excludeFolderMenuItem.Size = new System.Drawing.Size(418, 26);
-        this.excludeFolderMenuItem.Tag = (object) StringTable.Get(826);
+        this.excludeFolderMenuItem.Tag = StringTable.Get(826);
         this.excludeFolderMenuItem.Text = StringTable.Get(827);
         this.excludeFolderMenuItem.Click += new System.EventHandler(OnExcludeClicked);
         // 
@@ -952,7 +952,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.removeUncheckedMenuItem.Name = "";
         this.removeUncheckedMenuItem.ShortcutKeys = ((System.Windows.Forms.Keys) ((System.Windows.Forms.Keys.Control | System.Windows.Forms.Keys.E)));
         this.removeUncheckedMenuItem.Size = new System.Drawing.Size(418, 26);
-        this.removeUncheckedMenuItem.Tag = (object) StringTable.Get(828);
+        this.removeUncheckedMenuItem.Tag = StringTable.Get(828);
         this.removeUncheckedMenuItem.Text = StringTable.Get(829);
         this.removeUncheckedMenuItem.Click += new System.EventHandler((System.Object sender, System.EventArgs e) =>
             {
@@ -971,7 +971,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.copyFilesMenuItem.Name = "";
         this.copyFilesMenuItem.ShortcutKeys = System.Windows.Forms.Keys.F5;
         this.copyFilesMenuItem.Size = new System.Drawing.Size(418, 26);
-        this.copyFilesMenuItem.Tag = (object) StringTable.Get(691);
+        this.copyFilesMenuItem.Tag = StringTable.Get(691);
         this.copyFilesMenuItem.Text = StringTable.Get(830);
         this.copyFilesMenuItem.Click += new System.EventHandler(OnCopyFilesClicked);
         // 
@@ -980,7 +980,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.copyFilesAltMenuItem.Image = Images.view_history_Image;
         this.copyFilesAltMenuItem.Name = "";
         this.copyFilesAltMenuItem.Size = new System.Drawing.Size(418, 26);
-        this.copyFilesAltMenuItem.Tag = (object) StringTable.Get(706);
+        this.copyFilesAltMenuItem.Tag = StringTable.Get(706);
         this.copyFilesAltMenuItem.Text = StringTable.Get(831);
         this.copyFilesAltMenuItem.Click += new System.EventHandler(OnCopyFilesClicked);
         // 
@@ -991,7 +991,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.moveLinkedMenuItem.Name = "";
         this.moveLinkedMenuItem.ShortcutKeys = ((System.Windows.Forms.Keys) ((System.Windows.Forms.Keys.F5 | System.Windows.Forms.Keys.Shift)));
         this.moveLinkedMenuItem.Size = new System.Drawing.Size(418, 26);
-        this.moveLinkedMenuItem.Tag = (object) StringTable.Get(693);
+        this.moveLinkedMenuItem.Tag = StringTable.Get(693);
         this.moveLinkedMenuItem.Text = StringTable.Get(694);
         this.moveLinkedMenuItem.Click += new System.EventHandler((System.Object sender, System.EventArgs e) =>
             {
@@ -1011,7 +1011,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.moveFlaggedMenuItem.Image = Images.up_Image;
         this.moveFlaggedMenuItem.Name = "";
         this.moveFlaggedMenuItem.Size = new System.Drawing.Size(418, 26);
-        this.moveFlaggedMenuItem.Tag = (object) StringTable.Get(708);
+        this.moveFlaggedMenuItem.Tag = StringTable.Get(708);
         this.moveFlaggedMenuItem.Text = StringTable.Get(832);
         this.moveFlaggedMenuItem.Click += new System.EventHandler((System.Object sender, System.EventArgs e) =>
             {
@@ -1035,7 +1035,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.deleteMenuItem.Name = "";
         this.deleteMenuItem.ShortcutKeys = System.Windows.Forms.Keys.F8;
         this.deleteMenuItem.Size = new System.Drawing.Size(418, 26);
-        this.deleteMenuItem.Tag = (object) StringTable.Get(688);
+        this.deleteMenuItem.Tag = StringTable.Get(688);
         this.deleteMenuItem.Text = StringTable.Get(688);
         this.deleteMenuItem.Click += new System.EventHandler(OnDeleteClicked);
         // 
@@ -1046,7 +1046,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.deleteAltMenuItem.Name = "";
         this.deleteAltMenuItem.ShortcutKeys = ((System.Windows.Forms.Keys) ((System.Windows.Forms.Keys.F8 | System.Windows.Forms.Keys.Alt)));
         this.deleteAltMenuItem.Size = new System.Drawing.Size(418, 26);
-        this.deleteAltMenuItem.Tag = (object) StringTable.Get(689);
+        this.deleteAltMenuItem.Tag = StringTable.Get(689);
         this.deleteAltMenuItem.Text = StringTable.Get(690);
         this.deleteAltMenuItem.Click += new System.EventHandler(OnDeleteClicked);
         // 
@@ -1057,7 +1057,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.renameMatchMenuItem.Name = "";
         this.renameMatchMenuItem.ShortcutKeys = System.Windows.Forms.Keys.F6;
         this.renameMatchMenuItem.Size = new System.Drawing.Size(418, 26);
-        this.renameMatchMenuItem.Tag = (object) StringTable.Get(833);
+        this.renameMatchMenuItem.Tag = StringTable.Get(833);
         this.renameMatchMenuItem.Text = StringTable.Get(834);
         this.renameMatchMenuItem.Click += new System.EventHandler((System.Object sender, System.EventArgs e) =>
             {
@@ -1100,7 +1100,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.mergeMenuItem.Name = "";
         this.mergeMenuItem.ShortcutKeys = System.Windows.Forms.Keys.F4;
         this.mergeMenuItem.Size = new System.Drawing.Size(418, 26);
-        this.mergeMenuItem.Tag = (object) StringTable.Get(697);
+        this.mergeMenuItem.Tag = StringTable.Get(697);
         this.mergeMenuItem.Text = StringTable.Get(697);
         this.mergeMenuItem.Click += new System.EventHandler((System.Object sender, System.EventArgs e) =>
             {
@@ -1126,14 +1126,14 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.extrasSubMenuItem});
         this.extrasMenuItem.Name = "";
         this.extrasMenuItem.Size = new System.Drawing.Size(418, 26);
-        this.extrasMenuItem.Tag = (object) StringTable.Get(729);
+        this.extrasMenuItem.Tag = StringTable.Get(729);
         this.extrasMenuItem.Text = StringTable.Get(835);
         // 
         // extrasSubMenuItem
         // 
         this.extrasSubMenuItem.Name = "";
         this.extrasSubMenuItem.Size = new System.Drawing.Size(313, 22);
-        this.extrasSubMenuItem.Tag = (object) StringTable.Get(583);
+        this.extrasSubMenuItem.Tag = StringTable.Get(583);
         this.extrasSubMenuItem.Text = StringTable.Get(836);
         this.extrasSubMenuItem.Click += new System.EventHandler(OnExtrasClicked);
         // 
@@ -1153,7 +1153,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.clipboardMenuItem.ImageTransparentColor = System.Drawing.Color.Lime;
         this.clipboardMenuItem.Name = "";
         this.clipboardMenuItem.Size = new System.Drawing.Size(418, 26);
-        this.clipboardMenuItem.Tag = (object) StringTable.Get(764);
+        this.clipboardMenuItem.Tag = StringTable.Get(764);
         this.clipboardMenuItem.Text = StringTable.Get(837);
         // 
         // copyNamesMenuItem
@@ -1163,7 +1163,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.copyNamesMenuItem.Name = "";
         this.copyNamesMenuItem.ShortcutKeys = ((System.Windows.Forms.Keys) ((System.Windows.Forms.Keys.Control | System.Windows.Forms.Keys.C)));
         this.copyNamesMenuItem.Size = new System.Drawing.Size(375, 22);
-        this.copyNamesMenuItem.Tag = (object) StringTable.Get(838);
+        this.copyNamesMenuItem.Tag = StringTable.Get(838);
         this.copyNamesMenuItem.Text = StringTable.Get(839);
         this.copyNamesMenuItem.ToolTipText = StringTable.Get(840);
         this.copyNamesMenuItem.Click += new System.EventHandler(OnCopyToClipboardClicked);
@@ -1176,7 +1176,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.copyPathsMenuItem.ShortcutKeys = ((System.Windows.Forms.Keys) (((System.Windows.Forms.Keys.Control | System.Windows.Forms.Keys.Alt)
                     | System.Windows.Forms.Keys.C)));
         this.copyPathsMenuItem.Size = new System.Drawing.Size(375, 22);
-        this.copyPathsMenuItem.Tag = (object) StringTable.Get(841);
+        this.copyPathsMenuItem.Tag = StringTable.Get(841);
         this.copyPathsMenuItem.Text = StringTable.Get(842);
         this.copyPathsMenuItem.ToolTipText = StringTable.Get(843);
         this.copyPathsMenuItem.Click += new System.EventHandler(OnCopyToClipboardClicked);
@@ -1187,7 +1187,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.copyDetailsMenuItem.ImageTransparentColor = System.Drawing.Color.Lime;
         this.copyDetailsMenuItem.Name = "";
         this.copyDetailsMenuItem.Size = new System.Drawing.Size(375, 22);
-        this.copyDetailsMenuItem.Tag = (object) StringTable.Get(844);
+        this.copyDetailsMenuItem.Tag = StringTable.Get(844);
         this.copyDetailsMenuItem.Text = StringTable.Get(845);
         this.copyDetailsMenuItem.ToolTipText = StringTable.Get(846);
         this.copyDetailsMenuItem.Click += new System.EventHandler(OnCopyToClipboardClicked);
@@ -1196,7 +1196,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         // 
         this.copyTableMenuItem.Name = "";
         this.copyTableMenuItem.Size = new System.Drawing.Size(375, 22);
-        this.copyTableMenuItem.Tag = (object) StringTable.Get(847);
+        this.copyTableMenuItem.Tag = StringTable.Get(847);
         this.copyTableMenuItem.Text = StringTable.Get(848);
         this.copyTableMenuItem.Click += new System.EventHandler((System.Object sender, System.EventArgs e) =>
             {
@@ -1261,7 +1261,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.checkAllMenuItem.Name = "";
         this.checkAllMenuItem.ShortcutKeys = ((System.Windows.Forms.Keys) ((System.Windows.Forms.Keys.Control | System.Windows.Forms.Keys.A)));
         this.checkAllMenuItem.Size = new System.Drawing.Size(418, 26);
-        this.checkAllMenuItem.Tag = (object) StringTable.Get(665);
+        this.checkAllMenuItem.Tag = StringTable.Get(665);
         this.checkAllMenuItem.Text = StringTable.Get(666);
         this.checkAllMenuItem.Click += new System.EventHandler(OnCheckAllClicked);
         // 
@@ -1273,7 +1273,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.checkFolderTreeMenuItem.Name = "";
         this.checkFolderTreeMenuItem.ShortcutKeys = ((System.Windows.Forms.Keys) ((System.Windows.Forms.Keys.Control | System.Windows.Forms.Keys.D)));
         this.checkFolderTreeMenuItem.Size = new System.Drawing.Size(418, 26);
-        this.checkFolderTreeMenuItem.Tag = (object) StringTable.Get(756);
+        this.checkFolderTreeMenuItem.Tag = StringTable.Get(756);
         this.checkFolderTreeMenuItem.Text = StringTable.Get(849);
         this.checkFolderTreeMenuItem.Click += new System.EventHandler(OnCheckFolderTreeClicked);
         // 
@@ -1281,7 +1281,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         // 
         this.checkFolderMenuItem.Name = "";
         this.checkFolderMenuItem.Size = new System.Drawing.Size(244, 22);
-        this.checkFolderMenuItem.Tag = (object) StringTable.Get(755);
+        this.checkFolderMenuItem.Tag = StringTable.Get(755);
         this.checkFolderMenuItem.Text = StringTable.Get(850);
         this.checkFolderMenuItem.Click += new System.EventHandler(OnCheckFolderClicked);
         // 
@@ -1290,7 +1290,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.checkFlaggedMenuItem.Image = Images.Gear_Image;
         this.checkFlaggedMenuItem.Name = "";
         this.checkFlaggedMenuItem.Size = new System.Drawing.Size(418, 26);
-        this.checkFlaggedMenuItem.Tag = (object) "1";
+        this.checkFlaggedMenuItem.Tag = "1";
         this.checkFlaggedMenuItem.Text = StringTable.Get(851);
         this.checkFlaggedMenuItem.Click += new System.EventHandler(OnCheckFlaggedClicked);
         // 
@@ -1301,7 +1301,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.checkByFilterMenuItem.ShortcutKeys = ((System.Windows.Forms.Keys) (((System.Windows.Forms.Keys.Control | System.Windows.Forms.Keys.Alt)
                     | System.Windows.Forms.Keys.F)));
         this.checkByFilterMenuItem.Size = new System.Drawing.Size(418, 26);
-        this.checkByFilterMenuItem.Tag = (object) StringTable.Get(852);
+        this.checkByFilterMenuItem.Tag = StringTable.Get(852);
         this.checkByFilterMenuItem.Text = StringTable.Get(853);
         this.checkByFilterMenuItem.Click += new System.EventHandler(OnCheckByFilterClicked);
         // 
@@ -1312,7 +1312,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.uncheckAllMenuItem.ShortcutKeys = ((System.Windows.Forms.Keys) (((System.Windows.Forms.Keys.Shift | System.Windows.Forms.Keys.Control)
                     | System.Windows.Forms.Keys.A)));
         this.uncheckAllMenuItem.Size = new System.Drawing.Size(418, 26);
-        this.uncheckAllMenuItem.Tag = (object) StringTable.Get(667);
+        this.uncheckAllMenuItem.Tag = StringTable.Get(667);
         this.uncheckAllMenuItem.Text = StringTable.Get(668);
         this.uncheckAllMenuItem.Click += new System.EventHandler(OnCheckAllClicked);
         // 
@@ -1323,7 +1323,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.checkFirstMenuItem.ShortcutKeys = ((System.Windows.Forms.Keys) (((System.Windows.Forms.Keys.D1 | System.Windows.Forms.Keys.Shift) 
                     | System.Windows.Forms.Keys.Control)));
         this.checkFirstMenuItem.Size = new System.Drawing.Size(418, 26);
-        this.checkFirstMenuItem.Tag = (object) StringTable.Get(854);
+        this.checkFirstMenuItem.Tag = StringTable.Get(854);
         this.checkFirstMenuItem.Text = StringTable.Get(855);
         this.checkFirstMenuItem.Click += new System.EventHandler(OnCheckByPositionClicked);
         // 
@@ -1334,7 +1334,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.checkLastMenuItem.ShortcutKeys = ((System.Windows.Forms.Keys) (((System.Windows.Forms.Keys.D2 | System.Windows.Forms.Keys.Shift) 
                     | System.Windows.Forms.Keys.Control)));
         this.checkLastMenuItem.Size = new System.Drawing.Size(418, 26);
-        this.checkLastMenuItem.Tag = (object) StringTable.Get(856);
+        this.checkLastMenuItem.Tag = StringTable.Get(856);
         this.checkLastMenuItem.Text = StringTable.Get(857);
         this.checkLastMenuItem.Click += new System.EventHandler(OnCheckByPositionClicked);
         // 
@@ -1343,7 +1343,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.uncheckFlaggedMenuItem.Image = Images.button_star_04_Image;
         this.uncheckFlaggedMenuItem.Name = "";
         this.uncheckFlaggedMenuItem.Size = new System.Drawing.Size(418, 26);
-        this.uncheckFlaggedMenuItem.Tag = (object) "";
+        this.uncheckFlaggedMenuItem.Tag = "";
         this.uncheckFlaggedMenuItem.Text = StringTable.Get(858);
         this.uncheckFlaggedMenuItem.Click += new System.EventHandler(OnCheckFlaggedClicked);
         // 
@@ -1353,7 +1353,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.checkByLocationMenuItem.Name = "";
         this.checkByLocationMenuItem.ShortcutKeys = ((System.Windows.Forms.Keys) ((System.Windows.Forms.Keys.Control | System.Windows.Forms.Keys.L)));
         this.checkByLocationMenuItem.Size = new System.Drawing.Size(418, 26);
-        this.checkByLocationMenuItem.Tag = (object) StringTable.Get(859);
+        this.checkByLocationMenuItem.Tag = StringTable.Get(859);
         this.checkByLocationMenuItem.Text = StringTable.Get(860);
         this.checkByLocationMenuItem.Click += new System.EventHandler(OnCheckByLocationClicked);
         // 
@@ -1366,7 +1366,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.uncheckFolderTreeMenuItem.ShortcutKeys = ((System.Windows.Forms.Keys) (((System.Windows.Forms.Keys.Shift | System.Windows.Forms.Keys.Control)
                     | System.Windows.Forms.Keys.D)));
         this.uncheckFolderTreeMenuItem.Size = new System.Drawing.Size(418, 26);
-        this.uncheckFolderTreeMenuItem.Tag = (object) StringTable.Get(861);
+        this.uncheckFolderTreeMenuItem.Tag = StringTable.Get(861);
         this.uncheckFolderTreeMenuItem.Text = StringTable.Get(862);
         this.uncheckFolderTreeMenuItem.Click += new System.EventHandler(OnCheckFolderTreeClicked);
         // 
@@ -1374,7 +1374,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         // 
         this.uncheckFolderMenuItem.Name = "";
         this.uncheckFolderMenuItem.Size = new System.Drawing.Size(258, 22);
-        this.uncheckFolderMenuItem.Tag = (object) StringTable.Get(863);
+        this.uncheckFolderMenuItem.Tag = StringTable.Get(863);
         this.uncheckFolderMenuItem.Text = StringTable.Get(864);
         this.uncheckFolderMenuItem.Click += new System.EventHandler(OnCheckFolderClicked);
         // 
@@ -1384,7 +1384,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.invertCheckMenuItem.Name = "";
         this.invertCheckMenuItem.ShortcutKeys = ((System.Windows.Forms.Keys) ((System.Windows.Forms.Keys.Control | System.Windows.Forms.Keys.I)));
         this.invertCheckMenuItem.Size = new System.Drawing.Size(418, 26);
-        this.invertCheckMenuItem.Tag = (object) StringTable.Get(457);
+        this.invertCheckMenuItem.Tag = StringTable.Get(457);
         this.invertCheckMenuItem.Text = StringTable.Get(599);
         this.invertCheckMenuItem.Click += new System.EventHandler(OnInvertCheckClicked);
         // 
@@ -1393,7 +1393,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.checkSameMenuItem.Name = "";
         this.checkSameMenuItem.ShortcutKeys = ((System.Windows.Forms.Keys) ((System.Windows.Forms.Keys.D1 | System.Windows.Forms.Keys.Alt)));
         this.checkSameMenuItem.Size = new System.Drawing.Size(418, 26);
-        this.checkSameMenuItem.Tag = (object) StringTable.Get(865);
+        this.checkSameMenuItem.Tag = StringTable.Get(865);
         this.checkSameMenuItem.Text = StringTable.Get(866);
         this.checkSameMenuItem.Visible = false;
         this.checkSameMenuItem.Click += new System.EventHandler(OnCheckSameClicked);
@@ -1407,7 +1407,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         // 
         this.openLocationMenuItem.Name = "";
         this.openLocationMenuItem.Size = new System.Drawing.Size(418, 26);
-        this.openLocationMenuItem.Tag = (object) StringTable.Get(645);
+        this.openLocationMenuItem.Tag = StringTable.Get(645);
         this.openLocationMenuItem.Text = StringTable.Get(645);
         this.openLocationMenuItem.Click += new System.EventHandler((System.Object sender, System.EventArgs e) =>
             {
@@ -1432,7 +1432,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
                 if (this.scanner.Progress.IsFinished == false)
                 {
                     int elapsedSeconds = (int) this.scanner.Progress.Stopwatch.Elapsed.TotalSeconds;
-                    this.elapsedLabel.Text = TimeSpan.FromSeconds((double) elapsedSeconds).ToString();
+                    this.elapsedLabel.Text = TimeSpan.FromSeconds(elapsedSeconds).ToString();
                 }
                 this.UpdateProgress();
                 this.tickWatch.Restart();
@@ -1466,7 +1466,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         // 
         this.groupsCaptionLabel.Name = "";
         this.groupsCaptionLabel.Size = new System.Drawing.Size(33, 29);
-        this.groupsCaptionLabel.Tag = (object) StringTable.Get(720);
+        this.groupsCaptionLabel.Tag = StringTable.Get(720);
         this.groupsCaptionLabel.Text = StringTable.Get(34);
         // 
         // groupsLabel
@@ -1493,7 +1493,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         // 
         this.sizeCaptionLabel.Name = "";
         this.sizeCaptionLabel.Size = new System.Drawing.Size(54, 29);
-        this.sizeCaptionLabel.Tag = (object) StringTable.Get(868);
+        this.sizeCaptionLabel.Tag = StringTable.Get(868);
         this.sizeCaptionLabel.Text = StringTable.Get(869);
         // 
         // sizeLabel
@@ -1516,7 +1516,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         // 
         this.checkedCaptionLabel.Name = "";
         this.checkedCaptionLabel.Size = new System.Drawing.Size(89, 29);
-        this.checkedCaptionLabel.Tag = (object) StringTable.Get(870);
+        this.checkedCaptionLabel.Tag = StringTable.Get(870);
         this.checkedCaptionLabel.Text = StringTable.Get(871);
         // 
         // checkedLabel
@@ -1559,7 +1559,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         // 
         this.elapsedCaptionLabel.Name = "";
         this.elapsedCaptionLabel.Size = new System.Drawing.Size(83, 29);
-        this.elapsedCaptionLabel.Tag = (object) StringTable.Get(872);
+        this.elapsedCaptionLabel.Tag = StringTable.Get(872);
         this.elapsedCaptionLabel.Text = StringTable.Get(873);
         // 
         // elapsedLabel
@@ -1616,7 +1616,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.completeGroupsCheckBox.Name = "";
         this.completeGroupsCheckBox.Size = new System.Drawing.Size(292, 17);
         this.completeGroupsCheckBox.TabIndex = 8;
-        this.completeGroupsCheckBox.Tag = (object) StringTable.Get(876);
+        this.completeGroupsCheckBox.Tag = StringTable.Get(876);
         this.completeGroupsCheckBox.Text = StringTable.Get(877);
         this.toolTip.SetToolTip(this.completeGroupsCheckBox, StringTable.Get(878));
         this.completeGroupsCheckBox.UseVisualStyleBackColor = true;
@@ -1669,7 +1669,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         // 
         // gridContainer.BottomToolStripPanel
         this.gridContainer.BottomToolStripPanel.RenderMode = ToolStripRenderMode.System;
-        this.gridContainer.BottomToolStripPanel.Tag = (object) "B";
+        this.gridContainer.BottomToolStripPanel.Tag = "B";
         // gridContainer.ContentPanel
         this.gridContainer.ContentPanel.Controls.Add(this.emptyLabel);
         this.gridContainer.ContentPanel.Controls.Add(this.gridPanel);
@@ -1678,17 +1678,17 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         // gridContainer.LeftToolStripPanel
         this.gridContainer.LeftToolStripPanel.Controls.Add(this.sideToolStrip);
         this.gridContainer.LeftToolStripPanel.RenderMode = ToolStripRenderMode.System;
-        this.gridContainer.LeftToolStripPanel.Tag = (object) "L";
+        this.gridContainer.LeftToolStripPanel.Tag = "L";
         this.gridContainer.Location = new System.Drawing.Point(0, 0);
         this.gridContainer.Name = "";
         // gridContainer.RightToolStripPanel
         this.gridContainer.RightToolStripPanel.RenderMode = ToolStripRenderMode.System;
-        this.gridContainer.RightToolStripPanel.Tag = (object) "R";
+        this.gridContainer.RightToolStripPanel.Tag = "R";
         this.gridContainer.Size = new System.Drawing.Size(836, 375);
         this.gridContainer.TabIndex = 7;
         // gridContainer.TopToolStripPanel
         this.gridContainer.TopToolStripPanel.RenderMode = ToolStripRenderMode.System;
-        this.gridContainer.TopToolStripPanel.Tag = (object) "T";
+        this.gridContainer.TopToolStripPanel.Tag = "T";
         // 
         // emptyLabel
         // 
@@ -1743,7 +1743,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.clearFiltersMenuItem.Image = Images.star3_Image;
         this.clearFiltersMenuItem.Name = "";
         this.clearFiltersMenuItem.Size = new System.Drawing.Size(152, 26);
-        this.clearFiltersMenuItem.Tag = (object) StringTable.Get(880);
+        this.clearFiltersMenuItem.Tag = StringTable.Get(880);
         this.clearFiltersMenuItem.Text = StringTable.Get(881);
         this.clearFiltersMenuItem.Click += new System.EventHandler((System.Object sender, System.EventArgs e) =>
             {
@@ -1823,7 +1823,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.filterLabel.Padding = new Padding(0, 4, 0, 0);
         this.filterLabel.Size = new System.Drawing.Size(42, 17);
         this.filterLabel.TabIndex = 0;
-        this.filterLabel.Tag = (object) StringTable.Get(882);
+        this.filterLabel.Tag = StringTable.Get(882);
         this.filterLabel.Text = StringTable.Get(882);
         this.filterLabel.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
         // 
@@ -1858,7 +1858,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.filterTextBox.Name = "";
         this.filterTextBox.Size = new System.Drawing.Size(50, 20);
         this.filterTextBox.TabIndex = 1;
-        this.filterTextBox.Tag = (object) StringTable.Get(883);
+        this.filterTextBox.Tag = StringTable.Get(883);
         this.filterTextBox.Text = StringTable.Get(884);
         this.filterTextBox.TextChanged += new System.EventHandler((System.Object sender, System.EventArgs e) =>
             {
@@ -1922,7 +1922,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
                 if (this.activeFilter == null || this.sizeUnitComboBox.SelectedIndex <= -1) return;
                 decimal sizeInBytes = this.sizeFilterValue.Value;
                 int[] unitFactors = new int[]{ 1, 1024, 1048576, 1073741824 };
-                sizeInBytes *= (decimal)unitFactors[Math.Min(this.sizeUnitComboBox.SelectedIndex, unitFactors.Length - 1)];
+                sizeInBytes *= unitFactors[Math.Min(this.sizeUnitComboBox.SelectedIndex, unitFactors.Length - 1)];
                 if ((decimal?)(this.activeFilter.Value as long?) != sizeInBytes)
                 {
                     this.activeFilter.Value = (long)sizeInBytes;
@@ -1940,7 +1940,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.sizeUnitComboBox.Name = "";
         this.sizeUnitComboBox.Size = new System.Drawing.Size(50, 21);
         this.sizeUnitComboBox.TabIndex = 2;
-        this.sizeUnitComboBox.Tag = (object) StringTable.Get(888);
+        this.sizeUnitComboBox.Tag = StringTable.Get(888);
         this.sizeUnitComboBox.SelectedIndexChanged += new System.EventHandler((System.Object sender, System.EventArgs e) =>
             {
                 if (this.activeFilter == null || this.sizeUnitComboBox.SelectedIndex <= -1) return;
@@ -2003,7 +2003,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.applyFilterButton.Name = "";
         this.applyFilterButton.Size = new System.Drawing.Size(79, 25);
         this.applyFilterButton.TabIndex = 4;
-        this.applyFilterButton.Tag = (object) StringTable.Get(890);
+        this.applyFilterButton.Tag = StringTable.Get(890);
         this.applyFilterButton.Text = StringTable.Get(891);
         this.applyFilterButton.TextImageRelation = System.Windows.Forms.TextImageRelation.ImageBeforeText;
         this.applyFilterButton.UseVisualStyleBackColor = true;
@@ -2057,7 +2057,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.anchorRuleButton.ImageTransparentColor = System.Drawing.Color.Magenta;
         this.anchorRuleButton.Name = "";
         this.anchorRuleButton.Size = new System.Drawing.Size(23, 24);
-        this.anchorRuleButton.Tag = (object) StringTable.Get(892);
+        this.anchorRuleButton.Tag = StringTable.Get(892);
         this.anchorRuleButton.Text = StringTable.Get(893);
         this.anchorRuleButton.CheckedChanged += new System.EventHandler((System.Object sender, System.EventArgs e) =>
             {
@@ -2090,7 +2090,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.hideFlaggedCheckBox.Name = "";
         this.hideFlaggedCheckBox.Size = new System.Drawing.Size(188, 17);
         this.hideFlaggedCheckBox.TabIndex = 11;
-        this.hideFlaggedCheckBox.Tag = (object) StringTable.Get(894);
+        this.hideFlaggedCheckBox.Tag = StringTable.Get(894);
         this.hideFlaggedCheckBox.Text = StringTable.Get(895);
         this.toolTip.SetToolTip(this.hideFlaggedCheckBox, StringTable.Get(896));
         this.hideFlaggedCheckBox.UseVisualStyleBackColor = true;
@@ -2105,7 +2105,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.newSearchButton.ImageTransparentColor = System.Drawing.Color.White;
         this.newSearchButton.Name = "";
         this.newSearchButton.Size = new System.Drawing.Size(102, 24);
-        this.newSearchButton.Tag = (object) StringTable.Get(900);
+        this.newSearchButton.Tag = StringTable.Get(900);
         this.newSearchButton.Text = StringTable.Get(901);
         this.newSearchButton.Click += new System.EventHandler(OnNewSearchClicked);
         // 
@@ -2120,7 +2120,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.findButton.ImageTransparentColor = System.Drawing.Color.Magenta;
         this.findButton.Name = "";
         this.findButton.Size = new System.Drawing.Size(97, 24);
-        this.findButton.Tag = (object) StringTable.Get(902);
+        this.findButton.Tag = StringTable.Get(902);
         this.findButton.Text = StringTable.Get(903);
         this.findButton.ToolTipText = StringTable.Get(904);
         this.findButton.Click += new System.EventHandler(OnFindClicked);
@@ -2130,8 +2130,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
                 string shortcutText = "(" + keysConverter.ConvertToString(Keys.F | Keys.Control) + ")";
                 if (StringUtil.HasText(findButton.ToolTipText) && !findButton.ToolTipText.Contains(shortcutText))
                 {
-                    ToolStripButton button = findButton;
-                    button.ToolTipText = button.ToolTipText + " " + shortcutText;
+                    findButton.ToolTipText += " " + shortcutText;
                 }
             });
         // 
@@ -2147,7 +2146,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.updateButton.ImageTransparentColor = System.Drawing.Color.White;
         this.updateButton.Name = "";
         this.updateButton.Size = new System.Drawing.Size(165, 24);
-        this.updateButton.Tag = (object) StringTable.Get(905);
+        this.updateButton.Tag = StringTable.Get(905);
         this.updateButton.Text = StringTable.Get(906);
         this.updateButton.TextDirection = ToolStripTextDirection.Horizontal;
         this.updateButton.Click += new System.EventHandler((System.Object sender, System.EventArgs e) =>
@@ -2197,7 +2196,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.showCheckedButton.ImageTransparentColor = System.Drawing.Color.Magenta;
         this.showCheckedButton.Name = "";
         this.showCheckedButton.Size = new System.Drawing.Size(122, 24);
-        this.showCheckedButton.Tag = (object) StringTable.Get(907);
+        this.showCheckedButton.Tag = StringTable.Get(907);
         this.showCheckedButton.Text = StringTable.Get(908);
         this.showCheckedButton.CheckedChanged += new System.EventHandler(ToggleCheckedImage);
         // 
@@ -2210,7 +2209,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         // 
         this.actionLabel.Name = "";
         this.actionLabel.Size = new System.Drawing.Size(97, 24);
-        this.actionLabel.Tag = (object) StringTable.Get(909);
+        this.actionLabel.Tag = StringTable.Get(909);
         this.actionLabel.Text = StringTable.Get(910);
         // 
         // actionDropDown
@@ -2223,7 +2222,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.actionDropDown.ImageTransparentColor = System.Drawing.Color.Magenta;
         this.actionDropDown.Name = "";
         this.actionDropDown.Size = new System.Drawing.Size(90, 24);
-        this.actionDropDown.Tag = (object) StringTable.Get(911);
+        this.actionDropDown.Tag = StringTable.Get(911);
         this.actionDropDown.Text = StringTable.Get(911);
         // 
         // actionMenuItem
@@ -2232,7 +2231,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.actionMenuItem.Image = Images.stopwatch2;
         this.actionMenuItem.Name = "";
         this.actionMenuItem.Size = new System.Drawing.Size(124, 22);
-        this.actionMenuItem.Tag = (object) StringTable.Get(911);
+        this.actionMenuItem.Tag = StringTable.Get(911);
         this.actionMenuItem.Text = StringTable.Get(911);
         this.actionMenuItem.ToolTipText = resources.GetString(StringTable.Get(912));
         this.actionMenuItem.Click += new System.EventHandler(RunMenuCommand);
@@ -2243,7 +2242,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.actionDangerMenuItem.Image = Images.bug;
         this.actionDangerMenuItem.Name = "";
         this.actionDangerMenuItem.Size = new System.Drawing.Size(124, 22);
-        this.actionDangerMenuItem.Tag = (object) StringTable.Get(913);
+        this.actionDangerMenuItem.Tag = StringTable.Get(913);
         this.actionDangerMenuItem.Text = StringTable.Get(913);
         this.actionDangerMenuItem.ToolTipText = resources.GetString(StringTable.Get(914));
         this.actionDangerMenuItem.Click += new System.EventHandler(RunMenuCommand);
@@ -2259,7 +2258,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.logButton.ImageTransparentColor = System.Drawing.Color.Magenta;
         this.logButton.Name = "";
         this.logButton.Size = new System.Drawing.Size(51, 24);
-        this.logButton.Tag = (object) StringTable.Get(915);
+        this.logButton.Tag = StringTable.Get(915);
         this.logButton.Text = StringTable.Get(915);
         this.logButton.Click += new System.EventHandler(ToggleLogWindow);
         // 
@@ -2274,7 +2273,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.toolWindowButton.ImageTransparentColor = System.Drawing.Color.Magenta;
         this.toolWindowButton.Name = "";
         this.toolWindowButton.Size = new System.Drawing.Size(78, 24);
-        this.toolWindowButton.Tag = (object) StringTable.Get(916);
+        this.toolWindowButton.Tag = StringTable.Get(916);
         this.toolWindowButton.Text = StringTable.Get(916);
         this.toolWindowButton.Click += new System.EventHandler((System.Object sender, System.EventArgs e) =>
             {
@@ -2329,7 +2328,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.fileMenu.ImageTransparentColor = System.Drawing.Color.Magenta;
         this.fileMenu.Name = "";
         this.fileMenu.Size = new System.Drawing.Size(57, 24);
-        this.fileMenu.Tag = (object) StringTable.Get(42);
+        this.fileMenu.Tag = StringTable.Get(42);
         this.fileMenu.Text = StringTable.Get(42);
         this.fileMenu.DropDownOpening += new System.EventHandler((System.Object arg0, System.EventArgs arg1) =>
             {
@@ -2349,7 +2348,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.saveResultsMenuItem.Name = "";
         this.saveResultsMenuItem.ShortcutKeys = ((System.Windows.Forms.Keys) ((System.Windows.Forms.Keys.Control | System.Windows.Forms.Keys.S)));
         this.saveResultsMenuItem.Size = new System.Drawing.Size(192, 22);
-        this.saveResultsMenuItem.Tag = (object) StringTable.Get(918);
+        this.saveResultsMenuItem.Tag = StringTable.Get(918);
         this.saveResultsMenuItem.Text = StringTable.Get(919);
         this.saveResultsMenuItem.Click += new System.EventHandler((System.Object sender, System.EventArgs e) =>
             {
@@ -2402,7 +2401,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.openResultsMenuItem.Name = "";
         this.openResultsMenuItem.ShortcutKeys = ((System.Windows.Forms.Keys) ((System.Windows.Forms.Keys.Control | System.Windows.Forms.Keys.O)));
         this.openResultsMenuItem.Size = new System.Drawing.Size(192, 22);
-        this.openResultsMenuItem.Tag = (object) StringTable.Get(920);
+        this.openResultsMenuItem.Tag = StringTable.Get(920);
         this.openResultsMenuItem.Text = StringTable.Get(921);
         this.openResultsMenuItem.Click += new System.EventHandler(OpenFileFromMenu);
         // 
@@ -2439,7 +2438,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.recentFilesMenuItem.Enabled = false;
         this.recentFilesMenuItem.Name = "";
         this.recentFilesMenuItem.Size = new System.Drawing.Size(192, 22);
-        this.recentFilesMenuItem.Tag = (object) StringTable.Get(232);
+        this.recentFilesMenuItem.Tag = StringTable.Get(232);
         this.recentFilesMenuItem.Text = StringTable.Get(925);
         // 
         // fileSeparator2
@@ -2451,7 +2450,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         // 
         this.exitMenuItem.Name = "";
         this.exitMenuItem.Size = new System.Drawing.Size(192, 22);
-        this.exitMenuItem.Tag = (object) StringTable.Get(926);
+        this.exitMenuItem.Tag = StringTable.Get(926);
         this.exitMenuItem.Text = StringTable.Get(926);
         this.exitMenuItem.Click += new System.EventHandler((System.Object sender, System.EventArgs e) =>
             {
@@ -2485,7 +2484,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.checkMenu.ImageTransparentColor = System.Drawing.Color.Lime;
         this.checkMenu.Name = "";
         this.checkMenu.Size = new System.Drawing.Size(70, 24);
-        this.checkMenu.Tag = (object) StringTable.Get(592);
+        this.checkMenu.Tag = StringTable.Get(592);
         this.checkMenu.Text = StringTable.Get(927);
         this.checkMenu.ToolTipText = StringTable.Get(927);
         this.checkMenu.DropDownOpening += new System.EventHandler((System.Object sender, System.EventArgs e) =>
@@ -2529,7 +2528,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.checkMenuAllItem.Name = "";
         this.checkMenuAllItem.ShortcutKeys = ((System.Windows.Forms.Keys) ((System.Windows.Forms.Keys.Control | System.Windows.Forms.Keys.A)));
         this.checkMenuAllItem.Size = new System.Drawing.Size(338, 22);
-        this.checkMenuAllItem.Tag = (object) StringTable.Get(665);
+        this.checkMenuAllItem.Tag = StringTable.Get(665);
         this.checkMenuAllItem.Text = StringTable.Get(666);
         this.checkMenuAllItem.ToolTipText = StringTable.Get(928);
         this.checkMenuAllItem.Click += new System.EventHandler(OnCheckAllClicked);
@@ -2540,7 +2539,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.checkMenuFirstItem.Name = "";
         this.checkMenuFirstItem.ShortcutKeys = ((System.Windows.Forms.Keys) ((System.Windows.Forms.Keys.D1 | System.Windows.Forms.Keys.Control)));
         this.checkMenuFirstItem.Size = new System.Drawing.Size(338, 22);
-        this.checkMenuFirstItem.Tag = (object) StringTable.Get(929);
+        this.checkMenuFirstItem.Tag = StringTable.Get(929);
         this.checkMenuFirstItem.Text = StringTable.Get(930);
         this.checkMenuFirstItem.ToolTipText = StringTable.Get(931);
         this.checkMenuFirstItem.Click += new System.EventHandler(OnCheckByPositionClicked);
@@ -2551,7 +2550,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.checkMenuLastItem.Name = "";
         this.checkMenuLastItem.ShortcutKeys = ((System.Windows.Forms.Keys) ((System.Windows.Forms.Keys.D2 | System.Windows.Forms.Keys.Control)));
         this.checkMenuLastItem.Size = new System.Drawing.Size(338, 22);
-        this.checkMenuLastItem.Tag = (object) StringTable.Get(932);
+        this.checkMenuLastItem.Tag = StringTable.Get(932);
         this.checkMenuLastItem.Text = StringTable.Get(933);
         this.checkMenuLastItem.ToolTipText = StringTable.Get(934);
         this.checkMenuLastItem.Click += new System.EventHandler(OnCheckByPositionClicked);
@@ -2562,7 +2561,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.checkMenuFolderItem.Name = "";
         this.checkMenuFolderItem.ShortcutKeys = ((System.Windows.Forms.Keys) ((System.Windows.Forms.Keys.Control | System.Windows.Forms.Keys.D)));
         this.checkMenuFolderItem.Size = new System.Drawing.Size(338, 22);
-        this.checkMenuFolderItem.Tag = (object) StringTable.Get(755);
+        this.checkMenuFolderItem.Tag = StringTable.Get(755);
         this.checkMenuFolderItem.Text = StringTable.Get(850);
         this.checkMenuFolderItem.ToolTipText = StringTable.Get(935);
         this.checkMenuFolderItem.Click += new System.EventHandler(OnCheckFolderClicked);
@@ -2572,7 +2571,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.checkMenuFolderTreeItem.Image = Images.network_Image;
         this.checkMenuFolderTreeItem.Name = "";
         this.checkMenuFolderTreeItem.Size = new System.Drawing.Size(338, 22);
-        this.checkMenuFolderTreeItem.Tag = (object) StringTable.Get(756);
+        this.checkMenuFolderTreeItem.Tag = StringTable.Get(756);
         this.checkMenuFolderTreeItem.Text = StringTable.Get(849);
         this.checkMenuFolderTreeItem.Click += new System.EventHandler(OnCheckFolderTreeClicked);
         // 
@@ -2581,7 +2580,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.checkMenuFlaggedItem.Image = Images.Gear_Image;
         this.checkMenuFlaggedItem.Name = "";
         this.checkMenuFlaggedItem.Size = new System.Drawing.Size(338, 22);
-        this.checkMenuFlaggedItem.Tag = (object) "1";
+        this.checkMenuFlaggedItem.Tag = "1";
         this.checkMenuFlaggedItem.Text = StringTable.Get(851);
         this.checkMenuFlaggedItem.Click += new System.EventHandler(OnCheckFlaggedClicked);
         // 
@@ -2591,7 +2590,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.checkMenuLocationItem.Name = "";
         this.checkMenuLocationItem.ShortcutKeys = ((System.Windows.Forms.Keys) ((System.Windows.Forms.Keys.Control | System.Windows.Forms.Keys.L)));
         this.checkMenuLocationItem.Size = new System.Drawing.Size(338, 22);
-        this.checkMenuLocationItem.Tag = (object) StringTable.Get(936);
+        this.checkMenuLocationItem.Tag = StringTable.Get(936);
         this.checkMenuLocationItem.Text = StringTable.Get(937);
         this.checkMenuLocationItem.ToolTipText = StringTable.Get(938);
         this.checkMenuLocationItem.Click += new System.EventHandler(OnCheckByLocationClicked);
@@ -2602,7 +2601,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.checkMenuFilterItem.Name = "";
         this.checkMenuFilterItem.ShortcutKeys = ((System.Windows.Forms.Keys)((System.Windows.Forms.Keys.Alt | System.Windows.Forms.Keys.Control | System.Windows.Forms.Keys.F)));
         this.checkMenuFilterItem.Size = new System.Drawing.Size(338, 22);
-        this.checkMenuFilterItem.Tag = (object) StringTable.Get(852);
+        this.checkMenuFilterItem.Tag = StringTable.Get(852);
         this.checkMenuFilterItem.Text = StringTable.Get(853);
         this.checkMenuFilterItem.ToolTipText = StringTable.Get(939);
         this.checkMenuFilterItem.Click += new System.EventHandler(OnCheckByFilterClicked);
@@ -2613,7 +2612,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.checkMenuInvertItem.Name = "";
         this.checkMenuInvertItem.ShortcutKeys = ((System.Windows.Forms.Keys) ((System.Windows.Forms.Keys.Control | System.Windows.Forms.Keys.I)));
         this.checkMenuInvertItem.Size = new System.Drawing.Size(338, 22);
-        this.checkMenuInvertItem.Tag = (object) StringTable.Get(457);
+        this.checkMenuInvertItem.Tag = StringTable.Get(457);
         this.checkMenuInvertItem.Text = StringTable.Get(599);
         this.checkMenuInvertItem.ToolTipText = StringTable.Get(940);
         this.checkMenuInvertItem.Click += new System.EventHandler(OnInvertCheckClicked);
@@ -2622,7 +2621,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         // 
         this.checkMenuRuleOneItem.Name = "";
         this.checkMenuRuleOneItem.Size = new System.Drawing.Size(338, 22);
-        this.checkMenuRuleOneItem.Tag = (object) StringTable.Get(941);
+        this.checkMenuRuleOneItem.Tag = StringTable.Get(941);
         this.checkMenuRuleOneItem.Text = StringTable.Get(942);
         this.checkMenuRuleOneItem.Click += new System.EventHandler(OnCheckRuleOneClicked);
         // 
@@ -2630,7 +2629,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         // 
         this.checkMenuRuleTwoItem.Name = "";
         this.checkMenuRuleTwoItem.Size = new System.Drawing.Size(338, 22);
-        this.checkMenuRuleTwoItem.Tag = (object) StringTable.Get(943);
+        this.checkMenuRuleTwoItem.Tag = StringTable.Get(943);
         this.checkMenuRuleTwoItem.Text = StringTable.Get(944);
         this.checkMenuRuleTwoItem.Click += new System.EventHandler(OnCheckRuleTwoClicked);
         // 
@@ -2639,7 +2638,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.checkMenuMatchRulesItem.Name = "";
         this.checkMenuMatchRulesItem.ShortcutKeys = ((System.Windows.Forms.Keys) ((System.Windows.Forms.Keys.Control | System.Windows.Forms.Keys.R)));
         this.checkMenuMatchRulesItem.Size = new System.Drawing.Size(338, 22);
-        this.checkMenuMatchRulesItem.Tag = (object) StringTable.Get(945);
+        this.checkMenuMatchRulesItem.Tag = StringTable.Get(945);
         this.checkMenuMatchRulesItem.Text = StringTable.Get(946);
         this.checkMenuMatchRulesItem.ToolTipText = StringTable.Get(947);
         this.checkMenuMatchRulesItem.Click += new System.EventHandler(OnApplyMatchRulesClicked);
@@ -2648,7 +2647,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         // 
         this.checkMenuMatchingItem.Name = "";
         this.checkMenuMatchingItem.Size = new System.Drawing.Size(338, 22);
-        this.checkMenuMatchingItem.Tag = (object) StringTable.Get(948);
+        this.checkMenuMatchingItem.Tag = StringTable.Get(948);
         this.checkMenuMatchingItem.Text = StringTable.Get(949);
         this.checkMenuMatchingItem.Visible = false;
         this.checkMenuMatchingItem.Click += new System.EventHandler(SelectMatchingRows);
@@ -2657,7 +2656,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         // 
         this.checkMenuMatchingAltItem.Name = "";
         this.checkMenuMatchingAltItem.Size = new System.Drawing.Size(338, 22);
-        this.checkMenuMatchingAltItem.Tag = (object) StringTable.Get(950);
+        this.checkMenuMatchingAltItem.Tag = StringTable.Get(950);
         this.checkMenuMatchingAltItem.Text = StringTable.Get(951);
         this.checkMenuMatchingAltItem.Visible = false;
         this.checkMenuMatchingAltItem.Click += new System.EventHandler(SelectMatchingRows);
@@ -2666,7 +2665,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         // 
         this.checkMenuWholeGroupsItem.Name = "";
         this.checkMenuWholeGroupsItem.Size = new System.Drawing.Size(338, 22);
-        this.checkMenuWholeGroupsItem.Tag = (object) StringTable.Get(952);
+        this.checkMenuWholeGroupsItem.Tag = StringTable.Get(952);
         this.checkMenuWholeGroupsItem.Text = StringTable.Get(953);
         this.checkMenuWholeGroupsItem.Click += new System.EventHandler((System.Object sender, System.EventArgs e) =>
             {
@@ -2696,7 +2695,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.uncheckMenu.ImageTransparentColor = System.Drawing.Color.Lime;
         this.uncheckMenu.Name = "";
         this.uncheckMenu.Size = new System.Drawing.Size(84, 24);
-        this.uncheckMenu.Tag = (object) StringTable.Get(598);
+        this.uncheckMenu.Tag = StringTable.Get(598);
         this.uncheckMenu.Text = StringTable.Get(954);
         this.uncheckMenu.DropDownOpening += new System.EventHandler((System.Object sender, System.EventArgs e) =>
             {
@@ -2740,7 +2739,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.uncheckMenuAllItem.ShortcutKeys = ((System.Windows.Forms.Keys) (((System.Windows.Forms.Keys.Shift | System.Windows.Forms.Keys.Control)
                     | System.Windows.Forms.Keys.A)));
         this.uncheckMenuAllItem.Size = new System.Drawing.Size(398, 22);
-        this.uncheckMenuAllItem.Tag = (object) StringTable.Get(667);
+        this.uncheckMenuAllItem.Tag = StringTable.Get(667);
         this.uncheckMenuAllItem.Text = StringTable.Get(668);
         this.uncheckMenuAllItem.ToolTipText = StringTable.Get(955);
         this.uncheckMenuAllItem.Click += new System.EventHandler(OnCheckAllClicked);
@@ -2752,7 +2751,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.uncheckMenuFirstItem.ShortcutKeys = ((System.Windows.Forms.Keys) (((System.Windows.Forms.Keys.D1 | System.Windows.Forms.Keys.Shift) 
                     | System.Windows.Forms.Keys.Control)));
         this.uncheckMenuFirstItem.Size = new System.Drawing.Size(398, 22);
-        this.uncheckMenuFirstItem.Tag = (object) StringTable.Get(854);
+        this.uncheckMenuFirstItem.Tag = StringTable.Get(854);
         this.uncheckMenuFirstItem.Text = StringTable.Get(956);
         this.uncheckMenuFirstItem.ToolTipText = StringTable.Get(957);
         this.uncheckMenuFirstItem.Click += new System.EventHandler(OnCheckByPositionClicked);
@@ -2764,7 +2763,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.uncheckMenuLastItem.ShortcutKeys = ((System.Windows.Forms.Keys) (((System.Windows.Forms.Keys.D2 | System.Windows.Forms.Keys.Shift) 
                     | System.Windows.Forms.Keys.Control)));
         this.uncheckMenuLastItem.Size = new System.Drawing.Size(398, 22);
-        this.uncheckMenuLastItem.Tag = (object) StringTable.Get(856);
+        this.uncheckMenuLastItem.Tag = StringTable.Get(856);
         this.uncheckMenuLastItem.Text = StringTable.Get(958);
         this.uncheckMenuLastItem.ToolTipText = StringTable.Get(959);
         this.uncheckMenuLastItem.Click += new System.EventHandler(OnCheckByPositionClicked);
@@ -2776,7 +2775,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.uncheckMenuFolderItem.ShortcutKeys = ((System.Windows.Forms.Keys) (((System.Windows.Forms.Keys.Shift | System.Windows.Forms.Keys.Control)
                     | System.Windows.Forms.Keys.D)));
         this.uncheckMenuFolderItem.Size = new System.Drawing.Size(398, 22);
-        this.uncheckMenuFolderItem.Tag = (object) StringTable.Get(863);
+        this.uncheckMenuFolderItem.Tag = StringTable.Get(863);
         this.uncheckMenuFolderItem.Text = StringTable.Get(864);
         this.uncheckMenuFolderItem.ToolTipText = StringTable.Get(960);
         this.uncheckMenuFolderItem.Click += new System.EventHandler(OnCheckFolderClicked);
@@ -2786,7 +2785,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.uncheckMenuFolderTreeItem.Image = Images.star1_Image;
         this.uncheckMenuFolderTreeItem.Name = "";
         this.uncheckMenuFolderTreeItem.Size = new System.Drawing.Size(398, 22);
-        this.uncheckMenuFolderTreeItem.Tag = (object) StringTable.Get(861);
+        this.uncheckMenuFolderTreeItem.Tag = StringTable.Get(861);
         this.uncheckMenuFolderTreeItem.Text = StringTable.Get(862);
         this.uncheckMenuFolderTreeItem.Click += new System.EventHandler(OnCheckFolderTreeClicked);
         // 
@@ -2795,7 +2794,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.uncheckMenuFlaggedItem.Image = Images.button_star_04_Image;
         this.uncheckMenuFlaggedItem.Name = "";
         this.uncheckMenuFlaggedItem.Size = new System.Drawing.Size(398, 22);
-        this.uncheckMenuFlaggedItem.Tag = (object) "";
+        this.uncheckMenuFlaggedItem.Tag = "";
         this.uncheckMenuFlaggedItem.Text = StringTable.Get(858);
         this.uncheckMenuFlaggedItem.Click += new System.EventHandler(OnCheckFlaggedClicked);
         // 
@@ -2806,7 +2805,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.uncheckMenuLocationItem.ShortcutKeys = ((System.Windows.Forms.Keys) (((System.Windows.Forms.Keys.Shift | System.Windows.Forms.Keys.Control)
                     | System.Windows.Forms.Keys.L)));
         this.uncheckMenuLocationItem.Size = new System.Drawing.Size(398, 22);
-        this.uncheckMenuLocationItem.Tag = (object) StringTable.Get(859);
+        this.uncheckMenuLocationItem.Tag = StringTable.Get(859);
         this.uncheckMenuLocationItem.Text = StringTable.Get(961);
         this.uncheckMenuLocationItem.ToolTipText = StringTable.Get(962);
         this.uncheckMenuLocationItem.Click += new System.EventHandler(OnCheckByLocationClicked);
@@ -2816,7 +2815,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.uncheckMenuTopRankItem.Image = Images.button_star_08_Image;
         this.uncheckMenuTopRankItem.Name = "";
         this.uncheckMenuTopRankItem.Size = new System.Drawing.Size(398, 22);
-        this.uncheckMenuTopRankItem.Tag = (object) StringTable.Get(963);
+        this.uncheckMenuTopRankItem.Tag = StringTable.Get(963);
         this.uncheckMenuTopRankItem.Text = StringTable.Get(964);
         this.uncheckMenuTopRankItem.Click += new System.EventHandler((System.Object sender, System.EventArgs e) =>
             {
@@ -2827,7 +2826,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         // 
         this.uncheckMenuSameItem.Name = "";
         this.uncheckMenuSameItem.Size = new System.Drawing.Size(398, 22);
-        this.uncheckMenuSameItem.Tag = (object) StringTable.Get(865);
+        this.uncheckMenuSameItem.Tag = StringTable.Get(865);
         this.uncheckMenuSameItem.Text = StringTable.Get(866);
         this.uncheckMenuSameItem.ToolTipText = resources.GetString(StringTable.Get(965));
         this.uncheckMenuSameItem.Click += new System.EventHandler(OnCheckSameClicked);
@@ -2838,7 +2837,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.uncheckMenuMatchRulesItem.ShortcutKeys = ((System.Windows.Forms.Keys) (((System.Windows.Forms.Keys.Shift | System.Windows.Forms.Keys.Control)
                     | System.Windows.Forms.Keys.R)));
         this.uncheckMenuMatchRulesItem.Size = new System.Drawing.Size(398, 22);
-        this.uncheckMenuMatchRulesItem.Tag = (object) StringTable.Get(966);
+        this.uncheckMenuMatchRulesItem.Tag = StringTable.Get(966);
         this.uncheckMenuMatchRulesItem.Text = StringTable.Get(967);
         this.uncheckMenuMatchRulesItem.ToolTipText = StringTable.Get(968);
         this.uncheckMenuMatchRulesItem.Click += new System.EventHandler(OnApplyMatchRulesClicked);
@@ -2849,7 +2848,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.uncheckMenuUnprotectedItem.ShortcutKeys = ((System.Windows.Forms.Keys) (((System.Windows.Forms.Keys.Shift | System.Windows.Forms.Keys.Control)
                     | System.Windows.Forms.Keys.P)));
         this.uncheckMenuUnprotectedItem.Size = new System.Drawing.Size(398, 22);
-        this.uncheckMenuUnprotectedItem.Tag = (object) StringTable.Get(969);
+        this.uncheckMenuUnprotectedItem.Tag = StringTable.Get(969);
         this.uncheckMenuUnprotectedItem.Text = StringTable.Get(970);
         this.uncheckMenuUnprotectedItem.ToolTipText = resources.GetString(StringTable.Get(971));
         this.uncheckMenuUnprotectedItem.Click += new System.EventHandler((System.Object sender, System.EventArgs e) =>
@@ -2861,7 +2860,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         // 
         this.uncheckMenuRuleOneItem.Name = "";
         this.uncheckMenuRuleOneItem.Size = new System.Drawing.Size(398, 22);
-        this.uncheckMenuRuleOneItem.Tag = (object) StringTable.Get(972);
+        this.uncheckMenuRuleOneItem.Tag = StringTable.Get(972);
         this.uncheckMenuRuleOneItem.Text = StringTable.Get(973);
         this.uncheckMenuRuleOneItem.Click += new System.EventHandler(OnCheckRuleOneClicked);
         // 
@@ -2869,7 +2868,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         // 
         this.uncheckMenuRuleTwoItem.Name = "";
         this.uncheckMenuRuleTwoItem.Size = new System.Drawing.Size(398, 22);
-        this.uncheckMenuRuleTwoItem.Tag = (object) StringTable.Get(974);
+        this.uncheckMenuRuleTwoItem.Tag = StringTable.Get(974);
         this.uncheckMenuRuleTwoItem.Text = StringTable.Get(975);
         this.uncheckMenuRuleTwoItem.Click += new System.EventHandler(OnCheckRuleTwoClicked);
         // 
@@ -2877,7 +2876,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         // 
         this.uncheckMenuMatchingItem.Name = "";
         this.uncheckMenuMatchingItem.Size = new System.Drawing.Size(398, 22);
-        this.uncheckMenuMatchingItem.Tag = (object) StringTable.Get(976);
+        this.uncheckMenuMatchingItem.Tag = StringTable.Get(976);
         this.uncheckMenuMatchingItem.Text = StringTable.Get(977);
         this.uncheckMenuMatchingItem.Visible = false;
         this.uncheckMenuMatchingItem.Click += new System.EventHandler(SelectMatchingRows);
@@ -2886,7 +2885,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         // 
         this.uncheckMenuMatchingAltItem.Name = "";
         this.uncheckMenuMatchingAltItem.Size = new System.Drawing.Size(398, 22);
-        this.uncheckMenuMatchingAltItem.Tag = (object) StringTable.Get(978);
+        this.uncheckMenuMatchingAltItem.Tag = StringTable.Get(978);
         this.uncheckMenuMatchingAltItem.Text = StringTable.Get(979);
         this.uncheckMenuMatchingAltItem.Visible = false;
         this.uncheckMenuMatchingAltItem.Click += new System.EventHandler(SelectMatchingRows);
@@ -2895,7 +2894,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         // 
         this.uncheckMenuWholeGroupsItem.Name = "";
         this.uncheckMenuWholeGroupsItem.Size = new System.Drawing.Size(398, 22);
-        this.uncheckMenuWholeGroupsItem.Tag = (object) StringTable.Get(980);
+        this.uncheckMenuWholeGroupsItem.Tag = StringTable.Get(980);
         this.uncheckMenuWholeGroupsItem.Text = StringTable.Get(981);
         this.uncheckMenuWholeGroupsItem.Click += new System.EventHandler((System.Object sender, System.EventArgs e) =>
             {
@@ -2918,7 +2917,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.groupMenu.Image = Images.ToolsEditView;
         this.groupMenu.Name = "";
         this.groupMenu.Size = new System.Drawing.Size(191, 24);
-        this.groupMenu.Tag = (object) StringTable.Get(982);
+        this.groupMenu.Tag = StringTable.Get(982);
         this.groupMenu.Text = StringTable.Get(983);
         this.groupMenu.DropDownOpening += new System.EventHandler((System.Object sender, System.EventArgs e) =>
             {
@@ -2960,7 +2959,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         // 
         this.groupFirstItem.Name = "";
         this.groupFirstItem.Size = new System.Drawing.Size(365, 22);
-        this.groupFirstItem.Tag = (object) StringTable.Get(465);
+        this.groupFirstItem.Tag = StringTable.Get(465);
         this.groupFirstItem.Text = StringTable.Get(984);
         this.groupFirstItem.Click += new System.EventHandler((System.Object sender, System.EventArgs e) =>
             {
@@ -2971,7 +2970,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         // 
         this.groupLastItem.Name = "";
         this.groupLastItem.Size = new System.Drawing.Size(365, 22);
-        this.groupLastItem.Tag = (object) StringTable.Get(466);
+        this.groupLastItem.Tag = StringTable.Get(466);
         this.groupLastItem.Text = StringTable.Get(985);
         this.groupLastItem.Click += new System.EventHandler((System.Object sender, System.EventArgs e) =>
             {
@@ -2982,7 +2981,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         // 
         this.groupByKindItem.Name = "";
         this.groupByKindItem.Size = new System.Drawing.Size(365, 22);
-        this.groupByKindItem.Tag = (object) StringTable.Get(986);
+        this.groupByKindItem.Tag = StringTable.Get(986);
         this.groupByKindItem.Text = StringTable.Get(987);
         this.groupByKindItem.Click += new System.EventHandler((System.Object sender, System.EventArgs e) =>
             {
@@ -2998,7 +2997,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         // 
         this.groupTopRankItem.Name = "";
         this.groupTopRankItem.Size = new System.Drawing.Size(365, 22);
-        this.groupTopRankItem.Tag = (object) StringTable.Get(467);
+        this.groupTopRankItem.Tag = StringTable.Get(467);
         this.groupTopRankItem.Text = StringTable.Get(988);
         this.groupTopRankItem.Click += new System.EventHandler((System.Object sender, System.EventArgs e) =>
             {
@@ -3009,7 +3008,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         // 
         this.groupShortestPathItem.Name = "";
         this.groupShortestPathItem.Size = new System.Drawing.Size(365, 22);
-        this.groupShortestPathItem.Tag = (object) StringTable.Get(468);
+        this.groupShortestPathItem.Tag = StringTable.Get(468);
         this.groupShortestPathItem.Text = StringTable.Get(989);
         this.groupShortestPathItem.Click += new System.EventHandler((System.Object sender, System.EventArgs e) =>
             {
@@ -3020,7 +3019,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         // 
         this.groupFlaggedItem.Name = "";
         this.groupFlaggedItem.Size = new System.Drawing.Size(365, 22);
-        this.groupFlaggedItem.Tag = (object) StringTable.Get(990);
+        this.groupFlaggedItem.Tag = StringTable.Get(990);
         this.groupFlaggedItem.Text = StringTable.Get(991);
         this.groupFlaggedItem.Click += new System.EventHandler((System.Object sender, System.EventArgs e) =>
             {
@@ -3031,7 +3030,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         // 
         this.groupProtectedItem.Name = "";
         this.groupProtectedItem.Size = new System.Drawing.Size(365, 22);
-        this.groupProtectedItem.Tag = (object) StringTable.Get(472);
+        this.groupProtectedItem.Tag = StringTable.Get(472);
         this.groupProtectedItem.Text = StringTable.Get(992);
         this.groupProtectedItem.Click += new System.EventHandler((System.Object sender, System.EventArgs e) =>
             {
@@ -3042,7 +3041,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         // 
         this.groupNewestItem.Name = "";
         this.groupNewestItem.Size = new System.Drawing.Size(365, 22);
-        this.groupNewestItem.Tag = (object) StringTable.Get(993);
+        this.groupNewestItem.Tag = StringTable.Get(993);
         this.groupNewestItem.Text = StringTable.Get(994);
         this.groupNewestItem.Click += new System.EventHandler((System.Object sender, System.EventArgs e) =>
             {
@@ -3053,7 +3052,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         // 
         this.groupOldestItem.Name = "";
         this.groupOldestItem.Size = new System.Drawing.Size(365, 22);
-        this.groupOldestItem.Tag = (object) StringTable.Get(995);
+        this.groupOldestItem.Tag = StringTable.Get(995);
         this.groupOldestItem.Text = StringTable.Get(996);
         this.groupOldestItem.Click += new System.EventHandler((System.Object sender, System.EventArgs e) =>
             {
@@ -3064,7 +3063,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         // 
         this.groupMatchingItem.Name = "";
         this.groupMatchingItem.Size = new System.Drawing.Size(365, 22);
-        this.groupMatchingItem.Tag = (object) StringTable.Get(997);
+        this.groupMatchingItem.Tag = StringTable.Get(997);
         this.groupMatchingItem.Text = StringTable.Get(998);
         this.groupMatchingItem.Click += new System.EventHandler((System.Object sender, System.EventArgs e) =>
             {
@@ -3081,7 +3080,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.viewDropDown.ImageTransparentColor = System.Drawing.Color.Magenta;
         this.viewDropDown.Name = "";
         this.viewDropDown.Size = new System.Drawing.Size(98, 24);
-        this.viewDropDown.Tag = (object) StringTable.Get(999);
+        this.viewDropDown.Tag = StringTable.Get(999);
         this.viewDropDown.Text = StringTable.Get(999);
         this.viewDropDown.ToolTipText = StringTable.Get(1000);
         this.viewDropDown.MouseHover += new System.EventHandler(OpenDropDownOnClick);
@@ -3104,7 +3103,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.settingsMenu.ImageTransparentColor = System.Drawing.Color.Magenta;
         this.settingsMenu.Name = "";
         this.settingsMenu.Size = new System.Drawing.Size(81, 24);
-        this.settingsMenu.Tag = (object) StringTable.Get(99);
+        this.settingsMenu.Tag = StringTable.Get(99);
         this.settingsMenu.Text = StringTable.Get(99);
         // 
         // languageMenuItem
@@ -3114,7 +3113,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.encodingSeparator});
         this.languageMenuItem.Name = "";
         this.languageMenuItem.Size = new System.Drawing.Size(313, 22);
-        this.languageMenuItem.Tag = (object) StringTable.Get(501);
+        this.languageMenuItem.Tag = StringTable.Get(501);
         this.languageMenuItem.Text = StringTable.Get(501);
         this.languageMenuItem.ToolTipText = StringTable.Get(1001);
         // 
@@ -3140,7 +3139,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.fontLargeMenuItem});
         this.fontSizeMenuItem.Name = "";
         this.fontSizeMenuItem.Size = new System.Drawing.Size(313, 22);
-        this.fontSizeMenuItem.Tag = (object) StringTable.Get(1002);
+        this.fontSizeMenuItem.Tag = StringTable.Get(1002);
         this.fontSizeMenuItem.Text = StringTable.Get(1003);
         // 
         // fontSmallMenuItem
@@ -3149,7 +3148,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.fontSmallMenuItem.CheckState = System.Windows.Forms.CheckState.Checked;
         this.fontSmallMenuItem.Name = "";
         this.fontSmallMenuItem.Size = new System.Drawing.Size(119, 22);
-        this.fontSmallMenuItem.Tag = (object) StringTable.Get(1004);
+        this.fontSmallMenuItem.Tag = StringTable.Get(1004);
         this.fontSmallMenuItem.Text = StringTable.Get(1005);
         this.fontSmallMenuItem.Click += new System.EventHandler(OnFontSizeSelected);
         // 
@@ -3157,7 +3156,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         // 
         this.fontMediumMenuItem.Name = "";
         this.fontMediumMenuItem.Size = new System.Drawing.Size(119, 22);
-        this.fontMediumMenuItem.Tag = (object) StringTable.Get(1006);
+        this.fontMediumMenuItem.Tag = StringTable.Get(1006);
         this.fontMediumMenuItem.Text = StringTable.Get(1007);
         this.fontMediumMenuItem.Click += new System.EventHandler(OnFontSizeSelected);
         // 
@@ -3165,7 +3164,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         // 
         this.fontLargeMenuItem.Name = "";
         this.fontLargeMenuItem.Size = new System.Drawing.Size(119, 22);
-        this.fontLargeMenuItem.Tag = (object) StringTable.Get(1008);
+        this.fontLargeMenuItem.Tag = StringTable.Get(1008);
         this.fontLargeMenuItem.Text = StringTable.Get(1009);
         this.fontLargeMenuItem.Click += new System.EventHandler(OnFontSizeSelected);
         // 
@@ -3175,7 +3174,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.showSizesMenuItem.CheckState = System.Windows.Forms.CheckState.Checked;
         this.showSizesMenuItem.Name = "";
         this.showSizesMenuItem.Size = new System.Drawing.Size(313, 22);
-        this.showSizesMenuItem.Tag = (object) StringTable.Get(183);
+        this.showSizesMenuItem.Tag = StringTable.Get(183);
         this.showSizesMenuItem.Text = StringTable.Get(1010);
         this.showSizesMenuItem.ToolTipText = resources.GetString(StringTable.Get(1011));
         this.showSizesMenuItem.Click += new System.EventHandler((System.Object sender, System.EventArgs e) =>
@@ -3188,7 +3187,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.portableMenuItem.Image = Images.button_star_01_Image;
         this.portableMenuItem.Name = "";
         this.portableMenuItem.Size = new System.Drawing.Size(313, 22);
-        this.portableMenuItem.Tag = (object) StringTable.Get(1012);
+        this.portableMenuItem.Tag = StringTable.Get(1012);
         this.portableMenuItem.Text = StringTable.Get(1013);
         this.portableMenuItem.Click += new System.EventHandler((System.Object sender, System.EventArgs e) =>
             {
@@ -3200,7 +3199,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         // 
         this.keyBindingsMenuItem.Name = "";
         this.keyBindingsMenuItem.Size = new System.Drawing.Size(313, 22);
-        this.keyBindingsMenuItem.Tag = (object) StringTable.Get(1014);
+        this.keyBindingsMenuItem.Tag = StringTable.Get(1014);
         this.keyBindingsMenuItem.Text = StringTable.Get(1015);
         this.keyBindingsMenuItem.Click += new System.EventHandler((System.Object sender, System.EventArgs e) =>
             {
@@ -3225,7 +3224,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         // 
         this.settingsExtrasMenuItem.Name = "";
         this.settingsExtrasMenuItem.Size = new System.Drawing.Size(313, 22);
-        this.settingsExtrasMenuItem.Tag = (object) StringTable.Get(583);
+        this.settingsExtrasMenuItem.Tag = StringTable.Get(583);
         this.settingsExtrasMenuItem.Text = StringTable.Get(836);
         this.settingsExtrasMenuItem.Click += new System.EventHandler(OnExtrasClicked);
         // 
@@ -3249,7 +3248,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.helpMenu.ImageTransparentColor = System.Drawing.Color.Magenta;
         this.helpMenu.Name = "";
         this.helpMenu.Size = new System.Drawing.Size(47, 19);
-        this.helpMenu.Tag = (object) StringTable.Get(1016);
+        this.helpMenu.Tag = StringTable.Get(1016);
         this.helpMenu.Text = StringTable.Get(1016);
         // 
         // helpMenuItem
@@ -3257,7 +3256,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.helpMenuItem.Image = Images.Print_Image;
         this.helpMenuItem.Name = "";
         this.helpMenuItem.Size = new System.Drawing.Size(285, 22);
-        this.helpMenuItem.Tag = (object) StringTable.Get(1017);
+        this.helpMenuItem.Tag = StringTable.Get(1017);
         this.helpMenuItem.Text = StringTable.Get(1018);
         this.helpMenuItem.ToolTipText = StringTable.Get(1019);
         this.helpMenuItem.Click += new System.EventHandler(OnAboutClicked);
@@ -3269,7 +3268,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.startAppMenuItem.Image = Images.button_star_10_Image;
         this.startAppMenuItem.Name = "";
         this.startAppMenuItem.Size = new System.Drawing.Size(285, 22);
-        this.startAppMenuItem.Tag = (object) StringTable.Get(1021);
+        this.startAppMenuItem.Tag = StringTable.Get(1021);
         this.startAppMenuItem.Text = StringTable.Get(1022);
         this.startAppMenuItem.Click += new System.EventHandler((System.Object sender, System.EventArgs e) =>
             {
@@ -3283,7 +3282,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.supportMenuItem.Image = Images.ToolsAlign_Arrange_BringForwardHS;
         this.supportMenuItem.Name = "";
         this.supportMenuItem.Size = new System.Drawing.Size(285, 22);
-        this.supportMenuItem.Tag = (object) StringTable.Get(1023);
+        this.supportMenuItem.Tag = StringTable.Get(1023);
         this.supportMenuItem.Text = StringTable.Get(1024);
         this.supportMenuItem.Click += new System.EventHandler((System.Object sender, System.EventArgs e) =>
             {
@@ -3300,7 +3299,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.bugReportMenuItem.Image = Images.network_computer_Image;
         this.bugReportMenuItem.Name = "";
         this.bugReportMenuItem.Size = new System.Drawing.Size(285, 22);
-        this.bugReportMenuItem.Tag = (object) StringTable.Get(1025);
+        this.bugReportMenuItem.Tag = StringTable.Get(1025);
         this.bugReportMenuItem.Text = StringTable.Get(1026);
         this.bugReportMenuItem.Click += new System.EventHandler((System.Object sender, System.EventArgs e) =>
             {
@@ -3320,8 +3319,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
                 if (clickedItem == null) return;
                 if (clickedItem == this.backgroundLoadMenuItem)
                     this.backgroundLoadMenuItem.Enabled = false;
-                object tag = clickedItem.Tag;
-                this.StartBackgroundLoad(tag);
+                this.StartBackgroundLoad(clickedItem.Tag);
             });
         // 
         // helpSeparator
@@ -3334,7 +3332,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.aboutMenuItem.Image = Images.fugitive_Image;
         this.aboutMenuItem.Name = "";
         this.aboutMenuItem.Size = new System.Drawing.Size(285, 22);
-        this.aboutMenuItem.Tag = (object) StringTable.Get(1029);
+        this.aboutMenuItem.Tag = StringTable.Get(1029);
         this.aboutMenuItem.Text = StringTable.Get(1030);
         this.aboutMenuItem.ToolTipText = StringTable.Get(1030);
         this.aboutMenuItem.Click += new System.EventHandler((System.Object sender, System.EventArgs e) =>
@@ -3453,7 +3451,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         this.groupModeLabel.Name = "";
         this.groupModeLabel.Size = new System.Drawing.Size(127, 13);
         this.groupModeLabel.TabIndex = 0;
-        this.groupModeLabel.Tag = (object) StringTable.Get(1036);
+        this.groupModeLabel.Tag = StringTable.Get(1036);
         this.groupModeLabel.Text = StringTable.Get(1037);
         this.groupModeLabel.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
         // 
@@ -3469,7 +3467,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         // 
         this.copyTextMenuItem.Name = "";
         this.copyTextMenuItem.Size = new System.Drawing.Size(145, 22);
-        this.copyTextMenuItem.Tag = (object) StringTable.Get(1038);
+        this.copyTextMenuItem.Tag = StringTable.Get(1038);
         this.copyTextMenuItem.Text = StringTable.Get(1039);
         // 
         // spareTimer
@@ -3489,7 +3487,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         // 
         this.copyWithFoldersMenuItem.Name = "";
         this.copyWithFoldersMenuItem.Size = new System.Drawing.Size(251, 22);
-        this.copyWithFoldersMenuItem.Tag = (object) StringTable.Get(706);
+        this.copyWithFoldersMenuItem.Tag = StringTable.Get(706);
         this.copyWithFoldersMenuItem.Text = StringTable.Get(707);
         // 
         // moveFlaggedFilesMenuItem
@@ -3510,7 +3508,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         // 
         this.clearLogMenuItem.Name = "";
         this.clearLogMenuItem.Size = new System.Drawing.Size(163, 22);
-        this.clearLogMenuItem.Tag = (object) StringTable.Get(1040);
+        this.clearLogMenuItem.Tag = StringTable.Get(1040);
         this.clearLogMenuItem.Text = StringTable.Get(1041);
         // 
         // toolbarContextMenu
@@ -3529,7 +3527,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         // 
         this.toolbarNewSearchItem.Name = "";
         this.toolbarNewSearchItem.Size = new System.Drawing.Size(157, 22);
-        this.toolbarNewSearchItem.Tag = (object) StringTable.Get(900);
+        this.toolbarNewSearchItem.Tag = StringTable.Get(900);
         this.toolbarNewSearchItem.Text = StringTable.Get(900);
         this.toolbarNewSearchItem.Click += new System.EventHandler(OnNewSearchClicked);
         // 
@@ -3537,7 +3535,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         // 
         this.toolbarShowCheckedItem.Name = "";
         this.toolbarShowCheckedItem.Size = new System.Drawing.Size(157, 22);
-        this.toolbarShowCheckedItem.Tag = (object) StringTable.Get(907);
+        this.toolbarShowCheckedItem.Tag = StringTable.Get(907);
         this.toolbarShowCheckedItem.Text = StringTable.Get(907);
         this.toolbarShowCheckedItem.Click += new System.EventHandler(ToggleCheckedImage);
         // 
@@ -3545,7 +3543,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         // 
         this.toolbarFindItem.Name = "";
         this.toolbarFindItem.Size = new System.Drawing.Size(157, 22);
-        this.toolbarFindItem.Tag = (object) StringTable.Get(902);
+        this.toolbarFindItem.Tag = StringTable.Get(902);
         this.toolbarFindItem.Text = StringTable.Get(902);
         this.toolbarFindItem.Click += new System.EventHandler(OnFindClicked);
         // 
@@ -3553,7 +3551,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         // 
         this.toolbarLogItem.Name = "";
         this.toolbarLogItem.Size = new System.Drawing.Size(157, 22);
-        this.toolbarLogItem.Tag = (object) StringTable.Get(915);
+        this.toolbarLogItem.Tag = StringTable.Get(915);
         this.toolbarLogItem.Text = StringTable.Get(915);
         this.toolbarLogItem.Click += new System.EventHandler(ToggleLogWindow);
         // 
@@ -3704,14 +3702,13 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
             });
         this.KeyDown += new System.Windows.Forms.KeyEventHandler((System.Object sender, System.Windows.Forms.KeyEventArgs e) =>
             {
-                KeyEventArgs keyArgs = e;
-                if (keyArgs.KeyData == Keys.Escape)
+                if (e.KeyData == Keys.Escape)
                 {
                     if (this.filterBar.Visible)
                         this.HideFilterBar();
                     return;
                 }
-                KeyBinding binding = keyBindings.FirstOrDefault(candidate => candidate.Shortcut == keyArgs.KeyData);
+                KeyBinding binding = keyBindings.FirstOrDefault(candidate => candidate.Shortcut == e.KeyData);
                 if (binding != null)
                 {
                     string command = binding.Command;

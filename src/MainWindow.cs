@@ -476,7 +476,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         {
             var keyValue = e.KeyValue;
 
-            if(keyValue >= 65 && keyValue <= 90)
+            if(keyValue >= (int)Keys.A && keyValue <= (int)Keys.Z)
             {
                 resetTypedKeys = false;
 
