@@ -190,7 +190,7 @@ internal sealed class FileListModel
         if (viewState == state)
             return;
         if (state == ViewState.Busy && !KeyFileReader.IsNtfsVolume)
-            throw new InvalidOperationException(StringTable.Get(393) + Messages.myd);
+            throw new InvalidOperationException(StringTable.Get(393) + Messages.NotSupportedBySystem);
         viewState = state;
         Rebuild();
         Log(string.Format(StringTable.Get(394), (int)state));
@@ -1473,7 +1473,7 @@ internal sealed class FileListModel
                 job.AccessStates = missingFiles;
                 job.ViewState = viewState;
             }
-            string caption = IsIdle ? Messages.mtl : Messages.mtm;
+            string caption = IsIdle ? Messages.RemovingDuplicates : Messages.RemovingDuplicatesBusy;
             Task task = Task.Run(() =>
             {
                 try
@@ -1535,7 +1535,7 @@ internal sealed class FileListModel
                     viewCallback?.OnWorkFinished();
                 }
             });
-            viewCallback?.ShowProgress(Messages.mtn, runner.Progress);
+            viewCallback?.ShowProgress(Messages.MovingFiles, runner.Progress);
             WaitTask(task);
             needsRebuild = true;
             NotifyJobStarted(job);
@@ -1590,7 +1590,7 @@ internal sealed class FileListModel
                 }
                 RunPendingScan(true);
             });
-            viewCallback?.ShowProgress(Messages.mtj, runner.Progress);
+            viewCallback?.ShowProgress(Messages.ProcessingCheckedFiles, runner.Progress);
             WaitTask(task);
             RemoveMarked();
             NotifyJobFinished(job);
@@ -1622,7 +1622,7 @@ internal sealed class FileListModel
                 viewCallback?.OnWorkFinished();
             }
         });
-        viewCallback?.ShowProgress(Messages.mtp, runner.Progress);
+        viewCallback?.ShowProgress(Messages.RenamingFiles, runner.Progress);
         WaitTask(task);
         RemoveMarked();
         Invalidate(false);
@@ -1648,7 +1648,7 @@ internal sealed class FileListModel
                 viewCallback?.OnWorkFinished();
             }
         });
-        viewCallback?.ShowProgress(Messages.nan, runner.Progress);
+        viewCallback?.ShowProgress(Messages.Merging, runner.Progress);
         WaitTask(task);
         Invalidate(false);
     }
@@ -1726,7 +1726,7 @@ internal sealed class FileListModel
         catch (Exception ex)
         {
             ErrorReporter.Log(ex, StringTable.Get(444));
-            viewCallback?.ReportMessage(Messages.mte + StringTable.Get(24) + ex.Message);
+            viewCallback?.ReportMessage(Messages.RenameFailed + StringTable.Get(24) + ex.Message);
         }
         return false;
     }
@@ -1928,7 +1928,7 @@ internal sealed class FileListModel
             viewCallback?.OnWorkFinished();
         }, TaskScheduler.FromCurrentSynchronizationContext());
         runner.Progress.ShowSummary = false;
-        viewCallback?.ShowProgress(Messages.muu, runner.Progress);
+        viewCallback?.ShowProgress(Messages.LoadingResults, runner.Progress);
         return completed;
     }
 
@@ -2034,7 +2034,7 @@ internal sealed class FileListModel
                     {
                         string message = !plainErrors ? string.Format(StringTable.Get(453), index + 1, error) : error;
                         output(message);
-                        output(Messages.mzz);
+                        output(Messages.ScriptStopped);
                         success = false;
                         break;
                     }
@@ -2089,7 +2089,7 @@ internal sealed class FileListModel
         bool? parsed = ParseBool(args);
         if (!parsed.HasValue)
         {
-            error = StringUtil.Format(Messages.mzw, StringTable.Get(477), StringTable.Get(478), name);
+            error = StringUtil.Format(Messages.ArgumentMustBeFormat, StringTable.Get(477), StringTable.Get(478), name);
             return null;
         }
         bool value = parsed.Value;
@@ -2105,7 +2105,7 @@ internal sealed class FileListModel
         Match match = Regex.Match(command, StringTable.Get(454));
         if (!match.Success)
         {
-            error = StringUtil.Format(Messages.mzu, command);
+            error = StringUtil.Format(Messages.InvalidCommandSyntaxFormat, command);
             return null;
         }
         string name = match.Groups[StringTable.Get(455)].Value;
@@ -2120,18 +2120,18 @@ internal sealed class FileListModel
             string[] parts = SplitArguments(args, 2);
             if (parts.Length < 2)
             {
-                error = StringUtil.Format(Messages.mzx, 2, name, parts.Length);
+                error = StringUtil.Format(Messages.ArgumentCountFormat, 2, name, parts.Length);
                 return null;
             }
             bool? parsed = ParseBool(parts[0]);
             if (!parsed.HasValue)
             {
-                error = StringUtil.Format(Messages.mzw, StringTable.Get(477), StringTable.Get(478), name);
+                error = StringUtil.Format(Messages.ArgumentMustBeFormat, StringTable.Get(477), StringTable.Get(478), name);
                 return null;
             }
             if (!parts[1].StartsWith("'"))
             {
-                error = StringUtil.Format(Messages.mzw, StringTable.Get(479), StringTable.Get(480), name);
+                error = StringUtil.Format(Messages.ArgumentMustBeFormat, StringTable.Get(479), StringTable.Get(480), name);
                 return null;
             }
             bool status = parsed.Value;
@@ -2142,18 +2142,18 @@ internal sealed class FileListModel
             string[] parts = SplitArguments(args, 2);
             if (parts.Length < 2)
             {
-                error = StringUtil.Format(Messages.mzx, 2, name, parts.Length);
+                error = StringUtil.Format(Messages.ArgumentCountFormat, 2, name, parts.Length);
                 return null;
             }
             bool? parsed = ParseBool(parts[0]);
             if (!parsed.HasValue)
             {
-                error = StringUtil.Format(Messages.mzw, StringTable.Get(477), StringTable.Get(478), name);
+                error = StringUtil.Format(Messages.ArgumentMustBeFormat, StringTable.Get(477), StringTable.Get(478), name);
                 return null;
             }
             if (!parts[1].StartsWith("'"))
             {
-                error = StringUtil.Format(Messages.mzw, StringTable.Get(479), StringTable.Get(480), name);
+                error = StringUtil.Format(Messages.ArgumentMustBeFormat, StringTable.Get(479), StringTable.Get(480), name);
                 return null;
             }
             bool status = parsed.Value;
@@ -2170,7 +2170,7 @@ internal sealed class FileListModel
             bool? parsed = ParseBool(parts[0]);
             if (!parsed.HasValue)
             {
-                error = StringUtil.Format(Messages.mzw, StringTable.Get(477), StringTable.Get(478), name);
+                error = StringUtil.Format(Messages.ArgumentMustBeFormat, StringTable.Get(477), StringTable.Get(478), name);
                 return null;
             }
             bool status = parsed.Value;
@@ -2181,13 +2181,13 @@ internal sealed class FileListModel
             string[] parts = SplitArguments(args, 2);
             if (parts.Length < 2)
             {
-                error = StringUtil.Format(Messages.mzx, 2, name, parts.Length);
+                error = StringUtil.Format(Messages.ArgumentCountFormat, 2, name, parts.Length);
                 return null;
             }
             bool? parsed = ParseBool(parts[0]);
             if (!parsed.HasValue)
             {
-                error = StringUtil.Format(Messages.mzw, StringTable.Get(477), StringTable.Get(478), name);
+                error = StringUtil.Format(Messages.ArgumentMustBeFormat, StringTable.Get(477), StringTable.Get(478), name);
                 return null;
             }
             bool status = parsed.Value;
@@ -2242,17 +2242,17 @@ internal sealed class FileListModel
             string[] parts = SplitArguments(args, 2);
             if (parts.Length < 2)
             {
-                error = StringUtil.Format(Messages.mzx, 2, name, parts.Length);
+                error = StringUtil.Format(Messages.ArgumentCountFormat, 2, name, parts.Length);
                 return null;
             }
             if (!IsQuoted(parts[0]))
             {
-                error = StringUtil.Format(Messages.mzw, StringTable.Get(479), StringTable.Get(482), name);
+                error = StringUtil.Format(Messages.ArgumentMustBeFormat, StringTable.Get(479), StringTable.Get(482), name);
                 return null;
             }
             if (!IsQuoted(parts[1]))
             {
-                error = StringUtil.Format(Messages.mzw, StringTable.Get(479), StringTable.Get(483), name);
+                error = StringUtil.Format(Messages.ArgumentMustBeFormat, StringTable.Get(479), StringTable.Get(483), name);
                 return null;
             }
             string profile = Unquote(parts[0]);
@@ -2268,19 +2268,19 @@ internal sealed class FileListModel
             string[] parts = SplitArguments(args, 2);
             if (parts.Length < 2)
             {
-                error = StringUtil.Format(Messages.mzx, 2, name, parts.Length);
+                error = StringUtil.Format(Messages.ArgumentCountFormat, 2, name, parts.Length);
                 return null;
             }
             bool? first = ParseBool(parts[0]);
             if (!first.HasValue)
             {
-                error = StringUtil.Format(Messages.mzw, StringTable.Get(477), StringTable.Get(484), name);
+                error = StringUtil.Format(Messages.ArgumentMustBeFormat, StringTable.Get(477), StringTable.Get(484), name);
                 return null;
             }
             bool? second = ParseBool(parts[1]);
             if (!second.HasValue)
             {
-                error = StringUtil.Format(Messages.mzw, StringTable.Get(477), StringTable.Get(485), name);
+                error = StringUtil.Format(Messages.ArgumentMustBeFormat, StringTable.Get(477), StringTable.Get(485), name);
                 return null;
             }
             bool fastMode = first.Value;
@@ -2303,7 +2303,7 @@ internal sealed class FileListModel
             ExternalTool tool = ExternalTools.Tools.FirstOrDefault(t => t.Caption == caption);
             if (tool != null)
                 return () => RunCommand(tool);
-            error = StringUtil.Format(Messages.mzy, caption);
+            error = StringUtil.Format(Messages.NoExternalToolFormat, caption);
             return null;
         }
         if (name == StringTable.Get(476))
@@ -2311,13 +2311,13 @@ internal sealed class FileListModel
             bool? parsed = ParseBool(args);
             if (!parsed.HasValue)
             {
-                error = StringUtil.Format(Messages.mzw, StringTable.Get(486), StringTable.Get(487), name);
+                error = StringUtil.Format(Messages.ArgumentMustBeFormat, StringTable.Get(486), StringTable.Get(487), name);
                 return null;
             }
             ViewState state = (ViewState)ViewStateUtil.FromBusy(parsed.Value);
             return () => SetState(state);
         }
-        error = StringUtil.Format(Messages.mzv, name);
+        error = StringUtil.Format(Messages.UnknownCommandFormat, name);
         return null;
     }
 

@@ -177,7 +177,7 @@ public sealed class IndexFileCodec
       int version;
       if (!int.TryParse(StringUtil.AsString(documentElement.Attributes["databaseVersion"]?.Value), NumberStyles.None, CultureInfo.InvariantCulture, out version) || version > DatabaseVersion)
       {
-        throw new InvalidDataException(Messages.mut);
+        throw new InvalidDataException(Messages.ResultsFileTooNew);
       }
     }
     XmlNodeList folderNodes = documentElement.SelectNodes("folders/d");

@@ -319,14 +319,14 @@ public static class Launcher
 		AssemblyName name = Assembly.GetExecutingAssembly().GetName();
 		if (NetworkStatus.IsOffline)
 		{
-			MessageBox.Show(Messages.mxr);
+			MessageBox.Show(Messages.UnexpectedErrorRestart);
 			return;
 		}
-		string message = StringUtil.Format(Messages.mxt, exception);
-		message = message + StringTable.Get(27) + Messages.mxu;
+		string message = StringUtil.Format(Messages.UnexpectedErrorFormat, exception);
+		message = message + StringTable.Get(27) + Messages.SendErrorReportPrompt;
 		if (askToSend)
 		{
-			askToSend = (MessageBox.Show(message, Messages.mxs, MessageBoxButtons.YesNoCancel, MessageBoxIcon.Hand) == DialogResult.Yes);
+			askToSend = (MessageBox.Show(message, Messages.UnexpectedErrorTitle, MessageBoxButtons.YesNoCancel, MessageBoxIcon.Hand) == DialogResult.Yes);
 		}
 		if (!askToSend)
 		{

@@ -284,7 +284,7 @@ internal sealed partial class MainWindow
                 view.OnWorkFinished();
             }
         });
-        view.ShowProgress(Messages.mtj, runner.Progress);
+        view.ShowProgress(Messages.ProcessingCheckedFiles, runner.Progress);
         try
         {
             await task;

@@ -89,26 +89,26 @@ public static class Messages
 		{ "VersionFormat", "Version {0}" },
 		{ "WarningNote", "the file could not be read completely." },
 		{ "Yes", "Yes" },
-		{ "mte", "Could not rename the file" },
-		{ "mtj", "Processing the checked files..." },
-		{ "mtl", "Removing duplicates..." },
-		{ "mtm", "Removing duplicates (busy state)..." },
-		{ "mtn", "Moving files..." },
-		{ "mtp", "Renaming files..." },
-		{ "mut", "The results file was saved by a newer version of DuplicateSearcher and cannot be opened." },
-		{ "muu", "Loading results..." },
-		{ "mxr", "An unexpected error occurred. Please restart DuplicateSearcher." },
-		{ "mxs", "DuplicateSearcher error" },
-		{ "mxt", "An unexpected error occurred: {0}" },
-		{ "mxu", "Do you want to send an error report? It contains the error details and basic system information." },
-		{ "myd", "this system does not support it." },
-		{ "mzu", "Invalid command syntax: {0}" },
-		{ "mzv", "Unknown command: {0}" },
-		{ "mzw", "{2}: argument '{1}' must be {0}" },
-		{ "mzx", "{1} expects {0} arguments, but {2} were given" },
-		{ "mzy", "No external tool with the caption '{0}'" },
-		{ "mzz", "The script was stopped." },
-		{ "nan", "Merging..." }
+		{ "RenameFailed", "Could not rename the file" },
+		{ "ProcessingCheckedFiles", "Processing the checked files..." },
+		{ "RemovingDuplicates", "Removing duplicates..." },
+		{ "RemovingDuplicatesBusy", "Removing duplicates (busy state)..." },
+		{ "MovingFiles", "Moving files..." },
+		{ "RenamingFiles", "Renaming files..." },
+		{ "ResultsFileTooNew", "The results file was saved by a newer version of DuplicateSearcher and cannot be opened." },
+		{ "LoadingResults", "Loading results..." },
+		{ "UnexpectedErrorRestart", "An unexpected error occurred. Please restart DuplicateSearcher." },
+		{ "UnexpectedErrorTitle", "DuplicateSearcher error" },
+		{ "UnexpectedErrorFormat", "An unexpected error occurred: {0}" },
+		{ "SendErrorReportPrompt", "Do you want to send an error report? It contains the error details and basic system information." },
+		{ "NotSupportedBySystem", "this system does not support it." },
+		{ "InvalidCommandSyntaxFormat", "Invalid command syntax: {0}" },
+		{ "UnknownCommandFormat", "Unknown command: {0}" },
+		{ "ArgumentMustBeFormat", "{2}: argument '{1}' must be {0}" },
+		{ "ArgumentCountFormat", "{1} expects {0} arguments, but {2} were given" },
+		{ "NoExternalToolFormat", "No external tool with the caption '{0}'" },
+		{ "ScriptStopped", "The script was stopped." },
+		{ "Merging", "Merging..." }
 	};
 	private static Dictionary<string, string> texts = new Dictionary<string, string>(Defaults);
 
@@ -194,26 +194,26 @@ public static class Messages
 	public static string VersionFormat { get { return Get(); } set { Set(value); } }
 	public static string WarningNote { get { return Get(); } set { Set(value); } }
 	public static string Yes { get { return Get(); } set { Set(value); } }
-	public static string mte { get { return Get(); } set { Set(value); } }
-	public static string mtj { get { return Get(); } set { Set(value); } }
-	public static string mtl { get { return Get(); } set { Set(value); } }
-	public static string mtm { get { return Get(); } set { Set(value); } }
-	public static string mtn { get { return Get(); } set { Set(value); } }
-	public static string mtp { get { return Get(); } set { Set(value); } }
-	public static string mut { get { return Get(); } set { Set(value); } }
-	public static string muu { get { return Get(); } set { Set(value); } }
-	public static string mxr { get { return Get(); } set { Set(value); } }
-	public static string mxs { get { return Get(); } set { Set(value); } }
-	public static string mxt { get { return Get(); } set { Set(value); } }
-	public static string mxu { get { return Get(); } set { Set(value); } }
-	public static string myd { get { return Get(); } set { Set(value); } }
-	public static string mzu { get { return Get(); } set { Set(value); } }
-	public static string mzv { get { return Get(); } set { Set(value); } }
-	public static string mzw { get { return Get(); } set { Set(value); } }
-	public static string mzx { get { return Get(); } set { Set(value); } }
-	public static string mzy { get { return Get(); } set { Set(value); } }
-	public static string mzz { get { return Get(); } set { Set(value); } }
-	public static string nan { get { return Get(); } set { Set(value); } }
+	public static string RenameFailed { get { return Get(); } set { Set(value); } }
+	public static string ProcessingCheckedFiles { get { return Get(); } set { Set(value); } }
+	public static string RemovingDuplicates { get { return Get(); } set { Set(value); } }
+	public static string RemovingDuplicatesBusy { get { return Get(); } set { Set(value); } }
+	public static string MovingFiles { get { return Get(); } set { Set(value); } }
+	public static string RenamingFiles { get { return Get(); } set { Set(value); } }
+	public static string ResultsFileTooNew { get { return Get(); } set { Set(value); } }
+	public static string LoadingResults { get { return Get(); } set { Set(value); } }
+	public static string UnexpectedErrorRestart { get { return Get(); } set { Set(value); } }
+	public static string UnexpectedErrorTitle { get { return Get(); } set { Set(value); } }
+	public static string UnexpectedErrorFormat { get { return Get(); } set { Set(value); } }
+	public static string SendErrorReportPrompt { get { return Get(); } set { Set(value); } }
+	public static string NotSupportedBySystem { get { return Get(); } set { Set(value); } }
+	public static string InvalidCommandSyntaxFormat { get { return Get(); } set { Set(value); } }
+	public static string UnknownCommandFormat { get { return Get(); } set { Set(value); } }
+	public static string ArgumentMustBeFormat { get { return Get(); } set { Set(value); } }
+	public static string ArgumentCountFormat { get { return Get(); } set { Set(value); } }
+	public static string NoExternalToolFormat { get { return Get(); } set { Set(value); } }
+	public static string ScriptStopped { get { return Get(); } set { Set(value); } }
+	public static string Merging { get { return Get(); } set { Set(value); } }
 
 	public static void WriteDefaults(StringTableLogger logger)
 	{
