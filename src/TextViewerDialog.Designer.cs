@@ -16,7 +16,7 @@ internal sealed partial class TextViewerDialog : Form {
     this.contentTextBox.Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right;
     this.contentTextBox.Location = new System.Drawing.Point(12, 12);
     this.contentTextBox.Multiline = true;
-    this.contentTextBox.Name = "ckp";
+    this.contentTextBox.Name = "contentTextBox";
     this.contentTextBox.ReadOnly = true;
     this.contentTextBox.ScrollBars = ScrollBars.Both;
     this.contentTextBox.Size = new System.Drawing.Size(567, 101);
@@ -25,14 +25,14 @@ internal sealed partial class TextViewerDialog : Form {
     this.contentTextBox.Text = componentResourceManager.GetString(StringTable.Get(603));
     this.cancelButton.DialogResult = DialogResult.Cancel;
     this.cancelButton.Location = new System.Drawing.Point(542, 119);
-    this.cancelButton.Name = "ckq";
+    this.cancelButton.Name = "cancelButton";
     this.cancelButton.Size = new System.Drawing.Size(37, 23);
     this.cancelButton.TabIndex = 1;
     this.cancelButton.Text = StringTable.Get(580);
     this.cancelButton.UseVisualStyleBackColor = true;
     this.okButton.DialogResult = DialogResult.OK;
     this.okButton.Location = new System.Drawing.Point(506, 119);
-    this.okButton.Name = "ckr";
+    this.okButton.Name = "okButton";
     this.okButton.Size = new System.Drawing.Size(30, 23);
     this.okButton.TabIndex = 2;
     this.okButton.Text = StringTable.Get(604);

@@ -169,15 +169,15 @@ public class CheckTests : IDisposable
 		using (FilterDialog dialog = new FilterDialog())
 		{
 			dialog.LoadItems(window.fileList.GetSortedGroups(), false);
-			((CheckBox)dialog.Controls.Find("ciy", true)[0]).Checked = true;
-			dialog.Controls.Find("ciz", true)[0].Text = "2";
+			((CheckBox)dialog.Controls.Find("excludePathCheckBox", true)[0]).Checked = true;
+			dialog.Controls.Find("excludePathTextBox", true)[0].Text = "2";
 			window.fileList.ApplyCheckModeWhere(dialog.Matches, CheckMode.Check);
 			Assert.Equal("x2 y2", Checked());
 
 			Click(667);
-			((CheckBox)dialog.Controls.Find("ciy", true)[0]).Checked = false;
-			((CheckBox)dialog.Controls.Find("cja", true)[0]).Checked = true;
-			dialog.Controls.Find("cjd", true)[0].Text = Path.Combine(root, "c");
+			((CheckBox)dialog.Controls.Find("excludePathCheckBox", true)[0]).Checked = false;
+			((CheckBox)dialog.Controls.Find("excludeMasterCheckBox", true)[0]).Checked = true;
+			dialog.Controls.Find("masterComboBox", true)[0].Text = Path.Combine(root, "c");
 			window.fileList.CheckMatchingInGroups(dialog.Matches);
 			Assert.Equal("y1 y2", Checked());
 		}
