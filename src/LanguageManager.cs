@@ -297,9 +297,9 @@ internal static class LanguageManager
 		timer.LogElapsed();
 		if (settings.Count > 0)
 		{
-			string code = DictionaryHelpers.GetOrDefault(settings, "%language_code%");
-			string version = DictionaryHelpers.GetOrDefault(settings, "%version%");
-			string date = DictionaryHelpers.GetOrDefault(settings, "%date%");
+			string code = DictionaryHelpers.GetOrDefault(settings, LanguageCodeKey);
+			string version = DictionaryHelpers.GetOrDefault(settings, VersionKey);
+			string date = DictionaryHelpers.GetOrDefault(settings, DateKey);
 			return new LanguageInfo(path, languageName, version, code, date);
 		}
 		return null;

@@ -357,7 +357,7 @@ public static class Launcher
 					try
 					{
 						FileVersionInfo versionInfo = FileVersionInfo.GetVersionInfo(files[i]);
-						stringBuilder.AppendLine(" " + ((versionInfo != null) ? versionInfo.FileVersion : null));
+						stringBuilder.AppendLine(" " + versionInfo?.FileVersion);
 					}
 					catch
 					{

@@ -765,10 +765,7 @@ public sealed class UpdateManager
             ErrorReporter.Log(StringTable.Get(75) + ex.Message + StringTable.Get(95));
         }
 
-        if (callback != null)
-        {
-            callback.Invoke(saved);
-        }
+        callback?.Invoke(saved);
     }
     public static bool CanWriteToInstallFolder()
     {
@@ -820,8 +817,7 @@ public sealed class UpdateManager
             }
         }
         DirectoryInfo[] directories = directory.GetDirectories();
-        DirectoryInfo[] subDirectories = directories;
-        foreach (DirectoryInfo subDirectory in subDirectories)
+        foreach (DirectoryInfo subDirectory in directories)
         {
             ResetAttributes(subDirectory);
         }
@@ -887,8 +883,7 @@ public sealed class UpdateManager
                 return;
             }
             string[] cleanupLines = File.ReadAllLines(PathHelper.GetPath(listFile));
-            string[] patterns = cleanupLines;
-            foreach (string pattern in patterns)
+            foreach (string pattern in cleanupLines)
             {
                 try
                 {
@@ -897,16 +892,14 @@ public sealed class UpdateManager
                         continue;
                     }
                     string[] files = Directory.GetFiles(PathHelper.GetPath(installDir), pattern);
-                    string[] filesToDelete = files;
-                    foreach (string file in filesToDelete)
+                    foreach (string file in files)
                     {
                         FileCleaner.TryDeleteFile(file);
                     }
                     if (files.Length == 0)
                     {
                         string[] directories = Directory.GetDirectories(PathHelper.GetPath(installDir), pattern);
-                        string[] directoriesToDelete = directories;
-                        foreach (string path in directoriesToDelete)
+                        foreach (string path in directories)
                         {
                             Directory.Delete(path, recursive: true);
                         }
@@ -1109,16 +1102,14 @@ public sealed class UpdateManager
                 _ = Directory.CreateDirectory(PathHelper.GetPath(backupDir));
                 string[] files = Directory.GetFiles(PathHelper.GetPath(targetDir));
                 string[] directories = Directory.GetDirectories(PathHelper.GetPath(targetDir));
-                string[] filesToMove = files;
-                foreach (string file in filesToMove)
+                foreach (string file in files)
                 {
                     PathHelper current = PathHelper.FromPath(file);
                     PathHelper destination = backupDir.Combine(PathHelper.GetPath(current.GetName()));
                     File.Move(PathHelper.GetPath(current), PathHelper.GetPath(destination));
                 }
                 string[] subDirectories = directories.Where((string directory) => directory != PathHelper.GetPath(backupDir)).ToArray();
-                string[] directoriesToMove = subDirectories;
-                foreach (string directory in directoriesToMove)
+                foreach (string directory in subDirectories)
                 {
                     PathHelper current = PathHelper.FromPath(directory);
                     if (!current.GetName().ToString().Equals(StringTable.Get(99)) && !current.GetName().ToString().Equals(StringTable.Get(101)))
@@ -1158,8 +1149,7 @@ public sealed class UpdateManager
         {
             string[] files = Directory.GetFiles(source);
             string[] directories = Directory.GetDirectories(source);
-            string[] filesToMove = files;
-            foreach (string file in filesToMove)
+            foreach (string file in files)
             {
                 PathHelper current = PathHelper.FromPath(file);
                 PathHelper destination = target.Combine(PathHelper.GetPath(current.GetName()));
@@ -1175,8 +1165,7 @@ public sealed class UpdateManager
                 File.Move(PathHelper.GetPath(current), PathHelper.GetPath(destination));
             }
 
-            string[] directoriesToMove = directories;
-            foreach (string directory in directoriesToMove)
+            foreach (string directory in directories)
             {
                 PathHelper current = PathHelper.FromPath(directory);
                 PathHelper path = target.Combine(PathHelper.GetPath(current.GetName()));
