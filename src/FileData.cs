@@ -38,12 +38,10 @@ public class FileData
 	public override string ToString()
 	{
 		byte[] bytes = Data;
-		return string.Format("{0}  size: {1}, {2}: {3}", new object[]
-		{
+		return string.Format("{0}  size: {1}, {2}: {3}",
 			"Data",
 			(bytes != null) ? (int?)bytes.Length : null,
 			"Filename",
-			Filename
-		});
+			Filename);
 	}
 }

@@ -101,15 +101,13 @@ public sealed class FileEntry
 
 	public override string ToString()
 	{
-		return string.Format("'{0}' {1} {2} Version={3} [{4}] Sha1={5}", new object[]
-		{
+		return string.Format("'{0}' {1} {2} Version={3} [{4}] Sha1={5}",
 			FileName,
 			Size,
 			LastModified,
 			Version,
 			ElementName,
-			Sha1
-		});
+			Sha1);
 	}
 
 	public enum FileEntryKind

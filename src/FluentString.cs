@@ -83,17 +83,14 @@ public struct FluentString : IEquatable<FluentString>, IEquatable<string>, IComp
   {
     text = new string(value, startIndex, length);
   }
-  [System.Runtime.CompilerServices.SpecialName]
   public static FluentString FromString(string value)
   {
     return new FluentString(value);
   }
-  [System.Runtime.CompilerServices.SpecialName]
   public static FluentString FromChars(char[] value)
   {
     return new FluentString(value);
   }
-  [System.Runtime.CompilerServices.SpecialName]
   public static string ToPlainString(FluentString value)
   {
     return value.Value;
@@ -423,12 +420,10 @@ public struct FluentString : IEquatable<FluentString>, IEquatable<string>, IComp
   {
     return Value.GetEnumerator();
   }
-  [System.Runtime.CompilerServices.SpecialName]
   public static bool IsEqualTo(FluentString left, string right)
   {
     return left.Equals(right);
   }
-  [System.Runtime.CompilerServices.SpecialName]
   public static bool IsNotEqualTo(FluentString left, string right)
   {
     return !FluentString.IsEqualTo(left, right);

@@ -321,46 +321,16 @@ public sealed class IndexFileCodec
     {
       return result;
     }
-    result = name;
     names[name] = name;
-    return result;
+    return name;
   }
   static string GetText(XmlAttribute attribute)
   {
-    string text;
-    if (attribute != null)
-    {
-      string value = attribute.Value;
-      text = value;
-    }
-    else
-    {
-      text = null;
-    }
-    string result = text;
-    if (result == null)
-    {
-      result = string.Empty;
-    }
-    return result;
+    return attribute?.Value ?? string.Empty;
   }
   static int GetHexInt(XmlAttribute attribute, int defaultValue)
   {
-    string text;
-    if (attribute != null)
-    {
-      string value = attribute.Value;
-      text = value;
-    }
-    else
-    {
-      text = null;
-    }
-    string source = text;
-    if (source == null)
-    {
-      source = string.Empty;
-    }
+    string source = attribute?.Value ?? string.Empty;
     int result;
     if (!int.TryParse(source, NumberStyles.HexNumber, null, out result))
     {
@@ -370,21 +340,7 @@ public sealed class IndexFileCodec
   }
   static long GetHexLong(XmlAttribute attribute, long defaultValue)
   {
-    string text;
-    if (attribute != null)
-    {
-      string value = attribute.Value;
-      text = value;
-    }
-    else
-    {
-      text = null;
-    }
-    string source = text;
-    if (source == null)
-    {
-      source = string.Empty;
-    }
+    string source = attribute?.Value ?? string.Empty;
     long result;
     if (!long.TryParse(source, NumberStyles.HexNumber, null, out result))
     {

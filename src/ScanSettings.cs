@@ -142,9 +142,8 @@ public sealed class ScanSettings : SettingsBase
             }
             else
             {
-                var isSsd = IsSsdPath(volume.Path);
                 var info = new DriveCacheInfo();
-                info.IsSsd = isSsd;
+                info.IsSsd = IsSsdPath(volume.Path);
                 DriveInfoCache[volume.RootPath] = info;
             }
         }

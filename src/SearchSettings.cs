@@ -728,7 +728,7 @@ internal sealed class SearchSettings
 	private void LoadSettings()
 	{
 		this.LoadExtensionLists();
-		string[] includeDefaults = MatchRules.IncludeExtensions.Count == 0 && false ? null : DefaultExtensions.IncludedList.Except(MatchRules.ExcludeExtensions).ToArray();
+		string[] includeDefaults = DefaultExtensions.IncludedList.Except(MatchRules.ExcludeExtensions).ToArray();
 		string[] excludeDefaults = DefaultExtensions.ExcludedList.Except(MatchRules.IncludeExtensions).ToArray();
 		string[] skipDefaults = DefaultExtensions.SkippedList.Except(MatchRules.IncludeExtensions).Except(MatchRules.ExcludeExtensions).ToArray();
 		CollectionUtil.AddRange<string>(MatchRules.IncludeExtensions, includeDefaults);
@@ -771,8 +771,7 @@ internal sealed class SearchSettings
 					{
 						try
 						{
-							Rectangle bounds = new Rectangle(int.Parse(parts[0], invariantCulture), int.Parse(parts[1], invariantCulture), int.Parse(parts[2], invariantCulture), int.Parse(parts[3], invariantCulture));
-							WindowBounds = bounds;
+							WindowBounds = new Rectangle(int.Parse(parts[0], invariantCulture), int.Parse(parts[1], invariantCulture), int.Parse(parts[2], invariantCulture), int.Parse(parts[3], invariantCulture));
 						}
 						catch (Exception ex)
 						{
