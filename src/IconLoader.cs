@@ -30,8 +30,7 @@ internal static class IconLoader
             try
             {
                 PathHelper tempRoot = PathHelper.GetTempFolder();
-                Guid g = Guid.NewGuid();
-                PathHelper tempDir = tempRoot.Combine(g.ToString());
+                PathHelper tempDir = tempRoot.Combine(Guid.NewGuid().ToString());
                 Directory.CreateDirectory(PathHelper.GetPath(tempDir));
                 defaultIcon = LoadIconFromPath(PathHelper.GetPath(tempDir), out _);
                 Directory.Delete(PathHelper.GetPath(tempDir));

@@ -166,12 +166,10 @@ internal sealed class PreviewPopup : Form
 						if (sourceImage.Width > maxWidth || sourceImage.Height > maxHeight)
 						{
 							var ratio = Math.Min((double)maxWidth / sourceImage.Width, (double)maxHeight / sourceImage.Height);
-							var resizedImage = ImageScaler.Resize(
+							newImage = ImageScaler.Resize(
 								sourceImage,
 								(int)(sourceImage.Width * ratio),
 								(int)(sourceImage.Height * ratio));
-
-							newImage = resizedImage;
 						}
 						else
 						{
