@@ -1889,7 +1889,7 @@ internal sealed class FileListModel
                     {
                         if (lockTaken)
                             Monitor.Exit(sync);
-                        long done = progress.ItemsDone.Increment();
+                        long done = progress.Processed.Increment();
                         progress.Percent = done * step;
                         progress.UpdatePercent();
                     }

@@ -7,7 +7,7 @@ public interface ILoadProgress
 	double Percent { get; set; }
 
 	/// <summary>Items processed.</summary>
-	Counter ItemsDone { get; }
+	Counter Processed { get; }
 
 	/// <summary>Cancelled.</summary>
 	bool IsCancelled { get; }

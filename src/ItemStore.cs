@@ -408,7 +408,7 @@ public sealed class ItemStore
 			}
 			finally
 			{
-				current.ItemsDone.Increment();
+				current.Processed.Increment();
 				current.UpdatePercent();
 			}
 		};

@@ -33,7 +33,7 @@ public sealed class OperationProgress : ILoadProgress
 		set { percent = value; }
 	}
 
-	public Counter ItemsDone
+	public Counter Processed
 	{
 		get { return processed; }
 	}

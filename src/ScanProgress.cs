@@ -64,11 +64,6 @@ public sealed class ScanProgress : ILoadProgress
 		set { percent = value; }
 	}
 
-	public Counter ItemsDone
-	{
-		get { return processed; }
-	}
-
 	public bool IsCancelled
 	{
 		get { return cancelled; }

@@ -183,7 +183,7 @@ public class OperationTests
 			runner.MergeGroups(window.fileList.GetSortedGroups(), false, false, window.fileList.Store, window.fileList.OperationHistory, null, SearchSettings.Current.MatchRules);
 
 			Assert.False(File.Exists(Path.Combine(root, "b", "one.txt")));
-			Assert.Equal(3, runner.Progress.ItemsDone.Value);
+			Assert.Equal(3, runner.Progress.Processed.Value);
 			SearchSettings.Current.MatchRules.Offset = 0;
 		}, "a/one.txt", "one", "b/one.txt", "one", "c/one.txt", "one");
 	}

@@ -35,7 +35,7 @@ public class ResultsAndSettingsTests
 			OperationRunner runner = new OperationRunner();
 			window.fileList.StartFileSearch(file, runner);
 			TestSupport.PumpUntil(() => window.fileList.Groups.Count > 0);
-			Assert.Equal(5, runner.Progress.ItemsDone.Value);
+			Assert.Equal(5, runner.Progress.Processed.Value);
 		}
 		finally
 		{
