@@ -340,7 +340,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
                     rowIndex = GetGroupHeaderIndex(rowIndex);
 
                     for(var index = rowIndex-1; index >= headerRowCount; index--)
-                        if(IsGroupHeader(index))
+                        if(IsGroupRow(index))
                         {
                             SelectRowAt(index + 1);
 
@@ -363,7 +363,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
                 if(resultsGrid.CurrentCell != null)
                 {
                     for(var index = resultsGrid.CurrentCell.RowIndex + 1; index < resultsGrid.RowCount; index++)
-                        if(IsGroupHeader(index))
+                        if(IsGroupRow(index))
                         {
                             SelectRowAt(index + 1);
 
@@ -406,11 +406,11 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
                 if(row == null)
                     return;
 
-                if(IsGroupHeader(row.Index))
+                if(IsGroupRow(row.Index))
                 {
                     if((modifiers & Keys.Control) == 0)
                     {
-                        var bucket = GetRowBucket(row);
+                        var bucket = GetBucketForRow(row);
 
                         if(bucket != null)
                         {
@@ -458,7 +458,7 @@ internal sealed partial class MainWindow : Form, IFilterDialog, RuleSource, View
         {
             var row = resultsGrid.CurrentRow;
 
-            if(row != null && IsGroupHeader(row.Index))
+            if(row != null && IsGroupRow(row.Index))
             {
                 if(e.KeyCode == Keys.Subtract && !IsGroupCollapsed(row.Index))
                 {
