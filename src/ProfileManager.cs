@@ -24,13 +24,6 @@ public sealed class ProfileManager
         get => profiles;
     }
     /// <summary>
-    /// Gets a value indicating whether any profile was built from an extension list.
-    /// </summary>
-    public bool HasSpecialProfiles
-    {
-        get => Profiles.Any(profile => profile.Kind != ProfileKind.None);
-    }
-    /// <summary>
     /// Gets list of <see cref="SearchProfile"/> and appends <see cref="DefaultProfile"/> at position 0.
     /// </summary>
     public List<SearchProfile> AllProfiles
